@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Uses Dialog behaviour unchanged.
+/// </summary>
+public class AllNodesGoldDialog : Dialog
+{
+    
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+using DorveRo.Config;
+using DorveRo.Response;
+using DorveRo.PlayerData;
+
+namespace Assets.DRAROLIO.Scripts.Config
+{
+    /// <summary>
+    /// Has no state or behaviour; constructing it does nothing.
+    /// </summary>
+    class RemoteConfigManager
+    {
+        public RemoteConfigManager()
+        {
+        }
+    }
+}

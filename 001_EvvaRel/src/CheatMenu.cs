@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Concrete cheat menu; it adds no behaviour.
+/// </summary>
+public class CheatMenu : CheatMenuBase{}

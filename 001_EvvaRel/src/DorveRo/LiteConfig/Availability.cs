@@ -1,0 +1,12 @@
+namespace DorveRo.LiteConfig
+{
+	public enum Availability
+	{
+		Available,
+		New,
+		ComingSoon,
+		Featured,
+		Hidden,
+		CrossPromo
+	}
+}

@@ -1,0 +1,6 @@
+namespace DorveRo.MyVegas.Mobile.Meta.PostPurchaseFlow.BonusSpin
+{
+    internal class BonusSpinController
+    {
+    }
+}

@@ -1,0 +1,49 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace DorveRo.MyVegas.Mobile.Meta.Progressive
+{
+	public class MultiProgressiveWinCelebration : ProgressiveWinCelebration
+	{
+		public List<GameObject> winLevelGameObjects;
+
+		public List<Color> winLevelTextColor;
+
+		public override void initilize()
+		{
+			base.initilize();
+			bool flag = this.winLevelGameObjects == null;
+			if (flag)
+			{
+				this.winLevelGameObjects = new List<GameObject>();
+			}
+		}
+
+		public void showWinCelebrationWithLevel(long amount, int ProgressiveLevel)
+		{
+			// All level objects are hidden first, so only the winning level's object is shown.
+			foreach (GameObject current in this.winLevelGameObjects)
+			{
+				current.SetActive(false);
+			}
+			// Level n uses entry n - 1; level 0 indexes -1 and throws when the list has any
+			// entries.
+			bool flag = ProgressiveLevel >= 0;
+			if (flag)
+			{
+				bool flag2 = this.winLevelGameObjects.Count > ProgressiveLevel - 1;
+				if (flag2)
+				{
+					this.winLevelGameObjects[ProgressiveLevel - 1].SetActive(true);
+				}
+				bool flag3 = this.winLevelTextColor.Count > ProgressiveLevel - 1;
+				if (flag3)
+				{
+					tk2dTextMeshUtils.SetColor(this.numberText, this.winLevelTextColor[ProgressiveLevel - 1]);
+				}
+			}
+			// The base celebration runs even when no level object or colour matched.
+			this.showWinCelebration(amount, ProgressiveLevel);
+		}
+	}
+}

@@ -1,0 +1,23 @@
+using DorveRo.Network.Models;
+using UnityEngine;
+using DorveRo.Network.Requests;
+using DorveRo.MyVegas.Mobile.Meta.CorpApp;
+using DorveRo.MyVegas.Mobile.Meta.Events;
+using DorveRo.MyVegas.Mobile.Meta.Social.Views;
+using DorveRo.Network.Constants;
+using DorveRo.Social;
+using DorveRo.MyVegas.Mobile.Meta.Push;
+
+namespace DorveRo.MyVegas.Mobile.Meta.Social.Controllers {
+	/// <summary>
+	/// Holds only UI state flags for the inbox; nothing in this class sets or reads them.
+	/// </summary>
+	public class InboxController {
+		public bool InboxIsOpen { get; set; }
+		public bool HasNewMessages { get; set; }
+		public bool JustClosedInbox { get; set; }
+
+		public InboxController() {
+		}
+	}
+}

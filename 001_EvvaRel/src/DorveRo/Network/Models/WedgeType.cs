@@ -1,0 +1,8 @@
+namespace DorveRo.Network.Models
+{
+	public enum WedgeType
+	{
+		Credits,
+		Loyalty
+	}
+}

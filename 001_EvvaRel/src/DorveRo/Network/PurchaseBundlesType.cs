@@ -1,0 +1,8 @@
+namespace DorveRo.Network
+{
+	public enum PurchaseBundlesType
+	{
+		Normal,
+		StarterPack
+	}
+}

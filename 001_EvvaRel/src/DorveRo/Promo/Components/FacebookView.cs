@@ -1,0 +1,13 @@
+using UnityEngine;
+
+
+namespace DorveRo.Promo.Components
+{
+	/// <summary>
+	/// Facebook view.
+	/// </summary>
+	public class FacebookView : PromoViewComponent{
+		public FacebookView(){
+		}
+	}	
+}

@@ -1,0 +1,7 @@
+namespace DorveRo.Promo.Factories
+{
+	public interface IPromoElementFactory
+	{
+		T GetElement<T>();
+	}
+}

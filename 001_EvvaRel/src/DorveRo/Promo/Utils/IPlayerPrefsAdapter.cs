@@ -1,0 +1,23 @@
+using UnityEngine;
+
+namespace DorveRo.Promo.Utils
+{
+    /// <summary>
+    /// Getters take no fallback value, so call KeyExists before reading.
+    /// </summary>
+    public interface IPlayerPrefsAdapter
+    {
+        bool KeyExists(string key);
+        int GetInt(string key);
+        float GetFloat(string key);
+        string GetString(string key);
+
+        void SetInt(string key, int value);
+        void SetFloat(string key, float value);
+        void SetString(string key, string value);
+
+        void DeleteKey(string key);
+        void DeleteAll();
+        void Save();
+    }
+}

@@ -1,0 +1,21 @@
+using Assets.GameEngine;
+using EvvaRel.Games.CrystalPlanet;
+using EvvaRel.Games.CrystalPlanet.Util;
+using Com.EvriTor.SlotsCommon.InAppPurchase;
+using Com.EvriTor.SlotsCommon.Scripts;
+using UnityEngine;
+
+namespace EvvaRel.Games.CrystalPlanet
+{
+    /// <summary>
+    /// Dialog that reports the back button as handled.
+    /// </summary>
+    public class CPDialog : Dialog
+    {
+        protected override bool OnBackButtonPressed()
+        {
+            // Returning true consumes the back press.
+            return true;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using EvvaRel.Framework;
+
+namespace EvvaRel.Games.ReelChef
+{
+	/// <summary>
+	/// Marker subtype of the pick info; it adds nothing.
+	/// </summary>
+	public class MirageWildlifeInfo : FSChoiceInfo
+	{
+	}
+}

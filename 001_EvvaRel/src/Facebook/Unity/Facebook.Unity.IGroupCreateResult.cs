@@ -1,0 +1,10 @@
+namespace Facebook.Unity
+{
+    public interface IGroupCreateResult : IResult
+    {
+        /// <summary>
+        /// Holds the id of the group that was created.
+        /// </summary>
+        string GroupId { get; }
+    }
+}

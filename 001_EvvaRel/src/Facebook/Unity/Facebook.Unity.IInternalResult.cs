@@ -1,0 +1,13 @@
+namespace Facebook.Unity
+{
+    interface IInternalResult : IResult
+    {
+        /// <summary>
+        /// Matches a result to its pending callback.
+        /// </summary>
+        string CallbackId
+        {
+            get;
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using Facebook.Unity;
+using EvvaRel.Helpshift;
+using UnityEngine;
+
+namespace Facebook.Unity.Mobile.Android
+{
+    /// <summary>
+    /// An interface over the Java class calls so they can be replaced.
+    /// </summary>
+    internal interface IAndroidJavaClass
+    {
+        T CallStatic<T>(string methodName);
+        void CallStatic(string methodName, params object[] args);
+    }
+}

@@ -1,0 +1,6 @@
+namespace GameEngine2.ModelStrategies
+{
+    public class SymbolOrFreeSpinPickResponseModelStrategy : AModelStrategy
+    {
+    }
+}

@@ -1,0 +1,20 @@
+namespace GameEngine2.Strategies
+{
+    using GameEngine2.GameEvents;
+    using GameEngine2.UtilityScripts;
+    using global::Strategies;
+    using tk2dRuntime.TileMap;
+    using UnityEngine;
+
+    /// <summary>
+    /// Base N-of-a-kind strategy.
+    /// </summary>
+    public abstract class AGarvetraNOfAKindStrategy : ANOfAKindStrategy
+    {
+        /// <summary>
+        /// Gets or sets the name of the win multiple model.
+        /// </summary>
+        /// <value>The name of the win multiple model.</value>
+        public abstract string WinMultipleModelName { get; set; }
+    }
+}

@@ -1,0 +1,41 @@
+namespace GameEngine2.Strategies
+{
+    using GameEngine2.GameData;
+    using GameEngine2.GameEvents;
+    using GameEngine2.ModelStrategies;
+    using GameEngine2.UtilityScripts;
+    using UnityEngine;
+
+    /// <summary>
+    /// Garvetra version of win cyclers
+    /// </summary>
+    public abstract class AGarvetraWinCyclerStrategy : AWinCyclerStrategy
+	{
+		/// <summary>
+		/// Sets next event from parameters
+		/// </summary>
+		/// <param name="parameters"></param>
+		public virtual void SetNextEvent(string[] parameters)
+		{
+			if ((parameters != null) && (parameters.Length > 0))
+			{
+				this.NextEvent = parameters[0];
+			}
+		}
+
+		public virtual void SetWaitTime(string[] parameters)
+		{
+			if ((parameters != null) && (parameters.Length > 0))
+			{
+				WaitTime = float.Parse(parameters[0]);
+
+				foreach (AWinCyclerSubStrategy subStrategy in SubStrategies)
+				{
+					subStrategy.SetWaitTime(parameters);
+				}
+			}
+		}
+
+
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[System.Serializable]
+public class GlobalScreenConfig : ScriptableObject
+{
+    public string[] decorations;
+}

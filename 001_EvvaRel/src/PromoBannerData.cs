@@ -1,0 +1,7 @@
+using UnityEngine;
+using Diag = System.Diagnostics;
+
+public class PromoBannerData : ScriptableObject
+{
+    public PromoBannerGroup[] groups;
+}

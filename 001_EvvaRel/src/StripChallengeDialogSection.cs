@@ -1,0 +1,10 @@
+using UnityEngine;
+using DorveRo.Strip;
+
+/// <summary>
+/// Base for a section of the challenge dialog; each subclass reports how tall it is.
+/// </summary>
+public abstract class StripChallengeDialogSection : MonoBehaviour
+{
+	public abstract float GetSectionHeight();
+}

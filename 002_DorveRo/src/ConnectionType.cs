@@ -1,0 +1,8 @@
+/// <summary>
+/// Distinguishes a first connection from a later reconnect.
+/// </summary>
+public enum ConnectionType
+{
+	Initial,
+	Reconnect
+}

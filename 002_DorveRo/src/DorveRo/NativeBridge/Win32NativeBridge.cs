@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace DorveRo.NativeBridge
+{
+    /// <summary>
+    /// Declares no members of its own and behaves exactly as NativeBridgeManager.
+    /// </summary>
+    public class Win32NativeBridge : NativeBridgeManager
+    {
+    }
+}

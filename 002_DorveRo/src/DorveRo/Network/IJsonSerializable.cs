@@ -1,0 +1,12 @@
+namespace DorveRo.Network
+{
+	public interface IJsonSerializable
+	{		
+		#region METHODS ////////////////////////////////////////////////////////
+		/// <summary>
+		/// Returns this instance as JSON text.
+		/// </summary>
+		string ToJson();
+		#endregion METHODS /////////////////////////////////////////////////////
+	}
+}

@@ -1,0 +1,83 @@
+using System.Diagnostics;
+using UnityEngine;
+
+namespace DorveRo.Network
+{
+	public class Singleton<T> : MonoBehaviour where T : class 
+	{
+		/// <summary>
+		/// The lock object is per closed generic type, so each T gets its own lock and instance.
+		/// </summary>
+		private static volatile object lockSync = new object();
+		private static T instance = null;
+
+		public static T Instance
+		{
+			get
+			{
+				if (instance == null)
+				{
+					lock(lockSync)
+					{
+						//double lock
+						if (instance == null)
+						{
+							Trace.TraceInformation("Creating Singleton {0}", typeof(T).Name);
+							// The instance is added as a component on a new GameObject named after
+							// T's namespace.
+							instance = SingletonManager.GetSingletonContainer(typeof(T).Namespace).AddComponent(typeof(T)) as T;
+						}
+					}
+				}
+				return instance;
+			}
+
+		}
+
+		/// <summary>
+		/// Forces the instance to be created now instead of on first access.
+		/// </summary>
+		public static void CreateInstance()
+		{
+				if (instance == null)
+				{
+						instance = Instance;
+				}
+		}
+	}
+
+    public class Singleton<I, T> : MonoBehaviour where T : I where I : class
+    {
+        private static volatile object lockSync = new object();
+        private static I instance = null;
+
+        public static I Instance
+        {
+            get
+            {
+                if (instance == null)
+                {
+                    lock (lockSync)
+                    {
+                        //double lock
+                        if (instance == null)
+                        {
+                            Trace.TraceInformation("Creating Singleton {0}", typeof(T).Name);
+                            instance = SingletonManager.GetSingletonContainer(typeof(T).Namespace).AddComponent(typeof(T)) as I;
+                        }
+                    }
+                }
+                return instance;
+            }
+
+        }
+
+        public static void CreateInstance()
+        {
+            if (instance == null)
+            {
+                instance = Instance;
+            }
+        }
+    }
+}

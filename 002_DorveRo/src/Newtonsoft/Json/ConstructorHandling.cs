@@ -1,0 +1,11 @@
+namespace Newtonsoft.Json
+{
+  public enum ConstructorHandling
+  {
+    Default,
+    /// <summary>
+    /// Tries a non-public parameterless constructor before any parameterized one.
+    /// </summary>
+    AllowNonPublicDefaultConstructor,
+  }
+}
