@@ -3,6 +3,7 @@ namespace DorveRo.UnityTraceListener {
 	using System.Diagnostics;
 	using System.Text.RegularExpressions;
 	using UnityEngine;
+	using Debug = UnityEngine.Debug;
 
 	/// <summary>
 	/// Provides configurable tracelistener implementation for Debug.Log used with Trace and TraceSource.

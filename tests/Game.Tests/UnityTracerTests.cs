@@ -1,0 +1,37 @@
+using System.Collections.Generic;
+using System.Diagnostics;
+using DorveRo.UnityTraceListener;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class UnityTracerTests
+	{
+		[Fact]
+		public void CategorisedTraceGoesToOnTraceCategoryAndUnmatchedTextToNoCallback()
+		{
+			var calls = new List<string>();
+			var tracer = new UnityTracer
+			{
+				OnTraceCategory = (category, message) => calls.Add(category + "|" + message),
+				OnTraceInformation = message => calls.Add("info|" + message),
+				OnTraceWarning = message => calls.Add("warning|" + message),
+				OnTraceError = message => calls.Add("error|" + message),
+			};
+			Trace.Listeners.Add(tracer);
+			try
+			{
+				Trace.Write("v:5", "analytics/X");
+				Assert.Equal(new[] { "analytics/X|v:5" }, calls);
+
+				calls.Clear();
+				tracer.Write("no colon in this text");
+				Assert.Empty(calls);
+			}
+			finally
+			{
+				Trace.Listeners.Remove(tracer);
+			}
+		}
+	}
+}
