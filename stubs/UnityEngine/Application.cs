@@ -1,0 +1,96 @@
+// Stands in for the Unity engine's Application, Screen and SystemInfo: the host machine's values (a desktop
+// player without a screen), and Quit ending the player loop.
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
+	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+	public enum SystemLanguage { English = 10, Unknown = 42 }
+	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = 3 }
+	public enum DeviceType { Unknown, Handheld, Console, Desktop }
+
+	public static class Application
+	{
+		public static RuntimePlatform platform
+		{
+			get { return Environment.OSVersion.Platform == PlatformID.Win32NT ? RuntimePlatform.WindowsPlayer : Environment.OSVersion.Platform == PlatformID.MacOSX ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer; }
+		}
+		public static bool isEditor { get { return false; } }
+		public static bool isPlaying { get { return true; } }
+		public static bool isMobilePlatform { get { return false; } }
+		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
+		public static int targetFrameRate { get; set; } = -1;
+		public static bool runInBackground { get; set; }
+		public static string absoluteURL { get { return ""; } }
+		public static string dataPath { get { return Directory.GetCurrentDirectory(); } }
+		public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
+		public static string persistentDataPath { get { return Path.Combine(dataPath, "PersistentData"); } }
+		public static string temporaryCachePath { get { return Path.GetTempPath(); } }
+		public static string version { get { return "1.0"; } }
+		public static string bundleIdentifier { get { return identifier; } }
+		public static string identifier { get { return "com.example.game"; } }
+		public static string productName { get { return "Game"; } }
+		public static string unityVersion { get { return "5.6.0"; } }
+		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
+
+		public static event Action<string, string, LogType> logMessageReceived;
+		internal static void Logged(string message, string stackTrace, LogType type) { var h = logMessageReceived; if (h != null) h(message, stackTrace, type); }
+
+		public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
+		public static void Quit()
+		{
+			EngineLoop.SendToAll("OnApplicationQuit");
+			EngineLoop.QuitRequested = true;
+		}
+	}
+
+	public enum LogType { Error, Assert, Warning, Log, Exception }
+
+	public static class Screen
+	{
+		public static int width { get; set; } = 1024;
+		public static int height { get; set; } = 768;
+		public static float dpi { get { return 96f; } }
+		public static int sleepTimeout { get; set; }
+		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
+		public static bool fullScreen { get; set; }
+		public static bool autorotateToPortrait { get; set; }
+		public static bool autorotateToPortraitUpsideDown { get; set; }
+		public static bool autorotateToLandscapeLeft { get; set; } = true;
+		public static bool autorotateToLandscapeRight { get; set; } = true;
+		public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
+	}
+
+	public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
+
+	public static class SystemInfo
+	{
+		static string s_Id;
+		public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
+		public static string deviceName { get { return Environment.MachineName; } }
+		public static string deviceModel { get { return "PC"; } }
+		public static DeviceType deviceType { get { return DeviceType.Desktop; } }
+		public static string processorType { get { return Environment.Is64BitProcess ? "x86_64" : "x86"; } }
+		public static int processorCount { get { return Environment.ProcessorCount; } }
+		public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes >> 20); } }
+		public static int graphicsMemorySize { get { return 0; } }
+		public static string graphicsDeviceName { get { return "None"; } }
+		public static bool supportsLocationService { get { return false; } }
+		public static bool supportsVibration { get { return false; } }
+		// A per-machine id kept beside PlayerPrefs, as a device keeps its own.
+		public static string deviceUniqueIdentifier
+		{
+			get
+			{
+				if (s_Id == null)
+				{
+					s_Id = PlayerPrefs.GetString("__deviceUniqueIdentifier", "");
+					if (s_Id.Length == 0) { s_Id = Guid.NewGuid().ToString("N"); PlayerPrefs.SetString("__deviceUniqueIdentifier", s_Id); PlayerPrefs.Save(); }
+				}
+				return s_Id;
+			}
+		}
+	}
+}

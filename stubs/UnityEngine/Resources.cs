@@ -1,0 +1,189 @@
+// Stands in for the Unity engine's assets: Resources, AssetBundle, Caching, TextAsset, ScriptableObject and
+// JsonUtility. The game's art is not in the repo: a prefab loaded by path is a blank placeholder GameObject
+// (its children and components made on demand), a material, texture, sprite or clip a blank one. Text and
+// data assets are read from a Resources folder in the working folder when one holds them, else are missing (null).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+
+namespace UnityEngine
+{
+	public class ScriptableObject : Object
+	{
+		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
+		public static ScriptableObject CreateInstance(Type type)
+		{
+			var so = (ScriptableObject)NewInstance(type);
+			EngineLoop.CallMessage(so, "Awake");
+			EngineLoop.CallMessage(so, "OnEnable");
+			return so;
+		}
+	}
+
+	public class TextAsset : Object
+	{
+		readonly byte[] m_Bytes;
+		public TextAsset() : this("") { }
+		public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text ?? ""); }
+		internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
+		public string text { get { return Encoding.UTF8.GetString(m_Bytes).TrimStart('\uFEFF'); } }
+		public byte[] bytes { get { return m_Bytes; } }
+		public override string ToString() { return text; }
+	}
+
+	public interface ISerializationCallbackReceiver
+	{
+		void OnBeforeSerialize();
+		void OnAfterDeserialize();
+	}
+
+	public static class JsonUtility
+	{
+		public static T FromJson<T>(string json) { return (T)FromJson(json, typeof(T)); }
+		public static object FromJson(string json, Type type)
+		{
+			var value = Newtonsoft.Json.JsonConvert.DeserializeObject(json, type);
+			var receiver = value as ISerializationCallbackReceiver;
+			if (receiver != null) receiver.OnAfterDeserialize();
+			return value;
+		}
+		public static string ToJson(object obj) { return ToJson(obj, false); }
+		public static string ToJson(object obj, bool prettyPrint)
+		{
+			var receiver = obj as ISerializationCallbackReceiver;
+			if (receiver != null) receiver.OnBeforeSerialize();
+			return Newtonsoft.Json.JsonConvert.SerializeObject(obj, prettyPrint ? Newtonsoft.Json.Formatting.Indented : Newtonsoft.Json.Formatting.None);
+		}
+	}
+
+	internal static class Assets
+	{
+		// What the engine would load for a missing asset of this type: a blank of the art kinds, else null.
+		internal static Object Blank(string path, Type type)
+		{
+			string name = path.Substring(path.LastIndexOf('/') + 1);
+			if (type == null || type == typeof(Object) || type == typeof(GameObject)) return GameObject.Placeholder(name);
+			if (typeof(Component).IsAssignableFrom(type)) return GameObject.Placeholder(name).GetComponent(type);
+			if (typeof(TextAsset).IsAssignableFrom(type)) return ReadText(path, name);
+			Object blank = null;
+			if (type == typeof(Material)) blank = new Material((Shader)null);
+			else if (type == typeof(Texture) || type == typeof(Texture2D)) blank = new Texture2D(4, 4);
+			else if (type == typeof(Sprite)) blank = Sprite.Create(new Texture2D(4, 4), new Rect(0f, 0f, 4f, 4f), new Vector2(0.5f, 0.5f));
+			else if (type == typeof(AudioClip) || type == typeof(AnimationClip) || type == typeof(Mesh) || type == typeof(Font) || type == typeof(Shader) || type == typeof(RuntimeAnimatorController))
+				blank = (Object)Object.NewInstance(type);
+			if (blank != null) blank.name = name;
+			return blank;
+		}
+
+		static TextAsset ReadText(string path, string name)
+		{
+			var dir = Path.Combine(Application.dataPath, "Resources", Path.GetDirectoryName(path) ?? "");
+			if (!Directory.Exists(dir)) return null;
+			var file = Directory.GetFiles(dir, name + ".*").FirstOrDefault();
+			return file == null ? null : new TextAsset(File.ReadAllBytes(file)) { name = name };
+		}
+	}
+
+	public static class Resources
+	{
+		public static Object Load(string path) { return Assets.Blank(path, null); }
+		public static Object Load(string path, Type systemTypeInstance) { return Assets.Blank(path, systemTypeInstance); }
+		public static T Load<T>(string path) where T : Object { return Assets.Blank(path, typeof(T)) as T; }
+		public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
+		public static ResourceRequest LoadAsync(string path, Type type) { var r = new ResourceRequest { m_Asset = Load(path, type) }; r.Complete(); return r; }
+		public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
+		public static Object[] LoadAll(string path) { return new Object[0]; }
+		public static T[] LoadAll<T>(string path) where T : Object { return new T[0]; }
+		public static void UnloadAsset(Object assetToUnload) { }
+		public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
+	}
+
+	public class ResourceRequest : AsyncOperation
+	{
+		internal Object m_Asset;
+		public Object asset { get { return m_Asset; } }
+	}
+
+	public class AssetBundleRequest : AsyncOperation
+	{
+		internal Object m_Asset;
+		public Object asset { get { return m_Asset; } }
+		public Object[] allAssets { get { return m_Asset == null ? new Object[0] : new[] { m_Asset }; } }
+	}
+
+	public class AssetBundleCreateRequest : AsyncOperation
+	{
+		internal AssetBundle m_Bundle;
+		public AssetBundle assetBundle { get { return m_Bundle; } }
+	}
+
+	// An asset bundle whose contents the stand-in cannot read: its assets load as Resources' missing ones do.
+	public sealed class AssetBundle : Object
+	{
+		internal static readonly List<AssetBundle> s_Loaded = new List<AssetBundle>();
+		internal static AssetBundle Open(string name) { var b = new AssetBundle { name = name }; s_Loaded.Add(b); return b; }
+
+		public Object mainAsset { get { return LoadAsset(name); } }
+		public bool isStreamedSceneAssetBundle { get { return false; } }
+		public bool Contains(string name) { return true; }
+		public string[] GetAllAssetNames() { return new string[0]; }
+		public string[] GetAllScenePaths() { return new string[0]; }
+		public Object LoadAsset(string name) { return Assets.Blank(name, null); }
+		public Object LoadAsset(string name, Type type) { return Assets.Blank(name, type); }
+		public T LoadAsset<T>(string name) where T : Object { return Assets.Blank(name, typeof(T)) as T; }
+		public AssetBundleRequest LoadAssetAsync(string name) { return LoadAssetAsync(name, typeof(Object)); }
+		public AssetBundleRequest LoadAssetAsync<T>(string name) { return LoadAssetAsync(name, typeof(T)); }
+		public AssetBundleRequest LoadAssetAsync(string name, Type type) { var r = new AssetBundleRequest { m_Asset = LoadAsset(name, type) }; r.Complete(); return r; }
+		public Object[] LoadAllAssets() { return new Object[0]; }
+		public T[] LoadAllAssets<T>() where T : Object { return new T[0]; }
+		[Obsolete] public Object Load(string name) { return LoadAsset(name); }
+		[Obsolete] public Object Load(string name, Type type) { return LoadAsset(name, type); }
+		public void Unload(bool unloadAllLoadedObjects) { s_Loaded.Remove(this); m_Destroyed = true; }
+		public static void UnloadAllAssetBundles(bool unloadAllObjects) { foreach (var b in s_Loaded.ToArray()) b.Unload(unloadAllObjects); }
+		public static AssetBundle[] GetAllLoadedAssetBundles() { return s_Loaded.ToArray(); }
+
+		public static AssetBundle LoadFromFile(string path)
+		{
+			if (!File.Exists(path)) { Debug.LogError("Unable to open archive file: " + path); return null; }
+			return Open(Path.GetFileNameWithoutExtension(path));
+		}
+		public static AssetBundle LoadFromFile(string path, uint crc) { return LoadFromFile(path); }
+		public static AssetBundleCreateRequest LoadFromFileAsync(string path) { var r = new AssetBundleCreateRequest { m_Bundle = LoadFromFile(path) }; r.Complete(); return r; }
+		public static AssetBundleCreateRequest LoadFromFileAsync(string path, uint crc) { return LoadFromFileAsync(path); }
+		public static AssetBundle LoadFromMemory(byte[] binary) { return binary == null || binary.Length == 0 ? null : Open("memory"); }
+		public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary) { var r = new AssetBundleCreateRequest { m_Bundle = LoadFromMemory(binary) }; r.Complete(); return r; }
+		[Obsolete] public static AssetBundleCreateRequest CreateFromMemory(byte[] binary) { return LoadFromMemoryAsync(binary); }
+	}
+
+	[Serializable]
+	public struct Hash128
+	{
+		readonly string m_Hex;
+		Hash128(string hex) { m_Hex = hex; }
+		public Hash128(uint u32_0, uint u32_1, uint u32_2, uint u32_3) { m_Hex = string.Format("{0:x8}{1:x8}{2:x8}{3:x8}", u32_0, u32_1, u32_2, u32_3); }
+		public bool isValid { get { return !string.IsNullOrEmpty(m_Hex) && m_Hex.Trim('0').Length > 0; } }
+		public static Hash128 Parse(string hashString) { return new Hash128((hashString ?? "").ToLowerInvariant().PadRight(32, '0').Substring(0, 32)); }
+		public override string ToString() { return m_Hex ?? new string('0', 32); }
+		public static bool operator ==(Hash128 a, Hash128 b) { return a.ToString() == b.ToString(); }
+		public static bool operator !=(Hash128 a, Hash128 b) { return !(a == b); }
+		public override bool Equals(object o) { return o is Hash128 && this == (Hash128)o; }
+		public override int GetHashCode() { return ToString().GetHashCode(); }
+	}
+
+	// The download cache: the stand-in keeps the versions it has downloaded this run.
+	public static class Caching
+	{
+		internal static readonly HashSet<string> s_Cached = new HashSet<string>();
+		public static bool enabled { get; set; } = true;
+		public static bool ready { get { return true; } }
+		public static int expirationDelay { get; set; } = 150 * 24 * 3600;
+		public static long maximumAvailableDiskSpace { get; set; } = long.MaxValue;
+		public static long spaceOccupied { get { return 0; } }
+		public static bool IsVersionCached(string url, int version) { return s_Cached.Contains(url + "#" + version); }
+		public static bool IsVersionCached(string url, Hash128 hash) { return s_Cached.Contains(url + "#" + hash); }
+		public static bool CleanCache() { s_Cached.Clear(); return true; }
+		[Obsolete] public static bool CleanCache(bool clearCache) { return CleanCache(); }
+	}
+}
