@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using DorveRo.Analytics;
 using DorveRo.Network.Models;
+using Index = DorveRo.Network.Models.Index;
 using UnityEngine;
 
 namespace DorveRo.Network
