@@ -11,5 +11,8 @@ namespace DorveRo.Analytics
 		/// Sets two bits, 4 | 128 = 132; test both together.
 		/// </summary>
 		OTHERLEVELS = (1 << 2) | (1 << 7),
+		AdjustEvent = ADJUST,
+		Kontagent = KONTAGENT,
+		OtherLevels = OTHERLEVELS,
 	}
 }

@@ -34,5 +34,6 @@ namespace DorveRo.Analytics
 		/// New categories belong after this one so existing numbers stay unchanged.
 		/// </summary>
 		VIP,					//Events from the VIP promo
+		Misc,
 	}
 }
