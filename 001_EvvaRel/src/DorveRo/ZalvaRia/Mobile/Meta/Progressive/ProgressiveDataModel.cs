@@ -2,10 +2,9 @@ using DorveRo.UIManagement;
 using System;
 using System.Collections.Generic;
 using GameEngine2.DataStructures;
-using DorveRo.ZalvaRia.Mobile.Meta;
 using DorveRo.Network.Models;
 
-namespace DorveRo.ZalvaRia.Mobile.Meta.Progressive
+namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 {
     /// <summary>
     /// Holds one jackpot's real Balance and the DisplayedBalance that animates toward it. When

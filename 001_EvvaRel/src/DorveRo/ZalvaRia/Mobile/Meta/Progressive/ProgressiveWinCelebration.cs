@@ -1,12 +1,11 @@
 using System.Collections;
 using System.Collections.Generic;
 using DorveRo.Analytics;
-using DorveRo.ZalvaRia.Mobile.Meta;
 using UnityEngine;
 using GameEngine2.GameEvents;
 using GameEngine2;
 
-namespace DorveRo.ZalvaRia.Mobile.Meta.Progressive
+namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 {
     /// <summary>
     /// Drives one jackpot win banner: show slides it in and fades the mask up, collect counts the

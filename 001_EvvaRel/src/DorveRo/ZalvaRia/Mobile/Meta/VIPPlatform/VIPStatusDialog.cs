@@ -3,7 +3,7 @@ using System.Diagnostics;
 using TMPro;
 using UnityEngine;
 
-namespace DorveRo.ZalvaRia.Mobile.Meta.VIPPlatform
+namespace DorveRo.MyVegas.Mobile.Meta.VIPPlatform
 {
     /// <summary>
     /// Fills the tier status screen from Controller.Status. Nothing is written unless Status is set

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-namespace DorveRo.ZalvaRia.Mobile.Slots.Meta.Progressive
+namespace DorveRo.MyVegas.Mobile.Slots.Meta.Progressive
 {
 	/// <summary>
 	/// Lights the progressive jackpot symbol on a reel: stretches its sprites and effects to the
