@@ -66,9 +66,9 @@ namespace DorveRo.Meta.Gamble.RedBlackSuit
     List<ScalingButton            > choiceButtons;
 
     RedBlackSuitGambleGameNetworkController networkController;
-    RedBlackSuitGambleGameCardController cardController;
+    RedBlackSuit_CardController cardController;
 
-    private void PrepareSoundEffects(RedBlackSuitGambleTrigger trigger)
+    private void PrepareSoundEffects(RedBlackSuit_GambleTrigger trigger)
     {
       // Cache the sounds
       SoundManager.GetInstance().CacheSoundEffect(trigger.GambleGameBundle, SFX_REDBLACKSUIT_BUTTONPRESS  );
@@ -168,7 +168,7 @@ namespace DorveRo.Meta.Gamble.RedBlackSuit
       PrepareButton("UI/HelpButton", OnHelpButtonPressed);
     }
 
-    private void PrepareChoicePanels(RedBlackSuitGambleTrigger trigger)
+    private void PrepareChoicePanels(RedBlackSuit_GambleTrigger trigger)
     {
       // Prepare buttons
       choiceButtons = new List<ScalingButton>();
@@ -283,7 +283,7 @@ namespace DorveRo.Meta.Gamble.RedBlackSuit
       }
     }
 
-    private void PrepareWagerPanel(RedBlackSuitGambleTrigger trigger)
+    private void PrepareWagerPanel(RedBlackSuit_GambleTrigger trigger)
     {
       var wagerPanel = GameObjectUtils.GetChildGameObjectByName(gameObject, "UI/WagerPanel");
 
@@ -335,7 +335,7 @@ namespace DorveRo.Meta.Gamble.RedBlackSuit
     private void SendChoiceRequest(Choice choice)
     {
       StartCoroutine(networkController.coSendChoiceRequest(hostGameName, choice, currentWager,
-        delegate(bool wagerWon, RedBlackSuitGambleGameCard.CardValue revealedCardValue, bool canPlayAgain)
+        delegate(bool wagerWon, RedBlackSuit_Card.CardValue revealedCardValue, bool canPlayAgain)
         {
           StartCoroutine(coProcessChoiceResponse(choice, wagerWon, revealedCardValue, canPlayAgain));
         },
@@ -345,7 +345,7 @@ namespace DorveRo.Meta.Gamble.RedBlackSuit
       ));
     }
 
-    private IEnumerator coProcessChoiceResponse(Choice choice, bool wagerWon, RedBlackSuitGambleGameCard.CardValue revealedCardValue, bool canPlayAgain)
+    private IEnumerator coProcessChoiceResponse(Choice choice, bool wagerWon, RedBlackSuit_Card.CardValue revealedCardValue, bool canPlayAgain)
     {
       // Cause the wager to appropriately update but only if they won/lost.
       switch(choice)
@@ -412,13 +412,13 @@ namespace DorveRo.Meta.Gamble.RedBlackSuit
     /// The order matters. The choice panels must exist before the wager panel sets payout values,
     /// and the controllers must exist before cards are prepared. Input opens only at the end.
     /// </summary>
-    public IEnumerator coInitWithTrigger(RedBlackSuitGambleTrigger trigger)
+    public IEnumerator coInitWithTrigger(RedBlackSuit_GambleTrigger trigger)
     {
       hostGameName     = trigger.HostGameName;
       gambleGameBundle = trigger.GambleGameBundle;
 
       networkController       = gameObject.AddComponent<RedBlackSuitGambleGameNetworkController>();
-      cardController          = gameObject.AddComponent<RedBlackSuitGambleGameCardController>();
+      cardController          = gameObject.AddComponent<RedBlackSuit_CardController>();
 
       PrepareSoundEffects(trigger);
       PrepareHelpButton();

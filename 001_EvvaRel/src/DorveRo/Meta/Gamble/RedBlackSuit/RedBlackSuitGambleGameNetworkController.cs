@@ -19,7 +19,7 @@ namespace DorveRo.Meta.Gamble.RedBlackSuit
       return new Uri(path, UriKind.Relative);
     }
 
-    public delegate void WagerCompletionDelegate(bool wagerWon, RedBlackSuitGambleGameCard.CardValue revealedCardValue, bool canPlayAgain);
+    public delegate void WagerCompletionDelegate(bool wagerWon, RedBlackSuit_Card.CardValue revealedCardValue, bool canPlayAgain);
     public delegate void WagerFailureDelegate();
 
     public IEnumerator coSendChoiceRequest(string hostGameName, RedBlackSuitGambleGameDialog.Choice choice, decimal wager, WagerCompletionDelegate completionCallback = null, WagerFailureDelegate failureCallback = null)
@@ -69,7 +69,7 @@ namespace DorveRo.Meta.Gamble.RedBlackSuit
             var response    = (transaction as Transaction<RedBlackSuitGambleGameChoiceResult>).Response;
             // The response is read and its card string converted only when a completion callback
             // was given.
-            completionCallback(response.WagerWon, RedBlackSuitGambleGameCard.StringToCardValue(response.Card), response.CanPlayAgain);
+            completionCallback(response.WagerWon, RedBlackSuit_Card.StringToCardValue(response.Card), response.CanPlayAgain);
           }
         },
         (transaction) =>
