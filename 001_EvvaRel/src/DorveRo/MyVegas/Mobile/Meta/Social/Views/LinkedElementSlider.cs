@@ -6,9 +6,9 @@ using UnityEngine;
 namespace DorveRo.MyVegas.Mobile.Meta.Social.Views
 {
 	/// <summary>
-	/// A horizontal list of elements built from one prefab, one element a model, under a list
-	/// object. At most one element is selected: selecting one clears the others. When slideable,
-	/// dragging moves the list sideways within its bounds.
+	/// A list of elements built from one prefab, one element a model, laid out sideways under a
+	/// list object. At most one element is selected: selecting one clears the others. When
+	/// slideable, dragging moves the list within its bounds.
 	/// </summary>
 	public class LinkedElementSlider : MonoBehaviour
 	{
@@ -18,8 +18,10 @@ namespace DorveRo.MyVegas.Mobile.Meta.Social.Views
 		private bool slideable = true;
 		private float minX;
 		private float maxX;
+		private float minY;
+		private float maxY;
 		private bool dragging;
-		private float lastPointerX;
+		private Vector3 lastPointer;
 
 		/// <summary>
 		/// visibleCount is how many elements the list shows at once; with no more models than that,
@@ -55,7 +57,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.Social.Views
 			}
 
 			// The list may move left until its last element is in view.
-			SetUIBounds(listStartPosition.x - Mathf.Max(0f, (models.Count - visibleCount) * width), 0f, listStartPosition.x, 0f);
+			SetUIBounds(listStartPosition.x - Mathf.Max(0f, (models.Count - visibleCount) * width), listStartPosition.y, listStartPosition.x, listStartPosition.y);
 			SetSlideable(models.Count > visibleCount);
 		}
 
@@ -66,12 +68,14 @@ namespace DorveRo.MyVegas.Mobile.Meta.Social.Views
 		}
 
 		/// <summary>
-		/// The list's x stays between left and right.
+		/// The list's x stays between left and right, its y between top and bottom.
 		/// </summary>
 		public void SetUIBounds(float left, float top, float right, float bottom)
 		{
 			minX = Mathf.Min(left, right);
 			maxX = Mathf.Max(left, right);
+			minY = Mathf.Min(top, bottom);
+			maxY = Mathf.Max(top, bottom);
 		}
 
 		public void ResetUIPosToStart()
@@ -141,7 +145,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.Social.Views
 			if (Input.GetMouseButtonDown(0))
 			{
 				dragging = true;
-				lastPointerX = Input.mousePosition.x;
+				lastPointer = Input.mousePosition;
 			}
 			else if (Input.GetMouseButtonUp(0))
 			{
@@ -149,11 +153,12 @@ namespace DorveRo.MyVegas.Mobile.Meta.Social.Views
 			}
 			else if (dragging)
 			{
-				float pointerX = Input.mousePosition.x;
+				Vector3 pointer = Input.mousePosition;
 				Vector3 position = list.transform.localPosition;
-				position.x = Mathf.Clamp(position.x + pointerX - lastPointerX, minX, maxX);
+				position.x = Mathf.Clamp(position.x + pointer.x - lastPointer.x, minX, maxX);
+				position.y = Mathf.Clamp(position.y + pointer.y - lastPointer.y, minY, maxY);
 				list.transform.localPosition = position;
-				lastPointerX = pointerX;
+				lastPointer = pointer;
 			}
 		}
 	}
