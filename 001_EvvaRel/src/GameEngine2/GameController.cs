@@ -129,7 +129,7 @@ namespace GameEngine2
 			
 			// This subscribes after the sub-controllers, so both this controller and
 			// StageController react to the same ModelReady event.
-			GE2GameManager.GetInstance().Events.DispatchEvent += OnDispatchEvent;
+			GE2GameManager.GetInstance().Events.EventDispatched += OnDispatchEvent;
 			
         }
 		
@@ -144,7 +144,7 @@ namespace GameEngine2
 			// The event source is not touched while the application is quitting.
 			if( !GE2GameManager.isApplicationQuitting )
 			{
-				GE2GameManager.GetInstance().Events.DispatchEvent -= OnDispatchEvent;
+				GE2GameManager.GetInstance().Events.EventDispatched -= OnDispatchEvent;
 			}
         }
 		

@@ -4,7 +4,7 @@ namespace GameEngine2
     /// Central event bus: names for the engine's messages plus a single multicast event that every
     /// listener subscribes to.
     /// </summary>
-    public class GameEvents
+    public partial class GameEvents
     {
         /// <summary>
         /// The string values, not the constant names, are what listeners compare against, so
@@ -62,7 +62,7 @@ namespace GameEngine2
         /// Starting with an empty delegate means the event is never null, so dispatching needs no
         /// null check even with no subscribers.
         /// </summary>
-        public event DispatchEventHandler DispatchEvent = delegate { };
+        public event DispatchEventHandler EventDispatched = delegate { };
 
         /// <summary>
         /// Dispatches with null data; listeners for data-less events must not dereference the

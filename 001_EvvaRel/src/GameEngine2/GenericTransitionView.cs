@@ -117,7 +117,7 @@ namespace GameEngine2
 		 public void Initilize()
 		{
 			PSLog.Log("GenericTransitionView : Initialize called for GameEngine2 game.");
-			GE2GameManager.GetInstance().Events.DispatchEvent += OnDispatchEvent;
+			GE2GameManager.GetInstance().Events.EventDispatched += OnDispatchEvent;
 		}
 
 		 /// <summary>
@@ -138,7 +138,7 @@ namespace GameEngine2
 			// recreated while shutting down.
 			if (!GE2GameManager.isApplicationQuitting)
 			{
-				GE2GameManager.GetInstance().Events.DispatchEvent -= OnDispatchEvent;
+				GE2GameManager.GetInstance().Events.EventDispatched -= OnDispatchEvent;
 			}
 		}
 

@@ -6,7 +6,7 @@ using I2.Loc;
 using UnityEngine;
 using JsonFx.Json;
 using GameEngine2.Strategies;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 
 namespace GameEngine2
 {

@@ -8,12 +8,6 @@ using DorveRo.Network.Logging;
 
 namespace GameEngine2
 {
-	public enum EvaluationType
-	{
-		eCall,
-		eWait
-	}
-
 	public class SequenceViewModel {
 		/// <summary>
 		/// These are used to process each sequence - i imagine this doesn't really need to be a 

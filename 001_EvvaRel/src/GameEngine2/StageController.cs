@@ -36,7 +36,7 @@ namespace GameEngine2
 		{
 			PSLog.Log("STAGE CONTROLLER : INITIALIZE");
 
-			GE2GameManager.GetInstance().Events.DispatchEvent += OnDispatchEvent;
+			GE2GameManager.GetInstance().Events.EventDispatched += OnDispatchEvent;
 		}
 		
 		public void SetState(string state)
@@ -465,7 +465,7 @@ namespace GameEngine2
 		{
 			if( !GE2GameManager.isApplicationQuitting )
 			{
-				GE2GameManager.GetInstance().Events.DispatchEvent -= OnDispatchEvent;
+				GE2GameManager.GetInstance().Events.EventDispatched -= OnDispatchEvent;
 			}
 		}
 	}

@@ -9,7 +9,7 @@ namespace GameEngine2
     /// A string-keyed event bus; enum events are registered under their names, with art events
     /// prefixed "ArtEvent_" so the two enums never clash.
     /// </summary>
-    public class GameEvents
+    public partial class GameEvents
     {
         public GameEvents()
         {
@@ -295,6 +295,8 @@ namespace GameEngine2
                     del(data);
                 }
             }
+            // Listeners of the whole bus (EventDispatched) hear every event too.
+            EventDispatched(EventName, data);
         }
         /// <summary>
         /// Calls a core event delegate with a possible argument

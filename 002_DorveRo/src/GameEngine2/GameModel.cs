@@ -9,7 +9,7 @@ using DorveRo;
 
 namespace GameEngine2
 {
-	public class GameModel
+	public partial class GameModel
 	{
         public WritableModel writableModel;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using GameEngine2;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 using GameEngine2.Strategies;
 
 namespace GameEngine2.ModelStrategies

@@ -1,4 +1,4 @@
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.GameModels;
 using DorveRo.Network;
 using DorveRo.Util;

@@ -1,5 +1,5 @@
 using DeviceParams;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 using DorveRo.AssetDownloader;
 using DorveRo.Downloader;
 using DorveRo.Downloader.Data;

@@ -1,4 +1,4 @@
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 using GameEngine2.Strategies;
 using DorveRo.Network;
 using DorveRo.Util;

@@ -1,5 +1,5 @@
 using UnityEngine;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 using System.Collections;
 
 namespace GameEngine2.Strategies

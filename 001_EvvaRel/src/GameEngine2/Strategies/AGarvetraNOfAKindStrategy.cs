@@ -1,6 +1,6 @@
 namespace GameEngine2.Strategies
 {
-    using GameEngine2.GameEvents;
+    using static GameEngine2.GameEvents;
     using GameEngine2.UtilityScripts;
     using global::Strategies;
     using tk2dRuntime.TileMap;

@@ -1,7 +1,7 @@
 namespace GameEngine2.Strategies
 {
     using GameEngine2.GameData;
-    using GameEngine2.GameEvents;
+    using static GameEngine2.GameEvents;
     using GameEngine2.ModelStrategies;
     using GameEngine2.UtilityScripts;
     using UnityEngine;

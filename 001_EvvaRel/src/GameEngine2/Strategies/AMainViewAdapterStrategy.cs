@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using GameEngine2.ModelStrategies;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 
 using DorveRo.MetaOrchestration.Modules.Journey.Utility;
 using DorveRo.MetaOrchestration.Legacy.Journey.EventManagement;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 using GameEngine2.ModelStrategies;
 
 namespace GameEngine2.Strategies

@@ -1,7 +1,6 @@
 using GameEngine2;
 using UnityEngine;
 using System.Collections;
-using GameEventController = GameEngine2.GameEvents.CoreEventController;
 using System.Collections.Generic;
 
 namespace GameEngine2.Strategies {

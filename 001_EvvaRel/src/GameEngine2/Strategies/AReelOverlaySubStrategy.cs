@@ -2,7 +2,6 @@ using GameEngine2;
 using GameEngine2.ModelStrategies;
 using UnityEngine;
 using System.Collections;
-using GameEventController = GameEngine2.GameEvents.CoreEventController;
 
 
 namespace GameEngine2.Strategies {

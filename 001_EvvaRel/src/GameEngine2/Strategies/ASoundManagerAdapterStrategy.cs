@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 using GameEngine2.Managers;
 using GameEngine2.Json;
 using GameEngine2.ModelStrategies;

@@ -1,6 +1,6 @@
 using System.Collections;
 using GameEngine2.DataAccess.ConfigurationModels;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 
 namespace GameEngine2.Strategies
 {

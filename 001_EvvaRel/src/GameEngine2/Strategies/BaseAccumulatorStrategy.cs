@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 using UnityEngine;
 
 namespace GameEngine2.Strategies

@@ -1,5 +1,5 @@
 using UnityEngine;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 using GameEngine2.ModelStrategies;
 using System.Collections.Generic;
 using System.Linq;

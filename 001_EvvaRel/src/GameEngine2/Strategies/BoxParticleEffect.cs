@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using GameEngine2.Strategies;
 using GameEngine2.ModelStrategies;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 
 using GameEngine2;
 

@@ -3,7 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using GameEngine2.Strategies;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 using GameEngine2.ModelStrategies;
 using GameEngine2;
 using System.Diagnostics;

@@ -4,7 +4,7 @@ using System;
 using System.Diagnostics;
 using System.Linq;
 using GameEngine2.ModelStrategies;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 using DorveRo.MetaOrchestration.Modules.Journey.Utility;
 using DorveRo.MetaOrchestration.Legacy.Journey.EventManagement;
 using UnityEngine;

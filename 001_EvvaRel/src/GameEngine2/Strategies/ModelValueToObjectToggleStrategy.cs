@@ -2,7 +2,6 @@ using System.Linq;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using GameEventController = GameEngine2.GameEvents.CoreEventController;
 
 
 namespace GameEngine2.Strategies

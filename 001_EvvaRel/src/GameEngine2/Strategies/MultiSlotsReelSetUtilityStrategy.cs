@@ -1,7 +1,6 @@
 using System.Linq;
 using UnityEngine;
 using System.Collections;
-using GameEventController = GameEngine2.GameEvents.CoreEventController;
 using System.Collections.Generic;
 
 

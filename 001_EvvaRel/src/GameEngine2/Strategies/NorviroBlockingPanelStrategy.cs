@@ -4,7 +4,7 @@ using System.Collections;
 using UnityEngine;
 using GameEngine2;
 using GameEngine2.Strategies;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 using EvvaRel.Framework;
 using JsonFx.Json;
 using Properties.Config;

@@ -3,7 +3,7 @@ using UnityEngine;
 using EvvaRel.Framework;
 using GameEngine2;
 using GameEngine2.Strategies;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 
 using ZalvaRiaMobileUnity.SlotsModels;
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 using System.Collections.Generic;
 using GameEngine2.Widgets.ViewControllers;
 using GameEngine2;

@@ -1,5 +1,5 @@
 using System.Collections;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 using UnityEngine;
 
 namespace GameEngine2.Strategies

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 using GameEngine2.ModelStrategies;
 using UnityEngine;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 
 namespace GameEngine2.Strategies
 {

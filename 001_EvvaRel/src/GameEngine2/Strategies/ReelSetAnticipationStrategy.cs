@@ -4,7 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using GameEngine2;
 using GameEngine2.Common;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 using GameEngine2.ModelStrategies;
 using Object = UnityEngine.Object;
 using GameObject = UnityEngine.GameObject;

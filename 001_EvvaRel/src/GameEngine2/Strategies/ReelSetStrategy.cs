@@ -5,7 +5,7 @@ using System.Linq;
 using System.Collections;
 using UnityEngine;
 using GameEngine2;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 using GameEngine2.ModelStrategies;
 using Object = UnityEngine.Object;
 

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using GameEngine2.Interfaces;
 using GameEngine2.ModelStrategies;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 
 namespace GameEngine2.Strategies
 {

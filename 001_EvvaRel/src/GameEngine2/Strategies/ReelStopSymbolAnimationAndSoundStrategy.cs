@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Xml.Serialization;
 using UnityEngine;
 
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 using GameEngine2.Art;
 
 namespace GameEngine2.Strategies

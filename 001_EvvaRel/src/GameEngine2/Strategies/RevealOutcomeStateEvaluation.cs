@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Diagnostics;
 using UnityEngine;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 using GameEngine2.ModelStrategies;
 using GameEngine2.DataAccess.ConfigurationModels;
 

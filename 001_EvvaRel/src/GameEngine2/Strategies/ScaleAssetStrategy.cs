@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 using GameEngine2.ModelStrategies;
 using GameEngine2.GameStrategies;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 
 namespace GameEngine2.Strategies
 {

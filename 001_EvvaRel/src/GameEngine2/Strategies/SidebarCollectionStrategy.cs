@@ -4,7 +4,7 @@ using UnityEngine;
 using System.Collections;
 using System.Diagnostics;
 using GameEngine2;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 
 namespace GameEngine2.Strategies
 {

@@ -5,7 +5,7 @@ using System.Diagnostics;
 using System.Linq;
 using System.Collections.Generic;
 
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 
 namespace GameEngine2.Strategies
 {

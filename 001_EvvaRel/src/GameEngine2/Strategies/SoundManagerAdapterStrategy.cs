@@ -3,7 +3,7 @@ using UnityEngine;
 using System.Linq;
 using System.Diagnostics;
 using GameEngine2.DataAccess.ConfigurationModels;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 namespace GameEngine2.Strategies
 {
 	/// <summary>

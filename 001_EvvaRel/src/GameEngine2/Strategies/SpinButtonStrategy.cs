@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using Object=UnityEngine.Object;
 
 using GameEngine2;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 
 namespace GameEngine2.Strategies
 {

@@ -4,7 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using GameEngine2.Strategies;
 using GameEngine2;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 using GameEngine2.ModelStrategies;
 
 namespace GameEngine2.Strategies

@@ -5,7 +5,7 @@ namespace GameEngine2.Strategies
 	using System.Collections;
 	using System.Collections.Generic;
 	using System.Diagnostics;
-	using GameEngine2.GameEvents;
+	using static GameEngine2.GameEvents;
 	using GameEngine2.ModelStrategies;
 	using DorveRo.Meta.Gamble;
 	using DorveRo.Segmentation;
