@@ -7,7 +7,6 @@ using GameEngine2.NetworkStrategies;
 using DorveRo.Network;
 using DorveRo.Core;
 using DorveRo.Mocks;
-using GameEngine2.Tests;
 
 namespace GameEngine2 {
  	public class NetworkController : Manager {

@@ -6,9 +6,6 @@ using UnityEngine.UI;
 // Components involved
 // Controllers
 using GameEngine2.ModelStrategies;
-using GameEngine2.GE2Assets;
-using GameEngine2.SL;
-using GameEngine2.SL.StateMachine;
 using DorveRo;
 using DorveRo.Assets;
 using DorveRo.CacheDataManager;
@@ -17,7 +14,6 @@ using Newtonsoft.Json;
 using DorveRo.Network.Strategies;
 using DorveRo.Network.Transactions;
 using Dorvero;
-using States = GameEngine2.SL.States;
 
 // Helper stub so we don't loose this list while not setting it up just yet
 public class MetaInfoUnlock

@@ -1,8 +1,6 @@
 using GameEngine2;
-using GameEngine2.DataStrategies.network;
 using GameEngine2.ModelStrategies;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels;
-using ZalvaRiaMobileUnity.SlotsModels;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 
 
 namespace GameEngine2.ModelStrategies

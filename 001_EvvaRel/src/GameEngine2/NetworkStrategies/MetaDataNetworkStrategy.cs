@@ -1,4 +1,3 @@
-using DeviceParams;
 using static GameEngine2.GameEvents;
 using DorveRo.AssetDownloader;
 using DorveRo.Downloader;

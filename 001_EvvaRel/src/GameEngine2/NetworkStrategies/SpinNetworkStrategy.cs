@@ -1,6 +1,5 @@
 using GameEngine2;
 using static GameEngine2.GameEvents;
-using GameEngine2.WritableModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.Network;
 using DorveRo.Util;

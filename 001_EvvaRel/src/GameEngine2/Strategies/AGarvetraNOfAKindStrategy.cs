@@ -1,7 +1,6 @@
 namespace GameEngine2.Strategies
 {
     using static GameEngine2.GameEvents;
-    using GameEngine2.UtilityScripts;
     using global::Strategies;
     using tk2dRuntime.TileMap;
     using UnityEngine;

@@ -1,9 +1,7 @@
 namespace GameEngine2.Strategies
 {
-    using GameEngine2.GameData;
     using static GameEngine2.GameEvents;
     using GameEngine2.ModelStrategies;
-    using GameEngine2.UtilityScripts;
     using UnityEngine;
 
     /// <summary>

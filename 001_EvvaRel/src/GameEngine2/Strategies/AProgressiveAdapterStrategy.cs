@@ -1,4 +1,3 @@
-using GameEngine2.Data;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

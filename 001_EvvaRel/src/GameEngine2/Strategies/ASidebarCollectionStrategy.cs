@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using GameEngine2.ModelStrategies;
-using GameEngine2.GameStrategies;
 
 
 namespace GameEngine2.Strategies

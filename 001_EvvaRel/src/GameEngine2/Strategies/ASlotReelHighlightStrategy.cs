@@ -3,8 +3,6 @@ using System.Xml.Serialization;
 using UnityEngine;
 
 using static GameEngine2.GameEvents;
-using GameEngine2.Art;
-using GameEngine2.Audio;
 
 namespace GameEngine2.Strategies
 {

@@ -1,8 +1,6 @@
 using UnityEngine;
 
 using static GameEngine2.GameEvents;
-using GameEngine2.Managers;
-using GameEngine2.Json;
 using GameEngine2.ModelStrategies;
 
 namespace GameEngine2.Strategies

@@ -1,5 +1,4 @@
 using System.Collections;
-using GameEngine2.DataAccess.ConfigurationModels;
 using static GameEngine2.GameEvents;
 
 namespace GameEngine2.Strategies

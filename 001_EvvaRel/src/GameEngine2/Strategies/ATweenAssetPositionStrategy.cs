@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
-using GameEngine2.Strategies.Utils;
 using GameEngine2.ModelStrategies;
 
 namespace GameEngine2.Strategies {

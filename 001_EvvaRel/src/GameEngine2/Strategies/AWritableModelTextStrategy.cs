@@ -1,6 +1,5 @@
 using GameEngine2.ModelStrategies;
 using NGUI = MyVegas.Mobile.Meta.GUI;
-using Tutorial;
 using UnityEngine;
 
 namespace GameEngine2.Strategies

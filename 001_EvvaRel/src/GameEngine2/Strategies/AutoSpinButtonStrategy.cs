@@ -5,8 +5,6 @@ using System.Collections.Generic;
 using GameEngine2.ModelStrategies;
 using static GameEngine2.GameEvents;
 
-using GameEngine2.GameStrategies;
-using HitItBig;
 
 namespace GameEngine2.Strategies
 {

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using GameEngine2.Audio;
 using static GameEngine2.GameEvents;
 using GameEngine2.Strategies;
 using GameEngine2;

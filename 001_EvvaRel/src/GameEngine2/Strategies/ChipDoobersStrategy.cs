@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using GameEngine2.GE2SlotsProto;
-using GameEngine2.GE2SoundSystem;
-using GameEngine2.Util;
 using GameEngine2;
 
 namespace GameEngine2.Strategies

@@ -1,7 +1,6 @@
 using System;
 using GameEngine2.ModelStrategies;
 using NGUI = MyVegas.Mobile.Meta.GUI;
-using Tutorial;
 using UnityEngine;
 using System.Diagnostics;
 

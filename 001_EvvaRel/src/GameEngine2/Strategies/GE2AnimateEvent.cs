@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using GameEngine2.WritableModels;
 
 namespace GameEngine2.Strategies
 {

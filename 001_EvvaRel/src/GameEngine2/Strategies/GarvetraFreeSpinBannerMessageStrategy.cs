@@ -3,9 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using GameEngine2;
 using GameEngine2.Strategies;
-using GameEngine2.TweenStrategies;
 using GameEngine2.ModelStrategies;
-using GameEngine2.Spine;
 using Object = UnityEngine.Object;
 
 namespace GameEngine2.Strategies

@@ -1,7 +1,6 @@
 namespace GameEngine2.Strategies
 {
 	#region using
-	using GameEngine2.GameObjects;
 	using System;
 	using System.Collections;
 	using System.Collections.Generic;

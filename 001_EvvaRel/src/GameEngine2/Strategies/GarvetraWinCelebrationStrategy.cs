@@ -4,10 +4,8 @@ namespace GameEngine2.Strategies
 	using System.Collections;
 	using System.Collections.Generic;
 	using System.Diagnostics;
-	using GameEngine2.GameData;
 	using static GameEngine2.GameEvents;
 	using GameEngine2.ModelStrategies;
-	using GameEngine2.SlotControllers;
 	using UnityEngine;
 	using tk2dRuntime.TileMap;
 

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using GameEngine2;
 using static GameEngine2.GameEvents;
-using GameEngine2.TweenStrategies;
 using GameEngine2.ModelStrategies;
 
 namespace GameEngine2.Strategies

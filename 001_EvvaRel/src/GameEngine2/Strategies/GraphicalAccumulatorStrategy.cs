@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Diagnostics;
 using UnityEngine;
-using GameEngine2.StateMachine;
 
 namespace GameEngine2.Strategies
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Xml.Serialization;
 using UnityEngine;
 
-using GameEngine2.Extensions;
 
 namespace GameEngine2.Strategies
 {

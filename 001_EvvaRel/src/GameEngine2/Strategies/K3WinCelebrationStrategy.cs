@@ -2,7 +2,6 @@ namespace GameEngine2.Strategies
 {
 	#region using
 	using GameEngine2;
-	using GameEngine2.GameObjects;
 	using GameEngine2.ModelStrategies;
 	using System;
 	using System.Collections;

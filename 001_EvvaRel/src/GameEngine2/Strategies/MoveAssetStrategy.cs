@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using GameEngine2.ModelStrategies;
 using static GameEngine2.GameEvents;
 
-using GameEngine2.GameStrategies;
 
 namespace GameEngine2.Strategies
 {

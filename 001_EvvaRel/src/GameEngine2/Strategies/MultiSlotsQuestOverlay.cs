@@ -1,8 +1,5 @@
 using UnityEngine;
-using HitItRich.Narration;
-using GameEngine2.GameCoreStateKeeper;
 using GameEngine2;
-using GameEngine2.Features;
 
 namespace GameEngine2.Strategies
 {

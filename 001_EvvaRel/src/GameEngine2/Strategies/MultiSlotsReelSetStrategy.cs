@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
-using GameEngine2.Interfaces;
 
 namespace GameEngine2.Strategies
 {

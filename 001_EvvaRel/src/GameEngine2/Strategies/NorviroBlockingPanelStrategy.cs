@@ -7,12 +7,9 @@ using GameEngine2.Strategies;
 using static GameEngine2.GameEvents;
 using EvvaRel.Framework;
 using JsonFx.Json;
-using Properties.Config;
 
 using Application = UnityEngine.Application;
-using ZalvaRiaMobileUnity.SlotsModels;
 using Object = UnityEngine.Object;
-using DorveRo.ZalvaRia.Mobile.Slots.Reels;
 
 namespace GameEngine2.Strategies
 {

@@ -5,7 +5,6 @@ using GameEngine2;
 using GameEngine2.Strategies;
 using static GameEngine2.GameEvents;
 
-using ZalvaRiaMobileUnity.SlotsModels;
 
 namespace GameEngine2.Strategies
 {

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Diagnostics;
 using UnityEngine;
-using GameEngine2.DataAccess.ConfigurationModels;
 using static GameEngine2.GameEvents;
 using GameEngine2.ModelStrategies;
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using GameEngine2;
-using GameEngine2.Loaders;
 using static GameEngine2.GameEvents;
 
 namespace GameEngine2.Strategies

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using GameEngine2;
 using GameEngine2.Strategies;
-using GameEngine2.Loaders;
 
 namespace GameEngine2.Strategies
 {

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using GameEngine2.Animation;
 using GameEngine2.ModelStrategies;
 using GameEngine2.Strategies;
 

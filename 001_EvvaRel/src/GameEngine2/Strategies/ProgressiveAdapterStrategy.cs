@@ -3,7 +3,6 @@ using System.Collections;
 using System;
 using static GameEngine2.GameEvents;
 using System.Collections.Generic;
-using GameEngine2.Widgets.ViewControllers;
 using GameEngine2;
 
 namespace GameEngine2.Strategies

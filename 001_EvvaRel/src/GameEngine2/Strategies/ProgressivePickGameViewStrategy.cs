@@ -5,8 +5,6 @@ using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
 using DorveRo.FreeChips;
-using D2;
-using Log = MyTrace.Log;
 
 namespace GameEngine2.Strategies
 {

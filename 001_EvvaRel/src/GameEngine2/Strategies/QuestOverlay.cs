@@ -2,10 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using HitItRich.Narration;
-using GameEngine2.GameCoreStateKeeper;
 using GameEngine2;
-using GameEngine2.Features;
 
 namespace GameEngine2.Strategies
 {

@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using GameEngine2;
-using GameEngine2.Common;
 using static GameEngine2.GameEvents;
 using GameEngine2.ModelStrategies;
 using Object = UnityEngine.Object;

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using GameEngine2.Interfaces;
 using GameEngine2.ModelStrategies;
 using static GameEngine2.GameEvents;
 

@@ -4,7 +4,6 @@ using System.Xml.Serialization;
 using UnityEngine;
 
 using static GameEngine2.GameEvents;
-using GameEngine2.Art;
 
 namespace GameEngine2.Strategies
 {

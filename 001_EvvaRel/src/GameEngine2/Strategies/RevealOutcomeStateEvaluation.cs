@@ -3,7 +3,6 @@ using System.Diagnostics;
 using UnityEngine;
 using static GameEngine2.GameEvents;
 using GameEngine2.ModelStrategies;
-using GameEngine2.DataAccess.ConfigurationModels;
 
 namespace GameEngine2.Strategies
 {

@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 using GameEngine2.ModelStrategies;
-using GameEngine2.GameStrategies;
 using static GameEngine2.GameEvents;
 
 namespace GameEngine2.Strategies

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using GameEngine2.Localization;
 using DorveRo.Social;
-using Neon.Util;
 using System;
 using System.Diagnostics;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
 using System.Diagnostics;
-using GameEngine2.DataAccess.ConfigurationModels;
 using static GameEngine2.GameEvents;
 namespace GameEngine2.Strategies
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using GameEngine2;
 using GameEngine2.Strategies;
-using GameEngine2.TransactionCommandSystem;
 using DorveRo.Meta.Gamble;
 
 namespace GameEngine2.Strategies

@@ -1,11 +1,8 @@
 using UnityEngine;
-using Neon.UI;
 using System.Collections;
 using System.Collections.Generic;
 using GameEngine2;
 using GameEngine2.Strategies;
-using GameEngine2.TransactionCommandSystem;
-using GameEngine2.Localization;
 using GameEngine2.ModelStrategies;
 using System.Linq;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using GameEngine2;
 using GameEngine2.Strategies;
-using GameEngine2.TransactionCommandSystem;
 
 namespace GameEngine2.Strategies
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameEngine2.TransactionCommandSystem;
 
 namespace GameEngine2.Strategies
 {

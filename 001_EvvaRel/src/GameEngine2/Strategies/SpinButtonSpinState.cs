@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using GameEngine2;
 using GameEngine2.Strategies;
-using GameEngine2.TransactionCommandSystem;
-using GameEngine2.Localization;
 
 namespace GameEngine2.Strategies
 {

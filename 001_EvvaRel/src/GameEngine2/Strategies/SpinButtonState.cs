@@ -1,10 +1,8 @@
 using UnityEngine;
 using GameEngine2;
 using System.Collections;
-using Neon.Util;
 using System.Collections.Generic;
 using GameEngine2.Strategies;
-using Frankfort.Threading;
 
 namespace GameEngine2.Strategies
 {

@@ -1,6 +1,4 @@
 using UnityEngine;
-using GameEngine2.States;
-using GameEngine2.DataAccess.ConfigurationModels;
 namespace GameEngine2.Strategies
 {
 	/// <summary>

@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-using GameEngine2.GameCoreStateKeeper;
 using GameEngine2;
 
 namespace GameEngine2.Strategies

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using GameEngine2.Strategies.Utils;
 using GameEngine2.ModelStrategies;
 
 namespace GameEngine2.Strategies

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Diagnostics;
-using GameEngine2.Strategies.Utils;
 using GameEngine2.ModelStrategies;
 
 namespace GameEngine2.Strategies

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using GameEngine2.Data;
 using GameEngine2.ModelStrategies;
 using GameEngine2;
 using GameEngine2.Strategies;

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using GameEngine2.ModelStrategies;
 using UnityEngine;
-using GameEngine2.AssetManager;
-using GameEngine2.GameModels;
 
 namespace GameEngine2.Strategies
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using GameEngine2.ModelStrategies;
-using GameEngine2.SDS;
 
 namespace GameEngine2.Strategies.Evmelor
 {

@@ -3,9 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using GameEngine2;
-using GameEngine2.GameParts;
 using static GameEngine2.GameEvents;
-using GameEngine2.GameAnimations;
 
 namespace GameEngine2.Strategies.LotusLand
 {
