@@ -9,10 +9,10 @@ using UnityEngine;
 using EvvaRel.Games.Panda;
 using EvvaRel.Games.ReelChef;
 
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsComponents;
 
 using SlotsState = DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels.State;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 
 namespace EvvaRel.Framework
 {

@@ -1,9 +1,9 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsComponents;
 
 namespace EvvaRel.Framework
 {

@@ -1,6 +1,6 @@
 using DorveRo.Network;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsComponents;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
 
 namespace EvvaRel.Framework
 {

@@ -4,24 +4,10 @@ using System.Collections.Generic;
 using System;
 using Newtonsoft.Json;
 using DorveRo.Network;
-using GameEngine.Loading;
-using EvvaRel.Games.Excalibur.Views;
-using DorveRo.ZalvaRia.Core;
-using DorveRo.ZalvaRia.Core.Utilities;
-using EvvaRel.Games.HighSpeed.Controllers;
-using DorveRo.ZalvaRia.Mobile.Core;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Messaging.Responses;
-using DorveRo.ZalvaRia.Mobile.Network;
-using NamedCallbacks;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games;
-using EvvaRel.SlotsGameEngine;
-using ZalvaRia.Network.Models.Constants;
 using DorveRo.ZalvaRia.Mobile;
-using DorveRo.ZalvaRia.Mobile.Network.Models;
-using DorveRo.ZalvaRia.Mobile.HockeyApp;
-using DorveRo.ZalvaRia.Mobile.Feature.Jackpot;
-using DorveRo.ZalvaRia.Mobile.Feature.Jackpot.Networking.Responses;
+using DorveRo.MyVegas.Mobile.Network.Models;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
+using DorveRo.MyVegas.Mobile.Network;
 namespace EvvaRel.Framework
 {
 	/// <summary>

@@ -1,12 +1,12 @@
 namespace EvvaRel.Framework
 {
+    using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 	using System;
     using System.Collections;
     using System.Collections.Generic;
     using System.Diagnostics;
     using DorveRo.Analytics;
     using DorveRo.Meta.Gamble;
-    using DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels;
     using DorveRo.Segmentation;
     using UnityEngine;
     using Analytics = DorveRo.Analytics;

@@ -5,11 +5,8 @@ using System.Diagnostics;
 using DorveRo.Analytics;
 using DorveRo.Meta.Gamble;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.Util;
 using DorveRo.Network.Models;
 using DorveRo.Network.Models.Challenges;
-using DorveRo.Slots.Meta.Booster;
-using DorveRo.Slots.Meta.Progressive.Boost;
 using UnityEngine;
 
 namespace EvvaRel.Framework

@@ -1,12 +1,12 @@
 using System.Collections;
 using System.Collections.Generic;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.ZalvaRia.Mobile.Slots.Meta.Progressive;
-using DorveRo.ZalvaRia.Mobile.Network.Models;
 using UnityEngine;
 using UnityEngine.UI;
 using LoyaltyAccumulator = DorveRo.Network.Models.LoyaltyAccumulator;
 using SlotsState = DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels.State;
+using DorveRo.MyVegas.Mobile.Network.Models;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 
 namespace EvvaRel.Framework
 {

@@ -1,13 +1,13 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.ZalvaRia.Mobile.Slots.Meta.Progressive;
-using DorveRo.ZalvaRia.Mobile.Network.Models;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Linq;
 using SlotsState = DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels.State;
+using DorveRo.MyVegas.Mobile.Network.Models;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 
 namespace EvvaRel.Framework
 {

@@ -1,9 +1,9 @@
 namespace EvvaRel.Framework
 {
+    using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
     using System.Collections;
     using System.Collections.Generic;
     using UnityEngine;
-    using DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels;
     
 
     /// <summary>

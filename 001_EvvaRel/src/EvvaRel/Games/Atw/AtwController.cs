@@ -3,8 +3,6 @@ using DorveRo.Network;
 using DorveRo.Network.Models.Games;
 using DorveRo.Network.Models.Games.Atw;
 using DorveRo.MyVegas.Mobile;
-using DorveRo.MyVegas.Mobile.Configuration;
-using DorveRo.Network.Models.Games.Base;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.GameModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 

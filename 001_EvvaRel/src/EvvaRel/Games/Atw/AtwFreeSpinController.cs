@@ -5,7 +5,6 @@ using EvvaRel.Framework;
 using DorveRo.Analytics;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.Spawner;
 using DorveRo.Segmentation;
 using UnityEngine;
 

@@ -1,6 +1,3 @@
-using Com.Meldetro.Scripts;
-using EvvaRel.Constants;
-using EvvaRel.Data;
 using EvvaRel.Framework;
 using EvvaRel.Games.Atw;
 using DorveRo.Network.Models.Games.Atw;

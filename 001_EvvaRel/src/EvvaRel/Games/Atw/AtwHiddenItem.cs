@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using EvvaRel.Games.Kraken;
 
 
 namespace EvvaRel.Games.Atw

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Com.Meldetro.Scripts;
 using EvvaRel.Framework;
 
 namespace EvvaRel.Games.Atw

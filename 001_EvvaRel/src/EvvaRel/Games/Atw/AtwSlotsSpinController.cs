@@ -1,5 +1,4 @@
 using UnityEngine;
-using EvvaRel.Games.Shared;
 using EvvaRel.Framework;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 

@@ -1,7 +1,6 @@
 using System.Collections;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
-using EvvaRel.Games.Shared;
 using UnityEngine;
 using EvvaRel.Framework;
 

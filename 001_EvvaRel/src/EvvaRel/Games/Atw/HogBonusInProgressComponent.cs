@@ -4,7 +4,6 @@ using System.Linq;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.GameModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
 using DorveRo.Network;
-using DorveRo.MyVegas.Configuration;
 
 namespace EvvaRel.Games.Atw
 {

@@ -3,7 +3,6 @@ using System.Linq;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.Network;
 using DorveRo.Network.Models.Games.Atw;
-using DorveRo.MyVegas.Configuration;
 
 namespace EvvaRel.Games.Atw
 {

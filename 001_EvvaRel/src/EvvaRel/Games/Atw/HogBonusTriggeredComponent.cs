@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
 using DorveRo.Network;
-using DorveRo.MyVegas.Configuration;
 
 namespace EvvaRel.Games.Atw
 {

@@ -6,7 +6,6 @@ using DorveRo.MyVegas.Mobile.Network.Models.Games.GameModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.Network.Models.Games;
 using DorveRo.Network.Models.Games.Atw;
-using DorveRo.MyVegas.Configuration;
 
 namespace EvvaRel.Games.Atw
 {

@@ -1,4 +1,3 @@
-using Assets.Scripts.Games.LuckyNugget;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using System;
@@ -11,7 +10,6 @@ using UnityEngine;
 using Ninject;
 
 using DorveRo.Analytics;
-using MyVegas.PaylineGames;
 using EvvaRel.Framework;
 
 namespace EvvaRel.Games.Beanstalk

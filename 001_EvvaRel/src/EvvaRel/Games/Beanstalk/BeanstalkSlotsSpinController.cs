@@ -1,7 +1,6 @@
 using System.Collections;
 using EvvaRel.Framework;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
-using SlotsHelpers;
 using UnityEngine;
 using System.Diagnostics;
 

@@ -4,7 +4,6 @@ using System.Linq;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.Network.Models;
-using DorveRo.Network.Models.Balances;
 using DorveRo.Network.Models.Games.Beanstalk;
 using EvvaRel.Framework;
 

@@ -1,8 +1,6 @@
 using System.Collections;
-using EvvaRel.DotNetMobile;
 using EvvaRel.Framework;
 using DorveRo.Social;
-using DorveRo.Tracker;
 using UnityEngine;
 
 namespace EvvaRel.Games.CaddyShaq

@@ -1,9 +1,7 @@
 using DorveRo.Network;
-using DorveRo.Network.Messages;
 using DorveRo.Network.Models.Games;
 using DorveRo.Network.Models.Games.CaddyShaq;
 using DorveRo.Slots;
-using DorveRo.MyVegas.Mobile.Framework.Game;
 using DorveRo.MyVegas.Mobile.Network.Models.Games;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using System.Collections.Generic;

@@ -4,10 +4,10 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using EvvaRel.Framework;
 using DorveRo.Analytics;
-using DorveRo.ZalvaRia.Mobile.Network.Models;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsComponents;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels;
 using UnityEngine;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
+using DorveRo.MyVegas.Mobile.Network.Models;
 
 namespace EvvaRel.Games.CaddyShaq
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System;
-using EvvaRel.Config;
 
 namespace EvvaRel.Games.CaddyShaq {
 	/// <summary>

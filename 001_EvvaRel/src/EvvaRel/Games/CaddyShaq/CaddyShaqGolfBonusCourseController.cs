@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using EvvaRel.Config;
 using Diag = System.Diagnostics;
 
 namespace EvvaRel.Games.CaddyShaq {

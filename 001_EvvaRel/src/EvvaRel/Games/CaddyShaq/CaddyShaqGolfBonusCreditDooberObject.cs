@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using EvvaRel.Config;
 
 namespace EvvaRel.Games.CaddyShaq {
 	/// <summary>

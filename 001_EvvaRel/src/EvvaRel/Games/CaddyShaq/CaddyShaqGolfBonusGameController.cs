@@ -5,7 +5,6 @@ using System.Diagnostics;
 using System.Linq;
 using UnityEngine;
 using DorveRo.Network.Models.Games.CaddyShaq;
-using DorveRo.BridgeKeeper.Model;
 
 namespace EvvaRel.Games.CaddyShaq
 {

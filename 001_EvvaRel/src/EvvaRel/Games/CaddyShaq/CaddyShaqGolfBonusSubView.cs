@@ -1,13 +1,9 @@
-using EvvaRel.DotNetMobile;
 using EvvaRel.Framework;
-using EvvaRel.Links;
 using Ninject;
 using DorveRo.Analytics;
-using DorveRo.Framework;
 using DorveRo.Network.Models;
 using DorveRo.Network.Models.Games.CaddyShaq;
 using DorveRo.Segmentation;
-using DorveRo.Tracker;
 using System;
 using System.Collections;
 using System.Collections.Generic;

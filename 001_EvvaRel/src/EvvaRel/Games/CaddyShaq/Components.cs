@@ -2,7 +2,6 @@ using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
 using System.Collections.Generic;
 using System;
 using UnityEngine;
-using DorveRo.MyVegas.Mobile.Framework.Game;
 using DorveRo.Network;
 using System.Linq;
 using EvvaRel.Framework;

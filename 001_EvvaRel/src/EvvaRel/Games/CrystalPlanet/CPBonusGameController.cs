@@ -2,7 +2,6 @@ namespace EvvaRel.Games.CrystalPlanet{
 
 using EvvaRel.Framework;
 using DorveRo.Network.Models.Games.CrystalPlanet;
-using DorveRo.Resources;
 using System;
 using System.Collections;
 using System.Collections.Generic;

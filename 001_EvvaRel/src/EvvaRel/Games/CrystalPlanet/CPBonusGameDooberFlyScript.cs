@@ -1,10 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Com.Pellavik.Slotemon.Mathematic;
-using Com.EvriTor.SlotsCommon;
 using EvvaRel.Games.CrystalPlanet;
-using EvvaRel.Games.CrystalPlanet.Util;
 using UnityEngine;
 
 namespace EvvaRel.Games.CrystalPlanet

@@ -1,12 +1,7 @@
 using System;
 using System.Collections;
-using Com.Pellavik.Slotemon.Mathematic;
-using Com.EvriTor.SlotsCommon;
 using EvvaRel.Games.CrystalPlanet;
-using EvvaRel.Games.CrystalPlanet.Util;
 using UnityEngine;
-using Com.EvriTor.SlotsCommon.Util;
-using GameMath;
 
 namespace EvvaRel.Games.CrystalPlanet
 {

@@ -1,10 +1,6 @@
 using System.Collections;
-using Com.Pellavik.Slotemon.Mathematic;
-using Com.EvriTor.SlotsCommon;
-using EvvaRel.Games.CrystalPlanet.Util;
 using UnityEngine;
 using System.Linq;
-using Com.EvriTor.SlotsCommon.Util;
 using EvvaRel.Games.CrystalPlanet;
 
 namespace EvvaRel.Games.CrystalPlanet

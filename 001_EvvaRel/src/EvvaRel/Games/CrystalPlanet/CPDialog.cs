@@ -1,8 +1,4 @@
-using Assets.GameEngine;
 using EvvaRel.Games.CrystalPlanet;
-using EvvaRel.Games.CrystalPlanet.Util;
-using Com.EvriTor.SlotsCommon.InAppPurchase;
-using Com.EvriTor.SlotsCommon.Scripts;
 using UnityEngine;
 
 namespace EvvaRel.Games.CrystalPlanet

@@ -2,11 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Com.Pellavik.Slotemon.Mathematic;
-using Com.EvriTor.SlotsCommon;
-using Com.EvriTor.SlotsCommon.Util;
-using EvvaRel.Games.CrystalPlanet.Util;
-using Assets.GameEngine.Base;
 
 namespace EvvaRel.Games.CrystalPlanet
 {

@@ -1,7 +1,5 @@
 using EvvaRel.Framework;
-using EvvaRel.Framework.Audio;
 using DorveRo.Analytics;
-using DorveRo.Network.Framework;
 using DorveRo.Network.Models.Games.CrystalPlanet;
 using DorveRo.Segmentation;
 using System;

@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using EvvaRel.Framework;
 using EvvaRel.Games.CrystalPlanet;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsComponents;
 using UnityEngine;
 using DorveRo.Analytics;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 
 namespace EvvaRel.Games.CrystalPlanet
 {

@@ -1,7 +1,5 @@
 using EvvaRel.Framework;
 using UnityEngine;
-using DorveRo.Animations;
-using DorveRo.Animations.Easing;
 namespace EvvaRel.Games.CrystalPlanet
 {
     public class CPGameOverDialog : Dialog

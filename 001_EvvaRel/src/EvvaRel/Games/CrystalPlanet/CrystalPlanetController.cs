@@ -4,7 +4,6 @@ using DorveRo.Network.Models.Games;
 using DorveRo.Network.Models.Games.CrystalPlanet;
 using DorveRo.Network.Models.Games.Tiberius;
 using DorveRo.Slots;
-using SELDAVEX.ServerCore;
 using EvvaRel.Framework;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.GameModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;

@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using EvvaRel.Framework;
-using DorveRo.MyVegas.Mobile.Network.Contracts.Services.SlotsService.Envelopes;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.Bonus;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using UnityEngine;
 using DorveRo.Network.Models.Games.CrystalPlanet;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.GameModels;
 using DorveRo.Network;
 using DorveRo.Network.Models.Games.CrystalPlanet;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.LobbyModelComponents;
 using System;
 using System.Linq;
 using System.Diagnostics;

@@ -1,5 +1,4 @@
 using DorveRo.Analytics;
-using Reflection;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using EvvaRel.Framework;
-using DorveRo.MyVegas.DataStructures;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using System.Linq;
 

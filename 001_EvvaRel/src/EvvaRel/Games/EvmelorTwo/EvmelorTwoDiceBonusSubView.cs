@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using DorveRo.AssetBundles;
 using System.Diagnostics;
 using EvvaRel.Framework;
 using DorveRo.Analytics;

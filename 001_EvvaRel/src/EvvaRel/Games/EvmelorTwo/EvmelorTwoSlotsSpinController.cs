@@ -1,11 +1,9 @@
 using System;
-using Com.Fennotia.Libs;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using EvvaRel.Framework;
 using Com.Fennotia.Libs.GoKit;
-using Com.Fennotia.Socom.Dto.Slots;
 using EvvaRel.Games;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;

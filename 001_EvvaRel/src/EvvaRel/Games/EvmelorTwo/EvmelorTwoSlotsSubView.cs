@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using EvvaRel.Framework;
 using EvvaRel.Games.EvmelorTwo;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
-using Red.Diagnostics;
 using UnityEngine;
 
 namespace EvvaRel.Games.EvmelorTwo

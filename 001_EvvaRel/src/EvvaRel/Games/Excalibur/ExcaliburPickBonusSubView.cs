@@ -5,23 +5,14 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
-using EvvaRel.Configs;
-using EvvaRel.Data;
-using EvvaRel.Enums;
-using EvvaRel.Events;
 using EvvaRel.Framework;
-using EvvaRel.Lightning;
 using DorveRo;
 using DorveRo.Analytics;
-using DorveRo.LocalizationSystem;
-using DorveRo.NetworkRoom;
 using DorveRo.Network;
 using DorveRo.Network.Models.Games.Tiberius;
 using DorveRo.Segmentation;
-using DorveRo.Segmentation.Messages;
 using Optimove.VariableService.Messages;
 using GoKit;
-using DorveRo.ResourceManagement.BundleLoading;
 using UnityEngine;
 using tk2dUI;
 

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using EvvaRel.Framework;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
-using DorveRo.NetworkAPI.Models;
 
 namespace EvvaRel.Games.ForbiddenSeven
 {

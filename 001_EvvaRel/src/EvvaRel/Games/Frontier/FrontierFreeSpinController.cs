@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using EvvaRel.Framework;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.Common;
 using UnityEngine;
 using Math = System.Math;
 

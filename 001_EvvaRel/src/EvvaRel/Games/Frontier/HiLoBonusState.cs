@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using HephaestusConnect.DTO;
-using Network;
-using Network.v1;
 using DorveRo.Network;
 using DorveRo.Network.Models.Games.Frontier;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;

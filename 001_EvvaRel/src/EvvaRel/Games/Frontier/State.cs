@@ -3,7 +3,6 @@ using System.Linq;
 using EvvaRel.Framework;
 using HephaestusConnect.DTO;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.SlotsFreeSpins;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.Network.Models.Games.Frontier;
 using DorveRo.Network.Models.Games.TypicalDTO;

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using DorveRo.MyVegas.Mobile.Network.Models;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
-using DorveRo.MyVegas.Mobile.Utilization;
 using DorveRo.Meta.Gamble;
 using EvvaRel.Framework;
 using EvvaRel.Games.MonsterManiacs;

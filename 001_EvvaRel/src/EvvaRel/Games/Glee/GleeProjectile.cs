@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using UnityEngine;
-using EvvaRel.Common.Behaviours;
 
 namespace EvvaRel.Games.Glee
 {

@@ -2,9 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using EvvaRel.Framework;
-using Diagnostic;
 using UnityEngine;
-using DorveRo.Mobile.Slots.Logic;
 using System.Linq;
 
 using EvvaRel.Games.Glee;

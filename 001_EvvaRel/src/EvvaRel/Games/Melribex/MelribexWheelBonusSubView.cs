@@ -5,7 +5,6 @@ namespace EvvaRel.Games.Melribex
   using System.Collections.Generic;
 
   using EvvaRel.Framework;
-  using EvvaRel.Games.RalphWheelBonus;
 
   using DorveRo.Analytics;
   using DorveRo.Network;

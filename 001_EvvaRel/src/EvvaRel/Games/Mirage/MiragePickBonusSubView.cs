@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using com.heatwavelabs.gokit.goclasses;
 using com.heatwavelabs.gokit.goenums;
-using HubUI.Tooltips;
 using DorveRo.Network.Models.Games.Tiberius;
 using DorveRo.Analytics;
 using DorveRo.Segmentation;

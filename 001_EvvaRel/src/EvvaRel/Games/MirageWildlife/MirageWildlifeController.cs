@@ -8,7 +8,6 @@ namespace EvvaRel.Games.MirageWildlife
     using DorveRo.Network;
     using DorveRo.Network.Models.Games;
     using DorveRo.Network.Models.Games.MirageWildlife;
-    using DorveRo.Network.Models.Games.SlotsModels;
     using DorveRo.Slots;
     using LeanplumSDK;
     using System.Linq;

@@ -1,5 +1,6 @@
 namespace EvvaRel.Games.MirageWildlife
 {
+    using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
     using System;
     using System.Collections;
     using System.Collections.Generic;
@@ -8,7 +9,6 @@ namespace EvvaRel.Games.MirageWildlife
 	using EvvaRel.Framework;
 
     using DorveRo.Analytics;
-	using DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels;
 
 	/// <summary>
 	/// Mirage Wildlife free spins. The player's choice picks the wild animal. Extra spins are added

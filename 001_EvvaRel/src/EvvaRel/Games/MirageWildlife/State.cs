@@ -8,7 +8,6 @@ namespace EvvaRel.Games.MirageWildlife
     using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
     using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
     using DorveRo.Network.Models.Games.MirageWildlife;
-    using DorveRo.Network.Models.Games.SlotsModels;
 
     public class State : DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State
     {    

@@ -1,13 +1,12 @@
 using EvvaRel.Framework;
 using EvvaRel.Games.Generic;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels;
 using System.Collections.Generic;
-using DorveRo.Logging;
 using DorveRo.Network;
 using DorveRo.Network.Models.Games;
 using DorveRo.Network.Models.Games.MonsterManiacs;
 using DorveRo.Slots;
 using BonusGameResultDTO = DorveRo.Network.Models.Games.Tiberius.BonusGameResultDTO;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 
 namespace EvvaRel.Games.MonsterManiacs
 {

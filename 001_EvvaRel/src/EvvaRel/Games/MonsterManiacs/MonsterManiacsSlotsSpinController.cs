@@ -1,8 +1,8 @@
 using System.Collections;
 using EvvaRel.Framework;
 using EvvaRel.Games.Generic;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels;
 using UnityEngine;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 
 namespace EvvaRel.Games.MonsterManiacs
 {

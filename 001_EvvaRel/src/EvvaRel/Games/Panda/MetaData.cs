@@ -3,7 +3,6 @@ namespace EvvaRel.Games.Panda
   using System.Collections.Generic;
   using System.Diagnostics;
 
-  using RALTERO.Client.Services;
 
   using EvvaRel.Framework;
 

@@ -3,10 +3,8 @@ namespace EvvaRel.Games.Panda
   using System.Collections;
   using System.Collections.Generic;
 
-  using RALTERO.Client.Services;
 
   using EvvaRel.Framework;
-  using EvvaRel.Framework.configs;
 
   using DorveRo.Analytics;
   using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;

@@ -3,12 +3,10 @@ using System.Collections.Generic;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using Com.Scheduler;
 using EvvaRel.Framework;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.Network.Models.Games.Tiberius;
-using DotNetMobileSDK.Unity;
 using LeanplumMobileSDK.Unity;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 
 namespace EvvaRel.Games.Panda
 {

@@ -3,7 +3,6 @@ namespace EvvaRel.Games.PiratesCove
     using System;
     using System.Collections;
     using System.Collections.Generic;
-    using AssetManagement;
     using EvvaRel.Framework;
     using EvvaRel.Games.Generic;
     using DorveRo.Analytics;

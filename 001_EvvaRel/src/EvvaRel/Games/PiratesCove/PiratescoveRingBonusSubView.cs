@@ -2,7 +2,6 @@ namespace EvvaRel.Games.PiratesCove
 {
     using EvvaRel.Framework;
     using DorveRo.Analytics;
-    using AssetManagement;
     using System;
     using System.Collections;
     using System.Collections.Generic;

@@ -4,7 +4,6 @@ using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
 using DorveRo.Network.Models.Games;
 using System.Collections.Generic;
-using CommonConfig;
 using DorveRo.Network.Models.Games.Nero;
 using EvvaRel.Framework;
 

@@ -2,12 +2,10 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using DorveRo.Localytics;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.GameModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.Network;
 using DorveRo.Network.Models.Games.Nero;
-using CommonConfig;
 using EvvaRel.Framework;
 using DorveRo.Analytics;
 

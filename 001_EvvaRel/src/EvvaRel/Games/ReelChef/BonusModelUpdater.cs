@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using DorveRo.Network;
 using System.Diagnostics;
-using DorveRo.MyVegas.Mobile.General;
 using DorveRo.Network.Models.Games.Tiberius;
 
 namespace EvvaRel.Games.ReelChef

@@ -5,13 +5,11 @@ using System.Linq;
 using System.Diagnostics;
 
 using DorveRo.Analytics;
-using DorveRo.Resources;
 using DorveRo.MyVegas;
 using DorveRo.MyVegas.Mobile.Network.Models;
 using DorveRo.MyVegas.Mobile.Network.Models.Games;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.FreeSpinComponent;
 using EvvaRel.Framework;
 using EvvaRel.Framework.OnReelChoiceBasedFreeSpinModel;
 

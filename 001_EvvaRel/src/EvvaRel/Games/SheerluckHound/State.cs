@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 
-using DorveRo.Data.CoinManager;
-using DorveRo.MyVegas.Mobile.GameUtil.ClientModels;
 using DorveRo.Network;
 using DorveRo.Network.Models.Games.Nero;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;

@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System;
 
-using EvvaRel.Framework.Core;
-using EvvaRel.Framework.Debugging;
 
 
 namespace EvvaRel.Games.VALRALIN

@@ -9,7 +9,6 @@ using DorveRo.Analytics;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
 
-using BrinoRex.Framework;
 
 namespace EvvaRel.Games.VALRALIN
 {

@@ -5,7 +5,6 @@ using DorveRo;
 using DorveRo.MyVegas.Mobile;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.GameModels;
 using DorveRo.Network.Models.Games.ValraVex;
-using DorveRo.Utils;
 using CommonConfig = DorveRo.Utils.CommonConfig;
 
 namespace EvvaRel.Games.ValraVex

@@ -1,5 +1,4 @@
 using EvvaRel.Framework;
-using EvvaRel.Multiface;
 using DorveRo.Analytics;
 using DorveRo.Network.Models.Games.ValraVex;
 using DorveRo.Segmentation;

@@ -6,7 +6,6 @@ using DorveRo.Network;
 using DorveRo.Network.Models.Games;
 using DorveRo.Network.Models.Games.ValraVex;
 using DorveRo.Slots;
-using DorveRo.Utils;
 
 
 

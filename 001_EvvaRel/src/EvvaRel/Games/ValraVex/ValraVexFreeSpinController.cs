@@ -4,21 +4,13 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using DorveRo.Analytics;
-using DorveRo.CoreEngine;
-using DorveRo.MyVegas.Mobile.Network.Models.Companies.Slots;
 using DorveRo.MyVegas.Mobile.Network.Models.Games;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.Network.Models.Games.ValraVex;
-using DorveRo.UI;
 using tk2dRuntime.TileMap;
 using UnityEngine;
-using Core.FSM;
 using EvvaRel.Framework;
-using DorveRo.Learning;
-using DorveRo.Sagas.ValraVex;
-using DorveRo.Systems;
-using com.ns.dorvero.reelcore;
 
 namespace EvvaRel.Games.ValraVex {
 	/// <summary>

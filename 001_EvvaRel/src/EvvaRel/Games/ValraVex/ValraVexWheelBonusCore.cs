@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic; 
 using EvvaRel.Games.ValraVex;
 using System;
-using Com.Scheduleone.EvvaRel.Games;
 
 namespace EvvaRel.Games.ValraVex
 {

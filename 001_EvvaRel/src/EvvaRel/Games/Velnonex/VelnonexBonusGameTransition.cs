@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using Wellezo.Slots;
 
 namespace EvvaRel.Games.Velnonex
 {

@@ -2,10 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using EvvaRel.Common;
-using EvvaRel.Extensions;
 using EvvaRel.Framework;
-using EvvaRel.Data;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 
 namespace EvvaRel.Games.Velnonex

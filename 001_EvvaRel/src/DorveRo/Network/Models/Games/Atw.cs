@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using DorveRo.MyVegas.Mobile.Data.Network.P2PRO;
 using DorveRo.MyVegas.Mobile.Network;
 using DorveRo.Network.Models;
 
@@ -9,7 +8,7 @@ namespace DorveRo.Network.Models.Games
 	/// Message shapes for a game with hidden-object bonus rounds, location targets and game-over
 	/// results.
 	/// </summary>
-	public static class Atw
+	namespace Atw
 	{
 		public class ClientFreeSpinState
 		{

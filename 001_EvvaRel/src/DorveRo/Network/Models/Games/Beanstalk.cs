@@ -1,6 +1,6 @@
 namespace DorveRo.Network.Models.Games {
   // ReSharper disable once InconsistentNaming
-	public static class Beanstalk {
+	namespace Beanstalk {
 		/// <summary>
 		/// Position of one jack symbol on the grid; byte fields cap reel and row indices at 255.
 		/// </summary>
@@ -144,7 +144,7 @@ namespace DorveRo.Network.Models.Games {
 	}
 
 	// ReSharper disable once InconsistentNaming
-	public static class Evmelor {
+	namespace Evmelor {
 		public class ReelSpinEventDTO {
 			public TypicalDTO.FreeSpinPackageDTO[] FreeSpinsTriggeredInstant { get; set; }
 		}
@@ -169,7 +169,7 @@ namespace DorveRo.Network.Models.Games {
 	}
 
 	// ReSharper disable once InconsistentNaming
-	public static class Evmelor2 {
+	namespace Evmelor2 {
 
 		/// <summary>
 		/// Request for the dice game: how many throws to make, whether to clear the game, and a
@@ -235,7 +235,7 @@ namespace DorveRo.Network.Models.Games {
 	}
 
 	// ReSharper disable once InconsistentNaming
-	public static class CaddyShaq {
+	namespace CaddyShaq {
 		public class ClientFreeSpinState {
 			public int[] OriginalTotalFreeSpins { get; set; }
 			public int NumRemainingFreeSpins { get; set; }

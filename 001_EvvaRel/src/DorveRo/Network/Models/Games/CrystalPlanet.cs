@@ -1,6 +1,6 @@
 namespace DorveRo.Network.Models.Games {
 	// ReSharper disable once InconsistentNaming
-	public static class CrystalPlanet {
+	namespace CrystalPlanet {
 		public class ClientFreeSpinState {
 			public int[] OriginalTotalFreeSpins { get; set; }
 			public int NumRemainingFreeSpins { get; set; }

@@ -1,6 +1,6 @@
 using DorveRo.Network.Models.Games.TypicalDTO;
 using System.Collections.Generic;
-using Tiberius;
+using DorveRo.Network.Models.Games.Tiberius;
 using System;
 using DorveRo.Network.Models;
 using DorveRo.Network.Models.Games;
@@ -10,7 +10,7 @@ namespace DorveRo.Network.Models.Games
     /// <summary>
     /// Transfer objects for one game's messages, matched to the server's payloads by property name.
     /// </summary>
-    public static class Galba
+    namespace Galba
     {
         /// <summary>
         /// Same shape as Nero.ClientFreeSpinStateDTO. FreeSpinState(ClientFreeSpinState) copies

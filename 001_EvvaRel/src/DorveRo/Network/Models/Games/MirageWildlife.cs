@@ -1,11 +1,11 @@
 using DorveRo.Network;
 using DorveRo.Network.Models;
 using System.Collections.Generic;
-using TypicalDTO = DorveRo.Network.Models.Games.Typical;
+using TypicalDTO = DorveRo.Network.Models.Games.TypicalDTO;
 
 namespace DorveRo.Network.Models.Games
 {
-	public static class MirageWildlife
+	namespace MirageWildlife
 	{
 		/// <summary>
 		/// This type and the rest of this class have no [Serializable]. Json.NET does not need it,

@@ -1,5 +1,5 @@
 using DorveRo.Network.Models.Games.TypicalDTO;
-using Tiberius;
+using DorveRo.Network.Models.Games.Tiberius;
 using System;
 
 namespace DorveRo.Network.Models.Games
@@ -7,7 +7,7 @@ namespace DorveRo.Network.Models.Games
 	/// <summary>
 	/// Transfer objects for a pick-game slot, one class per message shape.
 	/// </summary>
-	public static class Nero
+	namespace Nero
 	{
 		/// <summary>
 		/// Package used when a spin awards free spins. RequiredWager and the wager array replace

@@ -4,7 +4,7 @@ namespace DorveRo.Network.Models.Games {
     /// validation, so any field the server omits stays null (arrays, objects) or zero (numbers)
     /// after deserialization.
     /// </summary>
-    public static class Frontier {
+    namespace Frontier {
         public class PickAResponseDTO {
             public Common Common { get; set; }
             public string[] Flipped { get; set; }
@@ -114,7 +114,7 @@ namespace DorveRo.Network.Models.Games {
     /// Nested DTOs for the Glee machine, whose bonus is a multi-wave musketeer game with a critics
     /// prize after it.
     /// </summary>
-    public static class Glee {
+    namespace Glee {
         public class ClientFreeSpinState {
             public int[] OriginalTotalFreeSpins { get; set; }
             public int NumRemainingFreeSpins { get; set; }
@@ -262,7 +262,7 @@ namespace DorveRo.Network.Models.Games {
         /// Garvetra-namespace machine; its spin request uses short field names that must match the
         /// server's keys exactly.
         /// </summary>
-        public static class LionFestival {
+        namespace LionFestival {
 
             public class LionFestivalCheat {
                 public string CheatType { get; set; }
@@ -345,7 +345,7 @@ namespace DorveRo.Network.Models.Games {
     /// <summary>
     /// Nested DTOs for the Luxor machine, whose bonuses are a pyramid pick game and a wheel game.
     /// </summary>
-    public static class Luxor {
+    namespace Luxor {
         public class PyramidGameRequestDTO {
             public int[] Picks { get; set; }
             public bool Clear { get; set; }
@@ -435,7 +435,7 @@ namespace DorveRo.Network.Models.Games {
     /// Nested DTOs for the ValraVex machine, which pads spin results and runs a surf-themed
     /// wheel bonus.
     /// </summary>
-    public static class ValraVex {
+    namespace ValraVex {
         public class ClientFreeSpinState {
             public int[] OriginalTotalFreeSpins { get; set; }
             public int NumRemainingFreeSpins { get; set; }
@@ -578,7 +578,7 @@ namespace DorveRo.Network.Models.Games {
         /// <summary>
         /// Garvetra-namespace machine using the same short-keyed spin request as LionFestival.
         /// </summary>
-        public static class MaskedBallNights {
+        namespace MaskedBallNights {
 
             public class MaskedBallNightsCheat {
                 public string CheatType { get; set; }

@@ -1,5 +1,5 @@
 using DorveRo.Network.Models.Games.TypicalDTO;
-using Tiberius;
+using DorveRo.Network.Models.Games.Tiberius;
 using System;
 
 namespace DorveRo.Network.Models.Games
@@ -7,7 +7,7 @@ namespace DorveRo.Network.Models.Games
 	/// <summary>
 	/// Transfer objects for a slot with a wild-overlay feature.
 	/// </summary>
-	public static class Otho
+	namespace Otho
 	{
 		public class WildFeatureDisplayDTO
 		{

@@ -1,10 +1,10 @@
 using DorveRo.Network;
 using DorveRo.Network.Models;
-using TypicalDTO = DorveRo.Network.Models.Games.Typical;
+using TypicalDTO = DorveRo.Network.Models.Games.TypicalDTO;
 
 namespace DorveRo.Network.Models.Games
 {
-	public static class PiratesCove
+	namespace PiratesCove
 	{
 		[System.Serializable]
 		public class WheelGameResultDTO

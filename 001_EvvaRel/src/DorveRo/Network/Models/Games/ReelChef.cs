@@ -1,11 +1,11 @@
 using DorveRo.Network;
 using DorveRo.Network.Models;
 using System.Collections.Generic;
-using TypicalDTO = DorveRo.Network.Models.Games.Typical;
+using TypicalDTO = DorveRo.Network.Models.Games.TypicalDTO;
 
 namespace DorveRo.Network.Models.Games
 {
-	public static class ReelChef
+	namespace ReelChef
 	{
 		[System.Serializable]
 		public class ClientFreeSpinState

@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using DorveRo.MyVegas.Mobile.Data.Network.P2PRO;
 using DorveRo.MyVegas.Mobile.Network;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
 

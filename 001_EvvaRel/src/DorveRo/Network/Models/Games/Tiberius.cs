@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using DorveRo.MyVegas.Mobile.Data.Network.P2PRO;
 using DorveRo.MyVegas.Mobile.Network;
 using DorveRo.Network.Models;
 
@@ -9,7 +8,7 @@ namespace DorveRo.Network.Models.Games
 	/// Message shapes exchanged with the game server for this game type; property names form the
 	/// wire format.
 	/// </summary>
-	public static class Tiberius
+	namespace Tiberius
 	{
 		public class BonusGameResultDTO
 		{

@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using DorveRo.MyVegas.Mobile.Data.Network.P2PRO;
 using DorveRo.MyVegas.Mobile.Network;
 using DorveRo.Network.Models;
 
@@ -8,7 +7,7 @@ namespace DorveRo.Network.Models.Games
 	/// <summary>
 	/// Message shapes shared across games for free spins and progressive jackpots.
 	/// </summary>
-	public static class TypicalDTO
+	namespace TypicalDTO
 	{
 		public class FreeSpinPackageDTO
 		{

@@ -1,6 +1,6 @@
 using DorveRo.Network;
 using DorveRo.Network.Models;
-using TypicalDTO = DorveRo.Network.Models.Games.Typical;
+using TypicalDTO = DorveRo.Network.Models.Games.TypicalDTO;
 
 namespace DorveRo.Network.Models.Games
 {
@@ -8,7 +8,7 @@ namespace DorveRo.Network.Models.Games
 	/// Each nested type mirrors one JSON payload for this game. Json.NET matches properties by
 	/// name, so renaming one silently leaves it at its default after deserialization.
 	/// </summary>
-	public static class VALRALIN
+	namespace VALRALIN
 	{
 		/// <summary>
 		/// The public parameterless constructors let Json.NET build these types. Unity's own

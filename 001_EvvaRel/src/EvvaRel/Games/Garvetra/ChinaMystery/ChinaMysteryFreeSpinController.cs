@@ -4,13 +4,9 @@ using System;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using EvvaRel.Framework;
-using DorveRo.MyVegas.Mobile.Content;
 using UnityEngine;
-using Module.Manifests;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
-using DorveRo.MyVegas.Mobile.Server;
-using DorveRo.MyVegas.Mobile.Network.Models.User;
 using DorveRo.Analytics;
 
 

@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using EvvaRel.Framework;
 
 using UnityEngine;
-using DorveRo.MyVegas.Mobile.Server;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
 using DorveRo.Analytics;
-using DorveRo.MyVegas.Mobile.Content;
 namespace EvvaRel.Games.Garvetra.ChinaMystery
 {
     public class ChinaMysterySlotsSpinController : SlotsSpinController

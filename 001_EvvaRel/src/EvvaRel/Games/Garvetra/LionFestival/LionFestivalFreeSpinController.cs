@@ -4,12 +4,9 @@ using System.Collections.Generic;
 using EvvaRel.Framework;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
-using EvvaRel.Languages;
-using EvvaRel.Services;
 using NPSDKUnity;
 using NPSDKUnity.EventStreams.Models;
 using NPSDKUnity.EventStreams.Responses;
-using EvvaRel.Analytics;
 using DorveRo.Analytics;
 
 namespace EvvaRel.Games.Garvetra.LionFestival

@@ -5,8 +5,6 @@ using EvvaRel.Framework;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
 using EvvaRel.Games.Garvetra.ChinaMystery;
-using EvvaRel.Services;
-using EvvaRel.Analytics;
 
 namespace EvvaRel.Games.Garvetra.LionFestival
 {

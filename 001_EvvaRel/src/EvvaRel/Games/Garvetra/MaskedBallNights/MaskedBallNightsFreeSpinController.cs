@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
 using EvvaRel.Framework;
-using DorveRo.Services.Dependencies;
 using DorveRo.Analytics;
 
 namespace EvvaRel.Games.Garvetra.MaskedBallNights

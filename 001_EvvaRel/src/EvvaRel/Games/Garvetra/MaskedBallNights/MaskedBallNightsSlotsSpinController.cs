@@ -5,7 +5,6 @@ using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.Analytics;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
 using System.Collections.Generic;
-using DorveRo.Services.Dependencies;
 
 namespace EvvaRel.Games.Garvetra.MaskedBallNights
 {

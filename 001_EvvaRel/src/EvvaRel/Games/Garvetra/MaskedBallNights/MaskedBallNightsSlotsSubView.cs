@@ -4,16 +4,10 @@ using System.Collections.Generic;
 using System.Linq;
 using EvvaRel.Framework;
 using EvvaRel.Games.Garvetra.Common;
-using Com.Dorvero.Myvegas.Gameserver.Client.Proto;
 using JsonFx.Json;
-using DorveRo.Json;
-using DorveRo.Myvegas.Core.Hlr;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.Network.Models.Games.Garvetra.MaskedBallNights;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.Garvetra;
-using DorveRo.MyVegas.Mobile.Extensions;
 using State = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State;
-using DorveRo.Json.GarvetraPlugins;
 using UnityEngine;
 
 namespace EvvaRel.Games.Garvetra.MaskedBallNights

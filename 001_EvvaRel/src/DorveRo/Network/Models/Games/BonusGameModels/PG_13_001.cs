@@ -6,7 +6,7 @@ namespace DorveRo.Network.Models.Games.BonusGameModels
 	/// <summary>
 	/// Namespace "PG_13_001" - Mini game id: 13 - Game id: 001
 	/// </summary>
-	public static class PG_13_001
+	namespace PG_13_001
 	{
 		/// <summary>
 		/// Request for mini game 13, game 001. Chip picks and multiplier picks are separate ID

@@ -6,7 +6,7 @@ namespace DorveRo.Network.Models.Games.BonusGameModels
 	/// <summary>
 	/// Namespace "PG_13_002" - Mini game id: 13 - Game id: 002
 	/// </summary>
-	public static class PG_13_002
+	namespace PG_13_002
 	{
 		/// <summary>
 		/// Christmas present smash game.

@@ -6,7 +6,7 @@ namespace DorveRo.Network.Models.Games.BonusGameModels
 	/// <summary>
 	/// Namespace "PG_13_003" - Mini game id: 13 - Game id: 003
 	/// </summary>
-	public static class PG_13_003
+	namespace PG_13_003
 	{
 		/// <summary>
 		/// Christmas jail break game.

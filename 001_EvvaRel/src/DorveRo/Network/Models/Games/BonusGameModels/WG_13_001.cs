@@ -9,7 +9,7 @@ namespace DorveRo.Network.Models.Games.BonusGameModels
 	/// Wheel mini game 13, game 001. The client asks for a number of wheel advances and reads
 	/// entries back.
 	/// </summary>
-	public static class WG_13_001
+	namespace WG_13_001
 	{
 		public class WheelGameRequestDTO
 		{

@@ -8,7 +8,7 @@ namespace DorveRo.Network.Models.Games.BonusGameModels
 	/// Wheel game 13-002 has a chip wheel and a multiplier wheel, and the request reports which one
 	/// was just shown.
 	/// </summary>
-	public class WG_13_002
+	namespace WG_13_002
 	{
 
 		public class WheelGameRequestDTO

@@ -7,7 +7,7 @@ namespace DorveRo.Network.Models.Games.BonusGameModels
 	/// <summary>
 	/// Wheel game 13-003, with the same request shape as WG_13_001.
 	/// </summary>
-	public static class WG_13_003
+	namespace WG_13_003
 	{
 		public class WheelGameRequestDTO
 		{

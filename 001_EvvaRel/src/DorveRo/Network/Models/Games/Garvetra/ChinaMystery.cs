@@ -1,6 +1,6 @@
 namespace DorveRo.Network.Models.Games.Garvetra {
 	// ReSharper disable once InconsistentNaming
-	public static class ChinaMystery {
+	namespace ChinaMystery {
 		/// <summary>
 		/// Names a cheat type understood by the server; the client only sends the string.
 		/// </summary>

@@ -1,6 +1,5 @@
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.Network;
-using DorveRo.Utils.DependencyInjection;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -4,7 +4,6 @@ using DorveRo.Network;
 using System.Linq;
 using DorveRo.Network.Models;
 using DorveRo.Network.Models.Games;
-using DorveRo.MyVegas.Mobile.Data.Network.P2PRO;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
 
 namespace DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels
@@ -17,7 +16,7 @@ namespace DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels
 	{
 		IDictionary<string, object> _dictionary = new Dictionary<string, object>();
 
-		public StateBuilder (Common common, string[] symbolsAtIndexPosition, long[] validPaylineWagers, int[][] reelsBySymbolIndex, Tiberius.WinCelebrationThresholdData winCelebrationThresholdData, object dataContract)
+		public StateBuilder (Common common, string[] symbolsAtIndexPosition, long[] validPaylineWagers, int[][] reelsBySymbolIndex, DorveRo.Network.Models.Games.Tiberius.WinCelebrationThresholdData winCelebrationThresholdData, object dataContract)
 		{
 			Common = common;
 			// A null symbol array stays null instead of becoming an empty list.
