@@ -10,9 +10,10 @@ using EvvaRel.Games.Panda;
 using EvvaRel.Games.ReelChef;
 
 
-using SlotsState = DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels.State;
+using SlotsState = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Framework
 {
@@ -299,7 +300,7 @@ namespace EvvaRel.Framework
             // dialog's outcome with no spins begun.
             DotNetMobileServer.GetInstance().Slots_SelectChoice(SubView.GameName(), selection, freeSpins =>
             {
-                var slotsState = (DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels.State)SubView.metaData.GetState("SlotsState");
+                var slotsState = (DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State)SubView.metaData.GetState("SlotsState");
                 if (slotsState != null)
                 {
                     slotsState.ApplyFreeSpinPackageToState(freeSpins.package);

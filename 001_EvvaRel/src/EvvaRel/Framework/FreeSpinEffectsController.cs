@@ -3,6 +3,7 @@ namespace EvvaRel.Framework
 	using System.Collections;
 	using System.Collections.Generic;
 	using UnityEngine;
+	using EvvaRel.Audio;
 
   	/// <summary>
   	/// Dims the slot background and adds sparkle effects while free spins run, and shows the

@@ -8,6 +8,7 @@ using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.Network.Models;
 using DorveRo.Network.Models.Challenges;
 using UnityEngine;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Framework
 {
@@ -1917,7 +1918,13 @@ namespace EvvaRel.Framework
 			}
 		}
 
-		protected virtual IEnumerator coCreateHighlightEffectForPayline(GameObject symbolObj, bool isWildCard = false, float width = 320f, float height = 340f)
+		/// <summary>
+		/// The size of a payline highlight around one symbol, unless a game gives its own.
+		/// </summary>
+		protected const float SLOT_SYMBOL_WIDTH = 320f;
+		protected const float SLOT_SYMBOL_HEIGHT = 340f;
+
+		protected virtual IEnumerator coCreateHighlightEffectForPayline(GameObject symbolObj, bool isWildCard = false, float width = SLOT_SYMBOL_WIDTH, float height = SLOT_SYMBOL_HEIGHT)
 		{
 			yield return null;
 			if (isWildCard)

@@ -4,9 +4,10 @@ using DorveRo.ZalvaRia.Mobile.Slots.Meta.Progressive;
 using UnityEngine;
 using UnityEngine.UI;
 using LoyaltyAccumulator = DorveRo.Network.Models.LoyaltyAccumulator;
-using SlotsState = DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels.State;
+using SlotsState = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State;
 using DorveRo.MyVegas.Mobile.Network.Models;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Framework
 {

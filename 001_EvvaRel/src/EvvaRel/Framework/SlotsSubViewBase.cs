@@ -5,7 +5,7 @@ using DorveRo.ZalvaRia.Mobile.Slots.Meta.Progressive;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Linq;
-using SlotsState = DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels.State;
+using SlotsState = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State;
 using DorveRo.MyVegas.Mobile.Network.Models;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 

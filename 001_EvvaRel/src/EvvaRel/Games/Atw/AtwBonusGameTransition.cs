@@ -2,6 +2,8 @@ using System;
 using System.Collections;
 
 using UnityEngine;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
  namespace EvvaRel.Games.Atw
 {

@@ -4,6 +4,7 @@ using DorveRo.Network.Models.Games.Atw;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.Atw
 {

@@ -7,6 +7,7 @@ using NinePointAnchor = EvvaRel.Framework.NinePointAnchor;
 using EvvaRel.Framework;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.Social;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.Atw
 {
@@ -511,7 +512,7 @@ namespace EvvaRel.Games.Atw
             ChangeBonusSymbols(currentLocation);
         }
 
-        protected override IEnumerator BuildSlotReels(int numberOfReels, float xOffset, float yOffset, State slotsState, string slotSymbolPrefab = "prefabs/Slots/Reels/SlotSymbol", int[][] recoveredReelsBySymbolIndex = null)
+        protected override IEnumerator BuildSlotReels(int numberOfReels, float xOffset, float yOffset, DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState, string slotSymbolPrefab = "prefabs/Slots/Reels/SlotSymbol", int[][] recoveredReelsBySymbolIndex = null)
         {	
             // The prefab is cleared first, so a failed load leaves null here instead of the prefab
             // from an earlier build.

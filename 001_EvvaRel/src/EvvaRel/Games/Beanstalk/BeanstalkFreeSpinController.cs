@@ -11,6 +11,7 @@ using Ninject;
 
 using DorveRo.Analytics;
 using EvvaRel.Framework;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.Beanstalk
 {

@@ -7,6 +7,7 @@ using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
 using System.Collections.Generic;
 using System.Diagnostics;
+using EvvaRel.Audio;
 
 
 namespace EvvaRel.Games.Beanstalk {

@@ -6,6 +6,7 @@ using EvvaRel.Games.Beanstalk;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
 using System;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.Beanstalk
 {
@@ -99,7 +100,7 @@ namespace EvvaRel.Games.Beanstalk
 		/// The base lookup runs first. The Jack index lists are filled only while empty, so this
 		/// runs once however many times it is called.
 		/// </summary>
-		protected override void FindSymbolGroupIndices( State slotsState ) {
+		protected override void FindSymbolGroupIndices( DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState ) {
 
             base.FindSymbolGroupIndices(slotsState);
 			if( WildJackSymbol_Indices.Count == 0 ) {
@@ -139,7 +140,7 @@ namespace EvvaRel.Games.Beanstalk
         /// Three controllers are always created. The one made current depends on the restored
         /// state: free spins win over respins, and normal play is the fallback.
         /// </summary>
-        public override void InitializeSpinControllers(State slotsState)
+        public override void InitializeSpinControllers(DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState)
         {
 		  	SpinControllers = new List<ISpinController>();
             BeanstalkSlotsSpinController _itdSlotsSpinController = AddSpinController< BeanstalkSlotsSpinController >(slotsState);
@@ -374,7 +375,7 @@ namespace EvvaRel.Games.Beanstalk
         /// Jack is replaced by the Jack strip indices, so the recovered view shows the respin
         /// layout.
         /// </summary>
-        protected override IEnumerator BuildSlotReels(int numberOfReels, float xOffset, float yOffset, State slotsState, string slotSymbolPrefab = "prefabs/Slots/Reels/SlotSymbol", int[][] recoveredReelsBySymbolIndex = null)
+        protected override IEnumerator BuildSlotReels(int numberOfReels, float xOffset, float yOffset, DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState, string slotSymbolPrefab = "prefabs/Slots/Reels/SlotSymbol", int[][] recoveredReelsBySymbolIndex = null)
         {
             int[][] reelSymbols = recoveredReelsBySymbolIndex;
             int[] JackRowIndices = {-1,-1,-1,-1,-1 };

@@ -2,6 +2,7 @@ using System.Collections;
 using EvvaRel.Framework;
 using DorveRo.Social;
 using UnityEngine;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.CaddyShaq
 {

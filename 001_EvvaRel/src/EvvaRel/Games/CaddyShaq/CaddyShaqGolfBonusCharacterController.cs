@@ -1,6 +1,8 @@
 using UnityEngine;
 using System.Collections;
 using System;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 namespace EvvaRel.Games.CaddyShaq {
 	/// <summary>

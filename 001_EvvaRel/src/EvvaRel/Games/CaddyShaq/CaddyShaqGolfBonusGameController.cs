@@ -5,6 +5,8 @@ using System.Diagnostics;
 using System.Linq;
 using UnityEngine;
 using DorveRo.Network.Models.Games.CaddyShaq;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 namespace EvvaRel.Games.CaddyShaq
 {

@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using UnityEngine;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.CaddyShaq
 {

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Diagnostics;
 using EvvaRel.Framework;
 using UnityEngine;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.CaddyShaq
 {

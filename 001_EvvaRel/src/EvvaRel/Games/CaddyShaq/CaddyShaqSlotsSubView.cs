@@ -11,6 +11,7 @@ namespace EvvaRel.Games.CaddyShaq
     using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 
     using UnityEngine;
+    using EvvaRel.Audio;
 
     using NetworkState = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State;
 

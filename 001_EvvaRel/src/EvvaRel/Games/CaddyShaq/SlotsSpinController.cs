@@ -6,6 +6,7 @@ using System.Diagnostics;
 using System.Collections.Generic;
 using DorveRo.Analytics;
 using UnityEngine;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.CaddyShaq
 {

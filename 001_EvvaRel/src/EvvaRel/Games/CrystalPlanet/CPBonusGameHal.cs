@@ -2,6 +2,8 @@ using System;
 using System.Collections;
 using EvvaRel.Games.CrystalPlanet;
 using UnityEngine;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 namespace EvvaRel.Games.CrystalPlanet
 {

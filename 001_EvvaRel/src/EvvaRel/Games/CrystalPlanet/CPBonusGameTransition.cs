@@ -2,6 +2,8 @@ using System.Collections;
 using UnityEngine;
 using System.Linq;
 using EvvaRel.Games.CrystalPlanet;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 namespace EvvaRel.Games.CrystalPlanet
 {

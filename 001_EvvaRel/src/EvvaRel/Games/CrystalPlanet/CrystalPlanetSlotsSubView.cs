@@ -6,6 +6,7 @@ using EvvaRel.Framework;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using UnityEngine;
 using DorveRo.Network.Models.Games.CrystalPlanet;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.CrystalPlanet
 {

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using EvvaRel.Framework;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.Evmelor
 {
@@ -191,7 +192,7 @@ namespace EvvaRel.Games.Evmelor
         {
             // resultIndex goes up once per spin, before the reels start.
             resultIndex++;
-            yield return StartCoroutine(SubView.KillPaylineCycle());
+            yield return StartCoroutine(SubView.coKillPaylineCycle());
 
             // Reels are primed first and then spun only after more than MIN_FREESPIN_TIME has
             // passed. At 60 fps that is about 31 frames past the 0.5 s mark.

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using EvvaRel.Framework;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using System.Linq;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.Evmelor
 {
@@ -63,7 +64,7 @@ namespace EvvaRel.Games.Evmelor
 			return 4;
 		}
 
-		public override void InitializeSpinControllers(State slotsState)
+		public override void InitializeSpinControllers(DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState)
 		{
 			SpinControllers = new List<ISpinController>();
 			var evmelorReelController = AddSpinController<EvmelorSlotsSpinController>(slotsState);
@@ -420,7 +421,7 @@ namespace EvvaRel.Games.Evmelor
 			}
 		}
 			
-		protected override IEnumerator BuildSlotReels(int numberOfReels, float xOffset, float yOffset, State slotsState, string slotSymbolPrefab = "prefabs/Slots/Reels/SlotSymbol", int[][] recoveredReelsBySymbolIndex = null)
+		protected override IEnumerator BuildSlotReels(int numberOfReels, float xOffset, float yOffset, DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState, string slotSymbolPrefab = "prefabs/Slots/Reels/SlotSymbol", int[][] recoveredReelsBySymbolIndex = null)
 		{
 			// Both branches call the same base method. Only the prefab path differs: free-spin
 			// mode always uses the default SlotSymbol prefab.

@@ -1,4 +1,6 @@
 using System.Collections;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 namespace EvvaRel.Games.EvmelorTwo
 {

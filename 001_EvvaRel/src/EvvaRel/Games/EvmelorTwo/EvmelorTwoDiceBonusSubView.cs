@@ -9,6 +9,7 @@ using DorveRo.Segmentation;
 using System.Linq;
 using DorveRo.Network.Models.Games.Tiberius;
 using EvvaRel.Games.EvmelorTwo;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.EvmelorTwo
 {

@@ -12,6 +12,7 @@ using DorveRo.Analytics;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
 using System.Xml.Serialization;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.EvmelorTwo
 {

@@ -5,6 +5,7 @@ using EvvaRel.Framework;
 using EvvaRel.Games.EvmelorTwo;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using UnityEngine;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.EvmelorTwo
 {
@@ -325,7 +326,7 @@ namespace EvvaRel.Games.EvmelorTwo
             this.InitializationHasCompleted();
         }
 
-        public override void InitializeSpinControllers(State slotsState)
+        public override void InitializeSpinControllers(DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState)
         {
             SpinControllers = new List<ISpinController>();
 
@@ -542,7 +543,7 @@ namespace EvvaRel.Games.EvmelorTwo
 
         #region Build UI Functions
 
-        protected override IEnumerator BuildSlotReels(int numberOfReels, float xOffset, float yOffset, State slotsState, string slotSymbolPrefab = "prefabs/Slots/Reels/SlotSymbol", int[][] recoveredReelsBySymbolIndex = null)
+        protected override IEnumerator BuildSlotReels(int numberOfReels, float xOffset, float yOffset, DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState, string slotSymbolPrefab = "prefabs/Slots/Reels/SlotSymbol", int[][] recoveredReelsBySymbolIndex = null)
         {
             // Both branches differ only in the prefab: free-spin resumes always use the default
             // SlotSymbol prefab and ignore the passed one.

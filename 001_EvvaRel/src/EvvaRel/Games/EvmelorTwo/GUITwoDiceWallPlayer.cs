@@ -1,5 +1,7 @@
 using System.Diagnostics;
 using UnityEngine;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 namespace EvvaRel.Games.EvmelorTwo
 {

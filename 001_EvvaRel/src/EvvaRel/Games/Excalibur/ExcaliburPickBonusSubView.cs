@@ -15,6 +15,7 @@ using Optimove.VariableService.Messages;
 using GoKit;
 using UnityEngine;
 using tk2dUI;
+using EvvaRel.Audio;
 
 /// <summary>
 /// Card-pick bonus: three card picks add chips to a running total, then one of three swords

@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using System.Linq;
 
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 namespace EvvaRel.Games.Excalibur
 {
@@ -293,7 +295,7 @@ namespace EvvaRel.Games.Excalibur
 			InitializationHasCompleted();
 		}
 
-		public override void InitializeSpinControllers(State slotsState)
+		public override void InitializeSpinControllers(DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState)
 		{
 			SpinControllers = new List<ISpinController>();
 			SlotsSpinController mainSpinController = AddSpinController<SlotsSpinController>(slotsState);

@@ -8,6 +8,7 @@ namespace EvvaRel.Games.ForbiddenSeven
     using System.Collections;
     using System.Collections.Generic;
     using UnityEngine;
+    using EvvaRel.Audio;
 
     public class ForbiddenSevenFreeSpinController : MonoBehaviour, ISpinController
     {
@@ -172,7 +173,7 @@ namespace EvvaRel.Games.ForbiddenSeven
             // Counts every spin this controller starts.
             resultIndex++;
 
-            yield return StartCoroutine(SubView.KillPaylineCycle());
+            yield return StartCoroutine(SubView.coKillPaylineCycle());
 
             foreach (var sr in slotReels)
             {

@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using EvvaRel.Framework;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.ForbiddenSeven
 {
@@ -194,7 +195,7 @@ namespace EvvaRel.Games.ForbiddenSeven
             }
         }
 
-        public override void InitializeSpinControllers(State slotsState)
+        public override void InitializeSpinControllers(DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState)
         {
             SpinControllers = new List<ISpinController>();
 

@@ -1,6 +1,7 @@
 using System.Collections;
 using EvvaRel.Framework;
 using UnityEngine;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.Frontier
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using EvvaRel.Framework;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using UnityEngine;
+using EvvaRel.Audio;
 using Math = System.Math;
 
 namespace EvvaRel.Games.Frontier

@@ -6,6 +6,7 @@ using EvvaRel.Framework;
 using DorveRo.Analytics;
 using DorveRo.Segmentation;
 using UnityEngine;
+using EvvaRel.Audio;
 using Debug = UnityEngine.Debug;
 using Random = UnityEngine.Random;
 

@@ -5,6 +5,7 @@ using EvvaRel.Framework;
 using DorveRo.Analytics;
 using DorveRo.Segmentation;
 using UnityEngine;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.Frontier
 {

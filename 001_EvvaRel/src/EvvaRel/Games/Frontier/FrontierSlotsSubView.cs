@@ -9,6 +9,7 @@ using JsonFx.Json;
 using Ninject;
 using DorveRo.MyVegas.Mobile.Network.Models.Games;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
+using EvvaRel.Audio;
 using Object = UnityEngine.Object;
 
 
@@ -305,7 +306,7 @@ namespace EvvaRel.Games.Frontier
 		/// Both controllers are always added. The free-spin one becomes current only when the saved
 		/// state holds a non-empty FreeSpinState, which resumes free spins.
 		/// </summary>
-		public override void InitializeSpinControllers(State slotsState)
+		public override void InitializeSpinControllers(DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState)
 		{
 			SpinControllers = new List<ISpinController>();
 			

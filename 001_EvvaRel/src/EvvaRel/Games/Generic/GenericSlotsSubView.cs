@@ -6,6 +6,7 @@ using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.Meta.Gamble;
 using EvvaRel.Framework;
 using EvvaRel.Games.MonsterManiacs;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.Generic {
   public class GenericSlotsSubView : SlotsSubView {
@@ -170,7 +171,7 @@ namespace EvvaRel.Games.Generic {
       InitializationHasCompleted();
     }
 
-    public override void InitializeSpinControllers(State slotsState){
+    public override void InitializeSpinControllers(DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState){
       SpinControllers = new List<ISpinController>();
       SlotsSpinController mainSpinController;    
 			// This game ID needs its own main spin controller; every other game uses the plain

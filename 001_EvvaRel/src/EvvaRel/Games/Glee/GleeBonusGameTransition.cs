@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
 using UnityEngine;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 namespace EvvaRel.Games.Glee
 {

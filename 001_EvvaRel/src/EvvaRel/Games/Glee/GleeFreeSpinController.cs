@@ -6,6 +6,7 @@ using DorveRo.Analytics;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using UnityEngine;
+using EvvaRel.Audio;
 using Debug = System.Diagnostics.Debug;
 using Object = UnityEngine.Object;
 

@@ -8,6 +8,7 @@ namespace EvvaRel.Games.Glee
 	using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 	using System.Diagnostics;
 	using EvvaRel.Framework;
+	using EvvaRel.Audio;
 
 	public class GleeSlotsSubView : SlotsSubView
 	{
@@ -492,7 +493,7 @@ namespace EvvaRel.Games.Glee
 			InitializationHasCompleted();
 		}
 		
-		public override void InitializeSpinControllers( State slotsState )
+		public override void InitializeSpinControllers( DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState )
 		{
 			SpinControllers = new List<Framework.ISpinController>();
 			
@@ -699,7 +700,7 @@ namespace EvvaRel.Games.Glee
 			return symbol == FREESPIN_BONUS_SYMBOL;
 		}
 
-		protected override IEnumerator BuildSlotReels( int numberOfReels, float xOffset, float yOffset, State slotsState, string slotSymbolPrefab = "prefabs/Slots/Reels/SlotSymbol", int[][] recoveredReelsBySymbolIndex = null )
+		protected override IEnumerator BuildSlotReels( int numberOfReels, float xOffset, float yOffset, DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState, string slotSymbolPrefab = "prefabs/Slots/Reels/SlotSymbol", int[][] recoveredReelsBySymbolIndex = null )
 		{
 			// When free spins remain, the default symbol prefab path is used even if a caller
 			// passed another one.

@@ -2,6 +2,8 @@ using UnityEngine;
 using System.Collections;
 using System.Diagnostics;
 using System.Collections.Generic;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 namespace EvvaRel.Games.Glee {
     /// <summary>

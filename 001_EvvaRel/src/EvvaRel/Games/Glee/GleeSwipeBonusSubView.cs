@@ -10,6 +10,7 @@ using DorveRo.Network.Models.Games.Glee;
 using System.Diagnostics;
 using DorveRo.Analytics;
 using DorveRo.Segmentation;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.Glee
 {

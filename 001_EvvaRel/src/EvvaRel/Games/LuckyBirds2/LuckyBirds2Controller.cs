@@ -45,7 +45,7 @@ namespace EvvaRel.Games.LuckyBirds2
 			return new Transaction<ReelSpinDTO>(request, DotNetMobileServer.GetInstance ().RecoverForSlotGameAction);
         }
 
-        public override SpinResult ExtractSpinResult(Transaction transaction)
+        public override DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.SpinResult ExtractSpinResult(Transaction transaction)
         {
             return new SpinResult((transaction as Transaction<ReelSpinDTO>).Response);
         }

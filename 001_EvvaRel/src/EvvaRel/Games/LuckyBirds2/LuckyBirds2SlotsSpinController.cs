@@ -5,6 +5,7 @@ using EvvaRel.Framework;
 using EvvaRel.Games.LuckyBirds2;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.LuckyBirds2
 {

@@ -8,6 +8,7 @@ using UnityEngine;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
 using EvvaRel.Framework;
+using EvvaRel.Audio;
 
 
 namespace EvvaRel.Games.LuckyBirds2
@@ -158,7 +159,7 @@ namespace EvvaRel.Games.LuckyBirds2
 		}
 
 		// called when the reels are being built, create the symbols on each reel.
-		protected override IEnumerator BuildSlotReels( int numberOfReels, float xOffset, float yOffset, State slotsState, string slotSymbolPrefab = "prefabs/Slots/Reels/SlotSymbol", int[][] recoveredReelsBySymbolIndex = null )
+		protected override IEnumerator BuildSlotReels( int numberOfReels, float xOffset, float yOffset, DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState, string slotSymbolPrefab = "prefabs/Slots/Reels/SlotSymbol", int[][] recoveredReelsBySymbolIndex = null )
 		{
 			symbolPrefab = null;
 		    yield return AssetBundleManager.GetAssetFromBundle<GameObject>( ConfigManager.Config.GetBundleForGame( GameName( ) ), slotSymbolPrefab, (loadedGO) => { symbolPrefab = loadedGO; } );
@@ -217,7 +218,7 @@ namespace EvvaRel.Games.LuckyBirds2
 		}
 
 		// attach a spin controller to the game ( this is how we make the reels spin ).
-		public override void InitializeSpinControllers(State slotsState)
+		public override void InitializeSpinControllers(DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState)
 		{        
 		    SpinControllers = new List<ISpinController>();
 		    SlotsSpinController slotsSpinController = AddSpinController<LuckyBirds2SlotsSpinController>(slotsState);	

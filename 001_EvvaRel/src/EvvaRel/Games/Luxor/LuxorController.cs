@@ -48,7 +48,7 @@ namespace EvvaRel.Games.Luxor
 			return new Transaction<ReelSpinDTO>(baseRequest, DotNetMobileServer.GetInstance().RecoverForSlotGameAction, true);
 		}
 
-		public override ISpinResult ExtractSpinResult(Transaction transaction)
+		public override DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.SpinResult ExtractSpinResult(Transaction transaction)
 		{
 			return new SpinResult(( transaction as Transaction<ReelSpinDTO>).Response);
 		}

@@ -7,6 +7,7 @@ using DorveRo.Analytics;
 using DorveRo.Network.Models.Games.Luxor;
 using DorveRo.Segmentation;
 using EvvaRel.Games.Generic;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.Luxor
 {

@@ -5,6 +5,7 @@ using System.Collections;
 using EvvaRel.Framework;
 using EvvaRel.Games.Generic;
 using EvvaRel.Games.Luxor;
+using EvvaRel.Audio;
 
 
 namespace EvvaRel.Games.Luxor {

@@ -47,7 +47,7 @@ namespace EvvaRel.Games.Melribex
         builder, DotNetMobileServer.GetInstance().RecoverForSlotGameAction);
     }    
 
-    public override SpinResult ExtractSpinResult(Transaction transaction)
+    public override DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.SpinResult ExtractSpinResult(Transaction transaction)
     {
       return new SpinResult((transaction as Transaction<ReelSpinDTO<WheelMiniGameEntryDTO, PickMiniGameEntryDTO>>).Response);
     }

@@ -7,6 +7,7 @@ using DorveRo.Network.Models.Games.Tiberius;
 using DorveRo.Segmentation;
 using UnityEngine;
 using EvvaRel.Framework;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.Melribex
 {

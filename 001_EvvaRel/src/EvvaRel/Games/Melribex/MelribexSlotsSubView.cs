@@ -7,6 +7,7 @@ using EvvaRel.Framework;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
 using DorveRo.Network.Models.Games.Tiberius;
+using EvvaRel.Audio;
 
 using EaseType = GoKit.GoEaseType;
 
@@ -183,7 +184,7 @@ namespace EvvaRel.Games.Melribex
         /// Both controllers are always added; play resumes in free spins only when the saved state
         /// has a non-empty FreeSpinState, otherwise the normal controller is current.
         /// </summary>
-        public override void InitializeSpinControllers(State slotsState)
+        public override void InitializeSpinControllers(DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState)
         {
             SpinControllers = new List<ISpinController>();
 

@@ -9,6 +9,7 @@ using DorveRo.Segmentation;
 using DorveRo.MyVegas.Mobile.Views.Games.Mirage.PickBonus;
 using System.Linq;
 using EvvaRel.Framework;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.Mirage
 {

@@ -8,6 +8,7 @@ using System.Collections;
 using EvvaRel.Framework;
 using DorveRo.Network.Models.Games.Tiberius;
 using System;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.Mirage
 {

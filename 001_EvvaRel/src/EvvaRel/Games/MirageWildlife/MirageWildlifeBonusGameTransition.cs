@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using EvvaRel.Framework;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.MirageWildlife
 {

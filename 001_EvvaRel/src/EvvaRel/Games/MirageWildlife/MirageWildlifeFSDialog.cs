@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using EvvaRel.Framework;
 using DorveRo.Network.Models.Games.MirageWildlife;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.MirageWildlife
 {

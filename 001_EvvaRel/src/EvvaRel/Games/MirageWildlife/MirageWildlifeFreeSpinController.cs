@@ -9,6 +9,7 @@ namespace EvvaRel.Games.MirageWildlife
 	using EvvaRel.Framework;
 
     using DorveRo.Analytics;
+    using EvvaRel.Audio;
 
 	/// <summary>
 	/// Mirage Wildlife free spins. The player's choice picks the wild animal. Extra spins are added
@@ -53,14 +54,14 @@ namespace EvvaRel.Games.MirageWildlife
            	StartCoroutine(WaitBeforeRestartingFreeSpins());
         }
 
-		public override void Initialize(SlotsSubView subview, DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels.State slotsState)
+		public override void Initialize(SlotsSubView subview, DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState)
         {
             base.Initialize(subview, slotsState);
             SubView = (MirageWildlifeSlotsSubView)subview;
 
 			// This cast is to the same type, so it adds no check. A null slotsState throws on the
 			// next line.
-			DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels.State mirageWildlifestate = slotsState as DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels.State;
+			DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State mirageWildlifestate = slotsState as DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State;
 			if(mirageWildlifestate.KnownSelections != null)
 			{
 				// The choice keys are copied in the dictionary's enumeration order.
@@ -91,7 +92,7 @@ namespace EvvaRel.Games.MirageWildlife
 			spinButton = SubView.spinButton;
 		}
 
-		public override IEnumerator SpinResultHelper(DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels.ISpinResult spinResult)
+		public override IEnumerator SpinResultHelper(DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.ISpinResult spinResult)
         {
 			// This is a no-op that yields a single frame.
 			yield return null;
@@ -565,7 +566,7 @@ namespace EvvaRel.Games.MirageWildlife
 
         
 
-		protected override IEnumerator DisplaySpinResults(DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels.ISpinResult spinResult)
+		protected override IEnumerator DisplaySpinResults(DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.ISpinResult spinResult)
         {
             if (IsFreeSpinMode())
             {

@@ -7,6 +7,7 @@ using System.Linq;
 using JsonFx.Json;
 using System;
 using EvvaRel.Games.MirageWildlife;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.MirageWildlife
 {

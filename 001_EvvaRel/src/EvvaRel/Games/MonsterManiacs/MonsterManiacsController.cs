@@ -60,7 +60,7 @@ namespace EvvaRel.Games.MonsterManiacs
         }
 
 
-        public override DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels.SpinResult ExtractSpinResult(Transaction transaction)
+        public override DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.SpinResult ExtractSpinResult(Transaction transaction)
         {
             // Both SpinReel and FreeSpin build a Transaction<ReelSpinDTO>; any other transaction
             // makes this cast throw.

@@ -3,6 +3,7 @@ using EvvaRel.Framework;
 using EvvaRel.Games.Generic;
 using UnityEngine;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.MonsterManiacs
 {
@@ -14,7 +15,7 @@ namespace EvvaRel.Games.MonsterManiacs
     {
         private GenericSlotsSubView GenericSubView;
 
-        public override void Initialize(SlotsSubView subview, State slotsState)
+        public override void Initialize(SlotsSubView subview, DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState)
         {
             // Throws InvalidCastException unless subview is a GenericSlotsSubView, which the bonus
             // checks and effect placement need.

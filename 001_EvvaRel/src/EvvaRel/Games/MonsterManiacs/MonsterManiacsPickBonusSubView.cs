@@ -9,6 +9,7 @@ using EvvaRel.Games.Generic;
 
 using DorveRo.Analytics;
 using DorveRo.Segmentation;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.MonsterManiacs
 {

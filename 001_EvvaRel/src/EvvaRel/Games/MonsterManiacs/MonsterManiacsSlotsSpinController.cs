@@ -14,7 +14,7 @@ namespace EvvaRel.Games.MonsterManiacs
     {
         private GenericSlotsSubView GenericSubView;
 
-        public override void Initialize(SlotsSubView subview, State slotsState)
+        public override void Initialize(SlotsSubView subview, DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState)
         {
             GenericSubView = (GenericSlotsSubView) subview;
 

@@ -3,6 +3,7 @@ using EvvaRel.Games.Generic;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using EvvaRel.Audio;
 using Object = UnityEngine.Object;
 
 namespace EvvaRel.Games.MonsterManiacs

@@ -5,6 +5,7 @@ using EvvaRel.Framework;
 using EvvaRel.Games.Generic;
 using DorveRo.Analytics;
 using DorveRo.Segmentation;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.MonsterManiacs
 {

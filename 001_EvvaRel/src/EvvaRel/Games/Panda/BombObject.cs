@@ -1,6 +1,8 @@
 using System;
 using UnityEngine;
 using System.Collections;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 namespace EvvaRel.Games.Panda
 {

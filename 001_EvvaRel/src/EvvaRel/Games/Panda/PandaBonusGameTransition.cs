@@ -1,3 +1,5 @@
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 namespace EvvaRel.Games.Panda
 {
 	/// <summary>

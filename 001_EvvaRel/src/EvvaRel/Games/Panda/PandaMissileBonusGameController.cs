@@ -1,6 +1,7 @@
 using EvvaRel.Framework;
 using System.Collections;
 using UnityEngine;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.Panda
 {

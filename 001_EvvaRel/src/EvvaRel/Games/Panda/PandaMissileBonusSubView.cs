@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using DorveRo.Analytics;
 using DorveRo.Segmentation;
 using EvvaRel.Framework;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.Panda
 {

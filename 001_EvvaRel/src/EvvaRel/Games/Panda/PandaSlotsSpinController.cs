@@ -53,7 +53,7 @@ namespace EvvaRel.Games.Panda
       }
     }
 
-    public override void Initialize(SlotsSubView subview, State slotsState)
+    public override void Initialize(SlotsSubView subview, DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState)
     {
       base.Initialize(subview, slotsState);
       if (slotsState != null)

@@ -7,6 +7,7 @@ using EvvaRel.Framework;
 using DorveRo.Network.Models.Games.Tiberius;
 using LeanplumMobileSDK.Unity;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.Panda
 {
@@ -270,7 +271,7 @@ namespace EvvaRel.Games.Panda
       InitializationHasCompleted ();
     }
     
-    public override void InitializeSpinControllers ( State slotsState )
+    public override void InitializeSpinControllers ( DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState )
     {
       // Replaces any earlier list, so calling this again does not pile up duplicate controllers.
       SpinControllers = new List<ISpinController>();

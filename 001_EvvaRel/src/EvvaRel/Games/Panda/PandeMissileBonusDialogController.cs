@@ -1,6 +1,8 @@
 using UnityEngine;
 using System.Collections;
 using EvvaRel.Games.Generic;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 namespace EvvaRel.Games.Panda
 {

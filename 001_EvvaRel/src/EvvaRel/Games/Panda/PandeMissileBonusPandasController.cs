@@ -1,5 +1,7 @@
 using UnityEngine;
 using EvvaRel.Games.Generic;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 namespace EvvaRel.Games.Panda
 {

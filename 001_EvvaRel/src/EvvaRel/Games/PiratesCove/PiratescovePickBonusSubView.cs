@@ -7,6 +7,7 @@ namespace EvvaRel.Games.PiratesCove
     using EvvaRel.Games.Generic;
     using DorveRo.Analytics;
     using UnityEngine;
+    using EvvaRel.Audio;
 
     /// <summary>
     /// Pick bonus view where the player chooses a ship; the outcome is already fixed in

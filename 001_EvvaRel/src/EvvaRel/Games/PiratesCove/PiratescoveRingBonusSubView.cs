@@ -7,6 +7,7 @@ namespace EvvaRel.Games.PiratesCove
     using System.Collections.Generic;
     using UnityEngine;
     using EvvaRel.Games.Generic;
+    using EvvaRel.Audio;
 
     /// <summary>
     /// Ring bonus view: the player spins a ring of chest slices, and the result is the

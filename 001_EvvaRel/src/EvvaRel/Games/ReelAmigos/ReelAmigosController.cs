@@ -45,7 +45,7 @@ namespace EvvaRel.Games.ReelAmigos {
 		}
 
 
-		public override SpinResult ExtractSpinResult(Transaction transaction) {
+		public override DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.SpinResult ExtractSpinResult(Transaction transaction) {
 			return new SpinResult( ( transaction as Transaction<ReelSpinDTO> ).Response );
 		}
 

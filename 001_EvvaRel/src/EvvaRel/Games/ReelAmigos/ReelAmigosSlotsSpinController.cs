@@ -8,6 +8,7 @@ using DorveRo.Network;
 using DorveRo.Network.Models.Games.Nero;
 using EvvaRel.Framework;
 using DorveRo.Analytics;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.ReelAmigos {
 	/// <summary>

@@ -4,6 +4,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.ReelAmigos {
 	public class ReelAmigosSlotsSubView : SlotsSubViewBase {
@@ -125,7 +126,7 @@ namespace EvvaRel.Games.ReelAmigos {
 			InitializationHasCompleted();
 		}
 
-		protected override IEnumerator BuildSlotReels(int numberOfReels, float xOffset, float yOffset, State slotsState, 
+		protected override IEnumerator BuildSlotReels(int numberOfReels, float xOffset, float yOffset, DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState, 
 			string slotSymbolPrefab = "prefabs/Slots/Reels/SlotSymbol", int[][] recoveredReelsBySymbolIndex=null) {
 			// Load & cache the reel symbol prefab.
 			GameObject symbolPrefab = null;
@@ -186,7 +187,7 @@ namespace EvvaRel.Games.ReelAmigos {
 		#endregion
 
 		#region spin controllers/spin overrides
-		public override void InitializeSpinControllers(State slotsState) {
+		public override void InitializeSpinControllers(DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState) {
 			SpinControllers = new List<ISpinController>();
 
 			var ctrl = AddSpinController<ReelAmigosSlotsSpinController>(slotsState);

@@ -44,7 +44,7 @@ namespace EvvaRel.Games.ReelChef
 			}
 		}
 
-		public override void Initialize(SlotsSubView subview, State slotsState)
+		public override void Initialize(SlotsSubView subview, DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState)
 		{
 			base.Initialize(subview, slotsState);
 

@@ -3,6 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 namespace EvvaRel.Games.ReelChef
 {
@@ -279,7 +281,7 @@ namespace EvvaRel.Games.ReelChef
         /// Two controllers are always added. Play resumes in free spins when the saved state holds
         /// any free-spin entries.
         /// </summary>
-        public override void InitializeSpinControllers(State slotsState)
+        public override void InitializeSpinControllers(DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState)
         {
             SpinControllers = new List<EvvaRel.Framework.ISpinController>();
 

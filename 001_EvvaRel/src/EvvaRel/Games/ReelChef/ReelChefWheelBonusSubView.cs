@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
 using EvvaRel.Framework;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.ReelChef
 {

@@ -5,6 +5,7 @@ using System.Linq;
 using EvvaRel.Framework;
 using EvvaRel.Framework.OnReelChoiceBasedFreeSpinModel;
 using UnityEngine;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.SheerluckHound
 {

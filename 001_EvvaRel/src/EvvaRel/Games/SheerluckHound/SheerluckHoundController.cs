@@ -77,7 +77,7 @@ namespace EvvaRel.Games.SheerluckHound
         /// Given the transaction, extract the dtos and build the corresponding model objects.
         /// </summary>
         /// <returns>The spin result model object.</returns>
-        public override SpinResult ExtractSpinResult(Transaction transaction)
+        public override DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.SpinResult ExtractSpinResult(Transaction transaction)
         {
             return new SpinResult((transaction as Transaction<ReelSpinDTO>).Response);
         }

@@ -12,6 +12,7 @@ using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
 using EvvaRel.Framework;
 using EvvaRel.Framework.OnReelChoiceBasedFreeSpinModel;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.SheerluckHound {
 	public class SheerluckHoundFreeSpinController : MonoBehaviour, ISpinController {

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using EvvaRel.Framework;
 using System;
 using EvvaRel;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.SheerluckHound
 {

@@ -6,6 +6,7 @@ using System.Diagnostics;
 using System.Linq;
 using UnityEngine;
 using DorveRo.Network.Models.Games.VALRALIN;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.VALRALIN
 {

@@ -3,6 +3,8 @@ using System.Linq;
 using EvvaRel.Games.VALRALIN;
 using GoKit;
 using UnityEngine;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 namespace EvvaRel.Games.VALRALIN
 {

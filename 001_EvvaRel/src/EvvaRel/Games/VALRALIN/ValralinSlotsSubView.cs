@@ -6,6 +6,7 @@ using UnityEngine;
 using EvvaRel.Framework;
 using DorveRo.Network.Models.Games.Tiberius;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.VALRALIN
 {
@@ -229,7 +230,7 @@ namespace EvvaRel.Games.VALRALIN
 			ActivateSpinControllers();
 			InitializationHasCompleted();
 		}
-		public override void InitializeSpinControllers(State slotsState)
+		public override void InitializeSpinControllers(DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState)
 		{
 			SpinControllers = new List<EvvaRel.Framework.ISpinController>();
 
@@ -561,7 +562,7 @@ namespace EvvaRel.Games.VALRALIN
 
 
 		}
-		protected override IEnumerator	BuildSlotReels(int numberOfReels, float xOffset, float yOffset, State slotsState, string slotSymbolPrefab = "prefabs/Slots/Reels/SlotSymbol", int[][] recoveredReelsBySymbolIndex = null)
+		protected override IEnumerator	BuildSlotReels(int numberOfReels, float xOffset, float yOffset, DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState, string slotSymbolPrefab = "prefabs/Slots/Reels/SlotSymbol", int[][] recoveredReelsBySymbolIndex = null)
 		{
 			// Cleared first so a failed load leaves it null instead of a prefab from an earlier
 			// build.

@@ -2,6 +2,8 @@ using DorveRo.Network.Models.Games.ValraVex;
 using System;
 using System.Linq;
 using UnityEngine;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 namespace EvvaRel.Games.ValraVex
 {

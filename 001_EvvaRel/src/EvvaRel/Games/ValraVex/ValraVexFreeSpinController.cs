@@ -11,6 +11,7 @@ using DorveRo.Network.Models.Games.ValraVex;
 using tk2dRuntime.TileMap;
 using UnityEngine;
 using EvvaRel.Framework;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.ValraVex {
 	/// <summary>

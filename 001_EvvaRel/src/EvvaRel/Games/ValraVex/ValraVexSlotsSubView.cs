@@ -6,6 +6,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using EvvaRel.Audio;
 namespace EvvaRel.Games.ValraVex {
     public class ValraVexSlotsSubView : SlotsSubViewBase {
         private const int NUMBER_OF_REELS = 5;
@@ -423,7 +424,7 @@ namespace EvvaRel.Games.ValraVex {
         /// The free-spin controller replaces the base controller as current only when the saved
         /// state holds free-spin data, so an interrupted free-spin session resumes.
         /// </summary>
-        public override void InitializeSpinControllers(State slotsState) {
+        public override void InitializeSpinControllers(DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState) {
             SpinControllers = new List<ISpinController>();
             SlotsSpinController baseSc = AddSpinController<ValraVexSlotsSpinController>(slotsState);
             ValraVexFreeSpinController fsSc = AddSpinController<ValraVexFreeSpinController>(slotsState);

@@ -3,6 +3,8 @@ using System.Collections;
 using System.Collections.Generic; 
 using EvvaRel.Games.ValraVex;
 using System;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 namespace EvvaRel.Games.ValraVex
 {

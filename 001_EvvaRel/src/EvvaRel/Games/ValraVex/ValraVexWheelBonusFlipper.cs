@@ -1,4 +1,6 @@
 using UnityEngine;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 /////////////////////////////////////////////////////////////////////
 // This is an additive script so that it appears on top of the existing
 // wheel bonus, the flipper will move in addtion to other animations

@@ -6,6 +6,7 @@ using EvvaRel.Framework;
 using DorveRo.Analytics;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.Velnonex
 {
@@ -144,7 +145,7 @@ namespace EvvaRel.Games.Velnonex
 		private IEnumerator SpinHelper()
 		{
 			// Stop paylines cycling, if necessary
-			yield return StartCoroutine(SubView.KillPaylineCycle());
+			yield return StartCoroutine(SubView.coKillPaylineCycle());
 			
 			// Deactivate STW and display the normal background
 			if (SubView.JustReturnedFromSTWSpin)

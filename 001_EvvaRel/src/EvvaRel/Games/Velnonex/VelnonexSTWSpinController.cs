@@ -148,7 +148,7 @@ namespace EvvaRel.Games.Velnonex
 
         private IEnumerator SpinHelper()
         {
-            yield return StartCoroutine(SubView.KillPaylineCycle());
+            yield return StartCoroutine(SubView.coKillPaylineCycle());
 
             foreach (SlotReel sr in slotReels)
             {

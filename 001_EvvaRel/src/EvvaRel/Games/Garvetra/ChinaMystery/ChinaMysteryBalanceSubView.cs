@@ -6,6 +6,8 @@ using DorveRo.Segmentation;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 namespace EvvaRel.Games.Garvetra.ChinaMystery
 {

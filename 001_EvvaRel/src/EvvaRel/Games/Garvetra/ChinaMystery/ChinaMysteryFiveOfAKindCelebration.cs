@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using System.Collections;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 namespace EvvaRel.Games.Garvetra.ChinaMystery
 {

@@ -8,6 +8,7 @@ using UnityEngine;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
 using DorveRo.Analytics;
+using EvvaRel.Audio;
 
 
 namespace EvvaRel.Games.Garvetra.ChinaMystery

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.Garvetra.ChinaMystery
 {

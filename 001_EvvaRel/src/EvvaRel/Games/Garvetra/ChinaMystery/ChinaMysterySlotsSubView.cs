@@ -7,6 +7,7 @@ using System.Linq;
 using EvvaRel.Framework;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.Garvetra.ChinaMystery
 {
@@ -344,7 +345,7 @@ namespace EvvaRel.Games.Garvetra.ChinaMystery
 			}, recoverable:false, showLoadingScreen:false, showUnloadingScreen:false, cache: true);
 		}
 
-		protected override IEnumerator BuildSlotReels(int numberOfReels, float xOffset, float yOffset, State slotsState, string slotSymbolPrefab = "prefabs/Slots/Reels/SlotSymbol", int[][] recoveredReelsBySymbolIndex = null)
+		protected override IEnumerator BuildSlotReels(int numberOfReels, float xOffset, float yOffset, DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState, string slotSymbolPrefab = "prefabs/Slots/Reels/SlotSymbol", int[][] recoveredReelsBySymbolIndex = null)
 		{
 			GameObject symbolPrefab = null;													
 			yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("Chinamystery"), slotSymbolPrefab,  
@@ -539,7 +540,7 @@ namespace EvvaRel.Games.Garvetra.ChinaMystery
 				CMSkipButtonPressed();
 		}
 
-		protected override IEnumerator CyclePaylines(SpinResult spinResult)
+		protected override IEnumerator CyclePaylines(DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.SpinResult spinResult)
 		{
 			bool loopedOnce = false;
 				

@@ -4,6 +4,7 @@ using System.Linq;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using EvvaRel.Framework;
 using UnityEngine;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.Garvetra.Common
 {

@@ -5,6 +5,7 @@ using System.Linq;
 using EvvaRel.Framework;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.Garvetra.LionFestival
 {

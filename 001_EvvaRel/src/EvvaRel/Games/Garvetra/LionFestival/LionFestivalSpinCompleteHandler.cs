@@ -4,6 +4,7 @@ using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using System.Collections;
 using UnityEngine;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.Garvetra.LionFestival
 {

@@ -6,6 +6,7 @@ using EvvaRel.Framework;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.Analytics;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.Garvetra.LotusLand
 {
@@ -201,7 +202,7 @@ namespace EvvaRel.Games.Garvetra.LotusLand
 		{
 			// Bumped once per spin, so results can be told apart from the spin before.
 			resultIndex++;
-			yield return StartCoroutine(SubView.KillPaylineCycle());
+			yield return StartCoroutine(SubView.coKillPaylineCycle());
 			
 			foreach (SlotReel sr in slotReels) sr.Spin();
 		}
@@ -431,7 +432,7 @@ namespace EvvaRel.Games.Garvetra.LotusLand
 			freeSpinsGiven = new List<int>();
 
 			SubView.ToggleFreeSpins(false);
-			yield return StartCoroutine(SubView.KillPaylineCycle());
+			yield return StartCoroutine(SubView.coKillPaylineCycle());
 
 			// Leaves the handler state after payline cleanup, and only then clears the mode flag
 			// so normal-spin rules apply again.

@@ -1,5 +1,7 @@
 using I2.Loc;
 using UnityEngine;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 namespace EvvaRel.Games.Garvetra.LotusLand
 {

@@ -93,7 +93,7 @@ namespace EvvaRel.Games.Garvetra.LotusLand
 		{
 			resultIndex++;
 			
-			yield return StartCoroutine(SubView.KillPaylineCycle());
+			yield return StartCoroutine(SubView.coKillPaylineCycle());
 			
 			foreach (SlotReel sr in slotReels) sr.Spin();
 		}

@@ -3,6 +3,7 @@ using EvvaRel.Framework;
 using System.Collections;
 using System.Collections.Generic;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.Garvetra.LotusLand
 {	
@@ -462,7 +463,7 @@ namespace EvvaRel.Games.Garvetra.LotusLand
 			
 			CelebrationsPlaying = false;
 			
-			StartCoroutine(KillPaylineCycle());
+			StartCoroutine(coKillPaylineCycle());
 		}
 		
 		protected IEnumerator BuildMPF()
@@ -1214,7 +1215,7 @@ namespace EvvaRel.Games.Garvetra.LotusLand
 		     }
 		}
 		
-		public override IEnumerator KillPaylineCycle()
+		public override IEnumerator coKillPaylineCycle()
 		{
 			FxManager fxManager = FxManager.Instance;
 			yield return Coroutainer.StartCoroutine(fxManager.StopFXGroup("WinCelebrations"));
@@ -1235,7 +1236,7 @@ namespace EvvaRel.Games.Garvetra.LotusLand
 			// win effect.
 			InitWildSymbols(LotusLandSymbolSpinController.State.Stopped);
 			
-			Base_SlotsSubView_KillPaylineCycle();
+			StartCoroutine(Base_SlotsSubView_coKillPaylineCycle());
 			yield return null;
 		}
 		

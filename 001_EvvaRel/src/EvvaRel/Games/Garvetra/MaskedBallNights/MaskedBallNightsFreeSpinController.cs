@@ -5,6 +5,7 @@ using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
 using EvvaRel.Framework;
 using DorveRo.Analytics;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.Garvetra.MaskedBallNights
 {

@@ -9,6 +9,7 @@ using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.Network.Models.Games.Garvetra.MaskedBallNights;
 using State = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State;
 using UnityEngine;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.Garvetra.MaskedBallNights
 {
@@ -257,7 +258,7 @@ namespace EvvaRel.Games.Garvetra.MaskedBallNights
 			}
 		}
 
-		public override void InitializeSpinControllers(State slotsState)
+		public override void InitializeSpinControllers(DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState)
 		{
 			SpinControllers = new List<ISpinController>();
 
@@ -426,7 +427,7 @@ namespace EvvaRel.Games.Garvetra.MaskedBallNights
 			});
 		}
 
-		protected override IEnumerator BuildSlotReels(int numberOfReels, float xOffset, float yOffset, State slotsState, string slotSymbolPrefab = "prefabs/Slots/Reels/SlotSymbol", int[][] recoveredReelsBySymbolIndex = null)
+		protected override IEnumerator BuildSlotReels(int numberOfReels, float xOffset, float yOffset, DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState, string slotSymbolPrefab = "prefabs/Slots/Reels/SlotSymbol", int[][] recoveredReelsBySymbolIndex = null)
 		{
 			GameObject symbolPrefab = null;
 

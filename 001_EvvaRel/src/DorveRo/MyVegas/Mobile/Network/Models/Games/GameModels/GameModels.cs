@@ -3,6 +3,7 @@ using DorveRo.Network;
 using System.Collections;
 using System.Collections.Generic;
 using Newtonsoft.Json;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.GameModels;
 
 namespace DorveRo.MyVegas.Mobile.Network.Models.Games.GameModels
 {
@@ -34,14 +35,6 @@ namespace DorveRo.MyVegas.Mobile.Network.Models.Games.GameModels
         }
     }
 
-	public interface IGameModelsMetaData
-	{
-        IPaylineDisplayConfig GetPaylineDisplayConfig();
-        List<List<int>> GetSlotPaylines();
-        void SetState(IGameModelsState newState);
-        IGameModelsState GetState(string stateName);
-		void FromJson(object parsedJson);
-	}
 
     /// <summary>
     /// Per-game settings, covering payline layout and the game to launch.
@@ -124,4 +117,17 @@ namespace DorveRo.MyVegas.Mobile.Network.Models.Games.GameModels
         [JsonProperty]
         public int totalPaylines { get; private set; }
     }
+}
+
+/// <summary>
+/// What the game managers and game controllers hold of a game's metadata; it stands outside the
+/// namespace because they reach it from the global namespace and from every game's.
+/// </summary>
+public interface IGameModelsMetaData
+{
+    IPaylineDisplayConfig GetPaylineDisplayConfig();
+    List<List<int>> GetSlotPaylines();
+    void SetState(IGameModelsState newState);
+    IGameModelsState GetState(string stateName);
+	void FromJson(object parsedJson);
 }
