@@ -1,9 +1,8 @@
 using System.Collections;
-using EvvaRel.DotNetMobile;
 using EvvaRel.Framework;
 using DorveRo.Social;
-using DorveRo.Tracker;
 using UnityEngine;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.CaddyShaq
 {

@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
-using Com.Fennotia.Libs;
 using Com.Fennotia.Libs.GoKit;
 using EvvaRel.Framework;
 using System.Linq;
@@ -13,6 +12,7 @@ using DorveRo.Analytics;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
 using System.Xml.Serialization;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.EvmelorTwo
 {

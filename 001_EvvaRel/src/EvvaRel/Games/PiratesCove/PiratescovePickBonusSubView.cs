@@ -3,11 +3,11 @@ namespace EvvaRel.Games.PiratesCove
     using System;
     using System.Collections;
     using System.Collections.Generic;
-    using AssetManagement;
     using EvvaRel.Framework;
     using EvvaRel.Games.Generic;
     using DorveRo.Analytics;
     using UnityEngine;
+    using EvvaRel.Audio;
 
     /// <summary>
     /// Pick bonus view where the player chooses a ship; the outcome is already fixed in

@@ -1,7 +1,8 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using Wellezo.Slots;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 namespace EvvaRel.Games.Velnonex
 {
