@@ -2,7 +2,6 @@ using UnityEngine;
 using System.IO;
 using System.Xml.Serialization;
 using System.Collections.Generic;
-using JsonFx.Json;
 using System;
 
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Diagnostics;
 using UnityEngine;
-using JsonFx.Json;
 
 public class GameObjectUtils
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using Facebook.Unity;
-using JsonFx.Json;
 using DorveRo.Analytics;
 using DorveRo.DI.Utils;
 using DorveRo.Helpshift;

@@ -4,7 +4,6 @@ using System.Diagnostics;
 using DorveRo.Journeys;
 using DorveRo.Network;
 using UnityEngine;
-using JsonFx.Json;
 
 public class SinglePurchaseMeter : MonoBehaviour
 {

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using DorveRo.Network;
 using DorveRo.Network.Models.Challenges;
-using JsonFx.Json;
 using System;
 using System.Text.RegularExpressions;
 using DorveRo.Analytics;

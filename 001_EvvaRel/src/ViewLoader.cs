@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
-using JsonFx.Json;
 
 /// <summary>
 /// Owns the optional ViewTransition and forwards start and end calls to it, or runs the callbacks

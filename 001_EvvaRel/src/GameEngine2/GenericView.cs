@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Collections;
 using I2.Loc;
 using UnityEngine;
-using JsonFx.Json;
 using GameEngine2.Strategies;
 using GameEngine2.GameEvents;
 

@@ -1,4 +1,3 @@
-using JsonFx.Json;
 using DorveRo.CacheDataManager;
 using DorveRo.LiteConfig;
 using DorveRo.Analytics;

@@ -1,6 +1,5 @@
 using Facebook.Unity;
 using DorveRo.ResourceHandling;
-using MiniJSON;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -6,7 +6,6 @@ using UnityEngine;
 using GameEngine2;
 using GameEngine2.GameEvents;
 using GameEngine2.ModelStrategies;
-using JsonFx.Json;
 using Ninject;
 
 namespace GameEngine2.Strategies

@@ -6,7 +6,6 @@ using GameEngine2;
 using GameEngine2.Strategies;
 using GameEngine2.GameEvents;
 using EvvaRel.Framework;
-using JsonFx.Json;
 using Properties.Config;
 
 using Application = UnityEngine.Application;

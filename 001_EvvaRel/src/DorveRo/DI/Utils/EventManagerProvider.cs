@@ -1,4 +1,3 @@
-using JsonFx.Json;
 using Ninject.Activation;
 using Ninject.Syntax;
 using System;

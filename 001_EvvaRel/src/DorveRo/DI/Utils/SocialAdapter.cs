@@ -1,4 +1,3 @@
-using JsonFx.Json;
 using DorveRo.Social;
 using System;
 

@@ -1,4 +1,3 @@
-using JsonFx.Json;
 using DorveRo.Analytics;
 
 namespace DorveRo.DI.Utils {

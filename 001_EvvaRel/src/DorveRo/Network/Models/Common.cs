@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 
-using JsonFx.Json;
 
 using DorveRo.Network.Models.Challenges;
 using DorveRo.Network.Models.ServerEvents;

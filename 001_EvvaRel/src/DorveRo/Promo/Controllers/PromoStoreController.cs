@@ -2,7 +2,6 @@ namespace DorveRo.Promo.Controllers
 {
     using DI.Utils;
     using Facebook.Unity;
-    using JsonFx.Json;
     using Network;
     using DorveRo;
     using DorveRo.Analytics;

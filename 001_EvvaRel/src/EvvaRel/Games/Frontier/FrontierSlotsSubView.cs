@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using EvvaRel.Framework;
 
 using UnityEngine;
-using JsonFx.Json;
 using Ninject;
 using DorveRo.MyVegas.Mobile.Network.Models.Games;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;

@@ -4,7 +4,6 @@ using DorveRo.Network;
 using DorveRo.Network.Models.Games;
 using DorveRo.Network.Models.Games.Glee;
 using DorveRo.Slots;
-using JsonFx.Json;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.GameModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 

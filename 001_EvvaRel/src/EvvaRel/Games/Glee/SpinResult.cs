@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using JsonFx.Json;
 using DorveRo.Network;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using EvvaRel.Framework;
-using JsonFx.Json;
 using DorveRo.Network;
 using DorveRo.Network.Models.Games.BonusGameModels.PG_13_003;
 using DorveRo.Network.Models.Games.BonusGameModels.WG_13_003;

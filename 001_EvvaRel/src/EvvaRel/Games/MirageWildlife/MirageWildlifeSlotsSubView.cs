@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using EvvaRel.Framework;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using System.Linq;
-using JsonFx.Json;
 using System;
 using EvvaRel.Games.MirageWildlife;
 

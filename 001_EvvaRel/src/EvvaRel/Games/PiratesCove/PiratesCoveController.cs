@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using JsonFx.Json;
 using DorveRo.Slots;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.Network;

@@ -1,4 +1,3 @@
-using Facebook.MiniJSON;
 using Facebook.Unity;
 
 namespace Facebook.Unity.Mobile

@@ -1,4 +1,3 @@
-using JsonFx.Json;
 using Ninject.Modules;
 using DorveRo.Analytics;
 using DorveRo.DI;

@@ -5,7 +5,6 @@ using System.Linq;
 using EvvaRel.Framework;
 using EvvaRel.Games.Garvetra.Common;
 using Com.Dorvero.Myvegas.Gameserver.Client.Proto;
-using JsonFx.Json;
 using DorveRo.Json;
 using DorveRo.Myvegas.Core.Hlr;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;

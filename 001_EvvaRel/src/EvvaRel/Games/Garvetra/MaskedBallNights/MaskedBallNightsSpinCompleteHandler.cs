@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using JsonFx.Json;
 using DorveRo.APILib.Models;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
