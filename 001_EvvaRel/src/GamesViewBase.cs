@@ -1,5 +1,4 @@
 using UnityEngine;
-using Firebase.Analytics;
 using Analytics;
 
 public abstract class GamesViewBase : CardSliderView

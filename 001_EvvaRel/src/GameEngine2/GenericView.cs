@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Collections;
-using I2.Loc;
 using UnityEngine;
 using GameEngine2.Strategies;
 using GameEngine2.GameEvents;

@@ -7,7 +7,6 @@ using Com.Fennotia.Libs;
 using Com.Fennotia.Libs.GoKit;
 using EvvaRel.Framework;
 using System.Linq;
-using UnityEngine.Purchasing.Security;
 using DorveRo.MyVegas.Mobile.Network.Models;
 using DorveRo.Analytics;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;

@@ -19,7 +19,6 @@ using DorveRo.Network;
 using DorveRo.Network.Models.Games.Tiberius;
 using DorveRo.Segmentation;
 using DorveRo.Segmentation.Messages;
-using Optimove.VariableService.Messages;
 using GoKit;
 using DorveRo.ResourceManagement.BundleLoading;
 using UnityEngine;

@@ -10,7 +10,6 @@ namespace EvvaRel.Games.MirageWildlife
     using DorveRo.Network.Models.Games.MirageWildlife;
     using DorveRo.Network.Models.Games.SlotsModels;
     using DorveRo.Slots;
-    using LeanplumSDK;
     using System.Linq;
     using DorveRo.Network.Models;
 

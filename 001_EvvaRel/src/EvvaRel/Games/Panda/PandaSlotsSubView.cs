@@ -8,7 +8,6 @@ using EvvaRel.Framework;
 using DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.Network.Models.Games.Tiberius;
 using DotNetMobileSDK.Unity;
-using LeanplumMobileSDK.Unity;
 
 namespace EvvaRel.Games.Panda
 {

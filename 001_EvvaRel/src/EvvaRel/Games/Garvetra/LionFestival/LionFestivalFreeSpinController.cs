@@ -6,9 +6,6 @@ using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
 using EvvaRel.Languages;
 using EvvaRel.Services;
-using NPSDKUnity;
-using NPSDKUnity.EventStreams.Models;
-using NPSDKUnity.EventStreams.Responses;
 using EvvaRel.Analytics;
 using DorveRo.Analytics;
 

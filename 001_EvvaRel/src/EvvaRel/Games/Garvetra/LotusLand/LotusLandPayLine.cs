@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using I2.Loc;
 using UnityEngine;
 using DorveRo.MyVegas.Core.GameMetaData;
 using CalvilioGameModule;
