@@ -9,7 +9,6 @@ namespace EvvaRel.Games.MirageWildlife
     using DorveRo.Network.Models.Games;
     using DorveRo.Network.Models.Games.MirageWildlife;
     using DorveRo.Slots;
-    using LeanplumSDK;
     using System.Linq;
     using DorveRo.Network.Models;
 
