@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using DorveRo.DI.Utils;
-using DorveRo.Managers;
 using DorveRo.Network.Models;
 using UnityEngine;
 using TraceProvider = System.Diagnostics.Trace;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections;
-using Com.Scheduler;
 using System.Collections.Generic;
 
 public class AdventureQuestAccumulator : BaseAccumulator

@@ -6,8 +6,6 @@ using UnityEngine;
 using DorveRo.DI.Utils;
 using DorveRo.Network;
 using DorveRo.Network.Models;
-using DorveRo.Network.Models.Meta.Games;
-using DorveRo.Network.Models.Unlockables;
 using DorveRo.MyVegas.Mobile.Slots.Meta.Progressive;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using EngineConfig = GameEngine2.GameEngineCommonConfig;

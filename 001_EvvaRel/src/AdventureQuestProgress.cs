@@ -1,5 +1,4 @@
 using DorveRo.Network.Models;
-using DorveRo.Network.Models.Meta.Games;
 
 /// <summary>
 /// Class to control the goals, states, stages, and terminal things about an adventure quest

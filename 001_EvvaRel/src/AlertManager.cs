@@ -7,7 +7,6 @@ using UnityEngine;
 
 using tk2dRuntime.TileMap;
 
-using Multimedia;
 
 /**
  * Manages an alert component.

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Random = System.Random;
+using DorveRo.Network;
 
 public class AssetBundleTester : Manager {
     private static AssetBundleTester instance;

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using DorveRo.Network;
 
 /// <summary>
 /// Manages the various camera layers in the game.

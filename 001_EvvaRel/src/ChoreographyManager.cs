@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
 using System;
+using DorveRo.Network;
 
 public class ChoreographyManager : Manager
 {

@@ -1,3 +1,5 @@
+using DorveRo.Network;
+
 /// <summary>
 /// Static access to the three settings objects. Each is set once: the first assigned value stays,
 /// and later Initialize or Get calls never replace it.

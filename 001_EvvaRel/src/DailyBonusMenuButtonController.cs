@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using DorveRo.Gaming.Script.Localization;
-using DorveRo.Reward.Scripts;
 using System.Diagnostics;
 
 public class DailyBonusMenuButtonController : MonoBehaviour {

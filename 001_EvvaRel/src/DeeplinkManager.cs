@@ -6,6 +6,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using DorveRo.Analytics;
 using DorveRo.NativeBridge;
+using DorveRo.Network;
 
 public class DeeplinkManager : Manager
 {

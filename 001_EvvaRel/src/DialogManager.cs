@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using DorveRo.Analytics;
 using DorveRo.DI.Utils;
 
-using DorveRo.Log;
+using DorveRo.Network;
 
 /// <summary>
 /// Keeps one active dialog plus a stack of hidden ones; dialogList holds only the hidden dialogs,

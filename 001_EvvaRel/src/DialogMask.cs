@@ -2,7 +2,6 @@ using System.Collections;
 using System;
 using UnityEngine;
 
-using DorveRo.Log;
 
 public class DialogMask : MonoBehaviour
 {

@@ -1,7 +1,5 @@
 using System;
 using UnityEngine;
-using DorveRo.Utils;
-using DorveRo.Slots.Meta;
 using DorveRo.LiteConfig;
 
 public class DownloadJourneyDialog : Dialog {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DorveRo.Slots.Meta;
 
 public class DownloadStripDialog : Dialog {
   private StripCard card;

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using DorveRo.Network;
 
 /**
  *  Loads textures from asset bundles and creates tk2d sprites from them.

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using DorveRo.Network;
 
 /// <summary>
 /// Advent of new type of particle effects require this kind of structure to contain those assets and effects

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using DorveRo.DI.Utils;
+using DorveRo.Network;
 
 public class EventManager : Manager, IEventManager
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using DorveRo.Analytics;
 
-using DorveRo.Log;
 
 /// <summary>
 /// Shown when the social account already has progress: Yes switches to it or offers to manage data,

@@ -1,6 +1,5 @@
 using UnityEngine;
 using DorveRo.Analytics;
-using DorveRo.Log;
 
 /// <summary>
 /// Closes itself on any social login or logout; re-enables the login button when login is

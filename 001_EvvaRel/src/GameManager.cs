@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DorveRo.LiteConfig;
-using DorveRo.MyVegas.Mobile.Config;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.Network.Models;
 using UnityEngine;

@@ -1,4 +1,5 @@
 using UnityEngine;
+using DorveRo.Network;
 
 /// <summary>
 /// Default answers for game-manager queries: nothing unlocks, and the wager and bonus values are

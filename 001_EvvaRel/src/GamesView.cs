@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using UnityEngine;
 using DorveRo;
-using GoEasing;
 using DorveRo.Network.Models;
 using System.Diagnostics;
 using DorveRo.LiteConfig;

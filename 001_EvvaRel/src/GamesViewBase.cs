@@ -1,6 +1,5 @@
 using UnityEngine;
 using Firebase.Analytics;
-using Analytics;
 
 public abstract class GamesViewBase : CardSliderView
 {

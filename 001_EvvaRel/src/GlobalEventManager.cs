@@ -1,10 +1,10 @@
 using UnityEngine;
 using System;
 using System.Collections;
-using Com.Scheduler;
 using System.Collections.Generic;
 using DorveRo.Analytics;
 using DorveRo.Segmentation;
+using DorveRo.Network;
 
 /// <summary>
 /// Provides the logic for managing situations that impact multiple objects, like

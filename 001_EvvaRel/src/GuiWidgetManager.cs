@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using DorveRo.Network;
 
 /// <summary>
 /// Singleton that passes input to registered widgets in ascending world Z order. A widget that is

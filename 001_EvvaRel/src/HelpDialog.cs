@@ -1,5 +1,4 @@
 using DorveRo.Helpshift;
-using DorveRo.Insights;
 using DorveRo.Social;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -1,5 +1,3 @@
-using DorveRo.Common;
-using DorveRo.Localization;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
@@ -9,8 +7,6 @@ using DorveRo.Promo.Controllers;
 using DorveRo.Network;
 using DorveRo.Ads;
 using DorveRo.Rewards;
-using DorveRo.MyVegas.Mobile.Meta.Purchase.Controllers;
-using DorveRo.MyVegas.Mobile.Meta.Purchase.Views;
 using DorveRo.MyVegas.Mobile.Meta.Social.Views;
 using Proto = DorveRo.SlotsProto;
 using Analytics = DorveRo.Analytics;

@@ -1,13 +1,10 @@
 using UnityEngine;
 using System;
 using System.Collections;
-using Com.DorveRo.RoyalBlackjack.AssetBundles;
 using System.Collections.Generic;
 using DorveRo.Network;
 using DorveRo.Network.Models;
-using DorveRo.Network.Models.Requests;
 using DorveRo.Network.Models.Responses;
-using DorveRo.Charon;
 using DorveRo.Analytics;
 using DorveRo.Segmentation;
 using DorveRo.Social;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Wellezo.Core.Util;
 
 /// <summary>
 /// A tappable text label that either opens a URL or calls a callback when a press ends over its

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using APIHub.Configuration;
 using DorveRo.Analytics;
 using DorveRo.MyVegas.Mobile.Network.DtoExtensions;
 using DorveRo.Network.Models;

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using System.Text.RegularExpressions;
-using Wellezo.Core.Util;
 
 /// <summary>
 /// A touch text field with a flashing caret. While it has focus, its text mirrors the on-screen

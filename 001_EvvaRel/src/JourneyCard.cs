@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using DorveRo;
 using DorveRo.LiteConfig;
-using DorveRo.LiteConfig.Exceptions;
 
 /// <summary>
 /// Lobby card for one journey: downloads its card bundle, then builds background, foreground and

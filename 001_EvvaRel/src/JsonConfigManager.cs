@@ -1,5 +1,4 @@
 using DorveRo.Network;
-using signal.libs.flash.net;
 using System;
 using System.Collections;
 using System.Collections.Generic;

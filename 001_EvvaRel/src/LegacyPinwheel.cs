@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Com.DorveRo.RoyalBlackjack.AssetBundles;
 using System;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using DorveRo.Extensions;
 using DorveRo.Network;
 using UnityEngine;
 

@@ -5,7 +5,6 @@ using System.Linq;
 using DorveRo.Network;
 using DorveRo.Promo;
 using DorveRo.Promo.Controllers;
-using DorveRo.Promo.Data;
 using DorveRo.Promo.Factories;
 using DorveRo.Segmentation;
 using UnityEngine;

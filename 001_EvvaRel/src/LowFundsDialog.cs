@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using DorveRo.Config;
 using DorveRo.Analytics;
 using DorveRo.Network;
 using DorveRo.Network.Models;

@@ -7,7 +7,6 @@ using DorveRo.Analytics;
 using DorveRo.DI.Utils;
 using DorveRo.Meta.Gamble;
 using DorveRo.Promo.Controllers;
-using DorveRo.Promo.Models;
 using DorveRo.Segmentation;
 using UnityEngine;
 using Trace = System.Diagnostics.Trace;

@@ -1,9 +1,5 @@
 using UnityEngine;
-using DorveRo.MyVegas.Mobile.Services;
-using DorveRo.MyVegas.Mobile.Meta.Config;
-using DorveRo.MyVegas.Mobile.Services.Game.Proxy;
 using DorveRo.MyVegas.Mobile.Meta.Social.Controllers;
-using DorveRo.MyVegas.Mobile.Meta.Messages.Client.Events;
 
 /// <summary>
 /// A HUD element whose show animation, width and locking behaviour are chosen by type.

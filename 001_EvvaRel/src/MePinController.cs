@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Wellezo.Core.Util;
 
 /// <summary>
 /// Shows the player's profile picture and level on a scaling button. A press is forwarded to

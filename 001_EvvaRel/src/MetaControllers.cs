@@ -1,6 +1,6 @@
 using UnityEngine;
-using DorveRo.Core;
 using DorveRo.MyVegas.Mobile.Meta.Progressive;
+using DorveRo.Network;
 
 /// <summary>
 /// Singleton holder for the meta-game controllers. The first GetInstance call caches the lookup in

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.BaseComponents;
 
 public class MirageBonusGameTransition : BonusGameTransition
 {

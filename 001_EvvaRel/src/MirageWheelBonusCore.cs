@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 
 using EvvaRel;
-using EvvaRel.Signals;
 using EvvaRel.Framework;
 
 public class MirageWheelBonusCore : WheelBonusCore

@@ -2,34 +2,23 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-using Core.Platform.Assets;
 
 using DorveRo.Analytics;
 using DorveRo.Ads;
-using DorveRo.Config;
-using DorveRo.HitReporter;
 using DorveRo.Rewards;
 using DorveRo.Segmentation;
 using DorveRo.Social;
 
 using DorveRo.LiteConfig;
 using DorveRo.Promo.Controllers;
-using DorveRo.Promo.Domain;
 using DorveRo.Promo.Factories;
 
 using DorveRo.MyVegas.Mobile.Meta.Social.Views;
 
-using DorveRo.BaseConnect;
-using DorveRo.BaseConnect.Api;
-using DorveRo.BaseConnect.Models.Promotions;
-using DorveRo.BaseConnect.Controller;
 
 using Newtonsoft.Json;
 
-using DorveRo.Message;
 
-using DorveRo.Network.Requests;
-using DorveRo.Network.Responses;
 using DorveRo.Network.Models;
 using System;
 using System.Diagnostics;

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using DorveRo.Network;
 using DorveRo.Network.Models;
-using DorveRo.Network.Models.Spin;
 using DorveRo.Network.Models.Purchases;
 using DorveRo.Slots;
 

@@ -1,3 +1,5 @@
+using DorveRo.Network;
+
 public class NewDevice2Manager : Manager
 {
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Com.Sysafen.Tools;
 using UnityEngine;
 
 public class PlayGarvetraDialog : Dialog 

@@ -14,8 +14,6 @@ using DorveRo.Network.Models;
 using DorveRo.Network.Models.Challenges;
 using DorveRo.Segmentation;
 using DorveRo.Social;
-using DorveRo.UI;
-using DorveRo.UI.Controllers;
 using UnityEngine;
 
 /// <summary>

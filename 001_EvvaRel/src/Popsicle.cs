@@ -6,7 +6,6 @@ using System.Linq;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 
 using DorveRo.Analytics;
-using DorveRo.Network.Models.Unlockables;
 
 /// <summary>
 /// Slide-up betting panel. betLineIndex is an index into LineBets.Values, kept between

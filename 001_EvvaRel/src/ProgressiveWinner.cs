@@ -1,4 +1,4 @@
-using DorveRo.ZalvaRia.Mobile.Meta.Social.Controllers;
+using DorveRo.MyVegas.Mobile.Meta.Social.Controllers;
 using DorveRo.Social;
 using UnityEngine;
 

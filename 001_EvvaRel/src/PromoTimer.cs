@@ -1,7 +1,6 @@
 using UnityEngine;
 using DorveRo.Network;
 using System;
-using Mpl.Purchasing;
 
 /// <summary>
 ///  Script for a GameObject to support running promotional timers.

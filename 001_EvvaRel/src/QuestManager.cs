@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using DorveRo.Utilities;
 using DorveRo.Network.Models.Quests;
 using System;
+using DorveRo.Network;
 
 public class QuestManager : Manager
 {

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using JsonFx.Json;
+using DorveRo.Network;
 
 public class RemoteLoadManager : Manager
 {

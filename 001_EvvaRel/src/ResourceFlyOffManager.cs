@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using DorveRo.Network;
 
 public class ResourceFlyOffManager : Manager
 {

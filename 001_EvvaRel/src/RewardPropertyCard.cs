@@ -4,7 +4,6 @@ using System.Diagnostics;
 using DorveRo.Rewards;
 using DorveRo.LiteConfig;
 using System.Collections.Generic;
-using DorveRo.TimeManager;
 
 /// <summary>
 /// Card for one partner venue: downloads its background and logo pictures directly by URL, and

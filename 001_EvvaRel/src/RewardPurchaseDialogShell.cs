@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-using DorveRo.Events;
 using DorveRo.Network;
 using DorveRo.Network.Models;
 using DorveRo.Network.DtoExtensions;
@@ -10,7 +9,6 @@ using DorveRo.MyVegas.Mobile.Network.DtoExtensions;
 using DorveRo.Rewards;
 using DorveRo.Analytics;
 using DorveRo.Segmentation;
-using DorveRo.Segmentation.Events;
 using DorveRo.Social;
 
 public class RewardPurchaseDialogShell : Dialog

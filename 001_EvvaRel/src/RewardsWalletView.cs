@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using DorveRo.UnityEngineExtensions;
 using DorveRo.Analytics;
 using DorveRo.Ads;
 using DorveRo.Rewards;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using EvvaRel.Common.Behaviours;
 
 //===============================================
 [ExecuteInEditMode]

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using DorveRo.Journeys;
 using DorveRo.Network;
 using UnityEngine;
 using JsonFx.Json;

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using UnityEngine;
 using DorveRo.Analytics;
-using DorveRo.Core;
-using DorveRo.MyVegas.Network;
 using DorveRo.Network;
 using DorveRo.Segmentation;
 using DorveRo.Utilities;

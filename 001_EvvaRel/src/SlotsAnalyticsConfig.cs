@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using DorveRo.Analytics;
 using UnityEngine;
-using MCPConfig;
 using System.Linq;
 using EvvaRel.Framework;
 

@@ -1,7 +1,6 @@
 using System.Collections;
 using DorveRo.Network;
 using DorveRo.Network.Models;
-using TwoOhFour;
 using UnityEngine;
 
 internal class SlotsChallengeAccumulator : ChallengeAccumulator

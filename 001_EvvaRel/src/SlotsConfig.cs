@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DorveRo.Analytics;
-using DorveRo.Unity.Support;
 using DorveRo.Network;
 
 public class SlotsConfig : CommonConfig

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using FeatureList;
-using DorveRo.Assets;
 
 /// <summary>
 /// Level-up dialog that shows one unlocked reward for currentLevel and launches or downloads the

@@ -1,7 +1,5 @@
 using UnityEngine;
-using DorveRo.Assets;
 using DorveRo.LiteConfig;
-using FeatureList;
 
 /// <summary>
 /// Education version of the level-up screen; it previews the reward for nextLevel and finds every

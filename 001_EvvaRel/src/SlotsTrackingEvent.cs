@@ -1,6 +1,5 @@
 using DorveRo.Social;
 using System.Collections.Generic;
-using DorveRo.Slots.SlotController.SlotMachine.SlotReel;
 using DorveRo.Analytics;
 
 public class SlotsTrackingEvent : ITrackingEvent

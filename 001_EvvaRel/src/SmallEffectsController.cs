@@ -1,5 +1,3 @@
-using Com.Scheduler;
-using Wellezo.Core;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.Linq;
 using tk2dRuntime.TileMap;
-using tk2dUnityUtil;
 using UnityEngine;
 
 [Serializable]

@@ -1,6 +1,4 @@
 using UnityEngine;
-using Com.Scheduler;
-using Wellezo.Core;
 using System.Collections;
 using System.Collections.Generic;
 

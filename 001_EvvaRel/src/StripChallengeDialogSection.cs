@@ -1,5 +1,4 @@
 using UnityEngine;
-using DorveRo.Strip;
 
 /// <summary>
 /// Base for a section of the challenge dialog; each subclass reports how tall it is.

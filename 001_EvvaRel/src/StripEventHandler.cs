@@ -2,10 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using DorveRo.Assets;
-using FeatureList;
 using DorveRo.Network.Models.Challenges;
-using QuestLogic;
 using Feature = FeatureList.Feature;
 
 /// <summary>

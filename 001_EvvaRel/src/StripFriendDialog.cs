@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using DorveRo.Strip;
 using DorveRo.Network;
 
 public class StripFriendDialog : Dialog

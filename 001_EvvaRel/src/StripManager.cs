@@ -3,6 +3,7 @@ using System.Security.Cryptography;
 using DorveRo.Analytics;
 using DorveRo.LiteConfig;
 using UnityEngine;
+using DorveRo.Network;
 
 
 /// <summary>

@@ -1,4 +1,3 @@
-using DorveRo.Strip;
 using UnityEngine;
 
 public class StripUnlockDialog : Dialog

@@ -2,9 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
-using DorveRo.Strip;
-using DorveRo.Journey;
-using DorveRo.Localization;
 using UnityEngine;
 
 class StripWelcomeDialog : Dialog

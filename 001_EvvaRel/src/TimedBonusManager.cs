@@ -3,10 +3,9 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using DorveRo.Ads;
-using DorveRo.Core;
 using DorveRo.Analytics;
 using DorveRo.Network.Models;
-using Game.Scripts.Loaded.Codebase.VIPEvent;
+using DorveRo.Network;
 
 /// <summary>
 /// Tracks when each timed bonus becomes collectable. Every target time is kept in UTC and compared

@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using DorveRo.Network.Models;
+using DorveRo.Network;
 
 public class TreasureHuntManager : Manager
 {

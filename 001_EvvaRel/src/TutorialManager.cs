@@ -5,6 +5,7 @@ using System.Xml.Serialization;
 using UnityEngine;
 using DorveRo.Analytics;
 using DorveRo.Segmentation;
+using DorveRo.Network;
 
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DorveRo.Prize;
 
 public class URLTextBlock : TextBlock
 {

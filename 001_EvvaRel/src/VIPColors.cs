@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using DorveRo.Core;
 
 public static class VIPColors
 {

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using EvvaRel.Framework;
 using GameEngine2;
-using GameEngine2.GameEvents;
 using DorveRo.CacheDataManager;
 using DorveRo.DI.Utils;
 using DorveRo.MyVegas.Mobile.Meta.Progressive;

@@ -1,9 +1,7 @@
 using DorveRo.Analytics;
-using DorveRo.DI.Configuration;
 using DorveRo.DI.Utils;
 using DorveRo.Network;
 using DorveRo.Notifications;
-using DorveRo.Partners.Utils;
 using System;
 using System.Collections;
 using System.Diagnostics;

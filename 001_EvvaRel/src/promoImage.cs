@@ -1,8 +1,5 @@
 using System;
 using DorveRo.Network.Models;
-using DorveRo.Online.Messages;
-using Com.Scheduleone.ApplicationServices;
-using Com.Scheduleone.ApplicationServices.Purchasing;
 using UnityEngine;
 
 /// <summary>

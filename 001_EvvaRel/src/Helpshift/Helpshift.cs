@@ -1,7 +1,5 @@
 #if UNITY_ANDROID
-using EvvaRel.Helpshift;
 #elif UNITY_IPHONE
-using EvvaRel.Helpshift;
 #endif
 
 namespace Helpshift

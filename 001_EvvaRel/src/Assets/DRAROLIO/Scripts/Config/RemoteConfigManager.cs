@@ -1,7 +1,4 @@
 using UnityEngine;
-using DorveRo.Config;
-using DorveRo.Response;
-using DorveRo.PlayerData;
 
 namespace Assets.DRAROLIO.Scripts.Config
 {

@@ -1,6 +1,4 @@
 using GameEngine2;
-using GameEngine2.DataStructures;
-using DorveRo.ZalvaRia.Assets.Framework.PropertyReplacement.Scripts;
 using DorveRo.ZalvaRia.Mobile.Meta;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using Facebook.Unity;
-using EvvaRel.Helpshift;
 using UnityEngine;
 
 namespace Facebook.Unity.Mobile.Android
