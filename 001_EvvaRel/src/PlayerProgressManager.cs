@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using Facebook.Unity;
-using JsonFx.Json;
 using DorveRo.Analytics;
 using DorveRo.DI.Utils;
 using DorveRo.Helpshift;
@@ -14,8 +13,6 @@ using DorveRo.Network.Models;
 using DorveRo.Network.Models.Challenges;
 using DorveRo.Segmentation;
 using DorveRo.Social;
-using DorveRo.UI;
-using DorveRo.UI.Controllers;
 using UnityEngine;
 
 /// <summary>

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
-using JsonFx.Json;
+using DorveRo.Network;
 
 public class RemoteLoadManager : Manager
 {

@@ -24,7 +24,8 @@ namespace UnityEngine
 		public static int targetFrameRate { get; set; } = -1;
 		public static bool runInBackground { get; set; }
 		public static string absoluteURL { get { return ""; } }
-		public static string dataPath { get { return Directory.GetCurrentDirectory(); } }
+		// The folder the stand-in reads shipped data from: the UNITY_DATA_PATH environment variable, else the working folder.
+		public static string dataPath { get { var p = Environment.GetEnvironmentVariable("UNITY_DATA_PATH"); return string.IsNullOrEmpty(p) ? Directory.GetCurrentDirectory() : p; } }
 		public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
 		public static string persistentDataPath { get { return Path.Combine(dataPath, "PersistentData"); } }
 		public static string temporaryCachePath { get { return Path.GetTempPath(); } }

@@ -1,7 +1,7 @@
 // Stands in for the Unity engine's assets: Resources, AssetBundle, Caching, TextAsset, ScriptableObject and
 // JsonUtility. The game's art is not in the repo: a prefab loaded by path is a blank placeholder GameObject
 // (its children and components made on demand), a material, texture, sprite or clip a blank one. Text and
-// data assets are read from a Resources folder in the working folder when one holds them, else are missing (null).
+// data assets are read from a Resources folder under Application.dataPath or the program's folder when one holds them, else are missing (null).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -79,10 +79,13 @@ namespace UnityEngine
 
 		static TextAsset ReadText(string path, string name)
 		{
-			var dir = Path.Combine(Application.dataPath, "Resources", Path.GetDirectoryName(path) ?? "");
-			if (!Directory.Exists(dir)) return null;
-			var file = Directory.GetFiles(dir, name + ".*").FirstOrDefault();
-			return file == null ? null : new TextAsset(File.ReadAllBytes(file)) { name = name };
+			foreach (var root in new[] { Application.dataPath, AppContext.BaseDirectory })
+			{
+				var dir = Path.Combine(root, "Resources", Path.GetDirectoryName(path) ?? "");
+				var file = Directory.Exists(dir) ? Directory.GetFiles(dir, name + ".*").FirstOrDefault() : null;
+				if (file != null) return new TextAsset(File.ReadAllBytes(file)) { name = name };
+			}
+			return null;
 		}
 	}
 

@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Collections;
-using I2.Loc;
 using UnityEngine;
-using JsonFx.Json;
 using GameEngine2.Strategies;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 
 namespace GameEngine2
 {

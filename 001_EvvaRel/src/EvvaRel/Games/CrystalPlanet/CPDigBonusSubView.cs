@@ -1,13 +1,12 @@
 using EvvaRel.Framework;
-using EvvaRel.Framework.Audio;
 using DorveRo.Analytics;
-using DorveRo.Network.Framework;
 using DorveRo.Network.Models.Games.CrystalPlanet;
 using DorveRo.Segmentation;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using EvvaRel.Audio;
 
 
 namespace EvvaRel.Games.CrystalPlanet

@@ -1,8 +1,8 @@
 using System.Collections;
 using EvvaRel.Framework;
 using EvvaRel.Games.Generic;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels;
 using UnityEngine;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 
 namespace EvvaRel.Games.MonsterManiacs
 {
@@ -14,7 +14,7 @@ namespace EvvaRel.Games.MonsterManiacs
     {
         private GenericSlotsSubView GenericSubView;
 
-        public override void Initialize(SlotsSubView subview, State slotsState)
+        public override void Initialize(SlotsSubView subview, DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState)
         {
             GenericSubView = (GenericSlotsSubView) subview;
 

@@ -4,8 +4,8 @@ using System.Collections.Generic;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
 using EvvaRel.Framework;
-using DorveRo.Services.Dependencies;
 using DorveRo.Analytics;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.Garvetra.MaskedBallNights
 {
