@@ -36,9 +36,6 @@ namespace UnityEngine
 		public static string unityVersion { get { return "5.6.0"; } }
 		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
 
-		public static event Action<string, string, LogType> logMessageReceived;
-		internal static void Logged(string message, string stackTrace, LogType type) { var h = logMessageReceived; if (h != null) h(message, stackTrace, type); }
-
 		public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
 		public static void Quit()
 		{
@@ -46,8 +43,6 @@ namespace UnityEngine
 			EngineLoop.QuitRequested = true;
 		}
 	}
-
-	public enum LogType { Error, Assert, Warning, Log, Exception }
 
 	public static class Screen
 	{
