@@ -21,6 +21,8 @@ namespace UnityEngine
 		public static void Assert(bool condition) { if (!condition) Write("Assertion failed", ""); }
 		public static void Assert(bool condition, object message) { if (!condition) Write("Assertion failed: ", message); }
 		public static void Break() { }
+		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f) { }
+		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f) { }
 
 		static void Write(string prefix, object message)
 		{

@@ -95,6 +95,7 @@ namespace UnityEngine
 		public bool enableEmission { get { return m_EmissionEnabled; } set { m_EmissionEnabled = value; } }
 		public float emissionRate { get { return m_Rate.constant; } set { m_Rate = value; } }
 		public int particleCount { get { return 0; } }
+		public uint randomSeed { get; set; }
 		public float time { get { return m_Playing ? Time.time - m_PlayStart : 0f; } set { m_PlayStart = Time.time - value; } }
 		public bool isPlaying { get { return m_Playing && !m_Paused && (loop || Time.time - m_PlayStart < startDelay + duration); } }
 		public bool isPaused { get { return m_Paused; } }
@@ -117,6 +118,34 @@ namespace UnityEngine
 	}
 
 	public sealed class ParticleSystemRenderer : Renderer { }
+
+	public struct Particle
+	{
+		public Vector3 position { get; set; }
+		public Vector3 velocity { get; set; }
+		public float energy { get; set; }
+		public float startEnergy { get; set; }
+		public float size { get; set; }
+		public Color color { get; set; }
+	}
+
+	// The legacy particle emitter: it keeps its settings and the particles handed to it; none are made.
+	public sealed class ParticleEmitter : Component
+	{
+		public bool emit { get; set; } = true;
+		public float minSize { get; set; } = 0.1f;
+		public float maxSize { get; set; } = 0.1f;
+		public float minEnergy { get; set; } = 3f;
+		public float maxEnergy { get; set; } = 3f;
+		public float minEmission { get; set; } = 50f;
+		public float maxEmission { get; set; } = 50f;
+		public Particle[] particles { get; set; } = new Particle[0];
+		public int particleCount { get { return particles.Length; } }
+		public void ClearParticles() { particles = new Particle[0]; }
+		public void Emit() { }
+		public void Emit(int count) { }
+		public void Simulate(float deltaTime) { }
+	}
 
 	public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }

@@ -83,7 +83,7 @@ namespace UnityEngine
 		internal Component GetComponent(Type type, bool onDemand)
 		{
 			foreach (var c in m_Components) if (type.IsInstanceOfType(c) && !c.m_Destroyed) return c;
-			if (onDemand && m_Placeholder && !m_Destroyed && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.ContainsGenericParameters)
+			if (onDemand && m_Placeholder && !m_Destroyed && typeof(Component).IsAssignableFrom(type) && !typeof(Transform).IsAssignableFrom(type) && !type.IsAbstract && !type.ContainsGenericParameters)
 				return AddComponent(type);
 			return null;
 		}

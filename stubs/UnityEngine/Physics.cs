@@ -73,6 +73,7 @@ namespace UnityEngine
 		public Vector3 relativeVelocity { get; internal set; }
 	}
 
+	public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic }
 	public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
 
 	public sealed class Rigidbody : Component
@@ -81,6 +82,8 @@ namespace UnityEngine
 		public Vector3 angularVelocity { get; set; }
 		public float mass { get; set; } = 1f;
 		public float drag { get; set; }
+		public float angularDrag { get; set; } = 0.05f;
+		public CollisionDetectionMode collisionDetectionMode { get; set; }
 		public bool useGravity { get; set; } = true;
 		public bool isKinematic { get; set; }
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }

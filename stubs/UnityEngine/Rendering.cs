@@ -7,21 +7,48 @@ namespace UnityEngine
 {
 	public class Renderer : Component
 	{
-		Material[] m_Materials = { new Material((Shader)null) };
+		Material[] m_Materials = { s_Default };
+		static readonly Material s_Default = new Material((Shader)null) { name = "Default-Material" };
 		public bool enabled { get; set; } = true;
 		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 		public int sortingOrder { get; set; }
 		public int sortingLayerID { get; set; }
 		public string sortingLayerName { get; set; } = "Default";
 		public bool receiveShadows { get; set; }
+		public Rendering.ShadowCastingMode shadowCastingMode { get; set; } = Rendering.ShadowCastingMode.On;
+		MaterialPropertyBlock m_Block = new MaterialPropertyBlock();
+		public void SetPropertyBlock(MaterialPropertyBlock properties) { m_Block = new MaterialPropertyBlock(); m_Block.CopyFrom(properties); }
+		public void GetPropertyBlock(MaterialPropertyBlock dest) { dest.CopyFrom(m_Block); }
 		public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
-		public Material material { get { return m_Materials.Length > 0 ? m_Materials[0] : null; } set { m_Materials = new[] { value }; } }
-		public Material sharedMaterial { get { return material; } set { material = value; } }
+		// As the engine's: .material gives this renderer its own copy of the shared material on first use.
+		public Material material
+		{
+			get
+			{
+				var m = sharedMaterial;
+				if (m != null && m.m_Owner != this) { m = new Material(m) { m_Owner = this }; m_Materials[0] = m; }
+				return m;
+			}
+			set { m_Materials = new[] { value }; }
+		}
+		public Material sharedMaterial { get { return m_Materials.Length > 0 ? m_Materials[0] : null; } set { m_Materials = new[] { value }; } }
 		public Material[] materials { get { return m_Materials; } set { m_Materials = value ?? new Material[0]; } }
 		public Material[] sharedMaterials { get { return materials; } set { materials = value; } }
 	}
 
 	public class MeshRenderer : Renderer { }
+
+	public sealed class MaterialPropertyBlock
+	{
+		readonly Dictionary<string, object> m_Values = new Dictionary<string, object>();
+		internal void CopyFrom(MaterialPropertyBlock other) { m_Values.Clear(); foreach (var p in other.m_Values) m_Values[p.Key] = p.Value; }
+		public bool isEmpty { get { return m_Values.Count == 0; } }
+		public void Clear() { m_Values.Clear(); }
+		public void SetColor(string name, Color value) { m_Values[name] = value; }
+		public void SetFloat(string name, float value) { m_Values[name] = value; }
+		public void SetVector(string name, Vector4 value) { m_Values[name] = value; }
+		public void SetTexture(string name, Texture value) { m_Values[name] = value; }
+	}
 	public class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh { get; set; } }
 
 	public sealed class MeshFilter : Component
@@ -63,6 +90,7 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		readonly Dictionary<string, object> m_Properties = new Dictionary<string, object>();
+		internal Renderer m_Owner;
 		public Material(Shader shader) { this.shader = shader; }
 		public Material(Material source) { shader = source.shader; foreach (var p in source.m_Properties) m_Properties[p.Key] = p.Value; name = source.name; }
 		public Shader shader { get; set; }
@@ -81,6 +109,8 @@ namespace UnityEngine
 		public void SetInt(string name, int value) { m_Properties[name] = value; }
 		public Vector4 GetVector(string name) { return Get(name, Vector4.zero); }
 		public void SetVector(string name, Vector4 value) { m_Properties[name] = value; }
+		public Matrix4x4 GetMatrix(string name) { return Get(name, Matrix4x4.identity); }
+		public void SetMatrix(string name, Matrix4x4 value) { m_Properties[name] = value; }
 		public Texture GetTexture(string name) { return Get<Texture>(name, null); }
 		public void SetTexture(string name, Texture value) { m_Properties[name] = value; }
 		public Vector2 GetTextureOffset(string name) { return Get(name + "_Offset", Vector2.zero); }
@@ -150,6 +180,8 @@ namespace UnityEngine
 	{
 		public Texture2D texture { get; private set; }
 		public Rect rect { get; private set; }
+		public Rect textureRect { get { return rect; } }
+		public Vector4 border { get; private set; }
 		public Vector2 pivot { get; private set; }
 		public float pixelsPerUnit { get; private set; }
 		public Bounds bounds { get { return new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0f)); } }
@@ -159,6 +191,7 @@ namespace UnityEngine
 			return new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture != null ? texture.name : "" };
 		}
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType) { return Create(texture, rect, pivot, pixelsPerUnit); }
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType, Vector4 border) { var s = Create(texture, rect, pivot, pixelsPerUnit); s.border = border; return s; }
 	}
 
 	public sealed class SpriteRenderer : Renderer
@@ -325,4 +358,9 @@ namespace UnityEngine
 		public Vector3 ViewportToScreenPoint(Vector3 p) { return new Vector3(pixelRect.x + p.x * pixelWidth, pixelRect.y + p.y * pixelHeight, p.z); }
 		public Ray ScreenPointToRay(Vector3 p) { return new Ray(ScreenToWorldPoint(new Vector3(p.x, p.y, 0f)), transform.forward); }
 	}
+}
+
+namespace UnityEngine.Rendering
+{
+	public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
 }

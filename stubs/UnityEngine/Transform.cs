@@ -35,7 +35,12 @@ namespace UnityEngine
 		public Vector3 lossyScale { get { return m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); } }
 		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
+		public Vector3 right { get { return rotation * Vector3.right; } set { rotation = FromToRotation(Vector3.right, value); } }
+		static Quaternion FromToRotation(Vector3 from, Vector3 to)
+		{
+			var axis = Vector3.Cross(from, to);
+			return axis.sqrMagnitude < 1E-12f ? (Vector3.Dot(from, to) < 0f ? Quaternion.AngleAxis(180f, Vector3.up) : Quaternion.identity) : Quaternion.AngleAxis(Vector3.Angle(from, to), axis);
+		}
 		public Matrix4x4 localToWorldMatrix { get { return Matrix4x4.TRS(position, rotation, lossyScale); } }
 
 		public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
@@ -140,4 +145,7 @@ namespace UnityEngine
 		}
 		[Obsolete] public Transform FindChild(string name) { return Find(name); }
 	}
+
+	// A UI element's transform; the stand-in keeps no layout rectangle.
+	public sealed class RectTransform : Transform { }
 }
