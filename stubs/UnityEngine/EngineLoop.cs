@@ -82,7 +82,7 @@ namespace UnityEngine
 			foreach (var t in s_Invokes.ToArray())
 			{
 				if (t.owner == null) { s_Invokes.Remove(t); continue; }
-				if (Time.time < t.at || !t.owner.isActiveAndEnabled) continue;
+				if (Time.time < t.at || !t.owner.gameObject.activeInHierarchy) continue;
 				if (t.repeat > 0f) t.at += t.repeat; else s_Invokes.Remove(t);
 				Invoke(t.owner, t.method, null);
 			}
