@@ -7,9 +7,7 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, OSXWebPlayer = 3, WindowsWebPlayer = 5, WindowsEditor = 7, WSAPlayerARM = 20, WP8Player = 26, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
 	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-	public enum SystemLanguage { English = 10, Unknown = 42 }
 	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = 3 }
-	public enum DeviceType { Unknown, Handheld, Console, Desktop }
 
 	public static class Application
 	{
@@ -22,19 +20,11 @@ namespace UnityEngine
 		public static bool isMobilePlatform { get { return false; } }
 		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 		public static int targetFrameRate { get; set; } = -1;
-		public static bool runInBackground { get; set; }
 		public static string absoluteURL { get { return ""; } }
 		// The folder the stand-in reads shipped data from: the UNITY_DATA_PATH environment variable, else the working folder.
 		public static string dataPath { get { var p = Environment.GetEnvironmentVariable("UNITY_DATA_PATH"); return string.IsNullOrEmpty(p) ? Directory.GetCurrentDirectory() : p; } }
 		public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
-		public static string persistentDataPath { get { return Path.Combine(dataPath, "PersistentData"); } }
-		public static string temporaryCachePath { get { return Path.GetTempPath(); } }
 		public static string version { get { return "1.0"; } }
-		public static string bundleIdentifier { get { return identifier; } }
-		public static string identifier { get { return "com.example.game"; } }
-		public static string productName { get { return "Game"; } }
-		public static string unityVersion { get { return "5.6.0"; } }
-		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
 
 		public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
 		public static void Quit()
@@ -51,12 +41,6 @@ namespace UnityEngine
 		public static float dpi { get { return 96f; } }
 		public static int sleepTimeout { get; set; }
 		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-		public static bool fullScreen { get; set; }
-		public static bool autorotateToPortrait { get; set; }
-		public static bool autorotateToPortraitUpsideDown { get; set; }
-		public static bool autorotateToLandscapeLeft { get; set; } = true;
-		public static bool autorotateToLandscapeRight { get; set; } = true;
-		public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
 	}
 
 	public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
@@ -67,14 +51,9 @@ namespace UnityEngine
 		public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
 		public static string deviceName { get { return Environment.MachineName; } }
 		public static string deviceModel { get { return "PC"; } }
-		public static DeviceType deviceType { get { return DeviceType.Desktop; } }
 		public static string processorType { get { return Environment.Is64BitProcess ? "x86_64" : "x86"; } }
-		public static int processorCount { get { return Environment.ProcessorCount; } }
 		public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes >> 20); } }
-		public static int graphicsMemorySize { get { return 0; } }
-		public static string graphicsDeviceName { get { return "None"; } }
 		public static bool supportsLocationService { get { return false; } }
-		public static bool supportsVibration { get { return false; } }
 		// A per-machine id kept beside PlayerPrefs, as a device keeps its own.
 		public static string deviceUniqueIdentifier
 		{

@@ -66,7 +66,6 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		internal bool m_Started;
-		public bool useGUILayout { get; set; }
 
 		public static void print(object message) { Debug.Log(message); }
 
@@ -77,14 +76,12 @@ namespace UnityEngine
 			var routine = EngineLoop.Invoke(this, methodName, value) as IEnumerator;
 			return routine == null ? null : EngineLoop.StartCoroutine(this, routine, methodName);
 		}
-		[Obsolete] public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
 		public void StopCoroutine(IEnumerator routine) { EngineLoop.StopCoroutines(this, c => c.m_Root == routine); }
 		public void StopCoroutine(Coroutine routine) { EngineLoop.StopCoroutines(this, c => c == routine); }
 		public void StopCoroutine(string methodName) { EngineLoop.StopCoroutines(this, c => c.m_MethodName == methodName); }
 		public void StopAllCoroutines() { EngineLoop.StopCoroutines(this, c => true); }
 
 		public void Invoke(string methodName, float time) { EngineLoop.s_Invokes.Add(new EngineLoop.Timer { owner = this, method = methodName, at = Time.time + time, repeat = -1f }); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { EngineLoop.s_Invokes.Add(new EngineLoop.Timer { owner = this, method = methodName, at = Time.time + time, repeat = repeatRate }); }
 		public void CancelInvoke() { EngineLoop.s_Invokes.RemoveAll(t => t.owner == this); }
 		public void CancelInvoke(string methodName) { EngineLoop.s_Invokes.RemoveAll(t => t.owner == this && t.method == methodName); }
 		public bool IsInvoking() { return EngineLoop.s_Invokes.Exists(t => t.owner == this); }

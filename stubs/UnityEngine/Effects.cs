@@ -14,18 +14,10 @@ namespace UnityEngine
 		public struct MinMaxCurve
 		{
 			public ParticleSystemCurveMode mode;
-			public float constant, constantMin, constantMax, curveMultiplier;
-			public AnimationCurve curve;
+			public float constant, constantMin, constantMax;
 			public MinMaxCurve(float constant) : this() { this.constant = constantMin = constantMax = constant; }
 			public MinMaxCurve(float min, float max) : this() { mode = ParticleSystemCurveMode.TwoConstants; constantMin = min; constantMax = max; }
 			public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve(constant); }
-		}
-
-		public struct MinMaxGradient
-		{
-			public Color color, colorMin, colorMax;
-			public MinMaxGradient(Color color) : this() { this.color = colorMin = colorMax = color; }
-			public static implicit operator MinMaxGradient(Color color) { return new MinMaxGradient(color); }
 		}
 
 		public struct Burst
@@ -45,7 +37,6 @@ namespace UnityEngine
 			public int burstCount { get { return m_System.m_Bursts.Length; } }
 			public void SetBursts(Burst[] bursts) { m_System.m_Bursts = (Burst[])bursts.Clone(); }
 			public void SetBursts(Burst[] bursts, int size) { m_System.m_Bursts = bursts.Take(size).ToArray(); }
-			public int GetBursts(Burst[] bursts) { Array.Copy(m_System.m_Bursts, bursts, Math.Min(bursts.Length, m_System.m_Bursts.Length)); return m_System.m_Bursts.Length; }
 		}
 
 		public struct VelocityOverLifetimeModule
@@ -57,20 +48,6 @@ namespace UnityEngine
 			public MinMaxCurve z { get { return m_System.m_Velocity[2]; } set { m_System.m_Velocity[2] = value; } }
 		}
 
-		public struct MainModule
-		{
-			internal ParticleSystem m_System;
-			public MinMaxGradient startColor { get { return m_System.startColor; } set { m_System.startColor = value.color; } }
-			public MinMaxCurve startSize { get { return m_System.startSize; } set { m_System.startSize = value.constant; } }
-			public MinMaxCurve startDelay { get { return m_System.startDelay; } set { m_System.startDelay = value.constant; } }
-			public MinMaxCurve startLifetime { get { return m_System.startLifetime; } set { m_System.startLifetime = value.constant; } }
-			public MinMaxCurve startSpeed { get { return m_System.startSpeed; } set { m_System.startSpeed = value.constant; } }
-			public float duration { get { return m_System.duration; } set { m_System.duration = value; } }
-			public bool loop { get { return m_System.loop; } set { m_System.loop = value; } }
-			public float simulationSpeed { get { return m_System.playbackSpeed; } set { m_System.playbackSpeed = value; } }
-			public int maxParticles { get { return m_System.maxParticles; } set { m_System.maxParticles = value; } }
-		}
-
 		internal bool m_EmissionEnabled = true, m_VelocityEnabled;
 		internal MinMaxCurve m_Rate = 10f;
 		internal Burst[] m_Bursts = new Burst[0];
@@ -80,26 +57,20 @@ namespace UnityEngine
 
 		public EmissionModule emission { get { return new EmissionModule { m_System = this }; } }
 		public VelocityOverLifetimeModule velocityOverLifetime { get { return new VelocityOverLifetimeModule { m_System = this }; } }
-		public MainModule main { get { return new MainModule { m_System = this }; } }
 		public Color startColor { get; set; } = Color.white;
 		public float startSize { get; set; } = 1f;
 		public float startDelay { get; set; }
-		public float startLifetime { get; set; } = 5f;
 		public float startSpeed { get; set; } = 5f;
 		public float startRotation { get; set; }
 		public float duration { get; set; } = 5f;
 		public bool loop { get; set; } = true;
 		public bool playOnAwake { get; set; } = true;
-		public float playbackSpeed { get; set; } = 1f;
-		public int maxParticles { get; set; } = 1000;
 		public bool enableEmission { get { return m_EmissionEnabled; } set { m_EmissionEnabled = value; } }
-		public float emissionRate { get { return m_Rate.constant; } set { m_Rate = value; } }
 		public int particleCount { get { return 0; } }
 		public uint randomSeed { get; set; }
 		public float time { get { return m_Playing ? Time.time - m_PlayStart : 0f; } set { m_PlayStart = Time.time - value; } }
 		public bool isPlaying { get { return m_Playing && !m_Paused && (loop || Time.time - m_PlayStart < startDelay + duration); } }
 		public bool isPaused { get { return m_Paused; } }
-		public bool isStopped { get { return !isPlaying && !m_Paused; } }
 		public bool IsAlive() { return isPlaying; }
 		public bool IsAlive(bool withChildren) { return isPlaying; }
 
@@ -117,7 +88,7 @@ namespace UnityEngine
 		public void Simulate(float t, bool withChildren, bool restart) { }
 	}
 
-	public sealed class ParticleSystemRenderer : Renderer { }
+	public sealed class ParticleSystemRenderer : Renderer { public float lengthScale { get; set; } = 2f; }
 
 	public struct Particle
 	{
@@ -135,13 +106,9 @@ namespace UnityEngine
 		public bool emit { get; set; } = true;
 		public float minSize { get; set; } = 0.1f;
 		public float maxSize { get; set; } = 0.1f;
-		public float minEnergy { get; set; } = 3f;
-		public float maxEnergy { get; set; } = 3f;
-		public float minEmission { get; set; } = 50f;
 		public float maxEmission { get; set; } = 50f;
 		public Particle[] particles { get; set; } = new Particle[0];
 		public int particleCount { get { return particles.Length; } }
-		public void ClearParticles() { particles = new Particle[0]; }
 		public void Emit() { }
 		public void Emit(int count) { }
 		public void Simulate(float deltaTime) { }
@@ -154,7 +121,6 @@ namespace UnityEngine
 	public sealed class AnimationClip : Object
 	{
 		public float length { get; set; } = 1f;
-		public float frameRate { get; set; } = 60f;
 		public WrapMode wrapMode { get; set; }
 		public bool legacy { get; set; }
 	}
@@ -180,14 +146,10 @@ namespace UnityEngine
 	{
 		readonly List<AnimationState> m_States = new List<AnimationState>();
 		public AnimationClip clip { get; set; }
-		public bool playAutomatically { get; set; } = true;
 		public WrapMode wrapMode { get; set; }
-		public bool animatePhysics { get; set; }
 
 		public AnimationState this[string name] { get { return m_States.Find(s => s.name == name); } }
 		public IEnumerator GetEnumerator() { return m_States.ToArray().GetEnumerator(); }
-		public int GetClipCount() { return m_States.Count; }
-		public AnimationClip GetClip(string name) { var s = this[name]; return s == null ? null : s.clip; }
 		public void AddClip(AnimationClip clip, string newName)
 		{
 			RemoveClip(newName);
@@ -241,16 +203,13 @@ namespace UnityEngine
 		internal float m_NormalizedTime, m_Length;
 		public int fullPathHash { get { return m_Hash; } }
 		public int shortNameHash { get { return m_Hash; } }
-		[Obsolete] public int nameHash { get { return m_Hash; } }
 		public float normalizedTime { get { return m_NormalizedTime; } }
 		public float length { get { return m_Length; } }
 		public float speed { get { return 1f; } }
 		public bool loop { get { return false; } }
 		public bool IsName(string name) { return Animator.StringToHash(name) == m_Hash || Animator.StringToHash(name.Substring(name.LastIndexOf('.') + 1)) == m_Hash; }
-		public bool IsTag(string tag) { return false; }
 	}
 
-	public sealed class RuntimeAnimatorController : Object { }
 
 	// The Animator keeps its parameters and the state last played; no controller runs.
 	public sealed class Animator : Behaviour
@@ -258,11 +217,8 @@ namespace UnityEngine
 		readonly Dictionary<int, object> m_Parameters = new Dictionary<int, object>();
 		int m_State;
 		float m_StateStart;
-		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 		public float speed { get; set; } = 1f;
-		public bool applyRootMotion { get; set; }
 		public bool isInitialized { get { return true; } }
-		public int layerCount { get { return 1; } }
 
 		public static int StringToHash(string name)
 		{
@@ -273,7 +229,6 @@ namespace UnityEngine
 		public bool GetBool(int id) { return Get<bool>(id); }
 		public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
 		public void SetBool(int id, bool value) { m_Parameters[id] = value; }
-		public int GetInteger(string name) { return Get<int>(StringToHash(name)); }
 		public void SetInteger(string name, int value) { m_Parameters[StringToHash(name)] = value; }
 		public void SetInteger(int id, int value) { m_Parameters[id] = value; }
 		public float GetFloat(string name) { return Get<float>(StringToHash(name)); }
@@ -292,15 +247,12 @@ namespace UnityEngine
 		{
 			return new AnimatorStateInfo { m_Hash = m_State, m_Length = 1f, m_NormalizedTime = Time.time - m_StateStart };
 		}
-		public bool IsInTransition(int layerIndex) { return false; }
-		public void Rebind() { m_Parameters.Clear(); }
 		public void Update(float deltaTime) { }
 	}
 
 	public abstract class StateMachineBehaviour : ScriptableObject
 	{
 		public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-		public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
 		public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
 	}
 
@@ -310,7 +262,6 @@ namespace UnityEngine
 		public int samples { get; set; }
 		public int channels { get; set; } = 1;
 		public int frequency { get; set; } = 44100;
-		public bool LoadAudioData() { return true; }
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
 		{
 			return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency, length = (float)lengthSamples / frequency };
@@ -329,10 +280,7 @@ namespace UnityEngine
 		public bool mute { get; set; }
 		public bool playOnAwake { get; set; } = true;
 		public float panStereo { get; set; }
-		public float spatialBlend { get; set; }
 		public int priority { get; set; } = 128;
-		public bool ignoreListenerVolume { get; set; }
-		public bool ignoreListenerPause { get; set; }
 		public float time { get { return m_Start == float.NegativeInfinity ? 0f : Time.unscaledTime - m_Start; } set { m_Start = Time.unscaledTime - value; } }
 		public int timeSamples { get { return clip == null ? 0 : (int)(time * clip.frequency); } set { if (clip != null) time = (float)value / clip.frequency; } }
 		public bool isPlaying { get { return !m_Paused && clip != null && m_Start != float.NegativeInfinity && (loop || time < clip.length / Mathf.Max(0.01f, Mathf.Abs(pitch))); } }
@@ -351,6 +299,5 @@ namespace UnityEngine
 	public sealed class AudioListener : Behaviour
 	{
 		public static float volume { get; set; } = 1f;
-		public static bool pause { get; set; }
 	}
 }

@@ -43,7 +43,6 @@ namespace UnityEngine
 		public Transform transform { get { return m_Transform; } }
 		public GameObject gameObject { get { return this; } }
 		public int layer { get; set; }
-		public bool isStatic { get; set; }
 		public string tag { get { return m_Tag; } set { m_Tag = value; } }
 		public bool CompareTag(string tag) { return m_Tag == tag; }
 		public bool activeSelf { get { return m_Active; } }

@@ -15,7 +15,6 @@ namespace UnityEngine
 		public Vector2 position { get; set; }
 		public Vector2 deltaPosition { get; set; }
 		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
@@ -30,7 +29,6 @@ namespace UnityEngine
 
 	public sealed class LocationService
 	{
-		public bool isEnabledByUser { get { return false; } }
 		public LocationServiceStatus status { get; private set; }
 		public LocationInfo lastData { get { return new LocationInfo(); } }
 		public void Start() { status = LocationServiceStatus.Failed; }
@@ -46,8 +44,6 @@ namespace UnityEngine
 		public static Touch[] touches { get { return new Touch[0]; } }
 		public static int touchCount { get { return 0; } }
 		public static string inputString { get { return ""; } }
-		public static bool anyKey { get { return false; } }
-		public static bool anyKeyDown { get { return false; } }
 		public static DeviceOrientation deviceOrientation { get { return DeviceOrientation.Unknown; } }
 		public static LocationService location { get { return s_Location; } }
 		public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
@@ -60,8 +56,6 @@ namespace UnityEngine
 		public static bool GetKey(string name) { return false; }
 		public static bool GetKeyDown(string name) { return false; }
 		public static bool GetKeyUp(string name) { return false; }
-		public static float GetAxis(string axisName) { return 0f; }
-		public static bool GetButtonDown(string buttonName) { return false; }
 	}
 
 	public enum TouchScreenKeyboardType { Default, ASCIICapable, NumbersAndPunctuation, URL, NumberPad, PhonePad, NamePhonePad, EmailAddress }
@@ -72,10 +66,6 @@ namespace UnityEngine
 		public string text { get; set; }
 		public bool active { get; set; }
 		public bool done { get; private set; }
-		public bool wasCanceled { get; private set; }
-		public static bool hideInput { get; set; }
-		public static bool isSupported { get { return false; } }
-		public static bool visible { get { return false; } }
 		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType = TouchScreenKeyboardType.Default, bool autocorrection = true, bool multiline = false, bool secure = false, bool alert = false, string textPlaceholder = "")
 		{
 			return new TouchScreenKeyboard { text = text, active = true };

@@ -18,8 +18,6 @@ namespace UnityEngine
 		};
 		public int value;
 		public static int NameToLayer(string layerName) { int layer; return layerName != null && s_Layers.TryGetValue(layerName, out layer) ? layer : -1; }
-		public static string LayerToName(int layer) { foreach (var p in s_Layers) if (p.Value == layer) return p.Key; return ""; }
-		public static int GetMask(params string[] layerNames) { int mask = 0; foreach (var n in layerNames) { int l = NameToLayer(n); if (l >= 0) mask |= 1 << l; } return mask; }
 		public static implicit operator int(LayerMask mask) { return mask.value; }
 		public static implicit operator LayerMask(int intVal) { return new LayerMask { value = intVal }; }
 	}

@@ -37,13 +37,6 @@ namespace UnityEngine
 		public override Bounds bounds { get { return new Bounds(transform.TransformPoint(center), Vector3.Scale(size, transform.lossyScale)); } }
 	}
 
-	public sealed class SphereCollider : Collider
-	{
-		public Vector3 center { get; set; }
-		public float radius { get; set; } = 0.5f;
-		public override Bounds bounds { get { return new Bounds(transform.TransformPoint(center), Vector3.one * radius * 2f * transform.lossyScale.x); } }
-	}
-
 	public sealed class MeshCollider : Collider { public Mesh sharedMesh { get; set; } }
 
 	public class Collider2D : Behaviour
@@ -53,7 +46,6 @@ namespace UnityEngine
 	}
 
 	public sealed class BoxCollider2D : Collider2D { public Vector2 size { get; set; } = Vector2.one; }
-	public sealed class CircleCollider2D : Collider2D { public float radius { get; set; } = 0.5f; }
 
 	public struct RaycastHit
 	{
@@ -70,11 +62,9 @@ namespace UnityEngine
 		public Collider collider { get; internal set; }
 		public GameObject gameObject { get { return collider == null ? null : collider.gameObject; } }
 		public Transform transform { get { return collider == null ? null : collider.transform; } }
-		public Vector3 relativeVelocity { get; internal set; }
 	}
 
 	public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic }
-	public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
 
 	public sealed class Rigidbody : Component
 	{
@@ -88,18 +78,13 @@ namespace UnityEngine
 		public bool isKinematic { get; set; }
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
-		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) { velocity += mode == ForceMode.VelocityChange ? force : force / Mathf.Max(mass, 1E-6f); }
-		public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { angularVelocity += torque; }
-		public void MovePosition(Vector3 position) { transform.position = position; }
-		public void MoveRotation(Quaternion rotation) { transform.rotation = rotation; }
+		public void AddForce(Vector3 force) { velocity += force / Mathf.Max(mass, 1E-6f); }
 		public void Sleep() { velocity = angularVelocity = Vector3.zero; }
-		public void WakeUp() { }
 	}
 
 	public static class Physics
 	{
 		public const int DefaultRaycastLayers = -5;
-		public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
 
 		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
 		{

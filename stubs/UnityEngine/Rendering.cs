@@ -12,13 +12,11 @@ namespace UnityEngine
 		public bool enabled { get; set; } = true;
 		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 		public int sortingOrder { get; set; }
-		public int sortingLayerID { get; set; }
 		public string sortingLayerName { get; set; } = "Default";
 		public bool receiveShadows { get; set; }
 		public Rendering.ShadowCastingMode shadowCastingMode { get; set; } = Rendering.ShadowCastingMode.On;
 		MaterialPropertyBlock m_Block = new MaterialPropertyBlock();
 		public void SetPropertyBlock(MaterialPropertyBlock properties) { m_Block = new MaterialPropertyBlock(); m_Block.CopyFrom(properties); }
-		public void GetPropertyBlock(MaterialPropertyBlock dest) { dest.CopyFrom(m_Block); }
 		public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 		// As the engine's: .material gives this renderer its own copy of the shared material on first use.
 		public Material material
@@ -33,7 +31,6 @@ namespace UnityEngine
 		}
 		public Material sharedMaterial { get { return m_Materials.Length > 0 ? m_Materials[0] : null; } set { m_Materials = new[] { value }; } }
 		public Material[] materials { get { return m_Materials; } set { m_Materials = value ?? new Material[0]; } }
-		public Material[] sharedMaterials { get { return materials; } set { materials = value; } }
 	}
 
 	public class MeshRenderer : Renderer { }
@@ -49,7 +46,6 @@ namespace UnityEngine
 		public void SetVector(string name, Vector4 value) { m_Values[name] = value; }
 		public void SetTexture(string name, Texture value) { m_Values[name] = value; }
 	}
-	public class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh { get; set; } }
 
 	public sealed class MeshFilter : Component
 	{
@@ -63,7 +59,6 @@ namespace UnityEngine
 		public Vector3[] vertices { get; set; } = new Vector3[0];
 		public Vector3[] normals { get; set; } = new Vector3[0];
 		public Vector2[] uv { get; set; } = new Vector2[0];
-		public Vector2[] uv2 { get; set; } = new Vector2[0];
 		public Color[] colors { get; set; } = new Color[0];
 		public Color32[] colors32 { get; set; } = new Color32[0];
 		public int[] triangles { get; set; } = new int[0];
@@ -77,14 +72,12 @@ namespace UnityEngine
 			foreach (var v in vertices) b.Encapsulate(v);
 			bounds = b;
 		}
-		public void RecalculateNormals() { }
 		public void MarkDynamic() { }
 	}
 
 	public sealed class Shader : Object
 	{
 		public static Shader Find(string name) { return new Shader { name = name }; }
-		public static int PropertyToID(string name) { return name.GetHashCode(); }
 	}
 
 	public class Material : Object
@@ -98,7 +91,6 @@ namespace UnityEngine
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-		public Vector2 mainTextureScale { get { return Get("_MainTex_ST", Vector2.one); } set { m_Properties["_MainTex_ST"] = value; } }
 		T Get<T>(string key, T fallback) { object v; return m_Properties.TryGetValue(key, out v) && v is T ? (T)v : fallback; }
 		public bool HasProperty(string name) { return m_Properties.ContainsKey(name); }
 		public Color GetColor(string name) { return Get(name, Color.white); }
@@ -107,55 +99,34 @@ namespace UnityEngine
 		public void SetFloat(string name, float value) { m_Properties[name] = value; }
 		public int GetInt(string name) { return Get(name, 0); }
 		public void SetInt(string name, int value) { m_Properties[name] = value; }
-		public Vector4 GetVector(string name) { return Get(name, Vector4.zero); }
 		public void SetVector(string name, Vector4 value) { m_Properties[name] = value; }
-		public Matrix4x4 GetMatrix(string name) { return Get(name, Matrix4x4.identity); }
 		public void SetMatrix(string name, Matrix4x4 value) { m_Properties[name] = value; }
 		public Texture GetTexture(string name) { return Get<Texture>(name, null); }
 		public void SetTexture(string name, Texture value) { m_Properties[name] = value; }
 		public Vector2 GetTextureOffset(string name) { return Get(name + "_Offset", Vector2.zero); }
 		public void SetTextureOffset(string name, Vector2 value) { m_Properties[name + "_Offset"] = value; }
-		public void SetTextureScale(string name, Vector2 value) { m_Properties[name + "_Scale"] = value; }
-		public void EnableKeyword(string keyword) { m_Properties["keyword:" + keyword] = true; }
-		public void DisableKeyword(string keyword) { m_Properties.Remove("keyword:" + keyword); }
-		public void CopyPropertiesFromMaterial(Material source) { foreach (var p in source.m_Properties) m_Properties[p.Key] = p.Value; }
 	}
 
 	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, PVRTC_RGB4 = 32, PVRTC_RGBA4 = 33, ETC_RGB4 = 34 }
-	public enum FilterMode { Point, Bilinear, Trilinear }
-	public enum TextureWrapMode { Repeat, Clamp }
 
 	public class Texture : Object
 	{
 		public virtual int width { get; set; }
 		public virtual int height { get; set; }
-		public FilterMode filterMode { get; set; }
-		public TextureWrapMode wrapMode { get; set; }
-		public int anisoLevel { get; set; }
 	}
 
 	public sealed class Texture2D : Texture
 	{
-		Color32[] m_Pixels;
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, false) { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap)
 		{
 			this.width = width; this.height = height; this.format = format;
-			m_Pixels = new Color32[Math.Max(0, width * height)];
 		}
 		public TextureFormat format { get; private set; }
-		public static Texture2D whiteTexture { get { var t = new Texture2D(4, 4); t.SetPixels32(Array.ConvertAll(new Color32[16], c => (Color32)Color.white)); return t; } }
-		public static Texture2D blackTexture { get { return new Texture2D(4, 4); } }
-		public Color GetPixel(int x, int y) { return m_Pixels.Length == 0 ? Color.clear : m_Pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
-		public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) m_Pixels[y * width + x] = color; }
-		public Color[] GetPixels() { return Array.ConvertAll(m_Pixels, c => (Color)c); }
-		public void SetPixels(Color[] colors) { m_Pixels = Array.ConvertAll(colors, c => (Color32)c); }
-		public Color32[] GetPixels32() { return (Color32[])m_Pixels.Clone(); }
-		public void SetPixels32(Color32[] colors) { m_Pixels = (Color32[])colors.Clone(); }
 		public void Apply() { }
 		public void Apply(bool updateMipmaps) { }
 		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
-		public bool Resize(int w, int h) { width = w; height = h; m_Pixels = new Color32[w * h]; return true; }
+		public bool Resize(int w, int h) { width = w; height = h; return true; }
 		// No image decoder in the stand-in: the texture keeps the bytes' size only when it is a PNG header.
 		public bool LoadImage(byte[] data)
 		{
@@ -163,18 +134,7 @@ namespace UnityEngine
 			Resize(data[16] << 24 | data[17] << 16 | data[18] << 8 | data[19], data[20] << 24 | data[21] << 16 | data[22] << 8 | data[23]);
 			return true;
 		}
-		public byte[] EncodeToPNG() { return new byte[0]; }
 	}
-
-	public sealed class RenderTexture : Texture
-	{
-		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
-		public static RenderTexture active { get; set; }
-		public bool Create() { return true; }
-		public void Release() { }
-	}
-
-	public enum SpriteMeshType { FullRect, Tight }
 
 	public sealed class Sprite : Object
 	{
@@ -185,26 +145,19 @@ namespace UnityEngine
 		public Vector2 pivot { get; private set; }
 		public float pixelsPerUnit { get; private set; }
 		public Bounds bounds { get { return new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0f)); } }
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f); }
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
 		{
 			return new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture != null ? texture.name : "" };
 		}
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType) { return Create(texture, rect, pivot, pixelsPerUnit); }
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType, Vector4 border) { var s = Create(texture, rect, pivot, pixelsPerUnit); s.border = border; return s; }
 	}
 
 	public sealed class SpriteRenderer : Renderer
 	{
 		public Sprite sprite { get; set; }
 		public Color color { get; set; } = Color.white;
-		public bool flipX { get; set; }
-		public bool flipY { get; set; }
 	}
 
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-	public enum TextAlignment { Left, Center, Right }
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
 
 	public sealed class Font : Object
 	{
@@ -218,13 +171,8 @@ namespace UnityEngine
 		public Color color { get; set; } = Color.white;
 		public Font font { get; set; }
 		public int fontSize { get; set; }
-		public float characterSize { get; set; } = 1f;
-		public float lineSpacing { get; set; } = 1f;
 		public float offsetZ { get; set; }
 		public TextAnchor anchor { get; set; }
-		public TextAlignment alignment { get; set; }
-		public FontStyle fontStyle { get; set; }
-		public bool richText { get; set; } = true;
 	}
 
 	public sealed class LineRenderer : Renderer
@@ -237,10 +185,7 @@ namespace UnityEngine
 		public bool useWorldSpace { get; set; } = true;
 		public int positionCount { get { return m_Positions.Length; } set { Array.Resize(ref m_Positions, value); } }
 		public void SetPosition(int index, Vector3 position) { m_Positions[index] = position; }
-		public Vector3 GetPosition(int index) { return m_Positions[index]; }
-		public void SetPositions(Vector3[] positions) { m_Positions = (Vector3[])positions.Clone(); }
 		[Obsolete] public void SetVertexCount(int count) { positionCount = count; }
-		[Obsolete] public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
 		[Obsolete] public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
 	}
 
@@ -253,58 +198,11 @@ namespace UnityEngine
 		public void Clear() { }
 	}
 
-	[Serializable]
-	public struct GradientColorKey { public Color color; public float time; public GradientColorKey(Color col, float time) { color = col; this.time = time; } }
-	[Serializable]
-	public struct GradientAlphaKey { public float alpha, time; public GradientAlphaKey(float alpha, float time) { this.alpha = alpha; this.time = time; } }
-
+	// Its keys are set in the inspector (not in the repo); a new gradient runs white to white, as the engine's does.
 	[Serializable]
 	public class Gradient
 	{
-		public GradientColorKey[] colorKeys { get; set; } = { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.white, 1f) };
-		public GradientAlphaKey[] alphaKeys { get; set; } = { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
-		public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys) { this.colorKeys = colorKeys; this.alphaKeys = alphaKeys; }
-		public Color Evaluate(float time)
-		{
-			Color c = colorKeys.Length == 0 ? Color.white : colorKeys[colorKeys.Length - 1].color;
-			for (int i = 0; i < colorKeys.Length; i++)
-				if (time <= colorKeys[i].time)
-				{
-					c = i == 0 ? colorKeys[0].color : Color.Lerp(colorKeys[i - 1].color, colorKeys[i].color, Mathf.InverseLerp(colorKeys[i - 1].time, colorKeys[i].time, time));
-					break;
-				}
-			float a = alphaKeys.Length == 0 ? 1f : alphaKeys[alphaKeys.Length - 1].alpha;
-			for (int i = 0; i < alphaKeys.Length; i++)
-				if (time <= alphaKeys[i].time)
-				{
-					a = i == 0 ? alphaKeys[0].alpha : Mathf.Lerp(alphaKeys[i - 1].alpha, alphaKeys[i].alpha, Mathf.InverseLerp(alphaKeys[i - 1].time, alphaKeys[i].time, time));
-					break;
-				}
-			c.a = a;
-			return c;
-		}
-	}
-
-	[Serializable]
-	public struct Keyframe { public float time, value, inTangent, outTangent; public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = outTangent = 0f; } }
-
-	[Serializable]
-	public class AnimationCurve
-	{
-		public Keyframe[] keys;
-		public AnimationCurve(params Keyframe[] keys) { this.keys = keys ?? new Keyframe[0]; }
-		public int length { get { return keys.Length; } }
-		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd) { return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd)); }
-		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd) { return Linear(timeStart, valueStart, timeEnd, valueEnd); }
-		public float Evaluate(float time)
-		{
-			if (keys.Length == 0) return 0f;
-			if (time <= keys[0].time) return keys[0].value;
-			for (int i = 1; i < keys.Length; i++)
-				if (time <= keys[i].time)
-					return Mathf.Lerp(keys[i - 1].value, keys[i].value, Mathf.InverseLerp(keys[i - 1].time, keys[i].time, time));
-			return keys[keys.Length - 1].value;
-		}
+		public Color Evaluate(float time) { return Color.white; }
 	}
 
 	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
@@ -314,22 +212,17 @@ namespace UnityEngine
 		public static Camera main { get { foreach (var c in allCameras) if (c.CompareTag("MainCamera")) return c; return null; } }
 		public static Camera current { get { return main; } }
 		public static Camera[] allCameras { get { return FindObjectsOfType<Camera>(); } }
-		public static int allCamerasCount { get { return allCameras.Length; } }
 		public bool orthographic { get; set; }
 		public float orthographicSize { get; set; } = 5f;
 		public float fieldOfView { get; set; } = 60f;
-		public float nearClipPlane { get; set; } = 0.3f;
 		public float farClipPlane { get; set; } = 1000f;
 		public float depth { get; set; }
 		public float aspect { get { return pixelHeight == 0 ? 1f : (float)pixelWidth / pixelHeight; } }
-		public int cullingMask { get; set; } = -1;
 		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-		public Color backgroundColor { get; set; }
 		public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
 		public Rect pixelRect { get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height); } }
 		public int pixelWidth { get { return (int)pixelRect.width; } }
 		public int pixelHeight { get { return (int)pixelRect.height; } }
-		public RenderTexture targetTexture { get; set; }
 		public void Render() { }
 
 		// Orthographic projection of the world onto the screen (the stand-in's cameras are orthographic for this math).
@@ -354,8 +247,6 @@ namespace UnityEngine
 			float h = HalfHeight, w = h * aspect;
 			return transform.TransformPoint(new Vector3((p.x - 0.5f) * 2f * w, (p.y - 0.5f) * 2f * h, p.z));
 		}
-		public Vector3 ScreenToViewportPoint(Vector3 p) { return new Vector3((p.x - pixelRect.x) / Mathf.Max(1, pixelWidth), (p.y - pixelRect.y) / Mathf.Max(1, pixelHeight), p.z); }
-		public Vector3 ViewportToScreenPoint(Vector3 p) { return new Vector3(pixelRect.x + p.x * pixelWidth, pixelRect.y + p.y * pixelHeight, p.z); }
 		public Ray ScreenPointToRay(Vector3 p) { return new Ray(ScreenToWorldPoint(new Vector3(p.x, p.y, 0f)), transform.forward); }
 	}
 }

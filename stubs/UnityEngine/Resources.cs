@@ -70,8 +70,8 @@ namespace UnityEngine
 			Object blank = null;
 			if (type == typeof(Material)) blank = new Material((Shader)null);
 			else if (type == typeof(Texture) || type == typeof(Texture2D)) blank = new Texture2D(4, 4);
-			else if (type == typeof(Sprite)) blank = Sprite.Create(new Texture2D(4, 4), new Rect(0f, 0f, 4f, 4f), new Vector2(0.5f, 0.5f));
-			else if (type == typeof(AudioClip) || type == typeof(AnimationClip) || type == typeof(Mesh) || type == typeof(Font) || type == typeof(Shader) || type == typeof(RuntimeAnimatorController))
+			else if (type == typeof(Sprite)) blank = Sprite.Create(new Texture2D(4, 4), new Rect(0f, 0f, 4f, 4f), new Vector2(0.5f, 0.5f), 100f);
+			else if (type == typeof(AudioClip) || type == typeof(AnimationClip) || type == typeof(Mesh) || type == typeof(Font) || type == typeof(Shader))
 				blank = (Object)Object.NewInstance(type);
 			if (blank != null) blank.name = name;
 			return blank;
@@ -99,7 +99,6 @@ namespace UnityEngine
 		public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
 		public static Object[] LoadAll(string path) { return new Object[0]; }
 		public static T[] LoadAll<T>(string path) where T : Object { return new T[0]; }
-		public static void UnloadAsset(Object assetToUnload) { }
 		public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
 	}
 
@@ -107,13 +106,6 @@ namespace UnityEngine
 	{
 		internal Object m_Asset;
 		public Object asset { get { return m_Asset; } }
-	}
-
-	public class AssetBundleRequest : AsyncOperation
-	{
-		internal Object m_Asset;
-		public Object asset { get { return m_Asset; } }
-		public Object[] allAssets { get { return m_Asset == null ? new Object[0] : new[] { m_Asset }; } }
 	}
 
 	public class AssetBundleCreateRequest : AsyncOperation
@@ -128,24 +120,15 @@ namespace UnityEngine
 		internal static readonly List<AssetBundle> s_Loaded = new List<AssetBundle>();
 		internal static AssetBundle Open(string name) { var b = new AssetBundle { name = name }; s_Loaded.Add(b); return b; }
 
-		public Object mainAsset { get { return LoadAsset(name); } }
-		public bool isStreamedSceneAssetBundle { get { return false; } }
 		public bool Contains(string name) { return true; }
-		public string[] GetAllAssetNames() { return new string[0]; }
-		public string[] GetAllScenePaths() { return new string[0]; }
 		public Object LoadAsset(string name) { return Assets.Blank(name, null); }
 		public Object LoadAsset(string name, Type type) { return Assets.Blank(name, type); }
 		public T LoadAsset<T>(string name) where T : Object { return Assets.Blank(name, typeof(T)) as T; }
-		public AssetBundleRequest LoadAssetAsync(string name) { return LoadAssetAsync(name, typeof(Object)); }
-		public AssetBundleRequest LoadAssetAsync<T>(string name) { return LoadAssetAsync(name, typeof(T)); }
-		public AssetBundleRequest LoadAssetAsync(string name, Type type) { var r = new AssetBundleRequest { m_Asset = LoadAsset(name, type) }; r.Complete(); return r; }
 		public Object[] LoadAllAssets() { return new Object[0]; }
 		public T[] LoadAllAssets<T>() where T : Object { return new T[0]; }
 		[Obsolete] public Object Load(string name) { return LoadAsset(name); }
 		[Obsolete] public Object Load(string name, Type type) { return LoadAsset(name, type); }
 		public void Unload(bool unloadAllLoadedObjects) { s_Loaded.Remove(this); m_Destroyed = true; }
-		public static void UnloadAllAssetBundles(bool unloadAllObjects) { foreach (var b in s_Loaded.ToArray()) b.Unload(unloadAllObjects); }
-		public static AssetBundle[] GetAllLoadedAssetBundles() { return s_Loaded.ToArray(); }
 
 		public static AssetBundle LoadFromFile(string path)
 		{
@@ -155,9 +138,6 @@ namespace UnityEngine
 		public static AssetBundle LoadFromFile(string path, uint crc) { return LoadFromFile(path); }
 		public static AssetBundleCreateRequest LoadFromFileAsync(string path) { var r = new AssetBundleCreateRequest { m_Bundle = LoadFromFile(path) }; r.Complete(); return r; }
 		public static AssetBundleCreateRequest LoadFromFileAsync(string path, uint crc) { return LoadFromFileAsync(path); }
-		public static AssetBundle LoadFromMemory(byte[] binary) { return binary == null || binary.Length == 0 ? null : Open("memory"); }
-		public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary) { var r = new AssetBundleCreateRequest { m_Bundle = LoadFromMemory(binary) }; r.Complete(); return r; }
-		[Obsolete] public static AssetBundleCreateRequest CreateFromMemory(byte[] binary) { return LoadFromMemoryAsync(binary); }
 	}
 
 	[Serializable]
@@ -182,8 +162,6 @@ namespace UnityEngine
 		public static bool enabled { get; set; } = true;
 		public static bool ready { get { return true; } }
 		public static int expirationDelay { get; set; } = 150 * 24 * 3600;
-		public static long maximumAvailableDiskSpace { get; set; } = long.MaxValue;
-		public static long spaceOccupied { get { return 0; } }
 		public static bool IsVersionCached(string url, int version) { return s_Cached.Contains(url + "#" + version); }
 		public static bool IsVersionCached(string url, Hash128 hash) { return s_Cached.Contains(url + "#" + hash); }
 		public static bool CleanCache() { s_Cached.Clear(); return true; }
