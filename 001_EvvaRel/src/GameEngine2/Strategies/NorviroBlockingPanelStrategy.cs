@@ -4,14 +4,16 @@ using System.Collections;
 using UnityEngine;
 using GameEngine2;
 using GameEngine2.Strategies;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 using EvvaRel.Framework;
+<<<<<<< HEAD
 using Properties.Config;
+=======
+using JsonFx.Json;
+>>>>>>> main
 
 using Application = UnityEngine.Application;
-using ZalvaRiaMobileUnity.SlotsModels;
 using Object = UnityEngine.Object;
-using DorveRo.ZalvaRia.Mobile.Slots.Reels;
 
 namespace GameEngine2.Strategies
 {

@@ -3,11 +3,11 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Loading;
 using NinePointAnchor = EvvaRel.Framework.NinePointAnchor;
 using EvvaRel.Framework;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.Social;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.Atw
 {
@@ -512,7 +512,7 @@ namespace EvvaRel.Games.Atw
             ChangeBonusSymbols(currentLocation);
         }
 
-        protected override IEnumerator BuildSlotReels(int numberOfReels, float xOffset, float yOffset, State slotsState, string slotSymbolPrefab = "prefabs/Slots/Reels/SlotSymbol", int[][] recoveredReelsBySymbolIndex = null)
+        protected override IEnumerator BuildSlotReels(int numberOfReels, float xOffset, float yOffset, DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState, string slotSymbolPrefab = "prefabs/Slots/Reels/SlotSymbol", int[][] recoveredReelsBySymbolIndex = null)
         {	
             // The prefab is cleared first, so a failed load leaves null here instead of the prefab
             // from an earlier build.

@@ -1,12 +1,9 @@
 using System;
 using System.Collections;
-using Com.Pellavik.Slotemon.Mathematic;
-using Com.EvriTor.SlotsCommon;
 using EvvaRel.Games.CrystalPlanet;
-using EvvaRel.Games.CrystalPlanet.Util;
 using UnityEngine;
-using Com.EvriTor.SlotsCommon.Util;
-using GameMath;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 namespace EvvaRel.Games.CrystalPlanet
 {

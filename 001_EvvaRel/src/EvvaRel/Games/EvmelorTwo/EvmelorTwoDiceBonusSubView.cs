@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using DorveRo.AssetBundles;
 using System.Diagnostics;
 using EvvaRel.Framework;
 using DorveRo.Analytics;
@@ -10,6 +9,7 @@ using DorveRo.Segmentation;
 using System.Linq;
 using DorveRo.Network.Models.Games.Tiberius;
 using EvvaRel.Games.EvmelorTwo;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.EvmelorTwo
 {

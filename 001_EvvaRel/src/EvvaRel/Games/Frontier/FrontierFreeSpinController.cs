@@ -2,8 +2,8 @@ using System.Collections;
 using System.Collections.Generic;
 using EvvaRel.Framework;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.Common;
 using UnityEngine;
+using EvvaRel.Audio;
 using Math = System.Math;
 
 namespace EvvaRel.Games.Frontier

@@ -6,6 +6,7 @@ using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using System.Linq;
 using System;
 using EvvaRel.Games.MirageWildlife;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.MirageWildlife
 {

@@ -2,14 +2,13 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using DorveRo.Localytics;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.GameModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.Network;
 using DorveRo.Network.Models.Games.Nero;
-using CommonConfig;
 using EvvaRel.Framework;
 using DorveRo.Analytics;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.ReelAmigos {
 	/// <summary>

@@ -4,9 +4,15 @@ using System.Collections.Generic;
 using EvvaRel.Framework;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
+<<<<<<< HEAD
 using EvvaRel.Languages;
 using EvvaRel.Services;
 using EvvaRel.Analytics;
+=======
+using NPSDKUnity;
+using NPSDKUnity.EventStreams.Models;
+using NPSDKUnity.EventStreams.Responses;
+>>>>>>> main
 using DorveRo.Analytics;
 
 namespace EvvaRel.Games.Garvetra.LionFestival

@@ -1,4 +1,6 @@
 using UnityEngine;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 namespace EvvaRel.Games.Garvetra.LotusLand
 {

@@ -4,16 +4,18 @@ using System.Collections.Generic;
 using System.Linq;
 using EvvaRel.Framework;
 using EvvaRel.Games.Garvetra.Common;
+<<<<<<< HEAD
 using Com.Dorvero.Myvegas.Gameserver.Client.Proto;
 using DorveRo.Json;
 using DorveRo.Myvegas.Core.Hlr;
+=======
+using JsonFx.Json;
+>>>>>>> main
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.Network.Models.Games.Garvetra.MaskedBallNights;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.Garvetra;
-using DorveRo.MyVegas.Mobile.Extensions;
 using State = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State;
-using DorveRo.Json.GarvetraPlugins;
 using UnityEngine;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.Garvetra.MaskedBallNights
 {
@@ -262,7 +264,7 @@ namespace EvvaRel.Games.Garvetra.MaskedBallNights
 			}
 		}
 
-		public override void InitializeSpinControllers(State slotsState)
+		public override void InitializeSpinControllers(DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState)
 		{
 			SpinControllers = new List<ISpinController>();
 
@@ -431,7 +433,7 @@ namespace EvvaRel.Games.Garvetra.MaskedBallNights
 			});
 		}
 
-		protected override IEnumerator BuildSlotReels(int numberOfReels, float xOffset, float yOffset, State slotsState, string slotSymbolPrefab = "prefabs/Slots/Reels/SlotSymbol", int[][] recoveredReelsBySymbolIndex = null)
+		protected override IEnumerator BuildSlotReels(int numberOfReels, float xOffset, float yOffset, DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState, string slotSymbolPrefab = "prefabs/Slots/Reels/SlotSymbol", int[][] recoveredReelsBySymbolIndex = null)
 		{
 			GameObject symbolPrefab = null;
 
