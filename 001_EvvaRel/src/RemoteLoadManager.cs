@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
+using DorveRo.Network;
 
 public class RemoteLoadManager : Manager
 {

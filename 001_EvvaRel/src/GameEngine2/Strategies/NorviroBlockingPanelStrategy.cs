@@ -6,11 +6,6 @@ using GameEngine2;
 using GameEngine2.Strategies;
 using static GameEngine2.GameEvents;
 using EvvaRel.Framework;
-<<<<<<< HEAD
-using Properties.Config;
-=======
-using JsonFx.Json;
->>>>>>> main
 
 using Application = UnityEngine.Application;
 using Object = UnityEngine.Object;

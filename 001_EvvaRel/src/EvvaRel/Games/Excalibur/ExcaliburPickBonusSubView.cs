@@ -11,11 +11,6 @@ using DorveRo.Analytics;
 using DorveRo.Network;
 using DorveRo.Network.Models.Games.Tiberius;
 using DorveRo.Segmentation;
-<<<<<<< HEAD
-using DorveRo.Segmentation.Messages;
-=======
-using Optimove.VariableService.Messages;
->>>>>>> main
 using GoKit;
 using UnityEngine;
 using tk2dUI;

@@ -5,13 +5,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using EvvaRel.Framework;
 using DorveRo.Network.Models.Games.Tiberius;
-<<<<<<< HEAD
-using DotNetMobileSDK.Unity;
-=======
-using LeanplumMobileSDK.Unity;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using EvvaRel.Audio;
->>>>>>> main
 
 namespace EvvaRel.Games.Panda
 {

@@ -4,13 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using EvvaRel.Framework;
 using EvvaRel.Games.Garvetra.Common;
-<<<<<<< HEAD
-using Com.Dorvero.Myvegas.Gameserver.Client.Proto;
-using DorveRo.Json;
-using DorveRo.Myvegas.Core.Hlr;
-=======
-using JsonFx.Json;
->>>>>>> main
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.Network.Models.Games.Garvetra.MaskedBallNights;
 using State = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State;

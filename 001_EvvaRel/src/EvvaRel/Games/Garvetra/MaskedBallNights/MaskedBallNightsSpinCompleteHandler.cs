@@ -1,9 +1,4 @@
 using System.Collections.Generic;
-<<<<<<< HEAD
-using DorveRo.APILib.Models;
-=======
-using JsonFx.Json;
->>>>>>> main
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using System.Collections;
