@@ -3,9 +3,8 @@ using UnityEngine;
 using EvvaRel.Framework;
 using GameEngine2;
 using GameEngine2.Strategies;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 
-using ZalvaRiaMobileUnity.SlotsModels;
 
 namespace GameEngine2.Strategies
 {

@@ -1,13 +1,12 @@
 using EvvaRel.Framework;
 using EvvaRel.Games.Generic;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels;
 using System.Collections.Generic;
-using DorveRo.Logging;
 using DorveRo.Network;
 using DorveRo.Network.Models.Games;
 using DorveRo.Network.Models.Games.MonsterManiacs;
 using DorveRo.Slots;
 using BonusGameResultDTO = DorveRo.Network.Models.Games.Tiberius.BonusGameResultDTO;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 
 namespace EvvaRel.Games.MonsterManiacs
 {
@@ -61,7 +60,7 @@ namespace EvvaRel.Games.MonsterManiacs
         }
 
 
-        public override DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels.SpinResult ExtractSpinResult(Transaction transaction)
+        public override DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.SpinResult ExtractSpinResult(Transaction transaction)
         {
             // Both SpinReel and FreeSpin build a Transaction<ReelSpinDTO>; any other transaction
             // makes this cast throw.

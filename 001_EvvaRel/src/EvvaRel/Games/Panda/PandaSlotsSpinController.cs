@@ -3,10 +3,8 @@ namespace EvvaRel.Games.Panda
   using System.Collections;
   using System.Collections.Generic;
 
-  using RALTERO.Client.Services;
 
   using EvvaRel.Framework;
-  using EvvaRel.Framework.configs;
 
   using DorveRo.Analytics;
   using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
@@ -55,7 +53,7 @@ namespace EvvaRel.Games.Panda
       }
     }
 
-    public override void Initialize(SlotsSubView subview, State slotsState)
+    public override void Initialize(SlotsSubView subview, DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState)
     {
       base.Initialize(subview, slotsState);
       if (slotsState != null)

@@ -2,12 +2,12 @@ namespace EvvaRel.Games.PiratesCove
 {
     using EvvaRel.Framework;
     using DorveRo.Analytics;
-    using AssetManagement;
     using System;
     using System.Collections;
     using System.Collections.Generic;
     using UnityEngine;
     using EvvaRel.Games.Generic;
+    using EvvaRel.Audio;
 
     /// <summary>
     /// Ring bonus view: the player spins a ring of chest slices, and the result is the

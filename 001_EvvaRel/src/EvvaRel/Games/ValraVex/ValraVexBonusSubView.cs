@@ -1,5 +1,4 @@
 using EvvaRel.Framework;
-using EvvaRel.Multiface;
 using DorveRo.Analytics;
 using DorveRo.Network.Models.Games.ValraVex;
 using DorveRo.Segmentation;
@@ -8,6 +7,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using EvvaRel.Audio;
 using Object = System.Object;
 
 namespace EvvaRel.Games.ValraVex
