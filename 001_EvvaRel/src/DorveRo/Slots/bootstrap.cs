@@ -29,7 +29,6 @@ using Dorvero;
 
 using EventController = DorveRo.MyVegas.Mobile.Meta.Events.EventController;
 using NativeBridgeManager = DorveRo.NativeBridge.NativeBridgeManager;
-using LocalNotificationManager = DorveRo.NativeBridge.LocalNotificationHandler;
 using Assets.scripts.Nitro;
 using System.Diagnostics.Contracts;
 using Ninject;
