@@ -11,15 +11,10 @@ using Newtonsoft.Json;
 using System.IO;
 
 using DorveRo.Analytics;
-using DorveRo.Caching;
-using DorveRo.Common;
-using DorveRo.Config;
-using DorveRo.Extensions;
 using DorveRo.LiteConfig;
 using DorveRo.Network;
 using DorveRo.Network.Models;
 using DorveRo.Segmentation;
-using DorveRo.Service;
 using DorveRo.Social;
 using DorveRo.Helpshift;
 using DorveRo.HockeyApp;
@@ -29,24 +24,13 @@ using Dorvero;
 
 using EventController = DorveRo.MyVegas.Mobile.Meta.Events.EventController;
 using NativeBridgeManager = DorveRo.NativeBridge.NativeBridgeManager;
-using Assets.scripts.Nitro;
 using System.Diagnostics.Contracts;
 using Ninject;
-using DorveRo.Common.Json;
-using DorveRo.Meta.Journey;
 using DorveRo.Notifications;
 using DorveRo.UniversalUpdate;
 using DorveRo.DI.Utils;
 using DorveRo.DI.Utils.Modules;
 using Ninject.Modules;
-using DorveRo.Segmentation.DataProxy;
-using DorveRo.Meta.Contracts;
-using DorveRo.Meta.Events;
-using DorveRo.Meta.Progression;
-using DorveRo.LiteConfig.CacheDataEntities;
-using DorveRo.LiteConfig.ContextEntities;
-using DorveRo.LiteConfig.DataTypes;
-using DorveRo.LiteConfig.SlotComponents.keyValue;
 
 namespace DorveRo.Slots
 {
