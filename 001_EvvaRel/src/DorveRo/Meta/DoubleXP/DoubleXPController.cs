@@ -9,7 +9,6 @@ using DorveRo.Analytics;
 using DorveRo.Network;
 using DorveRo.Network.Models;
 using DorveRo.Promo.Controllers;
-using DorveRo.Analytics.Models;
 using DorveRo.Social;
 
 namespace DorveRo.Meta.DoubleXP
