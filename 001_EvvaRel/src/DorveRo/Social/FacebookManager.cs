@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Text;
 using UnityEngine;
+using EvvaRel.Audio;
 
 namespace DorveRo.Social
 {

@@ -8,6 +8,8 @@ using DorveRo.Promo.Controllers;
 using DorveRo.Promo;
 using TMPro;
 using UnityEngine;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 namespace DorveRo.Store {
 	/// <summary>

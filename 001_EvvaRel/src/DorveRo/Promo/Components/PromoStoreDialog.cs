@@ -14,6 +14,8 @@ using DorveRo.Promo.Controllers;
 using DorveRo.Promo.ObjectAdapters;
 using DorveRo.Promo.Utils;
 using DorveRo.Promo.Factories;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 namespace DorveRo.Promo.Components
 {

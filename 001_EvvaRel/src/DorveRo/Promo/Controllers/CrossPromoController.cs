@@ -13,6 +13,8 @@ using System.Diagnostics;
 using UnityEngine;
 using DorveRo.DI.Utils;
 using DorveRo.Leanplum;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 namespace DorveRo.Promo.Controllers
 {

@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using DorveRo.Network;
 using DorveRo.Network.Models.Gamble;
+using EvvaRel.Audio;
 
 namespace DorveRo.Meta.Gamble.RedBlackSuit
 {

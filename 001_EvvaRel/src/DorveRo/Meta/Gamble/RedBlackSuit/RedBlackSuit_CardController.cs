@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System;
 using DorveRo.Network.Models.Gamble;
+using EvvaRel.Audio;
 namespace DorveRo.Meta.Gamble.RedBlackSuit {
   public class RedBlackSuit_CardController : MonoBehaviour
   {

@@ -6,6 +6,7 @@ using DorveRo.Analytics;
 using DorveRo.Network.Models.Gamble;
 using DorveRo.Segmentation;
 using UnityEngine;
+using EvvaRel.Audio;
 
 
 namespace DorveRo.Meta.Gamble.RedBlackSuit

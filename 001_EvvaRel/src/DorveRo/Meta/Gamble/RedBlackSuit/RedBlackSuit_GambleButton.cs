@@ -1,4 +1,5 @@
 using System.Collections;
+using EvvaRel.Audio;
 
 namespace DorveRo.Meta.Gamble.RedBlackSuit
 {

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using DorveRo.Analytics;
 using UnityEngine;
+using EvvaRel.Audio;
 
 namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 {

@@ -3,10 +3,10 @@ using System;
 using System.Collections;
 using System.Diagnostics;
 using DorveRo.Meta;
-using DorveRo.Mobile.Loading.AssetBundles;
 using DorveRo.Social;
-using DorveRo.Mobile.Audio;
 using DorveRo.MyVegas.Mobile.Meta.Social.Controllers;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 {

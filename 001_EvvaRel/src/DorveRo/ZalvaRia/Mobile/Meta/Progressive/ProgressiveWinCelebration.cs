@@ -4,6 +4,8 @@ using DorveRo.Analytics;
 using UnityEngine;
 using GameEngine2.GameEvents;
 using GameEngine2;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 {
