@@ -1,4 +1,3 @@
-using DorveRo.Network.Helpers;
 using DorveRo.Network.Models;
 
 namespace DorveRo.Network.Controllers

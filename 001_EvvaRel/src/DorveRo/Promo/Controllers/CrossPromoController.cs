@@ -12,7 +12,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using UnityEngine;
 using DorveRo.DI.Utils;
-using DorveRo.Leanplum;
 using EvvaRel.Audio;
 using EvvaRel.Framework;
 

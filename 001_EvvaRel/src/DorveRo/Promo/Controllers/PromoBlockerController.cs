@@ -13,7 +13,7 @@ namespace DorveRo.Promo.Controllers
 	using Segmentation;
 	using Factories;
 	using Network.Models;
-	using DI.Utils;
+	using DorveRo.DI.Utils;
 	using Utils;
 	using System.Linq;
 

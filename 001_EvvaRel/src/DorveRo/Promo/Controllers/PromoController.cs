@@ -1,7 +1,7 @@
 namespace DorveRo.Promo.Controllers
 {
 	using System;
-	using DI.Utils;
+	using DorveRo.DI.Utils;
 	using ObjectAdapters;
 	using Analytics;
 	using ViewModels;

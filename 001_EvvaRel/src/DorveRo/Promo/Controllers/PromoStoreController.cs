@@ -1,6 +1,6 @@
 namespace DorveRo.Promo.Controllers
 {
-    using DI.Utils;
+    using DorveRo.DI.Utils;
     using Facebook.Unity;
     using Network;
     using DorveRo;

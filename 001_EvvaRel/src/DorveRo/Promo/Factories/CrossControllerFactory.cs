@@ -1,6 +1,6 @@
 namespace DorveRo.Promo.Factories
 {
-    using DI.Utils;
+    using DorveRo.DI.Utils;
     using Ninject;
     using Ninject.Activation;
     using Ninject.Syntax;

@@ -1,9 +1,6 @@
 using System;
 using Com.Scheduleone.ApplicationServices;
 using DorveRo;
-using DorveRo.Anchors;
-using DorveRo.Online;
-using DorveRo.Online.Messages;
 using DorveRo.Promo.Controllers;
 using UnityEngine;
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using
     
     DorveRo.Promo.Configs;
-using DorveRo.Promo.Intsall;
 using DorveRo.Promo.Parsers;
 
 /// <summary>

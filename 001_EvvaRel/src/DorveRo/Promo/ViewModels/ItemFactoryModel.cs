@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using DorveRo.Promo.Managers;
 
 namespace DorveRo.Promo.ViewModels
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using DorveRo.JSON;
 
 namespace DorveRo.Promo.ViewModels
 {

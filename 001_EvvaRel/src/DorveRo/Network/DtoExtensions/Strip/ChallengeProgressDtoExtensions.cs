@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DorveRo.MyVegas.Mobile.Display;
 using DorveRo.Network.Models.Challenges;
 
 namespace DorveRo.Network.DtoExtensions.Strip

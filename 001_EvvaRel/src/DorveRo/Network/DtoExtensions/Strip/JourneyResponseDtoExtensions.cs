@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DorveRo.MyVegas.Mobile.Display;
 using DorveRo.Network.Models.Challenges;
 using UnityEngine;
 

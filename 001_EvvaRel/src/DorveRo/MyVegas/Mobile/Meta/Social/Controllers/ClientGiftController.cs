@@ -2,12 +2,9 @@ using JetBrains.Annotations;
 using System.Diagnostics;
 using DorveRo.MyVegas.Mobile.Meta.Events;
 using DorveRo.Network.Models;
-using DorveRo.Network.Requests;
 using DorveRo.Social;
 using UnityEngine;
 using DorveRo.MyVegas.Mobile.Meta.Social.Views;
-using DorveRo.Network.Constants;
-using DorveRo.Network.SocketRequests;
 using Trace = System.Diagnostics.Trace;
 
 namespace DorveRo.MyVegas.Mobile.Meta.Social.Controllers {

@@ -1,12 +1,8 @@
 using DorveRo.Network.Models;
 using UnityEngine;
-using DorveRo.Network.Requests;
-using DorveRo.MyVegas.Mobile.Meta.CorpApp;
 using DorveRo.MyVegas.Mobile.Meta.Events;
 using DorveRo.MyVegas.Mobile.Meta.Social.Views;
-using DorveRo.Network.Constants;
 using DorveRo.Social;
-using DorveRo.MyVegas.Mobile.Meta.Push;
 
 namespace DorveRo.MyVegas.Mobile.Meta.Social.Controllers {
 	/// <summary>
