@@ -5,7 +5,6 @@ using System.Diagnostics;
 
 using Ninject;
 using UnityEngine;
-using Com.DorveRo.Leanplum;
 
 using DorveRo.Analytics;
 using DorveRo.Segmentation;

@@ -6,7 +6,6 @@ using UnityEngine;
 
 using Ninject;
 using DorveRo.Segmentation;
-using Com.DorveRo.Leanplum;
 
 using DorveRo.Analytics;
 using DorveRo.Promo.Components;

@@ -6,7 +6,6 @@ namespace DorveRo.Promo.Controllers
 	using System.Diagnostics;
 	using UnityEngine;
 	using Components;
-	using AssetBundles;
 	using ObjectAdapters;
 	using ViewModels;
 	using Analytics;

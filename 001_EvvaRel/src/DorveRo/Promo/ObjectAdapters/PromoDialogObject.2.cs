@@ -1,5 +1,4 @@
 using System;
-using Com.Scheduleone.ApplicationServices;
 using DorveRo;
 using DorveRo.Promo.Controllers;
 using UnityEngine;

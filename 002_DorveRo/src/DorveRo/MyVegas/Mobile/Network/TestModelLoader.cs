@@ -1,5 +1,4 @@
 using UnityEngine;
-using Commons.Unity.DebugUtils;
 using DorveRo.Network;
 using DorveRo.Network.Models;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using D2;
 
 namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 {
