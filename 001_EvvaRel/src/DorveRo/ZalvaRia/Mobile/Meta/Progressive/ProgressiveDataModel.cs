@@ -1,7 +1,5 @@
-using DorveRo.UIManagement;
 using System;
 using System.Collections.Generic;
-using GameEngine2.DataStructures;
 using DorveRo.Network.Models;
 
 namespace DorveRo.MyVegas.Mobile.Meta.Progressive
