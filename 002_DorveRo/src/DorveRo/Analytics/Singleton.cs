@@ -7,8 +7,4 @@ namespace DorveRo.Analytics
     public class Singleton<T> : DorveRo.Singleton<T> where T : class
     {
     }
-
-    public class Singleton<I, T> : DorveRo.Singleton<I, T> where T : I where I : class
-    {
-    }
 }

@@ -4,10 +4,6 @@ namespace DorveRo.LiteConfig
     /// The Singleton this namespace's callers name; it is DorveRo.Singleton, so each type has one
     /// instance whichever namespace's Singleton reaches it.
     /// </summary>
-    public class Singleton<T> : DorveRo.Singleton<T> where T : class
-    {
-    }
-
     public class Singleton<I, T> : DorveRo.Singleton<I, T> where T : I where I : class
     {
     }

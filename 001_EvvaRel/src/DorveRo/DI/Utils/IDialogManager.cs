@@ -9,13 +9,13 @@ namespace DorveRo.DI.Utils
 		/// <summary>
 		/// The tag defaults to NONE, so untagged dialogs all share one tag value.
 		/// </summary>
-		Dialog ShowDialog(GameObject dialogPrefab, DialogManager.DialogTagEnum dialogTag = DialogManager.DialogTagEnum.NONE);
+		Dialog ShowDialog(GameObject dialogPrefab, DialogManager.DialogTagEnum dialogTag = DialogManager.DialogTagEnum.None);
 		/// <summary>
 		/// Loading is asynchronous, so the dialog arrives through loadedCallback and a failed load
 		/// reaches only loadFailedCallback; with neither set, both outcomes go unseen.
 		/// </summary>
-		void ShowDialogInAssetBundle(string bundleName, string dialogPrefabPath, Action<Dialog> loadedCallback = null, DialogManager.DialogTagEnum dialogTag = DialogManager.DialogTagEnum.NONE, Action<Dialog> loadFailedCallback = null, bool queued = false);
-		Dialog AddDialog(GameObject dialogGO, DialogManager.DialogTagEnum dialogTag = DialogManager.DialogTagEnum.NONE);
+		void ShowDialogInAssetBundle(string bundleName, string dialogPrefabPath, Action<Dialog> loadedCallback = null, DialogManager.DialogTagEnum dialogTag = DialogManager.DialogTagEnum.None, Action<Dialog> loadFailedCallback = null, bool queued = false);
+		Dialog AddDialog(GameObject dialogGO, DialogManager.DialogTagEnum dialogTag = DialogManager.DialogTagEnum.None);
 		IEnumerator coLoadPlaceholdersForDialog(GameObject go);
 
 		bool IsDialogVisible();

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace DorveRo.Promo.Utils
+namespace DorveRo.DI.Utils
 {
     /// <summary>
     /// Getters take no fallback value, so call KeyExists before reading.
@@ -15,6 +15,7 @@ namespace DorveRo.Promo.Utils
         void SetInt(string key, int value);
         void SetFloat(string key, float value);
         void SetString(string key, string value);
+        void SetLong(string key, long value);
 
         void DeleteKey(string key);
         void DeleteAll();
