@@ -3,6 +3,8 @@ namespace DorveRo.Network
 	public enum PurchaseBundlesType
 	{
 		Normal,
-		StarterPack
+		StarterPack,
+		All,
+		ChipPackages
 	}
 }

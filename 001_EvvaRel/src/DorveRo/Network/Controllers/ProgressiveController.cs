@@ -1,5 +1,4 @@
 using DorveRo.Network.Models;
-using UnityEngine.SocialPlatforms;
 
 namespace DorveRo.Network.Controllers
 {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using DorveRo.Network.Models;
 using DorveRo.Network.Models.Purchases;
 
 namespace DorveRo.Network.Controllers

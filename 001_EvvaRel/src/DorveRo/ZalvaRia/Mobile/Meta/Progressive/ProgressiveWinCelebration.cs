@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using DorveRo.Analytics;
 using UnityEngine;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 using GameEngine2;
 using EvvaRel.Audio;
 using EvvaRel.Framework;
