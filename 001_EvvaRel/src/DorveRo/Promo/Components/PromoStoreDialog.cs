@@ -5,7 +5,6 @@ using System.Diagnostics;
 
 using Ninject;
 using UnityEngine;
-using Com.DorveRo.Leanplum;
 
 using DorveRo.Analytics;
 using DorveRo.Segmentation;
@@ -14,6 +13,8 @@ using DorveRo.Promo.Controllers;
 using DorveRo.Promo.ObjectAdapters;
 using DorveRo.Promo.Utils;
 using DorveRo.Promo.Factories;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 namespace DorveRo.Promo.Components
 {

@@ -12,7 +12,8 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using UnityEngine;
 using DorveRo.DI.Utils;
-using DorveRo.Leanplum;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 namespace DorveRo.Promo.Controllers
 {
