@@ -46,7 +46,7 @@ namespace GameEngine2.ModelStrategies
 
             GE2GameManager.GetInstance().GameModel.writableModel.SetTypedElement("TotalPayout", totalPayout );
         }
-        protected override eOverwriteType overwriteType { get { return eOverwriteType.OVERWRITE_ALL; } }
+        protected override eOverwriteType overwriteType { get { return eOverwriteType.eOverwriteClear; } }
     }
 
     public class DragonsWealthFreeSpinModelStrategy : FreeSpinStateModelStrategy

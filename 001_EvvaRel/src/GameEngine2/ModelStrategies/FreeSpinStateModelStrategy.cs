@@ -5,7 +5,7 @@ namespace GameEngine2.ModelStrategies
 {
 	public class FreeSpinStateModelStrategy : AModelStrategy 
 	{
-		protected override eOverwriteType overwriteType { get { return eOverwriteType.REPLACE; } }
+		protected override eOverwriteType overwriteType { get { return eOverwriteType.eOverwriteClear; } }
 
 		public long? AmountWonInBatchSoFar { get; set; }
 		public int? NumRemainingFreeSpins { get; set; }

@@ -11,7 +11,7 @@ namespace GameEngine2.ModelStrategies
 		{
 		}
 
-        protected override eOverwriteType overwriteType { get { return eOverwriteType.No; } }
+        protected override eOverwriteType overwriteType { get { return eOverwriteType.eOverwriteNone; } }
 
         public int[][] ReelRowsContributing { get; set; }
         public long Chips { get; set; }

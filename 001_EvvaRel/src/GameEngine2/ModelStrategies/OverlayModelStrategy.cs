@@ -4,7 +4,7 @@ namespace GameEngine2.ModelStrategies
 {
 	internal class OverlayModelStrategy : AModelStrategy
 	{
-		protected override eOverwriteType overwriteType { get { return eOverwriteType.REPLACE; } }
+		protected override eOverwriteType overwriteType { get { return eOverwriteType.eOverwriteClear; } }
 		public int[][][] PerReelPossibleCoinLocksPossibleMultiplier { get; set; }
 		public ProcessedOverlayState processedOverlay { get; set; }
 		public int[] CenterReelHorseLockRows {get;set;}

@@ -15,7 +15,7 @@ namespace GameEngine2.ModelStrategies
 		{
 		    get
 			{
-			    return eOverwriteType.NONE;
+			    return eOverwriteType.eOverwriteNone;
 			}
 		}
 	}
