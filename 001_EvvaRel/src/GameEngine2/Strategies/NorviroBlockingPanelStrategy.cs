@@ -6,7 +6,6 @@ using GameEngine2;
 using GameEngine2.Strategies;
 using static GameEngine2.GameEvents;
 using EvvaRel.Framework;
-using JsonFx.Json;
 
 using Application = UnityEngine.Application;
 using Object = UnityEngine.Object;

@@ -1,7 +1,8 @@
 using UnityEngine;
 using System.Collections;
 using System;
-using EvvaRel.Config;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 namespace EvvaRel.Games.CaddyShaq {
 	/// <summary>
