@@ -30,7 +30,7 @@ namespace GameEngine2
                     hasDeserialized = true;
 
 					using (Newtonsoft.Json.JsonTextReader reader = new Newtonsoft.Json.JsonTextReader(new System.IO.StreamReader(new System.IO.MemoryStream(respBody), System.Text.Encoding.UTF8)))
-						GE2GameManager.GetInstance().GameModel.ComponentModel.Deserialize(Newtonsoft.Json.Linq.JObject.Load(reader));
+						GE2GameManager.GetInstance().GameModel.ComponentModel.BeginDeserialize(Newtonsoft.Json.Linq.JObject.Load(reader), new Newtonsoft.Json.JsonSerializer());
                 }
                 else
                 {

@@ -48,7 +48,7 @@ namespace GameEngine2.NetworkStrategies
                 OnSuccess("SendPickClaimFreeSpinsRequest", transaction as GE2Transaction);
             }, (transaction) =>
             {
-                OnFailure("SendPickClaimOffPaidRequest");
+                OnFailure("SendPickClaimFreeSpinsRequest");
                 return false;
             }, true, true));
         }
@@ -67,7 +67,7 @@ namespace GameEngine2.NetworkStrategies
                 OnSuccess("SendPickClaimSymbolAsWildRequest", transaction as GE2Transaction);
             }, (transaction) =>
             {
-                OnFailure("SendPickClaimOffPaidRequest");
+                OnFailure("SendPickClaimSymbolAsWildRequest");
                 return false;
             }, true, true));
         }
