@@ -56,6 +56,7 @@ namespace GameEngine2
             START_WIN_CELEBRATION,
             MID_WIN_CELEBRATION,
             END_WIN_CELEBRATION,
+            WIN_CELEBRATION_TYPE,
             WINCELEBRATION_EVENTS_ENDING_MARKER,
 
             // Free Spins
@@ -68,7 +69,29 @@ namespace GameEngine2
             AUTOSPIN_LEAVE,
 
             // Button Events
-            BUTTON_PRESSED = 700
+            BUTTON_PRESSED = 700,
+
+            // Events the strategies raise by these names
+            ART_EVT_REEL_SYMBOL_ANIMATE,
+            AUTOSPIN_BUTTON_STATE_ENTER,
+            AUTOSPIN_BUTTON_STATE_EXIT,
+            AutoSpinsStop,
+            DISABLE_AUTOSPIN,
+            END_DISPLAY_SYMBOL,
+            FreeSpinCompleted,
+            GAMECORE_SPECIFIC,
+            GAMESKIN_END_TRACERSFROMCENTERTOSYMBOL_ONE,
+            GAMESKIN_START_TRACERS_FROMCENTERTOSYMBOL_ONE,
+            NOTIFY_FINISH_FREE_SPIN,
+            PICKBONUS_TRIGGERED,
+            PaylineSpinActivation,
+            PaylineSpinDeactivation,
+            START_DISPLAY_SYMBOL,
+            ShowAutoSpinsBanner,
+            ShowFreeSpinStartBanner,
+            ShowFreeSpinsBanner,
+            SlotReelRemovePlug,
+            UI_BUTTON_SPECIFIC
         }
 
         // List of events for the v2 GE
@@ -152,7 +175,38 @@ namespace GameEngine2
 
             // Reel Lifecycle events we expose to Game code
             REEL_STOPPING,
-            REEL_STOPPED
+            REEL_STOPPED,
+
+            // Events the views and strategies raise by these names
+            ADJUST_RANGE_SPIN_INDEX,
+            ASSETS_READY,
+            AUTO_SPIN_CANCELED,
+            AnalyticsChallengeRondelClick,
+            BACK_BUTTON_PRESSED,
+            CREATE_AUTO_STRATEGIES,
+            DESTROY_DEFAULT_ASSETS,
+            DESTROY_UNLOADABLE_ASSETS,
+            GamePresented_FreeSpinRequiredWager,
+            GameTransitionOut,
+            LOAD_NEW_SCENE,
+            OutcomeDisplayFinished,
+            PICKER_BUTTON_PRESSED,
+            PPGEndFTUE,
+            PROGRESSIVE_CELEBRATION_HIDE_COMPLETE,
+            PROGRESSIVE_CELEBRATION_HIDE_STARTED,
+            PROGRESSIVE_COLLECT_ITEMS_FAST_TICK,
+            PROGRESSIVE_COLLECT_ITEMS_TICK_COMPLETE,
+            QUICK_SPIN_NOW,
+            RETRIEVE_OUTCOME,
+            SET_WAGER_CHANGED,
+            SLIDER_CLOSED,
+            START_GAME,
+            START_NEW_BETLINE_FLOW,
+            TRANSITION_COMMAND,
+            TRANSITION_STATE_COMPLETE,
+            TRANSITION_STATE_STAGE_NAME,
+            UPDATE_BUTTONS,
+            WRITE_DATA
         }
 
         /// <summary>

@@ -30,7 +30,7 @@ namespace GameEngine2.NetworkStrategies
         public void Awake()
         {
             GE2GameManager.GetInstance().Events.RegisterEvent(CoreEvents.GET_METADATA, Handle_GET_METADATA);
-            GE2GameManager.GetInstance().Events.RegisterEvent(CoreEvents.GEN_ON_DESTROY, Handle_ON_DESTROY);
+            GE2GameManager.GetInstance().Events.RegisterEvent(CoreEvents.ON_DESTROY, Handle_ON_DESTROY);
         }
 
         private void Handle_GET_METADATA(object eventData)

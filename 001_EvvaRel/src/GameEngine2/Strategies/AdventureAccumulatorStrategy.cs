@@ -215,7 +215,7 @@ namespace GameEngine2.Strategies {
 				// Applies the current bet colour state once before listening for BetChanged, so
 				// the meter starts out greyed or active correctly.
 				this.HandleWagerChange(null);
-				GE2GameManager.GetInstance().Events.RegisterEvent(CoreEvents.BetChanged, this.HandleWagerChange);
+				GE2GameManager.GetInstance().Events.RegisterEvent(CoreEvents.CHANGE_WAGER_COMPLETE, this.HandleWagerChange);
 				yield return null;
 
 
@@ -343,7 +343,7 @@ namespace GameEngine2.Strategies {
 				var eventData = new SoundEventData();
 				eventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 				eventData.SoundName = this.MilestoneSoundName;
-				GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.Sound, eventData);
+				GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, eventData);
 			}
 
 			yield return null;
@@ -664,7 +664,7 @@ namespace GameEngine2.Strategies {
 				var eventData = new SoundEventData();
 				eventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 				eventData.SoundName = this.AccumulationAnimationSoundName;
-				GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.Sound, eventData);
+				GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, eventData);
 			}
 
 			yield return new WaitForSeconds(0.15f);

@@ -125,7 +125,7 @@ namespace GameEngine2.Strategies
                 		SoundEventData soundEventData = new SoundEventData();
 						soundEventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 						soundEventData.SoundName = AudioName;
-						GE2GameManager.GetInstance().Events.DispatchEvent( GameEvents.CoreEvents.DoSoundEvent, soundEventData );
+						GE2GameManager.GetInstance().Events.DispatchEvent( GameEvents.CoreEvents.SOUND_EVENT, soundEventData );
                 	}
                 }
             }

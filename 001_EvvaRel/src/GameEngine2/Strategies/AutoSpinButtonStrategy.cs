@@ -108,10 +108,10 @@ namespace GameEngine2.Strategies
                 // run.
                 tAnalyticsEventData.Value = (int)(this.autoSpinUnlocks[itemIndex].value);
 
-                GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.LogAnalyticsEvent, tAnalyticsEventData);
+                GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.ANALYTICS_LOG_EVENT, tAnalyticsEventData);
 
                 GE2GameManager.GetInstance().GameModel.writableModel.SetTypedElement<int>("AutoSpinsRemaining", (int)(this.autoSpinUnlocks[itemIndex].value));
-                GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PlaySound, "OnAutoSpin"); // Sound
+                GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, "OnAutoSpin"); // Sound
             }
         }
 

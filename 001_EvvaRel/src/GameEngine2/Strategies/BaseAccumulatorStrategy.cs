@@ -413,7 +413,7 @@ namespace GameEngine2.Strategies
 					var soundEventData = new SoundEventData();
 					soundEventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 					soundEventData.SoundName = HideBarSoundName;
-					GE2GameManager.GetInstance().Events.DispatchEvent( CoreEvents.SoundEvent , soundEventData );
+					GE2GameManager.GetInstance().Events.DispatchEvent( CoreEvents.SOUND_EVENT , soundEventData );
 				}
 			meterObject.transform.localPositionTo( meterTweenDuration , isOpen ? openMeterPosition : closedMeterPosition , false );
 			Go.to( barObject.GetComponent<tk2dSlicedSprite>() , meterTweenDuration , new GoTweenConfig().vector3Prop( "scale" , isOpen ? openBarScale : ClosedBarScale ) );

@@ -38,21 +38,21 @@ namespace GameEngine2.Strategies
 		public IEnumerator TranitionInitComplete()
 		{
 			//dispatch the event
-			GE2GameManager.GetInstance().Events.DispatchEvent( GameEvents.CoreEvents.TRANSITION_INIT_COMPLETE );
+			GE2GameManager.GetInstance().Events.DispatchEvent( GameEvents.CoreEvents.TRANSITION_STATE_INIT_COMPLETE );
 			yield return null;
 		}
 		//-------------------------------------------------------	
 		public IEnumerator TransitionEnterComplete()
 		{
 			//dispatch the event
-			GE2GameManager.GetInstance().Events.DispatchEvent( GameEvents.CoreEvents.TRANSITION_ENTER_COMPLETE);
+			GE2GameManager.GetInstance().Events.DispatchEvent( GameEvents.CoreEvents.TRANSITION_STATE_ENTER_COMPLETE);
 			yield return null;
 		}
 		//-------------------------------------------------------	
 		public IEnumerator TransitionLeaveComplete()
 		{
 			//dispatch the event
-			GE2GameManager.GetInstance().Events.DispatchEvent( GameEvents.CoreEvents.TRANSITION_LEAVE_COMPLETE );
+			GE2GameManager.GetInstance().Events.DispatchEvent( GameEvents.CoreEvents.TRANSITION_STATE_LEAVE_COMPLETE );
 			yield return null;
 		}
 		//-------------------------------------------------------	

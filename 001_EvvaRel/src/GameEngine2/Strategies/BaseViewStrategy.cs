@@ -21,7 +21,7 @@ namespace GameEngine2.Strategies
 		{
 			System.Diagnostics.Trace.TraceInformation( "InitializationComplete CALLED" );
 			//Dispatch initialization complete 
-			GE2GameManager.GetInstance().Events.DispatchEvent( GameEvents.CoreEvents.INITIALIZATION_COMPLETE );			
+			GE2GameManager.GetInstance().Events.DispatchEvent( GameEvents.CoreEvents.INIT_COMPLETE );			
 			yield return null;		
 		}					
 		//-------------------------------------------------------	
@@ -43,7 +43,7 @@ namespace GameEngine2.Strategies
 			if(stringParams.Length > 0)
 				StateTo = stringParams[0];
 			
-			GE2GameManager.GetInstance().Events.DispatchEvent( GameEvents.CoreEvents.VIEW_STATE_TRANSITION_REQUEST, StateTo );
+			GE2GameManager.GetInstance().Events.DispatchEvent( GameEvents.CoreEvents.CHANGE_STATE, StateTo );
 			
 			yield return null;
 		}
@@ -51,7 +51,7 @@ namespace GameEngine2.Strategies
 		public IEnumerator  SendStageTransition( string[] stringParams )
 		{
 			// The whole parameter array is passed on as the event body, unparsed.
-			GE2GameManager.GetInstance().Events.DispatchEvent( GameEvents.CoreEvents.VIEW_STAGE_TRANSITION_REQUEST, stringParams );
+			GE2GameManager.GetInstance().Events.DispatchEvent( GameEvents.CoreEvents.CHANGE_STAGE, stringParams );
 
 			yield return null;
 		}
@@ -80,7 +80,7 @@ namespace GameEngine2.Strategies
 					//did we provide a state to transition to if the trigger is true
 					if(stateToTransitionTo != null)
 					{
-						GE2GameManager.GetInstance().Events.DispatchEvent( GameEvents.CoreEvents.VIEW_STATE_TRANSITION_REQUEST, stateToTransitionTo );
+						GE2GameManager.GetInstance().Events.DispatchEvent( GameEvents.CoreEvents.CHANGE_STATE, stateToTransitionTo );
 					}
 					else
 					{

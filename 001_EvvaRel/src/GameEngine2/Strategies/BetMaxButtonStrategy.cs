@@ -102,8 +102,8 @@ namespace GameEngine2.Strategies
             this.betMaxOffText = GameObjectUtils.GetChildGameObjectByName(BetMaxButton.UIElement, "offText").GetComponent<tk2dTextMesh>();
             this.betMaxOnText = GameObjectUtils.GetChildGameObjectByName(BetMaxButton.UIElement, "onText").GetComponent<tk2dTextMesh>();
 
-            GE2GameManager.GetInstance().Events.RegisterEvent(CoreEvents.WagerChangeComplete, Handle_CHANGE_WAGER_COMPLETE);
-            GE2GameManager.GetInstance().Events.RegisterEvent(CoreEvents.TutorialStateBetMax, Handle_TUTORIAL_STATE_BETMAX);
+            GE2GameManager.GetInstance().Events.RegisterEvent(CoreEvents.CHANGE_WAGER_COMPLETE, Handle_CHANGE_WAGER_COMPLETE);
+            GE2GameManager.GetInstance().Events.RegisterEvent(CoreEvents.TUTORIAL_STATE_BETMAX, Handle_TUTORIAL_STATE_BETMAX);
 
             yield return null;
         }
@@ -125,7 +125,7 @@ namespace GameEngine2.Strategies
                 // does not consume it a second time.
                 shouldBetMax = false;
                 // When the value provided is 0 then we just use the max value defined in WagerController
-                GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.ChangeWager, (int)0);
+                GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.CHANGE_WAGER, (int)0);
             }
         }
 
@@ -182,7 +182,7 @@ namespace GameEngine2.Strategies
             // Pressing switches the wager type to the highest possible valid bet and marks the
             // change as still to be finished once it completes.
             this.shouldBetMax = true;
-            GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.ChangeType, WagerController.eWagerType.HighestPossibleValidBet);
+            GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.CHANGE_WAGER, WagerController.eWagerType.HighestPossibleValidBet);
         }
     }
 }

@@ -64,7 +64,7 @@ namespace GameEngine2.Strategies
                 {
                     GE2GameManager.GetInstance().Events.RegisterEvent(customEventName, HandleEvent);
                 }
-                else if (currentEvent > GameEngine2.GameEvents.ArtEvent.REEL_ALL && currentEvent <= GameEngine2.GameEvents.ArtEvent.REEL_CUSTOM)
+                else if (currentEvent > GameEngine2.GameEvents.ArtEvent.REELS_EVENTS_STARTING_MARKER && currentEvent <= GameEngine2.GameEvents.ArtEvent.REEL_CUSTOM)
                 {
 
                     // This branch covers values after REEL_ALL up to and including REEL_CUSTOM.
@@ -78,7 +78,7 @@ namespace GameEngine2.Strategies
                         GE2GameManager.GetInstance().Events.RegisterEvent(currentEvent, HandleReelEvent);
                     }
                 }
-                else if (currentEvent > GameEngine2.GameEvents.ArtEvent.SYMBOL_ALL && currentEvent <= GameEngine2.GameEvents.ArtEvent.SYMBOL_CUSTOM)
+                else if (currentEvent > GameEngine2.GameEvents.ArtEvent.SYMBOL_EVENTS_STARTING_MARKER && currentEvent <= GameEngine2.GameEvents.ArtEvent.SYMBOL_CUSTOM)
                 {
                     if (currentEvent == GameEngine2.GameEvents.ArtEvent.REEL_CUSTOM)
                     {
@@ -91,7 +91,7 @@ namespace GameEngine2.Strategies
                         GE2GameManager.GetInstance().Events.RegisterEvent(currentEvent, HandleSymbolEvent);
                     }
                 }
-                else if (currentEvent > GameEngine2.GameEvents.ArtEvent.WIN_CELEBRATION_START && currentEvent < GameEngine2.GameEvents.ArtEvent.WIN_CELEBRATION_END)
+                else if (currentEvent > GameEngine2.GameEvents.ArtEvent.WINCELEBRATION_EVENTS_STARTING_MARKER && currentEvent < GameEngine2.GameEvents.ArtEvent.WINCELEBRATION_EVENTS_ENDING_MARKER)
                 {
                     // Both bounds are exclusive, so the START and END markers themselves register
                     // through the generic handler.

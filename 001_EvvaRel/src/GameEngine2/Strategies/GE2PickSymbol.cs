@@ -294,7 +294,7 @@ namespace GameEngine2.Strategies {
             SoundEventData eventData = new SoundEventData();
             eventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
                 eventData.SoundName = soundName;
-            GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PlaySound, eventData);
+            GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, eventData);
         }
         if (AnimationControllerStrategy != null) {
             // Waits for the reveal animation to finish before the coroutine completes, so callers
@@ -316,7 +316,7 @@ namespace GameEngine2.Strategies {
             SoundEventData eventData = new SoundEventData();
             eventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
             eventData.SoundName = AudioNameRevealNotSelected;
-            GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PlaySound, eventData);
+            GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, eventData);
         }
         if (AnimationControllerStrategy != null) {
             yield return AnimationControllerStrategy.Play(new string[] { AnimationNameRevealNotSelected });
@@ -356,7 +356,7 @@ namespace GameEngine2.Strategies {
                 SoundEventData eventData = new SoundEventData();
                 eventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
                 eventData.SoundName = AudioNameAnticipationSelected;
-                GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PlaySound, eventData);
+                GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, eventData);
             }
             if (AnimationControllerStrategy != null && AnimationNameAnticipationSelected != string.Empty) {
                 StartCoroutine(AnimationControllerStrategy.Play(new string[] { AnimationNameAnticipationSelected }));

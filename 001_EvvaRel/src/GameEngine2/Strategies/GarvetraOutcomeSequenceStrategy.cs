@@ -47,7 +47,7 @@ namespace GameEngine2.Strategies
         /// </summary>
         public void Init()
         {
-            GE2GameManager.GetInstance().Events.RegisterEvent(CoreEvents.Change_State, Handle_CHANGE_STATE);
+            GE2GameManager.GetInstance().Events.RegisterEvent(CoreEvents.CHANGE_STATE, Handle_CHANGE_STATE);
             GE2GameManager.GetInstance().Events.RegisterEvent(CoreEvents.LEAVE_GAME, Handle_LEAVE_GAME);
 
             coroutineRunner = gameObject.AddComponent<CoroutineRunner>();

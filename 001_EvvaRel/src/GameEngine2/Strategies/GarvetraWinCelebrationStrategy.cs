@@ -405,7 +405,7 @@ namespace GameEngine2.Strategies
 			SoundEventData eventData = new SoundEventData();
 			eventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 			eventData.SoundName = soundName;
-			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND, eventData);
+			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, eventData);
 
 			SoundToStop = soundName; // this must be assigned after the sound event has been dispatched so the sound is stopped in the right order
 		}
@@ -420,7 +420,7 @@ namespace GameEngine2.Strategies
 				SoundEventData eventData = new SoundEventData();
 				eventData.Handler = SoundEventData.SoundEventHandler.StopSoundEffect;
 				eventData.SoundName = SoundToStop;
-				GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND, eventData);
+				GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, eventData);
 			}
 		}
 
@@ -434,7 +434,7 @@ namespace GameEngine2.Strategies
 			eventData.Handler = SoundEventData.SoundEventHandler.FadeMusic;
 			eventData.Volume = volume;
 			eventData.FadeOutDuration = MusicFadeDuration;
-			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND, eventData);
+			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, eventData);
 		}
 
 		/// <summary>

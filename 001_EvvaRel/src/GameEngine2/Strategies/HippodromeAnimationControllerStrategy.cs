@@ -328,7 +328,7 @@ namespace GameEngine2.Strategies {
                                 SoundEventData soundEventData = new SoundEventData();
                                 soundEventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
                                 soundEventData.SoundName = MysterySymbolAudio;
-                                GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_REQUEST, soundEventData);
+                                GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, soundEventData);
 
                                 mysteryEffects.Add(obj);
                                 // The feature symbol comes from the first Aux entry of the first

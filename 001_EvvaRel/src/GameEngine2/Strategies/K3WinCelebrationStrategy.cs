@@ -173,7 +173,7 @@ namespace GameEngine2.Strategies
 			SoundEventData eventData = new SoundEventData();
 			eventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 			eventData.SoundName = soundName;
-			GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.SoundEvent, eventData);
+			GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.SOUND_EVENT, eventData);
 
 			// Recorded so StopSoundEffects can stop every sound started here.
 			soundsPlaying.Add(soundName);
@@ -186,7 +186,7 @@ namespace GameEngine2.Strategies
 				SoundEventData eventData = new SoundEventData();
 				eventData.Handler = SoundEventData.SoundEventHandler.StopSoundEffect;
 				eventData.SoundName = s;
-				GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.SoundEvent, eventData);
+				GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.SOUND_EVENT, eventData);
 			}
 
 			soundsPlaying.Clear();
@@ -202,7 +202,7 @@ namespace GameEngine2.Strategies
 			eventData.Handler = SoundEventData.SoundEventHandler.FadeMusic;
 			eventData.Volume = volume;
 			eventData.FadeOutDuration = 1;
-			GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.SoundEvent, eventData);
+			GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.SOUND_EVENT, eventData);
 		}
 
 		protected void RestoreMusicVolume()

@@ -111,7 +111,7 @@ namespace GameEngine2.Strategies
                 SoundEventData evtData = new SoundEventData();
                 evtData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
                 evtData.SoundName = soundName;
-                GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUNDS_SOUNDEVENT, evtData);
+                GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, evtData);
                 // Only the latest sound is remembered, so starting a second sound means only that
                 // one is stopped on cleanup.
                 SoundToStop = soundName;
@@ -126,7 +126,7 @@ namespace GameEngine2.Strategies
                 SoundEventData evtData = new SoundEventData();
                 evtData.Handler = SoundEventData.SoundEventHandler.StopSoundEffect;
                 evtData.SoundName = SoundToStop;
-                GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUNDS_SOUNDEVENT, evtData);
+                GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, evtData);
             }
         }
 
@@ -137,7 +137,7 @@ namespace GameEngine2.Strategies
             evtData.Volume = volume;
             // The same duration is used for fading down at the start and back up in CleanUp.
             evtData.FadeOutDuration = MusicFadeDuration;
-            GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUNDS_SOUNDEVENT, evtData);
+            GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, evtData);
         }
 
         protected void Handle_CHANGE_STATE(object eventData)

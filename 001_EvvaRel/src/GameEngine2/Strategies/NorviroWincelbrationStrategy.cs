@@ -39,7 +39,7 @@ namespace GameEngine2.Strategies
 			soundEvent.Handler = SoundEventData.SoundEventHandler.StopSoundEffect;
 			soundEvent.SoundName = this.previousSoundEffect;
 			
-			GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PlaySound, soundEvent);
+			GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, soundEvent);
 			
 			previousSoundEffect = String.Empty;
 		}
@@ -102,7 +102,7 @@ namespace GameEngine2.Strategies
             // Music is resumed after the countdown only if it was playing at this point.
             if (isMusicPlaying)
             {
-                GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PlaySound, new SoundEventData(SoundEventData.SoundEventHandler.PauseMusic, null));
+                GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, new SoundEventData(SoundEventData.SoundEventHandler.PauseMusic, null));
             }
 
 			// Runs in 0.25s steps, so the remaining duration ends at zero or below. For example,
@@ -118,7 +118,7 @@ namespace GameEngine2.Strategies
 
             if (isMusicPlaying)
             {
-                GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PlaySound, new SoundEventData(SoundEventData.SoundEventHandler.ResumeMusic, null));
+                GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, new SoundEventData(SoundEventData.SoundEventHandler.ResumeMusic, null));
             }
 		}
 

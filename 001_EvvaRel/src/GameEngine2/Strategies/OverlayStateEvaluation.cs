@@ -65,7 +65,7 @@ namespace GameEngine2.Strategies
 			}
 			if (CheckStateInternal())
 			{
-				GE2GameManager.GetInstance ().Events.DispatchEvent (CoreEvents.SET_STATE, StateTo);
+				GE2GameManager.GetInstance ().Events.DispatchEvent (CoreEvents.CHANGE_STATE, StateTo);
 			}
 			yield return null;
 		}

@@ -51,7 +51,7 @@ namespace GameEngine2.Strategies
 			soundEventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 			soundEventData.SoundName = soundName;
 			GE2GameManager.GetInstance().Events.DispatchEvent(
-				CoreEvents.PlaySound, soundEventData);
+				CoreEvents.SOUND_EVENT, soundEventData);
 		}
 
 		protected void CancelCallback(Dialog dialog)

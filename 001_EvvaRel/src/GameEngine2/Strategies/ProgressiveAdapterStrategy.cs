@@ -185,7 +185,7 @@ namespace GameEngine2.Strategies
                 eventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
                 eventData.SoundName = soundName;
 
-                GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PLAY_SOUND, eventData);
+                GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, eventData);
             }
         }
 
@@ -198,7 +198,7 @@ namespace GameEngine2.Strategies
                 eventData.SoundName = soundName;
 
                 // Stopping goes through the same PLAY_SOUND event; the handler field chooses stop.
-                GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PLAY_SOUND, eventData);
+                GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, eventData);
             }
         }
 

@@ -241,7 +241,7 @@ namespace GameEngine2.Strategies
 				eventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 				eventData.SoundName = AccumulationResetSoundName;
 				
-				GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.EventPlaySoundEffect, eventData);
+				GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.SOUND_EVENT, eventData);
 			}
 			// The indicator tween is fired without waiting; it has the same 0.75 s length as the
 			// meter tween awaited below, so both finish together.
@@ -405,7 +405,7 @@ namespace GameEngine2.Strategies
 				eventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 				eventData.SoundName = MilestoneSoundName;
 
-				GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.EventPlaySoundEffect, eventData);
+				GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.SOUND_EVENT, eventData);
 			}
 
 			yield return null;
@@ -875,7 +875,7 @@ namespace GameEngine2.Strategies
 				var eventData = new SoundEventData();
 				eventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 				eventData.SoundName = AccumulationAnimationSoundName;
-				GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.EventPlaySoundEffect, eventData);
+				GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.SOUND_EVENT, eventData);
 			}
 			
 			yield return new WaitForSeconds(.15f);
@@ -980,7 +980,7 @@ namespace GameEngine2.Strategies
 				var eventData = new SoundEventData();
 				eventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 				eventData.SoundName = soundName;
-				GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.EventPlaySoundEffect, eventData);
+				GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.SOUND_EVENT, eventData);
 			}
 			
 			
@@ -1168,7 +1168,7 @@ namespace GameEngine2.Strategies
 			analyticsEvent.ST3Parameter = currentQuest.NumericId.ToString();
 			analyticsEvent.NParameter = "item_collect";
 			analyticsEvent.VParameter = currentAccumulation.ToString();
-			GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.REQUEST_ANALYTICS_LOG_EVENT, analyticsEvent);	
+			GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.ANALYTICS_LOG_EVENT, analyticsEvent);	
 
 			// Fire LP event
 			Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.QuestItemCollected, new Dictionary<string, object> { 
@@ -1184,7 +1184,7 @@ namespace GameEngine2.Strategies
 			analyticsEvent.TrackingEvent = ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Quest_Unique_Common);
 			analyticsEvent.NParameter = "milestone_achieved";
 			analyticsEvent.VParameter = milestoneProgress.ToString();
-			GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.REQUEST_ANALYTICS_LOG_EVENT, analyticsEvent);	
+			GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.ANALYTICS_LOG_EVENT, analyticsEvent);	
 
 			// Fire milestone award event
 			analyticsEvent.TrackingEvent = ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Quest_Unique_Common);
@@ -1192,7 +1192,7 @@ namespace GameEngine2.Strategies
 			// Indexed by the completed milestone, so it must run before milestoneProgress is
 			// incremented.
 			analyticsEvent.VParameter = currentQuest.QuestMilestones[milestoneProgress].PrizeAmount.ToString();
-			GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.REQUEST_ANALYTICS_LOG_EVENT, analyticsEvent);	
+			GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.ANALYTICS_LOG_EVENT, analyticsEvent);	
 
 			// Fire LP event
 			Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.QuestMilestoneCompleted, new Dictionary<string, object> { 

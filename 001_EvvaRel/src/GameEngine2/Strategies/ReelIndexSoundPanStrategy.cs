@@ -48,7 +48,7 @@ namespace GameEngine2.Strategies
 			SoundEventData soundEventData = new SoundEventData();
 			soundEventData.Handler = SoundEventData.SoundEventHandler.PanStereo;
 			soundEventData.PanValue = 0;
-			GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PLAY_SOUND, soundEventData);
+			GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, soundEventData);
 
 		}
 		
@@ -76,7 +76,7 @@ namespace GameEngine2.Strategies
 				SoundEventData soundEventData = new SoundEventData();
 				soundEventData.Handler = SoundEventData.SoundEventHandler.PanStereo;
 				soundEventData.PanValue = panValue;
-				GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PLAY_SOUND, soundEventData);
+				GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, soundEventData);
 				
 				// Only the reel numbered FinalReelIndex (4 by default) resets the pan. If no reel
 				// has that index, the pan stays off centre.

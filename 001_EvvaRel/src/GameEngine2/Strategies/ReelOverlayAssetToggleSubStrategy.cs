@@ -87,7 +87,7 @@ namespace GameEngine2.Strategies
             data.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
             // The sound goes out as a global event, so this class does not need a sound player
             // reference.
-            GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.BasicSoundPlayerEvent, data);
+            GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, data);
         }
 #endregion
 

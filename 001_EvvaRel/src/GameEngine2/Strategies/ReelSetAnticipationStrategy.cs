@@ -203,7 +203,7 @@ namespace GameEngine2.Strategies
 			SoundEventData eventData = new SoundEventData();
 			eventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 			eventData.SoundName = this.AnticipationSoundName;
-			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SoundEvent, eventData);
+			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, eventData);
 
 			var spinModel = GE2GameManager.GetInstance().GameModel.ComponentModel.getModel<SpinModelStrategy>();
 			if (spinModel != null && spinModel.ReelsBySymbolIndex != null)
@@ -290,7 +290,7 @@ namespace GameEngine2.Strategies
 			SoundEventData eventData = new SoundEventData();
 			eventData.Handler = SoundEventData.SoundEventHandler.StopSoundEffect;
 			eventData.SoundName = this.AnticipationSoundName;
-			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SoundEvent, eventData);
+			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, eventData);
 		}
 
 		public override void SetValidIndices(string[] parameters)

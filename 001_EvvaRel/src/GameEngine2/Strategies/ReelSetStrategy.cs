@@ -368,7 +368,7 @@ namespace GameEngine2.Strategies
 					
 					// Dispatch the start event of the reel stopping
 					GE2GameManager.GetInstance().Events.DispatchEvent((ArtEvent)ArtEvents.AnyReelStopping_Start, slotReel);
-					GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.ReelStopping, slotReel);
+					GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.REEL_STOPPING, slotReel);
 
 					// Wait the specified delay
 					if (i < (this.StopSpinReelOrder.Count - 1))
@@ -416,7 +416,7 @@ namespace GameEngine2.Strategies
 		
 		public override void ReelStoppedCompleteCallback(ASlotReelStrategy slotReel)
 		{
-			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.ReelStopped, slotReel);
+			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.REEL_STOPPED, slotReel);
 			GE2GameManager.GetInstance().Events.DispatchEvent((ArtEvent)ArtEvents.AnyReelStopping_Finish, slotReel);
 			
 			this.ShowReelHighlight(slotReel);
@@ -446,7 +446,7 @@ namespace GameEngine2.Strategies
 					eventData.SoundName = soundName;
 					eventData.Volume = ReelIndexVolume;
 					eventData.Replace = false;
-					GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SoundEvent, eventData);
+					GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, eventData);
 				}
 			}
 
@@ -461,7 +461,7 @@ namespace GameEngine2.Strategies
 				eventData.SoundName = this.ReelStopSoundNames[randomIndex];
 				eventData.Volume = ReelIndexVolume;
 				eventData.Replace = false;
-				GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SoundEvent, eventData);
+				GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, eventData);
 			}
 		}
 		

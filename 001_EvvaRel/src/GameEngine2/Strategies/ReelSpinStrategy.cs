@@ -979,7 +979,7 @@ namespace GameEngine2.Strategies
 					eventData.Volume = this.ConfigurationData.NudgeSoundVolume;
 					eventData.Replace = false;
 					
-					GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PlaySoundEffect, eventData);
+					GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, eventData);
 				}
 				
 				nudgeRemaining = nudgeAmount;
@@ -1019,7 +1019,7 @@ namespace GameEngine2.Strategies
 					eventData.Volume = ConfigurationData.NudgeSoundVolume;
 					eventData.Replace = false;
 					
-					GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PlaySoundEffect, eventData);
+					GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, eventData);
 				}
 
 				nudgeRemaining = -nudgeAmount;

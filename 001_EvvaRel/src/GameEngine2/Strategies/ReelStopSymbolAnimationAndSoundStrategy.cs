@@ -51,7 +51,7 @@ namespace GameEngine2.Strategies
         public void Awake()
         {            
             // Register the event for REEL_STOPPED.
-            GE2GameManager.GetInstance().Events.RegisterEvent(CoreEvents.CORE_EVT_REEL_STOPPED, this.Handle_REEL_STOPPED);
+            GE2GameManager.GetInstance().Events.RegisterEvent(CoreEvents.REEL_STOPPED, this.Handle_REEL_STOPPED);
         }
 
         // <summary>
@@ -64,7 +64,7 @@ namespace GameEngine2.Strategies
             if (!GE2GameManager.isApplicationQuitting)
             {
                 // Unregister the event for REEL_STOPPED.
-                GE2GameManager.GetInstance().Events.UnRegisterEvent(CoreEvents.CORE_EVT_REEL_STOPPED, this.Handle_REEL_STOPPED);
+                GE2GameManager.GetInstance().Events.UnRegisterEvent(CoreEvents.REEL_STOPPED, this.Handle_REEL_STOPPED);
             }
         }
 

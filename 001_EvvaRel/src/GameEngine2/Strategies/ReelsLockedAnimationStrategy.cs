@@ -237,7 +237,7 @@ namespace GameEngine2.Strategies
                     SoundEventData soundData = new SoundEventData();
                     soundData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
                     soundData.SoundName = audioName;            
-                    GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PLAY_SOUND, soundData);
+                    GameEngine2.GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, soundData);
                 }
             }
         }

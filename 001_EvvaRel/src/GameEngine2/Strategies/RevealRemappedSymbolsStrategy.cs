@@ -62,7 +62,7 @@ namespace GameEngine2.Strategies
 			                SoundEventData soundEventData = new SoundEventData();
 							soundEventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 							soundEventData.SoundName = symbolSpinOutcomeName;
-							GE2GameManager.GetInstance().Events.DispatchEvent( GameEvents.CoreEvents.DoSoundEvent, soundEventData );
+							GE2GameManager.GetInstance().Events.DispatchEvent( GameEvents.CoreEvents.SOUND_EVENT, soundEventData );
 						}
 					}
 				}

@@ -33,7 +33,7 @@ namespace GameEngine2.Strategies
 		        SoundEventData eventData = new SoundEventData();
 		        eventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 		        eventData.SoundName = HighlightSoundName;
-		        GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_REQUEST, eventData);
+		        GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, eventData);
 			}
 			// Built asynchronously; highlightObject is set only if creation succeeds.
 			yield return GameObjectUtilities.BuildGameObject(HighlightBundleName, HighlightPathName, delegate(GameObject returnValue) {

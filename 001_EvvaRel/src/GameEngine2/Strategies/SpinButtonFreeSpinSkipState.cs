@@ -47,7 +47,7 @@ namespace GameEngine2.Strategies
 			this.SpinButtonStrategy.SpinButtonComponent.spinText.gameObject.transform.localPosition = new Vector3(-8,15,-2);
             for (int i = start; i <= end; i++)
 			{
-				GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.PLAY_SOUND_DATA, incrementSoundData);
+				GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.SOUND_EVENT, incrementSoundData);
 				SetAmountText(i);
 				yield return new WaitForSeconds(IncrementDelay);
 			}

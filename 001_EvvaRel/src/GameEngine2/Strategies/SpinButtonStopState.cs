@@ -82,7 +82,7 @@ namespace GameEngine2.Strategies
 			SpinButtonStrategy.Disable();
 			AnalyticsEventData analyticsEventData = new AnalyticsEventData();
 			analyticsEventData.Handler = AnalyticsEventData.AnalyticsEventHandler.LogStopSpin;
-			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.LogAnalyticsEvent, analyticsEventData);
+			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.ANALYTICS_LOG_EVENT, analyticsEventData);
 		}
 
 	}

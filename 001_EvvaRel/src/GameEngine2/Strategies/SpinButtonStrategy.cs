@@ -93,8 +93,8 @@ namespace GameEngine2.Strategies
 			// changes.
 			origAmountPosition = amountText.transform.localPosition;
 			
-			GE2GameManager.GetInstance().Events.RegisterEvent(CoreEvents.ChangeWagerComplete, Handle_CHANGE_WAGER_COMPLETE);
-			GE2GameManager.GetInstance().Events.RegisterEvent(CoreEvents.DoSpin, Handle_DO_SPIN);	
+			GE2GameManager.GetInstance().Events.RegisterEvent(CoreEvents.CHANGE_WAGER_COMPLETE, Handle_CHANGE_WAGER_COMPLETE);
+			GE2GameManager.GetInstance().Events.RegisterEvent(CoreEvents.DO_SPIN, Handle_DO_SPIN);	
 			// Enable needs SpinButtonComponent, so it has to come after AddComponent above.
 			Enable();
 		}
@@ -142,7 +142,7 @@ namespace GameEngine2.Strategies
 				SoundEventData soundEventData = new SoundEventData();
 				soundEventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 				soundEventData.SoundName = ClickSoundName;
-				GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PlaySoundGenericSoundEvent, soundEventData);
+				GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, soundEventData);
 			}
 			// CurrentSpinButtonState is only set by SetSpinButtonState; a press before the first
 			// state is set throws.

@@ -125,7 +125,7 @@ namespace GameEngine2.Strategies
 							SoundEventData eventData = new SoundEventData();
 							eventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 							eventData.SoundName = HighlightSoundName;
-							GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.PLAY_SOUND, eventData);
+							GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.SOUND_EVENT, eventData);
 							playingHighlightSound = true;
 						}
 					}
@@ -186,7 +186,7 @@ namespace GameEngine2.Strategies
 				SoundEventData eventData = new SoundEventData();
 				eventData.Handler = SoundEventData.SoundEventHandler.StopSoundEffect;
 				eventData.SoundName = HighlightSoundName;
-				GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.PLAY_SOUND, eventData);
+				GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.SOUND_EVENT, eventData);
 				playingHighlightSound = false;
 			}
 

@@ -140,7 +140,7 @@ namespace GameEngine2.Strategies
                         eventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
                         eventData.SoundName = HighlightSoundName;
 
-                        GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.Sound, eventData);
+                        GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, eventData);
                         playingHighlightSound = true;
                     }
                 }
@@ -178,7 +178,7 @@ namespace GameEngine2.Strategies
                 eventData.Handler = SoundEventData.SoundEventHandler.StopSoundEffect;
                 eventData.SoundName = HighlightSoundName;
 
-                GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.Sound, eventData);
+                GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, eventData);
                 playingHighlightSound = false;
             }
 

@@ -223,7 +223,7 @@ namespace GameEngine2.Strategies
                 SoundEventData eventData = new SoundEventData();
                 eventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
                 eventData.SoundName = SpinDownStartSoundName;
-                GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.Sound, eventData);
+                GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, eventData);
             }
 
             // The looping sound is started by the first spin only and stopped once in
@@ -233,7 +233,7 @@ namespace GameEngine2.Strategies
                 SoundEventData eventData = new SoundEventData();
                 eventData.Handler = SoundEventData.SoundEventHandler.LoopSoundEffect;
                 eventData.SoundName = LoopingSpinDownSoundName;
-                GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.Sound, eventData);
+                GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, eventData);
                 loopingSpinDownSoundIsPlaying = true;
             }
             
@@ -242,7 +242,7 @@ namespace GameEngine2.Strategies
                 SoundEventData eventData = new SoundEventData();
                 eventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
                 eventData.SoundName = SpinDownSoundName;
-                GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.Sound, eventData);
+                GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, eventData);
             }
 
             float spinDownStartTime = Time.time;
@@ -279,7 +279,7 @@ namespace GameEngine2.Strategies
                 SoundEventData eventData = new SoundEventData();
                 eventData.Handler = SoundEventData.SoundEventHandler.StopLoopingSoundEffect;
                 eventData.SoundName = LoopingSpinDownSoundName;
-                GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.Sound, eventData);
+                GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, eventData);
                 loopingSpinDownSoundIsPlaying = false;
             }
         }

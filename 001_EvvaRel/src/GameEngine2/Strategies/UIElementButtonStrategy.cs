@@ -69,7 +69,7 @@ namespace GameEngine2.Strategies
 				{
 					eventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 					eventData.SoundName = ButtonSelectSoundName;
-					GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PLAY_SOUND, eventData);
+					GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, eventData);
 				}
 			}
 			else
@@ -82,7 +82,7 @@ namespace GameEngine2.Strategies
 				{
 					eventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 					eventData.SoundName = ButtonSelectionErrorSoundName;
-					GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PLAY_SOUND, eventData);
+					GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, eventData);
 				}
 			}
 		}

@@ -220,7 +220,7 @@ namespace GameEngine2.Strategies
 			eventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 			eventData.SoundName = OpenSoundName;
 				
-			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PLAY_SOUND, eventData);
+			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, eventData);
 			
 			yield return StartCoroutine(base.Show());
 			// Sliding is turned back on even when locked.
@@ -247,7 +247,7 @@ namespace GameEngine2.Strategies
 			eventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 			eventData.SoundName = CloseSoundName;
 				
-			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PLAY_SOUND, eventData);
+			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, eventData);
 			
 			yield return StartCoroutine(base.Hide());
 			// A locked drawer stays non-slideable after closing.

@@ -685,7 +685,7 @@ namespace GameEngine2.Strategies
 						
 						// This event fires only after the celebration coroutine has finished, and
 						// it carries the threshold's Level string.
-						GE2GameManager.GetInstance().Events.DispatchEvent((ArtEvent)ArtEvent.Event.WIN_CELEBRATION_TYPE, metaDataSpinModel.WinCelebrationThresholds.Entries[largestValueIndex].Level);
+						GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.WIN_CELEBRATION_TYPE, metaDataSpinModel.WinCelebrationThresholds.Entries[largestValueIndex].Level);
 						
 						// The volume is restored from the stored "MusicVolume" model value, not
 						// from the volume that was playing before the fade. If that value is
@@ -744,7 +744,7 @@ namespace GameEngine2.Strategies
 				}, NinePointAnchor.Location.CENTER, Vector3.zero,
 				GameObjectUtilities.LAYER.SORTED);
 			
-			GE2GameManager.GetInstance().Events.DispatchEvent((ArtEvent)ArtEvent.Event.WIN_CELEBRATION_START, "SMALL");
+			GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.START_WIN_CELEBRATION, "SMALL");
 			
 			if (textEffectObject != null)
 			{
@@ -758,7 +758,7 @@ namespace GameEngine2.Strategies
 				gambleTriggerReady = CheckGambleTrigger(textEffectObject);
 			}
 			
-			GE2GameManager.GetInstance().Events.DispatchEvent((ArtEvent)ArtEvent.Event.WIN_CELEBRATION_END, "SMALL");
+			GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.END_WIN_CELEBRATION, "SMALL");
 			
 			EventManager.OnUpdateChipDisplay(true, true);
 			yield return new WaitForSeconds(this.UpdateChipDisplayDuration);
@@ -807,7 +807,7 @@ namespace GameEngine2.Strategies
 				}, NinePointAnchor.Location.CENTER, new Vector3(0.0f, 0.0f, this.TextEffectZOffset),
 				GameObjectUtilities.LAYER.SORTED);
 			
-			GE2GameManager.GetInstance().Events.DispatchEvent((ArtEvent)ArtEvent.Event.WIN_CELEBRATION_START, "MEDIUM");
+			GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.START_WIN_CELEBRATION, "MEDIUM");
 			
 			if (textEffectObject != null)
 			{
@@ -818,7 +818,7 @@ namespace GameEngine2.Strategies
 				gambleTriggerReady = CheckGambleTrigger(textEffectObject);
 			}
 			
-			GE2GameManager.GetInstance().Events.DispatchEvent((ArtEvent)ArtEvent.Event.WIN_CELEBRATION_END, "MEDIUM");
+			GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.END_WIN_CELEBRATION, "MEDIUM");
 			
 			// A single doober spawn point sits below screen centre by WorldHeight times
 			// ChipDoobersYOffsetMultiplier. With a height of 1000 and the default 0.45, that is
@@ -901,7 +901,7 @@ namespace GameEngine2.Strategies
 				}, NinePointAnchor.Location.CENTER, new Vector3(0.0f, 0.0f, this.TextEffectZOffset),
 				GameObjectUtilities.LAYER.SORTED);
 			
-			GE2GameManager.GetInstance().Events.DispatchEvent((ArtEvent)ArtEvent.Event.WIN_CELEBRATION_START, "HUGE");
+			GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.START_WIN_CELEBRATION, "HUGE");
 			
 			if (textEffectObject != null)
 			{
@@ -952,7 +952,7 @@ namespace GameEngine2.Strategies
 				yield return new WaitForSeconds(ChipWaterfallDuration);
 			}
 			
-			GE2GameManager.GetInstance().Events.DispatchEvent((ArtEvent)ArtEvent.Event.WIN_CELEBRATION_END, "HUGE");
+			GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.END_WIN_CELEBRATION, "HUGE");
 			
 			// There are two spawn points, mirrored left and right of centre by WorldWidth times
 			// ChipDoobersXOffsetMultiplier. With a width of 1000 and the default 0.2, they sit 200
@@ -1037,7 +1037,7 @@ namespace GameEngine2.Strategies
 				}, NinePointAnchor.Location.CENTER, new Vector3(0.0f, 0.0f, this.TextEffectZOffset),
 				GameObjectUtilities.LAYER.SORTED);
 			
-			GE2GameManager.GetInstance().Events.DispatchEvent((ArtEvent)ArtEvent.Event.WIN_CELEBRATION_START, "EPIC");
+			GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.START_WIN_CELEBRATION, "EPIC");
 			
 			if (textEffectObject != null)
 			{
@@ -1103,7 +1103,7 @@ namespace GameEngine2.Strategies
 				yield return new WaitForSeconds(ChipWaterfallDuration);
 			}
 			
-			GE2GameManager.GetInstance().Events.DispatchEvent((ArtEvent)ArtEvent.Event.WIN_CELEBRATION_END, "EPIC");
+			GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.END_WIN_CELEBRATION, "EPIC");
 			
 			// There are three spawn points: left, centre and right. They use the same offsets as
 			// the HUGE win.
@@ -1144,7 +1144,7 @@ namespace GameEngine2.Strategies
 			soundEventData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 			soundEventData.SoundName = soundName;
 			
-			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.CommandEvents.Event.RUN_SOUND_HANDLER, soundEventData);
+			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, soundEventData);
 		}
 		
 		protected void					FadeMusic(float volume)
@@ -1158,7 +1158,7 @@ namespace GameEngine2.Strategies
 				soundEventData.Volume = volume;
 				soundEventData.FadeOutDuration = MusicFadeDuration;
 				
-				GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.CommandEvents.Event.RUN_SOUND_HANDLER, soundEventData);
+				GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, soundEventData);
 			}
 		}
 

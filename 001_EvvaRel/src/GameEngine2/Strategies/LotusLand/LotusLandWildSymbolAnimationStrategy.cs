@@ -259,7 +259,7 @@ namespace GameEngine2.Strategies.LotusLand
                         highlightData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
                         highlightData.SoundName = this.HighlightSoundName;
                         	
-                        GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SendSoundData, highlightData);
+                        GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, highlightData);
 
 		        	    this.playingHighlightSound = true;
 					}
