@@ -1,5 +1,4 @@
 using GameEngine2.ModelStrategies;
-using NGUI = MyVegas.Mobile.Meta.GUI;
 using UnityEngine;
 
 namespace GameEngine2.Strategies

@@ -1,6 +1,5 @@
 using System;
 using GameEngine2.ModelStrategies;
-using NGUI = MyVegas.Mobile.Meta.GUI;
 using UnityEngine;
 using System.Diagnostics;
 
