@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System;
 using Newtonsoft.Json;
 using DorveRo.Network;
-using DorveRo.ZalvaRia.Mobile;
+using DorveRo.MyVegas.Mobile;
 using DorveRo.MyVegas.Mobile.Network.Models;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.MyVegas.Mobile.Network;

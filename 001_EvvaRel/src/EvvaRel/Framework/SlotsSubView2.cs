@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using DorveRo.ZalvaRia.Mobile.Slots.Meta.Progressive;
+using DorveRo.MyVegas.Mobile.Slots.Meta.Progressive;
 using UnityEngine;
 using UnityEngine.UI;
 using LoyaltyAccumulator = DorveRo.Network.Models.LoyaltyAccumulator;

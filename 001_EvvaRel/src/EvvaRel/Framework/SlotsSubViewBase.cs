@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using DorveRo.ZalvaRia.Mobile.Slots.Meta.Progressive;
+using DorveRo.MyVegas.Mobile.Slots.Meta.Progressive;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Linq;
