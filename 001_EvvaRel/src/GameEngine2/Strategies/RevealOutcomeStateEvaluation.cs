@@ -1,9 +1,8 @@
 using System.Collections;
 using System.Diagnostics;
 using UnityEngine;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 using GameEngine2.ModelStrategies;
-using GameEngine2.DataAccess.ConfigurationModels;
 
 namespace GameEngine2.Strategies
 {

@@ -2,8 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
 using System.Diagnostics;
-using GameEngine2.DataAccess.ConfigurationModels;
-using GameEngine2.GameEvents;
+using static GameEngine2.GameEvents;
 namespace GameEngine2.Strategies
 {
 	/// <summary>
