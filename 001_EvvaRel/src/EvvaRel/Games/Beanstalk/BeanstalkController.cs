@@ -5,6 +5,7 @@ using DorveRo.Slots;
 using DorveRo.Network.Models.Games;
 using DorveRo.Network.Models.Games.Beanstalk;
 using DorveRo.Network.Models.Games.TypicalDTO;
+using EvvaRel.Framework;
 
 namespace EvvaRel.Games.Beanstalk
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Diagnostics;
-using HephaestusConnect.DTO;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.Network.Models.Games.Frontier;

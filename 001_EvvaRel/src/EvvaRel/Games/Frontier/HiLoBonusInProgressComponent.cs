@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using HephaestusConnect.DTO;
 using DorveRo.Network;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
 

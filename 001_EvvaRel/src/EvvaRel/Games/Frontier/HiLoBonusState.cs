@@ -1,12 +1,10 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using HephaestusConnect.DTO;
 using DorveRo.Network;
 using DorveRo.Network.Models.Games.Frontier;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
-using StateNames = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.StateNames;
 
 namespace EvvaRel.Games.Frontier
 {

@@ -2,7 +2,6 @@ using System.Runtime.Serialization;
 using System.Collections.Generic;
 using System.Diagnostics;
 using EvvaRel.Framework;
-using HephaestusConnect.DTO;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.GameModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using NetSlotsModels = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;

@@ -1,5 +1,4 @@
 using System.Diagnostics;
-using HephaestusConnect.DTO;
 using DorveRo.Network.Models.Games.Frontier;
 using Common = DorveRo.Network.Models.Common;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using EvvaRel.Framework;
-using HephaestusConnect.DTO;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.Network.Models.Games.Frontier;

@@ -4,7 +4,6 @@ using DorveRo.Network;
 using DorveRo.Network.Models.Games;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.Network.Models.Games.Otho;
-using IGameState = DorveRo.Network.Models.Games.Otho.IGameState;
 
 namespace EvvaRel.Games.LuckyBirds2
 {

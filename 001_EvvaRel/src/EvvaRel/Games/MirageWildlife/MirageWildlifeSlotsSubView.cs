@@ -8,6 +8,7 @@ using JsonFx.Json;
 using System;
 using EvvaRel.Games.MirageWildlife;
 using EvvaRel.Audio;
+using SlotsModels = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 
 namespace EvvaRel.Games.MirageWildlife
 {

@@ -6,6 +6,7 @@ using DorveRo.Network.Models.Games;
 using System.Collections.Generic;
 using DorveRo.Network.Models.Games.Nero;
 using EvvaRel.Framework;
+using OnReelChoiceBasedFreeSpinModel = EvvaRel.Framework.OnReelChoiceBasedFreeSpinModel;
 
 namespace EvvaRel.Games.ReelAmigos
 {

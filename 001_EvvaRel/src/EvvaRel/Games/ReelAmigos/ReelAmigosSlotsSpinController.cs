@@ -9,6 +9,7 @@ using DorveRo.Network.Models.Games.Nero;
 using EvvaRel.Framework;
 using DorveRo.Analytics;
 using EvvaRel.Audio;
+using OnReelChoiceBasedFreeSpinModel = EvvaRel.Framework.OnReelChoiceBasedFreeSpinModel;
 
 namespace EvvaRel.Games.ReelAmigos {
 	/// <summary>

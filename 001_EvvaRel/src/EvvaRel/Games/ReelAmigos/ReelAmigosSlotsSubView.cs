@@ -5,6 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using EvvaRel.Audio;
+using OnReelChoiceBasedFreeSpinModel = EvvaRel.Framework.OnReelChoiceBasedFreeSpinModel;
 
 namespace EvvaRel.Games.ReelAmigos {
 	public class ReelAmigosSlotsSubView : SlotsSubViewBase {

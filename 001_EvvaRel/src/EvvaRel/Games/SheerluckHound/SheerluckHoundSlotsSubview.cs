@@ -5,6 +5,7 @@ using EvvaRel.Framework;
 using System;
 using EvvaRel;
 using EvvaRel.Audio;
+using OnReelChoiceBasedFreeSpinModel = EvvaRel.Framework.OnReelChoiceBasedFreeSpinModel;
 
 namespace EvvaRel.Games.SheerluckHound
 {

@@ -5,7 +5,6 @@ using DorveRo.MyVegas.Mobile;
 using DorveRo.MyVegas.Mobile.Network.Models.Games;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.GameModels;
 using DorveRo.Network.Models.Games.ValraVex;
-using CommonConfig = DorveRo.Utils.CommonConfig;
 
 namespace EvvaRel.Games.ValraVex
 {
@@ -17,7 +16,7 @@ namespace EvvaRel.Games.ValraVex
         public WheelGameInPlayDTO SpinData { get; private set; }
         public BonusState(WheelGameInPlayDTO wheelGameInPlayDto)
         {
-            this.Type = DorveRo.Utils.ConfigManager.Config.GetGameName("Valravex", CommonConfig.CommonGameTypes.WheelBonus);
+            this.Type = ConfigManager.Config.GetGameName("Valravex", CommonConfig.CommonGameTypes.WheelBonus);
             if (wheelGameInPlayDto == null)
             {
                 return;

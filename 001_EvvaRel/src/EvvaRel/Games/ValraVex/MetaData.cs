@@ -5,7 +5,6 @@ using DorveRo;
 using DorveRo.MyVegas.Mobile;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.GameModels;
 using DorveRo.Network.Models.Games.ValraVex;
-using CommonConfig = DorveRo.Utils.CommonConfig;
 
 namespace EvvaRel.Games.ValraVex
 {
@@ -74,7 +73,7 @@ namespace EvvaRel.Games.ValraVex
         public MetaData(GameStateDTO gameStateDto)
         {
             // Set before the null check, so even an empty state launches the slots game.
-            this.GameToLaunch = DorveRo.Utils.ConfigManager.Config.GetGameName("Valravex", CommonConfig.CommonGameTypes.Slots);
+            this.GameToLaunch = ConfigManager.Config.GetGameName("Valravex", CommonConfig.CommonGameTypes.Slots);
             if (gameStateDto == null)
             {
                 Trace.TraceWarning(string.Format("DataContract {0} should not be null when constructing {1}",

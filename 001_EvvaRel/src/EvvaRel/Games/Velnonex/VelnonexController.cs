@@ -21,6 +21,12 @@ namespace EvvaRel.Games.Velnonex
             get { return 50; }
         }
 
+        public override Transaction GetMetaData()
+        {
+            RequestBuilder request = RequestBuilder.Get(GetPath("state"));
+            return new Transaction<DorveRo.Network.Models.Games.Galba.GameStateDTO>(request, DorveRo.Slots.Bootstrap.Instance.StartUp);
+        }
+
         /// <summary>
         /// The transaction must carry a GameStateDTO. Otherwise the "as" cast yields null and
         /// reading Response throws.

@@ -4,9 +4,6 @@ using System.Collections.Generic;
 using EvvaRel.Framework;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
-using NPSDKUnity;
-using NPSDKUnity.EventStreams.Models;
-using NPSDKUnity.EventStreams.Responses;
 using DorveRo.Analytics;
 
 namespace EvvaRel.Games.Garvetra.LionFestival

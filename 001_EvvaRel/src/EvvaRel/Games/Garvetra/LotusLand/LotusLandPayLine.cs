@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using I2.Loc;
 using UnityEngine;
-using DorveRo.MyVegas.Core.GameMetaData;
-using CalvilioGameModule;
-using DorveRo.Unity.SlotsSignals;
 
 namespace EvvaRel.Games.Garvetra.LotusLand
 {

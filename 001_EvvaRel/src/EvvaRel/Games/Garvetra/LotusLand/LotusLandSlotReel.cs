@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using EvvaRel.Framework;
-using DorveRo.Unity.SlotsSignals;
 using UnityEngine;
 
 namespace EvvaRel.Games.Garvetra.LotusLand

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using EvvaRel.Framework;
 using DorveRo.Network;
-using Response = DorveRo.Network.Response;
 using Network = DorveRo.Network;
 using NetworkModDTO = DorveRo.Network.Models.Games.Garvetra.MaskedBallNights;
 using RequestBuilder = DorveRo.Network.RequestBuilder;

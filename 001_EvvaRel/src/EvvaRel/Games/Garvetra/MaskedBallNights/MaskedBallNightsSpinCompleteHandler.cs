@@ -4,7 +4,6 @@ using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using System.Collections;
 using EvvaRel.Framework;
-using StartupScreen = EvvaRel.Framework.StartupScreen;
 using SpinCompleteHandler = EvvaRel.Framework.SpinCompleteHandler;
 namespace EvvaRel.Games.Garvetra.MaskedBallNights
 {

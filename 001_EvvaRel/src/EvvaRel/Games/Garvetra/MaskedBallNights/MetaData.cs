@@ -1,4 +1,3 @@
-using Response = DorveRo.Network.Response;
 using Network = DorveRo.Network;
 using EngineState = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State;
 using NetworkModDTO = DorveRo.Network.Models.Games.Garvetra.MaskedBallNights;

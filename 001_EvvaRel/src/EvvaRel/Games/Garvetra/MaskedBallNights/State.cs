@@ -1,4 +1,3 @@
-using Response = DorveRo.Network.Response;
 using Network=DorveRo.Network;
 using NetworkModDTO = DorveRo.Network.Models.Games.Garvetra.MaskedBallNights;
 using EngineSlotsState = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State;
