@@ -258,7 +258,7 @@ namespace EvvaRel.Games.CaddyShaq {
 			characterController.HandleGopherSwing(dir);
 			yield return new WaitForSeconds(1.8f);
 
-			ballController.AnimateBall((dir == -1) ? BallAnimState.GOPHERLEFT : BallAnimState.GOPHERRIGHT);
+			ballController.AnimateBall((dir == -1) ? BallAnimState.GOPHER : BallAnimState.GOPHERRIGHT);
 
 			float distToTravel = GetDistToTravelForCurrPosition();
 			StartCoroutine(characterController.ScrollGopherOff(kSwingBallTravelTimeSecs[BallAnimState.MEDIUM], distToTravel));

@@ -43,7 +43,7 @@ namespace EvvaRel.Games.CaddyShaq
         private float farPlane;
         private float diagFarPlane;
         private GolfBonusState state;
-        private DorveRo.Network.Models.State stateSlots;
+        private State stateSlots;
         /// <summary>
         /// Every touch is shifted 50 screen pixels upward before it is converted to world space.
         /// </summary>

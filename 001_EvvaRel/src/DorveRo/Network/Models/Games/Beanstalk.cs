@@ -248,12 +248,24 @@ namespace DorveRo.Network.Models.Games {
 			public int TriggeringReelIndex { get; set; }
 			public long[] SampleCompliantFreeSpinWagers { get; set; }
 			public int NumSpinsSoFar { get; set; }
+			/// <summary>
+			/// The spins left, the wager each must use and what the batch has won so far, as in a
+			/// free-spin state.
+			/// </summary>
+			public int NumRemainingShaqSpins { get; set; }
+			public long RequiredWager { get; set; }
+			public long AmountWonInBatchSoFar { get; set; }
 		}
 		
 		public class ShaqSpinPackageDTO {
 			public int TriggeringReelIndex { get; set; }
 			public long[] SampleCompliantFreeSpinWagers { get; set; }
 			public bool FromFreeSpins { get; set; }
+			/// <summary>
+			/// The spins awarded and the wager each must use.
+			/// </summary>
+			public int NumShaqSpins { get; set; }
+			public long RequiredWager { get; set; }
 		}
 
 		/// <summary>

@@ -32,18 +32,12 @@ namespace EvvaRel.Games.Garvetra.LotusLand
 		private float stepTime;
 		private int symbolIndex;
 
-		public string SymbolName { get; private set; }
+		public string SymbolName { get; private set; } = string.Empty;
 
 		/// <summary>
 		/// The multiplier the last stopSpin landed on; empty until one has.
 		/// </summary>
-		public string StopSpinTargetName { get; private set; }
-
-		public LotusLandSymbolSpinController()
-		{
-			SymbolName = string.Empty;
-			StopSpinTargetName = string.Empty;
-		}
+		public string StopSpinTargetName { get; private set; } = string.Empty;
 
 		public State SpinState
 		{
