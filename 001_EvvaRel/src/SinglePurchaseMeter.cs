@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using DorveRo.Journeys;
 using DorveRo.Network;
 using UnityEngine;
-using JsonFx.Json;
 
 public class SinglePurchaseMeter : MonoBehaviour
 {

@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Collections;
-using I2.Loc;
 using UnityEngine;
-using JsonFx.Json;
 using GameEngine2.Strategies;
 using static GameEngine2.GameEvents;
 

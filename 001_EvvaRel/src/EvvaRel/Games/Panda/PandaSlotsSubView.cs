@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using EvvaRel.Framework;
 using DorveRo.Network.Models.Games.Tiberius;
-using LeanplumMobileSDK.Unity;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using EvvaRel.Audio;
 

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using EvvaRel.Framework;
 using EvvaRel.Games.Garvetra.Common;
-using JsonFx.Json;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.Network.Models.Games.Garvetra.MaskedBallNights;
 using State = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State;
