@@ -85,9 +85,9 @@ namespace EvvaRel.Games.Garvetra.LionFestival
 
 		/// <summary>
 		/// Forty lines: the five-of-a-kind check treats entries 0-19 as using even and 20-39 as
-		/// using odd rows on the tall middle reel.
+		/// using odd rows on the tall middle reel. The ChinaMystery machine shares this table.
 		/// </summary>
-		private static List<List<int>> PAYLINES = new List<List<int>>() {
+		internal static List<List<int>> PAYLINES = new List<List<int>>() {
 			/*paylineNumber 1:*/ new List<int>() { 1, 1, 1, 1, 1 },
 			/*paylineNumber 2:*/ new List<int>() { 0, 0, 0, 0, 0 },
 			/*paylineNumber 3:*/ new List<int>() { 2, 2, 2, 2, 2 },

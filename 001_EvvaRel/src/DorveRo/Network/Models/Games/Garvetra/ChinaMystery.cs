@@ -8,6 +8,18 @@ namespace DorveRo.Network.Models.Games.Garvetra {
 			public string CheatType { get; set; }
 		}
 		
+		/// <summary>
+		/// The spin request, with the same short keys as the other Garvetra machines: SO the reels
+		/// held, CLP the wager (total, lines, per line; or the free-spin wager), FSRT the free spins
+		/// remaining then each batch's total, SW the side wager.
+		/// </summary>
+		public class ChinaMysterySpinRequest {
+			public int[] SO { get; set; }
+			public long[] CLP { get; set; }
+			public int[] FSRT { get; set; }
+			public long SW { get; set; }
+		}
+
 		public class ReelSpinEventDTO {
 			public FreeSpinPackageDTO[] FreeSpinsTriggeredInstant { get; set; }
 		}
