@@ -153,7 +153,7 @@ namespace EvvaRel.Games.SheerluckHound
         this.CurrentSpinController = (ISpinController) controller2;
       SheerluckHoundSpinCompleteHandler component = this.gameObject.AddComponent<SheerluckHoundSpinCompleteHandler>();
       component.Initialize((SlotsSubView) this);
-      this.SpinCompleteHandler = (ISpinCompleteHandler) component;
+      this.SpinCompleteHandler = (SpinCompleteHandler) component;
     }
 
     public override void OnSpinStart()
@@ -283,7 +283,7 @@ namespace EvvaRel.Games.SheerluckHound
       DialogManager.GetInstance().ShowDialogInAssetBundle(ConfigManager.Config.GetBundleForGame("SheerluckHound"), "prefabs/Paytable/PaytableDialogSheerluckHound", (Action<Dialog>) (d =>
       {
         PaytableDialog component = d.GetComponent<PaytableDialog>();
-        component.SetSpriteCollection("SheerluckHound", (ISlotsSubView) this);
+        component.SetSpriteCollection("SheerluckHound", (SlotsSubView) this);
         component.gameName = "SheerluckHound";
       }), DialogManager.DialogTagEnum.None);
     }
@@ -367,10 +367,10 @@ namespace EvvaRel.Games.SheerluckHound
         // Recovered reel indices take priority over the indices in slotsState, so an interrupted
         // spin is shown as it was left.
         if (recoveredReelsBySymbolIndex != null)
-          sheerluckHoundSlotReel.CreateReel((ISlotsSubView) this, symbolPrefab, (List<string>) this.symbolsAtIndexPosition, this.getVisibleSymbolsPerReel(), reelIndex, this.SymbolHeight(), this.AvailableSymbolsPerReel[reelIndex], recoveredReelsBySymbolIndex[reelIndex], (Material) null);
+          sheerluckHoundSlotReel.CreateReel((SlotsSubView) this, symbolPrefab, (List<string>) this.symbolsAtIndexPosition, this.getVisibleSymbolsPerReel(), reelIndex, this.SymbolHeight(), this.AvailableSymbolsPerReel[reelIndex], recoveredReelsBySymbolIndex[reelIndex], (Material) null);
         else
-          sheerluckHoundSlotReel.CreateReel((ISlotsSubView) this, symbolPrefab, (List<string>) this.symbolsAtIndexPosition, this.getVisibleSymbolsPerReel(), reelIndex, this.SymbolHeight(), this.AvailableSymbolsPerReel[reelIndex], slotsState.ReelsBySymbolIndex[reelIndex], (Material) null);
-        this.slotReels[reelIndex] = (ISlotReel) sheerluckHoundSlotReel;
+          sheerluckHoundSlotReel.CreateReel((SlotsSubView) this, symbolPrefab, (List<string>) this.symbolsAtIndexPosition, this.getVisibleSymbolsPerReel(), reelIndex, this.SymbolHeight(), this.AvailableSymbolsPerReel[reelIndex], slotsState.ReelsBySymbolIndex[reelIndex], (Material) null);
+        this.slotReels[reelIndex] = (SlotReel) sheerluckHoundSlotReel;
         this.viewObjects.Add(go1);
         ++reelIndex;
       }
