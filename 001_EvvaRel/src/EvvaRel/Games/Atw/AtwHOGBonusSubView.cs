@@ -75,9 +75,9 @@ namespace EvvaRel.Games.Atw
 
         protected void SetBonusState()
         {
-            hogBonusState = GameManager.GetInstance().GetMetaData().HogBonusState;
+            hogBonusState = ((MetaData)GameManager.GetInstance().GetMetaData()).HogBonusState;
             DaysRemaining = (int)hogBonusState.DaysRemaining;
-            LengthOfADay = GameManager.GetInstance().GetMetaData().HOGSecondsPerDay;
+            LengthOfADay = ((MetaData)GameManager.GetInstance().GetMetaData()).HOGSecondsPerDay;
         }
 
         public string GameName()
@@ -260,7 +260,7 @@ namespace EvvaRel.Games.Atw
             // The remaining days are written to the local state before the request, so the slot
             // game sees the same value whether or not the server answers.
             hogBonusState.DaysRemaining = DaysRemaining;
-            GameManager.GetInstance().GetMetaData().DaysRemainingIfRelevant = DaysRemaining;
+            ((MetaData)GameManager.GetInstance().GetMetaData()).DaysRemainingIfRelevant = DaysRemaining;
 
 			// The second argument is the number of items found, counting down from six. The dialog
 			// is dismissed and the view leaves only inside the success callback, so the win dialog
@@ -271,7 +271,7 @@ namespace EvvaRel.Games.Atw
 				metaData.SlotsState.ApplyHogBonusCompletion(response);
 				StartCoroutine(SlotsEffectsManager.GetInstance().coClearAllEffects());
 				GameManager.GetInstance().SetLastBonusGameWinnings(1000);
-                hogBonusState = GameManager.GetInstance().GetMetaData().HogBonusState;
+                hogBonusState = ((MetaData)GameManager.GetInstance().GetMetaData()).HogBonusState;
                 hogBonusState.DaysRemaining = DaysRemaining;
                 // close
                 DialogManager.GetInstance().DismissDialog();
@@ -670,7 +670,7 @@ namespace EvvaRel.Games.Atw
             SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("Atw"), SoundList.atw_lose_message);
 
             hogBonusState.DaysRemaining = DaysRemaining;
-            GameManager.GetInstance().GetMetaData().DaysRemainingIfRelevant = DaysRemaining;
+            ((MetaData)GameManager.GetInstance().GetMetaData()).DaysRemainingIfRelevant = DaysRemaining;
 			
 			// On a loss, the report goes out and the lose dialog opens right away, without
 			// waiting; the dialog's button starts the transition on its own.
@@ -680,7 +680,7 @@ namespace EvvaRel.Games.Atw
 				metaData.SlotsState.ApplyHogBonusCompletion(response);
 				StartCoroutine(SlotsEffectsManager.GetInstance().coClearAllEffects());
 				GameManager.GetInstance().SetLastBonusGameWinnings(1000);
-                hogBonusState = GameManager.GetInstance().GetMetaData().HogBonusState;
+                hogBonusState = ((MetaData)GameManager.GetInstance().GetMetaData()).HogBonusState;
                 hogBonusState.DaysRemaining = DaysRemaining;
             },
 			() => 

@@ -343,7 +343,7 @@ public class CPBonusGameController : MonoBehaviour
         }
 
         // Reads the planet from the game metadata, not from bonusGameData, so the two must agree.
-        switch (GameManager.GetInstance().GetMetaData().DigBonusState.OnPlanetChosenData.PlanetID)
+        switch (((MetaData)GameManager.GetInstance().GetMetaData()).DigBonusState.OnPlanetChosenData.PlanetID)
         {
             case 1:
                 SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("CrystalPlanet"), SoundList.crystal_planet_digbonus_facetalk_JASPER, 1f);

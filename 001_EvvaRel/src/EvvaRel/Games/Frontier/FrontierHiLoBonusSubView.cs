@@ -51,7 +51,7 @@ namespace EvvaRel.Games.Frontier
         {
             // Reads the hi-lo state from the game metadata. It must run before BuildGameView and
             // InitializeHiLoGame, which both index into its lists.
-            hiLoBonusState = GameManager.GetInstance().GetMetaData().HiloBonusState;
+            hiLoBonusState = ((MetaData)GameManager.GetInstance().GetMetaData()).HiloBonusState;
         }
 
         /// <summary>

@@ -76,7 +76,7 @@ namespace EvvaRel.Games.Panda
 		
 		protected void SetBonusState()
 		{
-			missileBonusState = GameManager.GetInstance().GetMetaData().MissileBonusState;
+			missileBonusState = ((MetaData)GameManager.GetInstance().GetMetaData()).MissileBonusState;
 		}
 		
 		protected void claimAndClearBonus()
