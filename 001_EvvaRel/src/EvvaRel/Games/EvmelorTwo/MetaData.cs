@@ -28,7 +28,7 @@ namespace EvvaRel.Games.EvmelorTwo
     /// Each entry gives the row hit on reels 1 to 5. For example, { 0,0,1,2,3 } starts on the top
     /// row and ends on the bottom.
     /// </summary>
-    static List<List<int>> PAYLINES = new List<List<int>> {
+    internal static List<List<int>> PAYLINES = new List<List<int>> {
                 new List<int>{ 1,1,1,1,1 },
                 new List<int>{ 0,0,0,0,0 },
                 new List<int>{ 2,2,2,2,2 },
