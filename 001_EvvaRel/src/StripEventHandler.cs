@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using DorveRo.Network.Models.Challenges;
-using Feature = FeatureList.Feature;
 
 /// <summary>
 /// Singleton that turns a completed challenge into either the dialog sequence for the next
