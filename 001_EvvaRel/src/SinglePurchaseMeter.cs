@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using DorveRo.Network;
 using UnityEngine;
-using JsonFx.Json;
 
 public class SinglePurchaseMeter : MonoBehaviour
 {

@@ -5,7 +5,8 @@ using System.Diagnostics;
 using System.Linq;
 using UnityEngine;
 using DorveRo.Network.Models.Games.CaddyShaq;
-using DorveRo.BridgeKeeper.Model;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 namespace EvvaRel.Games.CaddyShaq
 {

@@ -2,11 +2,11 @@ namespace EvvaRel.Games.CrystalPlanet{
 
 using EvvaRel.Framework;
 using DorveRo.Network.Models.Games.CrystalPlanet;
-using DorveRo.Resources;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using EvvaRel.Audio;
 
 public class CPBonusGameController : MonoBehaviour
 {

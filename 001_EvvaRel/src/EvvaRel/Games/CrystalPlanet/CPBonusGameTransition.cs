@@ -1,11 +1,9 @@
 using System.Collections;
-using Com.Pellavik.Slotemon.Mathematic;
-using Com.EvriTor.SlotsCommon;
-using EvvaRel.Games.CrystalPlanet.Util;
 using UnityEngine;
 using System.Linq;
-using Com.EvriTor.SlotsCommon.Util;
 using EvvaRel.Games.CrystalPlanet;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 namespace EvvaRel.Games.CrystalPlanet
 {

@@ -4,12 +4,9 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using EvvaRel.Framework;
 using DorveRo.Analytics;
-using DorveRo.Animations;
-using DorveRo.ConfigManager;
-using DorveRo.Configurations;
 using DorveRo.Segmentation;
-using DorveRo.UI;
 using UnityEngine;
+using EvvaRel.Audio;
 using Debug = UnityEngine.Debug;
 using Random = UnityEngine.Random;
 

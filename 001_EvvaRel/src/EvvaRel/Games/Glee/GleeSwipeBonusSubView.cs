@@ -2,9 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using EvvaRel.Framework;
-using Diagnostic;
 using UnityEngine;
-using DorveRo.Mobile.Slots.Logic;
 using System.Linq;
 
 using EvvaRel.Games.Glee;
@@ -12,6 +10,7 @@ using DorveRo.Network.Models.Games.Glee;
 using System.Diagnostics;
 using DorveRo.Analytics;
 using DorveRo.Segmentation;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.Glee
 {

@@ -3,13 +3,13 @@ using System.Collections;
 using System.Collections.Generic;
 using com.heatwavelabs.gokit.goclasses;
 using com.heatwavelabs.gokit.goenums;
-using HubUI.Tooltips;
 using DorveRo.Network.Models.Games.Tiberius;
 using DorveRo.Analytics;
 using DorveRo.Segmentation;
 using DorveRo.MyVegas.Mobile.Views.Games.Mirage.PickBonus;
 using System.Linq;
 using EvvaRel.Framework;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.Mirage
 {

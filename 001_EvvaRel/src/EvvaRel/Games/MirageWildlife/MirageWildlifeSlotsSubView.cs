@@ -4,9 +4,9 @@ using System.Collections.Generic;
 using EvvaRel.Framework;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using System.Linq;
-using JsonFx.Json;
 using System;
 using EvvaRel.Games.MirageWildlife;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.MirageWildlife
 {

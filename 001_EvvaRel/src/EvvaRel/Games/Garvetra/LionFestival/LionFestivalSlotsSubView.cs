@@ -2,11 +2,10 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Com.Scheduler;
-using Com.DortaNix.Core;
 using EvvaRel.Framework;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.Garvetra.LionFestival
 {
