@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using EvvaRel.Audio;
 
 public class AdventureQuestProgressDialog : SliderDialog {
 

@@ -1,5 +1,7 @@
 using System.Collections;
 using UnityEngine;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 public class Alert : Dialog
 {

@@ -1,4 +1,5 @@
 using UnityEngine;
+using EvvaRel.Audio;
 
 /// <summary>
 /// Receivers for animation events that forward strings to listeners, or to sound and music.

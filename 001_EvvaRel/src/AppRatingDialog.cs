@@ -1,4 +1,5 @@
 using UnityEngine;
+using EvvaRel.Audio;
 
 /**
  * Manager class that handles the popup with app rating to ask the user to rate our app.

@@ -3,6 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 
 using UnityEngine;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 /**
  * Handles the popup that asks the user for a permission.

@@ -1,6 +1,8 @@
 using UnityEngine;
 using System;
 using System.Collections;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 public class BaseAccumulator : MonoBehaviour {
 

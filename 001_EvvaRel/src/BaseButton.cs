@@ -2,6 +2,7 @@ using UnityEngine;
 using Random = UnityEngine.Random;
 using System;
 using DorveRo.MyVegas.Mobile.Meta.Events;
+using EvvaRel.Audio;
 
 /// <summary>
 /// Touch button state machine of Up, Down, Pressed and Disabled, with sounds, events, a SendMessage

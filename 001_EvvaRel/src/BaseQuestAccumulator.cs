@@ -6,6 +6,8 @@ using DorveRo.Segmentation;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
 using Object = UnityEngine.Object;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 /// <summary>
 /// HUD meter for one quest or one adventure; the quest flow counts symbols per milestone and the

@@ -11,6 +11,8 @@ using DorveRo.Segmentation;
 using DorveRo.MyVegas.Mobile.Meta.VIPPlatform;
 
 using Trace = System.Diagnostics.Trace;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 public class BonusPurchaseDialog : Dialog
 {

@@ -5,6 +5,8 @@ using System.IO;
 using DorveRo.Network.Models.Purchases;
 using System;
 using DorveRo.LiteConfig;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 public class BonusPurchaseWheel : MonoBehaviour {
 

@@ -3,6 +3,8 @@ using System;
 using System.Collections; 
 using System.Collections.Generic;
 using System.Linq;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 public class CardSliderView : SubViewController
 {

@@ -1,6 +1,8 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 /// <summary>
 /// Doober that waits, spins into place at an offset from its target, strikes a gong with a shake

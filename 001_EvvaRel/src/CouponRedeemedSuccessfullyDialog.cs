@@ -1,6 +1,8 @@
 using System;
 using UnityEngine;
 using System.Collections;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 /// <summary>
 /// Celebrates a redeemed coupon; exactly one of SetNumberChips or SetNumberLoyalty is expected to

@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using DorveRo.Network.Models.Challenges;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 /**
  * This dialog section implements the top bar for a current challenge.

@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using DorveRo.Analytics;
 using DorveRo.NativeBridge;
 using DorveRo.Network;

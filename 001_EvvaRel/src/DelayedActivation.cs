@@ -1,4 +1,5 @@
 using UnityEngine;
+using EvvaRel.Audio;
 
 public class DelayedActivation : MonoBehaviour {
 

@@ -2,6 +2,8 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 [SelectionBase]
 public class Dialog : MonoBehaviour {

@@ -1,6 +1,8 @@
 using UnityEngine;
 using System.Collections;
 using System.Diagnostics;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 public class GameTransition : ViewTransition
 {		 

@@ -9,6 +9,8 @@ using DorveRo.Network.Models;
 using System.Diagnostics;
 using DorveRo.LiteConfig;
 using FlatBuffers;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 
 /// <summary>

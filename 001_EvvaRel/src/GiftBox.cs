@@ -2,6 +2,7 @@ using System.Collections;
 using System;
 using System.Diagnostics;
 using UnityEngine;
+using EvvaRel.Audio;
 
 /// <summary>
 /// Idle and open animations for a reward box. Idling is either rotation or periodic shaking, never

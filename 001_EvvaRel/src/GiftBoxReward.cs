@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using EvvaRel.Audio;
 
 /// <summary>
 /// Prize shown from a GiftBox. Coroutines run on Owner so they keep running when the box object is

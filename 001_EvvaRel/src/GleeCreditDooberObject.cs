@@ -1,5 +1,7 @@
 using UnityEngine;
 using System.Collections;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 /// <summary>
 /// Floating credit label that moves to a target position and then adds its amount to a roll-up

@@ -20,6 +20,8 @@ using DorveRo.Analytics;
 using DorveRo.Network.Models.Purchases;
 using DorveRo.Social;
 using Newtonsoft.Json;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 public class HomeView : CardSliderView
 {

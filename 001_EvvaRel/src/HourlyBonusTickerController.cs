@@ -9,6 +9,8 @@ using DorveRo.Analytics;
 using DorveRo.Segmentation;
 using DorveRo.Social;
 using System.Diagnostics;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 /// <summary>
 /// Drives the hourly bonus panel. It counts down with a timer and two chip stacks, then swaps to

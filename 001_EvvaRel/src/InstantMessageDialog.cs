@@ -1,5 +1,7 @@
 using UnityEngine;
 using System.Collections;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 
 public class InstantMessageDialog : Dialog {

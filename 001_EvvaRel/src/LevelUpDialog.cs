@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
 using UnityEngine;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 /// <summary>
 /// Level-up dialog. It moves the VIP icon aside when the level unlocks something and pays out chip

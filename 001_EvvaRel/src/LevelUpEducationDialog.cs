@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 public class LevelUpEducationDialog : Dialog
 {

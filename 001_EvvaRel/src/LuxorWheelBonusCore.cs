@@ -1,6 +1,8 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 /// <summary>
 /// Luxor skin for the shared bonus wheel: per-slice colours, wedge, text and spoke prefabs, and the

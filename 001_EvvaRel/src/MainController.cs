@@ -2,6 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 /// <summary>
 /// Drives navigation between menus, the strip and games. It uses subViewStack as the back stack:

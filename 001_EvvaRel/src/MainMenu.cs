@@ -8,6 +8,8 @@ using DorveRo.Social;
 using DorveRo.MyVegas.Mobile.Meta.Events;
 using DorveRo.MyVegas.Mobile.Meta.Social;
 using DorveRo.MyVegas.Mobile.Meta.Social.Controllers;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 /// <summary>
 /// Side menu that slides between closedOffset and openOffset. Each button found in Awake moves

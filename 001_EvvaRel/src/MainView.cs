@@ -10,6 +10,8 @@ using DorveRo.Promo.Controllers;
 using DorveRo.Segmentation;
 using UnityEngine;
 using Trace = System.Diagnostics.Trace;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 public class MainView : MainViewBase, IMainView
 {

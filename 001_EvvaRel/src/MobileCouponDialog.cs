@@ -1,5 +1,7 @@
 using UnityEngine;
 using DorveRo.Analytics;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 public class MobileCouponDialog : Dialog {
 

@@ -2,6 +2,7 @@ using EvvaRel.Framework;
 using System.Collections;
 using UnityEngine;
 using Object = UnityEngine.Object;
+using EvvaRel.Audio;
 
 public class MonsterManiacsWheelBonusCore : WheelBonusCore
 {

@@ -22,6 +22,8 @@ using Newtonsoft.Json;
 using DorveRo.Network.Models;
 using System;
 using System.Diagnostics;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 /// <summary>
 /// Card slider showing one card per configured cross promotion followed by a final social network

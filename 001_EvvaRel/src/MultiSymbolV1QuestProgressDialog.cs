@@ -2,6 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 /// <summary>
 /// Dialog that lays milestone frames out in a row 450 units apart and pages through them one frame

@@ -7,6 +7,7 @@ using DorveRo.Network;
 using DorveRo.Network.Models;
 using DorveRo.Network.Models.Purchases;
 using DorveRo.Slots;
+using EvvaRel.Audio;
 
 public class NetworkEventHandler : MonoBehaviour
 {

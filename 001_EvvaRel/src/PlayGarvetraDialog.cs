@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 public class PlayGarvetraDialog : Dialog 
 {

@@ -6,6 +6,8 @@ using System.Linq;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 
 using DorveRo.Analytics;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 /// <summary>
 /// Slide-up betting panel. betLineIndex is an index into LineBets.Values, kept between

@@ -2,6 +2,8 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 /// <summary>
 /// Dialog for a six-piece puzzle quest: shows progress, prize and time left, and when opened with a

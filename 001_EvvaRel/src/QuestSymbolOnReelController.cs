@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using EvvaRel.Framework;
+using EvvaRel.Audio;
 
 
 /// <summary>

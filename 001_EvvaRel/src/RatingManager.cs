@@ -9,6 +9,8 @@ using DorveRo.Segmentation;
 using DorveRo.LiteConfig;
 using DorveRo.Network;
 using DorveRo.Network.Models;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 
 public class RatingManager : Manager

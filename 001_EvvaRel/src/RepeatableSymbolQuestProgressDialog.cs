@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using System.Linq;
 using DorveRo.Network.Models.Quests;
 using UnityEngine;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 public class RepeatableSymbolQuestProgressDialog : SliderDialog
 {

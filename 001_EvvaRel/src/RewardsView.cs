@@ -9,6 +9,8 @@ using DorveRo.Analytics;
 using DorveRo.Segmentation;
 using DorveRo.Social;
 using DorveRo.MyVegas.Mobile.Network.DtoExtensions;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 public class RewardsView : CardSliderView
 {

@@ -6,6 +6,8 @@ using DorveRo.Ads;
 using DorveRo.Rewards;
 using DorveRo.Network.Models.Purchases;
 using System.Collections.Generic;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 /// <summary>
 /// Card slider listing purchased rewards for the wallet's current section, with menu advertising

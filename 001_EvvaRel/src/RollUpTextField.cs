@@ -3,6 +3,8 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 /// <summary>
 /// A number label that eases displayedValue from currentValue to rollUpTarget over lerpTargetTime

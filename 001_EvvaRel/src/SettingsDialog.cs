@@ -6,6 +6,8 @@ using DorveRo.Analytics;
 using DorveRo.MyVegas.Mobile.Meta.Social.Controllers;
 using DorveRo.Meta.Gamble;
 using UnityEngine;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 public class SettingsDialog : Dialog
 {

@@ -1,6 +1,8 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 public class SingleSymbolQuestProgressDialog : Dialog 
 {

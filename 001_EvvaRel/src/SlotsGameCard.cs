@@ -11,6 +11,8 @@ using System.Diagnostics;
 using UnityEngine;
 
 using Debug = UnityEngine.Debug;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 /// <summary>
 /// Lobby card for one slot game. Its art comes from an asset bundle, and the card moves through

@@ -4,6 +4,8 @@ using System.Linq;
 using DorveRo.Ads;
 using DorveRo.LiteConfig;
 using UnityEngine;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 
 /// <summary>

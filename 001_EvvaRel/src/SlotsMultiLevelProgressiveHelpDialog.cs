@@ -4,6 +4,8 @@ using UnityEngine;
 using DorveRo.MyVegas.Mobile.Meta.Progressive;
 using DorveRo.MyVegas.Mobile.Meta;
 using DorveRo.MyVegas.Mobile.Slots.Meta.Progressive;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 /// <summary>
 /// Help dialog for the multi-level jackpot. Page 0 loops a demo of raising the bet until the

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using DorveRo.ZalvaRia.Mobile.Meta.Progressive;
 using DorveRo.ZalvaRia.Mobile.Slots.Meta.Progressive;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 /// <summary>
 /// Progressive Help Dialog will show a help section to explain progressive jackpots, followed by

@@ -6,6 +6,8 @@ using UnityEngine;
 using DorveRo.Network.Models;
 using DorveRo.Network.Models.Quests;
 using DorveRo.Analytics;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 public class SlotsQuestController : QuestController
 {

@@ -2,6 +2,8 @@ using System.Collections;
 using System.Linq;
 using System.Collections.Generic;
 using DorveRo.Analytics;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 public class SlotsRewardsView : RewardsView
 {

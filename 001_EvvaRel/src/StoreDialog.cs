@@ -3,6 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 
 /// <summary>

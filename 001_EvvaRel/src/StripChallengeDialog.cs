@@ -7,6 +7,8 @@ using DorveRo.Analytics;
 using DorveRo.LiteConfig;
 using DorveRo.Network.Models.Challenges;
 using UnityEngine;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 public class StripChallengeDialog : Dialog {
 	public enum ChallengeCompletionLevelEnum {

@@ -5,6 +5,8 @@ using System.Diagnostics;
 using System.Linq;
 using DorveRo.Analytics;
 using UnityEngine;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 public class StripChallengeDialogController : Dialog
 {

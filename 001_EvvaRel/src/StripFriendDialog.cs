@@ -3,6 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using DorveRo.Network;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 public class StripFriendDialog : Dialog
 {

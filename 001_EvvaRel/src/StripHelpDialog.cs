@@ -1,4 +1,6 @@
 using UnityEngine;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 public class StripHelpDialog : SliderDialog
 {

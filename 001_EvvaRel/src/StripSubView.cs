@@ -8,6 +8,8 @@ using System.Text.RegularExpressions;
 using DorveRo.Analytics;
 using System.Diagnostics;
 using DorveRo.Social;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 public class StripSubView : SubViewController {
 

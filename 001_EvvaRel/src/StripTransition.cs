@@ -1,6 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 /// <summary>
 /// Cloud transition: two cloud layers slide in from off-screen, a blinking loading text runs while

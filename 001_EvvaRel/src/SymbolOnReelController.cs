@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using EvvaRel.Framework;
+using EvvaRel.Audio;
 
 /// <summary>
 /// This manages placing symbols on reel symbols and creating the effect needed for it, used for quests and collections

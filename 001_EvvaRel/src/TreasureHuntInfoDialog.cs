@@ -2,6 +2,8 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using DorveRo.Analytics;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 public class TreasureHuntInfoDialog : Dialog
 {

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using EvvaRel.Framework;
 using System;
+using EvvaRel.Audio;
 
 /// <summary>
 /// Places treasure symbols on the reels and plays the reward sequence: the symbol flies, the chip

@@ -6,6 +6,8 @@ using UnityEngine;
 using DorveRo.Analytics;
 using DorveRo.Segmentation;
 using DorveRo.Network;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 
 /// <summary>

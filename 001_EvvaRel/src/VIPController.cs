@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using EvvaRel.Framework;
 using GameEngine2;
+using static GameEngine2.GameEvents;
 using DorveRo.CacheDataManager;
 using DorveRo.DI.Utils;
 using DorveRo.MyVegas.Mobile.Meta.Progressive;

@@ -1,5 +1,4 @@
 using DorveRo;
-using UnityEngine.Events;
 
 // State Object
 public class BenefitsDialogState : VIPDialogState

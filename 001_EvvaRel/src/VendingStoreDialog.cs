@@ -5,6 +5,8 @@ using System.Collections.Generic;
 using System.Linq;
 using TrackingCommon = DorveRo.Analytics.TrackingCommon;
 using UniversalAnalyticsManager = DorveRo.Analytics.UniversalAnalyticsManager;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 /// <summary>
 /// Vending-machine store dialog; chooses the store bundle from the first active timed promotion

@@ -2,6 +2,8 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 /// <summary>
 /// Builds the wedges and drives a spin: ramp-up, constant speed, slowdown onto a chosen wedge, then

@@ -1,4 +1,6 @@
 using UnityEngine;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 /// <summary>
 /// Tilts the flipper between 0 and flippeMaxAngle as the wheel turns through each notch gap, and

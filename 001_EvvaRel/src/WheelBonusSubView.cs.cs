@@ -3,6 +3,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using DorveRo.Analytics;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 /// <summary>
 /// Base for wheel bonus screens. Subclasses supply the game name, the largest-value wedge index and

@@ -1,5 +1,7 @@
 using System;
 using UnityEngine;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 /// <summary>
 /// Creates and animates the wheel bonus effects: flying wedges, the tally window, glints and hint
