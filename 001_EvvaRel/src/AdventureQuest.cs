@@ -6,6 +6,7 @@ using UnityEngine;
 using TraceProvider = System.Diagnostics.Trace;
 
 using Environment = System.Environment;
+using DorveRo.Promo.Utils;
 
 public class AdventureQuest : IDisposable {
   private const string ADVENTURE_KEY            = "ACTIVE ADVENTURE";

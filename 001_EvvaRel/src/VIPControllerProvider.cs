@@ -2,6 +2,7 @@ using Ninject.Activation;
 using DorveRo.DI.Utils;
 using DorveRo.Network;
 using DorveRo.Network.Controllers;
+using DorveRo.Promo.Utils;
 
 public class VIPControllerProvider : 
   Provider<VIPController> {
