@@ -98,7 +98,7 @@ public class SlotsNetworkConfig : CommonNetworkConfig
 
     protected override string LOCAL_ENDPOINT
     {
-        get { return "http://localhost/mobile/api"; }
+        get { return System.Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "http://localhost/mobile/api"; }
     }
 
     protected override string HOTFIX_ENDPOINT

@@ -1,0 +1,226 @@
+// Stands in for the game server's slot games (see Program.cs): each game's state and spin routes under the
+// path the index gives for its key (Index.GetGamesPath, the EvvaRel.Games.* controllers and GE2 network
+// strategies), in the typical DTO shapes (ReelSpinDTO, StateDTO: ReelIndex, ReelsBySymbolIndex, PLW,
+// FreeSpinState). Spins are played on the server's own reels: the wager is checked against the level's
+// line bets and the balance, paylines are evaluated, scatters give free spins, bonus symbols a bonus game
+// that the game's bonus routes (pick, wheel, ...) pay out.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+	public sealed class GameDef
+	{
+		public string Id;
+		public string[] Keys;
+		public int UnlockLevel;
+		public int[][] Reels;
+		public decimal Jackpot = 1000000m;
+		public readonly List<object> Winners = new List<object>();
+	}
+
+	/// <summary>An account's play in one game: free spins and a bonus game waiting to be played.</summary>
+	public sealed class GamePlay
+	{
+		public int FreeSpinsRemaining, FreeSpinsTotal;
+		public long FreeSpinWager, WonInBatch;
+		public long PendingBonus;
+	}
+
+	public static class GameRoutes
+	{
+		const string Api = SessionRoutes.Api;
+		public const int Wild = 0, Scatter = 1, Bonus = 2;
+		public static readonly string[] Symbols = { "WILD", "SCATTER", "BONUS", "SEVEN", "BAR3", "BAR2", "BAR1", "BELL", "CHERRY", "LEMON" };
+		/// <summary>Pay per line bet for 3, 4 and 5 of a symbol.</summary>
+		static readonly int[][] Pays = { new[] { 50, 200, 1000 }, null, null, new[] { 25, 100, 500 }, new[] { 15, 50, 200 }, new[] { 10, 30, 100 }, new[] { 5, 20, 60 }, new[] { 4, 15, 40 }, new[] { 3, 10, 30 }, new[] { 2, 5, 20 } };
+		static readonly int[] Weights = { 2, 2, 2, 3, 4, 5, 6, 7, 8, 9 };
+		/// <summary>Row (0 top, 1 middle, 2 bottom) per reel of each payline.</summary>
+		public static readonly int[][] Paylines =
+		{
+			new[] { 1, 1, 1, 1, 1 }, new[] { 0, 0, 0, 0, 0 }, new[] { 2, 2, 2, 2, 2 }, new[] { 0, 1, 2, 1, 0 }, new[] { 2, 1, 0, 1, 2 },
+			new[] { 0, 0, 1, 2, 2 }, new[] { 2, 2, 1, 0, 0 }, new[] { 1, 0, 0, 0, 1 }, new[] { 1, 2, 2, 2, 1 }, new[] { 0, 1, 1, 1, 0 },
+			new[] { 2, 1, 1, 1, 2 }, new[] { 1, 0, 1, 2, 1 }, new[] { 1, 2, 1, 0, 1 }, new[] { 0, 1, 0, 1, 0 }, new[] { 2, 1, 2, 1, 2 },
+			new[] { 1, 1, 0, 1, 1 }, new[] { 1, 1, 2, 1, 1 }, new[] { 0, 2, 0, 2, 0 }, new[] { 2, 0, 2, 0, 2 }, new[] { 0, 2, 2, 2, 0 },
+		};
+		const int FreeSpinsAwarded = 10;
+		const int JackpotOdds = 5000;
+
+		public static readonly GameDef[] Games = new[]
+		{
+			"AroundTheWorld", "Beanstalk", "Evmelor2", "CaddyShaq", "ChinaMystery", "CrystalPlanet", "Excalibur", "Frontier",
+			"GleeMusketeers", "LionFestival", "LuckyBirds2", "Luxor", "ValraVex", "MaskedBallNights", "VALRALINGrand", "Mirage",
+			"MirageWildlife", "MonsterManiacs", "NewYork", "Pandarama", "Pirates", "ReelAmigos", "ReelChef", "SheerluckHound",
+		}.Select((key, i) => new GameDef { Id = key.ToLowerInvariant(), Keys = new[] { key }, UnlockLevel = 1 + 2 * i, Reels = MakeReels(key) }).ToArray();
+
+		public static void Add(Router router, World world)
+		{
+			foreach (var method in new[] { "GET", "POST" })
+				router.Add(method, Api + "games/{game}/state", r => WithGame(r, g => Response.Json(State(world, r.Account, g))));
+			foreach (var action in new[] { "spin", "freespin", "free", "respin", "selectfreespins", "SpinTilWinSpin" })
+				router.Add("POST", Api + "games/{game}/" + action, r => WithGame(r, g => Spin(world, r, g)));
+			foreach (var action in new[] { "pick", "pickcomplete", "wheeladvance", "wheelshown", "wheelclaimcurrent", "wheelretryeager", "wheelretrylazy",
+				"wheelcleargameover", "missileadvance", "DiceAdvance", "PickGameClaimToChips", "PickGameClaimToFreeSpins", "AckGameOver",
+				"SongGameComplete", "SetInBScreen", "Rewind" })
+				router.Add("POST", Api + "games/{game}/" + action, r => WithGame(r, g => PlayBonus(world, r.Account, g, action)));
+		}
+
+		static Response WithGame(Request r, Func<GameDef, Response> handle)
+		{
+			var game = Games.FirstOrDefault(g => g.Id == r.Arg("game").ToLowerInvariant());
+			if (game == null) return Response.Error(404, "No game " + r.Arg("game"));
+			if (r.Account.Level < game.UnlockLevel) return Response.Error(400, "Game locked until level " + game.UnlockLevel);
+			return handle(game);
+		}
+
+		static int[][] MakeReels(string key)
+		{
+			var random = new Random(key.Aggregate(17, (h, c) => h * 31 + c));
+			var bag = Weights.SelectMany((w, symbol) => Enumerable.Repeat(symbol, w)).ToArray();
+			return Enumerable.Range(0, 5).Select(_ => Enumerable.Range(0, 32).Select(__ => bag[random.Next(bag.Length)]).ToArray()).ToArray();
+		}
+
+		static GamePlay Play(Account a, GameDef g)
+		{
+			GamePlay play;
+			if (!a.Games.TryGetValue(g.Id, out play)) a.Games[g.Id] = play = new GamePlay();
+			return play;
+		}
+
+		static object FreeSpinState(GamePlay play)
+		{
+			if (play.FreeSpinsRemaining <= 0) return new object[0];
+			return new[] { new { OriginalTotalFreeSpins = new[] { play.FreeSpinsTotal }, NumRemainingFreeSpins = play.FreeSpinsRemaining, RequiredWager = play.FreeSpinWager, SampleCompliantFreeSpinWagers = new[] { play.FreeSpinWager / Paylines.Length }, AmountWonInBatchSoFar = play.WonInBatch } };
+		}
+
+		static object State(World world, Account a, GameDef g)
+		{
+			long max = Unlockables.MaxLineBet(a.Level);
+			return new
+			{
+				Common = world.Common(a),
+				SymbolsAtIndexPosition = Symbols,
+				ReelsBySymbolIndex = g.Reels,
+				ValidPaylineWagers = Unlockables.LineBets.Select(b => (long)b.Value).Where(v => v <= max).ToArray(),
+				FreeSpinState = FreeSpinState(Play(a, g)),
+				WinCelebrationThresholds = new { Entries = new[] { Threshold(20, "Small"), Threshold(100, "Big"), Threshold(200, "Mega"), Threshold(400, "Epic"), Threshold(1000, "Ultra"), Threshold(3000, "Jackpot") } },
+			};
+		}
+
+		static object Threshold(long max, string level) { return new { Max = max, Level = level }; }
+
+		/// <summary>The line bet of a spin request: CLP {total, lines, per line} or {per line}, else a Wager field.</summary>
+		static long LineBet(Request r)
+		{
+			var clp = r.Field("CLP") as JArray;
+			if (clp != null && clp.Count >= 3) return (long)clp[2];
+			if (clp != null && clp.Count >= 1) return (long)clp[0];
+			var wager = r.Field("WagerPerLine") ?? r.Field("Wager") ?? r.Field("LineBet");
+			return wager == null ? 0L : (long)wager;
+		}
+
+		static Response Spin(World world, Request r, GameDef g)
+		{
+			var a = r.Account;
+			var play = Play(a, g);
+			bool free = play.FreeSpinsRemaining > 0;
+			long lineBet = free ? play.FreeSpinWager / Paylines.Length : LineBet(r);
+			long total = lineBet * Paylines.Length;
+			if (!free)
+			{
+				if (lineBet <= 0 || lineBet > Unlockables.MaxLineBet(a.Level)) return Response.Error(400, "Line bet not allowed at this level");
+				if (a.Credits < total) return Response.Error(400, "Insufficient credits");
+				world.Change(a, Reason.ReelSpin, -total, total / 10m, 0m);
+				a.VipPoints += total / 10000m;
+				g.Jackpot += total / 100m;
+			}
+			else play.FreeSpinsRemaining--;
+
+			var stops = g.Reels.Select(reel => world.Random.Next(reel.Length)).ToArray();
+			Func<int, int, int> at = (reel, row) => g.Reels[reel][(stops[reel] + row) % g.Reels[reel].Length];
+			var plw = new List<long>();
+			int bonusLines = 0;
+			for (int line = 0; line < Paylines.Length; line++)
+			{
+				var symbols = Enumerable.Range(0, 5).Select(reel => at(reel, Paylines[line][reel])).ToArray();
+				int pay = symbols.FirstOrDefault(s => s != Wild);
+				if (symbols.All(s => s == Wild)) pay = Wild;
+				int count = 0;
+				while (count < 5 && (symbols[count] == pay || symbols[count] == Wild)) count++;
+				if (count < 3) continue;
+				if (pay == Bonus) { bonusLines++; continue; }
+				if (Pays[pay] == null) continue;
+				plw.Add(line);
+				plw.Add(Pays[pay][count - 3] * lineBet);
+				plw.Add((1 << count) - 1);
+			}
+			long won = Enumerable.Range(0, plw.Count / 3).Sum(i => plw[3 * i + 1]);
+			int scatters = Enumerable.Range(0, 5).Sum(reel => Enumerable.Range(0, 3).Count(row => at(reel, row) == Scatter));
+			if (scatters >= 3)
+			{
+				if (play.FreeSpinsRemaining <= 0) { play.FreeSpinsTotal = 0; play.WonInBatch = 0; play.FreeSpinWager = total; }
+				play.FreeSpinsRemaining += FreeSpinsAwarded;
+				play.FreeSpinsTotal += FreeSpinsAwarded;
+			}
+			if (bonusLines > 0) play.PendingBonus += lineBet * (5 + world.Random.Next(16)) * bonusLines;
+			if (!free && lineBet == Unlockables.MaxLineBet(a.Level) && world.Random.Next(JackpotOdds) == 0)
+			{
+				won += (long)g.Jackpot;
+				g.Winners.Add(new { FacebookId = a.FacebookToken == null ? null : a.Id.ToString(), AmountWon = g.Jackpot, EpochTimeM = (ulong)DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() });
+				g.Jackpot = 1000000m;
+			}
+			if (free) play.WonInBatch += won;
+			if (won > 0) world.Change(a, Reason.ReelSpin, won);
+			MetaRoutes.CountSpin(world, a);
+			return Response.Json(new
+			{
+				Common = world.Common(a),
+				ReelIndex = stops,
+				ReelsBySymbolIndex = g.Reels,
+				PLW = plw,
+				SpinsEnd = true,
+				FreeSpinState = FreeSpinState(play),
+				BonusTriggered = play.PendingBonus > 0,
+			});
+		}
+
+		/// <summary>A bonus game's step: pays out the bonus the spin left waiting, or refuses when none is.</summary>
+		static Response PlayBonus(World world, Account a, GameDef g, string action)
+		{
+			var play = Play(a, g);
+			if (play.PendingBonus <= 0) return Response.Error(400, "No bonus game in play for " + g.Id);
+			long won = play.PendingBonus;
+			play.PendingBonus = 0;
+			world.Change(a, Reason.SlotsGamePlay, won);
+			return Response.Json(new { Common = world.Common(a), Action = action, Won = true, AmountWon = won, TotalWon = won, GameOver = true });
+		}
+
+		/// <summary>JackpotInfo (Jackpots3): one single-level progressive per game, open from the second line bet up.</summary>
+		public static object Jackpots(string gameId = null)
+		{
+			return new
+			{
+				BoundHighPercent = 1.05m,
+				BoundLowPercent = 0.95m,
+				ClientChangeRate = 0.01m,
+				Disabled = false,
+				JackpotIDToWinEvents = new Dictionary<int, object>(),
+				GameJackpots = Games.Select((g, i) => new { g, i }).Where(x => gameId == null || x.g.Keys.Contains(gameId, StringComparer.OrdinalIgnoreCase) || x.g.Id == gameId.ToLowerInvariant())
+					.Select(x => new { GameId = x.g.Keys[0], Disabled = false, CatIfSingle = new[] { new { JackpotID = x.i + 1, MinLineBet = (decimal)Unlockables.LineBets[1].Value, Disabled = false } } }).ToList(),
+			};
+		}
+
+		public static object JackpotNumerics()
+		{
+			return new { Jackpots = Games.Select((g, i) => new { JackpotID = i + 1, GameId = g.Keys[0], Amount = g.Jackpot }).ToList() };
+		}
+
+		public static object Winners(string gameId)
+		{
+			var game = Games.FirstOrDefault(g => gameId != null && (g.Id == gameId.ToLowerInvariant() || g.Keys.Contains(gameId)));
+			return new { GameId = gameId, Winners = game == null ? new List<object>() : game.Winners };
+		}
+	}
+}
