@@ -1,12 +1,10 @@
-using Com.Meldetro.Scripts;
-using EvvaRel.Constants;
-using EvvaRel.Data;
 using EvvaRel.Framework;
 using EvvaRel.Games.Atw;
 using DorveRo.Network.Models.Games.Atw;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.Atw
 {

@@ -3,12 +3,10 @@ using System.Collections.Generic;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using Com.Scheduler;
 using EvvaRel.Framework;
-using DorveRo.ZalvaRia.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.Network.Models.Games.Tiberius;
-using DotNetMobileSDK.Unity;
-using LeanplumMobileSDK.Unity;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
+using EvvaRel.Audio;
 
 namespace EvvaRel.Games.Panda
 {
@@ -272,7 +270,7 @@ namespace EvvaRel.Games.Panda
       InitializationHasCompleted ();
     }
     
-    public override void InitializeSpinControllers ( State slotsState )
+    public override void InitializeSpinControllers ( DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState )
     {
       // Replaces any earlier list, so calling this again does not pile up duplicate controllers.
       SpinControllers = new List<ISpinController>();

@@ -1,5 +1,6 @@
-using I2.Loc;
 using UnityEngine;
+using EvvaRel.Audio;
+using EvvaRel.Framework;
 
 namespace EvvaRel.Games.Garvetra.LotusLand
 {
