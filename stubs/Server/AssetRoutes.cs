@@ -27,14 +27,7 @@ namespace GameServer
 				Configs = Languages.ToDictionary(l => l + SheetSuffix, l => new { Route = "localization/", File = l + SheetSuffix + ".xml", Crc = "0" }),
 			}), auth: false);
 			router.Add("GET", Cdn + "{folder}/manifest/version.txt", r => Response.Bytes(Encoding.UTF8.GetBytes(ConfigVersion.ToString()), "text/plain"), auth: false);
-			router.Add("GET", Cdn + "{folder}/liteConfig/{platform}/config.bin", r =>
-			{
-#if LITECONFIG
-				return Response.Bytes(ConfigBin.Build(ConfigVersion), "application/octet-stream");
-#else
-				return Response.Error(503, "config.bin needs DorveRo.LiteConfig in the game build");
-#endif
-			}, auth: false);
+			router.Add("GET", Cdn + "{folder}/liteConfig/{platform}/config.bin", r => Response.Bytes(ConfigBin.Build(ConfigVersion), "application/octet-stream"), auth: false);
 			router.Add("GET", Cdn + "localization/{file}", r => Response.Bytes(Encoding.UTF8.GetBytes(Sheet()), "text/xml"), auth: false);
 		}
 

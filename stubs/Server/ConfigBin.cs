@@ -1,7 +1,6 @@
 // Stands in for the game server's LiteConfig publishing (see Program.cs): config.bin is the SlotsDataModel
 // FlatBuffer, built with the project's own generated Create methods (DorveRo.LiteConfig) from the
 // server's game list; version.txt carries its version, so the client's poll sees when it changes.
-#if LITECONFIG
 using System.Linq;
 using DorveRo.LiteConfig;
 using FlatBuffers;
@@ -26,4 +25,3 @@ namespace GameServer
 		}
 	}
 }
-#endif

@@ -1,0 +1,16 @@
+#!/usr/bin/env bash
+# Starts the program: the game-server stand-in on 127.0.0.1, then Player, which runs Bootstrap on the
+# engine stand-in against it. Both logs go to the terminal; the exit code is Player's.
+# Settings: GAME_SERVER_PORT (default 5080), PLAYER_MAX_FRAMES (default 3600).
+set -e
+cd "$(dirname "$0")/.."
+PORT="${GAME_SERVER_PORT:-5080}"
+dotnet build Player/Player.csproj -v q -nologo -clp:NoSummary
+dotnet build stubs/Server/Server.csproj -v q -nologo -clp:NoSummary
+dotnet stubs/Server/bin/Debug/net10.0/Server.dll "$PORT" &
+SERVER=$!
+trap 'kill $SERVER 2>/dev/null' EXIT
+for i in $(seq 100); do (exec 3<>"/dev/tcp/127.0.0.1/$PORT") 2>/dev/null && break; sleep 0.1; done
+set +e
+GAME_SERVER_URL="http://127.0.0.1:$PORT/mobile/api/" PLAYERPREFS_PATH="Player/bin/PlayerPrefs.txt" \
+	dotnet Player/bin/Debug/net10.0/Player.dll "$@"
