@@ -67,7 +67,8 @@ namespace GameServer
 		/// <summary>
 		/// "Basic base64(device-ID:password)" (DeviceAuthenticatonProvider) or "Token T"
 		/// (TokenAuthenticationProvider). A device this server has not seen (it keeps no state across runs)
-		/// is taken as signed up with the password it presents; a known device must present its own.
+		/// is taken as signed up with the password it presents; a known device must present its own. An empty
+		/// password (a registration provider before sign-up) signs nobody in.
 		/// </summary>
 		public Account Authenticate(string header)
 		{
@@ -82,7 +83,7 @@ namespace GameServer
 			try { pair = Encoding.UTF8.GetString(Convert.FromBase64String(header.Substring(6))); }
 			catch (FormatException) { return null; }
 			int colon = pair.IndexOf(':');
-			if (colon < 0 || !pair.StartsWith("device-")) return null;
+			if (colon < 0 || colon == pair.Length - 1 || !pair.StartsWith("device-")) return null;
 			string deviceId = pair.Substring(7, colon - 7), password = pair.Substring(colon + 1);
 			Account account;
 			if (!byDevice.TryGetValue(deviceId, out account))
