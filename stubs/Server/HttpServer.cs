@@ -154,7 +154,7 @@ namespace GameServer
 					Query = HttpUtility.ParseQueryString(http.Url.Query),
 					Headers = http.Headers,
 					Root = BaseUrl,
-					Body = string.IsNullOrWhiteSpace(text) || !(text.TrimStart().StartsWith("{") || text.TrimStart().StartsWith("[")) ? null : JToken.Parse(text),
+					Body = string.IsNullOrWhiteSpace(text) || "{[\"".IndexOf(text.TrimStart()[0]) < 0 ? null : JToken.Parse(text),
 				};
 				lock (World)
 					response = router.Dispatch(request, World);

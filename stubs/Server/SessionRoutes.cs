@@ -23,9 +23,12 @@ namespace GameServer
 			}, auth: false);
 			router.Add("PUT", Api + "users/facebook", r =>
 			{
-				r.Account.FacebookToken = (string)r.Body ?? r.Account.FacebookToken;
+				string token = r.Body == null ? null : (string)r.Body;
+				if (string.IsNullOrEmpty(token)) return Response.Error(400, "Facebook access token missing");
+				var account = r.Account ?? world.Accounts.FirstOrDefault(a => a.FacebookToken == token) ?? world.Register("facebook-" + token);
+				account.FacebookToken = token;
 				return Response.Json(new { });
-			});
+			}, auth: false);
 			router.Add("GET", Api + "credentials/preview", r =>
 			{
 				string token = r.Query["facebookAccessToken"];

@@ -65,8 +65,9 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// "Basic base64(device-ID:password)" (DeviceAuthenticatonProvider) or "Token T"
-		/// (TokenAuthenticationProvider). A device this server has not seen (it keeps no state across runs)
+		/// "Basic base64(device-ID:password)" (DeviceAuthenticatonProvider), "Token T"
+		/// (TokenAuthenticationProvider) or "Facebook T" (FacebookAuthenticationProvider: only a token this server
+		/// has associated with an account; there is no sign-in service to check any other). A device this server has not seen (it keeps no state across runs)
 		/// is taken as signed up with the password it presents; a known device must present its own. An empty
 		/// password (a registration provider before sign-up) signs nobody in.
 		/// </summary>
@@ -78,6 +79,8 @@ namespace GameServer
 				Account byTokenAccount;
 				return byToken.TryGetValue(header.Substring(6), out byTokenAccount) ? byTokenAccount : null;
 			}
+			if (header.StartsWith("Facebook "))
+				return byDevice.Values.FirstOrDefault(a => a.FacebookToken == header.Substring(9));
 			if (!header.StartsWith("Basic ")) return null;
 			string pair;
 			try { pair = Encoding.UTF8.GetString(Convert.FromBase64String(header.Substring(6))); }
