@@ -27,6 +27,9 @@ namespace GameServer
 		public int FreeSpinsRemaining, FreeSpinsTotal;
 		public long FreeSpinWager, WonInBatch;
 		public long PendingBonus;
+		/// <summary>What the last paid spin (or won gamble) left that a gamble may stake.</summary>
+		public long Gambleable;
+		public int Gambles;
 	}
 
 	public static class GameRoutes
@@ -46,6 +49,9 @@ namespace GameServer
 			new[] { 1, 1, 0, 1, 1 }, new[] { 1, 1, 2, 1, 1 }, new[] { 0, 2, 0, 2, 0 }, new[] { 2, 0, 2, 0, 2 }, new[] { 0, 2, 2, 2, 0 },
 		};
 		const int FreeSpinsAwarded = 10;
+		const int MaxGambles = 5;
+		static readonly string[] Suits = { "H", "D", "S", "C" };
+		static readonly string[] Ranks = { "2", "3", "4", "5", "6", "7", "8", "9", "10", "J", "Q", "K", "A" };
 		const int JackpotOdds = 5000;
 
 		public static readonly GameDef[] Games = new[]
@@ -65,6 +71,29 @@ namespace GameServer
 				"wheelcleargameover", "missileadvance", "DiceAdvance", "PickGameClaimToChips", "PickGameClaimToFreeSpins", "AckGameOver",
 				"SongGameComplete", "SetInBScreen", "Rewind" })
 				router.Add("POST", Api + "games/{game}/" + action, r => WithGame(r, g => PlayBonus(world, r.Account, g, action)));
+			router.Add("POST", Api + "games/{game}/gambleexchange", r => WithGame(r, g => Gamble(world, r, g)));
+		}
+
+		/// <summary>
+		/// Red/black/suit gamble (RedBlackSuit_ChoiceRequest): stakes the last win on a drawn card; colour pays
+		/// double, suit four times. Only what the last spin or gamble won may be staked.
+		/// </summary>
+		static Response Gamble(World world, Request r, GameDef g)
+		{
+			var play = Play(r.Account, g);
+			var pick = r.Field("RedBlackSuit") is JArray picks && picks.Count > 0 ? picks[0] as JObject : null;
+			if (pick == null) return Response.Error(400, "No gamble choice");
+			string choice = (string)pick.GetValue("Choice", StringComparison.OrdinalIgnoreCase);
+			long wager = (long)(decimal)pick.GetValue("IKnowMyWager", StringComparison.OrdinalIgnoreCase);
+			if (wager <= 0 || wager != play.Gambleable || play.Gambles >= MaxGambles) return Response.Error(400, "Nothing to gamble");
+			string suit = Suits[world.Random.Next(4)], card = suit + Ranks[world.Random.Next(Ranks.Length)];
+			bool red = suit == "H" || suit == "D";
+			int multiplier = choice == "Red" || choice == "Black" ? 2 : 4;
+			bool won = choice == "Red" ? red : choice == "Black" ? !red : choice != null && choice.Length > 0 && suit == choice.Substring(0, 1);
+			world.Change(r.Account, Reason.SlotsGamePlay, won ? wager * (multiplier - 1) : -wager);
+			play.Gambles++;
+			play.Gambleable = won ? wager * multiplier : 0;
+			return Response.Json(new { Card = card, WagerWon = won, CanPlayAgain = won && play.Gambles < MaxGambles, BaseWager = wager, Common = world.Common(r.Account) });
 		}
 
 		static Response WithGame(Request r, Func<GameDef, Response> handle)
@@ -172,6 +201,8 @@ namespace GameServer
 				g.Jackpot = 1000000m;
 			}
 			if (free) play.WonInBatch += won;
+			play.Gambleable = won;
+			play.Gambles = 0;
 			if (won > 0) world.Change(a, Reason.ReelSpin, won);
 			MetaRoutes.CountSpin(world, a);
 			return Response.Json(new
