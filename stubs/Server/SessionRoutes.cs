@@ -44,9 +44,19 @@ namespace GameServer
 			});
 			router.Add("POST", Api + "credentials", r =>
 			{
-				string token = (string)r.Field("FacebookAccessToken");
+				string token = (string)r.Field("FacebookAccessToken"), email = (string)r.Field("EmailAddress");
+				if (!string.IsNullOrEmpty(email))
+				{
+					string password = (string)r.Field("Password");
+					if (string.IsNullOrEmpty(password)) return Response.Error(400, "Password missing");
+					if (world.Accounts.Any(a => a != r.Account && a.Email == email))
+						return Response.Error(409, "Email already associated with another account");
+					r.Account.Email = email;
+					r.Account.EmailPassword = password;
+					return Response.Json(new { CreditsAwarded = 0m, LoyaltyAwarded = 0m });
+				}
 				if (string.IsNullOrEmpty(token))
-					return Response.Error(400, "Only Facebook association is served");
+					return Response.Error(400, "Neither a Facebook token nor an email address");
 				if (world.Accounts.Any(a => a != r.Account && a.FacebookToken == token))
 					return Response.Error(409, "Token already associated with another account");
 				bool first = r.Account.FacebookToken == null;

@@ -19,6 +19,7 @@ namespace GameServer
 		public string Token;
 		public string SessionId;
 		public string FacebookToken;
+		public string Email, EmailPassword;
 		public decimal Credits = World.StartingCredits;
 		public decimal Experience;
 		public decimal Loyalty = World.StartingLoyalty;
@@ -65,7 +66,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// "Basic base64(device-ID:password)" (DeviceAuthenticatonProvider), "Token T"
+		/// "Basic base64(device-ID:password)" (DeviceAuthenticatonProvider), "Basic base64(email-ADDRESS:password)"
+		/// (EmailAuthenticationProvider, once associated), "Token T"
 		/// (TokenAuthenticationProvider) or "Facebook T" (FacebookAuthenticationProvider: only a token this server
 		/// has associated with an account; there is no sign-in service to check any other). A device this server has not seen (it keeps no state across runs)
 		/// is taken as signed up with the password it presents; a known device must present its own. An empty
@@ -86,7 +88,10 @@ namespace GameServer
 			try { pair = Encoding.UTF8.GetString(Convert.FromBase64String(header.Substring(6))); }
 			catch (FormatException) { return null; }
 			int colon = pair.IndexOf(':');
-			if (colon < 0 || colon == pair.Length - 1 || !pair.StartsWith("device-")) return null;
+			if (colon < 0 || colon == pair.Length - 1) return null;
+			if (pair.StartsWith("email-"))
+				return byDevice.Values.FirstOrDefault(a => a.Email == pair.Substring(6, colon - 6) && a.EmailPassword == pair.Substring(colon + 1));
+			if (!pair.StartsWith("device-")) return null;
 			string deviceId = pair.Substring(7, colon - 7), password = pair.Substring(colon + 1);
 			Account account;
 			if (!byDevice.TryGetValue(deviceId, out account))
