@@ -38,6 +38,7 @@ namespace Game.Tests.Start
                     {
                         psi.Environment["GAME_SERVER_URL"] = "http://127.0.0.1:" + port + "/mobile/api/";
                         psi.Environment["PLAYERPREFS_PATH"] = prefs;
+                        psi.Environment["UNITY_DATA_PATH"] = Path.Combine(root, "001_EvvaRel");
                     }))
                     {
                         Assert.True(player.WaitForExit(180000), "Player did not exit\n" + playerLog);
