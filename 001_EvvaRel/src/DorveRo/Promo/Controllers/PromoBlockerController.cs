@@ -6,14 +6,13 @@ namespace DorveRo.Promo.Controllers
 	using System.Diagnostics;
 	using UnityEngine;
 	using Components;
-	using AssetBundles;
 	using ObjectAdapters;
 	using ViewModels;
 	using Analytics;
 	using Segmentation;
 	using Factories;
 	using Network.Models;
-	using DI.Utils;
+	using DorveRo.DI.Utils;
 	using Utils;
 	using System.Linq;
 
