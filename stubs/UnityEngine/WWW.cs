@@ -10,6 +10,8 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
+	public enum ThreadPriority { Low = 0, BelowNormal = 1, Normal = 2, High = 4 }
+
 	public class WWW : CustomYieldInstruction, IDisposable
 	{
 		static readonly HttpClient s_Client = new HttpClient();
@@ -73,6 +75,7 @@ namespace UnityEngine
 
 		public override bool keepWaiting { get { return !m_Done; } }
 		public string url { get { return m_Url; } }
+		public ThreadPriority threadPriority { get; set; } = ThreadPriority.Normal;
 		public bool isDone { get { return m_Done; } }
 		public float progress { get { return m_Done ? 1f : 0f; } }
 		public string error { get { return m_Done ? m_Error : null; } }
