@@ -46,8 +46,7 @@ namespace UnityEngine
 
 	public class Behaviour : Component
 	{
-		bool m_Enabled = true;
-		internal bool m_Awoken;
+		internal bool m_Enabled = true, m_Awoken;
 
 		public bool enabled
 		{

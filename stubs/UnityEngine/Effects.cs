@@ -127,7 +127,6 @@ namespace UnityEngine
 
 	public sealed class AnimationState
 	{
-		internal Animation m_Owner;
 		internal float m_Start;
 		public AnimationClip clip { get; internal set; }
 		public string name { get; set; }
@@ -153,7 +152,7 @@ namespace UnityEngine
 		public void AddClip(AnimationClip clip, string newName)
 		{
 			RemoveClip(newName);
-			m_States.Add(new AnimationState { m_Owner = this, clip = clip, name = newName, wrapMode = clip.wrapMode });
+			m_States.Add(new AnimationState { clip = clip, name = newName, wrapMode = clip.wrapMode });
 		}
 		public void RemoveClip(string clipName) { m_States.RemoveAll(s => s.name == clipName); }
 		public void RemoveClip(AnimationClip clip) { m_States.RemoveAll(s => s.clip == clip); }

@@ -121,6 +121,7 @@ namespace UnityEngine
 				if (c is Transform) continue;
 				var copy = (Component)NewInstance(c.GetType());
 				copy.m_GameObject = go;
+				if (c is Behaviour) ((Behaviour)copy).m_Enabled = ((Behaviour)c).m_Enabled;
 				go.m_Components.Add(copy);
 				map[c] = copy;
 			}
@@ -142,13 +143,12 @@ namespace UnityEngine
 		static void CopyFields(object from, object to, Dictionary<Object, Object> map)
 		{
 			bool own = from.GetType().Assembly == typeof(Object).Assembly;
-			for (var type = from.GetType(); type != null && type != typeof(Component) && type != typeof(Object) && type != typeof(object); type = type.BaseType)
+			for (var type = from.GetType(); type != null && type != typeof(MonoBehaviour) && type != typeof(Behaviour) && type != typeof(Component) && type != typeof(Object) && type != typeof(object); type = type.BaseType)
 			{
 				foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (!own && !IsSerialized(f)) continue;
-					var value = own ? Remap(f.GetValue(from), map) : CopyValue(f.GetValue(from), f.FieldType, map, 0);
-					if (own && value is Array) value = ((Array)value).Clone();
+					var value = own ? CopyOwn(f.GetValue(from), map) : CopyValue(f.GetValue(from), f.FieldType, map, 0);
 					if (value != Skip) f.SetValue(to, value);
 				}
 			}
@@ -158,6 +158,37 @@ namespace UnityEngine
 		{
 			if (f.IsInitOnly || f.IsLiteral || f.IsNotSerialized) return false;
 			return f.IsPublic || f.IsDefined(typeof(SerializeField), true);
+		}
+
+		static readonly MethodInfo s_MemberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
+
+		// The stand-in's own state: collections and plain state objects are copied, not shared with the original.
+		static object CopyOwn(object value, Dictionary<Object, Object> map)
+		{
+			var array = value as Array;
+			if (array != null)
+			{
+				var copy = (Array)array.Clone();
+				for (int i = 0; i < copy.Length; i++) copy.SetValue(CopyOwn(copy.GetValue(i), map), i);
+				return copy;
+			}
+			var list = value as IList;
+			if (list != null)
+			{
+				var copy = (IList)Activator.CreateInstance(value.GetType());
+				foreach (var item in list) copy.Add(CopyOwn(item, map));
+				return copy;
+			}
+			var dictionary = value as IDictionary;
+			if (dictionary != null)
+			{
+				var copy = (IDictionary)Activator.CreateInstance(value.GetType());
+				foreach (DictionaryEntry e in dictionary) copy[e.Key] = CopyOwn(e.Value, map);
+				return copy;
+			}
+			if (value != null && !(value is Object) && value.GetType().IsClass && value.GetType().Assembly == typeof(Object).Assembly)
+				return s_MemberwiseClone.Invoke(value, null);
+			return Remap(value, map);
 		}
 
 		static object Remap(object value, Dictionary<Object, Object> map)
