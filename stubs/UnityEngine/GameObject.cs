@@ -47,7 +47,7 @@ namespace UnityEngine
 		public bool CompareTag(string tag) { return m_Tag == tag; }
 		public bool activeSelf { get { return m_Active; } }
 		public bool activeInHierarchy { get { return m_Active && (m_Transform.m_Parent == null || m_Transform.m_Parent.gameObject.activeInHierarchy); } }
-		[Obsolete] public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
+		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 		internal bool InScene { get { return !m_IsAsset && !m_Destroyed; } }
 
 		public void SetActive(bool value)
@@ -58,7 +58,7 @@ namespace UnityEngine
 			m_Active = value;
 			EngineLoop.ActiveChanged(subtree, before);
 		}
-		[Obsolete] public void SetActiveRecursively(bool state)
+		public void SetActiveRecursively(bool state)
 		{
 			foreach (var t in GetComponentsInChildren<Transform>(true)) t.gameObject.SetActive(state);
 		}

@@ -52,7 +52,7 @@ namespace UnityEngine
 			obj.m_DestroyPending = t <= 0f;
 			EngineLoop.s_PendingDestroy.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
 		}
-		[Obsolete] public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
+		public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
 		public static void DestroyImmediate(Object obj) { EngineLoop.DestroyNow(obj); }
 		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { EngineLoop.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object target)

@@ -185,8 +185,8 @@ namespace UnityEngine
 		public bool useWorldSpace { get; set; } = true;
 		public int positionCount { get { return m_Positions.Length; } set { Array.Resize(ref m_Positions, value); } }
 		public void SetPosition(int index, Vector3 position) { m_Positions[index] = position; }
-		[Obsolete] public void SetVertexCount(int count) { positionCount = count; }
-		[Obsolete] public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
+		public void SetVertexCount(int count) { positionCount = count; }
+		public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
 	}
 
 	public sealed class TrailRenderer : Renderer

@@ -126,8 +126,8 @@ namespace UnityEngine
 		public T LoadAsset<T>(string name) where T : Object { return Assets.Blank(name, typeof(T)) as T; }
 		public Object[] LoadAllAssets() { return new Object[0]; }
 		public T[] LoadAllAssets<T>() where T : Object { return new T[0]; }
-		[Obsolete] public Object Load(string name) { return LoadAsset(name); }
-		[Obsolete] public Object Load(string name, Type type) { return LoadAsset(name, type); }
+		public Object Load(string name) { return LoadAsset(name); }
+		public Object Load(string name, Type type) { return LoadAsset(name, type); }
 		public void Unload(bool unloadAllLoadedObjects) { s_Loaded.Remove(this); m_Destroyed = true; }
 
 		public static AssetBundle LoadFromFile(string path)
@@ -165,6 +165,6 @@ namespace UnityEngine
 		public static bool IsVersionCached(string url, int version) { return s_Cached.Contains(url + "#" + version); }
 		public static bool IsVersionCached(string url, Hash128 hash) { return s_Cached.Contains(url + "#" + hash); }
 		public static bool CleanCache() { s_Cached.Clear(); return true; }
-		[Obsolete] public static bool CleanCache(bool clearCache) { return CleanCache(); }
+		public static bool CleanCache(bool clearCache) { return CleanCache(); }
 	}
 }

@@ -123,7 +123,7 @@ namespace UnityEngine
 			}
 			return t;
 		}
-		[Obsolete] public Transform FindChild(string name) { return Find(name); }
+		public Transform FindChild(string name) { return Find(name); }
 	}
 
 	// A UI element's transform; the stand-in keeps no layout rectangle.
