@@ -2,7 +2,6 @@ namespace GameEngine2.Strategies
 {
     using static GameEngine2.GameEvents;
     using global::Strategies;
-    using tk2dRuntime.TileMap;
     using UnityEngine;
 
     /// <summary>

@@ -7,7 +7,6 @@ namespace GameEngine2.Strategies
 	using static GameEngine2.GameEvents;
 	using GameEngine2.ModelStrategies;
 	using UnityEngine;
-	using tk2dRuntime.TileMap;
 
 	/// <summary>
 	/// Garvetra win celebration strategy.

@@ -8,7 +8,6 @@ using DorveRo.MyVegas.Mobile.Network.Models.Games;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.Network.Models.Games.ValraVex;
-using tk2dRuntime.TileMap;
 using UnityEngine;
 using EvvaRel.Framework;
 using EvvaRel.Audio;
