@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
-using Com.Fennotia.Libs.GoKit;
 using EvvaRel.Framework;
 using System.Linq;
 using DorveRo.MyVegas.Mobile.Network.Models;

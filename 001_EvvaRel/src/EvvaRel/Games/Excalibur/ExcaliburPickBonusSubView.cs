@@ -11,7 +11,6 @@ using DorveRo.Analytics;
 using DorveRo.Network;
 using DorveRo.Network.Models.Games.Tiberius;
 using DorveRo.Segmentation;
-using GoKit;
 using UnityEngine;
 using tk2dUI;
 using EvvaRel.Audio;

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using GoKit;
 
 using EaseType = GoKit.GoEaseType;
 using EaseTypeFrame = GoKit.GoEaseType;

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using com.heatwavelabs.gokit.goclasses;
-using com.heatwavelabs.gokit.goenums;
 using DorveRo.Network.Models.Games.Tiberius;
 using DorveRo.Analytics;
 using DorveRo.Segmentation;

@@ -1,4 +1,3 @@
-using GoKit;
 using EvvaRel.Framework;
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Linq;
 using EvvaRel.Games.VALRALIN;
-using GoKit;
 using UnityEngine;
 using EvvaRel.Audio;
 using EvvaRel.Framework;
