@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using EvvaRel.Framework;
 using GameEngine2;
+using static GameEngine2.GameEvents;
 using DorveRo.CacheDataManager;
 using DorveRo.DI.Utils;
 using DorveRo.MyVegas.Mobile.Meta.Progressive;
@@ -12,6 +13,7 @@ using DorveRo.Network.Controllers;
 using DorveRo.Network.Models;
 using UnityEngine;
 using Trace = System.Diagnostics.Trace;
+using DorveRo.Promo.Utils;
 
 public class VIPController : IDisposable, IVIPController
 {

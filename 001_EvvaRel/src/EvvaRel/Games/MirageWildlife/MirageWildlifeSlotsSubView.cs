@@ -7,6 +7,7 @@ using System.Linq;
 using System;
 using EvvaRel.Games.MirageWildlife;
 using EvvaRel.Audio;
+using SlotsModels = DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 
 namespace EvvaRel.Games.MirageWildlife
 {
