@@ -20,7 +20,7 @@ namespace DorveRo.Network
                 MigrationStrategy = CredentialsRequest.MigrationStrategy_.MigrateNone
             };
             var uploadRequest = RequestBuilder.Post(GetPath(), request);
-            return new Transaction<CredentialsResponse>(uploadRequest, onComplete: null, forceLoading: true);
+            return new Transaction<CredentialsResponse>(uploadRequest, null, true);
         }
 
         /// <summary>
@@ -35,7 +35,7 @@ namespace DorveRo.Network
                 MigrationStrategy = migrationStrategy,
             };
             var uploadRequest = RequestBuilder.Post(GetPath(), request);
-            return new Transaction<CredentialsResponse>(uploadRequest, onComplete: null, forceLoading: true)
+            return new Transaction<CredentialsResponse>(uploadRequest, null, true)
             {
                 AuthenticationProviderOverride = deviceAuthenticationProvider
             };
@@ -49,7 +49,7 @@ namespace DorveRo.Network
             where TCredentialsPreview : CredentialsPreviewBase, new()
         {
             var request = RequestBuilder.Get(GetPath(string.Format("preview?facebookAccessToken={0}", facebookAccessToken)));
-            return new Transaction<TCredentialsPreview>(request, onComplete: null, forceLoading: true)
+            return new Transaction<TCredentialsPreview>(request, null, true)
             {
                 AuthenticationProviderOverride = deviceAuthenticationProvider
             };

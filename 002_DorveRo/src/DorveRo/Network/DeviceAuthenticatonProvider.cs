@@ -133,21 +133,19 @@ namespace DorveRo.Network
             INetworkManager networkManager = Singleton<INetworkManager, NetworkManager>.Instance;
 
             return networkManager.PerformRequest(
-                makeTransaction: () =>
+                () =>
                 {
                     string currentDeviceId = AuthenticationUtils.GetDeviceId();
                     string advertisingId = AuthenticationUtils.GetDeviceAdId();
                     return users.PostDeviceUser(currentDeviceId, advertisingId);
                 },
-                onComplete: (transaction) =>
+                (transaction) =>
                 {
                     var operation = transaction as Transaction<DeviceAccountCredentials>;
                     SaveCredentials(operation.Response.Password);
                     onComplete();
                 },
-                retryOnError: (error) => { return false; },
-                forceLoading: false,
-                showLoadingIndicator: true
+                (error) => { return false; }
             );
         }
     }

@@ -23,7 +23,7 @@ namespace DorveRo.Network
                 ProcessorName = processorName
             };
             var request = RequestBuilder.Put(GetPath(), deviceInfo);
-            return new Transaction(request, onComplete: null, forceLoading: true);
+            return new Transaction(request, null, true);
         }
     }
 }

@@ -12,7 +12,7 @@ namespace DorveRo.Network
         public Transaction GetHeartbeat()
         {
             var request = RequestBuilder.Get(GetPath());
-            return new Transaction(request, onComplete: null, forceLoading: true);
+            return new Transaction(request, null, true);
         }
     }
 }

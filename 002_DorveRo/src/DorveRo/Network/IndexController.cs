@@ -16,7 +16,7 @@ namespace DorveRo.Network
         {
             var headers = new Dictionary<string, string>();
             var request = RequestBuilder.Get(GetPath(), headers);
-            return new Transaction<Index>(request, onComplete: null, forceLoading: false);
+            return new Transaction<Index>(request, null, false);
         }
     }
 }

@@ -857,6 +857,12 @@ namespace DorveRo.Network
             // request.Uri is resolved against RootUrl, so it may be relative. RootUrl must be set
             // before the first request is sent.
             Uri url = new Uri(RootUrl, request.Uri);
+            if (transaction.UseTrailingSlash && !url.AbsolutePath.EndsWith("/"))
+            {
+                UriBuilder slashed = new UriBuilder(url);
+                slashed.Path += "/";
+                url = slashed.Uri;
+            }
 
             request = request.ToUnityCompliant();
 

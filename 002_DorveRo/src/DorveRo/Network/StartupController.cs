@@ -15,7 +15,7 @@ namespace DorveRo.Network
             where TStartupInfo : StartupInfoBase, new()
         {
             var request = RequestBuilder.Get(GetPath());
-            return new Transaction<TStartupInfo>(request, onComplete: null, forceLoading: true);
+            return new Transaction<TStartupInfo>(request, null, true);
         }
     }
 }

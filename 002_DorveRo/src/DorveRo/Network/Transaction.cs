@@ -44,6 +44,17 @@ namespace DorveRo.Network
 		}
 
 		/// <summary>
+		/// For endpoints that want their path to end in a slash ("strip/", "journey/?journey=X");
+		/// the slash is added when the request is sent.
+		/// </summary>
+		public Transaction(RequestBuilder request, bool useTrailingSlash) : this(request)
+		{
+			UseTrailingSlash = useTrailingSlash;
+		}
+
+		public bool UseTrailingSlash { get; private set; }
+
+		/// <summary>
 		/// Coroutine that waits first for the request to start and then for it to finish, and logs
 		/// a timeout, exception or failure body if it did not succeed.
 		/// </summary>
@@ -270,6 +281,10 @@ namespace DorveRo.Network
 		TResponse response;
 
 		public Transaction(RequestBuilder request, CustomRecoveryDelegate customRecovery = null, bool isAuthenticationRequired = true) : base(request, customRecovery, isAuthenticationRequired)
+		{
+		}
+
+		public Transaction(RequestBuilder request, bool useTrailingSlash) : base(request, useTrailingSlash)
 		{
 		}
 

@@ -22,13 +22,13 @@ namespace DorveRo.Network
             };
             var headers = new Dictionary<string, string>();
             var uploadRequest = RequestBuilder.Post(GetPath("device"), request, headers);
-            return new Transaction<DeviceAccountCredentials>(uploadRequest, onComplete: null, forceLoading: false);
+            return new Transaction<DeviceAccountCredentials>(uploadRequest, null, false);
         }
 
         public Transaction PutFacebookUser(string facebookAccessToken)
         {
             var uploadRequest = RequestBuilder.Put(GetPath("facebook"), facebookAccessToken);
-            return new Transaction(uploadRequest, onComplete: null, forceLoading: true);
+            return new Transaction(uploadRequest, null, true);
         }
     }
 }

@@ -14,19 +14,19 @@ namespace DorveRo.Network.Controllers
         public Transaction<VIPStatus> GetStatus()
         {
             var request = RequestBuilder.Get(GetPath("currentstatus"));
-            return new Transaction<VIPStatus>(request, onComplete: null, forceLoading: true);
+            return new Transaction<VIPStatus>(request, null, true);
         }
 
         public Transaction<VIPConfig> GetConfig()
         {
             var request = RequestBuilder.Get(GetPath("config"));
-            return new Transaction<VIPConfig>(request, onComplete: null, forceLoading: true);
+            return new Transaction<VIPConfig>(request, null, true);
         }
 
         public Transaction<VIPBonuses> GetTierBonuses()
         {
             var request = RequestBuilder.Get(GetPath("tierbonuses"));
-            return new Transaction<VIPBonuses>(request, onComplete: null, forceLoading: true);
+            return new Transaction<VIPBonuses>(request, null, true);
         }
 
         /// <summary>
@@ -35,7 +35,7 @@ namespace DorveRo.Network.Controllers
         public Transaction<VIPEvent> GetEndOfStatus()
         {
             var request = RequestBuilder.Post(GetPath("checkendofstatus"));
-            return new Transaction<VIPEvent>(request, onComplete: null, forceLoading: true);
+            return new Transaction<VIPEvent>(request, null, true);
         }
     }
 }

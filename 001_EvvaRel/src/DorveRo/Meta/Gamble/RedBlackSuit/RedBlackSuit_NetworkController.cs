@@ -68,7 +68,7 @@ namespace DorveRo.Meta.Gamble.RedBlackSuit
 
                     // fatalOnRetryExhaustion is set, so running out of retries is treated as
                     // fatal.
-                    return new Transaction<RedBlackSuit_ChoiceResult>(request, null, fatalOnRetryExhaustion: true);
+                    return new Transaction<RedBlackSuit_ChoiceResult>(request, null, true);
                 },
                 transaction => {
                     try {
