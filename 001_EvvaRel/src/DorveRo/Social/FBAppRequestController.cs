@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using Facebook;
 using Newtonsoft.Json;
-using DorveRo.Models;
 using DorveRo.Network;
 using DorveRo.Network.Models;
 using UnityEngine;
