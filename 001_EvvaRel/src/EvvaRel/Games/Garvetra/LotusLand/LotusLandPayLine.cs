@@ -2,9 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using DorveRo.MyVegas.Core.GameMetaData;
-using CalvilioGameModule;
-using DorveRo.Unity.SlotsSignals;
 
 namespace EvvaRel.Games.Garvetra.LotusLand
 {
