@@ -1,4 +1,3 @@
-using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
 using DorveRo.Network.Models;
 
 namespace DorveRo.Network
