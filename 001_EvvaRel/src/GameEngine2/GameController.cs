@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using GameEngine2.Strategies;
-using DorveRo.Core;
 using UnityEngine;
 
 namespace GameEngine2

@@ -5,8 +5,6 @@ using System.Collections.Generic;
 using System.Reflection;
 using GameEngine2.NetworkStrategies;
 using DorveRo.Network;
-using DorveRo.Core;
-using DorveRo.Mocks;
 
 namespace GameEngine2 {
  	public class NetworkController : Manager {

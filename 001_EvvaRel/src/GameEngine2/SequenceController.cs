@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Reflection;
 using GameEngine2.Strategies;
-using DorveRo.Core;
 using UnityEngine;
 
 namespace GameEngine2

@@ -4,7 +4,6 @@ using UnityEngine;
 using System;
 using System.Reflection;
 using GameEngine2.Strategies;
-using DorveRo.Network.Logging;
 
 namespace GameEngine2
 {

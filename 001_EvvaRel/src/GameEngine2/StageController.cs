@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using GameEngine2;
 
-using DorveRo.Core;
 
 namespace GameEngine2
 {

@@ -5,10 +5,7 @@ using Newtonsoft.Json;
 using DorveRo;
 using DorveRo.CacheDataManager;
 using DorveRo.Network;
-using DorveRo.Network.Strategies;
-using DorveRo.Network.Transactions;
 using UnityEngine;
-using Path = DorveRo.Network.Strategies.Path;
 using System;
 
 namespace GameEngine2

@@ -7,12 +7,9 @@ using UnityEngine.UI;
 // Controllers
 using GameEngine2.ModelStrategies;
 using DorveRo;
-using DorveRo.Assets;
 using DorveRo.CacheDataManager;
 using DorveRo.Network;
 using Newtonsoft.Json;
-using DorveRo.Network.Strategies;
-using DorveRo.Network.Transactions;
 using Dorvero;
 
 // Helper stub so we don't loose this list while not setting it up just yet

@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using DorveRo.Network;
-using DorveRo.Core;
 using System.Linq;
 
 namespace GameEngine2.NetworkStrategies {

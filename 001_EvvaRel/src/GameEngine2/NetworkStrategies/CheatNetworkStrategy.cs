@@ -1,7 +1,6 @@
 using static GameEngine2.GameEvents;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.GameModels;
 using DorveRo.Network;
-using DorveRo.Util;
 using System.Collections;
 
 namespace GameEngine2.NetworkStrategies {

@@ -1,7 +1,6 @@
 using static GameEngine2.GameEvents;
 using GameEngine2.Strategies;
 using DorveRo.Network;
-using DorveRo.Util;
 using System.Collections;
 using UnityEngine;
 

@@ -1,14 +1,8 @@
 using static GameEngine2.GameEvents;
-using DorveRo.AssetDownloader;
-using DorveRo.Downloader;
-using DorveRo.Downloader.Data;
-using DorveRo.MyVegas.Download;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.GameModels;
 using DorveRo.Network;
 using DorveRo.Network.Models.Challenges;
 using DorveRo.Slots;
-using DorveRo.Util;
-using DorveRo.Slots.Globals;
 using System;
 using System.Collections;
 using System.Diagnostics;

@@ -2,9 +2,7 @@ using GameEngine2;
 using static GameEngine2.GameEvents;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.Network;
-using DorveRo.Util;
 using System.Collections.Generic;
-using DorveRo.Slots.Globals;
 using System.Collections;
 using UnityEngine;
 

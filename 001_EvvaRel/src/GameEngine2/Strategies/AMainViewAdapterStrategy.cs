@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using GameEngine2.ModelStrategies;
 using static GameEngine2.GameEvents;
 
-using DorveRo.MetaOrchestration.Modules.Journey.Utility;
-using DorveRo.MetaOrchestration.Legacy.Journey.EventManagement;
 
 namespace GameEngine2.Strategies
 {

@@ -2,8 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using GameEngine2.ModelStrategies;
 
-using DorveRo.MetaOrchestration;
-using DorveRo.MetaOrchestration.Controllers;
 using DorveRo.Network.Models;
 
 namespace GameEngine2.Strategies

@@ -4,7 +4,6 @@ using System;
 using System.Diagnostics;
 using GameEngine2.ModelStrategies;
 
-using EvvaRel.Main;
 
 namespace GameEngine2.Strategies
 {

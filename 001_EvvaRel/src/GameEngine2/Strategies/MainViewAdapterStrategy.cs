@@ -5,11 +5,8 @@ using System.Diagnostics;
 using System.Linq;
 using GameEngine2.ModelStrategies;
 using static GameEngine2.GameEvents;
-using DorveRo.MetaOrchestration.Modules.Journey.Utility;
-using DorveRo.MetaOrchestration.Legacy.Journey.EventManagement;
 using UnityEngine;
 
-using DorveRo.MetaOrchestration;
 using DorveRo.Network.Models;
 
 namespace GameEngine2.Strategies

@@ -4,7 +4,6 @@ using GameEngine2.ModelStrategies;
 using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
-using DorveRo.FreeChips;
 
 namespace GameEngine2.Strategies
 {

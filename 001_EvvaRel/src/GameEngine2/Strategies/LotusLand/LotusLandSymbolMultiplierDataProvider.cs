@@ -2,7 +2,6 @@ namespace GameEngine2.Strategies.LotusLand {
     using GameEngine2;
     using static GameEngine2.GameEvents;
     using GameEngine2.ModelStrategies;
-    using DorveRo.Game.Response;
     using UnityEngine;
 
     /// <summary>
