@@ -226,7 +226,7 @@ namespace GameEngine2
             {
                 if(keyValue.Value.modelStrategy != null)
                 {
-                    if(keyValue.Value.modelStrategy.shouldClear() == ModelStrategies.eOverwriteType.eOverwriteAlways)
+                    if(keyValue.Value.modelStrategy.shouldClear() == ModelStrategies.eOverwriteType.eOverwriteClear)
                     {
                         keyValue.Value.modelStrategy = null;
                     }

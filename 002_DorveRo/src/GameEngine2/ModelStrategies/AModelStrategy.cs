@@ -80,7 +80,7 @@ namespace GameEngine2.ModelStrategies
             {
                 return ModelStrategies.eDataRecievedResponse.eDataRecieved;
             }
-            else if (type == ModelStrategies.eOverwriteType.eOverwriteAlways)
+            else if (type == ModelStrategies.eOverwriteType.eOverwriteClear)
             {
                 return ModelStrategies.eDataRecievedResponse.eNoDataRecievedClear;
             }
