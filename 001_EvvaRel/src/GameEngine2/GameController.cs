@@ -166,6 +166,11 @@ namespace GameEngine2
 		{
 			return stageController;
 		}
+
+		public SequenceController GetSequenceController
+		{
+			get { return sequenceController; }
+		}
 		
 		public string getCurrentState()
 		{

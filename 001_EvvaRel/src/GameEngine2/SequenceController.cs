@@ -8,6 +8,8 @@ namespace GameEngine2
     public class SequenceController : AController
     {
 		protected Dictionary<string, AViewStrategy> strategyDictionary;
+
+		public Dictionary<string, AViewStrategy> GetStrategiesDictionay { get { return strategyDictionary; } }
         public SequenceController()
         {
         }

@@ -8,6 +8,8 @@ namespace GameEngine2.ModelStrategies
 		public RevealOutcome (){}
 		
 		public int[][] PerReelRowIndicesForOverlay {get;set;}
+
+		public int[][] PerReelDisplayRowIndices {get;set;}
 		
 		public int[] PossibleMultiplier{ get; set; }
 		

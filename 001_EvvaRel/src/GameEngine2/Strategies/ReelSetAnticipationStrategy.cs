@@ -186,7 +186,7 @@ namespace GameEngine2.Strategies
 			}
 			
 			// Anticipation Effect For Each Reel
-			GE2GameManager.GetInstance().Events.DispatchEvent((ArtEvent) ArtEvents.Anticipation_Start, slotReel.ReelIndex);
+			GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.REEL_ANTICIPATING, slotReel.ReelIndex);
 
 			this.anticipationEffectCoroutine = this.StartCoroutine(this.coCreateAnticipationRoutine(slotReel, reelSet, stopSpinReelOrderIndex));
 		}

@@ -267,13 +267,13 @@ namespace GameEngine2.Strategies
 			// Capture the start time of the spin in case force slam stop is used
 			this.startSpinTime = Time.time;
 			
-			GE2GameManager.GetInstance().Events.DispatchEvent((ArtEvent)ArtEvents.SpinStart_Start, null);
+			GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.BEGIN_SPIN, null);
 
 			for (int i = 0; i < this.StartSpinReelOrder.Count; ++i)
 			{
 				int slotReelIndex = this.StartSpinReelOrder[i];
 
-				GE2GameManager.GetInstance().Events.DispatchEvent((ArtEvent)ArtEvents.AnyReel_Start, slotReelIndex);
+				GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.REEL_STARTED, slotReelIndex);
 				
 				ASlotReelStrategy slotReel = this.SlotReelStrategies[slotReelIndex];
 				this.StartCoroutine(slotReel.StartSpin());
@@ -320,7 +320,7 @@ namespace GameEngine2.Strategies
 			// with the reel count.
 			this.numReelsStopped = 0;
 
-			GE2GameManager.GetInstance().Events.DispatchEvent((ArtEvent)ArtEvents.SpinStop_Start, null);
+			GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.MID_SPIN, null);
 			
 			GameModel model = GE2GameManager.GetInstance().GameModel;
 			SpinModelStrategy spinModel = model.ComponentModel.getModel<SpinModelStrategy>(this.spinModelStrategyName);
@@ -367,7 +367,7 @@ namespace GameEngine2.Strategies
 					this.StartCoroutine(this.PlayReelStopSound(slotReel));
 					
 					// Dispatch the start event of the reel stopping
-					GE2GameManager.GetInstance().Events.DispatchEvent((ArtEvent)ArtEvents.AnyReelStopping_Start, slotReel);
+					GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.REEL_STOPPING, slotReel);
 					GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.REEL_STOPPING, slotReel);
 
 					// Wait the specified delay
@@ -408,7 +408,7 @@ namespace GameEngine2.Strategies
 				}
 
 				// Dispatch the end event to the stop spin
-				GE2GameManager.GetInstance().Events.DispatchEvent((ArtEvent)ArtEvents.SpinStop_Finish, null);
+				GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.END_SPIN, null);
 
 				yield return null;
 			}
@@ -417,7 +417,7 @@ namespace GameEngine2.Strategies
 		public override void ReelStoppedCompleteCallback(ASlotReelStrategy slotReel)
 		{
 			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.REEL_STOPPED, slotReel);
-			GE2GameManager.GetInstance().Events.DispatchEvent((ArtEvent)ArtEvents.AnyReelStopping_Finish, slotReel);
+			GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.REEL_STOPPED, slotReel);
 			
 			this.ShowReelHighlight(slotReel);
 			
