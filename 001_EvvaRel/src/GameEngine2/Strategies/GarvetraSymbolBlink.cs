@@ -50,7 +50,7 @@ namespace GameEngine2.Strategies
 			while (timer < duration)
 			{
 				float alpha = Mathf.Lerp(startingAlpha, endingAlpha, timer / duration);
-				obj.SetAlpha(alpha, BlinkChildren);
+				GameObjectUtilities.SetAlpha(obj, alpha, BlinkChildren);
 				timer += TimeManager.GetInstance().DeltaTime;
 				yield return null;
 			}
@@ -63,7 +63,7 @@ namespace GameEngine2.Strategies
 			}
 
 			// With a zero duration both loops are skipped and only this final set runs.
-			obj.SetAlpha(endingAlpha, BlinkChildren);
+			GameObjectUtilities.SetAlpha(obj, endingAlpha, BlinkChildren);
 		}
 		#endregion Coroutine
 
@@ -82,7 +82,7 @@ namespace GameEngine2.Strategies
 
 			if (symbol != null)
 			{
-				symbol.SetAlpha(1.0f, BlinkChildren);
+				GameObjectUtilities.SetAlpha(symbol, 1.0f, BlinkChildren);
 			}
 		}
 

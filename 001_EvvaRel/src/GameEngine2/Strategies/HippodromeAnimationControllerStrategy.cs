@@ -322,7 +322,7 @@ namespace GameEngine2.Strategies {
                     yield return null;
 
                     if (symbolStrategy.SymbolDictionary != null) {
-                        symbolStrategy.SymbolDictionary.Values.ForEach((obj) => {
+                        new List<GameObject>(symbolStrategy.SymbolDictionary.Values).ForEach((obj) => {
                             if (obj != null)
                             {
                                 SoundEventData soundEventData = new SoundEventData();
