@@ -127,7 +127,7 @@ namespace EvvaRel.Games.Atw
 			StartCoroutine(WaitBeforeRestartingFreeSpins());
 		}
 
-		public virtual void Initialize(SlotsSubView subview, State slotsState)
+		public virtual void Initialize(SlotsSubView subview, DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState)
 		{
 			SubView = subview;
 			EventManager.SuppressionQueueDrained += OnSuppressionQueueDrained;

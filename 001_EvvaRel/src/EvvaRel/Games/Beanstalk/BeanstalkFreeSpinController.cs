@@ -103,7 +103,7 @@ namespace EvvaRel.Games.Beanstalk
         #region ISpinController Interface
         #region State Controller
 
-        public virtual void Initialize(SlotsSubView subview, State slotsState)
+        public virtual void Initialize(SlotsSubView subview, DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState)
         {
             SubView = (BeanstalkSlotsSubView)subview;
             

@@ -130,7 +130,7 @@ namespace EvvaRel.Games.CaddyShaq
 			StartCoroutine(WaitBeforeRestartingFreeSpins());
 		}
 
-		public virtual void Initialize(SlotsSubView subview, State slotsState)
+		public virtual void Initialize(SlotsSubView subview, DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState)
 		{
 			SubView = (CaddyShaqSlotsSubView)subview;
 			// This handler is added on every call to Initialize.

@@ -109,7 +109,7 @@ namespace EvvaRel.Games.CrystalPlanet
 			StartCoroutine( WaitBeforeRestartingFreeSpins() );
 		}
 
-		public virtual void Initialize(SlotsSubView subview, State slotsState)
+		public virtual void Initialize(SlotsSubView subview, DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState)
 		{
             SubView = subview;
 			// The subscription is added on every Initialize call and is never removed in this

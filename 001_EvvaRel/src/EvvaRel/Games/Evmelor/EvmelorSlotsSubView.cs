@@ -375,7 +375,7 @@ namespace EvvaRel.Games.Evmelor
 			});
 		}
 
-		protected override void createHighlightEffectForPayline(GameObject symbolObj, bool isWildCard = false, float width = 320, float height = 340)
+		protected override void CreateHighlightEffectForPayline(GameObject symbolObj, bool isWildCard = false, float width = 320, float height = 340)
 		{
 			Vector3 offset = subviewToMainOffset + Vector3.left * 10f + Vector3.up * 75;
 			if(isWildCard)

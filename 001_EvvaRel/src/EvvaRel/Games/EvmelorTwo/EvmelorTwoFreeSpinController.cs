@@ -98,7 +98,7 @@ namespace EvvaRel.Games.EvmelorTwo
             StartCoroutine(WaitBeforeRestartingFreeSpins());
         }
 
-        public virtual void Initialize(SlotsSubView subview, State slotsState)
+        public virtual void Initialize(SlotsSubView subview, DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState)
         {
             SubView = (EvmelorTwoSlotsSubView)subview;
             EventManager.SuppressionQueueDrained += OnSuppressionQueueDrained;

@@ -537,7 +537,7 @@ namespace EvvaRel.Games.ForbiddenSeven
         }
 
         //Remove screen flashes after each spin
-        protected override void createHighlightEffectForPayline(GameObject symbolObj, bool isWildCard = false, float width = 320, float height = 340)
+        protected override void CreateHighlightEffectForPayline(GameObject symbolObj, bool isWildCard = false, float width = 320, float height = 340)
         {
 
         }

@@ -121,7 +121,7 @@ namespace EvvaRel.Games.Glee
             StartCoroutine(WaitBeforeRestartingFreeSpins());
         }
 
-        public virtual void Initialize(SlotsSubView subview, State slotsState)
+        public virtual void Initialize(SlotsSubView subview, DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState)
         {
             SubView = (GleeSlotsSubView)subview;
             // Subscribed here and never removed in this class; the flag it sets ends the wait in

@@ -107,7 +107,7 @@ namespace EvvaRel.Games.SheerluckHound {
 			}
 		}
 
-		public virtual void Initialize(SlotsSubView subview, State slotsState) {
+		public virtual void Initialize(SlotsSubView subview, DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState) {
 			SubView = ((SheerluckHoundSlotsSubview)subview);
 
 			EventManager.SuppressionQueueDrained += OnSuppressionQueueDrained;

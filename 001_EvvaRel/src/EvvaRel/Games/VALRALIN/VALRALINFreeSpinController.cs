@@ -107,7 +107,7 @@ namespace EvvaRel.Games.VALRALIN
         /// Only the first FreeSpinState entry is read. Subscribing to SuppressionQueueDrained here
         /// means each Initialize call adds one more handler.
         /// </summary>
-        public virtual void Initialize(EvvaRel.Framework.SlotsSubView subview, State slotsState)
+        public virtual void Initialize(EvvaRel.Framework.SlotsSubView subview, DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState)
         {
             SubView = subview;
             EventManager.SuppressionQueueDrained += OnSuppressionQueueDrained;

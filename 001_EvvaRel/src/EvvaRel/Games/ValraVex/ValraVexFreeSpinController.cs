@@ -111,7 +111,7 @@ namespace EvvaRel.Games.ValraVex {
 		}
 
 		//Initializes the subview and restores any free spin state
-		public virtual void Initialize(SlotsSubView subview, State slotsState) {
+		public virtual void Initialize(SlotsSubView subview, DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState) {
 			this.SubView = (SlotsSubViewBase)subview;
 
 			EventManager.SuppressionQueueDrained += OnSuppressionQueueDrained;

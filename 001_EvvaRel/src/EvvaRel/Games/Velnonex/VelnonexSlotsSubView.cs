@@ -502,7 +502,7 @@ namespace EvvaRel.Games.Velnonex
             });
         }
 
-        protected override void createHighlightEffectForPayline(GameObject symbolObj, bool isWildCard = false, float width = 320f, float height = 340f)
+        protected override void CreateHighlightEffectForPayline(GameObject symbolObj, bool isWildCard = false, float width = 320f, float height = 340f)
         {
             Vector3 offset = HighLightOffset;
             if (isWildCard)

@@ -141,7 +141,7 @@ namespace EvvaRel.Games.Garvetra.ChinaMystery
 		/// <summary>
 		/// Initialize the subview.
 		/// </summary>
-		public virtual void Initialize(SlotsSubView subview, State slotsState)
+		public virtual void Initialize(SlotsSubView subview, DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState)
 		{
 			SubView = (ChinaMysterySlotsSubView) subview;
 			

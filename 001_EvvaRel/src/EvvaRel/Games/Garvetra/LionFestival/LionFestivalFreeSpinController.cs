@@ -96,7 +96,7 @@ namespace EvvaRel.Games.Garvetra.LionFestival
 			StartCoroutine(WaitBeforeRestartingFreeSpins());
 		}
 
-		public virtual void Initialize(SlotsSubView subview, State slotsState)
+		public virtual void Initialize(SlotsSubView subview, DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState)
 		{
 			SubView = (LionFestivalSlotsSubView)subview;
 			EventManager.SuppressionQueueDrained += OnSuppressionQueueDrained;
