@@ -414,7 +414,7 @@ public class BonusPurchaseDialog : Dialog
         this.StartCoroutine(this.Base_Dialog_coAnimateIn());
     }
 
-    private int[] ExtractWedgeValuesFromWedgeCollection(ICollection<Wedge> wedges)
+    private int[] ExtractWedgeValuesFromWedgeCollection(ICollection<DorveRo.Network.Models.Wedge> wedges)
     {
         // Wedge values are parsed as floats and truncated, so "2.5" becomes 2. Null wedges keep 0
         // at their index, so positions still match the wheel.

@@ -174,6 +174,16 @@ public class DotNetMobileServer : Manager, IAdBonusServer, DorveRo.Rewards.IRewa
 				return balances.Loyalty;
 			}
 		}
+		/// <summary>
+		/// The server's balances carry no premium currency, so there is none to report.
+		/// </summary>
+		public decimal Premium
+		{
+			get
+			{
+				return 0m;
+			}
+		}
 		public decimal VideoBonus 
 		{ 
 			get 

@@ -8,11 +8,8 @@ using DorveRo.Network;
 using DorveRo.Ads;
 using DorveRo.Rewards;
 using DorveRo.MyVegas.Mobile.Meta.Social.Views;
-using Proto = DorveRo.SlotsProto;
 using Analytics = DorveRo.Analytics;
 
-using L =  DorveRo.Localization.Localizer;
-using LocKeys = DorveRo.Localization.LanguageConstantsV2;
 
 using DoubleXP = DorveRo.Meta.DoubleXP;
 using Segmentation = DorveRo.Segmentation;

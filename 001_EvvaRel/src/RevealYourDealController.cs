@@ -10,7 +10,7 @@ using UnityEngine;
 /// <summary>
 /// Reveal your deal controller.
 /// </summary>
-public class RevealYourDealController : Singleton<RevealYourDealController>
+public class RevealYourDealController : DorveRo.Singleton<RevealYourDealController>
 {
     #region Constant Variables
     /// <summary>

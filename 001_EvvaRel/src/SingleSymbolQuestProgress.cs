@@ -4,7 +4,6 @@ using DorveRo.Utilities;
 
 
 using DorveRo.Network.Models;
-using Constants = DorveRo.Network.ProtocolConstants;
 
 public class SingleSymbolQuestProgress : QuestProgress, IQuestSymbolProgress
 {

@@ -50,7 +50,7 @@ public class SlotsAnalyticsConfig : AnalyticsConfig
     private float slotsStartTime = 0f;
     private bool inActiveGame = false;
 
-    void OnSubViewLoaded(Assets.Hermes.Scripts.UI.SubViewController subView)
+    void OnSubViewLoaded(SubViewController subView)
     {
         // The flag keeps a second slot subview from resetting the start time, so the session is
         // timed from the first load only.

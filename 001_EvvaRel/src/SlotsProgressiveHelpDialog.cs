@@ -1,8 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using DorveRo.ZalvaRia.Mobile.Meta.Progressive;
-using DorveRo.ZalvaRia.Mobile.Slots.Meta.Progressive;
+using DorveRo.MyVegas.Mobile.Meta.Progressive;
+using DorveRo.MyVegas.Mobile.Slots.Meta.Progressive;
 using EvvaRel.Audio;
 using EvvaRel.Framework;
 

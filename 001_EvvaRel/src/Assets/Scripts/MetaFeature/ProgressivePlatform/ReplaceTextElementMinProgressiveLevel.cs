@@ -1,5 +1,5 @@
 using GameEngine2;
-using DorveRo.ZalvaRia.Mobile.Meta;
+using DorveRo.MyVegas.Mobile.Meta;
 using System.Collections.Generic;
 using UnityEngine;
 
