@@ -9,7 +9,7 @@ internal class SlotsChallengeAccumulator : ChallengeAccumulator
 
   // Public functions
 
-  public override void Initialize(Challenges.ChallengeProgress challenge, string currentGameName)
+  public override void Initialize(DorveRo.Network.Models.Challenges.ChallengeProgress challenge, string currentGameName)
   {
     base.Initialize(challenge, currentGameName);
 
@@ -17,7 +17,7 @@ internal class SlotsChallengeAccumulator : ChallengeAccumulator
     StartCoroutine(TreatWithJourneyInfo(challenge));
   }
 
-  public IEnumerator TreatWithJourneyInfo(Challenges.ChallengeProgress challenge)
+  public IEnumerator TreatWithJourneyInfo(DorveRo.Network.Models.Challenges.ChallengeProgress challenge)
   {
     // Clears any earlier logo reference so coloring before the load finishes leaves the logo
     // untouched.
