@@ -38,7 +38,8 @@ namespace GameServer
 		public const int Wild = 0, Scatter = 1, Bonus = 2;
 		public static readonly string[] Symbols = { "WILD", "SCATTER", "BONUS", "SEVEN", "BAR3", "BAR2", "BAR1", "BELL", "CHERRY", "LEMON" };
 		/// <summary>Pay per line bet for 3, 4 and 5 of a symbol.</summary>
-		static readonly int[][] Pays = { new[] { 50, 200, 1000 }, null, null, new[] { 25, 100, 500 }, new[] { 15, 50, 200 }, new[] { 10, 30, 100 }, new[] { 5, 20, 60 }, new[] { 4, 15, 40 }, new[] { 3, 10, 30 }, new[] { 2, 5, 20 } };
+		static readonly int[][] Pays = { new[] { 125, 500, 2500 }, null, null, new[] { 60, 250, 1250 }, new[] { 40, 125, 500 }, new[] { 25, 75, 250 }, new[] { 12, 50, 150 }, new[] { 10, 40, 100 }, new[] { 8, 25, 75 }, new[] { 5, 12, 50 } };
+		/// <summary>Stops of each symbol on every reel (48 a reel): the pays above return about 90% with the free spins.</summary>
 		static readonly int[] Weights = { 2, 2, 2, 3, 4, 5, 6, 7, 8, 9 };
 		/// <summary>Row (0 top, 1 middle, 2 bottom) per reel of each payline.</summary>
 		public static readonly int[][] Paylines =
@@ -108,7 +109,7 @@ namespace GameServer
 		{
 			var random = new Random(key.Aggregate(17, (h, c) => h * 31 + c));
 			var bag = Weights.SelectMany((w, symbol) => Enumerable.Repeat(symbol, w)).ToArray();
-			return Enumerable.Range(0, 5).Select(_ => Enumerable.Range(0, 32).Select(__ => bag[random.Next(bag.Length)]).ToArray()).ToArray();
+			return Enumerable.Range(0, 5).Select(_ => bag.OrderBy(__ => random.Next()).ToArray()).ToArray();
 		}
 
 		static GamePlay Play(Account a, GameDef g)
