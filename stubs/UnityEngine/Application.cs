@@ -1,4 +1,4 @@
-// Stands in for the Unity engine's Application, Screen and SystemInfo: the host machine's values (a desktop
+// Stands in for the Unity engine's Application, Screen, SystemInfo and UnityException: the host machine's values (a desktop
 // player without a screen), and Quit ending the player loop.
 using System;
 using System.IO;
@@ -8,6 +8,11 @@ namespace UnityEngine
 	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, OSXWebPlayer = 3, WindowsWebPlayer = 5, WindowsEditor = 7, WSAPlayerARM = 20, WP8Player = 26, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
 	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = 3 }
+
+	public class UnityException : Exception
+	{
+		public UnityException(string message) : base(message) { }
+	}
 
 	public static class Application
 	{

@@ -1,5 +1,5 @@
 // Stands in for the Unity engine's rendering classes (renderers, meshes, materials, shaders, textures,
-// sprites, text meshes, cameras): they keep their state and draw nothing.
+// sprites, text meshes, cameras, lights): they keep their state and draw nothing.
 using System;
 using System.Collections.Generic;
 
@@ -203,6 +203,12 @@ namespace UnityEngine
 	public class Gradient
 	{
 		public Color Evaluate(float time) { return Color.white; }
+	}
+
+	public sealed class Light : Behaviour
+	{
+		public Color color { get; set; } = Color.white;
+		public float intensity { get; set; } = 1f;
 	}
 
 	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
