@@ -6,7 +6,7 @@ using UnityEngine;
 public class tk2dBaseSprite : MonoBehaviour
 {
 	[SerializeField] private tk2dSpriteCollectionData collection;
-	[SerializeField] private int _spriteId;
+	[SerializeField] protected int _spriteId;
 	[SerializeField] private Color _color = Color.white;
 	[SerializeField] private Vector3 _scale = Vector3.one;
 	[SerializeField] private bool _flipX;
@@ -20,7 +20,14 @@ public class tk2dBaseSprite : MonoBehaviour
 		set { collection = value; }
 	}
 
-	private tk2dSpriteCollectionData Names { get { return collection != null ? collection : tk2dSpriteCollectionData.Blank; } }
+	/// <summary>The collection names are looked up in: the sprite's own, else the shared blank one.</summary>
+	protected tk2dSpriteCollectionData collectionInst { get { return collection != null ? collection : tk2dSpriteCollectionData.Blank; } }
+
+	private tk2dSpriteCollectionData Names { get { return collectionInst; } }
+
+	protected virtual void Awake()
+	{
+	}
 
 	public int spriteId
 	{
@@ -31,13 +38,13 @@ public class tk2dBaseSprite : MonoBehaviour
 	public Color color
 	{
 		get { return _color; }
-		set { _color = value; }
+		set { _color = value; UpdateColors(); }
 	}
 
 	public Vector3 scale
 	{
 		get { return _scale; }
-		set { _scale = value; Build(); }
+		set { _scale = value; UpdateVertices(); }
 	}
 
 	public bool FlipX { get { return _flipX; } set { _flipX = value; } }
@@ -73,6 +80,12 @@ public class tk2dBaseSprite : MonoBehaviour
 		SetSprite(spriteName);
 	}
 
+	public void SetSprite(tk2dSpriteCollectionData newCollection, int newSpriteId)
+	{
+		collection = newCollection;
+		SetSprite(newSpriteId);
+	}
+
 	public tk2dSpriteDefinition GetCurrentSpriteDef()
 	{
 		return CurrentSprite ?? new tk2dSpriteDefinition();
@@ -95,6 +108,25 @@ public class tk2dBaseSprite : MonoBehaviour
 	{
 		return GetBounds();
 	}
+
+	/// <summary>Fills colors (one per vertex) with the sprite's color.</summary>
+	protected void SetColors(Color32[] colors)
+	{
+		Color32 c = _color;
+		for (int i = 0; i < colors.Length; i++)
+			colors[i] = c;
+	}
+
+	/// <summary>
+	/// The mesh steps a sprite class can change: the stand-in builds no mesh, so the base steps do
+	/// nothing and a sprite that makes its own mesh overrides them.
+	/// </summary>
+	protected virtual void UpdateColors() { }
+	protected virtual void UpdateVertices() { }
+	protected virtual void UpdateGeometry() { }
+	protected virtual void UpdateMaterial() { }
+	protected virtual int GetNumVertices() { return 0; }
+	protected virtual int GetCurrentVertexCount() { return 0; }
 
 	/// <summary>Would rebuild the mesh; nothing is drawn, so the state is all there is.</summary>
 	public virtual void Build()

@@ -1,6 +1,7 @@
-// Stands in for 2D Toolkit's sprite collection (tk2dSpriteCollectionData) and sprite definition.
-// The collections' art is not in the repo: a collection names its sprites, and a name it has not
-// seen gets a blank definition on first lookup, as a placeholder for the missing atlas.
+// Stands in for 2D Toolkit's sprite collection (tk2dSpriteCollectionData), sprite definition,
+// collection size and tk2dUtil.SetCollectionAndSprite. The collections' art is not in the repo: a
+// collection names its sprites, and a name it has not seen gets a blank definition on first lookup,
+// as a placeholder for the missing atlas.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -18,6 +19,9 @@ public class tk2dSpriteDefinition
 	public Vector2 anchor;
 
 	public Texture2D texture;
+
+	/// <summary>The material the sprite is drawn with.</summary>
+	public Material materialInst;
 }
 
 public class tk2dSpriteCollectionData : MonoBehaviour
@@ -42,6 +46,21 @@ public class tk2dSpriteCollectionData : MonoBehaviour
 	}
 
 	/// <summary>The id of the sprite with this name; a name not seen before gets a blank sprite.</summary>
+	public int Count { get { return spriteDefinitions.Count; } }
+
+	/// <summary>The loaded collection whose object has this name; a blank one of that name when none is loaded.</summary>
+	internal static tk2dSpriteCollectionData Named(string name)
+	{
+		foreach (tk2dSpriteCollectionData loaded in FindObjectsOfType<tk2dSpriteCollectionData>())
+		{
+			if (loaded.name == name)
+				return loaded;
+		}
+		GameObject holder = new GameObject(name);
+		DontDestroyOnLoad(holder);
+		return holder.AddComponent<tk2dSpriteCollectionData>();
+	}
+
 	public int GetSpriteIdByName(string name)
 	{
 		int id = spriteDefinitions.FindIndex(d => d.name == name);
@@ -66,5 +85,14 @@ public class tk2dSpriteCollectionSize
 	public static tk2dSpriteCollectionSize ForTk2dCamera()
 	{
 		return new tk2dSpriteCollectionSize();
+	}
+}
+
+public static class tk2dUtil
+{
+	/// <summary>Points the sprite at the loaded collection of that name and shows the named sprite.</summary>
+	public static void SetCollectionAndSprite(tk2dBaseSprite sprite, string collectionName, string spriteName)
+	{
+		sprite.SetSprite(tk2dSpriteCollectionData.Named(collectionName), spriteName);
 	}
 }

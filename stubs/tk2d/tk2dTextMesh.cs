@@ -69,6 +69,13 @@ public class tk2dTextMesh : MonoBehaviour
 		set { _sortingOrder = value; Renderer r = GetComponent<Renderer>(); if (r != null) r.sortingOrder = value; }
 	}
 
+	/// <summary>Sets the text and commits it.</summary>
+	public void SetText(string value)
+	{
+		text = value;
+		Commit();
+	}
+
 	/// <summary>Would rebuild the mesh from the state set; nothing is drawn.</summary>
 	public void Commit()
 	{
