@@ -10,6 +10,8 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
+	public enum ThreadPriority { Low = 0, BelowNormal = 1, Normal = 2, High = 4 }
+
 	public class WWW : CustomYieldInstruction, IDisposable
 	{
 		static readonly HttpClient s_Client = new HttpClient();
@@ -73,16 +75,14 @@ namespace UnityEngine
 
 		public override bool keepWaiting { get { return !m_Done; } }
 		public string url { get { return m_Url; } }
+		public ThreadPriority threadPriority { get; set; } = ThreadPriority.Normal;
 		public bool isDone { get { return m_Done; } }
 		public float progress { get { return m_Done ? 1f : 0f; } }
-		public float uploadProgress { get { return m_Done ? 1f : 0f; } }
-		public int bytesDownloaded { get { return m_Done ? m_Bytes.Length : 0; } }
 		public string error { get { return m_Done ? m_Error : null; } }
 		public byte[] bytes { get { return m_Done ? m_Bytes : new byte[0]; } }
 		public string text { get { return m_Done ? Encoding.UTF8.GetString(m_Bytes).TrimStart('\uFEFF') : ""; } }
 		public Dictionary<string, string> responseHeaders { get { return m_ResponseHeaders; } }
 		public Texture2D texture { get { var t = new Texture2D(2, 2); t.LoadImage(bytes); return t; } }
-		public Texture2D textureNonReadable { get { return texture; } }
 		public AudioClip audioClip { get { return new AudioClip { name = m_Url }; } }
 		public void LoadImageIntoTexture(Texture2D tex) { tex.LoadImage(bytes); }
 		public AssetBundle assetBundle
