@@ -30,6 +30,14 @@ public class GoSpline
 	public GoSplineType splineType { get { return type; } }
 
 
+	/// <summary>Measures the path again from its nodes.</summary>
+	public void buildPath()
+	{
+		samples.Clear();
+		lengths.Clear();
+		Sample();
+	}
+
 	/// <summary>Total length of the path.</summary>
 	public float pathLength { get { return lengths.Count == 0 ? 0f : lengths[lengths.Count - 1]; } }
 

@@ -169,6 +169,14 @@ public class tk2dSprite : tk2dBaseSprite
 public class tk2dSlicedSprite : tk2dBaseSprite
 {
 	[SerializeField] private Vector2 _dimensions = new Vector2(50f, 50f);
+	[SerializeField] private bool _borderOnly;
+
+	/// <summary>Whether only the border is drawn, leaving the middle open.</summary>
+	public bool BorderOnly
+	{
+		get { return _borderOnly; }
+		set { _borderOnly = value; Build(); }
+	}
 
 	/// <summary>The sprite's size in texels.</summary>
 	public Vector2 dimensions

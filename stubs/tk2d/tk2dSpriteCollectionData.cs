@@ -22,6 +22,15 @@ public class tk2dSpriteDefinition
 
 	/// <summary>The material the sprite is drawn with.</summary>
 	public Material materialInst;
+
+	/// <summary>Texture coordinates of the sprite's corners; a blank sprite covers its whole texture.</summary>
+	public Vector2[] uvs = { new Vector2(0f, 0f), new Vector2(1f, 0f), new Vector2(0f, 1f), new Vector2(1f, 1f) };
+
+	/// <summary>The sprite's local bounds around its anchor, before any scaling or trimming.</summary>
+	public Bounds GetUntrimmedBounds()
+	{
+		return new Bounds(new Vector3(size.x * 0.5f - anchor.x, size.y * 0.5f - anchor.y, 0f), new Vector3(size.x, size.y, 0f));
+	}
 }
 
 public class tk2dSpriteCollectionData : MonoBehaviour

@@ -59,7 +59,7 @@ public class tk2dTextMesh : MonoBehaviour
 
 	public TextAnchor anchor { get { return _anchor; } set { _anchor = value; } }
 	public float spacing { get { return _spacing; } set { _spacing = value; } }
-	public float lineSpacing { get { return _lineSpacing; } set { _lineSpacing = value; } }
+	public float LineSpacing { get { return _lineSpacing; } set { _lineSpacing = value; } }
 	public bool formatting { get { return _formatting; } set { _formatting = value; } }
 	public tk2dFontData font { get { return _font; } set { _font = value; } }
 
@@ -67,6 +67,24 @@ public class tk2dTextMesh : MonoBehaviour
 	{
 		get { return _sortingOrder; }
 		set { _sortingOrder = value; Renderer r = GetComponent<Renderer>(); if (r != null) r.sortingOrder = value; }
+	}
+
+	/// <summary>Takes the text and every setting of source (font, colors, layout), as a copy of it.</summary>
+	public void Clone(tk2dTextMesh source)
+	{
+		_text = source._text;
+		_color = source._color;
+		_color2 = source._color2;
+		_useGradient = source._useGradient;
+		_scale = source._scale;
+		_maxChars = source._maxChars;
+		_wordWrapWidth = source._wordWrapWidth;
+		_anchor = source._anchor;
+		_spacing = source._spacing;
+		_lineSpacing = source._lineSpacing;
+		_formatting = source._formatting;
+		_font = source._font;
+		SortingOrder = source._sortingOrder;
 	}
 
 	/// <summary>Sets the text and commits it.</summary>
