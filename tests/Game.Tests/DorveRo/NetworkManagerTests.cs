@@ -1,0 +1,109 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using DorveRo.Network;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.DorveRo
+{
+	/// <summary>
+	/// NetworkManager against a small HTTP server on 127.0.0.1, with the engine stand-in's frames
+	/// driving its coroutines.
+	/// </summary>
+	public class NetworkManagerTests
+	{
+		[Fact]
+		public void QueuedRequestsGoOutInOrderAndAnOfflineFailureIsRetriedOnceTheServerAnswers()
+		{
+			Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", Path.Combine(Path.GetTempPath(), "dorvero-network-" + Guid.NewGuid() + ".txt"));
+			var served = new List<string>();
+			int port = FreePort();
+			var listener = new HttpListener();
+			listener.Prefixes.Add("http://127.0.0.1:" + port + "/api/");
+			listener.Start();
+			var serving = new Thread(() =>
+			{
+				try
+				{
+					while (true)
+					{
+						HttpListenerContext context = listener.GetContext();
+						lock (served)
+							served.Add(context.Request.Url.AbsolutePath);
+						context.Response.StatusCode = context.Request.Url.AbsolutePath.EndsWith("/refused") ? 500 : 200;
+						byte[] body = Encoding.UTF8.GetBytes("{}");
+						context.Response.ContentType = "application/json";
+						context.Response.OutputStream.Write(body, 0, body.Length);
+						context.Response.Close();
+					}
+				}
+				catch (HttpListenerException)
+				{
+				}
+				catch (ObjectDisposedException)
+				{
+				}
+			}) { IsBackground = true };
+			serving.Start();
+
+			try
+			{
+				var network = (NetworkManager)Singleton<INetworkManager, NetworkManager>.Instance;
+				network.ClientVersion = "1.0.0";
+				var outcome = new List<string>();
+				Func<string, Func<Transaction>> get = path => () => new Transaction(RequestBuilder.Get(new Uri(path, UriKind.Relative)), null, false);
+
+				// Three requests at once: one goes out at a time, in the order they were made, and
+				// the server's refusal reaches the caller's failure handler.
+				network.RootUrl = new Uri("http://127.0.0.1:" + port + "/api/");
+				network.StartCoroutine(network.PerformRequest(get("first"), t => outcome.Add("first ok"), t => { outcome.Add("first failed"); return true; }));
+				network.StartCoroutine(network.PerformRequest(get("second"), t => outcome.Add("second ok"), t => { outcome.Add("second failed"); return true; }));
+				network.StartCoroutine(network.PerformRequest(get("refused"), t => outcome.Add("refused ok"), t => { outcome.Add("refused failed " + t.ErrorCode); return true; }));
+				Assert.True(EngineLoop.RunUntil(() => outcome.Count == 3, 3000), string.Join(",", outcome));
+				Assert.Equal(new[] { "first ok", "second ok", "refused failed 500" }, outcome);
+				lock (served)
+					Assert.Equal(new[] { "/api/first", "/api/second", "/api/refused" }, served);
+
+				// No server at the address: the network error handler gets a retry, which succeeds
+				// once the address points at the server again.
+				outcome.Clear();
+				network.RootUrl = new Uri("http://127.0.0.1:" + FreePort() + "/api/");
+				Action<Action> retryWhenServerIsBack = retry =>
+				{
+					outcome.Add("offline");
+					network.RootUrl = new Uri("http://127.0.0.1:" + port + "/api/");
+					retry();
+				};
+				network.OnNetworkError += retryWhenServerIsBack;
+				try
+				{
+					network.StartCoroutine(network.PerformRequest(get("again"), t => outcome.Add("again ok"), t => false));
+					Assert.True(EngineLoop.RunUntil(() => outcome.Count == 2, 3000), string.Join(",", outcome));
+				}
+				finally
+				{
+					network.OnNetworkError -= retryWhenServerIsBack;
+				}
+				Assert.Equal(new[] { "offline", "again ok" }, outcome);
+			}
+			finally
+			{
+				listener.Close();
+			}
+		}
+
+		static int FreePort()
+		{
+			var probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			return port;
+		}
+	}
+}
