@@ -205,7 +205,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
         public void OnCollectButtonPressed(BaseButton btn)
         {
             processWin();
-            GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PROGRESSIVE_JACKPOT_COLLECT_PRESSED, null);
+            GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PROGRESSIVE_COLLECT_PRESSED, null);
         }
         
         public void processWin()
