@@ -15,7 +15,9 @@ namespace DorveRo.Analytics
 	{
 		public enum AdjustAttributions
 		{
+			Network,
 			Campaign,
+			AdGroup,
 			Creative
 		}
 
