@@ -24,7 +24,8 @@ namespace DorveRo.Helpshift
                             Trace.TraceInformation(string.Format("Creating Singleton {0}", typeof(T).Name));
                             // Every singleton in one namespace lives as a component on one shared,
                             // persistent container object.
-                            Singleton<T>.instance = SingletonManager.GetSingletonContainer(typeof(T).Namespace).AddComponent(typeof(T)) as T;
+                            // A T that another namespace's Singleton already made is taken over, so each type has one instance.
+                            Singleton<T>.instance = (UnityEngine.Object.FindObjectOfType(typeof(T)) ?? SingletonManager.GetSingletonContainer(typeof(T).Namespace).AddComponent(typeof(T))) as T;
                         }
                     }
                 }
@@ -58,7 +59,8 @@ namespace DorveRo.Helpshift
                         if (Singleton<I,T>.instance == null)
                         {
                             Trace.TraceInformation(string.Format("Creating Singleton {0}", typeof(T).Name));
-                            Singleton<I,T>.instance = SingletonManager.GetSingletonContainer(typeof(T).Namespace).AddComponent(typeof(T)) as I;
+                            // A T that another namespace's Singleton already made is taken over, so each type has one instance.
+                            Singleton<I,T>.instance = (UnityEngine.Object.FindObjectOfType(typeof(T)) ?? SingletonManager.GetSingletonContainer(typeof(T).Namespace).AddComponent(typeof(T))) as I;
                         }
                     }
                 }

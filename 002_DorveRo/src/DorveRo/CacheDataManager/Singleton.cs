@@ -31,7 +31,8 @@ namespace DorveRo.CacheDataManager
 
                             // The container name comes from T's namespace, but only the first
                             // singleton created anywhere decides it.
-                            instance = SingletonManager.GetSingletonContainer(typeof(T).Namespace).AddComponent(typeof(T)) as T;
+                            // A T that another namespace's Singleton already made is taken over, so each type has one instance.
+                            instance = (UnityEngine.Object.FindObjectOfType(typeof(T)) ?? SingletonManager.GetSingletonContainer(typeof(T).Namespace).AddComponent(typeof(T))) as T;
                         }
                     }
                 }
@@ -74,7 +75,8 @@ namespace DorveRo.CacheDataManager
                                 string.Format("Creating Singleton {0}", typeof(T).Name)
                             );
 
-                            instance = SingletonManager.GetSingletonContainer(typeof(T).Namespace).AddComponent(typeof(T)) as I;
+                            // A T that another namespace's Singleton already made is taken over, so each type has one instance.
+                            instance = (UnityEngine.Object.FindObjectOfType(typeof(T)) ?? SingletonManager.GetSingletonContainer(typeof(T).Namespace).AddComponent(typeof(T))) as I;
                         }
                     }
                 }

@@ -25,7 +25,8 @@ namespace DorveRo.Network
 							Trace.TraceInformation("Creating Singleton {0}", typeof(T).Name);
 							// The instance is added as a component on a new GameObject named after
 							// T's namespace.
-							instance = SingletonManager.GetSingletonContainer(typeof(T).Namespace).AddComponent(typeof(T)) as T;
+							// A T that another namespace's Singleton already made is taken over, so each type has one instance.
+							instance = (UnityEngine.Object.FindObjectOfType(typeof(T)) ?? SingletonManager.GetSingletonContainer(typeof(T).Namespace).AddComponent(typeof(T))) as T;
 						}
 					}
 				}
@@ -63,7 +64,8 @@ namespace DorveRo.Network
                         if (instance == null)
                         {
                             Trace.TraceInformation("Creating Singleton {0}", typeof(T).Name);
-                            instance = SingletonManager.GetSingletonContainer(typeof(T).Namespace).AddComponent(typeof(T)) as I;
+                            // A T that another namespace's Singleton already made is taken over, so each type has one instance.
+                            instance = (UnityEngine.Object.FindObjectOfType(typeof(T)) ?? SingletonManager.GetSingletonContainer(typeof(T).Namespace).AddComponent(typeof(T))) as I;
                         }
                     }
                 }

@@ -23,7 +23,8 @@ namespace DorveRo.Purchasing
 						if (instance == null)
 						{
 							Trace.TraceInformation("Creating Singleton {0}", typeof(T).Name);
-							instance = SingletonManager.GetSingletonContainer(typeof(T).Namespace).AddComponent(typeof(T)) as T;
+							// A T that another namespace's Singleton already made is taken over, so each type has one instance.
+							instance = (UnityEngine.Object.FindObjectOfType(typeof(T)) ?? SingletonManager.GetSingletonContainer(typeof(T).Namespace).AddComponent(typeof(T))) as T;
 						}
 					}
 				}
@@ -58,7 +59,8 @@ namespace DorveRo.Purchasing
                         if (instance == null)
                         {
                             Trace.TraceInformation("Creating Singleton {0}", typeof(T).Name);
-                            instance = SingletonManager.GetSingletonContainer(typeof(T).Namespace).AddComponent(typeof(T)) as I;
+                            // A T that another namespace's Singleton already made is taken over, so each type has one instance.
+                            instance = (UnityEngine.Object.FindObjectOfType(typeof(T)) ?? SingletonManager.GetSingletonContainer(typeof(T).Namespace).AddComponent(typeof(T))) as I;
                         }
                     }
                 }
