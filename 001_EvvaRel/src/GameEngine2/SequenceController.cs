@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Reflection;
 using GameEngine2.Strategies;
-using DorveRo.Core;
 using UnityEngine;
 
 namespace GameEngine2
@@ -9,6 +8,8 @@ namespace GameEngine2
     public class SequenceController : AController
     {
 		protected Dictionary<string, AViewStrategy> strategyDictionary;
+
+		public Dictionary<string, AViewStrategy> GetStrategiesDictionay { get { return strategyDictionary; } }
         public SequenceController()
         {
         }

@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
-using Com.Fennotia.Libs.GoKit;
 using EvvaRel.Framework;
 using System.Linq;
 using DorveRo.MyVegas.Mobile.Network.Models;
@@ -98,7 +97,7 @@ namespace EvvaRel.Games.EvmelorTwo
             StartCoroutine(WaitBeforeRestartingFreeSpins());
         }
 
-        public virtual void Initialize(SlotsSubView subview, State slotsState)
+        public virtual void Initialize(SlotsSubView subview, DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState)
         {
             SubView = (EvmelorTwoSlotsSubView)subview;
             EventManager.SuppressionQueueDrained += OnSuppressionQueueDrained;
