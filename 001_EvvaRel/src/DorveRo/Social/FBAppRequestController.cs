@@ -8,6 +8,7 @@ using Newtonsoft.Json;
 using DorveRo.Network;
 using DorveRo.Network.Models;
 using UnityEngine;
+using HttpMethod = Facebook.HttpMethod;
 
 namespace DorveRo.Social
 {
