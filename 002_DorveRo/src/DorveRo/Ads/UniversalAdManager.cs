@@ -27,7 +27,6 @@ namespace DorveRo.Ads
 		#endregion EVENTS //////////////////////////////////////////////////////
 
 		private IAdBonusServer bonusServer;
-		private string appVersion;
 		private TimeSpan serverTimeOffset = TimeSpan.Zero;
 		private VideoAdConfig config;
 		private bool userCanHaveVideoAd;
@@ -82,7 +81,6 @@ namespace DorveRo.Ads
 		#region METHODS ////////////////////////////////////////////////////////
 		public void Initialize(string appVersion, IAdBonusServer bonusServer)
 		{
-			this.appVersion = appVersion;
 			this.bonusServer = bonusServer;
 		}
 
