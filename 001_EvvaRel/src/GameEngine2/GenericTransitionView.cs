@@ -6,7 +6,6 @@ using UnityEngine;
 using System;
 using System.Linq;
 using Object = UnityEngine.Object;
-using UnityEngine.SceneManagement;
 
 namespace GameEngine2
 {
