@@ -22,7 +22,7 @@ namespace GameEngine2.Strategies
 				{
 					if (insertSymbol != null)
 					{
-						CustomUIObjectController controller = GameObjectUtils.GetChildGameObjectByName(insertSymbol, "prePlacedGameObject/symbol").GetComponent<CustomUIObjectController>();
+						CustomUIObjectController controller = GameObjectUtils.GetChild(insertSymbol, "prePlacedGameObject/symbol").GetComponent<CustomUIObjectController>();
 						int level = currentQuest.QuestProgress.CurrentMilestone();
 						controller.SetupController(currentQuest.UIConfig.MilestoneConfig[level].MPFSymbol, "main", string.Empty);
                         // The layer is taken from the parent at callback time, so the parent must

@@ -89,7 +89,7 @@ namespace GameEngine2.Strategies
 			// is passed as is.
 			goController.SetupController(insertSymbolCustomObject as CustomUIBase, currentTreasureHunt.GetAssetBundleName(), "InsertSymbol/treasureSymbol", delegate(GameObject insertSymbol)
 			{				
-				CustomUIObjectController controller = GameObjectUtils.GetChildGameObjectByName(insertSymbol, "prePlacedGameObject/symbol").GetComponent<CustomUIObjectController>();
+				CustomUIObjectController controller = GameObjectUtils.GetChild(insertSymbol, "prePlacedGameObject/symbol").GetComponent<CustomUIObjectController>();
 				TreasureHuntUIConfig uiConfig = currentTreasureHunt.UIConfig;
 				int multiplierIconIndex = GetMultiplierIconIndex(multiplier);
 				if (multiplierIconIndex >= 0)

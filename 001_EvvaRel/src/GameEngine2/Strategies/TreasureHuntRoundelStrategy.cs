@@ -146,7 +146,7 @@ namespace GameEngine2.Strategies
 						button.ButtonPressedEvent += HandleAccumulatorPressed;
 					}
 
-					GameObject roundelChild = GameObjectUtils.GetChildGameObjectByName(prefab, "Roundel");
+					GameObject roundelChild = GameObjectUtils.GetChild(prefab, "Roundel");
 					if (roundelChild != null)
 					{
 						CustomUIObjectController childController = roundelChild.GetComponent<CustomUIObjectController>();
@@ -176,7 +176,7 @@ namespace GameEngine2.Strategies
 		{					
 			// The config argument is not used; the roundel art is always taken from the treasure
 			// hunt controller's config.
-			GameObject roundelChild = GameObjectUtils.GetChildGameObjectByName(roundelObject, "Roundel");
+			GameObject roundelChild = GameObjectUtils.GetChild(roundelObject, "Roundel");
 			if (roundelChild != null)
 			{
 				CustomUIObjectController childController = roundelChild.GetComponent<CustomUIObjectController>();
