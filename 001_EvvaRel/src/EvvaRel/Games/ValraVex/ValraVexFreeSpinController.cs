@@ -8,7 +8,6 @@ using DorveRo.MyVegas.Mobile.Network.Models.Games;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using DorveRo.Network.Models.Games.ValraVex;
-using tk2dRuntime.TileMap;
 using UnityEngine;
 using EvvaRel.Framework;
 using EvvaRel.Audio;
@@ -111,7 +110,7 @@ namespace EvvaRel.Games.ValraVex {
 		}
 
 		//Initializes the subview and restores any free spin state
-		public virtual void Initialize(SlotsSubView subview, State slotsState) {
+		public virtual void Initialize(SlotsSubView subview, DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState) {
 			this.SubView = (SlotsSubViewBase)subview;
 
 			EventManager.SuppressionQueueDrained += OnSuppressionQueueDrained;
