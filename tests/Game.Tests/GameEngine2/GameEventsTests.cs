@@ -1,0 +1,55 @@
+using System.Collections.Generic;
+using GameEngine2;
+using Xunit;
+
+namespace Game.Tests.GameEngine2
+{
+	public class GameEventsTests
+	{
+		// The bus joins its two forms: an event sent by enum reaches the listeners registered for
+		// it and the whole-bus listeners (EventDispatched), and OnDispatchEvent reaches both too.
+		[Fact]
+		public void EnumAndStringDispatchReachRegisteredAndWholeBusListeners()
+		{
+			var events = new GameEvents();
+			var heard = new List<string>();
+			GameEvents.EventDelegate onWager = data => heard.Add("registered:" + data);
+			events.RegisterEvent(GameEvents.CoreEvents.CHANGE_WAGER_COMPLETE, onWager);
+			events.EventDispatched += (name, data) => heard.Add("bus:" + name);
+
+			events.DispatchEvent(GameEvents.CoreEvents.CHANGE_WAGER_COMPLETE, 3);
+			events.OnDispatchEvent("CHANGE_WAGER_COMPLETE", 4);
+
+			Assert.Equal(new[] { "registered:3", "bus:CHANGE_WAGER_COMPLETE", "registered:4", "bus:CHANGE_WAGER_COMPLETE" }, heard);
+		}
+
+		// UnRegisterAll(target) drops only that listener's delegates; art events are keyed apart
+		// from core events of the same name.
+		[Fact]
+		public void UnRegisterAllDropsOnlyThatTargetsDelegates()
+		{
+			var events = new GameEvents();
+			var first = new Listener();
+			var second = new Listener();
+			events.RegisterEvent(GameEvents.CoreEvents.REEL_STOPPED, first.Handle);
+			events.RegisterEvent(GameEvents.CoreEvents.REEL_STOPPED, second.Handle);
+			events.RegisterEvent(GameEvents.ArtEvent.REEL_STOPPED, second.Handle);
+
+			events.UnRegisterAll(first);
+			events.DispatchEvent(GameEvents.CoreEvents.REEL_STOPPED, 1);
+
+			Assert.Equal(0, first.Count);
+			Assert.Equal(1, second.Count);
+		}
+
+		private class Listener
+		{
+			public int Count;
+
+			public void Handle(object data)
+			{
+				Count++;
+			}
+		}
+	}
+}
