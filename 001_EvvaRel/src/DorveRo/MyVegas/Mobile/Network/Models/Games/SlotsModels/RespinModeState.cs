@@ -1,6 +1,7 @@
 using System.Linq;
 using Newtonsoft.Json;
 using DorveRo.Network.Models.Games.Beanstalk;
+using DorveRo.Network;
 
 namespace DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels
 {

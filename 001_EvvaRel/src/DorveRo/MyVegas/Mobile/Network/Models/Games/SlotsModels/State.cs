@@ -154,7 +154,7 @@ namespace DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels
         {
 			foreach (ISlotsModelComponent component in ModelComponents) {
 				if (component as SlotsBonusComponent != null && ((SlotsBonusComponent)component).HasTriggered ()) {
-					activateAndInitBonus (component.GetName (), component.GetData ());
+					activateAndInitBonus (component.GetName (), (IDictionary<string, object>)component.GetData ());
 					return;
 				}
 			}
