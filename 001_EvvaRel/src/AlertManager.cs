@@ -5,7 +5,6 @@ using System.Diagnostics;
 
 using UnityEngine;
 
-using tk2dRuntime.TileMap;
 
 
 /**
