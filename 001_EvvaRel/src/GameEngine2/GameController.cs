@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using GameEngine2.Strategies;
-using DorveRo.Core;
 using UnityEngine;
 
 namespace GameEngine2
@@ -166,6 +165,11 @@ namespace GameEngine2
 		public StageController getStageController()
 		{
 			return stageController;
+		}
+
+		public SequenceController GetSequenceController
+		{
+			get { return sequenceController; }
 		}
 		
 		public string getCurrentState()
