@@ -5,6 +5,13 @@ using Xunit;
 
 namespace Game.Tests
 {
+	/// <summary>Trace.Listeners is process-wide: run alone, so no other test's trace output lands here.</summary>
+	[CollectionDefinition("Trace listeners", DisableParallelization = true)]
+	public class TraceListenersCollection
+	{
+	}
+
+	[Collection("Trace listeners")]
 	public class UnityTracerTests
 	{
 		[Fact]
