@@ -1,6 +1,6 @@
-// Stands in for GoKit's easing (GoEaseType and the easing classes GoEaseLinear and GoEaseBack that
-// the parts call directly). Every easing function takes (t, b, c, d): the time into the tween, the
-// start value, the change and the duration, and returns the value at t.
+// Stands in for GoKit's easing (GoEaseType and the easing classes GoEaseLinear, GoEaseCubic and
+// GoEaseBack that the parts call directly). Every easing function takes (t, b, c, d): the time into
+// the tween, the start value, the change and the duration, and returns the value at t.
 using System;
 
 public enum GoEaseType
@@ -28,6 +28,15 @@ public static class GoEaseLinear
 	public static float EaseNone(float t, float b, float c, float d)
 	{
 		return c * t / d + b;
+	}
+}
+
+public static class GoEaseCubic
+{
+	public static float EaseIn(float t, float b, float c, float d)
+	{
+		t /= d;
+		return c * t * t * t + b;
 	}
 }
 
