@@ -15,6 +15,7 @@ namespace Game.Tests.DorveRo
 	/// NetworkManager against a small HTTP server on 127.0.0.1, with the engine stand-in's frames
 	/// driving its coroutines.
 	/// </summary>
+	[Collection("EngineLoop")]
 	public class NetworkManagerTests
 	{
 		[Fact]

@@ -9,6 +9,7 @@ using Xunit;
 
 namespace Game.Tests.DorveRo
 {
+	[Collection("EngineLoop")]
 	public class RewardsWalletTests
 	{
 		/// <summary>

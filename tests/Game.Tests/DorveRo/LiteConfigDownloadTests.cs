@@ -1,0 +1,98 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using DorveRo.LiteConfig;
+using FlatBuffers;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.DorveRo
+{
+	[Collection("EngineLoop")]
+	public class LiteConfigDownloadTests
+	{
+		[Fact]
+		public void TheConfigIsDownloadedOnceAndAgainOnlyWhenItsVersionChanges()
+		{
+			Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", Path.Combine(Path.GetTempPath(), "dorvero-liteconfig-" + Guid.NewGuid() + ".txt"));
+			string version = "3";
+			short couponErrorMax = 4;
+			var served = new List<string>();
+			var probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			var listener = new HttpListener();
+			listener.Prefixes.Add("http://127.0.0.1:" + port + "/cdn/");
+			listener.Start();
+			new Thread(() =>
+			{
+				try
+				{
+					while (true)
+					{
+						HttpListenerContext context = listener.GetContext();
+						string path = context.Request.Url.AbsolutePath;
+						lock (served)
+							served.Add(path);
+						byte[] body = path.EndsWith("version.txt") ? Encoding.UTF8.GetBytes(version) : BuildConfig(couponErrorMax);
+						context.Response.OutputStream.Write(body, 0, body.Length);
+						context.Response.Close();
+					}
+				}
+				catch (HttpListenerException)
+				{
+				}
+				catch (ObjectDisposedException)
+				{
+				}
+			}) { IsBackground = true }.Start();
+
+			try
+			{
+				var delivered = new List<short>();
+				Action<SlotsDataModel> onChange = model => delivered.Add(model.PromosConfig.CouponErrorMax);
+				LiteConfigAdapter.Instance.OnConfigChange += onChange;
+				try
+				{
+					LiteConfigAdapter.Instance.Initialize("http://127.0.0.1:" + port + "/cdn/version.txt",
+						"http://127.0.0.1:" + port + "/cdn/liteConfig/{0}/config.bin", TimeSpan.FromSeconds(0.2));
+					Assert.True(EngineLoop.RunUntil(() => delivered.Count == 1, 3000));
+					Assert.Equal(3, global::DorveRo.LiteConfig.Singleton<ILiteConfig, LiteConfigManager>.Instance.Version);
+
+					// Same version on the next polls: nothing new is downloaded.
+					Assert.True(EngineLoop.RunUntil(() => { lock (served) return served.Count(p => p.EndsWith("version.txt")) >= 3; }, 3000));
+					Assert.Single(delivered);
+
+					version = "4";
+					couponErrorMax = 9;
+					Assert.True(EngineLoop.RunUntil(() => delivered.Count == 2, 3000));
+					Assert.Equal(new short[] { 4, 9 }, delivered);
+					lock (served)
+						Assert.Equal(2, served.Count(p => p.EndsWith("/config.bin")));
+				}
+				finally
+				{
+					LiteConfigAdapter.Instance.OnConfigChange -= onChange;
+				}
+			}
+			finally
+			{
+				listener.Close();
+			}
+		}
+
+		static byte[] BuildConfig(short couponErrorMax)
+		{
+			var builder = new FlatBufferBuilder(64);
+			var promos = PromosConfig.CreatePromosConfig(builder, CouponErrorMax: couponErrorMax);
+			SlotsDataModel.FinishSlotsDataModelBuffer(builder, SlotsDataModel.CreateSlotsDataModel(builder, PromosConfigOffset: promos));
+			return builder.SizedByteArray();
+		}
+	}
+}
