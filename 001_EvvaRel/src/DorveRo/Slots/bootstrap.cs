@@ -14,6 +14,7 @@ using DorveRo.Analytics;
 using DorveRo.LiteConfig;
 using DorveRo.Network;
 using DorveRo.Network.Models;
+using Index = DorveRo.Network.Models.Index;
 using DorveRo.Segmentation;
 using DorveRo.Social;
 using DorveRo.Helpshift;

@@ -12,6 +12,8 @@ namespace DorveRo.Network
 		WindowsPhone,
 		WebGL,
 		WebPlayer,
-		FacebookDesktop
+		FacebookDesktop,
+		KakaoStory,
+		Facebook
 	}
 }

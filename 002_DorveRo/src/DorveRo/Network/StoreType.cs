@@ -10,6 +10,8 @@ namespace DorveRo.Network
 		Apple,
 		GooglePlay,
 		Facebook,
-		None	// PSA/Unreal uses this for the dev/test environment
+		None,	// PSA/Unreal uses this for the dev/test environment
+		AmazonStore,
+		IOSAppStore
 	}
 }

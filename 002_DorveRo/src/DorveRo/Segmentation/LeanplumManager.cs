@@ -20,6 +20,10 @@ namespace DorveRo.Segmentation {
 			InitialLP = 2,
 			InitialChips = 1,
 			FacebookConnected = 0,
+			UserLevel = 4,
+			CreditsBalance = 5,
+			LoyaltyBalance = 6,
+			Facebook = 7,
 		}
 
 		private bool initialized = false;

@@ -24,7 +24,9 @@ namespace DorveRo.Network.Models
         {
             MigrateNone,
             MigrateAll,
-            MigrateOnlyLoyalty
+            MigrateOnlyLoyalty,
+            Default,
+            Destructive
         }
     }
 
