@@ -29,6 +29,8 @@ namespace GameEngine2
       TopUI = 1,
       Effects = 2,
       noChange = 3,
+      UI = 4,
+      Payline = 5,
     }
 
     /// <summary>

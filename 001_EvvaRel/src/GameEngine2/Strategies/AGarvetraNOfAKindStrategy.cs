@@ -1,7 +1,6 @@
 namespace GameEngine2.Strategies
 {
     using static GameEngine2.GameEvents;
-    using global::Strategies;
     using UnityEngine;
 
     /// <summary>

@@ -230,7 +230,7 @@ namespace GameEngine2.Strategies
 		public override IEnumerator BuildAnchoredEffect()
 		{
 			ClearEffect();
-			NinePointAnchor.Location location = NinePointAnchor.Location.CENTER;
+			NinePointAnchor.Location location = NinePointAnchor.Location.MiddleCenter;
 			try
 			{
 				// Parsing ignores case, so "center" and "CENTER" both match; an unknown name falls

@@ -61,7 +61,7 @@ namespace GameEngine2.Strategies
 					AddObjectToClearList(explosionEffectObject);
 					explosionEffectObject.transform.localPosition = new Vector3(0.0f,0.0f,ChipEffectZOffset);
 				}
-			}
+			}, NinePointAnchor.Location.MiddleCenter
 			); 
 			
 			GameObject textEffectObject = null;
@@ -85,7 +85,7 @@ namespace GameEngine2.Strategies
 					
 					textEffectObject.transform.localPosition = new Vector3(0.0f,0.0f,TextEffectZOffset);
 				}
-			}
+			}, NinePointAnchor.Location.MiddleCenter
 			);
 			
 			// The sound and the text are started only when the text prefab was built. The

@@ -723,7 +723,7 @@ namespace GameEngine2.Strategies
 						this.AddObjectToClearList(explosionEffectObject);
 						explosionEffectObject.transform.localPosition = new Vector3(0.0f, 0.0f, this.ChipEffectZOffset);
 					}
-				}, NinePointAnchor.Location.CENTER, Vector3.zero,
+				}, NinePointAnchor.Location.MiddleCenter, Vector3.zero,
 				GameObjectUtilities.LAYER.SORTED);
 			
 			// Create the Win Text Effect object
@@ -741,7 +741,7 @@ namespace GameEngine2.Strategies
 						tk2dTextMeshUtils.SetText(textMesh, NumberFormatter.FormatNumber(totalWin, NumberFormatter.FORMATTING.SHORT, 2));
 						textEffectObject.transform.localPosition = new Vector3(0.0f, 0.0f, this.TextEffectZOffset);
 					}
-				}, NinePointAnchor.Location.CENTER, Vector3.zero,
+				}, NinePointAnchor.Location.MiddleCenter, Vector3.zero,
 				GameObjectUtilities.LAYER.SORTED);
 			
 			GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.START_WIN_CELEBRATION, "SMALL");
@@ -788,7 +788,7 @@ namespace GameEngine2.Strategies
 						this.AddObjectToClearList(explosionEffectObject);
 						explosionEffectObject.transform.localPosition = new Vector3(0.0f, 0.0f, this.ChipEffectZOffset);
 					}
-				}, NinePointAnchor.Location.CENTER, Vector3.zero,
+				}, NinePointAnchor.Location.MiddleCenter, Vector3.zero,
 				GameObjectUtilities.LAYER.SORTED);
 			
 			// Create the Win Text Effect object
@@ -804,7 +804,7 @@ namespace GameEngine2.Strategies
 						tk2dTextMeshUtils.SetText(textMesh, NumberFormatter.FormatNumber(totalWin, NumberFormatter.FORMATTING.SHORT, 2));
 						textEffectObject.transform.localPosition = new Vector3(0.0f, 0.0f, this.TextEffectZOffset);
 					}
-				}, NinePointAnchor.Location.CENTER, new Vector3(0.0f, 0.0f, this.TextEffectZOffset),
+				}, NinePointAnchor.Location.MiddleCenter, new Vector3(0.0f, 0.0f, this.TextEffectZOffset),
 				GameObjectUtilities.LAYER.SORTED);
 			
 			GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.START_WIN_CELEBRATION, "MEDIUM");
@@ -882,7 +882,7 @@ namespace GameEngine2.Strategies
 						this.AddObjectToClearList(explosionEffectObject);
 						explosionEffectObject.transform.localPosition = new Vector3(0.0f, 0.0f, this.ChipEffectZOffset);
 					}
-				}, NinePointAnchor.Location.CENTER, Vector3.zero,
+				}, NinePointAnchor.Location.MiddleCenter, Vector3.zero,
 				GameObjectUtilities.LAYER.SORTED);
 			
 			// Create the Win Text Effect object
@@ -898,7 +898,7 @@ namespace GameEngine2.Strategies
 						tk2dTextMeshUtils.SetText(textMesh, NumberFormatter.FormatNumber(totalWin, NumberFormatter.FORMATTING.SHORT, 2));
 						textEffectObject.transform.localPosition = new Vector3(0.0f, 0.0f, this.TextEffectZOffset);
 					}
-				}, NinePointAnchor.Location.CENTER, new Vector3(0.0f, 0.0f, this.TextEffectZOffset),
+				}, NinePointAnchor.Location.MiddleCenter, new Vector3(0.0f, 0.0f, this.TextEffectZOffset),
 				GameObjectUtilities.LAYER.SORTED);
 			
 			GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.START_WIN_CELEBRATION, "HUGE");
@@ -1016,7 +1016,7 @@ namespace GameEngine2.Strategies
 						this.AddObjectToClearList(explosionEffectObject);
 						explosionEffectObject.transform.localPosition = new Vector3(0.0f, 0.0f, this.ChipEffectZOffset);
 					}
-				}, NinePointAnchor.Location.CENTER, Vector3.zero,
+				}, NinePointAnchor.Location.MiddleCenter, Vector3.zero,
 				GameObjectUtilities.LAYER.SORTED);
 			
 			// Create the Win Text Effect object
@@ -1034,7 +1034,7 @@ namespace GameEngine2.Strategies
 						tk2dTextMeshUtils.SetText(textMesh, NumberFormatter.FormatNumber(totalWin, NumberFormatter.FORMATTING.SHORT, 2));
 						textEffectObject.transform.localPosition = new Vector3(0.0f, 0.0f, this.TextEffectZOffset);
 					}
-				}, NinePointAnchor.Location.CENTER, new Vector3(0.0f, 0.0f, this.TextEffectZOffset),
+				}, NinePointAnchor.Location.MiddleCenter, new Vector3(0.0f, 0.0f, this.TextEffectZOffset),
 				GameObjectUtilities.LAYER.SORTED);
 			
 			GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.START_WIN_CELEBRATION, "EPIC");
