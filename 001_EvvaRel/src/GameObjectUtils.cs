@@ -4,7 +4,7 @@ using System.Linq;
 using System.Diagnostics;
 using UnityEngine;
 
-public class GameObjectUtils
+public static class GameObjectUtils
 {
 	public enum CameraChoiceEnum
 	{
@@ -16,10 +16,6 @@ public class GameObjectUtils
 
 	private const string nullComponentError = "GameObject {0} couldn't find component at name: {1}, please check that it's correct!";
 
-	public GameObjectUtils()
-	{
-
-	}
 	
     
     public static GameObject AddNewChild(GameObject parent, string gameObjectName, Vector3? offset = null, Vector3? scale = null)
@@ -616,7 +612,7 @@ public class GameObjectUtils
     /// The exact path is tried first, then the same path with the "NP-" prefix. FindChild takes a
     /// slash-separated path relative to the object, not a search through all descendants.
     /// </summary>
-    public static GameObject GetChildGameObjectByName(GameObject objectToSearch, string childName)
+    public static GameObject GetChildGameObjectByName(this GameObject objectToSearch, string childName)
     {
         if (objectToSearch == null)
         {

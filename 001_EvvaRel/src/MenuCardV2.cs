@@ -8,7 +8,7 @@ using UnityEngine;
 /// loading the card's layout data from its bundle. Once the card is destroyed IsDestroyed is
 /// true and OnDestroyed has let go of the run-time sprites.
 /// </summary>
-public class MenuCardV2 : MonoBehaviour
+public class MenuCardV2 : MonoBehaviour, IDestroyable
 {
     public static Color COLOR_LOCKED = new Color(0.5f, 0.5f, 0.5f, 1f);
     public static Color COLOR_UNLOCKED = Color.white;

@@ -13,7 +13,7 @@ public static class PSLog
 		Log(null, message, remote, stackTrace);
 	}
 
-	public static void Log(object context, string message, bool remote = false, bool stackTrace = false)
+	public static void Log(this object context, string message, bool remote = false, bool stackTrace = false)
 	{
 		Debug.Log(Format(context, message, remote, stackTrace));
 	}
@@ -23,7 +23,7 @@ public static class PSLog
 		LogWarning(null, message, remote, stackTrace);
 	}
 
-	public static void LogWarning(object context, string message, bool remote = false, bool stackTrace = false)
+	public static void LogWarning(this object context, string message, bool remote = false, bool stackTrace = false)
 	{
 		Debug.LogWarning(Format(context, message, remote, stackTrace));
 	}
@@ -33,7 +33,7 @@ public static class PSLog
 		LogError(null, message, remote, stackTrace);
 	}
 
-	public static void LogError(object context, string message, bool remote = false, bool stackTrace = false)
+	public static void LogError(this object context, string message, bool remote = false, bool stackTrace = false)
 	{
 		Debug.LogError(Format(context, message, remote, stackTrace));
 	}

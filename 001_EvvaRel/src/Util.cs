@@ -40,15 +40,7 @@ public static class Util
 	/// </summary>
 	public static void SetLayerRecursively(GameObject obj, int layer)
 	{
-		if (obj == null)
-		{
-			return;
-		}
-		obj.layer = layer;
-		foreach (Transform child in obj.transform)
-		{
-			SetLayerRecursively(child.gameObject, layer);
-		}
+		GameObjectUtils.SetLayerRecursively(obj, layer);
 	}
 
 	/// <summary>A whole amount with thousands separators, e.g. 1234567 gives "1,234,567".</summary>

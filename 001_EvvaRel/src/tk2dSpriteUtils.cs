@@ -5,13 +5,13 @@ using UnityEngine;
 /// <summary>
 /// Utility class for helping with sprite operations.
 /// </summary>
-public class tk2dSpriteUtils
+public static class tk2dSpriteUtils
 {
 	/// <summary>
 	/// targetAlpha is on a 0-255 scale while stepping, yet the final line writes it straight into a
 	/// 0-1 colour channel. Callers must allow for both scales.
 	/// </summary>
-	public static IEnumerator Fade(tk2dSprite sprite, float targetAlpha, float fadeTime, float fadeIntervals = 5f, Action callback = null)
+	public static IEnumerator Fade(this tk2dSprite sprite, float targetAlpha, float fadeTime, float fadeIntervals = 5f, Action callback = null)
 	{
 		Color origColor = sprite.color;
 
@@ -66,12 +66,12 @@ public class tk2dSpriteUtils
 		}
 	}
 
-    public static void AlphaTo(tk2dBaseSprite target, float targetAlpha)
+    public static void AlphaTo(this tk2dBaseSprite target, float targetAlpha)
 	{
 		target.color = new Color(target.color.r, target.color.g, target.color.b, targetAlpha);
 	}
 	
-	public static void AlphaTo(tk2dTextMesh target, float alpha)
+	public static void AlphaTo(this tk2dTextMesh target, float alpha)
 	{
 		// Only a child named exactly "shadow" is found here. SetText also accepts "Shadow".
 		GameObject shadow = GameObjectUtils.GetChildGameObjectByName(target.gameObject, "shadow");
@@ -90,7 +90,7 @@ public class tk2dSpriteUtils
 		target.Commit();
     }
 
-    public static IEnumerator AlphaTweenTo(tk2dBaseSprite target, float alpha, float duration)
+    public static IEnumerator AlphaTweenTo(this tk2dBaseSprite target, float alpha, float duration)
 	{
 		float timer = 0f;
 		float startAlpha = target.color.a;
@@ -112,7 +112,7 @@ public class tk2dSpriteUtils
 		}
     }
 	
-	public static IEnumerator AlphaTweenTo(tk2dTextMesh target, float alpha, float duration)
+	public static IEnumerator AlphaTweenTo(this tk2dTextMesh target, float alpha, float duration)
 	{
 		float timer = 0f;
 		float startAlpha = target.color.a;
@@ -152,7 +152,7 @@ public class tk2dSpriteUtils
     }
 	
 	// used for faking dynamically created text objects
-	public static IEnumerator ShaderBasedAlphaTweenTo(tk2dTextMesh coopBlackText, float alpha, float duration)
+	public static IEnumerator ShaderBasedAlphaTweenTo(this tk2dTextMesh coopBlackText, float alpha, float duration)
 	{
 		float timer = 0f;
 		// Reads "_Alpha" through .material, which gives this renderer its own material instance.
@@ -184,7 +184,7 @@ public class tk2dSpriteUtils
 		coopBlackText.gameObject.GetComponent<Renderer>().material.SetFloat("_Alpha", alpha);
     }
 
-    public static void SetTextAlpha(tk2dTextMesh text, float alpha)
+    public static void SetTextAlpha(this tk2dTextMesh text, float alpha)
 	{
 		GameObject shadow = GameObjectUtils.GetChildGameObjectByName(text.gameObject, "shadow");
 		tk2dTextMesh shadowMesh = null;
