@@ -6,8 +6,9 @@
 set -e
 cd "$(dirname "$0")/.."
 PORT="${GAME_SERVER_PORT:-5080}"
-dotnet build Player/Player.csproj -v q -nologo "-clp:ErrorsOnly;NoSummary"
-dotnet build stubs/Server/Server.csproj -v q -nologo "-clp:ErrorsOnly;NoSummary"
+for project in Player/Player.csproj stubs/Server/Server.csproj; do
+	out=$(dotnet build "$project" -v q -nologo 2>&1) || { echo "$out"; exit 1; }
+done
 dotnet stubs/Server/bin/Debug/net10.0/Server.dll "$PORT" &
 SERVER=$!
 trap 'kill $SERVER 2>/dev/null' EXIT
