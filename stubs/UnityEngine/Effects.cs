@@ -7,10 +7,10 @@ using System.Linq;
 
 namespace UnityEngine
 {
+	public enum ParticleSystemCurveMode { Constant, Curve, TwoCurves, TwoConstants }
+
 	public sealed class ParticleSystem : Component
 	{
-		public enum ParticleSystemCurveMode { Constant, Curve, TwoCurves, TwoConstants }
-
 		public struct MinMaxCurve
 		{
 			public ParticleSystemCurveMode mode;
