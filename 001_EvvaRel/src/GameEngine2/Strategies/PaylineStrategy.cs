@@ -151,8 +151,8 @@ namespace GameEngine2.Strategies
                         paylinePattern = returnValue;
                     }
                 },
-                parentGameObject: paylineObject,
-                layer: GameObjectUtilities.LAYER.Payline);
+                parent: paylineObject,
+                layerName: GameObjectUtilities.LAYER.Payline);
 
             // Keeps the largest reel count across all reel strategies. The vertical spread in
             // BuildSinglePayline divides by this value.

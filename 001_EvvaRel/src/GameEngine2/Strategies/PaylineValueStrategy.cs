@@ -89,8 +89,8 @@ namespace GameEngine2.Strategies
                         paylineValueInstance = returnValue;
                     }
                 },
-                parentGameObject: paylineObject,
-                layer:GameObjectUtilities.LAYER.Payline);
+                parent: paylineObject,
+                layerName: GameObjectUtilities.LAYER.Payline);
 
             if(paylineValueInstance != null)
             {
