@@ -215,7 +215,7 @@ namespace EvvaRel.Framework
                     {
                         // Failures while instantiating or wiring the dialog are logged rather than
                         // thrown, so the coroutine still ends.
-                        var go = SubView.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MIDDLE_CENTER, new Vector3(-5f, 5f, -50f));
+                        var go = SubView.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter, new Vector3(-5f, 5f, -50f));
                         go.GetComponent<PandaFSDialog>().FreeSpinController = this;
                         popsicle.SetMessage("Choose your multiplier in FREE SPINS Bonus");
                     }
@@ -232,7 +232,7 @@ namespace EvvaRel.Framework
                 {
                     try
                     {
-                        var go = SubView.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MIDDLE_CENTER, new Vector3(-5f, 5f, -50f));
+                        var go = SubView.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter, new Vector3(-5f, 5f, -50f));
                         go.GetComponent<ReelChefFSDialog>().FreeSpinController = this;
                         popsicle.SetMessage("Choose your multiplier in FREE SPINS Bonus");
                     }

@@ -690,7 +690,7 @@ namespace EvvaRel.Framework
 			//Create Popsicle
 			yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main", "prefabs/popsicle/Popsicle", (prefab) =>
 				{
-					GameObject go = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MIDDLE_BOTTOM,
+					GameObject go = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.LowerCenter,
 						new Vector3(0, -130, -300f));
 					popsicle = go.GetComponentInChildren<Popsicle>();
 					popsicle.parentView = this;
@@ -946,7 +946,7 @@ namespace EvvaRel.Framework
 			yield return AssetBundleManager.GetAssetFromBundle<GameObject>(bundle, prefabPath,
 				(GameObject prefab) =>
 				{
-					GameObject go = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MIDDLE_RIGHT,
+					GameObject go = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleRight,
 						new Vector3(SPIN_BUTTON_HIDING_X, SPIN_BUTTON_HIDING_Y, SPIN_BUTTON_HIDING_Z));
 					viewObjects.Add(go);
 					spinButton = go.GetComponent<SpinButton>();
@@ -1118,7 +1118,7 @@ namespace EvvaRel.Framework
 				yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main", "prefabs/accumulator/HelpButton",
 					(GameObject prefab) =>
 					{
-						helpButton = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.TOP_LEFT, new Vector3(75f, 500f, -150f));
+						helpButton = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.UpperLeft, new Vector3(75f, 500f, -150f));
 
 						// Add the GameObject to the viewCleanupList for proper management of prefabs
 						viewObjects.Add(helpButton);

@@ -318,12 +318,12 @@ namespace EvvaRel.Framework
 				"prefabs/widgets/ChipWinSmall", go => { text = go; }, false);
 
 			explosion = (ViewManager.GetInstance().GetCurrentViewController()
-				.InstantiateAndAnchorPrefab(explosion, NinePointAnchor.Location.MIDDLE, effectOffset) as GameObject);
+				.InstantiateAndAnchorPrefab(explosion, NinePointAnchor.Location.MiddleCenter, effectOffset) as GameObject);
 
 			AddObjToClearList(explosion);
 
 			text = (ViewManager.GetInstance().GetCurrentViewController()
-				.InstantiateAndAnchorPrefab(text, NinePointAnchor.Location.MIDDLE, CHIP_WIN_TEXT_OFFSET + effectOffset) as GameObject);
+				.InstantiateAndAnchorPrefab(text, NinePointAnchor.Location.MiddleCenter, CHIP_WIN_TEXT_OFFSET + effectOffset) as GameObject);
 
 			AddObjToClearList(text);
 
@@ -376,10 +376,10 @@ namespace EvvaRel.Framework
 			yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main",
 				"prefabs/widgets/ChipWinMedium", go => { text = go; }, false);
 			explosion = (ViewManager.GetInstance().GetCurrentViewController()
-				.InstantiateAndAnchorPrefab(explosion, NinePointAnchor.Location.MIDDLE, effectOffset) as GameObject);
+				.InstantiateAndAnchorPrefab(explosion, NinePointAnchor.Location.MiddleCenter, effectOffset) as GameObject);
 			AddObjToClearList(explosion);
 			text = (ViewManager.GetInstance().GetCurrentViewController()
-				.InstantiateAndAnchorPrefab(text, NinePointAnchor.Location.MIDDLE, CHIP_WIN_TEXT_OFFSET + effectOffset) as GameObject);
+				.InstantiateAndAnchorPrefab(text, NinePointAnchor.Location.MiddleCenter, CHIP_WIN_TEXT_OFFSET + effectOffset) as GameObject);
 			AddObjToClearList(text);
 			tk2dTextMesh tm = GameObjectUtils.GetChildGameObjectByName(text, "ChipWinAmount").GetComponent<tk2dTextMesh>();
 			tk2dTextMeshUtils.SetText(tm, NumberFormatter.FormatNumber(totalWin, NumberFormatter.FORMATTING.SHORT));
@@ -435,10 +435,10 @@ namespace EvvaRel.Framework
 			yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main",
                 "prefabs/widgets/Doober_Collider", prefab => { colliderObject = prefab; }, false);
             explosion = (ViewManager.GetInstance().GetCurrentViewController()
-				.InstantiateAndAnchorPrefab(explosion, NinePointAnchor.Location.MIDDLE, effectOffset) as GameObject);
+				.InstantiateAndAnchorPrefab(explosion, NinePointAnchor.Location.MiddleCenter, effectOffset) as GameObject);
 			AddObjToClearList(explosion);
 			text = (ViewManager.GetInstance().GetCurrentViewController()
-				.InstantiateAndAnchorPrefab(text, NinePointAnchor.Location.MIDDLE, CHIP_WIN_TEXT_OFFSET + effectOffset) as GameObject);
+				.InstantiateAndAnchorPrefab(text, NinePointAnchor.Location.MiddleCenter, CHIP_WIN_TEXT_OFFSET + effectOffset) as GameObject);
 			// A custom title is optional; when null the prefab's own "ChipWinText" stays as it is.
 			if (textStr != null)
 			{
@@ -548,10 +548,10 @@ namespace EvvaRel.Framework
 				"prefabs/widgets/ChipWinEpicFireWorks", prefab => { fireworks = prefab; }, false);
 
 			explosion = (ViewManager.GetInstance().GetCurrentViewController()
-				.InstantiateAndAnchorPrefab(explosion, NinePointAnchor.Location.MIDDLE, effectOffset) as GameObject);
+				.InstantiateAndAnchorPrefab(explosion, NinePointAnchor.Location.MiddleCenter, effectOffset) as GameObject);
 			AddObjToClearList(explosion);
 			text = (ViewManager.GetInstance().GetCurrentViewController()
-				.InstantiateAndAnchorPrefab(text, NinePointAnchor.Location.MIDDLE, CHIP_WIN_TEXT_OFFSET + effectOffset) as GameObject);
+				.InstantiateAndAnchorPrefab(text, NinePointAnchor.Location.MiddleCenter, CHIP_WIN_TEXT_OFFSET + effectOffset) as GameObject);
 			AddObjToClearList(text);
 			if (textStr != null)
 			{
@@ -600,7 +600,7 @@ namespace EvvaRel.Framework
 
 				// The fireworks are anchored to the top right of the main view rather than the
 				// current view controller.
-				fireworks = ViewManager.GetInstance().GetMainView().InstantiateAndAnchorPrefab(fireworks, NinePointAnchor.Location.TOP_RIGHT) as GameObject;
+				fireworks = ViewManager.GetInstance().GetMainView().InstantiateAndAnchorPrefab(fireworks, NinePointAnchor.Location.UpperRight) as GameObject;
 				// The text and fireworks are queued here rather than destroyed at the end, so they
 				// stay on screen until ClearWinningFireworks runs from coClearEffects.
 				epicWinObjects.Enqueue(text);
@@ -655,9 +655,9 @@ namespace EvvaRel.Framework
 			yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main",
 				"prefabs/widgets/Doober_Collider", prefab => { colliderObject = prefab; }, false);
 			explosion = (ViewManager.GetInstance().GetCurrentViewController()
-				.InstantiateAndAnchorPrefab(explosion, NinePointAnchor.Location.MIDDLE) as GameObject);
+				.InstantiateAndAnchorPrefab(explosion, NinePointAnchor.Location.MiddleCenter) as GameObject);
 			text = (ViewManager.GetInstance().GetCurrentViewController()
-				.InstantiateAndAnchorPrefab(text, NinePointAnchor.Location.MIDDLE, CHIP_WIN_TEXT_OFFSET) as GameObject);
+				.InstantiateAndAnchorPrefab(text, NinePointAnchor.Location.MiddleCenter, CHIP_WIN_TEXT_OFFSET) as GameObject);
 			tk2dTextMesh tm = GameObjectUtils.GetChildGameObjectByName(text, "ChipWinAmount").GetComponent<tk2dTextMesh>();
 			// Adventure and quest wins tint the amount with the configured default chip colour.
 			tm.color = ConfigManager.Config.GetDefaultChipColor();
@@ -721,9 +721,9 @@ namespace EvvaRel.Framework
 			yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main",
 				"prefabs/widgets/Doober_Collider", prefab => { colliderObject = prefab; }, false);
 			explosion = (ViewManager.GetInstance().GetCurrentViewController()
-				.InstantiateAndAnchorPrefab(explosion, NinePointAnchor.Location.MIDDLE) as GameObject);
+				.InstantiateAndAnchorPrefab(explosion, NinePointAnchor.Location.MiddleCenter) as GameObject);
 			text = (ViewManager.GetInstance().GetCurrentViewController()
-				.InstantiateAndAnchorPrefab(text, NinePointAnchor.Location.MIDDLE, CHIP_WIN_TEXT_OFFSET) as GameObject);
+				.InstantiateAndAnchorPrefab(text, NinePointAnchor.Location.MiddleCenter, CHIP_WIN_TEXT_OFFSET) as GameObject);
 			tk2dTextMesh tm = GameObjectUtils.GetChildGameObjectByName(text, "ChipWinAmount").GetComponent<tk2dTextMesh>();
 			tm.color = ConfigManager.Config.GetDefaultChipColor();
             tk2dTextMeshUtils.SetText(tm, NumberFormatter.FormatNumber(totalWin, NumberFormatter.FORMATTING.SHORT));

@@ -318,29 +318,29 @@ namespace EvvaRel.Games.Atw
 
             yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("Atw"), "prefabs/HogBonus/HogBackground_" + Place, prefab =>
                 {
-                    BG = viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MIDDLE_LEFT, new Vector3(0, 0, 0));
+                    BG = viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleLeft, new Vector3(0, 0, 0));
                 });
 
             yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("Atw"), "prefabs/HogBonus/BG", prefab =>
                 {
-                    viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MIDDLE_CENTER, new Vector3(-130, 0, 0));
+                    viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter, new Vector3(-130, 0, 0));
                 });
 
             yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("Atw"), "prefabs/HogBonus/HiddenObject_UI", prefab =>
                 {
-                    BottomUI = viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.BOTTOM_LEFT, new Vector3(0, 0, 0));
+                    BottomUI = viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.LowerLeft, new Vector3(0, 0, 0));
                     BottomUI.transform.position = BottomUI.transform.position + new Vector3(0, 0, -150);
                 });
 
             yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("Atw"), "prefabs/WorldCountDown", prefab =>
                 {
-                    CountDown = viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.TOP_RIGHT, new Vector3(0, 0, -160));
+                    CountDown = viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.UpperRight, new Vector3(0, 0, -160));
                     CountDown.GetComponent<AtwCountDown>().setTime(DaysRemaining);
                 });
 
             yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("Atw"), "prefabs/HogBonus/HintButton", prefab =>
                 {
-                    HintButton = viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.TOP_LEFT, new Vector3(0, 0, 0));
+                    HintButton = viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.UpperLeft, new Vector3(0, 0, 0));
                     HintButton.transform.position = HintButton.transform.position + new Vector3(0, 0, -151);
                 });
 
@@ -350,7 +350,7 @@ namespace EvvaRel.Games.Atw
 
             yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("Atw"), "prefabs/HogBonus/ATWHelpButton", prefab =>
                 {
-                    ATWHelpButton = viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.TOP_CENTER, new Vector3(0, 0, 0));
+                    ATWHelpButton = viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.UpperCenter, new Vector3(0, 0, 0));
                     ATWHelpButton.GetComponent<ScalingButton>().targetObject = gameObject;
                     ATWHelpButton.GetComponent<ScalingButton>().messageName = "TutorialPopUp";
                     ATWHelpButton.transform.position = ATWHelpButton.transform.position + new Vector3(-70, -200);

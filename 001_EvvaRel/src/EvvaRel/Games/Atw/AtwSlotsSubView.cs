@@ -442,7 +442,7 @@ namespace EvvaRel.Games.Atw
         {
 			yield return AssetBundleManager.GetAssetFromBundle(ConfigManager.Config.GetBundleForGame("Atw"), "prefabs/Slots/MPF/Atw_MPFBG", (GameObject prefab) =>
             {
-                    BG = viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MIDDLE_CENTER, new Vector3(0, 0, 5));
+                    BG = viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter, new Vector3(0, 0, 5));
             }, useCache: false);
 
             SetInitialMPFScale(BG);

@@ -569,7 +569,7 @@ namespace EvvaRel.Games.CaddyShaq
         {
             yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("CaddyShaq"), "prefabs/Slots/MPF/CaddyShaqMPFBG", (prefab) =>
             {
-                this.mpf = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.BottomCenter, new Vector3(-9.2f, 72.2f, -50f));
+                this.mpf = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.LowerCenter, new Vector3(-9.2f, 72.2f, -50f));
                 SetInitialMPFScale(this.mpf);
                 this.viewObjects.Add(this.mpf);
                 this.backGround = this.mpf.transform.Find("Background").gameObject;

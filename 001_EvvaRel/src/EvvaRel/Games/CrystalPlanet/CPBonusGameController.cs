@@ -160,7 +160,7 @@ public class CPBonusGameController : MonoBehaviour
 
             delegate (GameObject prefab) {                                      // callback on asset load
                 // Instantiate the gameObject
-                Background = ViewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.CenterTop, new Vector3(-200, -260, 0));
+                Background = ViewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.UpperCenter, new Vector3(-200, -260, 0));
 
                 Background.transform.parent = transform;
 
@@ -180,7 +180,7 @@ public class CPBonusGameController : MonoBehaviour
             "prefabs/DigBonus/KeepDigging",                                     // Asset name
 
             delegate (GameObject prefab) {                                      // callback on asset load
-                KeepDigging = ViewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.CenterBottom, new Vector3(0, -500, 0));
+                KeepDigging = ViewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.LowerCenter, new Vector3(0, -500, 0));
             },
             false,  // no need to load local version
             false,
@@ -193,7 +193,7 @@ public class CPBonusGameController : MonoBehaviour
             "prefabs/DigBonus/CrystalPlanetDigBonusUI",                                            // Asset name
 
             delegate (GameObject prefab) {                                      // callback on asset load
-                GameObject BonusUIParent = ViewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.CenterLow, new Vector3(-290, -780, -15));
+                GameObject BonusUIParent = ViewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.LowerCenter, new Vector3(-290, -780, -15));
                 BonusUI = BonusUIParent.AddComponent<CPDigBonusUI>();
             },
             false,  // no need to load local version
@@ -232,7 +232,7 @@ public class CPBonusGameController : MonoBehaviour
 
             delegate (GameObject prefab) {                                      // callback on asset load
                 // HAL starts one layer spacing above the first layer, standing on the surface.
-                Hal = ViewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.CenterTop, new Vector3(0, CumulativeDistance - DISTANCE_BETWEEN_LAYERS, -20)).AddComponent<CPBonusGameHal>();
+                Hal = ViewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.UpperCenter, new Vector3(0, CumulativeDistance - DISTANCE_BETWEEN_LAYERS, -20)).AddComponent<CPBonusGameHal>();
                 Hal.transform.Rotate(new Vector3(0, 180f, 0));
                 Hal.Initialize(this.UnpauseGame);
                 Hal.transform.parent = transform;
@@ -257,7 +257,7 @@ public class CPBonusGameController : MonoBehaviour
 
                 delegate (GameObject prefab) {                                  // callback on asset load
                     // Instantiate the gameObject
-                    GameObject layer = ViewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.CenterTop, new Vector3(0, CumulativeDistance, -10));
+                    GameObject layer = ViewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.UpperCenter, new Vector3(0, CumulativeDistance, -10));
 
                     var squares = layer.GetComponentsInChildren<tk2dSprite>();
 

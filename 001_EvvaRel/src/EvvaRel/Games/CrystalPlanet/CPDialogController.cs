@@ -30,7 +30,7 @@ namespace EvvaRel.Games.CrystalPlanet
             yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("CrystalPlanet"), "prefabs/DigBonus/DoubleCPChatBox", prefab =>
             {
                 // Anchored at top left, offset -200, -400.
-                var dialogObj = viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.TopLeft, new Vector3(-200, -400, 0));
+                var dialogObj = viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.UpperLeft, new Vector3(-200, -400, 0));
 
                 var dialog = dialogObj.AddComponent<CPDialog>();
                 DialogManager.GetInstance().AddDialog(dialogObj, DialogManager.DialogTagEnum.None);
@@ -78,7 +78,7 @@ namespace EvvaRel.Games.CrystalPlanet
         {
             yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("CrystalPlanet"), "prefabs/DigBonus/CPChatBox", prefab =>
             {
-                viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.TopLeft, new Vector3(-200, -400, 0));
+                viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.UpperLeft, new Vector3(-200, -400, 0));
             }, false, false, false, true);
         }
     }

@@ -236,7 +236,7 @@ namespace EvvaRel.Games.CrystalPlanet
 		protected virtual IEnumerator BuildGameView()
 		{
 			GameObject BonusGameControllerGO = new GameObject();
-			BonusGameController = viewAnchors.InstantiateAndAnchorPrefab(BonusGameControllerGO, NinePointAnchor.Location.TOP_CENTER, new Vector3(0f, 0f, 0f)).AddComponent<CPBonusGameController>();
+			BonusGameController = viewAnchors.InstantiateAndAnchorPrefab(BonusGameControllerGO, NinePointAnchor.Location.UpperCenter, new Vector3(0f, 0f, 0f)).AddComponent<CPBonusGameController>();
 			GameObject.Destroy(BonusGameControllerGO);
 			// YouWinPopUp is handed over as the callback for when the dig finishes. Initialize
 			// must complete before the mask is created, so the mask layers over the built game.
@@ -253,7 +253,7 @@ namespace EvvaRel.Games.CrystalPlanet
 			yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("CrystalPlanet"), "prefabs/DigBonus/DialogAlphaMask", (prefab) =>
 				{
 					// z of -40 places the mask in front of the dig board so it blocks taps.
-					AlphaMask = viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MIDDLE_CENTER, new Vector3(0, 0, -40));
+					AlphaMask = viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter, new Vector3(0, 0, -40));
 				},false,false,false, true);
 		}
 

@@ -334,7 +334,7 @@ namespace EvvaRel.Games.CrystalPlanet
                              "prefabs/DigBonus/Coal",
                              (prefab) =>
                              {
-                                 CrystalImage = viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.Center, new Vector3(0f, 0f, 0f));
+                                 CrystalImage = viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter, new Vector3(0f, 0f, 0f));
                                  
                              },
                              false, false, false, true);
@@ -356,7 +356,7 @@ namespace EvvaRel.Games.CrystalPlanet
             CrystalImage.transform.localPosition = new Vector3(0f, 0f, 0.5f);
             // The doober is a clone of the already placed image, not of the prefab. The clone
             // flies off while the original stays in the tile, dimmed to grey below.
-            GameObject doober = viewAnchors.InstantiateAndAnchorPrefab(CrystalImage, NinePointAnchor.Location.Center, new Vector3(0f, 0f, 0f));
+            GameObject doober = viewAnchors.InstantiateAndAnchorPrefab(CrystalImage, NinePointAnchor.Location.MiddleCenter, new Vector3(0f, 0f, 0f));
 
             doober.transform.parent = this.gameObject.transform;
             doober.transform.localPosition = new Vector3(0f, 0f, 0.5f);
@@ -395,7 +395,7 @@ namespace EvvaRel.Games.CrystalPlanet
                              "prefabs/DigBonus/" + Crystal,
                              (prefab) =>
                              {
-                                 CrystalImage = viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.Center, new Vector3(0f, 0f, 0f));
+                                 CrystalImage = viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter, new Vector3(0f, 0f, 0f));
                              },
                              false, false, false, true);
             CrystalImage.name = "Crystal";
@@ -413,7 +413,7 @@ namespace EvvaRel.Games.CrystalPlanet
 
             CrystalImage.transform.parent = this.gameObject.transform;
             CrystalImage.transform.localPosition = new Vector3(0f, 0f, 0.5f);
-            GameObject doober = viewAnchors.InstantiateAndAnchorPrefab(CrystalImage, NinePointAnchor.Location.Center, new Vector3(0f, 0f, 0f));
+            GameObject doober = viewAnchors.InstantiateAndAnchorPrefab(CrystalImage, NinePointAnchor.Location.MiddleCenter, new Vector3(0f, 0f, 0f));
 
             doober.transform.parent = this.gameObject.transform;
             doober.transform.localPosition = new Vector3(0f, 0f, 0.5f);

@@ -166,7 +166,7 @@ namespace EvvaRel.Games.EvmelorTwo
 			yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("Evmelor2"), "prefabs/Slots/DiceBonus/EvmelorTwoDBBG", delegate(GameObject prefab) {
 				background = InstantiateAndAnchorPrefab(
 					prefab,
-					NinePointAnchor.Location.CENTER,
+					NinePointAnchor.Location.MiddleCenter,
 					new Vector3(-5, 5, -50.0f));
 
 				bonusCamera = background.transform.FindChild("BonusCamera").GetComponent<Camera>();

@@ -572,7 +572,7 @@ namespace EvvaRel.Games.EvmelorTwo
         {
             yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("Evmelor2"), "prefabs/Slots/MPF/EvmelorTwoMPFBG", (prefab) =>
             {
-                this.mpf = this.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.Center, new Vector3(-7f, 94f, -50f));
+                this.mpf = this.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter, new Vector3(-7f, 94f, -50f));
                 this.SetInitialMPFScale(this.mpf);
 
                 this.viewObjects.Add(this.mpf);

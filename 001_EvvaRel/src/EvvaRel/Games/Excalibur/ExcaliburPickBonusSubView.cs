@@ -12,7 +12,6 @@ using DorveRo.Network;
 using DorveRo.Network.Models.Games.Tiberius;
 using DorveRo.Segmentation;
 using UnityEngine;
-using tk2dUI;
 using EvvaRel.Audio;
 
 /// <summary>
@@ -364,7 +363,7 @@ public class ExcaliburPickBonusSubView : PickBonusSubView {
 			SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("Excalibur"), SoundList.SFX_xcal_swords_multiplier_select, 0.5f, 0, false, true);
 			var name = x.icon.GetComponent<BaseButton>().name;
 			x.icon.GetComponent<BaseButton>().ButtonPressedEvent -= MultiSelected;
-			x.icon.GetComponent<BaseButton>().ChangeState(tk2dUI.BaseButton.ButtonStateEnum.Disabled);
+			x.icon.GetComponent<BaseButton>().ChangeState(BaseButton.ButtonStateEnum.Disabled);
 			// Matches on the names set in CreatePickSword, which must stay unique.
 			if (name == btn.name) {
 				var text = x.text.GetComponent<tk2dTextMesh>();

@@ -410,7 +410,7 @@ namespace EvvaRel.Games.Excalibur
 			{
 					// mpf is assigned only in this success callback; if the asset fails to load it
 					// stays null and BuildGameView fails on mpf.transform.
-					mpf = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.Center, new Vector3(-5, 5, -50));
+					mpf = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter, new Vector3(-5, 5, -50));
 					SetInitialMPFScale(mpf);
 					viewObjects.Add(mpf);
 			});

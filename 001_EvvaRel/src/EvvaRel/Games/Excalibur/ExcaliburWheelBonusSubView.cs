@@ -134,7 +134,7 @@ namespace EvvaRel.Games.Excalibur
             yield return AssetBundleManager.GetAssetFromBundle(ConfigManager.Config.GetBundleForGame("Excalibur"), "prefabs/WheelBonus/SpinButton",
                 (GameObject prefab) =>
                 {
-                    GameObject go = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.BottomRight, new Vector3(-140, 110, -150));
+                    GameObject go = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.LowerRight, new Vector3(-140, 110, -150));
                     spinButton = go.GetComponent<SpinButton>();
                     if (spinButton != null)
                     {

@@ -84,7 +84,7 @@ namespace EvvaRel.Games.Frontier
             // Later steps parent to BG and use playField, so this load has to finish before them.
             yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("Frontier"), "prefabs/PickBonus/BPF-Picker", (GameObject prefab) =>
             {
-                BG = viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.Middle_Center, new Vector3(0, 0, 0));
+                BG = viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter, new Vector3(0, 0, 0));
                 playField = BG.transform.FindChild("playfield").gameObject;
             }, false, false, false, true);
 

@@ -364,7 +364,7 @@ namespace EvvaRel.Games.Frontier
 				"prefabs/Slots/MPF/FrontierFortuneMPFBG", 
 				(GameObject prefab) =>
 				{
-					BG = viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MIDDLE_CENTER, Vector3.zero);
+					BG = viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter, Vector3.zero);
 				},false,false,false,true);		
 			
 			yield return AssetBundleManager.GetAssetFromBundle(

@@ -738,7 +738,7 @@ namespace EvvaRel.Games.Glee
 			yield return AssetBundleManager.GetAssetFromBundle<GameObject>( ConfigManager.Config.GetBundleForGame(S.Names.Games.Glee), 
 			                                                               "prefabs/Slots/MPF/GleeMPFBG" , 
 			                                                               (GameObject prefab) => {
-				mpf = this.InstantiateAndAnchorPrefab( prefab, NinePointAnchor.Location.MIDDLE, new Vector3( -7f, 64f, -50f ) );
+				mpf = this.InstantiateAndAnchorPrefab( prefab, NinePointAnchor.Location.MiddleCenter, new Vector3( -7f, 64f, -50f ) );
 				
 				SetInitialMPFScale( mpf );
 				viewObjects.Add( mpf );
@@ -763,7 +763,7 @@ namespace EvvaRel.Games.Glee
 				directory, 
 				( GameObject prefab ) =>
 				{
-				this.viewAnchors.InstantiateAndAnchorPrefab( prefab, NinePointAnchor.Location.MIDDLE, new Vector3( 0, this.STRIP_BUTTON_HIDING_X, 0 ) );
+				this.viewAnchors.InstantiateAndAnchorPrefab( prefab, NinePointAnchor.Location.MiddleCenter, new Vector3( 0, this.STRIP_BUTTON_HIDING_X, 0 ) );
 				});
 
 			yield return new WaitForSeconds(5f);

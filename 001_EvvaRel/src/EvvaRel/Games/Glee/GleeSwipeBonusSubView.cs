@@ -216,7 +216,7 @@ namespace EvvaRel.Games.Glee
 				"prefabs/Slots/MPF/GleeMPFBG", (GameObject prefab) => 
 					{
 						//Instantiate bg at bottom center, offset upwards to keep slightly away from frame edge
-                        swipeBonusFrame = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.BOTTOM_CENTER, new Vector3(-7f, 94.0f, 128.0f));
+                        swipeBonusFrame = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.LowerCenter, new Vector3(-7f, 94.0f, 128.0f));
                         // The centre background is hidden. Because the skybox is turned off below,
                         // anything not drawn by this frame keeps the previous frame's pixels.
                         swipeBonusFrame.transform.Find("BackgroundCenter").gameObject.SetActive(false);

@@ -276,7 +276,7 @@ namespace EvvaRel.Games.LuckyBirds2
 		{
             Coroutine<GameObject> mpfCor = AssetBundleManager.GetAssetFromBundle<GameObject>( ConfigManager.Config.GetBundleForGame( GameName( )),"Prefabs/Slots/MPF/LuckyBirds2SlotsBG");
 			yield return mpfCor.coroutine;
-			mpf =  InstantiateAndAnchorPrefab (mpfCor.Value, NinePointAnchor.Location.MIDDLE_CENTER);
+			mpf =  InstantiateAndAnchorPrefab (mpfCor.Value, NinePointAnchor.Location.MiddleCenter);
 
 			yield return AssetBundleManager.GetAssetFromBundle<Material>(ConfigManager.Config.GetBundleForGame(GameName( )),"Materials/LuckyBirds2PayLineMaterial",(plMaterial) => {paylineMaterial = plMaterial;} );
 			viewObjects.Add(mpf);

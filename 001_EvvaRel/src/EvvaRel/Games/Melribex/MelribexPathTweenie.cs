@@ -3,8 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-using EaseType = GoKit.GoEaseType;
-using EaseTypeFrame = GoKit.GoEaseType;
+using EaseType = global::GoEaseType;
+using EaseTypeFrame = global::GoEaseType;
 
 namespace EvvaRel.Games.Melribex
 {

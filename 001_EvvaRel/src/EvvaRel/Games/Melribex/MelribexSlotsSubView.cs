@@ -9,7 +9,7 @@ using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
 using DorveRo.Network.Models.Games.Tiberius;
 using EvvaRel.Audio;
 
-using EaseType = GoKit.GoEaseType;
+using EaseType = global::GoEaseType;
 
 namespace EvvaRel.Games.Melribex
 {

@@ -117,19 +117,19 @@ namespace EvvaRel.Games.Melribex
       yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("Melribex"), "Prefabs/WheelBonus/SpinButton",
         (prefab) =>
         {
-          this.CreateSpinButton(prefab, NinePointAnchor.Location.BOTTOM_RIGHT, -140, 110);
+          this.CreateSpinButton(prefab, NinePointAnchor.Location.LowerRight, -140, 110);
         });
 
       yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("Melribex"), "prefabs/WheelBonus/BG",
         (prefab) =>
         {
-          viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MIDDLE_CENTER, new Vector3(17, -140, 9));
+          viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter, new Vector3(17, -140, 9));
         });
 
       yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("Melribex"), "Prefabs/WheelBonus/Center",
         (prefab) =>
         {
-          viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MIDDLE_CENTER, new Vector3(0, -100, -5));
+          viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter, new Vector3(0, -100, -5));
         });
 
       // The base build runs last so the chip values are drawn after the spin button, background

@@ -315,7 +315,7 @@ namespace EvvaRel.Games.Panda
       yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("Panda"), "Prefabs/Slots/MPF/HeaderBarMask", prefab =>
         {
         try{ 
-            freeSpinMask = InstantiateAndAnchorPrefab ( prefab, NinePointAnchor.Location.TopCenter, new Vector3 ( 0, 20, -156 ) );
+            freeSpinMask = InstantiateAndAnchorPrefab ( prefab, NinePointAnchor.Location.UpperCenter, new Vector3 ( 0, 20, -156 ) );
             viewObjects.Add ( freeSpinMask );
         }
         catch

@@ -253,7 +253,7 @@ namespace EvvaRel.Games.ReelAmigos {
 				"Prefabs/Slots/ReelAmigosMPF", false, false, false);
 
 			yield return mpfCor.coroutine;
-			mpf = InstantiateAndAnchorPrefab(mpfCor.Value, NinePointAnchor.Location.BottomCenter);
+			mpf = InstantiateAndAnchorPrefab(mpfCor.Value, NinePointAnchor.Location.LowerCenter);
 
 			// Grab a few components
 			yield return AssetBundleManager.GetAssetFromBundle<Material>(bundlePath, "Materials/ReelAmigosPayLineMaterial",

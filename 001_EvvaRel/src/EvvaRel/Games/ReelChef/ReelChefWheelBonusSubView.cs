@@ -128,7 +128,7 @@ namespace EvvaRel.Games.ReelChef
                 "Prefabs/WheelBonus/SpinButton",
                 (GameObject prefab) =>
                 {
-                    spinGO = this.CreateSpinButton(prefab, NinePointAnchor.Location.BOTTOM_RIGHT, -140f, 110f);
+                    spinGO = this.CreateSpinButton(prefab, NinePointAnchor.Location.LowerRight, -140f, 110f);
             });
             ((MetaData)GameManager.GetInstance().GetMetaData()).CurrentState = "WheelState";
             // The spin count is restored from server state, so a resumed bonus continues

@@ -389,7 +389,7 @@ namespace EvvaRel.Games.SheerluckHound
     {
       yield return (object) AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("SheerluckHound"), "prefabs/Slots/MPF/SheerluckMPFBG", (AssetBundleManager.AssetLoadedCallback<GameObject>) (prefab =>
       {
-        this.mpf = this.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.CenterMiddle, Vector3.zero);
+        this.mpf = this.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter, Vector3.zero);
         this.standardEffects = this.mpf.transform.Find("SheerluckAmbientMPF").gameObject;
         this.freespinEffects = this.mpf.transform.Find("SheerluckAmbientFS").gameObject;
         this.SetInitialMPFScale(this.mpf);

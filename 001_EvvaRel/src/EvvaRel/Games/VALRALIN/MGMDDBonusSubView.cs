@@ -363,7 +363,7 @@ namespace EvvaRel.Games.VALRALIN
             {
                 AssetBundleManager.AssetLoadedCallback<GameObject> assetCallback = delegate (GameObject prefab)
                 {
-                    viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MIDDLE_CENTER, new Vector3(0, 300, 0));
+                    viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter, new Vector3(0, 300, 0));
                 };
 
                 // Arrows are only loaded for level 0; every level still waits the same three
@@ -537,7 +537,7 @@ namespace EvvaRel.Games.VALRALIN
         private void SetUpView(GameObject prefab)
         {
             // BG, and the BonusCamera inside it, is what taps are raycast against in ReadTaps.
-            BG = viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MIDDLE_CENTER, new Vector3(0, 300, 0));
+            BG = viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter, new Vector3(0, 300, 0));
             BonusCamera = BG.transform.Find("BonusCamera").GetComponent<Camera>();
             BonusCamera.gameObject.SetActive(true);
 
@@ -556,12 +556,12 @@ namespace EvvaRel.Games.VALRALIN
 
         private void SetUpScoreText(GameObject prefab)
         {
-            ScoreTxt = viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MIDDLE_LEFT, new Vector3(300, -250, 0));
+            ScoreTxt = viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleLeft, new Vector3(300, -250, 0));
         }
 
         private void SetUpLevelText(GameObject prefab)
         {
-            LevelTxt = viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.TOP_RIGHT, new Vector3(-500, -300, 0));
+            LevelTxt = viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.UpperRight, new Vector3(-500, -300, 0));
             LevelTxt.transform.Find(SongLevel.ToString()).gameObject.SetActive(true);
         }
 
@@ -572,12 +572,12 @@ namespace EvvaRel.Games.VALRALIN
 
         private void SetUpSongPrefab(GameObject prefab)
         {
-            AudioSong = viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MIDDLE_CENTER, Vector3.zero);
+            AudioSong = viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter, Vector3.zero);
         }
 
         private void SetUpSongMeter(GameObject prefab)
         {
-            TheScoreMeter = viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MIDDLE_RIGHT, new Vector3(300, 0, 0));
+            TheScoreMeter = viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleRight, new Vector3(300, 0, 0));
         }
 
         private IEnumerator DebugTimeSamples(AudioSource target)

@@ -690,7 +690,7 @@ namespace EvvaRel.Games.ValraVex {
 			yield return new WaitForSeconds(waitTime);
 			yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("Valravex"), "Prefabs/Slots/MPF/GameOver", prefab => {
 				try {
-					GameObject dialog = SubView.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MIDDLE_CENTER, new Vector3(0, 0, 0));
+					GameObject dialog = SubView.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter, new Vector3(0, 0, 0));
 
 					ValraVexGameOverDialog GameOverDialog = dialog.GetComponent<ValraVexGameOverDialog>();
 

@@ -98,7 +98,7 @@ namespace EvvaRel.Games.Garvetra.ChinaMystery
             // above, and the free-spins label reads Freespins, also set above.
             yield return AssetBundleManager.GetAssetFromBundle(ConfigManager.Config.GetBundleForGame("Chinamystery"), "prefabs/Slots/Bonus/ChinaMysteryBalance", (GameObject prefab) =>
             {
-                scene = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MIDDLE, Vector3.zero);
+                scene = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter, Vector3.zero);
                 bonusCamera = scene.transform.FindChild("BonusCamera").GetComponent<Camera>();
                 // Speeds the intro camera move up by a quarter, so the 6.5 second wait in the
                 // opening animation is tuned to this speed.
@@ -116,7 +116,7 @@ namespace EvvaRel.Games.Garvetra.ChinaMystery
 
             yield return AssetBundleManager.GetAssetFromBundle(ConfigManager.Config.GetBundleForGame("Chinamystery"), "prefabs/Slots/Bonus/FreeSpinsButton", (GameObject prefab) =>
             {
-                freeSpinsButton  = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.TOP_LEFT, new Vector3(-300, 306, 0));
+                freeSpinsButton  = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.UpperLeft, new Vector3(-300, 306, 0));
                 
                 ScalingButton scalingBtn = freeSpinsButton.GetComponent<ScalingButton>();
                 // Button clicks are sent to this view, which is why PlayFreeSpins and CollectPrize
@@ -131,7 +131,7 @@ namespace EvvaRel.Games.Garvetra.ChinaMystery
 
             yield return AssetBundleManager.GetAssetFromBundle(ConfigManager.Config.GetBundleForGame("Chinamystery"), "prefabs/Slots/Bonus/CollectButton", (GameObject prefab) =>
             {
-                collectButton = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.TOP_RIGHT, new Vector3(300, 306, 0));
+                collectButton = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.UpperRight, new Vector3(300, 306, 0));
 
                 ScalingButton scalingBtn = collectButton.GetComponent<ScalingButton>();
                 scalingBtn.targetObject = gameObject;

@@ -105,7 +105,7 @@ namespace EvvaRel.Games.Garvetra.ChinaMystery
 			
 			if (symbolsInFiveOfAKind.Count > 0) //Only play animation if we have 5OAK
 			{
-				GameObject FiveOfAKindFX = ViewManager.GetInstance().GetCurrentViewController().InstantiateAndAnchorPrefab(m_fxPrefab, NinePointAnchor.Location.CENTER);
+				GameObject FiveOfAKindFX = ViewManager.GetInstance().GetCurrentViewController().InstantiateAndAnchorPrefab(m_fxPrefab, NinePointAnchor.Location.MiddleCenter);
 				m_ObjectsToClear.Add(FiveOfAKindFX);
 
 				// Random.Range with ints excludes the upper bound, so this picks animation sound

@@ -264,7 +264,7 @@ namespace EvvaRel.Games.Garvetra.ChinaMystery
 			yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("Chinamystery"), "prefabs/Slots/MPF/ChinaMysterySlotsBG",  
 			                                                                             delegate(GameObject prefab)
 			{
-				mpf = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MIDDLE_CENTER, new Vector3(6,-85,-50));
+				mpf = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter, new Vector3(6,-85,-50));
 				viewObjects.Add(mpf);
 				coroutainer = mpf.AddComponent<FxCoroutainer>();
 				}, recoverable:false, showLoadingScreen:false, showUnloadingScreen:false, cache: true);
@@ -797,7 +797,7 @@ namespace EvvaRel.Games.Garvetra.ChinaMystery
 		{
 			GameObject gongFX = null;
 			yield return AssetBundleManager.GetAssetsFromBundle (ConfigManager.Config.GetBundleForGame ("Chinamystery"), new List<string> { "Prefabs/Slots/MPF/CMDoober", "FX/GongEffect" }, delegate (List<GameObject> prefabs) {
-				doober = ViewManager.GetInstance ().GetCurrentViewController ().InstantiateAndAnchorPrefab (prefabs [0], NinePointAnchor.Location.MIDDLE_CENTER);
+				doober = ViewManager.GetInstance ().GetCurrentViewController ().InstantiateAndAnchorPrefab (prefabs [0], NinePointAnchor.Location.MiddleCenter);
 				gongFX = prefabs [1];
 				doober.transform.localScale = new Vector3 (0.1f, 0.1f, 0.1f);
 				doober.transform.parent = gong.transform;

@@ -206,7 +206,7 @@ namespace EvvaRel.Games.Garvetra.Common
 					if (m_level == "Win_24") {
 						yield return AssetBundleManager.GetAssetFromBundle<GameObject> (ConfigManager.Config.GetBundleForGame ("CommonGarvetra"), "FX/GarvetraFireworksCelebration01", 
 							delegate (GameObject prefab) {
-								GameObject goFireworks = ViewManager.GetInstance().GetCurrentViewController().InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.BottomCenter);
+								GameObject goFireworks = ViewManager.GetInstance().GetCurrentViewController().InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.LowerCenter);
 								m_ObjectsToClear.Add(goFireworks);
 							}, false, false, false, true);
 					}

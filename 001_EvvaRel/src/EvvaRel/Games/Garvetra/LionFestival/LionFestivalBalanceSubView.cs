@@ -84,7 +84,7 @@ public class LionFestivalBalanceSubView : SubViewController
 		    delegate (GameObject prefab) 
 		    {
 		    	//Create Scene from loaded prefab
-		    	this.scene = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MIDDLE_CENTER, Vector3.zero);
+		    	this.scene = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter, Vector3.zero);
 				this.bonusCamera = this.scene.transform.Find("BonusCamera").GetComponent<Camera>();
 				//We close to scene, so speed up its start
 				this.bonusCamera.GetComponent<Animation>().GetComponent<Animation>()["cameraAnim_start"].speed = 1.25f;
@@ -103,7 +103,7 @@ public class LionFestivalBalanceSubView : SubViewController
 		    "prefabs/Slots/Bonus/FreeSpinsButton",
 		    delegate (GameObject prefab)
 		    {
-		        this.freeSpinsButton = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.BOTTOM_RIGHT, new Vector3(-300, 306, 0));
+		        this.freeSpinsButton = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.LowerRight, new Vector3(-300, 306, 0));
 				var scalingbutton = this.freeSpinsButton.GetComponent<ScalingButton>();
 				scalingbutton.targetObject = this.gameObject;
 				// Buttons load disabled and hidden so they cannot be pressed before the intro
@@ -118,7 +118,7 @@ public class LionFestivalBalanceSubView : SubViewController
 		    "prefabs/Slots/Bonus/CollectButton",
 		    delegate (GameObject prefab)
 		    {
-		        this.collectButton = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.BOTTOM_LEFT, new Vector3(300, 306, 0));
+		        this.collectButton = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.LowerLeft, new Vector3(300, 306, 0));
 				var scalingbutton = this.collectButton.GetComponent<ScalingButton>();
 				scalingbutton.targetObject = this.gameObject;
 				scalingbutton.SetButtonEnabled(false);

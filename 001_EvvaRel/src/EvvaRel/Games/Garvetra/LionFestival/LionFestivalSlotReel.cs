@@ -71,7 +71,7 @@ namespace EvvaRel.Games.Garvetra.LionFestival
 			symbolControllers = new SlotSymbolController[totalVisibleSymbols + 2];
 			for (int k = 0; k < totalVisibleSymbols + 2; k++)
 			{
-				GameObject gameObject = parentSubView.InstantiateAndAnchorPrefab(symbolPrefab, NinePointAnchor.Location.Centered, Vector3.zero);
+				GameObject gameObject = parentSubView.InstantiateAndAnchorPrefab(symbolPrefab, NinePointAnchor.Location.MiddleCenter, Vector3.zero);
 				if (gameObject != null)
 				{
 					gameObject.transform.parent = base.transform;

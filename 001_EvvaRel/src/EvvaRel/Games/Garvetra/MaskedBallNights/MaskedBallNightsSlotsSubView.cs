@@ -371,7 +371,7 @@ namespace EvvaRel.Games.Garvetra.MaskedBallNights
 
 			yield return mpf.coroutine;
 
-			this.mpf = InstantiateAndAnchorPrefab(mpf.Value, NinePointAnchor.Location.MIDDLE_CENTER, new Vector3(6f, -85f, -50f));
+			this.mpf = InstantiateAndAnchorPrefab(mpf.Value, NinePointAnchor.Location.MiddleCenter, new Vector3(6f, -85f, -50f));
 			viewObjects.Add(this.mpf);
 			coroutainer = this.mpf.AddComponent<FxCoroutainer>();
 		}
