@@ -17,6 +17,11 @@ namespace EvvaRel.Framework
 		public bool IsLoyaltyAvailable { get; private set; }
 		public bool IsTrayOpen { get; private set; }
 
+		/// <summary>
+		/// While set, a rolled-over meter does not open the tray.
+		/// </summary>
+		public bool IsInteractionDisabled { get; private set; }
+
 		public void Setup(LoyaltyAccumulator accumulator, bool isLoyaltyAvailable)
 		{
 			IsLoyaltyAvailable = isLoyaltyAvailable;
@@ -51,10 +56,15 @@ namespace EvvaRel.Framework
 			BananaFill = accumulator.BananaFillPercent;
 			FishbowlFill = accumulator.FishbowlFillPercent;
 
-			if (isLoyaltyAvailable && (accumulator.BananaRolledOver || accumulator.FishbowlRolledOver))
+			if (isLoyaltyAvailable && !IsInteractionDisabled && (accumulator.BananaRolledOver || accumulator.FishbowlRolledOver))
 			{
 				IsTrayOpen = true;
 			}
+		}
+
+		public void DisableInteraction(bool disable)
+		{
+			IsInteractionDisabled = disable;
 		}
 
 		public void CloseTray()

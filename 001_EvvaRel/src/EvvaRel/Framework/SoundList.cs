@@ -7,6 +7,7 @@ namespace EvvaRel.Framework
 	/// </summary>
 	public enum SoundList
 	{
+		ContainsKey,
 		Excalibur_Sfx_Reel_Start_button_push,
 		Forbidden_Reelspin_Sequence_noButton,
 		Forbidden_Reelspin_spinButton_only,
@@ -551,6 +552,10 @@ namespace EvvaRel.Framework
 		chinamystery_FreeGameCountUp,
 		chinamystery_Gong,
 		chinamystery_ReelStop,
+		chinamystery_WindowClose,
+		chinamystery_WindowNext,
+		chinamystery_WindowOpen,
+		chinamystery_WindowPrev,
 		chinamystery_hitP1,
 		chinamystery_hitP2,
 		crystal_planet_LightSpeedReset,

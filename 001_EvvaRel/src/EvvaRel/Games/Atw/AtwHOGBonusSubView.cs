@@ -77,7 +77,7 @@ namespace EvvaRel.Games.Atw
         {
             hogBonusState = ((MetaData)GameManager.GetInstance().GetMetaData()).HogBonusState;
             DaysRemaining = (int)hogBonusState.DaysRemaining;
-            LengthOfADay = ((MetaData)GameManager.GetInstance().GetMetaData()).HOGSecondsPerDay;
+            LengthOfADay = (float)((MetaData)GameManager.GetInstance().GetMetaData()).HOGSecondsPerDay;
         }
 
         public string GameName()
@@ -126,7 +126,7 @@ namespace EvvaRel.Games.Atw
         {
             base.OnViewDidAppear();
 
-            MetaData mData = GameManager.GetInstance().GetMetaData();
+            MetaData mData = (MetaData)GameManager.GetInstance().GetMetaData();
             // The welcome-back path is taken only when no location is stored, no game-over entries
             // or free spins are pending, and days are left; the location is then stored so later
             // entries show the named welcome.
@@ -267,7 +267,7 @@ namespace EvvaRel.Games.Atw
 			// stays up if the request fails.
 			DotNetMobileServer.GetInstance().Atw_HogGameOver(DaysRemaining, (6 - HiddenObjectsLeft), response => 
 			{
-				var metaData = GameManager.GetInstance().GetMetaData();
+				var metaData = (MetaData)GameManager.GetInstance().GetMetaData();
 				metaData.SlotsState.ApplyHogBonusCompletion(response);
 				StartCoroutine(SlotsEffectsManager.GetInstance().coClearAllEffects());
 				GameManager.GetInstance().SetLastBonusGameWinnings(1000);
@@ -676,7 +676,7 @@ namespace EvvaRel.Games.Atw
 			// waiting; the dialog's button starts the transition on its own.
 			DotNetMobileServer.GetInstance().Atw_HogGameOver(DaysRemaining, (6 - HiddenObjectsLeft), response => 
 			{
-				var metaData = GameManager.GetInstance().GetMetaData();
+				var metaData = (MetaData)GameManager.GetInstance().GetMetaData();
 				metaData.SlotsState.ApplyHogBonusCompletion(response);
 				StartCoroutine(SlotsEffectsManager.GetInstance().coClearAllEffects());
 				GameManager.GetInstance().SetLastBonusGameWinnings(1000);

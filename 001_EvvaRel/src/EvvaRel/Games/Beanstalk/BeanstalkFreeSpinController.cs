@@ -814,7 +814,7 @@ namespace EvvaRel.Games.Beanstalk
 
             foreach (ISlotsModelComponent component in spinResult.BonusComponents)
             {
-                if (component is InstantFreeSpinsSpinResult && component.HasTriggered())
+                if (component is InstantFreeSpinsSpinResult && ((SlotsBonusComponent)component).HasTriggered())
                 {
                     var fsComponent = (InstantFreeSpinsSpinResult)component;
 

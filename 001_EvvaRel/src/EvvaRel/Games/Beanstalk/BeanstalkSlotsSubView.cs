@@ -260,7 +260,7 @@ namespace EvvaRel.Games.Beanstalk
             {
                 if (component is RespinsSpinResult)
                 {
-                    if (component.HasTriggered())
+                    if (((SlotsBonusComponent)component).HasTriggered())
                     {
                         respinTriggered = true;
                         var rs = (RespinsSpinResult)component;
@@ -278,7 +278,7 @@ namespace EvvaRel.Games.Beanstalk
                 }
                 else if(component is  InstantFreeSpinsSpinResult)
                 {
-                    if (component.HasTriggered())
+                    if (((SlotsBonusComponent)component).HasTriggered())
                     {
                         freespinTriggered = true;
                         var fs = (InstantFreeSpinsSpinResult)component;

@@ -48,7 +48,7 @@ namespace EvvaRel.Games.Beanstalk
                 // An empty PLW array counts as no win, so the balance deltas are not read at all.
                 if (PLW.Length > 0)
                 {
-                    return Common.Balances.GetDeltaTotal(DeltaCurrencyType.Credits, DeltaReason.ReelSpin);
+                    return (long)Common.Balances.GetDeltaTotal(DeltaCurrencyType.Credits, DeltaReason.ReelSpin);
                 }
                 else
                 {

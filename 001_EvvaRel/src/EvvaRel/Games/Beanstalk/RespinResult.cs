@@ -57,7 +57,7 @@ namespace EvvaRel.Games.Beanstalk
                 if (Common.Balances.Deltas != null && Common.Balances.Deltas.Count > 0) {
                 try { 
                     // First throws when nothing matches, which the catch turns into a zero payout.
-                    payout = Common.Balances.Deltas
+                    payout = (long)Common.Balances.Deltas
                         .Where(x => x.CurrencyType == DeltaCurrencyType.Credits).First().Amount;
                     } catch {
                         Trace.TraceWarning("No payout for this respin");

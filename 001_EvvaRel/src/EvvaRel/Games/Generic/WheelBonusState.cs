@@ -39,7 +39,7 @@ namespace EvvaRel.Games.Generic
                 return;
             }
 
-            MoneyLeft = wheelMiniGameEntryDto.MoneyLeft;
+            MoneyLeft = (long)wheelMiniGameEntryDto.MoneyLeft;
             WheelList = new[] { ToWheel(wheelMiniGameEntryDto.ChipWheelSlices), ToWheel(wheelMiniGameEntryDto.MultiplierWheelSlices) };
             IndexList = new[]
             {
@@ -60,7 +60,7 @@ namespace EvvaRel.Games.Generic
         public int[] IndexList { get; private set; }
         public int WheelIndex { get; private set; }
 
-        public decimal MoneyLeft { get; private set; }
+        public long MoneyLeft { get; private set; }
 
         /// <summary>
         /// Takes a triggered or resumed wheel in either game's keys; a key that is absent keeps
@@ -85,7 +85,7 @@ namespace EvvaRel.Games.Generic
                 IDictionary<string, object> multWheel = dictionary.GetObjectDictionary("MultWheel");
                 IndexList = new[] { chipWheel == null ? 0 : chipWheel.GetInt("SI"), multWheel == null ? 0 : multWheel.GetInt("SI") };
                 WheelIndex = (chipWheel != null && chipWheel.GetBool("SH") ? 1 : 0) + (multWheel != null && multWheel.GetBool("SH") ? 1 : 0);
-                MoneyLeft = dictionary.GetDecimal("MoneyLeft");
+                MoneyLeft = (long)dictionary.GetDecimal("MoneyLeft");
             }
         }
 

@@ -50,7 +50,7 @@ namespace EvvaRel.Games.Luxor
 
 		public override DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.SpinResult ExtractSpinResult(Transaction transaction)
 		{
-			return new SpinResult(( transaction as Transaction<ReelSpinDTO>).Response);
+			return new Generic.SpinResult(( transaction as Transaction<ReelSpinDTO>).Response);
 		}
 
 		public override Transaction FreeSpin(int payLines, long wager, int freeSpinsRemaining, int[] freeSpinTotals)

@@ -45,7 +45,7 @@ namespace EvvaRel.Games.Garvetra.LionFestival
 				return;
 			}
 			BasisFreeSpinCount = balanceOfFortuneState.BasisFreeSpinCount;
-			MoneyLeft = balanceOfFortuneState.MoneyLeft;
+			MoneyLeft = (long)balanceOfFortuneState.MoneyLeft;
 		}
 	}
 }

@@ -637,7 +637,7 @@ namespace EvvaRel.Games.Garvetra.LotusLand
 			LotusLandWinCelebrations celeb = new LotusLandWinCelebrations(level, totalWinnings, CurrentSpinController.IsFreeSpinMode() || CurrentSpinController.IsAutoSpinMode(), claimID);
 			// The celebration draws its dialogue from the WinDialogue object under Mpf, which
 			// KillPaylineCycle hides.
-			celeb.WinDialoguePrefab = Mpf.transform.Find("WinDialogue").gameObject;
+			celeb.winDialoguePrefab = Mpf.transform.Find("WinDialogue").gameObject;
 
 			CelebrationsPlaying = true;
 			yield return FxManager.Instance.SpawnFX(celeb, "WinCelebrations");

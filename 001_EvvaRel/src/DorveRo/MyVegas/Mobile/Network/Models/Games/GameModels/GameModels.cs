@@ -94,13 +94,11 @@ namespace DorveRo.MyVegas.Mobile.Network.Models.Games.GameModels
         int rows { get; }
         int columns { get; }
         int paylinesPerPage { get; }
+        int totalPaylines { get; }
     }
 
     public class PaylineDisplayConfig : IPaylineDisplayConfig
     {
-        /// <summary>
-        /// totalPaylines is stored but is not part of IPaylineDisplayConfig.
-        /// </summary>
         public PaylineDisplayConfig(int r, int c, int payPerPage, int tPaylines) {
             rows = r;
             columns = c;
