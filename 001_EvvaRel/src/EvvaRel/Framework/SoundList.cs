@@ -7,7 +7,6 @@ namespace EvvaRel.Framework
 	/// </summary>
 	public enum SoundList
 	{
-		ContainsKey,
 		Excalibur_Sfx_Reel_Start_button_push,
 		Forbidden_Reelspin_Sequence_noButton,
 		Forbidden_Reelspin_spinButton_only,
