@@ -26,7 +26,7 @@ namespace EvvaRel.Games.Panda
       yield return null;
       // Play any subview-specific opening animations. Defaults immediately to finish.
 
-      if (RESUME_AUTOSPIN_COUNT > 0)
+      if (static_RESUME_AUTOSPIN_COUNT > 0)
       {
         StartCoroutine(WaitBeforeRestartingAutoSpins());
       }

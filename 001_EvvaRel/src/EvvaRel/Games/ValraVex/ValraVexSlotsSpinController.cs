@@ -33,7 +33,7 @@ namespace EvvaRel.Games.ValraVex
             }
             // Any leftover autospin count restarts autospins; only with none left is the view
             // unlocked here.
-            if (RESUME_AUTOSPIN_COUNT > 0)
+            if (static_RESUME_AUTOSPIN_COUNT > 0)
             {
                 StartCoroutine(WaitBeforeRestartingAutoSpins());
             } else

@@ -422,7 +422,7 @@ namespace EvvaRel.Games.Velnonex
             // normal mode.
             SetSTWSpinMode(false);
             SlotsEffectsManager.GetInstance().WinCelebrationEffectsCtrller.ClearEffects();
-            if (SubView.SpinCompleteHandler.PreviousSpinState == SpinCompleteHandler.SpinState.BASE_GAME)
+            if (SubView.SpinCompleteHandler.PreviousSpinState == SpinCompleteHandler.SpinState.SPIN)
             {
                 // The popsicle hidden in BeginFreeSpins comes back only when the previous state
                 // was the base game.

@@ -31,7 +31,7 @@ namespace EvvaRel.Games.Velnonex
         {
             // A positive count left by an interrupted autospin run makes coEnter restart autospin
             // instead of unlocking the controls.
-            return RESUME_AUTOSPIN_COUNT > 0;
+            return static_RESUME_AUTOSPIN_COUNT > 0;
         }
 
         /*
@@ -64,7 +64,7 @@ namespace EvvaRel.Games.Velnonex
             spinButton.GetComponent<HUDItem>().Show(0.25f);
 
             // Only resume auto spin if we were previously in auto-spin mode
-            if (RESUME_AUTOSPIN_COUNT > 0)
+            if (static_RESUME_AUTOSPIN_COUNT > 0)
             {
                 StartCoroutine(WaitBeforeRestartingAutoSpins());
             }

@@ -71,7 +71,7 @@ namespace EvvaRel.Games.Garvetra.LotusLand
 		/// Shared across every controller instance because it is static, so a count stored here
 		/// outlives this one game view.
 		/// </summary>
-		protected static int RESUME_AUTOSPIN_COUNT = 0;
+		protected static int static_RESUME_AUTOSPIN_COUNT = 0;
 
 		public float VariableReelStopTime { get; set; }
 		public int freeSpinSymbolsAccumulated { get; private set; }

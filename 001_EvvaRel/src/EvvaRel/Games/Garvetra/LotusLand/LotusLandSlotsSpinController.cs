@@ -25,7 +25,7 @@ namespace EvvaRel.Games.Garvetra.LotusLand
 		{
 			// This is always true, since the static count starts at zero and is never set below it
 			// in this code, so the button is always reset to normal spin here.
-			if (RESUME_AUTOSPIN_COUNT >= 0)
+			if (static_RESUME_AUTOSPIN_COUNT >= 0)
 			{
 				EventManager.OnUnlockView();
 				popsicle.Unlock();
@@ -55,7 +55,7 @@ namespace EvvaRel.Games.Garvetra.LotusLand
 
 			// When an auto-spin run was interrupted, it is restarted instead of enabling manual
 			// spin.
-			if (RESUME_AUTOSPIN_COUNT > 0)
+			if (static_RESUME_AUTOSPIN_COUNT > 0)
 			{
 				StartCoroutine(WaitBeforeRestartingAutoSpins());
 			}
