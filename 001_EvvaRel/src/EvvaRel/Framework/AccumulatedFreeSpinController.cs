@@ -416,7 +416,7 @@ namespace EvvaRel.Framework
                 UpdateRemainingFreeSpins(freespins);
                 SetFreeSpinMode(true);
                 yield return StartCoroutine(SlotsEffectsManager.GetInstance().coClearAllEffects());
-                SlotsEffectsManager.GetInstance().TriggerFreeSpinEffects(spinButton.gameObject, SubView.GameID);
+                SlotsEffectsManager.GetInstance().TriggerFreeSpinEffects(spinButton.gameObject, SubView.GameID, true);
                 if (HasMultiplierPayout)
                 {
                     yield return StartCoroutine(SlotsEffectsManager.GetInstance().FreeSpinEffectsCtrller.coCreateFreeSpinText("FREE SPIN\nBONUS", GetFreeSpinPayoutValue(), 0.7f, 0.7f, 3.5f));

@@ -184,7 +184,7 @@ namespace EvvaRel.Framework
             // Offset keeps the doober clear of the symbol it starts from, added to the
             // subview-to-main shift.
             Vector3 offset = new Vector3(-60f, -40f, 0f);
-            int symbol = SubView.getAccumulatorSymbolObj(spinResult);
+            List<GameObject> symbol = SubView.getAccumulatorSymbolObj(spinResult);
             bool createdEffect = SlotsEffectsManager.GetInstance().CreateFreeSpinDooberEffect(freeSpinAccumulator.gameObject, symbol,
                 SlotsSubView.subviewToMainOffset + offset, SubView.GameID, popsicle);
 

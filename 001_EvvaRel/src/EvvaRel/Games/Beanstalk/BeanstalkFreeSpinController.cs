@@ -447,7 +447,7 @@ namespace EvvaRel.Games.Beanstalk
                 }
 
                 yield return StartCoroutine(SlotsEffectsManager.GetInstance().coClearAllEffects());
-                SlotsEffectsManager.GetInstance().TriggerFreeSpinEffects(spinButton.gameObject, SubView.GameID);
+                SlotsEffectsManager.GetInstance().TriggerFreeSpinEffects(spinButton.gameObject, SubView.GameID, true);
 
                 SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame(SubView.GameID), SoundList.beanstalk_spinMessageAppear);
                 SubView.ambientFS.SetActive(true);

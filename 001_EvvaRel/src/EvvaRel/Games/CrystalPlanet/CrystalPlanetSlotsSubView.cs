@@ -225,7 +225,7 @@ namespace EvvaRel.Games.CrystalPlanet
         {
             SpinControllers = new List<ISpinController>();
             SlotsSpinController normalSpinController = AddSpinController<CPSlotsSpinController>(slotsState);
-            SlotsSpinController freespinSpinController = AddSpinController<CPFreeSpinController>(slotsState);
+            CPFreeSpinController freespinSpinController = AddSpinController<CPFreeSpinController>(slotsState);
 
             // The normal controller is the default; it is replaced only when the state carries a
             // non-empty FreeSpinState, which resumes an unfinished free-spin session.

@@ -408,7 +408,7 @@ namespace EvvaRel.Games.ForbiddenSeven
                     MetaControllers.GetInstance().ProgressiveController.shouldShowProgressiveSymbols = false;
                     MetaControllers.GetInstance().ProgressiveController.hideProgressiveContainer();
                 }
-                SlotsEffectsManager.GetInstance().TriggerFreeSpinEffects(spinButton.gameObject, SubView.GameID);
+                SlotsEffectsManager.GetInstance().TriggerFreeSpinEffects(spinButton.gameObject, SubView.GameID, true);
 
                 yield return StartCoroutine(SlotsEffectsManager.GetInstance().FreeSpinEffectsCtrller.coCreateFreeSpinText("FREE SPINS BONUS\n",freespins.ToString()+ " FREE SPINS!",0.6f,0.6f , 3.5f));
                 

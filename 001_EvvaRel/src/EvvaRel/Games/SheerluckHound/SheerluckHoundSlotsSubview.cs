@@ -367,9 +367,9 @@ namespace EvvaRel.Games.SheerluckHound
         // Recovered reel indices take priority over the indices in slotsState, so an interrupted
         // spin is shown as it was left.
         if (recoveredReelsBySymbolIndex != null)
-          sheerluckHoundSlotReel.CreateReel((SlotsSubView) this, symbolPrefab, (List<string>) this.symbolsAtIndexPosition, this.getVisibleSymbolsPerReel(), reelIndex, this.SymbolHeight(), this.AvailableSymbolsPerReel[reelIndex], recoveredReelsBySymbolIndex[reelIndex], (Material) null);
+          sheerluckHoundSlotReel.CreateReel((SlotsSubView) this, symbolPrefab, (List<string>) this.symbolsAtIndexPosition, this.getVisibleSymbolsPerReel(), reelIndex, this.SymbolHeight(), this.AvailableSymbolsPerReel[reelIndex], recoveredReelsBySymbolIndex[reelIndex], (ReelStrip) null);
         else
-          sheerluckHoundSlotReel.CreateReel((SlotsSubView) this, symbolPrefab, (List<string>) this.symbolsAtIndexPosition, this.getVisibleSymbolsPerReel(), reelIndex, this.SymbolHeight(), this.AvailableSymbolsPerReel[reelIndex], slotsState.ReelsBySymbolIndex[reelIndex], (Material) null);
+          sheerluckHoundSlotReel.CreateReel((SlotsSubView) this, symbolPrefab, (List<string>) this.symbolsAtIndexPosition, this.getVisibleSymbolsPerReel(), reelIndex, this.SymbolHeight(), this.AvailableSymbolsPerReel[reelIndex], slotsState.ReelsBySymbolIndex[reelIndex], (ReelStrip) null);
         this.slotReels[reelIndex] = (SlotReel) sheerluckHoundSlotReel;
         this.viewObjects.Add(go1);
         ++reelIndex;

@@ -423,7 +423,7 @@ namespace EvvaRel.Games.ValraVex {
 
 				//Clear the effects and cue the begin free spins sound
 				yield return StartCoroutine(SlotsEffectsManager.GetInstance().coClearAllEffects());
-				SlotsEffectsManager.GetInstance().TriggerFreeSpinEffects(spinButton.gameObject, SubView.GameID);
+				SlotsEffectsManager.GetInstance().TriggerFreeSpinEffects(spinButton.gameObject, SubView.GameID, true);
 				SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("Valravex"), SoundList.ValraVex_ReelspinLoop, 0.5f);
 
 				const string SURFER_BONUS = "SURF'S UP\nFREE SPIN\nBONUS";

@@ -365,11 +365,11 @@ namespace EvvaRel.Games.Garvetra.ChinaMystery
 				// Recovered reel positions take priority over the ones saved in the slots state.
 				if (recoveredReelsBySymbolIndex != null)
 				{
-					sr.CreateReel(this, symbolPrefab, symbolsAtIndexPosition, getVisibleSymbolsPerReel(), reelIndex, SymbolHeight(), AvailableSymbolsPerReel[reelIndex], recoveredReelsBySymbolIndex[reelIndex]);
+					sr.CreateReel(this, symbolPrefab, (List<string>)symbolsAtIndexPosition, getVisibleSymbolsPerReel(), reelIndex, SymbolHeight(), AvailableSymbolsPerReel[reelIndex], recoveredReelsBySymbolIndex[reelIndex]);
 				}
 				else
 				{
-					sr.CreateReel(this, symbolPrefab, symbolsAtIndexPosition, getVisibleSymbolsPerReel(), reelIndex, SymbolHeight(), AvailableSymbolsPerReel[reelIndex], slotsState.ReelsBySymbolIndex[reelIndex]);
+					sr.CreateReel(this, symbolPrefab, (List<string>)symbolsAtIndexPosition, getVisibleSymbolsPerReel(), reelIndex, SymbolHeight(), AvailableSymbolsPerReel[reelIndex], slotsState.ReelsBySymbolIndex[reelIndex]);
 				}
 				viewObjects.Add(swGo);
 			}

@@ -545,11 +545,11 @@ namespace EvvaRel.Games.Garvetra.LotusLand
 				// saved state.
 				if(recoveredReelsBySymbolIndex != null)
 				{
-					sr.CreateReel(this, symbolPrefab, symbolsAtIndexPosition, getVisibleSymbolsPerReel(), reelIndex, SymbolHeight(), AvailableSymbolsPerReel[reelIndex], recoveredReelsBySymbolIndex[reelIndex], null);
+					sr.CreateReel(this, symbolPrefab, (List<string>)symbolsAtIndexPosition, getVisibleSymbolsPerReel(), reelIndex, SymbolHeight(), AvailableSymbolsPerReel[reelIndex], recoveredReelsBySymbolIndex[reelIndex], null);
 				}
 				else
 				{
-					sr.CreateReel(this, symbolPrefab, symbolsAtIndexPosition, getVisibleSymbolsPerReel(), reelIndex, SymbolHeight(), AvailableSymbolsPerReel[reelIndex], slotsState.ReelsBySymbolIndex[reelIndex], null);
+					sr.CreateReel(this, symbolPrefab, (List<string>)symbolsAtIndexPosition, getVisibleSymbolsPerReel(), reelIndex, SymbolHeight(), AvailableSymbolsPerReel[reelIndex], slotsState.ReelsBySymbolIndex[reelIndex], null);
 				}
 
 				viewObjects.Add(swGo);

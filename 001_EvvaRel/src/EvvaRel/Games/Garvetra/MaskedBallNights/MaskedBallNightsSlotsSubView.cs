@@ -442,10 +442,10 @@ namespace EvvaRel.Games.Garvetra.MaskedBallNights
 				slotReels [reelIndex] = sr;
 
 				if (recoveredReelsBySymbolIndex != null) {
-					sr.CreateReel (this, symbolPrefab, symbolsAtIndexPosition, getVisibleSymbolsPerReel(), reelIndex, SymbolHeight(), AvailableSymbolsPerReel[reelIndex], recoveredReelsBySymbolIndex [reelIndex]);
+					sr.CreateReel (this, symbolPrefab, (List<string>)symbolsAtIndexPosition, getVisibleSymbolsPerReel(), reelIndex, SymbolHeight(), AvailableSymbolsPerReel[reelIndex], recoveredReelsBySymbolIndex [reelIndex]);
 					
 				} else {
-					sr.CreateReel (this, symbolPrefab, symbolsAtIndexPosition, getVisibleSymbolsPerReel(), reelIndex, SymbolHeight (), AvailableSymbolsPerReel [reelIndex], slotsState.ReelsBySymbolIndex [reelIndex]);
+					sr.CreateReel (this, symbolPrefab, (List<string>)symbolsAtIndexPosition, getVisibleSymbolsPerReel(), reelIndex, SymbolHeight (), AvailableSymbolsPerReel [reelIndex], slotsState.ReelsBySymbolIndex [reelIndex]);
 				}
 				viewObjects.Add (swGo);
 			}
