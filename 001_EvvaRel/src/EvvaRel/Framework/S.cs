@@ -13,6 +13,11 @@ namespace EvvaRel.Framework
 				public const string Glee = "Glee";
 			}
 
+			public static class Bundles
+			{
+				public const string Main = "main";
+			}
+
 			public static class Symbols
 			{
 				public const string AceClub = "AceClub";

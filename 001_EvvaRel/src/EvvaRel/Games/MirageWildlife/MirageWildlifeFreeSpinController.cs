@@ -59,9 +59,8 @@ namespace EvvaRel.Games.MirageWildlife
             base.Initialize(subview, slotsState);
             SubView = (MirageWildlifeSlotsSubView)subview;
 
-			// This cast is to the same type, so it adds no check. A null slotsState throws on the
-			// next line.
-			DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State mirageWildlifestate = slotsState as DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State;
+			// The state must be this game's; any other state, or none, throws on the next line.
+			State mirageWildlifestate = slotsState as State;
 			if(mirageWildlifestate.KnownSelections != null)
 			{
 				// The choice keys are copied in the dictionary's enumeration order.

@@ -114,7 +114,7 @@ namespace EvvaRel.Games.SheerluckHound {
 
 			// The pick game is resumed after the free-spin state is restored, so its highlights
 			// know the remaining spins.
-			if (slotsState.PickGameInformation.Count > 0) { // Technically this shouldn't ever be 0 - it means bonus = yes, but picks up to 0 call
+			if (((State)slotsState).PickGameInformation.Count > 0) { // Technically this shouldn't ever be 0 - it means bonus = yes, but picks up to 0 call
 				if (slotsState.FreeSpinState != null && slotsState.FreeSpinState.Length > 0 && slotsState.FreeSpinState[0].NumRemainingFreeSpins > 0) {
 					remainingFreeSpinCount = slotsState.FreeSpinState[0].NumRemainingFreeSpins;
 					requiredFreeSpinWager = slotsState.FreeSpinState[0].RequiredWager;
@@ -132,7 +132,7 @@ namespace EvvaRel.Games.SheerluckHound {
 					UpdateRemainingFreeSpins(slotsState.FreeSpinState[0].NumRemainingFreeSpins);
 				}
 
-				SubView.SheerluckHoundHandleBonusHighlights(slotsState.ReelsBySymbolIndex, slotsState.PickGameInformation.First(), this, false);
+				SubView.SheerluckHoundHandleBonusHighlights(slotsState.ReelsBySymbolIndex, ((State)slotsState).PickGameInformation.First(), this, false);
 
 				recoveringIntoPickGame = true;
 			}
