@@ -1072,7 +1072,7 @@ public class AssetBundleManager : Manager {
         return didDownload;
     }
 
-    public static bool LoadBundleIfRequired( string bundleName, bool persistent, bool bypassQueue ) {
+    public static bool LoadBundleIfRequired( string bundleName, bool persistent = false, bool bypassQueue = false ) {
         bundleName = bundleName.ToLower();
 
         AssetBundleManager instance = GetInstance();

@@ -46,7 +46,7 @@ public class WheelGameEffectsController : EffectsControllerBase
 		GameObject children = null;
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main", "prefabs/wheelbonus/effects/WheelEffects/AmbientWheelIdleEffect", delegate(GameObject go)
 		{
-            children = ViewManager.GetInstance().GetMainView().InstantiateAndAnchorPrefab(go, NinePointAnchor.Location.Center, offset);
+            children = ViewManager.GetInstance().GetMainView().InstantiateAndAnchorPrefab(go, NinePointAnchor.Location.MiddleCenter, offset);
 		}, false, false, false, true);
 		yield return new WaitForSeconds(1.1f);
 		// The controller may be destroyed during the wait; children is destroyed only if it still

@@ -323,7 +323,7 @@ public class WinCelebrationEffectsController : EffectsControllerBase
 		// The variable holds the loaded prefab and is then replaced by the anchored instance,
 		// which is destroyed after the duration.
 		explosion = ViewManager.GetInstance().GetCurrentViewController()
-			.InstantiateAndAnchorPrefab(explosion, NinePointAnchor.Location.Center);
+			.InstantiateAndAnchorPrefab(explosion, NinePointAnchor.Location.MiddleCenter);
 
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>(
 			"main",
@@ -528,8 +528,8 @@ public class WinCelebrationEffectsController : EffectsControllerBase
 			}
 		);
 
-		explosion = ViewManager.GetInstance().GetCurrentViewController().InstantiateAndAnchorPrefab(explosion, NinePointAnchor.Location.Center);
-		text = ViewManager.GetInstance().GetCurrentViewController().InstantiateAndAnchorPrefab(text, NinePointAnchor.Location.Center);
+		explosion = ViewManager.GetInstance().GetCurrentViewController().InstantiateAndAnchorPrefab(explosion, NinePointAnchor.Location.MiddleCenter);
+		text = ViewManager.GetInstance().GetCurrentViewController().InstantiateAndAnchorPrefab(text, NinePointAnchor.Location.MiddleCenter);
 
 		tk2dTextMesh tm = text.transform.FindChild("BonusChipWin").GetComponent<tk2dTextMesh>();
 		tk2dTextMeshUtils.SetText(tm, NumberFormatter.FormatNumber(bonusValue, NumberFormatter.FORMATTING.SHORT, 2));
@@ -640,8 +640,8 @@ public class WinCelebrationEffectsController : EffectsControllerBase
 			}
 		);
 
-		explosion = ViewManager.GetInstance().GetCurrentViewController().InstantiateAndAnchorPrefab(explosion, NinePointAnchor.Location.Center);
-		text = ViewManager.GetInstance().GetCurrentViewController().InstantiateAndAnchorPrefab(text, NinePointAnchor.Location.Center, new Vector3(0.0f, 0.0f, -90.0f));
+		explosion = ViewManager.GetInstance().GetCurrentViewController().InstantiateAndAnchorPrefab(explosion, NinePointAnchor.Location.MiddleCenter);
+		text = ViewManager.GetInstance().GetCurrentViewController().InstantiateAndAnchorPrefab(text, NinePointAnchor.Location.MiddleCenter, new Vector3(0.0f, 0.0f, -90.0f));
 
 		tk2dTextMesh tm = GameObjectUtils.GetChildGameObjectByName(text, "ChipWinAmount").GetComponent<tk2dTextMesh>();
 
@@ -756,8 +756,8 @@ public class WinCelebrationEffectsController : EffectsControllerBase
 			}
 		);
 
-		explosion = ViewManager.GetInstance().GetCurrentViewController().InstantiateAndAnchorPrefab(explosion, NinePointAnchor.Location.Center);
-		text = ViewManager.GetInstance().GetCurrentViewController().InstantiateAndAnchorPrefab(text, NinePointAnchor.Location.Center, new Vector3(0.0f, 0.0f, -90.0f));
+		explosion = ViewManager.GetInstance().GetCurrentViewController().InstantiateAndAnchorPrefab(explosion, NinePointAnchor.Location.MiddleCenter);
+		text = ViewManager.GetInstance().GetCurrentViewController().InstantiateAndAnchorPrefab(text, NinePointAnchor.Location.MiddleCenter, new Vector3(0.0f, 0.0f, -90.0f));
 
 		tk2dTextMesh tm = GameObjectUtils.GetChildGameObjectByName(text, "ChipWinAmount").GetComponent<tk2dTextMesh>();
 
