@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using Facebook.Unity;
 
 /// <summary>
 /// One chip package row in the list store; gameObject is assigned by StoreItemFactory.Create after

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System;
 using DorveRo.Network;
 using System.Collections;
+using Facebook.Unity;
 
 /// <summary>
 /// Vertical list of coin packages, built after its prefabs are loaded from an asset bundle.

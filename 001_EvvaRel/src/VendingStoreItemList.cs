@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using DorveRo.Network;
+using Facebook.Unity;
 
 /// <summary>
 /// Two-column vending grid of coin packages built from one item prefab.
