@@ -34,7 +34,10 @@ namespace Game.Tests.Start
                 AuthenticationProviderFactory.RegisterProvider(new DeviceAuthenticatonProvider());
                 INetworkManager network = Singleton<INetworkManager, NetworkManager>.Instance;
                 network.ClientVersion = "1.0.0.1";
-                network.RootUrl = new Uri(url);
+                // The client's own setting points it at the stand-in (LocalNetworkConfig, SlotsNetworkConfig).
+                Environment.SetEnvironmentVariable("GAME_SERVER_URL", url);
+                network.RootUrl = new SlotsNetworkConfig().GetBaseUrl();
+                Assert.Equal(url, network.RootUrl.ToString());
                 global::DorveRo.Network.Models.Index index = null;
                 StartUpInfo startup = null;
                 network.Connect<StartUpInfo>(i => index = i, s => startup = s, ConnectionType.Initial);
