@@ -13,6 +13,9 @@ public class tk2dBaseSprite : MonoBehaviour
 	[SerializeField] private bool _flipY;
 	[SerializeField] private int _sortingOrder;
 
+	/// <summary>The mesh a sprite with a mesh collider would build for it; none is built here.</summary>
+	protected Mesh meshColliderMesh;
+
 	/// <summary>The collection the sprite's name is looked up in; the blank one when it has none.</summary>
 	public tk2dSpriteCollectionData Collection
 	{
