@@ -10,6 +10,7 @@ using System.Diagnostics;
 using System.Text;
 using UnityEngine;
 using EvvaRel.Audio;
+using HttpMethod = Facebook.Unity.HttpMethod;
 
 namespace DorveRo.Social
 {

@@ -123,6 +123,24 @@ namespace DorveRo.Social
 	    			new Dictionary<string, string>{ { "access_token", AccessToken.CurrentAccessToken.TokenString } });
 		}
 
+		/// <summary>
+		/// Up to howMany different friends, picked at random from those playing the game; all of
+		/// them, in random order, when there are fewer.
+		/// </summary>
+		public List<IFacebookUser> GetRandomFacebookFriendForInvite(int howMany)
+		{
+			List<IFacebookUser> pool = new List<IFacebookUser>(FacebookFriendsPlayingApp);
+			List<IFacebookUser> picked = new List<IFacebookUser>();
+			System.Random random = new System.Random();
+			while (picked.Count < howMany && pool.Count > 0)
+			{
+				int index = random.Next(pool.Count);
+				picked.Add(pool[index]);
+				pool.RemoveAt(index);
+			}
+			return picked;
+		}
+
 		public IFacebookUser GetFacebookFriend(long fbUserId)
 		{
 

@@ -618,7 +618,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 		{
 			if (getProgressiveContainer() != null)
 			{
-				EventManager.OnLockView(shouldLock: true);
+				EventManager.OnLockView(true);
 				getProgressiveContainer().showWinCelebration(Amount, jackpotLevel);
 				getProgressiveContainer().onWinCelebrationStart();
 				DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.CHIPS_EARNED), new Dictionary<string, string>
@@ -743,7 +743,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 		{
 			if (!progressiveGameData.ContainsKey(progressiveGameID))
 			{
-				Coroutine<ProgressiveLevelData> gameCor = AssetBundleManager.GetAssetFromBundle<ProgressiveLevelData>("_menus/_progressive/_progressivelevels/" + progressiveGame.JackpotLevelString, "progressiveleveldata", cacheAsset: true, cacheBundle: true);
+				Coroutine<ProgressiveLevelData> gameCor = AssetBundleManager.GetAssetFromBundle<ProgressiveLevelData>("_menus/_progressive/_progressivelevels/" + progressiveGame.JackpotLevelString, "progressiveleveldata", false, true);
 				yield return gameCor.coroutine;
 				if (gameCor.Value != null)
 				{
