@@ -371,7 +371,7 @@ namespace EvvaRel.Games.Garvetra.MaskedBallNights
 
 			yield return mpf.coroutine;
 
-			this.mpf = InstantiateAndAnchorPrefab(mpf.Value, NinePointAnchor.Location.MIDDLE_CENTER, new Vector3(6f, -85f, -50f));
+			this.mpf = InstantiateAndAnchorPrefab(mpf.Value, NinePointAnchor.Location.MiddleCenter, new Vector3(6f, -85f, -50f));
 			viewObjects.Add(this.mpf);
 			coroutainer = this.mpf.AddComponent<FxCoroutainer>();
 		}
@@ -442,10 +442,10 @@ namespace EvvaRel.Games.Garvetra.MaskedBallNights
 				slotReels [reelIndex] = sr;
 
 				if (recoveredReelsBySymbolIndex != null) {
-					sr.CreateReel (this, symbolPrefab, symbolsAtIndexPosition, getVisibleSymbolsPerReel(), reelIndex, SymbolHeight(), AvailableSymbolsPerReel[reelIndex], recoveredReelsBySymbolIndex [reelIndex]);
+					sr.CreateReel (this, symbolPrefab, (List<string>)symbolsAtIndexPosition, getVisibleSymbolsPerReel(), reelIndex, SymbolHeight(), AvailableSymbolsPerReel[reelIndex], recoveredReelsBySymbolIndex [reelIndex]);
 					
 				} else {
-					sr.CreateReel (this, symbolPrefab, symbolsAtIndexPosition, getVisibleSymbolsPerReel(), reelIndex, SymbolHeight (), AvailableSymbolsPerReel [reelIndex], slotsState.ReelsBySymbolIndex [reelIndex]);
+					sr.CreateReel (this, symbolPrefab, (List<string>)symbolsAtIndexPosition, getVisibleSymbolsPerReel(), reelIndex, SymbolHeight (), AvailableSymbolsPerReel [reelIndex], slotsState.ReelsBySymbolIndex [reelIndex]);
 				}
 				viewObjects.Add (swGo);
 			}
