@@ -14,6 +14,7 @@ namespace GameEngine2
     {
       Version1,
       Version2,
+      GE1_5,
     }
   }
 }

@@ -31,6 +31,22 @@ namespace GameEngine2
       noChange = 3,
       UI = 4,
       Payline = 5,
+      SORTED = 6,
+      SLOT_FX = 7,
+      HUD = 8,
+      MECHANICAL = 9,
+      PLAYER_UI_CAMERA = 10,
+      EFFECTS = 11,
+      GE = 12,
+      SHADOW_BUFFER = 13,
+      Paytable = 14,
+      Middle = 15,
+      GE2_GenericLayer = 16,
+      INTERFACE = 17,
+      DEFAULT = 18,
+      OVERLAY = 19,
+      GUI = 20,
+      OneAboveStaticText = 21,
     }
 
     /// <summary>

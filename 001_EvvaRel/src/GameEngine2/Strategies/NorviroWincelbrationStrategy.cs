@@ -1,6 +1,7 @@
 namespace GameEngine2.Strategies
 {
 	using GameEngine2;
+	using EvvaRel.Audio;
 	using static GameEngine2.GameEvents;
 	using System;
 	using System.Collections;

@@ -1,4 +1,5 @@
 using System.Collections;
+using EvvaRel.Audio;
 using System.Collections.Generic;
 using GameEngine2;
 using GameEngine2.ModelStrategies;

@@ -43,7 +43,7 @@ namespace GameEngine2.Strategies
 					}}, 
 					null, 
 					slotReel.CenterPosition, 
-					GameObjectUtilities.LAYER.NONE);
+					GameObjectUtilities.LAYER.noChange);
 			
             // The effect lives for this many seconds and is then destroyed. A second highlight
             // started before that overwrites the field, so only the later object is destroyed.

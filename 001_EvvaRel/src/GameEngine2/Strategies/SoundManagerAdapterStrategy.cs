@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using EvvaRel.Audio;
 using UnityEngine;
 using System.Linq;
 using System.Diagnostics;

@@ -1,4 +1,5 @@
 using UnityEngine;
+using EvvaRel.Audio;
 
 namespace GameEngine2.Strategies
 {

@@ -1,4 +1,5 @@
 using System;
+using EvvaRel.Audio;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
