@@ -238,6 +238,14 @@ namespace EvvaRel.Framework
             StartCoroutine(coPlayEffectWhenSpin(objToAdd));
         }
 
+        /// <summary>
+        /// Starts clearing every effect and returns at once, for callers that do not wait for it.
+        /// </summary>
+        public void ClearAllEffects()
+        {
+            StartCoroutine(coClearAllEffects());
+        }
+
         public void TriggerFreeSpinEffects(GameObject spinButton, string gameName, bool enabled)
         {
             Vector3 position = ScreenUtils.GetReelsCenter().transform.position;
