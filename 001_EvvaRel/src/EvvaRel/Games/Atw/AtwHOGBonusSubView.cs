@@ -77,7 +77,7 @@ namespace EvvaRel.Games.Atw
         {
             hogBonusState = ((MetaData)GameManager.GetInstance().GetMetaData()).HogBonusState;
             DaysRemaining = (int)hogBonusState.DaysRemaining;
-            LengthOfADay = ((MetaData)GameManager.GetInstance().GetMetaData()).HOGSecondsPerDay;
+            LengthOfADay = (float)((MetaData)GameManager.GetInstance().GetMetaData()).HOGSecondsPerDay;
         }
 
         public string GameName()
@@ -126,7 +126,7 @@ namespace EvvaRel.Games.Atw
         {
             base.OnViewDidAppear();
 
-            MetaData mData = GameManager.GetInstance().GetMetaData();
+            MetaData mData = (MetaData)GameManager.GetInstance().GetMetaData();
             // The welcome-back path is taken only when no location is stored, no game-over entries
             // or free spins are pending, and days are left; the location is then stored so later
             // entries show the named welcome.
@@ -267,7 +267,7 @@ namespace EvvaRel.Games.Atw
 			// stays up if the request fails.
 			DotNetMobileServer.GetInstance().Atw_HogGameOver(DaysRemaining, (6 - HiddenObjectsLeft), response => 
 			{
-				var metaData = GameManager.GetInstance().GetMetaData();
+				var metaData = (MetaData)GameManager.GetInstance().GetMetaData();
 				metaData.SlotsState.ApplyHogBonusCompletion(response);
 				StartCoroutine(SlotsEffectsManager.GetInstance().coClearAllEffects());
 				GameManager.GetInstance().SetLastBonusGameWinnings(1000);
@@ -318,29 +318,29 @@ namespace EvvaRel.Games.Atw
 
             yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("Atw"), "prefabs/HogBonus/HogBackground_" + Place, prefab =>
                 {
-                    BG = viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MIDDLE_LEFT, new Vector3(0, 0, 0));
+                    BG = viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleLeft, new Vector3(0, 0, 0));
                 });
 
             yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("Atw"), "prefabs/HogBonus/BG", prefab =>
                 {
-                    viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MIDDLE_CENTER, new Vector3(-130, 0, 0));
+                    viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter, new Vector3(-130, 0, 0));
                 });
 
             yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("Atw"), "prefabs/HogBonus/HiddenObject_UI", prefab =>
                 {
-                    BottomUI = viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.BOTTOM_LEFT, new Vector3(0, 0, 0));
+                    BottomUI = viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.LowerLeft, new Vector3(0, 0, 0));
                     BottomUI.transform.position = BottomUI.transform.position + new Vector3(0, 0, -150);
                 });
 
             yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("Atw"), "prefabs/WorldCountDown", prefab =>
                 {
-                    CountDown = viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.TOP_RIGHT, new Vector3(0, 0, -160));
+                    CountDown = viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.UpperRight, new Vector3(0, 0, -160));
                     CountDown.GetComponent<AtwCountDown>().setTime(DaysRemaining);
                 });
 
             yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("Atw"), "prefabs/HogBonus/HintButton", prefab =>
                 {
-                    HintButton = viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.TOP_LEFT, new Vector3(0, 0, 0));
+                    HintButton = viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.UpperLeft, new Vector3(0, 0, 0));
                     HintButton.transform.position = HintButton.transform.position + new Vector3(0, 0, -151);
                 });
 
@@ -350,7 +350,7 @@ namespace EvvaRel.Games.Atw
 
             yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("Atw"), "prefabs/HogBonus/ATWHelpButton", prefab =>
                 {
-                    ATWHelpButton = viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.TOP_CENTER, new Vector3(0, 0, 0));
+                    ATWHelpButton = viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.UpperCenter, new Vector3(0, 0, 0));
                     ATWHelpButton.GetComponent<ScalingButton>().targetObject = gameObject;
                     ATWHelpButton.GetComponent<ScalingButton>().messageName = "TutorialPopUp";
                     ATWHelpButton.transform.position = ATWHelpButton.transform.position + new Vector3(-70, -200);
@@ -676,7 +676,7 @@ namespace EvvaRel.Games.Atw
 			// waiting; the dialog's button starts the transition on its own.
 			DotNetMobileServer.GetInstance().Atw_HogGameOver(DaysRemaining, (6 - HiddenObjectsLeft), response => 
 			{
-				var metaData = GameManager.GetInstance().GetMetaData();
+				var metaData = (MetaData)GameManager.GetInstance().GetMetaData();
 				metaData.SlotsState.ApplyHogBonusCompletion(response);
 				StartCoroutine(SlotsEffectsManager.GetInstance().coClearAllEffects());
 				GameManager.GetInstance().SetLastBonusGameWinnings(1000);

@@ -367,9 +367,9 @@ namespace EvvaRel.Games.SheerluckHound
         // Recovered reel indices take priority over the indices in slotsState, so an interrupted
         // spin is shown as it was left.
         if (recoveredReelsBySymbolIndex != null)
-          sheerluckHoundSlotReel.CreateReel((SlotsSubView) this, symbolPrefab, (List<string>) this.symbolsAtIndexPosition, this.getVisibleSymbolsPerReel(), reelIndex, this.SymbolHeight(), this.AvailableSymbolsPerReel[reelIndex], recoveredReelsBySymbolIndex[reelIndex], (Material) null);
+          sheerluckHoundSlotReel.CreateReel((SlotsSubView) this, symbolPrefab, (List<string>) this.symbolsAtIndexPosition, this.getVisibleSymbolsPerReel(), reelIndex, this.SymbolHeight(), this.AvailableSymbolsPerReel[reelIndex], recoveredReelsBySymbolIndex[reelIndex], (ReelStrip) null);
         else
-          sheerluckHoundSlotReel.CreateReel((SlotsSubView) this, symbolPrefab, (List<string>) this.symbolsAtIndexPosition, this.getVisibleSymbolsPerReel(), reelIndex, this.SymbolHeight(), this.AvailableSymbolsPerReel[reelIndex], slotsState.ReelsBySymbolIndex[reelIndex], (Material) null);
+          sheerluckHoundSlotReel.CreateReel((SlotsSubView) this, symbolPrefab, (List<string>) this.symbolsAtIndexPosition, this.getVisibleSymbolsPerReel(), reelIndex, this.SymbolHeight(), this.AvailableSymbolsPerReel[reelIndex], slotsState.ReelsBySymbolIndex[reelIndex], (ReelStrip) null);
         this.slotReels[reelIndex] = (SlotReel) sheerluckHoundSlotReel;
         this.viewObjects.Add(go1);
         ++reelIndex;
@@ -389,7 +389,7 @@ namespace EvvaRel.Games.SheerluckHound
     {
       yield return (object) AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("SheerluckHound"), "prefabs/Slots/MPF/SheerluckMPFBG", (AssetBundleManager.AssetLoadedCallback<GameObject>) (prefab =>
       {
-        this.mpf = this.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.CenterMiddle, Vector3.zero);
+        this.mpf = this.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter, Vector3.zero);
         this.standardEffects = this.mpf.transform.Find("SheerluckAmbientMPF").gameObject;
         this.freespinEffects = this.mpf.transform.Find("SheerluckAmbientFS").gameObject;
         this.SetInitialMPFScale(this.mpf);

@@ -423,7 +423,7 @@ namespace EvvaRel.Games.ValraVex {
 
 				//Clear the effects and cue the begin free spins sound
 				yield return StartCoroutine(SlotsEffectsManager.GetInstance().coClearAllEffects());
-				SlotsEffectsManager.GetInstance().TriggerFreeSpinEffects(spinButton.gameObject, SubView.GameID);
+				SlotsEffectsManager.GetInstance().TriggerFreeSpinEffects(spinButton.gameObject, SubView.GameID, true);
 				SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("Valravex"), SoundList.ValraVex_ReelspinLoop, 0.5f);
 
 				const string SURFER_BONUS = "SURF'S UP\nFREE SPIN\nBONUS";
@@ -690,7 +690,7 @@ namespace EvvaRel.Games.ValraVex {
 			yield return new WaitForSeconds(waitTime);
 			yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("Valravex"), "Prefabs/Slots/MPF/GameOver", prefab => {
 				try {
-					GameObject dialog = SubView.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MIDDLE_CENTER, new Vector3(0, 0, 0));
+					GameObject dialog = SubView.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter, new Vector3(0, 0, 0));
 
 					ValraVexGameOverDialog GameOverDialog = dialog.GetComponent<ValraVexGameOverDialog>();
 

@@ -545,11 +545,11 @@ namespace EvvaRel.Games.Garvetra.LotusLand
 				// saved state.
 				if(recoveredReelsBySymbolIndex != null)
 				{
-					sr.CreateReel(this, symbolPrefab, symbolsAtIndexPosition, getVisibleSymbolsPerReel(), reelIndex, SymbolHeight(), AvailableSymbolsPerReel[reelIndex], recoveredReelsBySymbolIndex[reelIndex], null);
+					sr.CreateReel(this, symbolPrefab, (List<string>)symbolsAtIndexPosition, getVisibleSymbolsPerReel(), reelIndex, SymbolHeight(), AvailableSymbolsPerReel[reelIndex], recoveredReelsBySymbolIndex[reelIndex], null);
 				}
 				else
 				{
-					sr.CreateReel(this, symbolPrefab, symbolsAtIndexPosition, getVisibleSymbolsPerReel(), reelIndex, SymbolHeight(), AvailableSymbolsPerReel[reelIndex], slotsState.ReelsBySymbolIndex[reelIndex], null);
+					sr.CreateReel(this, symbolPrefab, (List<string>)symbolsAtIndexPosition, getVisibleSymbolsPerReel(), reelIndex, SymbolHeight(), AvailableSymbolsPerReel[reelIndex], slotsState.ReelsBySymbolIndex[reelIndex], null);
 				}
 
 				viewObjects.Add(swGo);
@@ -637,7 +637,7 @@ namespace EvvaRel.Games.Garvetra.LotusLand
 			LotusLandWinCelebrations celeb = new LotusLandWinCelebrations(level, totalWinnings, CurrentSpinController.IsFreeSpinMode() || CurrentSpinController.IsAutoSpinMode(), claimID);
 			// The celebration draws its dialogue from the WinDialogue object under Mpf, which
 			// KillPaylineCycle hides.
-			celeb.WinDialoguePrefab = Mpf.transform.Find("WinDialogue").gameObject;
+			celeb.winDialoguePrefab = Mpf.transform.Find("WinDialogue").gameObject;
 
 			CelebrationsPlaying = true;
 			yield return FxManager.Instance.SpawnFX(celeb, "WinCelebrations");
