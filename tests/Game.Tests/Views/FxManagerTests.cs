@@ -8,6 +8,7 @@ namespace Game.Tests.Views
 	/// FxManager runs each effect in its named group; a finished effect is cleaned up, and the
 	/// group's holder goes once its last effect is done.
 	/// </summary>
+	[Collection("EngineLoop")]
 	public class FxManagerTests
 	{
 		private class CountingFx : IManagedFx
