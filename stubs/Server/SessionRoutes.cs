@@ -10,6 +10,8 @@ namespace GameServer
 	public static class SessionRoutes
 	{
 		public const string Api = "mobile/api/";
+		/// <summary>Heartbeat interval handed out at startup: GAME_SERVER_HEARTBEAT_SECONDS, else 60 (0 turns the client's heartbeat off).</summary>
+		static readonly int HeartbeatSeconds = int.TryParse(Environment.GetEnvironmentVariable("GAME_SERVER_HEARTBEAT_SECONDS"), out int seconds) ? seconds : 60;
 
 		public static void Add(Router router, World world)
 		{
@@ -104,7 +106,7 @@ namespace GameServer
 			return new
 			{
 				AccessToken = account.Token,
-				HeartbeatIntervalSeconds = 60,
+				HeartbeatIntervalSeconds = HeartbeatSeconds,
 				SendDeviceInfo = true,
 				AccountId = account.Id.ToString(),
 				AccountSupportCode = account.SupportCode,

@@ -18,7 +18,7 @@ namespace Game.Tests.Start
     /// NetworkManager on the engine stand-in's frames, and the whole start as README runs it (Player, which
     /// puts DorveRo.Slots.Bootstrap in the scene and runs frames until the main view is up).
     /// </summary>
-    [Collection("Engine loop")]
+    [Collection("EngineLoop")]
     public class StartTests
     {
         static readonly string Root = FindRoot();
@@ -95,7 +95,10 @@ namespace Game.Tests.Start
             int port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
             var serverLog = new StringBuilder();
-            using (var server = Launch(Path.Combine(Root, "stubs", "Server", Output, "Server.dll"), port.ToString(), serverLog, null))
+            // No heartbeat: the game's NetworkManager is one per test run, and a heartbeat left running
+            // would put requests in the queue of the tests that use it after this one.
+            using (var server = Launch(Path.Combine(Root, "stubs", "Server", Output, "Server.dll"), port.ToString(), serverLog,
+                psi => psi.Environment["GAME_SERVER_HEARTBEAT_SECONDS"] = "0"))
             {
                 try
                 {
