@@ -447,7 +447,7 @@ namespace EvvaRel.Games.Beanstalk
                 }
 
                 yield return StartCoroutine(SlotsEffectsManager.GetInstance().coClearAllEffects());
-                SlotsEffectsManager.GetInstance().TriggerFreeSpinEffects(spinButton.gameObject, SubView.GameID);
+                SlotsEffectsManager.GetInstance().TriggerFreeSpinEffects(spinButton.gameObject, SubView.GameID, true);
 
                 SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame(SubView.GameID), SoundList.beanstalk_spinMessageAppear);
                 SubView.ambientFS.SetActive(true);
@@ -814,7 +814,7 @@ namespace EvvaRel.Games.Beanstalk
 
             foreach (ISlotsModelComponent component in spinResult.BonusComponents)
             {
-                if (component is InstantFreeSpinsSpinResult && component.HasTriggered())
+                if (component is InstantFreeSpinsSpinResult && ((SlotsBonusComponent)component).HasTriggered())
                 {
                     var fsComponent = (InstantFreeSpinsSpinResult)component;
 
