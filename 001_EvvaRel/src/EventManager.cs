@@ -921,7 +921,7 @@ public class EventManager : Manager, IEventManager
     }
     ////////////////////////////
     
-    public static void OnShowWaitingAlert(bool isBlocking, string message, Action<Dialog> readyCallback)
+    public static void OnShowWaitingAlert(bool isBlocking, string message, Action<Dialog> readyCallback = null)
     {
         ShowWaitingAlert(isBlocking, message, readyCallback);
     }

@@ -1,5 +1,6 @@
 using System;
 using DorveRo.MyVegas.Mobile.Slots.Meta.Progressive;
+using DorveRo.Network;
 using DorveRo.Network.Models;
 
 /// <summary>

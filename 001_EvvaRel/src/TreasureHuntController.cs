@@ -282,7 +282,7 @@ public class TreasureHuntController : MonoBehaviour
             SymbolController = this.gameObject.AddComponent<TreasureSymbolOnReelController>();
             if (treasureHunt != null && treasureHunt.isActive)
             {
-                yield return StartCoroutine(SymbolController.coInitializeReelSymbols(this, null));
+                yield return StartCoroutine(SymbolController.coInitializeReelSymbols(this, null, null));
             }
         }
         else
