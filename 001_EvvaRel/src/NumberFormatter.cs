@@ -40,7 +40,7 @@ public class NumberFormatter
 	{
 		// COMMAS_ONLY wins over every other flag, and negative numbers are only formatted on this
 		// path.
-		if (options.Has(FORMATTING.COMMAS_ONLY))
+		if (options.HasFlag(FORMATTING.COMMAS_ONLY))
 		{
 			return num.ToString("#,##0");
 		}
@@ -55,7 +55,7 @@ public class NumberFormatter
 		}
 		int length = num.ToString().Length;
 		int num2 = 0;
-		if (options.Has(FORMATTING.SHORT_TWO_ZEROS))
+		if (options.HasFlag(FORMATTING.SHORT_TWO_ZEROS))
 		{
 			// One group per three digits, rounded up: 1,500 has 4 digits, giving index 2 and
 			// "1.5K".
@@ -82,7 +82,7 @@ public class NumberFormatter
 			format = "#,##0." + new string('#', decimals);
 		}
 		text = Math.Round((decimal)num / Notation[num2], decimals).ToString(format);
-		if (options.Has(FORMATTING.SPACE_IN_BETWEEN))
+		if (options.HasFlag(FORMATTING.SPACE_IN_BETWEEN))
 		{
 			text += " ";
 		}
