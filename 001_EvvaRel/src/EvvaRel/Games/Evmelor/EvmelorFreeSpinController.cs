@@ -590,7 +590,7 @@ namespace EvvaRel.Games.Evmelor
             // spin result handled in between still counts as a free spin.
             SetFreeSpinMode(false);
 
-            SlotsEffectsManager.GetInstance().WinCelebrationEffectsCtrller.ClearEffects();
+            StartCoroutine(SlotsEffectsManager.GetInstance().WinCelebrationEffectsCtrller.coClearEffects());
 
             // The total and freeSpinsGiven are reset only after the transition has used them, so
             // the next round starts from zero.

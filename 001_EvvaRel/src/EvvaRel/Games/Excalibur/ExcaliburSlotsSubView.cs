@@ -346,7 +346,7 @@ namespace EvvaRel.Games.Excalibur
 					d.SetOkText(false, "Collect");
 					d.SetTitle(false, "BONUS WIN");
 					d.SetMessage(false,
-					             string.Format("It appears your bonus was unexpectedly interrupted.\nYou WON {0}", amount));
+					             string.Format("It appears your bonus was unexpectedly interrupted.\nYou WON {0}", amount), null);
 					d.closeButton.SetActive(false);
 					d.SetOkCallback(delegate(Dialog td)
 					{
@@ -404,9 +404,9 @@ namespace EvvaRel.Games.Excalibur
 
 		protected IEnumerator BuildMPF()
 		{
-			yield return AssetBundleManager.GetAssetFromBundle<GameObject>(bundle: ConfigManager.Config.GetBundleForGame("Excalibur"),
-															   assetName: "prefabs/Slots/MPF/ExcaliburSlotsBG",
-															   onSuccess: prefab =>
+			yield return AssetBundleManager.GetAssetFromBundle<GameObject>(bundleName: ConfigManager.Config.GetBundleForGame("Excalibur"),
+															   assetPath: "prefabs/Slots/MPF/ExcaliburSlotsBG",
+															   callback: prefab =>
 			{
 					// mpf is assigned only in this success callback; if the asset fails to load it
 					// stays null and BuildGameView fails on mpf.transform.
@@ -445,9 +445,9 @@ namespace EvvaRel.Games.Excalibur
 						}
 				));
 
-			yield return AssetBundleManager.GetAssetFromBundle<Material>(bundle: ConfigManager.Config.GetBundleForGame("Excalibur"),
-															   assetName: "Materials/ExcaliburPayLineMaterial",
-															   onSuccess: plMaterial => paylineMaterial = plMaterial
+			yield return AssetBundleManager.GetAssetFromBundle<Material>(bundleName: ConfigManager.Config.GetBundleForGame("Excalibur"),
+															   assetPath: "Materials/ExcaliburPayLineMaterial",
+															   callback: plMaterial => paylineMaterial = plMaterial
 																);
 		}
 	}

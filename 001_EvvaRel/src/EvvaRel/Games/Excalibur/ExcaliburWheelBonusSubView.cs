@@ -25,7 +25,7 @@ namespace EvvaRel.Games.Excalibur
 
         protected override void SetWheelBonusState()
         {
-            wheelBonusState = ((MetaData)EvvaRel.Framework.GameManager.GetInstance().GetMetaData()).WheelBonusState;
+            wheelBonusState = ((MetaData)GameManager.GetInstance().GetMetaData()).WheelBonusState;
         }
 
         /// <summary>

@@ -487,7 +487,7 @@ namespace EvvaRel.Games.ForbiddenSeven
             SlotsEffectsManager.GetInstance().ClearAllEffects();
             SubView.BaseGameActive(true);
             SetFreeSpinMode(false);
-            SlotsEffectsManager.GetInstance().WinCelebrationEffectsCtrller.ClearEffects();
+            StartCoroutine(SlotsEffectsManager.GetInstance().WinCelebrationEffectsCtrller.coClearEffects());
             // The total is cleared only after the "BONUS COMPLETE" tally has shown it.
             freeSpinWinTotal = 0;
 

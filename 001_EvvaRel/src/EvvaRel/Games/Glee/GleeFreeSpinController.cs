@@ -681,7 +681,7 @@ namespace EvvaRel.Games.Glee
             // automatically.
             if (!SubView.SpinCompleteHandler.blockingBonusInProgress && !IsFreeSpinMode())
             {
-                spinButton.SetButtonEnabled();
+                spinButton.SetButtonEnabled(true);
                 popsicle.Unlock();
                 if (spinResult.TotalPayout == 0)
                 {

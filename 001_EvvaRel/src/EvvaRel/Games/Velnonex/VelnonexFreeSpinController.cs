@@ -406,7 +406,7 @@ namespace EvvaRel.Games.Velnonex
 
 			SoundManager.GetInstance().StopMusic();
 			SubView.FinishWaterShow();
-			SlotsEffectsManager.GetInstance().WinCelebrationEffectsCtrller.ClearEffects();
+			StartCoroutine(SlotsEffectsManager.GetInstance().WinCelebrationEffectsCtrller.coClearEffects());
 			SoundManager.GetInstance().SwitchMusic(ConfigManager.Config.GetBundleForGame(SubView.GameID), SoundList.Velnonex_transitionToMPF, 0.5f);
 
 			// Created async wait for Animation

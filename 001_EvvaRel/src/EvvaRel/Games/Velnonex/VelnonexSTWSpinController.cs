@@ -421,7 +421,7 @@ namespace EvvaRel.Games.Velnonex
             // The mode is cleared before ExitCurrentState, so anything that runs on exit sees
             // normal mode.
             SetSTWSpinMode(false);
-            SlotsEffectsManager.GetInstance().WinCelebrationEffectsCtrller.ClearEffects();
+            StartCoroutine(SlotsEffectsManager.GetInstance().WinCelebrationEffectsCtrller.coClearEffects());
             if (SubView.SpinCompleteHandler.PreviousSpinState == SpinCompleteHandler.SpinState.SPIN)
             {
                 // The popsicle hidden in BeginFreeSpins comes back only when the previous state

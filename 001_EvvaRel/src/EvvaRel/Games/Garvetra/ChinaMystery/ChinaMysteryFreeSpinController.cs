@@ -497,7 +497,7 @@ namespace EvvaRel.Games.Garvetra.ChinaMystery
 		public IEnumerator BeginFreeSpins(int freespins)
 		{
 			//clear all bonus stuff
-			SubView.ClearPayLines(clearTerps:true);
+			SubView.ClearPayLines(turnOffAnimations:true);
 			yield return StartCoroutine( EvvaRel.Framework.SlotsEffectsManager.GetInstance().coClearAllEffects() );
 			
 			// A first trigger enters the mode and sends the first request; a retrigger during free
@@ -573,7 +573,7 @@ namespace EvvaRel.Games.Garvetra.ChinaMystery
 			
 			SubView.DisableSkip();
 			
-			SubView.ClearPayLines(clearTerps:true);
+			SubView.ClearPayLines(turnOffAnimations:true);
 
 			yield return StartCoroutine( EvvaRel.Framework.SlotsEffectsManager.GetInstance().coClearAllEffects() );
 			

@@ -418,7 +418,7 @@ namespace EvvaRel.Games.Garvetra.LotusLand
 			SlotsEffectsManager.GetInstance().ClearAllEffects();
 				
 			popsicle.gameObject.SetActive(true);
-			SlotsEffectsManager.GetInstance().WinCelebrationEffectsCtrller.ClearEffects();
+			StartCoroutine(SlotsEffectsManager.GetInstance().WinCelebrationEffectsCtrller.coClearEffects());
 			
 			freeSpinWinTotal = 0;
 			
