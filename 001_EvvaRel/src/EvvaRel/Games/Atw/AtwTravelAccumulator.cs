@@ -389,7 +389,7 @@ namespace EvvaRel.Games.Atw
       
       this.StartCoroutine(this.showBar());
       
-      yield return new WaitForSeconds(this.transitionTime);
+      yield return new WaitForSeconds(transitionTime);
       
       yield return new WaitForSeconds(0.3f);
       

@@ -55,7 +55,7 @@ namespace EvvaRel.Games.Glee
 			}
 			else
 			{
-				spinButton.SetButtonEnabled();
+				spinButton.SetButtonEnabled(true);
 			}
 		}
 

@@ -763,7 +763,7 @@ namespace EvvaRel.Games.Glee
 				directory, 
 				( GameObject prefab ) =>
 				{
-				this.viewAnchors.InstantiateAndAnchorPrefab( prefab, NinePointAnchor.Location.MiddleCenter, new Vector3( 0, this.STRIP_BUTTON_HIDING_X, 0 ) );
+				this.viewAnchors.InstantiateAndAnchorPrefab( prefab, NinePointAnchor.Location.MiddleCenter, new Vector3( 0, STRIP_BUTTON_HIDING_X, 0 ) );
 				});
 
 			yield return new WaitForSeconds(5f);

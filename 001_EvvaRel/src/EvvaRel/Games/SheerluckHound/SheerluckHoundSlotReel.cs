@@ -46,7 +46,7 @@ namespace EvvaRel.Games.SheerluckHound
             {
                 dTime = Time.deltaTime;
                 // Caps each frame's step so a slow frame cannot jump a symbol past the wrap point.
-                dTime = (dTime > this.minimumTimestep) ? this.minimumTimestep : dTime;
+                dTime = (dTime > minimumTimestep) ? minimumTimestep : dTime;
 
                 foreach (SlotSymbolController sc in this.symbolControllers)
                 {
