@@ -97,7 +97,7 @@ namespace EvvaRel.Framework
 			ViewManager.GetInstance().GetMainView().SetBackButtonOverride(delegate(object obj)
 			{
 				EventManager.OnTransitionToMenu("Games", true);
-			}, null, Language.Get("MAIN_VIEW_BACK_BUTTON_BACK_LABEL", null));
+			}, null, Language.Get("MAIN_VIEW_BACK_BUTTON_BACK_LABEL"));
 			this.AddProgressiveContainerToView();
 
 		}

@@ -123,7 +123,7 @@ namespace EvvaRel.Games.Beanstalk
                 yield return null;
             }
 
-            yield return StartCoroutine(bounceToStop(fudgeDelta));
+            yield return StartCoroutine(bounceToStop(fudgeDelta, 1.2f, .15f, .13f));
 
             // The flags are cleared only after the bounce finishes, so the reel counts as spinning
             // until it settles.

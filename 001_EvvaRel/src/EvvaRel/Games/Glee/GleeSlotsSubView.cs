@@ -486,7 +486,7 @@ namespace EvvaRel.Games.Glee
 
 			yield return StartCoroutine( BuildMPF() );
 			yield return StartCoroutine( BuildGameView( mpf.transform, reelsXOffset, reelsYOffset, reelSpacing ) );
-			yield return StartCoroutine( CreateSpinButton( "main" ) );
+			yield return StartCoroutine( CreateSpinButton( "main", "Prefabs/Widgets/SpinButton" ) );
 
 			ActivateSpinControllers();
 

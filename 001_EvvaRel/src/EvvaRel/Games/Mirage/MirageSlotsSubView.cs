@@ -300,7 +300,7 @@ namespace EvvaRel.Games.Mirage
                 {
                     d.SetOkText(false, "Collect");
                     d.SetTitle(false, "BONUS WIN");
-                    d.SetMessage(false, string.Format("It appears your bonus was unexpectedly interrupted.\nYou WON {0}", remainingBonus));
+                    d.SetMessage(false, string.Format("It appears your bonus was unexpectedly interrupted.\nYou WON {0}", remainingBonus), null);
                     // No close button: the only way out is Collect, which triggers the payout.
                     d.closeButton.SetActive(false);
                     d.SetOkCallback(z =>

@@ -106,7 +106,7 @@ namespace EvvaRel.Games.SheerluckHound
                     }
                 }
             }
-            yield return StartCoroutine(this.bounceToStop(fudgeDelta));
+            yield return StartCoroutine(this.bounceToStop(fudgeDelta, 1.2f, .15f, .13f));
 
             this.normalSpinning = false;
             this.isSpinning = false;

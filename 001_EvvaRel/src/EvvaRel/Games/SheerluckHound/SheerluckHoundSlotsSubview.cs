@@ -428,7 +428,7 @@ namespace EvvaRel.Games.SheerluckHound
       ViewManager.GetInstance().GetMainView().SetBackButtonOverride((Action<object>) (obj =>
       {
         EventManager.OnTransitionToMenu("Games", true);
-      }), (object) null, Language.Get("MAIN_VIEW_BACK_BUTTON_BACK_LABEL", (Dictionary<string, string>) null));
+      }), (object) null, Language.Get("MAIN_VIEW_BACK_BUTTON_BACK_LABEL"));
       this.AddProgressiveContainerToView();
     }
   }

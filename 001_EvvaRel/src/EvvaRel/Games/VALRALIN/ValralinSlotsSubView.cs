@@ -218,7 +218,7 @@ namespace EvvaRel.Games.VALRALIN
 			yield return StartCoroutine(Base_SlotsSubView_PrepareView());
 			yield return StartCoroutine(BuildMPF());
 			yield return StartCoroutine(BuildGameView(mpf.transform,reelsXOffset,reelsYOffset,reelSpacing));
-			yield return StartCoroutine(CreateSpinButton());
+			yield return StartCoroutine(CreateSpinButton("main", "Prefabs/Widgets/SpinButton"));
 
 			// The game-over dialog is queued only when a finished game is pending and no free
 			// spins are left to resume; PlayOpeningAnimation shows it.

@@ -453,7 +453,7 @@ namespace EvvaRel.Games.ValraVex {
             spinButton.SetButtonEnabled(!recoveringFreeSpinMode && !m_willDisplayDialogue && !m_isInBonusGame);
             ViewManager.GetInstance().GetMainView().SetBackButtonOverride(delegate (object obj) {
                 EventManager.OnTransitionToMenu("Games", true);
-            }, null, Language.Get("MAIN_VIEW_BACK_BUTTON_BACK_LABEL", null));
+            }, null, Language.Get("MAIN_VIEW_BACK_BUTTON_BACK_LABEL"));
         }
         public override IEnumerator PlayOpeningAnimation() {
             EventManager.OnLockView(true);
