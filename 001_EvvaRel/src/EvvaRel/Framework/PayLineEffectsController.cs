@@ -407,7 +407,7 @@ namespace EvvaRel.Framework
                             blockingPanelMain = GameObject.Instantiate(prefab) as GameObject;
                                 blockingPanelMain.transform.parent = ScreenUtils.GetSubview();
                                 blockingPanelMain.transform.position = ScreenUtils.GetReelsCenter().transform.position + (Vector3.forward * 3);
-                                CameraUtils.SetLayerRecursively(blockingPanelMain, (int)Shared.LayerMask.Effects);
+                                CameraUtils.SetLayerRecursively(blockingPanelMain, (int)LayerOverride.ObjectLayer.Effects);
                                                                });
                 }
 
