@@ -47,12 +47,10 @@ public class AccountResetDialog : Dialog
 				// and retry choices.
 				NetworkEventHandler.GetInstance().ShowAccountResetDialog();
 			},
-			useSingleButton: true,
-			preventPopAll: true,
-			tag: DialogManager.DialogTagEnum.None,
-			dismissedCallback: (dialog) => {
+			dialogTag: DialogManager.DialogTagEnum.None,
+			loadCallback: (dialog) => dialog.SetDismissedCallback(() => {
 				dialog.shouldAnimateOut = false;
-			}
+			})
 		);
 	}
 }

@@ -470,8 +470,8 @@ public class AdventureQuestAccumulator : BaseAccumulator
             this.toggleBarEffects(true);
 
             GoTween openProgressTween = GoKitTweenExtensions.localPositionTo(this.mainProgressBar.gameObject.transform,
-                this.transitionTime, this.openProgressPos);
-            this.mainProgressBar.TweenProgressBarAlpha(1f, this.transitionTime);
+                transitionTime, this.openProgressPos);
+            this.mainProgressBar.TweenProgressBarAlpha(1f, transitionTime);
             this.progressIndicator.SetActive(true);
 
             yield return StartCoroutine(base.showBar());
@@ -480,7 +480,7 @@ public class AdventureQuestAccumulator : BaseAccumulator
 
     protected override void hideBar()
     {
-        GoKitTweenExtensions.localPositionTo(this.mainProgressBar.gameObject.transform, this.transitionTime, this.closedProgressPos);
+        GoKitTweenExtensions.localPositionTo(this.mainProgressBar.gameObject.transform, transitionTime, this.closedProgressPos);
         this.mainProgressBar.TweenProgressBarAlpha(0f, 0.15f);
         this.progressIndicator.SetActive(false);
         this.toggleBarEffects(false);
@@ -654,7 +654,7 @@ public class AdventureQuestAccumulator : BaseAccumulator
         float newPercentage = (CurrentAccumulation * 1.0f) / (AccumulationTotal * 1.0f);
         StartCoroutine(coTweenIndicatorPosition(newPercentage, 0.35f));
 
-        yield return StartCoroutine(this.mainProgressBar.TweenMeterProgress(newPercentage, tweenDuration: 0.35f));
+        yield return StartCoroutine(this.mainProgressBar.TweenMeterProgress(newPercentage, 0.35f));
 
         SoundManager.GetInstance().PlaySoundEffect("main", SoundList.SFX_ui_clickping_03, 0.5f, 0f, false, true, null);
 

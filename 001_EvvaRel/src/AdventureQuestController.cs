@@ -576,7 +576,7 @@ public class AdventureQuestController : IDisposable
     private long GetCurrentBet()
     {
         if ( isGE1Game() ) {
-            Unlockable<int> lineBetUnlocks = GameManager.GetInstance().GetLineBetUnlocks();
+            Unlockables.Unlockable<int> lineBetUnlocks = GameManager.GetInstance().GetLineBetUnlocks();
             // The "LastBet" pref is used as an index into the unlock list, so a stored tier past
             // the end of that list throws here.
             int playerLineBetTier = PlayerPrefs.GetInt( "LastBet", 0 );

@@ -388,10 +388,10 @@ public class AdventureQuestProgressDialog : SliderDialog {
     obj                 = extractedItems.Value;
 
     if (target > 0) {
-      goalString        = NumberFormatter.FormatNumber(target, NumberFormatter.FORMATTING.SHORT, decimalPoints:2);
+      goalString        = NumberFormatter.FormatNumber(target, NumberFormatter.FORMATTING.SHORT, decimals:2);
     }
     if (minimumBet > 0) {
-      betString       = NumberFormatter.FormatNumber(minimumBet, NumberFormatter.FORMATTING.SHORT, decimalPoints:2) + "+";
+      betString       = NumberFormatter.FormatNumber(minimumBet, NumberFormatter.FORMATTING.SHORT, decimals:2) + "+";
     }
 
     string formattedString    = string.IsNullOrEmpty(betString) ? string.Format("{0} {1} {2}", verb, goalString, obj) : string.Format("{0} {1} {2} BETTING {3}", verb, goalString, obj, betString);
@@ -444,7 +444,7 @@ public class AdventureQuestProgressDialog : SliderDialog {
     if (!progress.IsInCompleteState) {
       string type       = progress.CurrentNodeProgress.GoalType;
       string itemString = ExtractVerbAndObjectFromGoalType(type).Value;
-      string amount     = NumberFormatter.FormatNumber(progress.CurrentNodeProgress.GoalAccrued, NumberFormatter.FORMATTING.SHORT, decimalPoints:2);
+      string amount     = NumberFormatter.FormatNumber(progress.CurrentNodeProgress.GoalAccrued, NumberFormatter.FORMATTING.SHORT, decimals:2);
       _itemText.SetText(itemString);
       _itemCountText.SetText(amount);
     } else {

@@ -4,6 +4,7 @@ using System;
 using System.Diagnostics;
 
 using UnityEngine;
+using DorveRo.Network;
 
 
 
@@ -117,9 +118,9 @@ public class AlertManager : DialogManager
 		return (Alert)ShowDialog(alertPrefab);
 	}
 	
-	public void ShowAlert(bool useKeys, string titleOrKey, string messageOrKey, Dictionary<string, string> messageLocalizationParams, 
-		float messageMaxLineWidth, bool messageWrapText, float messageScale, 
-		string okTextOrKey, string cancelTextOrKey, Action<Dialog> okCallback, Action<Dialog> cancelCallback, Action<Dialog> loadCallback = null)
+	public void ShowAlert(bool useKeys, string titleOrKey, string messageOrKey, Dictionary<string, string> messageLocalizationParams = null, 
+		float messageMaxLineWidth = -1f, bool messageWrapText = false, float messageScale = 1f, 
+		string okTextOrKey = null, string cancelTextOrKey = null, Action<Dialog> okCallback = null, Action<Dialog> cancelCallback = null, Action<Dialog> loadCallback = null)
 	{
 		DismissAlert();
 		

@@ -1036,7 +1036,7 @@ public class AssetBundleManager : Manager {
         return progress / bundleNames.Count;
     }
 
-    public static bool StartBundleDownloadIfRequired( string bundleName, bool loadAfterCached, bool persistent, bool bypassQueue ) {
+    public static bool StartBundleDownloadIfRequired( string bundleName, bool loadAfterCached, bool persistent, bool bypassQueue = false ) {
         bundleName = bundleName.ToLower();
 
         AssetBundleManager instance = GetInstance();
@@ -1146,14 +1146,19 @@ public class AssetBundleManager : Manager {
         return GetInstance().WaitForBundlesCoroutine( bundleNames, loadAfterCached, persistent, bypassLoadQueue, progressCallback, loadedCallback, timeout );
     }
 
-    public static Coroutine< T > GetAssetFromBundle< T >( string bundleName, string assetPath, bool forceBundleLoad = false, bool persistent = false, bool bypassLoadQueue = false, bool logMissingAssetError = true ) where T: UnityEngine.Object {
-        return GetInstance().GetAssetFromBundleCoroutine< T >( bundleName, assetPath, forceBundleLoad, persistent, bypassLoadQueue, logMissingAssetError );
+    public static Coroutine< T > GetAssetFromBundle< T >( string bundleName, string assetName, bool forceBundleLoad = false, bool persistent = false, bool bypassLoadQueue = false, bool logMissingAssetError = true ) where T: UnityEngine.Object {
+        return GetInstance().GetAssetFromBundleCoroutine< T >( bundleName, assetName, forceBundleLoad, persistent, bypassLoadQueue, logMissingAssetError );
     }
 
-    public static Coroutine GetAssetFromBundle< T >( string bundleName, string assetPath, AssetLoadedCallback< T > callback, bool forceBundleLoad = false, bool persistent = false, bool bypassLoadQueue = false, bool logMissingAssetError = true ) where T: UnityEngine.Object {
+    /// <summary>
+    /// useCache and cache keep the bundle loaded (persistent); highPriority skips the load queue.
+    /// recoverable, showLoadingScreen and showUnloadingScreen change nothing here: this manager
+    /// shows no loading screen and reports every failed load through EventManager.OnAssetBundleError.
+    /// </summary>
+    public static Coroutine GetAssetFromBundle< T >( string bundleName, string assetName, AssetLoadedCallback< T > callback, bool forceBundleLoad = false, bool persistent = false, bool bypassLoadQueue = false, bool logMissingAssetError = true, bool useCache = false, bool cache = false, bool highPriority = false, bool recoverable = true, bool showLoadingScreen = false, bool showUnloadingScreen = false ) where T: UnityEngine.Object {
         bundleName = bundleName.ToLower();
 
-        return GetInstance().GetAssetFromBundleCoroutine< T >( bundleName, assetPath, callback, forceBundleLoad, persistent, bypassLoadQueue, logMissingAssetError );
+        return GetInstance().GetAssetFromBundleCoroutine< T >( bundleName, assetName, callback, forceBundleLoad, persistent || useCache || cache, bypassLoadQueue || highPriority, logMissingAssetError );
     }
 
     public Coroutine< T > GetAssetFromBundleCoroutine< T >( string bundleName, string assetPath, bool forceBundleLoad = false, bool persistent = false, bool bypassLoadQueue = false, bool logMissingAssetError = true ) where T: UnityEngine.Object {
@@ -1205,10 +1210,11 @@ public class AssetBundleManager : Manager {
         return Application.streamingAssetsPath + "/" + BUNDLES_BASE_FOLDER + "/";
     }
 
-    public static Coroutine GetAssetsFromBundle< T >( string bundleName, List< string > assetLocations, AssetListLoadedCallback< T > callback, bool forceBundleLoad = false, bool persistent = false, bool bypassLoadQueue = false ) where T: UnityEngine.Object {
+    /// <summary>The options are those of GetAssetFromBundle.</summary>
+    public static Coroutine GetAssetsFromBundle< T >( string bundleName, List< string > assetLocations, AssetListLoadedCallback< T > callback, bool forceBundleLoad = false, bool persistent = false, bool bypassLoadQueue = false, bool useCache = false, bool recoverable = true, bool showLoadingScreen = false, bool showUnloadingScreen = false ) where T: UnityEngine.Object {
         bundleName = bundleName.ToLower();
 
-        return GetInstance().GetAssetsFromBundleCoroutine< T >( bundleName, assetLocations, callback, forceBundleLoad, persistent, bypassLoadQueue );
+        return GetInstance().GetAssetsFromBundleCoroutine< T >( bundleName, assetLocations, callback, forceBundleLoad, persistent || useCache, bypassLoadQueue );
     }
 
     public List< object > GetFilesInBundle( string bundleName ) {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using GameEngine2;
 using System.Linq;
 using Newtonsoft.Json;
 using DorveRo.Network;

@@ -50,7 +50,7 @@ public class Celebration : MonoBehaviour
 		// Does nothing when no amount text mesh is assigned.
 		if(winAmountMesh)
 		{
-			tk2dTextMeshUtils.SetText(winAmountMesh, NumberFormatter.FormatNumber(amount, NumberFormatter.FORMATTING.SHORT, NumberFormatter.DECIMAL_PLACE_POLICY.TWO_UNLESS_SMALL));
+			tk2dTextMeshUtils.SetText(winAmountMesh, NumberFormatter.FormatNumber(amount, NumberFormatter.FORMATTING.SHORT, 2));
 		}
 	}
 }

@@ -9,7 +9,7 @@ public class ChipPurchaseEffectControllerScript : MonoBehaviour
 
 	public GameObject ChipStack;
 
-	public IEnumerator FlyChipsOff(bool sendChipsToHUD, System.Action flyChipsOffComplete = null)
+	public IEnumerator FlyChipsOff(bool sendChipsToHUD = true, System.Action flyChipsOffComplete = null)
 	{
 		// Waits one frame before checking ChipStack.
 		yield return null;

@@ -395,7 +395,7 @@ public abstract class CommonConfig
         return GetBaseGameName(gameName) + '_' + gameTypeStr;
     }
 
-    public virtual string GetGameName(string gameName, CommonGameTypes gameType)
+    public virtual string GetGameName(string gameName, CommonGameTypes gameType = CommonGameTypes.Slots)
     {
         return GetGameName(gameName, gameType.ToString());
     }

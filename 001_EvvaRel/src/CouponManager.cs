@@ -124,7 +124,7 @@ public class CouponManager : Manager
         int count = model.KeyValuesLength;
         for (int i = 0; i < count; ++i )
         {
-            KeyValuePair data = model.GetKeyValues(i) ;
+            DorveRo.LiteConfig.KeyValuePair data = model.GetKeyValues(i) ;
             string keys = data.Key.ToString().ToLowerInvariant();
             string values = data.Value.ToString().ToLowerInvariant();
             if (keys == "coupons_enabled" && values == "true" )

@@ -115,7 +115,7 @@ public class CurrentChallengeDialogSection : StripChallengeDialogSection {
       var config = liteConfig.GetGameCards(i);
       var current = config.GameId.ToLower();
 
-      if (current == gameToCheck && config.Availability != DorveRo.LiteConfig.GameAvailabilityType.AVAILABLE) {
+      if (current == gameToCheck && config.Availability != DorveRo.LiteConfig.Availability.Available) {
         canPlay = false;
         break;
       }

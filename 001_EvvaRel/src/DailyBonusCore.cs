@@ -61,11 +61,7 @@ public class DailyBonusCore : WheelBonusCore
             // The wedge prefab is loaded once and cached, and later calls reuse it.
             Coroutine<GameObject> coGetView = AssetBundleManager.GetAssetFromBundle<GameObject>(
     			"dailybonus",
-                "Prefabs/Wedge",
-                useResources: false,
-                instantiate: false,
-                getScriptOnly: false,
-                showLoadingMessage: true
+                "Prefabs/Wedge"
     			);
             yield return coGetView.coroutine;
             wedgePrefab = coGetView.Value;

@@ -439,7 +439,7 @@ public class Dialog : MonoBehaviour {
 	}
 
 	// Intented for onGameReady
-	public void SetMessage(bool useKeys, string messageOrKey, Dictionary<string, string> localizationParams)
+	public void SetMessage(bool useKeys, string messageOrKey, Dictionary<string, string> localizationParams = null)
 	{
 		// -1 is passed as the max line width, and wrapping is off at scale 1.
 		SetMessage(useKeys, messageOrKey, localizationParams, -1, false, 1);

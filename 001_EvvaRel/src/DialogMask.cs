@@ -24,7 +24,7 @@ public class DialogMask : MonoBehaviour
 	/// full-screen panels around it. For example, extents.x 200 with insets 20 and 30 gives width
 	/// (200-50)*2 = 300.
 	/// </summary>
-	public IEnumerator coCreate(AnchorType anchorType, float insetLeft, float insetRight, float insetTop, float insetBottom, Vector3 offset = new Vector3(), Action<GameObject> loadedCallback = null)
+	public IEnumerator coCreate(AnchorType anchorType, float insetLeft = 0f, float insetRight = 0f, float insetTop = 0f, float insetBottom = 0f, Vector3 offset = new Vector3(), Action<GameObject> loadedCallback = null)
 	{
 		this.anchorType = anchorType;
 		this.insetLeft = insetLeft;

@@ -111,6 +111,8 @@ public class DotNetMobileServer : Manager, IAdBonusServer, DorveRo.Rewards.IRewa
 
 		public EvvaRel.Games.SheerluckHound.SheerluckHoundController SheerluckHoundController;
 
+		public EvvaRel.Games.Velnonex.VelnonexController VelnonexController;
+
 
 		/// <summary>
 		/// An empty name or an unknown name both throw ArgumentException, never return null. The
@@ -268,6 +270,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer, DorveRo.Rewards.IRewa
 			ReelAmigosController = new EvvaRel.Games.ReelAmigos.ReelAmigosController(networkManager.GetEndpoint("ReelAmigos")),
 			ReelChefController = new EvvaRel.Games.ReelChef.ReelChefController(networkManager.GetEndpoint("ReelChef")),
 			SheerluckHoundController = new EvvaRel.Games.SheerluckHound.SheerluckHoundController(networkManager.GetEndpoint("SheerluckHound")),
+			VelnonexController = new EvvaRel.Games.Velnonex.VelnonexController(networkManager.GetEndpoint("Velnonex")),
 		};
 		// Keys are looked up ignoring case, so "reelchef" and "Reelchef" find the same controller.
 		// The switch statements in the bonus methods below compare case-sensitively, so they only
@@ -298,6 +301,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer, DorveRo.Rewards.IRewa
 			{ "Piratescove", Games.PiratesCoveController },
 			{ "Reelamigos", Games.ReelAmigosController },
 			{ "Reelchef", Games.ReelChefController },
+			{ "Velnonex", Games.VelnonexController },
 			{ "SheerluckHound", Games.SheerluckHoundController },
 		};
 
@@ -332,7 +336,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer, DorveRo.Rewards.IRewa
 				GameEngine2.GameEngineCommonConfig.GameEngineVersion tempVersion = gameListController.getVersionByGameName(parentGame);
 				// Games reported as version1 skip the metadata and strip reload and count as
 				// recovered at once.
-				if(tempVersion == GameEngine2.GameEngineCommonConfig.GameEngineVersion.version1)
+				if(tempVersion == GameEngine2.GameEngineCommonConfig.GameEngineVersion.Version1)
 				{
 					successCallback();
 				}
@@ -925,6 +929,28 @@ public class DotNetMobileServer : Manager, IAdBonusServer, DorveRo.Rewards.IRewa
 				}, _ => { failureCallback(); return false; }));
 	}
 
+	public void Slots_SpinTilWinSpin(string gameName, Action<DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.ISpinResult> successCallback, Action failureCallback)
+	{
+		StartCoroutine(DorveRo.Network.Singleton<DorveRo.Network.INetworkManager, DorveRo.Network.NetworkManager>.Instance.PerformRequest(() =>
+				{
+					// Only Velnonex spins until a win. Other names are logged and the request
+					// factory returns null.
+					switch (gameName)
+					{
+					case "Velnonex": return Games.VelnonexController.SpinTilWinSpin();
+					default: PSLog.LogError((UnityEngine.MonoBehaviour)this, "Attempt to call Slots_SpinTilWinSpin with unknown gameName[" + gameName + "]", true, false); return null;
+					}
+				}, (transaction) =>
+				{
+					switch (gameName)
+					{
+					case "Velnonex":
+						successCallback(new EvvaRel.Games.Velnonex.STWSpinResult(((DorveRo.Network.Transaction<DorveRo.Network.Models.Games.Galba.SpinTilWinSpinResultDTO>)transaction).Response));
+						break;
+					}
+				}, _ => { failureCallback(); return false; }));
+	}
+
 	public void Slots_ShaqSpin(string gameName, long wagerPerLine, int freeSpinsRemaining, Int32[] freeSpinTotals, Action<DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.ISpinResult> successCallback, Action failureCallback, string gameID = "")
 	{
 		StartCoroutine(DorveRo.Network.Singleton<INetworkManager, NetworkManager>.Instance.PerformRequest(() =>
@@ -1417,13 +1443,13 @@ public class DotNetMobileServer : Manager, IAdBonusServer, DorveRo.Rewards.IRewa
 		transaction => { failureCallback(); return false; }));
 	}
 
-	public void VALRALIN_SongGameComplete(float Score, Action<DorveRo.Network.Models.Games.VALRALIN.SongGameCompleteResponseDTO> successCallback, Action failureCallback)
+	public void VALRALIN_SongGameComplete(float Score, Action<DorveRo.Network.Models.Games.VALRALIN.SongGameCompleteResponseDTO> successCallback, Action failureCallback = null)
 	{
 		StartCoroutine(DorveRo.Network.Singleton<DorveRo.Network.INetworkManager, DorveRo.Network.NetworkManager>.Instance.PerformRequest(() =>
 		{
 			return Games.VALRALINController.DDGameComplete(Score); 
 		}, transaction => { successCallback((transaction as DorveRo.Network.Transaction<DorveRo.Network.Models.Games.VALRALIN.SongGameCompleteResponseDTO>).Response); },
-		transaction => { failureCallback(); return false; }));
+		transaction => { if (failureCallback != null) failureCallback(); return false; }));
 	}
 
 	public void VALRALIN_AckGameOver(Action<DorveRo.Network.Models.Games.Tiberius.BonusGameResultDTO> successCallback, Action failureCallback)

@@ -204,6 +204,11 @@ public abstract class EffectsManager : Manager
 		StartCoroutine(SmallEffectsCtrller.coCreateLevelMeterLevelUpEffect(level, meter));
 	}
 
+	public void CreateVIPMeterLevelUpEffect(int level, VIPMeter meter)
+	{
+		StartCoroutine(SmallEffectsCtrller.coCreateVIPMeterLevelUpEffect(level, meter));
+	}
+
 
 	public virtual WheelGameEffectsController WheelGameEffectsCtrller
 	{

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using GameEngine2;
 using Newtonsoft.Json;
 using DorveRo.Network;
 using DorveRo;

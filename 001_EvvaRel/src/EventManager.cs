@@ -1020,7 +1020,7 @@ public class EventManager : Manager, IEventManager
     }
     ////////////////////////////
 
-    public static void OnTransitionToGame(string gameName, object gameState, ViewTransition.Type transitionType, bool shouldPopCurrentView = false)
+    public static void OnTransitionToGame(string gameName, object gameState = null, ViewTransition.Type transitionType = ViewTransition.Type.GAME, bool shouldPopCurrentView = false)
     {
         TransitionToGame(gameName, gameState, transitionType, shouldPopCurrentView);
     }

@@ -61,7 +61,7 @@ public class FacebookBonusChipDialog : Dialog {
 			yield return StartCoroutine(m_effect.FlyChipsOff());
 			if (spriteAlphaMask != null)
 			{
-				yield return StartCoroutine(spriteAlphaMask.AlphaTweenTo(0, ConfigManager.Config.DIALOG_SCALE_INTERVAL * 2f));
+				yield return StartCoroutine(SpriteUtils.AlphaTweenTo(spriteAlphaMask, 0, ConfigManager.Config.DIALOG_SCALE_INTERVAL * 2f));
 			}
 			
 			if (tk2dSpriteAlphaMask != null)
@@ -71,7 +71,7 @@ public class FacebookBonusChipDialog : Dialog {
 		}
 		if (spriteAlphaMask != null)
 		{
-			yield return StartCoroutine(spriteAlphaMask.AlphaTweenTo(0, ConfigManager.Config.DIALOG_SCALE_INTERVAL * 2f));
+			yield return StartCoroutine(SpriteUtils.AlphaTweenTo(spriteAlphaMask, 0, ConfigManager.Config.DIALOG_SCALE_INTERVAL * 2f));
 		}
 		
 		if (tk2dSpriteAlphaMask != null)

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using DorveRo.LiteConfig;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
+using DorveRo.Network;
 using DorveRo.Network.Models;
 using UnityEngine;
 using DorveRo.MyVegas.Mobile.Network.DtoExtensions;

@@ -331,7 +331,7 @@ public static class GameObjectUtils
         SetActiveRecursively(c.gameObject.transform, active);
     }
 
-    public static void SetLayerRecursively(GameObject go, int layer)
+    public static void SetLayerRecursively(this GameObject go, int layer)
     {
         if( go == null ) 
         {
@@ -666,13 +666,13 @@ public static class GameObjectUtils
     }
 
     //adds a game object to target and returns it
-	public static GameObject AddAndPosition(GameObject prefab, GameObject target)
+	public static GameObject AddAndPosition(this GameObject prefab, GameObject target)
 	{
 		return AddAndPosition(prefab, target, Vector3.zero);
 	}
 	
     //adds a game object to target including an offset for positioning
-	public static GameObject AddAndPosition(GameObject prefab, GameObject target, Vector3 offset)
+	public static GameObject AddAndPosition(this GameObject prefab, GameObject target, Vector3 offset)
 	{
 		if(prefab == null)
 		{
@@ -697,7 +697,7 @@ public static class GameObjectUtils
     /// Inside the initializer the parent is assigned first and then the world position is set to
     /// the target's, which leaves the local position at zero.
     /// </summary>
-    public static GameObject AddNewObjectAndPosition(GameObject target)
+    public static GameObject AddNewObjectAndPosition(this GameObject target)
     {
         return new GameObject
         {
@@ -873,7 +873,7 @@ public static class GameObjectUtils
     /// components waits until the clone is activated again. This lets beforeAwake set fields on the
     /// clone before any Awake runs. A component argument is handled through its GameObject.
     /// </summary>
-    public static T BeforeAwakeInstantiate<T>(T unityObject, Action<T> beforeAwake = null) where T : UnityEngine.Object
+    public static T BeforeAwakeInstantiate<T>(this T unityObject, Action<T> beforeAwake = null) where T : UnityEngine.Object
     {
         GameObject asGameObject = unityObject as GameObject;
         Component asComponent = unityObject as Component;

@@ -123,7 +123,7 @@ public class GamesView : GamesViewBase
         // firing on a view that is off screen.
         EventManager.AssetBundleCacheClean += RefreshGameCards;
 		DorveRo.Analytics.UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.LOBBY_OPEN), new Dictionary<string, string>(){{"st2", "1"}}, null);
-        DorveRo.Segmentation.LeanplumManager.Instance.Track(DorveRo.Segmentation.LeanplumEventId.TAPPED_ON_GAMES, null);
+        DorveRo.Segmentation.LeanplumManager.Instance.Track(DorveRo.Segmentation.LeanplumEventId.TAPPED_ON_GAMES);
 
         // The coroutine is started by name so that OnViewWillDisappear can stop it by the same
         // string.

@@ -161,6 +161,14 @@ public class IapProduct
     }
 
     //=========================================================================
+    /// <summary>How long a starter pack is offered, in seconds.</summary>
+    public long StarterpackTimeLimit
+    {
+        get;
+        private set;
+    }
+
+    //=========================================================================
     public TimeSpan ExperienceMultiplierDuration
     {
         get;

@@ -357,7 +357,7 @@ public class InsufficientFundsDialog : Dialog
 	public void OnReduceBet(BaseButton button)
 	{
 		DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.HighRollerReduceBet));
-		DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.HighRollerReduceBet, null);
+		DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.HighRollerReduceBet);
 		if (reduceBetAction != null)
 		{
 			reduceBetAction();
@@ -370,12 +370,12 @@ public class InsufficientFundsDialog : Dialog
 		if (isHighRollerDialog)
 		{
 			DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.HighRollerVisitStore));
-			DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.HighRollerVisitStore, null);
+			DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.HighRollerVisitStore);
 		}
 		else
 		{
 			DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.LowFundsVisitStore));
-			DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.LowFundsVisitStore, null);
+			DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.LowFundsVisitStore);
 		}
 		// The store opens only after this dialog is dismissed, using the source set in Start.
 		SetDismissedCallback(delegate

@@ -37,6 +37,26 @@ public static class Language
 	}
 
 	/// <summary>
+	/// The entry for key with each parameter's name replaced by its value.
+	/// </summary>
+	public static string Get(string key, Dictionary<string, string> localizationParams)
+	{
+		return ApplyParams(Get(key), localizationParams);
+	}
+
+	public static string ApplyParams(string text, Dictionary<string, string> localizationParams)
+	{
+		if (localizationParams != null)
+		{
+			foreach (KeyValuePair<string, string> param in localizationParams)
+			{
+				text = text.Replace(param.Key, param.Value);
+			}
+		}
+		return text;
+	}
+
+	/// <summary>
 	/// Whole amounts with thousands separators, e.g. 1234567 gives "1,234,567"; a fraction keeps
 	/// up to two places.
 	/// </summary>

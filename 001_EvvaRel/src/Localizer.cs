@@ -24,18 +24,6 @@ public static class Localizer
 			textMesh.formatting = true;
 			textMesh.wordWrapWidth = (int)maxLineWidth;
 		}
-		tk2dTextMeshUtils.SetText(textMesh, ApplyParams(text, localizationParams));
-	}
-
-	public static string ApplyParams(string text, Dictionary<string, string> localizationParams)
-	{
-		if (localizationParams != null)
-		{
-			foreach (KeyValuePair<string, string> param in localizationParams)
-			{
-				text = text.Replace(param.Key, param.Value);
-			}
-		}
-		return text;
+		tk2dTextMeshUtils.SetText(textMesh, Language.ApplyParams(text, localizationParams));
 	}
 }

@@ -177,7 +177,7 @@ public class LowFundsDialog : Dialog {
 
     protected void OnVisitStore(BaseButton button) {
         UniversalAnalyticsManager.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.LOW_FUNDS_STORE_VIEW_STORE));
-        LeanplumManager.Instance.Track(LeanplumEventId.LOW_FUNDS_VIEW_STORE, null);
+        LeanplumManager.Instance.Track(LeanplumEventId.LOW_FUNDS_VIEW_STORE);
         // The store opens only after this dialog is dismissed, using the view that was on top at
         // that point.
         SetDismissedCallback(() => {

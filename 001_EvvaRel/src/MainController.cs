@@ -399,9 +399,9 @@ public class MainController : TieredController
 				string subviewPath = "prefabs/GameEngine2/SubView";
 
 				// init ge2
-				GameEngine2.IMetaInfo metaInfo = new GameEngine2.GE2MetaData();
-				GameEngine2.IReflectionHandler reflectionHandler = new GameEngine2.GE2ReflectionHandler();
-				Dorvero.IExternalDownloadHandler downloadHander = GameEngine2.DownloadHandler.Instance;
+				IMetaInfo metaInfo = new GameEngine2.GE2MetaData();
+				IReflectionHandler reflectionHandler = new GameEngine2.GE2ReflectionHandler();
+				Dorvero.IExternalDownloadHandler downloadHander = DorveRo.Network.Singleton<Dorvero.DownloadHandler, Dorvero.DownloadHandler>.Instance;
 				// The GE2 manager is handed the game before its stack entry is pushed.
 				GameEngine2.GE2GameManager.GetInstance().TransitionToGame(gameName, gameState, metaInfo, reflectionHandler, downloadHander);
 

@@ -388,10 +388,13 @@ public class MultiSymbolV1QuestProgressDialog : SliderDialog
 		EffectsManager.GetInstance().CreateAndAttachEffects("main", "Prefabs/Widgets/ShiningStar", Milestones [justCompletedMilestone].ChipStacks.gameObject, new Vector3(80.0f, -110.0f, -15.0f));
 
 		// when selecting the reward, make sure our reward object is in our symbols scene hierarchy
-		chipRewardEffect = EffectsManager.GetInstance().CreateAndAttachEffects("main", "Prefabs/Widgets/ChipPurchaseEffect", Milestones [justCompletedMilestone].ChipStacks.gameObject, Vector3.zero);
+		EffectsManager.GetInstance().CreateAndAttachEffects("main", "Prefabs/Widgets/ChipPurchaseEffect", Milestones [justCompletedMilestone].ChipStacks.gameObject, Vector3.zero, (effect) =>
+		{
+			chipRewardEffect = effect;
 
-		// Layer 14 puts the effect on the same camera layer as the reward hierarchy.
-		CameraUtils.SetLayerRecursively(chipRewardEffect, 14);
+			// Layer 14 puts the effect on the same camera layer as the reward hierarchy.
+			CameraUtils.SetLayerRecursively(chipRewardEffect, 14);
+		});
 
 
 		rewardToDestroy = Milestones [justCompletedMilestone].RewardObject;

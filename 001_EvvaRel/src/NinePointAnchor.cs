@@ -9,8 +9,8 @@ public class NinePointAnchor : MonoBehaviour {
 	public enum Location { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight,
 		// The other spellings callers use for the same nine places.
 		TopLeft = UpperLeft, TOP_LEFT = UpperLeft, TOP_CENTER = UpperCenter, CenterTop = UpperCenter, TOP_RIGHT = UpperRight,
-		MIDDLE_LEFT = MiddleLeft, Center = MiddleCenter, CENTER = MiddleCenter, MIDDLE = MiddleCenter, MIDDLE_CENTER = MiddleCenter, MIDDLE_RIGHT = MiddleRight,
-		BottomLeft = LowerLeft, BOTTOM_LEFT = LowerLeft, BottomCenter = LowerCenter, BOTTOM_CENTER = LowerCenter, CENTER_BOTTOM = LowerCenter, BottomRight = LowerRight, BOTTOM_RIGHT = LowerRight};
+		MIDDLE_LEFT = MiddleLeft, Center = MiddleCenter, CENTER = MiddleCenter, MIDDLE = MiddleCenter, MIDDLE_CENTER = MiddleCenter, MIDDLE_RIGHT = MiddleRight, ANCHOR_RIGHT_MIDDLE = MiddleRight,
+		BottomLeft = LowerLeft, BOTTOM_LEFT = LowerLeft, BottomCenter = LowerCenter, BOTTOM_CENTER = LowerCenter, Bottom_Centered = LowerCenter, CENTER_BOTTOM = LowerCenter, BottomRight = LowerRight, BOTTOM_RIGHT = LowerRight};
 	
 	public tk2dCameraAnchor upperLeft;
 	public tk2dCameraAnchor upperCenter;

@@ -2,12 +2,27 @@ using UnityEngine;
 
 /// <summary>
 /// Drives the emission of the particle systems on and under its object (the chip and coin
-/// showers of win celebrations) and counts what they emit while it runs.
+/// showers of win celebrations) and counts what they emit while it runs. Emission starts
+/// TimeDelay seconds after the script is added and lasts EmitTime seconds (0: until stopped);
+/// with a LifeTime above 0 the object is destroyed that many seconds after the script is added.
 /// </summary>
 public class ParticleEmitControllerScript : MonoBehaviour
 {
 	private float emissionRate;
 	private float emittedCoins;
+	private float elapsed;
+
+	public float TimeDelay;
+	public float EmitTime;
+	public float LifeTime;
+
+	/// <summary>How long each particle lives, in seconds.</summary>
+	public float Energy { get; private set; }
+
+	public void SetEnergy(float energy)
+	{
+		Energy = energy;
+	}
 
 	public void SetEmissionRate(float rate)
 	{
@@ -37,6 +52,20 @@ public class ParticleEmitControllerScript : MonoBehaviour
 
 	void Update()
 	{
-		emittedCoins += emissionRate * Time.deltaTime;
+		elapsed += Time.deltaTime;
+		bool emitting = elapsed >= TimeDelay && (EmitTime <= 0f || elapsed < TimeDelay + EmitTime);
+		foreach (ParticleSystem system in GetComponentsInChildren<ParticleSystem>(true))
+		{
+			ParticleSystem.EmissionModule emission = system.emission;
+			emission.enabled = emitting;
+		}
+		if (emitting)
+		{
+			emittedCoins += emissionRate * Time.deltaTime;
+		}
+		if (LifeTime > 0f && elapsed >= LifeTime)
+		{
+			Destroy(gameObject);
+		}
 	}
 }

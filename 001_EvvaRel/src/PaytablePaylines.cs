@@ -1,4 +1,5 @@
 using UnityEngine;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.GameModels;
 using System.Collections;
 using System.Collections.Generic;
 

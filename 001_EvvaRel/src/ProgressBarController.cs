@@ -348,7 +348,7 @@ public class ProgressBarController : MonoBehaviour
 	/// For example, 3 flashes over 1.2s gives 0.2s per interval. The flash parent is hidden at the
 	/// end.
 	/// </summary>
-	public IEnumerator coFlashMeter(int flashes, float duration)
+	public IEnumerator coFlashMeter(int flashes = 3, float duration = 0.5f)
 	{
 		yield return null;
 		// With zero flashes the loop does not run and the meter is simply hidden.

@@ -878,6 +878,11 @@ public abstract class ProgressCard : MenuCardV2
     ConfigureAvailable();
   }
 
+  public bool IsLocked()
+  {
+    return status == Status.LOCKED;
+  }
+
   /// <summary>
   /// Re-evaluates state before answering, so it can start card download work as a side effect.
   /// </summary>

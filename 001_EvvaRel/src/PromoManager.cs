@@ -26,6 +26,15 @@ public class PromoManager : Manager
     // Our starterpack info
     private StarterPackController starterPackController;
 
+    /// <summary>
+    /// The promo sections of the remote config data (ConfigDataController.getPromoData): timed
+    /// promotions, event blockers, bottom banner, promo dialogs. Null until ParsePromoData has read
+    /// them, and while no ConfigDataController is among the cached data controllers.
+    /// </summary>
+    protected Dictionary<string, object> promoDataConfig = null;
+
+    private TimedPromoController timedPromoController;
+
     private LowFundBundleController lowFundBundleController;
     
     /// <summary>
@@ -140,9 +149,14 @@ public class PromoManager : Manager
 		// nothing.
 		cachedPromoBanner = PlayerPrefs.GetString("CachedPromoBanner");
         cachedPromoStore = PlayerPrefs.GetString("CachedPromoStore");
+
+        ConfigDataController configData = DorveRo.CacheDataManager.Singleton<CachedDataManager, CachedDataManager>.Instance.GetController<ConfigDataController>();
+        promoDataConfig = configData != null ? configData.getPromoData() : null;
+        TimedPromoController.Init(promoDataConfig);
         
         // Wait until we have a starter pack controller
         yield return StartCoroutine(StarterPackController.Build());
+        yield return StartCoroutine(TimedPromoController.Build());
     }
 
     /// <summary>
@@ -241,6 +255,20 @@ public class PromoManager : Manager
     /// Gets or sets the starter pack controller instance
     /// </summary>
     /// <value>The starter pack controller.</value>
+    public TimedPromoController TimedPromoController
+    {
+        get
+        {
+            if (timedPromoController == null)
+            {
+                timedPromoController = global::TimedPromoController.Create();
+                timedPromoController.transform.parent = transform;
+            }
+
+            return timedPromoController;
+        }
+    }
+
     public StarterPackController StarterPackController
     {
         get

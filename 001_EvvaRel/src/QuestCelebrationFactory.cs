@@ -48,7 +48,7 @@ public class QuestCelebrationFactory : MonoBehaviour
 	/// Coroutine: picks an effect, waits one frame, then waits until the effect object is gone
 	/// before clearing reward state and fading out the backdrop.
 	/// </summary>
-	public IEnumerator PlayCelebrationEffect(CelebrationType celebrationType, decimal amount, SubViewController view)
+	public IEnumerator PlayCelebrationEffect(CelebrationType celebrationType, decimal amount, SubViewController view = null)
 	{
 		CelebrationEffect winEffect = null;
 		switch(celebrationType)

@@ -194,7 +194,7 @@ public class RatingManager : Manager
 	{
 		// log analytics
 		UniversalAnalyticsManager.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Engagement_RateReview_Yes));
-		LeanplumManager.Instance.Track(LeanplumEventId.POPUP_RATING_YES, null);
+		LeanplumManager.Instance.Track(LeanplumEventId.POPUP_RATING_YES);
 		Facebook.Unity.FB.LogAppEvent("Rated");
 
 		RatingSessionEnable = false;
@@ -215,7 +215,7 @@ public class RatingManager : Manager
 	{
 		// log analytics
 		UniversalAnalyticsManager.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Engagement_NoRateReview));
-		LeanplumManager.Instance.Track(LeanplumEventId.POPUP_RATING_DECLINE, null);
+		LeanplumManager.Instance.Track(LeanplumEventId.POPUP_RATING_DECLINE);
 
 		SaveTimeStamp();
 		RatingSessionEnable = false;
@@ -255,7 +255,7 @@ public class RatingManager : Manager
 	{
 		// log analytics
 		UniversalAnalyticsManager.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Engagement_RateReview_Deferred));
-		LeanplumManager.Instance.Track(LeanplumEventId.POPUP_RATING_DEFER, null);
+		LeanplumManager.Instance.Track(LeanplumEventId.POPUP_RATING_DEFER);
 
 		switch (showFrequency)
 		{

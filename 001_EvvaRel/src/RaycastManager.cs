@@ -29,8 +29,9 @@ public class RaycastManager : Manager
 		PushRayLimit(500);
 	}
 
-	// Allows the raycast position to be temporarily changed.
-	public void PushRayLimit(float maxRayLength)
+	// Allows the raycast position to be temporarily changed. Without a length it takes the 100
+	// that popsicles limit rays to while their slider is dragged.
+	public void PushRayLimit(float maxRayLength = 100f)
 	{
 		// The camera's z is subtracted from the stored length. For example, with the camera at z =
 		// -10, a limit of 500 is stored as 510.

@@ -121,7 +121,7 @@ public class RepeatableSymbolQuestProgressDialog : SliderDialog
 	{
 		QuestInfo = quest;
 		UIConfig = QuestInfo.UIConfig as RepeatableSymbolQuestUIConfig;
-		SetTitle(animate: false, QuestInfo.UIConfig.QuestTitle);
+		SetTitle(false, QuestInfo.UIConfig.QuestTitle);
 		SetProgressMeter();
 		this.justCompletedMilestone = justCompletedMilestone;
 		UpdateFormattedQuestTimer(MetaControllers.GetInstance().QuestController.CurrentQuestTimeLeft());
@@ -142,7 +142,7 @@ public class RepeatableSymbolQuestProgressDialog : SliderDialog
 					// The just-completed milestone is set up without its progress flag, so
 					// coAnimateCheckMark can animate the check mark in rather than having it
 					// already shown.
-					Milestones[i].SetupMilestone(goalTotal, QuestInfo.QuestMilestones[i].PrizeAmount);
+					Milestones[i].SetupMilestone(goalTotal, QuestInfo.QuestMilestones[i].PrizeAmount, null, false);
 				}
 				else
 				{

@@ -234,7 +234,7 @@ public class RevealYourDealController : DorveRo.Singleton<RevealYourDealControll
     /// Gets the offering on the server.
     /// </summary>
     /// <param name="offeringComplete">Callback to call when the offering has been created.</param>
-    public void GetDealOffering(Action<IapProduct, List<decimal>> offeringComplete)
+    public void GetDealOffering(Action<IapProduct, List<decimal>> offeringComplete = null)
     {
         // Reset this check
         PromoLoadedSuccess = false;

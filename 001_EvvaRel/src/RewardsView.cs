@@ -200,7 +200,7 @@ public class RewardsView : CardSliderView
 		// locks it again while the location alert is set up.
 		if (!rewardsViewDataReady)
 		{
-			EventManager.OnLockView(locked: false);
+			EventManager.OnLockView(false);
 		}
 	}
 
@@ -561,7 +561,7 @@ public class RewardsView : CardSliderView
 
 	protected virtual IEnumerator coGetRewardsViewData()
 	{
-		EventManager.OnLockView(locked: true);
+		EventManager.OnLockView(true);
 
 		// Initialisation is reported before the location and reward fetch, which finish later
 		// through callbacks rather than in this coroutine.
@@ -780,10 +780,10 @@ public class RewardsView : CardSliderView
 
 			// Input stays disabled until the slider has fully reloaded, so a second tap cannot
 			// start an overlapping reload or read a half-built card list.
-			GuiWidgetManager.GetInstance().EnableInput(newInputEnabled: false);
+			GuiWidgetManager.GetInstance().EnableInput(false);
 			StartCoroutine(coReloadView(()=>
 		    {
-				GuiWidgetManager.GetInstance().EnableInput(newInputEnabled: true);
+				GuiWidgetManager.GetInstance().EnableInput(true);
 		    }));
 		}
 	}
