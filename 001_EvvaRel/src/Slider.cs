@@ -105,6 +105,11 @@ public class Slider : MonoBehaviour
 		return slideIfFullyVisible;
 	}
 
+	public bool IsInteractionEnabled()
+	{
+		return interactionEnabled;
+	}
+
 	public void SetInteractionEnabled(bool isEnabled)
 	{
 		interactionEnabled = isEnabled;

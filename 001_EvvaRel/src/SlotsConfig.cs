@@ -705,6 +705,13 @@ public class SlotsConfig : CommonConfig
             return retVal;
         }
     }
+    public string BUNDLE_STORE_DEFAULT
+    {
+        get
+        {
+            return "default";
+        }
+    }
     public override string BUNDLE_STORE_VENDING_DEFAULT
     {
         get

@@ -333,7 +333,7 @@ public class SlotsGameCard : ProgressCard
                     {
                         LogoGo.GetComponent<Renderer>().material.shader = shader;
                     }
-                }, highPriority: true);
+                }, bypassLoadQueue: true);
 
                 FavorateButton.gameObject.SetActive(false);
             }

@@ -129,7 +129,7 @@ public class SlotsLevelUpDialog : LevelUpDialog {
 		gameUnlockAwardObject.SetActive(true);
 		gameCard.ToggleVIPSnipe(false);
 
-		DorveRo.LiteConfig.GameCardConfig gameCardData = DorveRo.LiteConfig.DataModelExtensions.GetGameCard(DorveRo.LiteConfig.LiteConfigAdapter.Instance.DataModel, unlockedGameName);
+		DorveRo.LiteConfig.GameCardConfig gameCardData = DorveRo.LiteConfig.DataModelExtensions.GetGameCard(LiteConfigAdapter.Instance.DataModel, unlockedGameName);
 
 		gameCard.Init(gameCardData);
 
@@ -160,7 +160,7 @@ public class SlotsLevelUpDialog : LevelUpDialog {
 		journeyUnlockAwardObject.SetActive (true);
 		
 		journeyCard.ToggleVIPSnipe(false);
-		journeyCard.Init(DorveRo.LiteConfig.DataModelExtensions.GetJourneyCard(DorveRo.LiteConfig.LiteConfigAdapter.Instance.DataModel, journeyName));
+		journeyCard.Init(DorveRo.LiteConfig.DataModelExtensions.GetJourneyCard(LiteConfigAdapter.Instance.DataModel, journeyName));
 		
 		journeyCard.DownloadIfRequired();
 		ScalingButton journeyCardButtonScroller = journeyCardObject.GetComponent<ScalingButton>();

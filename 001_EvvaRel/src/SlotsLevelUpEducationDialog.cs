@@ -139,7 +139,7 @@ public class SlotsLevelUpEducationDialog : LevelUpEducationDialog
 		journeyUnlockAwardObject.transform.localScale = Vector3.zero;
 		journeyUnlockAwardObject.SetActive (true);
 		
-		journeyCard.Init(DorveRo.LiteConfig.DataModelExtensions.GetJourneyCard(DorveRo.LiteConfig.LiteConfigAdapter.Instance.DataModel, journeyName));
+		journeyCard.Init(DorveRo.LiteConfig.DataModelExtensions.GetJourneyCard(LiteConfigAdapter.Instance.DataModel, journeyName));
 		
 		journeyCard.DownloadIfRequired();
 		

@@ -1,4 +1,5 @@
 using UnityEngine;
+using DorveRo.Network;
 
 public class SlotsPersistentPlayerPrefsManager : PersistentPlayerPrefsManager
 {

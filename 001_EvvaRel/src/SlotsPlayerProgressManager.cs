@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using DorveRo.Network.Models.Challenges;
 using DorveRo.Network.DtoExtensions.Strip;
+using DorveRo.Network;
 
 /// <summary>
 /// Game-specific progress manager; SetLevelInfo and TranslateGameNameToServerName here replace the

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using DorveRo.Network;
 public class SlotsPromoManager : PromoManager
 {
 	public BlackjackPromoDialogModel blackjackPromoDialogModel = null;

@@ -64,6 +64,19 @@ public class SmallEffectsController : EffectsControllerBase
 
 	public IEnumerator coCreateLevelMeterLevelUpEffect(int level, LevelMeter levelMeter)
 	{
+		return coCreateMeterLevelUpEffect(level, levelMeter.gameObject);
+	}
+
+	/// <summary>
+	/// The VIP meter shows the player's level as the level meter does, and levels up the same way.
+	/// </summary>
+	public IEnumerator coCreateVIPMeterLevelUpEffect(int level, VIPMeter vipMeter)
+	{
+		return coCreateMeterLevelUpEffect(level, vipMeter.gameObject);
+	}
+
+	private IEnumerator coCreateMeterLevelUpEffect(int level, GameObject levelMeter)
+	{
 		float startTime = TimeManager.GetInstance().RealTime;
 
 		//wait up to One second 
@@ -72,7 +85,7 @@ public class SmallEffectsController : EffectsControllerBase
 			yield return null;
 		}
 
-		GameObject vipIcon = GameObjectUtils.GetChildGameObjectByName(levelMeter.gameObject, "VIPIcon");
+		GameObject vipIcon = GameObjectUtils.GetChildGameObjectByName(levelMeter, "VIPIcon");
 		Rotation rotateComponent = null;
 		if (vipIcon != null)
 		{

@@ -118,7 +118,7 @@ public class SpinButton : SpinButtonBase
     public override void SetAmount(long amount)
     {
         if (this.amountText)
-            amountText.SetText(NumberFormatter.FormatNumber(amount, NumberFormatter.FORMATTING.COMMADELIMITED, 2));
+            amountText.SetText(NumberFormatter.FormatNumber(amount, NumberFormatter.FORMATTING.COMMAS_ONLY, 2));
     }
 
     public void SetAmount(string text)

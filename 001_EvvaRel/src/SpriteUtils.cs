@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public static class SpriteUtils
 {
-	public static void AlphaTo(SpriteRenderer target, float alpha)
+	public static void AlphaTo(this SpriteRenderer target, float alpha)
 	{
 		Color c = target.color;
 		target.color = new Color(c.r, c.g, c.b, alpha);
@@ -18,7 +18,7 @@ public static class SpriteUtils
 	/// Moves the alpha to alpha over duration seconds of game time; stops early if the renderer
 	/// is destroyed meanwhile.
 	/// </summary>
-	public static IEnumerator AlphaTweenTo(SpriteRenderer target, float alpha, float duration)
+	public static IEnumerator AlphaTweenTo(this SpriteRenderer target, float alpha, float duration)
 	{
 		float timer = 0f;
 		float startAlpha = target.color.a;

@@ -164,7 +164,7 @@ public class StoreDialog : Dialog
 
 	void BuyProduct (IapProduct product)
 	{
-		PlayerPrefs.SetInt (DorveRo.Analytics.TrackingCommon.BuyOffer.ToString(), product.BaseCredits);
+		PlayerPrefs.SetInt (DorveRo.Analytics.TrackingCommon.BuyOffer.ToString(), (int)product.BaseCredits);
 		// Purchase flow takes over, so the normal animate-out is turned off first.
 		SetShouldAnimateOut(false);
 		IAPPurchaser.BuyCredits (product, null, null);

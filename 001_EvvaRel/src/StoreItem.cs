@@ -58,7 +58,7 @@ public class StoreItem
                 {"st3", UniversalIAPManager.GetShortProductId(productDetail.ProductId)},
                 {"v", analyticsPrice.ToString() }
             },
-            parameters: new System.Collections.Generic.Dictionary<string, string>()
+            jsonParameters: new System.Collections.Generic.Dictionary<string, string>()
             {
                 { "GameView", ViewManager.GetInstance().GetTopViewName()},
                 {"chips", productDetail.CreditsTotal.ToString()}

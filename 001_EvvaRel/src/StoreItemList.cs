@@ -66,7 +66,7 @@ public class StoreItemList: MonoBehaviour
                 int itemCount = 0;
                 foreach (IapProduct product in purchasableProducts)
                 {
-                    if (product.ProductType == IapProductProductTypes.Coins)
+                    if (product.ProductType == IapProductProductTypes.CREDITS)
                     {
                         var item = itemFactory.Create(transform, product, buyCallback);
                         // Rows stack downward 145 units apart: the third coin product sits at y =
@@ -84,7 +84,7 @@ public class StoreItemList: MonoBehaviour
                     new Dictionary<string, string>()
                     {
                         {"st2", DorveRo.Analytics.AnalyticsConfig.LastStoreViewSource},
-                        {"st3", IapProductProductTypes.Coins.ToString()},
+                        {"st3", IapProductProductTypes.CREDITS.ToString()},
                         {"v", maxBonus.ToString() }
                     },
                     new Dictionary<string, string>()

@@ -280,7 +280,7 @@ public class StripChallengeDialog : Dialog {
 					loadGameDialog.SetOkCallback((d)=>{
 						SoundManager.GetInstance().PlaySoundEffect("main", SoundList.SFX_playgame_select);
 						GuiWidgetManager.GetInstance().EnableInput(false);
-						EventManager.OnTransitionToGame(gameName, null);
+						EventManager.OnTransitionToGame(gameName, null, ViewTransition.Type.GAME);
 					});
 
 					loadGameDialog.SetCancelCallback((d) => {
@@ -296,7 +296,7 @@ public class StripChallengeDialog : Dialog {
 				// we already have the bundle, just select the game
 				SetDismissedCallback(() => {
 					GuiWidgetManager.GetInstance().EnableInput(false);
-					EventManager.OnTransitionToGame(gameName, null);
+					EventManager.OnTransitionToGame(gameName, null, ViewTransition.Type.GAME);
 				});
 			}
 
@@ -617,7 +617,7 @@ public class StripChallengeDialog : Dialog {
 
 			// Game ids are compared ignoring case. A game with no matching card is treated as
 			// playable.
-			if(normalizedGC == normalizedGameName && gameCard.Availability != AvailabilityType.Available)
+			if(normalizedGC == normalizedGameName && gameCard.Availability != Availability.Available)
 			{
 				return false;
 			}

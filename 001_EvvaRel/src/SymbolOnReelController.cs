@@ -295,7 +295,7 @@ public class SymbolOnReelController : MonoBehaviour
 				symbolInstanceController.gameObject.transform.parent = SlotSymbol.transform;
 				symbolInstanceController.gameObject.transform.localPosition = Vector3.zero;
 				symbolInstanceController.SetupController(insertSymbol, "insertSymbol/insertSymbol");
-				outGameObject = symbolInstanceController.instantiatedGo;
+				outGameObject = symbolInstanceController.GetInstantiatedGameObject();
 
 				if (outGameObject != null)
 				{
@@ -332,7 +332,7 @@ public class SymbolOnReelController : MonoBehaviour
 			symbolInstanceController.gameObject.transform.parent = insertSymbol.transform;
 			symbolInstanceController.gameObject.transform.localPosition = Vector3.zero;
 			symbolInstanceController.SetupController(this.insertSymbol, "insertSymbol/insertSymbol");
-			outGameObject = symbolInstanceController.instantiatedGo;
+			outGameObject = symbolInstanceController.GetInstantiatedGameObject();
 
 			if (outGameObject != null)
 			{

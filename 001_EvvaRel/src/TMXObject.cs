@@ -165,6 +165,19 @@ public class TMXObject
 			{
 				TMXObjectGroupObject tmxObject = new TMXObjectGroupObject();
 				ReadProperties(o, tmxObject.properties);
+				foreach (XmlNode shape in o.ChildNodes)
+				{
+					XmlElement e = shape as XmlElement;
+					if (e != null && e.Name == "polyline")
+					{
+						tmxObject.isPolyline = true;
+						ReadProperties(e, tmxObject.polylineProperties);
+					}
+					else if (e != null && e.Name == "ellipse")
+					{
+						tmxObject.isElipse = true;
+					}
+				}
 				group.tmxObjects.Add(tmxObject);
 			}
 		}

@@ -74,7 +74,7 @@ public class TimedPromoController : MonoBehaviour
             {
                 this.bundleId = bundleId;
             }
-        } , removeOnFinish: false, setAsInUse: true, enableTimeouts:false);
+        } , persistent: true, timeout: float.MaxValue);
     }
 
     /// <summary>

@@ -21,6 +21,9 @@ public enum TrackingSlots
     Slots_SpinManualProgreessive,
     Slots_StopSpin,
     Lobby_PlayBlackjackMenuCardClick,
-    _MAX
+    _MAX,
+    FreeSpin = Slots_FreeSpin,
+    ReelWin = Slots_ReelWin,
+    ReelWinProgressive = Slots_ReelWinProgressive
 }
 // ReSharper restore InconsistentNaming

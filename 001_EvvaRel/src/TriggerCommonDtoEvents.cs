@@ -60,7 +60,7 @@ public static class TriggerCommonDtoEvents
 			decimal adventureDelta = common.Balances.GetDeltaTotal(DeltaCurrencyType.Credits, DeltaReason.Adventure);
 			Trace.TraceInformation("Adventure triggered =====> " + adventureDelta);
 			AdventureCommonDTO adventureDto = common.AdventureCommon;
-			AdventureController adventureController = SlotsMetaControllers.GetInstance().AdventureController;
+			AdventureQuestController adventureController = SlotsMetaControllers.GetInstance().AdventureController;
 			adventureController.UpdateAdventure(adventureDto);
 		}
 	}

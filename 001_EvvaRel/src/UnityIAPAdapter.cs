@@ -15,7 +15,7 @@ public class UnityIAPAdapter
 
 	private Dictionary<string, string> spinToken = new Dictionary<string, string>();
 	
-	public UnityIAPAdapter(IUnityIAPConsumer consumer, IPurchasingModule customPurchasingModule)
+	public UnityIAPAdapter(IUnityIAPConsumer consumer, IPurchasingModule customPurchasingModule = null)
 	{
 		isProductConfigDirty = true;
 		

@@ -79,13 +79,22 @@ public void RefreshServerProducts(System.Action successCallback, System.Action f
 	GetProductsFromServer(successCallback, failureCallback);
 }
 	
+/// <summary>
+/// Loads the server's bundles of this kind into the product list, then hands back the store's
+/// products; when the server fails, the list as it stands.
+/// </summary>
+public void GetPurchasableProducts(Action<List<IapProduct>> callback, DorveRo.Network.PurchaseBundlesType bundlesType)
+{
+	GetProductsFromServer(() => callback(GetStorePurchasableProducts()), () => callback(GetStorePurchasableProducts()), bundlesType);
+}
+
 public List<IapProduct> GetStorePurchasableProducts()
 {
 	// Store products exclude first-payer packs and bonus ids; those come from the two getters
 	// below.
 	return iapProducts.Where(x=>x.DecorationType != IapProductDecorationTypes.FIRST_PAYER_LAPSEMON
 		&& x.DecorationType != IapProductDecorationTypes.FIRST_PAYER_NONMON
-		&& !x.ProductId.IsProductIDABonus()).ToList();
+		&& !PurchaseBundleDtoExtensions.IsProductIDABonus(x.ProductId)).ToList();
 }
 
 public List<IapProduct> GetSinglePurchasePackProducts()
@@ -96,7 +105,7 @@ public List<IapProduct> GetSinglePurchasePackProducts()
 
 public List<IapProduct> GetBonusProducts()
 {
-	return iapProducts.Where(x=>x.ProductId.IsProductIDABonus()).ToList();
+	return iapProducts.Where(x=>PurchaseBundleDtoExtensions.IsProductIDABonus(x.ProductId)).ToList();
 }
 
 public IapProduct GetSingleProductWithPredicate(Func<IapProduct, bool> predicate)
@@ -476,7 +485,7 @@ void MergePurchaseableProducts(DorveRo.Network.PurchaseBundlesType bundlesType, 
 	mergeProducts(purchasableProducts.Bonus, true);
 }
 
-void GetProductsFromServer(System.Action successCallback = null, System.Action failureCallback = null)
+void GetProductsFromServer(System.Action successCallback = null, System.Action failureCallback = null, DorveRo.Network.PurchaseBundlesType bundlesType = DorveRo.Network.PurchaseBundlesType.Normal)
 {
 	// Purchases are blocked while the server list loads. Both success and failure reopen them; on
 	// failure the existing list, config defaults at first, stays in use.
@@ -491,7 +500,7 @@ void GetProductsFromServer(System.Action successCallback = null, System.Action f
 	
 	DotNetMobileServer.GetInstance().IAP_GetPurchasableProductsPlus(
 
-		DorveRo.Network.PurchaseBundlesType.Normal,
+		bundlesType,
 
 		(purchasableProducts) =>
 		{
@@ -504,7 +513,7 @@ void GetProductsFromServer(System.Action successCallback = null, System.Action f
 			
 			if (purchasableProducts != null)
 			{
-				MergePurchaseableProducts(DorveRo.Network.PurchaseBundlesType.Normal, purchasableProducts);
+				MergePurchaseableProducts(bundlesType, purchasableProducts);
 			}
 
 			// Pricing runs again because the store prices may have arrived before the server

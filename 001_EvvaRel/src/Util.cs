@@ -54,6 +54,16 @@ public static class Util
 		return formatNumber(number);
 	}
 
+	public static string formatNumber(this long number)
+	{
+		return formatNumber((decimal)number);
+	}
+
+	public static string formatNumber(this int number)
+	{
+		return formatNumber((decimal)number);
+	}
+
 	/// <summary>
 	/// How far exp has come from the level's start to its end, as a fraction (0.5 halfway); 1 for
 	/// a level with no span.

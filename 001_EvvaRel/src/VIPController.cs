@@ -13,6 +13,7 @@ using DorveRo.Network.Controllers;
 using DorveRo.Network.Models;
 using UnityEngine;
 using Trace = System.Diagnostics.Trace;
+using ProgressiveController = DorveRo.MyVegas.Mobile.Meta.Progressive.ProgressiveController;
 using DorveRo.Promo.Utils;
 
 public class VIPController : IDisposable, IVIPController

@@ -10,8 +10,20 @@ public enum VIPDialogTargets
     HELP,
     LEVEL_UP,
     MAINTAIN,
-    MILESTONE
+    MILESTONE,
+    /// <summary>
+    /// The closed state is the no-dialog state: the controller treats state 0 as closed.
+    /// </summary>
+    CLOSED = NONE
 }; // setDialogTarget()
+
+// List of VIP dialog button presses, as VIPInfoDialog sends them
+public enum DialogButtonPresses
+{
+    CLOSE = 0,
+    BACK,
+    TARGET
+}
 
 // List of VIP Events
 public enum VIPEventEnum

@@ -178,7 +178,7 @@ public class VendingStoreDialog : Dialog
     {
         // Stores the package's base credits under the store-origin key before handing off to the
         // purchaser.
-        PlayerPrefs.SetInt(TrackingCommon.IAP_StoreOrigin.ToString(), product.BaseCredits);
+        PlayerPrefs.SetInt(TrackingCommon.IAP_StoreOrigin.ToString(), (int)product.BaseCredits);
         // Keeps the dialog from animating out when the purchase flow starts.
         SetShouldAnimateOut(false);
         IAPPurchaser.BuyCredits(product);

@@ -116,7 +116,7 @@ public class VendingStoreItem
                 {"st3", UniversalIAPManager.GetShortProductId(productDetail.ProductId)},
                 {"v", analyticsPrice.ToString() }
             },
-            parameters: new System.Collections.Generic.Dictionary<string, string>()
+            jsonParameters: new System.Collections.Generic.Dictionary<string, string>()
             {
                 { "GameView", ViewManager.GetInstance().GetTopViewName()},
                 {"chips", productDetail.CreditsTotal.ToString()}

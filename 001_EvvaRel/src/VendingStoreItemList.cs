@@ -56,12 +56,12 @@ public class VendingStoreItemList : MonoBehaviour
                 int tableXCount = 0;
 
                 int tableYCount = 0;
-                int maxChips = 0;
+                long maxChips = 0;
                 int chipStackValue = 0;
 
                 // build a map of product to color value
                 var orderedChipProducts = purchasableProducts
-                    .Where(prod => prod.ProductType.Equals(IapProductProductTypes.Coins))
+                    .Where(prod => prod.ProductType.Equals(IapProductProductTypes.CREDITS))
                     .ToList();
                 // Ranks coin products by total credits, smallest first, so the stack color follows
                 // package size rather than list order.
@@ -73,7 +73,7 @@ public class VendingStoreItemList : MonoBehaviour
 
                 foreach (IapProduct product in purchasableProducts)
                 {
-                    if (product.ProductType == IapProductProductTypes.Coins)
+                    if (product.ProductType == IapProductProductTypes.CREDITS)
                     {
                         if (maxChips < product.CreditsTotal)
                         {
@@ -110,7 +110,7 @@ public class VendingStoreItemList : MonoBehaviour
                     new Dictionary<string, string>()
                     {
                         {"st2", DorveRo.Analytics.AnalyticsConfig.LastStoreViewSource},
-                        {"st3", IapProductProductTypes.Coins.ToString()},
+                        {"st3", IapProductProductTypes.CREDITS.ToString()},
                         {"v", maxBonus.ToString() }
                     },
                     new Dictionary<string, string>()

@@ -16,7 +16,9 @@ public abstract class ViewTransition : MonoBehaviour
 		GAME,
 		BONUSGAME_IN,
 		BONUSGAME_OUT,
-		JOURNEY
+		JOURNEY,
+		GAME_BACK,
+		STRIP_BACK
 	}
 
 	protected enum State

@@ -43,6 +43,21 @@ public class WWWImageGet : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// Drops every kept download whose URL contains the given text, e.g. "/rewards/".
+	/// </summary>
+	public void RemoveEntriesWithKeySubstring(string substring)
+	{
+		List<string> keys = new List<string>(downloads.Keys);
+		foreach (string key in keys)
+		{
+			if (key.Contains(substring))
+			{
+				downloads.Remove(key);
+			}
+		}
+	}
+
 	private IEnumerator coGetImage(string url, GameObject target, ImageDataCallback onLoaded, ImageDataErrorCallback onFailed, bool useCache)
 	{
 		bool hadTarget = target != null;

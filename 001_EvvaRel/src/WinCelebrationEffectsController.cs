@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using DorveRo.MyVegas.Mobile.Meta;
+using VIPPlatform = DorveRo.MyVegas.Mobile.Meta.VIPPlatform;
 using EvvaRel.Audio;
 using EvvaRel.Framework;
 
