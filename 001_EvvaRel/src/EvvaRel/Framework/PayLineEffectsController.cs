@@ -80,6 +80,32 @@ namespace EvvaRel.Framework
         }
 
         /// <summary>
+        /// The synchronous forms: a prefab not loaded yet is taken from the main resource bundle,
+        /// so the effect is made before they return (null during the post-clear cooldown).
+        /// </summary>
+        public GameObject CreateWildParticleEffect(Vector3 pos)
+        {
+            if (wildPrefab == null)
+            {
+                wildPrefab = AssetBundleManager.GetAssetFromResourceBundle<GameObject>("Prefabs/Effects/Box_Wild_Bonus_Stars");
+            }
+            GameObject created = null;
+            StartCoroutine(coCreateWildParticleEffect(pos, (go) => created = go));
+            return created;
+        }
+
+        public BoxParticles CreateBoxParticleEffect(Vector3 pos, float width = 320, float height = 340)
+        {
+            if (boxPrefab == null)
+            {
+                boxPrefab = AssetBundleManager.GetAssetFromResourceBundle<GameObject>("Prefabs/Effects/Box_Sparkle_Normal");
+            }
+            BoxParticles created = null;
+            StartCoroutine(coCreateBoxParticleEffect(pos, width, height, (particles) => created = particles));
+            return created;
+        }
+
+        /// <summary>
         /// Spawns sparkle particles framing a symbol, sized width by height (320 by 340 by
         /// default). The callback can receive null when the prefab has no BoxParticles component.
         /// </summary>

@@ -179,6 +179,20 @@ namespace EvvaRel.Framework
         }
 
         /// <summary>
+        /// The synchronous forms make the effect whatever shouldShowPaylineParticles says: their
+        /// callers use the object at once.
+        /// </summary>
+        public GameObject CreateWildParticleEffect(Vector3 pos)
+        {
+            return PayLineEffectsCtrller.CreateWildParticleEffect(pos);
+        }
+
+        public BoxParticles CreateBoxParticleEffect(Vector3 pos, float width = 320, float height = 340)
+        {
+            return PayLineEffectsCtrller.CreateBoxParticleEffect(pos, width, height);
+        }
+
+        /// <summary>
         /// Only toggles the highlight children; it does not move the symbol, raise the shroud or
         /// record anything for DisableAllHighlights.
         /// </summary>

@@ -153,7 +153,7 @@ namespace EvvaRel.Games.CrystalPlanet
             BonusSymbolHit = false;
             // Both casts assume the game metadata holds a CrystalPlanet State whose LastSpinResult
             // is a SpinResult; any other type throws InvalidCastException here.
-            SpinResult spinResult = (SpinResult) ((DorveRo.Network.Models.Games.CrystalPlanet.State) metaData.GetState("SlotsState")).LastSpinResult;
+            SpinResult spinResult = (SpinResult) ((State) metaData.GetState("SlotsState")).LastSpinResult;
             // Each part of the check guards the next, so a spin without RSE data or with an empty
             // trigger list never opens the map.
             if (spinResult.RSE != null && spinResult.RSE.DigBonusPlanetChoiceTriggered != null && spinResult.RSE.DigBonusPlanetChoiceTriggered.Count > 0)

@@ -371,7 +371,7 @@ namespace EvvaRel.Games.Evmelor
 
             // Logged with "v" set to 0 when the free spin starts. The payout is logged separately
             // in HandleSpinResult.
-            UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.GetAnalytics<SlotsAnalyticsConfig>().GetSlotsTrackingEvent(TrackingSlots.FreeSpin),
+            UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.GetAnalytics<SlotsAnalyticsConfig>().GetSlotsTrackingEvent(TrackingSlots.Slots_FreeSpin),
                 new Dictionary<string, string>{{"st2", SubView.GameID},{"v",0.ToString()}},null);//spin started
         }
 
@@ -632,12 +632,12 @@ namespace EvvaRel.Games.Evmelor
         {
             if (spinResult.TotalPayout > 0) {
                 if(MetaControllers.GetInstance().ProgressiveController.progressiveIsQualified()) {
-                    UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.GetAnalytics<SlotsAnalyticsConfig>().GetSlotsTrackingEvent(TrackingSlots.ReelWinProgressive),
+                    UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.GetAnalytics<SlotsAnalyticsConfig>().GetSlotsTrackingEvent(TrackingSlots.Slots_ReelWinProgressive),
                         new Dictionary<string, string>{{"st2", SubView.GameID},{"v",spinResult.TotalPayout.ToString()}},null);
                 }
                 else
                 {
-                    UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.GetAnalytics<SlotsAnalyticsConfig>().GetSlotsTrackingEvent(TrackingSlots.ReelWin),
+                    UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.GetAnalytics<SlotsAnalyticsConfig>().GetSlotsTrackingEvent(TrackingSlots.Slots_ReelWin),
                         new Dictionary<string, string>{{"st2", SubView.GameID},{"v",spinResult.TotalPayout.ToString()}},null);
                 }
             }

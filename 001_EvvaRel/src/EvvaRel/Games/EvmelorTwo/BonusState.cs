@@ -32,6 +32,19 @@ namespace EvvaRel.Games.EvmelorTwo
     {
       // Set before the null check. With no record, the lists stay null and lastMultiplier stays 0.
       this.Type = ConfigManager.Config.GetGameName("Evmelor2", CommonConfig.CommonGameTypes.DiceBonus);
+      this.Load(diceGameInPlayDto);
+    }
+
+    /// <summary>
+    /// Takes the bonus record as a spin's dictionary holds it: the fields of DiceGameInPlayDTO.
+    /// </summary>
+    public void Update(IDictionary<string, object> dictionary)
+    {
+      this.Load(JsonConvert.DeserializeObject<DiceGameInPlayDTO>(JsonConvert.SerializeObject(dictionary)));
+    }
+
+    private void Load(DiceGameInPlayDTO diceGameInPlayDto)
+    {
       if (diceGameInPlayDto == null)
       {
         return;

@@ -361,7 +361,7 @@ namespace EvvaRel.Games.EvmelorTwo
             remainingFreeSpinCount--;
             UpdateRemainingFreeSpins(remainingFreeSpinCount);
             Spin();
-            DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.GetAnalytics<EvvaRel.Games.SlotsAnalyticsConfig>().GetSlotsTrackingEvent(EvvaRel.Games.TrackingSlots.Slots_FreeSpin), new Dictionary<string, string>() {{"st2",SubView.GameID},{"v","0"}}, null);
+            DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.GetAnalytics<SlotsAnalyticsConfig>().GetSlotsTrackingEvent(TrackingSlots.Slots_FreeSpin), new Dictionary<string, string>() {{"st2",SubView.GameID},{"v","0"}}, null);
         }
 
         private IEnumerator updateTextBeforeFreeSpin()
@@ -537,11 +537,11 @@ namespace EvvaRel.Games.EvmelorTwo
             {
                 if (MetaControllers.GetInstance().ProgressiveController.progressiveIsQualified())
                 {
-                    DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.GetAnalytics<EvvaRel.Games.SlotsAnalyticsConfig>().GetSlotsTrackingEvent(EvvaRel.Games.TrackingSlots.Slots_ReelWinProgressive), new Dictionary<string, string>() {{"st2",SubView.GameID},{"v",spinResult.TotalPayout.ToString()}},null);
+                    DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.GetAnalytics<SlotsAnalyticsConfig>().GetSlotsTrackingEvent(TrackingSlots.Slots_ReelWinProgressive), new Dictionary<string, string>() {{"st2",SubView.GameID},{"v",spinResult.TotalPayout.ToString()}},null);
                 }
                 else
                 {
-                    DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.GetAnalytics<EvvaRel.Games.SlotsAnalyticsConfig>().GetSlotsTrackingEvent(EvvaRel.Games.TrackingSlots.Slots_ReelWin), new Dictionary<string, string>() {{"st2",SubView.GameID},{"v",spinResult.TotalPayout.ToString()}},null);
+                    DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.GetAnalytics<SlotsAnalyticsConfig>().GetSlotsTrackingEvent(TrackingSlots.Slots_ReelWin), new Dictionary<string, string>() {{"st2",SubView.GameID},{"v",spinResult.TotalPayout.ToString()}},null);
                 }
                 
             }

@@ -360,7 +360,7 @@ namespace EvvaRel.Games.ForbiddenSeven
 
             Spin();
 
-            UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.GetAnalytics<SlotsAnalyticsConfig>().GetSlotsTrackingEvent(TrackingSlots.FreeSpin), new Dictionary<string, string>{
+            UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.GetAnalytics<SlotsAnalyticsConfig>().GetSlotsTrackingEvent(TrackingSlots.Slots_FreeSpin), new Dictionary<string, string>{
                  { "st2", SubView.GameID },
                  { "v", "0"},
                 });
@@ -528,7 +528,7 @@ namespace EvvaRel.Games.ForbiddenSeven
         {
             if ( spinResult.TotalPayout > 0 )
             {
-                UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.GetAnalytics<SlotsAnalyticsConfig>().GetSlotsTrackingEvent(TrackingSlots.ReelWin), new Dictionary<string, string>
+                UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.GetAnalytics<SlotsAnalyticsConfig>().GetSlotsTrackingEvent(TrackingSlots.Slots_ReelWin), new Dictionary<string, string>
                 {
                     { "st2", SubView.GameID },
                     { "v", spinResult.TotalPayout.ToString() }

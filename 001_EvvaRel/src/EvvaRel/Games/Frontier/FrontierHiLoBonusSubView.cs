@@ -104,7 +104,7 @@ namespace EvvaRel.Games.Frontier
 
             yield return AssetBundleManager.GetAssetFromBundle(ConfigManager.Config.GetBundleForGame("Frontier"), "prefabs/HiloBonus/BPF-Hi Low", (GameObject prefab) =>
             {
-                BG = viewAnchors.InstantiateAndAnchorPrefab(prefab);
+                BG = viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter, Vector3.zero);
             }, false);
             
             yield return AssetBundleManager.GetAssetFromBundle(ConfigManager.Config.GetBundleForGame("Frontier"), "prefabs/HiloBonus/PlayingCard", (GameObject prefab) =>

@@ -401,7 +401,7 @@ namespace EvvaRel.Games.Frontier
 			
 			// This is cast to AccumulatedFreeSpinController inside the callback, so the registered
 			// free-spin controller must derive from it.
-			FreeSpinController freeSpinController = GetSpinController<AccumulatedFreeSpinController>();
+			ISpinController freeSpinController = GetSpinController<AccumulatedFreeSpinController>();
 			yield return StartCoroutine(SlotsAccumulatorFactory.CreateFreeSpinAccumulator(
 				"Frontier"
 				, sidebarController
@@ -425,7 +425,7 @@ namespace EvvaRel.Games.Frontier
 					PlayerProgressManager.GetInstance().loyaltyIsAvailable
 					);
 				}, 
-				useVegasPTSIcon: true)
+				true)
 			);
 		}
 		#endregion 

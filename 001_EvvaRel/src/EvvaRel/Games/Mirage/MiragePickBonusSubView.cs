@@ -63,7 +63,7 @@ namespace EvvaRel.Games.Mirage
 
         public override IEnumerator PrepareView()
         {
-            var metaData = (DorveRo.MyVegas.Mobile.Views.Games.Mirage.MetaData)GameManager.GetInstance().GetMetaData();
+            var metaData = (MetaData)GameManager.GetInstance().GetMetaData();
             state = metaData.PickBonusState;
             // Each queue is consumed in order. The next tap always takes the next future prize,
             // whichever card is tapped, so the card only decides where the prize is shown.
@@ -425,7 +425,7 @@ namespace EvvaRel.Games.Mirage
             foreach (var x in cards)
             {
                 MiragePickBonusCard hilo = x.GetComponent<MiragePickBonusCard>();
-                if (!hilo.hasBeenRevealed())
+                if (!hilo.revealed)
                 {
                     DorveRo.MyVegas.Mobile.Views.Games.Mirage.PickBonus.MiragePickPrize prize = prizesUnpicked.Dequeue();
 

@@ -44,7 +44,7 @@ namespace EvvaRel.Games.Mirage
             // Searches the slice array of whichever wheel is showing for the largest value,
             // skipping zero slices.
             int index = 0;
-            bool isChipWheel = currentWheelState == WheelState.CHIP;
+            bool isChipWheel = currentWheelState == WheelState.Chip;
             if (isChipWheel)
             {
                 for (int j = 1; j < wheelBonusState.ChipWheelSlices.Length; j++)

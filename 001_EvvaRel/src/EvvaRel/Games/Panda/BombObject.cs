@@ -30,9 +30,9 @@ namespace EvvaRel.Games.Panda
 		private float		minYForTravel = 0.0f;
 		private PandaMissileBonusSubView subView;
 
-		private BombType	type = BombType.BOMB;
+		private BombType	type = BombType.BOMB1;
 		
-		private FlightState flightState = FlightState.ON_SHIP;
+		private FlightState flightState = FlightState.IN_PORT;
 		
 		// Use this for initialization
 		void Start ()

@@ -58,7 +58,7 @@ namespace EvvaRel.Games.Panda
                     entry.OriginalTotalFreeSpins,
                     entry.RequiredWager,
                     entry.SampleCompliantFreeSpinWagers,
-                    selections: new List<string> { entry.Selection });
+                    selection: new List<string> { entry.Selection });
             }).ToArray();
 
             stateBuilder.SetFreeSpinState(freeSpinStates);

@@ -36,7 +36,7 @@ namespace EvvaRel.Games.PiratesCove
             return new Transaction<GameStateDTO>(
                 builder,
                 DorveRo.Slots.Bootstrap.Instance.StartUp,
-                retriable: true
+                true
             );
         }
 
@@ -67,7 +67,7 @@ namespace EvvaRel.Games.PiratesCove
             return new Transaction<ReelSpinDTO>(
                 builder,
                 DotNetMobileServer.GetInstance().RecoverForSlotGameAction,
-                retriable: true
+                true
             );
         }
 
@@ -99,7 +99,7 @@ namespace EvvaRel.Games.PiratesCove
             return new Transaction<ReelSpinDTO>(
                 builder,
                 DotNetMobileServer.GetInstance().RecoverForSlotGameAction,
-                retriable: true
+                true
             );
         }
 
@@ -129,7 +129,7 @@ namespace EvvaRel.Games.PiratesCove
             return new Transaction<BonusGameResultDTO>(
                 builder,
                 DotNetMobileServer.GetInstance().RecoverForSlotGameAction,
-                retriable: true
+                true
             );
         }
 
@@ -145,7 +145,7 @@ namespace EvvaRel.Games.PiratesCove
             return new Transaction<BonusGameResultDTO>(
                 builder,
                 DotNetMobileServer.GetInstance().RecoverForSlotGameAction,
-                retriable: true
+                true
             );
         }
     }

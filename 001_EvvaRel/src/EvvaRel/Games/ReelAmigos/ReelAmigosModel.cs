@@ -24,7 +24,7 @@ namespace EvvaRel.Games.ReelAmigos
         /// is not registered with the game manager.
         /// </summary>
         public MetaData(GameStateDTO gameStateDto) {
-            GameToLaunch = ConfigManager.Config.GetGameName("Reelamigos", CommonGameTypes.Slots);
+            GameToLaunch = ConfigManager.Config.GetGameName("Reelamigos", CommonConfig.CommonGameTypes.Slots);
             if (gameStateDto == null) {
                 System.Diagnostics.Trace.TraceWarning(
                     string.Format("DataContract {0} should not be null when constructing {1}",

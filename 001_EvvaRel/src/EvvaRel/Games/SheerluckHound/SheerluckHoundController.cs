@@ -31,7 +31,7 @@ namespace EvvaRel.Games.SheerluckHound
             var request = RequestBuilder.Get(GetPath("state"));
 
             // Construct transaction
-            var transaction = new Transaction<GameStateDTO>(request, DorveRo.Slots.Bootstrap.Instance.StartUp, recover: true);
+            var transaction = new Transaction<GameStateDTO>(request, DorveRo.Slots.Bootstrap.Instance.StartUp, true);
             return transaction;
         }
 
@@ -69,7 +69,7 @@ namespace EvvaRel.Games.SheerluckHound
             };
 
             var request = RequestBuilder.Post(GetPath("spin"), requestBody);
-            var transaction = new Transaction<ReelSpinDTO>(request, DotNetMobileServer.GetInstance().RecoverForSlotGameAction, recover: true);
+            var transaction = new Transaction<ReelSpinDTO>(request, DotNetMobileServer.GetInstance().RecoverForSlotGameAction, true);
             return transaction;
         }
 
@@ -105,7 +105,7 @@ namespace EvvaRel.Games.SheerluckHound
             };
 
             var request = RequestBuilder.Post(GetPath("freespin"), requestBody);
-            var transaction = new Transaction<ReelSpinDTO>(request, DotNetMobileServer.GetInstance().RecoverForSlotGameAction, recover: true);
+            var transaction = new Transaction<ReelSpinDTO>(request, DotNetMobileServer.GetInstance().RecoverForSlotGameAction, true);
             return transaction;
         }
         /// <summary>
@@ -126,7 +126,7 @@ namespace EvvaRel.Games.SheerluckHound
         {
             var request = RequestBuilder.Post(GetPath("PickGameClaimToChips"));
 
-            var transaction = new Transaction<PickToClaimChipsResponseDTO>(request, DotNetMobileServer.GetInstance().RecoverForSlotGameAction, recover: true);
+            var transaction = new Transaction<PickToClaimChipsResponseDTO>(request, DotNetMobileServer.GetInstance().RecoverForSlotGameAction, true);
             return transaction;
         }
 
@@ -138,7 +138,7 @@ namespace EvvaRel.Games.SheerluckHound
         {
             var request = RequestBuilder.Post(GetPath("PickGameClaimToFreeSpins"));
 
-            var transaction = new Transaction<FreeSpinPackageDTO>(request, DotNetMobileServer.GetInstance().RecoverForSlotGameAction, recover: true);
+            var transaction = new Transaction<FreeSpinPackageDTO>(request, DotNetMobileServer.GetInstance().RecoverForSlotGameAction, true);
             return transaction;
         }
     }

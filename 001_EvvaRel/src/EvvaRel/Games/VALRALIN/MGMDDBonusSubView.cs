@@ -444,7 +444,7 @@ namespace EvvaRel.Games.VALRALIN
                 IsPlaying = false;
             };
 
-            DotNetMobileServer.GetInstance().VALRALIN_SongGameComplete(scoreToBeSent, songComplete);
+            DotNetMobileServer.GetInstance().VALRALIN_SongGameComplete(scoreToBeSent, songComplete, () => { });
         }
 
         public void coClosePopUpAndTransitionOut()

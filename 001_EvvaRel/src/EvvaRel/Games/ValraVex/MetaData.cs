@@ -90,7 +90,7 @@ namespace EvvaRel.Games.ValraVex
                     null
                         : gameStateDto.MidGame[0].WheelGameInPlay[0]);
 
-            SlotsState = new DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State(gameStateDto);
+            SlotsState = new State(gameStateDto);
             // Registered here, before the bonus checks below, because BonusModelUpdater reads the
             // metadata back through GameManagerBase.
             GameManagerBase.GetInstance().SetMetaData(this);

@@ -508,7 +508,7 @@ namespace EvvaRel.Games.ValraVex
                 // server is asked. The reply only adds the common events and the ending data.
                 StartCoroutine(StopWheelAtIndex(GetChipWheelStopIndex(), delegate
                     {
-                        DotNetMobileServer.GetInstance().ValraVex_BonusWheelSpin(false, (uint)0, true, true,
+                        DotNetMobileServer.GetInstance().ValraVex_BonusWheelSpin(false, 0, true, true,
                             delegate(WheelGameAdvanceResponseDTO spinResult)
                             {
                                 TriggerCommonDtoEvents.TriggerAllEvents(spinResult.Common);
@@ -527,7 +527,7 @@ namespace EvvaRel.Games.ValraVex
             {
                 StartCoroutine(StopWheelAtIndex(GetChipWheelStopIndex(), delegate
                 {
-                    DotNetMobileServer.GetInstance().ValraVex_BonusWheelSpin(true, (uint)0, true, true,
+                    DotNetMobileServer.GetInstance().ValraVex_BonusWheelSpin(true, 0, true, true,
                         delegate(WheelGameAdvanceResponseDTO spinResult)
                         {
                             TriggerCommonDtoEvents.TriggerAllEvents(spinResult.Common);
@@ -544,7 +544,7 @@ namespace EvvaRel.Games.ValraVex
                 // spin button comes back.
                 StartCoroutine(StopWheelAtIndex(GetChipWheelStopIndex(), delegate
                 {
-                    DotNetMobileServer.GetInstance().ValraVex_BonusWheelSpin(false, (uint)1, false, false,
+                    DotNetMobileServer.GetInstance().ValraVex_BonusWheelSpin(false, 1, false, false,
                         delegate(WheelGameAdvanceResponseDTO spinResult)
                         {
                             TriggerCommonDtoEvents.TriggerAllEvents(spinResult.Common);

@@ -52,7 +52,7 @@ namespace EvvaRel.Games.ValraVex
 
         public override DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.SpinResult ExtractSpinResult(Transaction transaction)
         {
-            return new DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.SpinResult((transaction as Transaction<ReelSpinDTO_Paid>).Response);
+            return new SpinResult((transaction as Transaction<ReelSpinDTO_Paid>).Response);
         }
 
         public override Transaction FreeSpin(int payLines, long wager, int freeSpinsRemaining,int[] freeSpinTotals)
@@ -77,7 +77,7 @@ namespace EvvaRel.Games.ValraVex
         public override DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.ISpinResult ExtractFreeSpinResult(Transaction transaction)
         {
             return
-                new DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.SpinResult(
+                new SpinResult(
                     (transaction as Transaction<ReelSpinDTO_Free>).Response);
         }
 

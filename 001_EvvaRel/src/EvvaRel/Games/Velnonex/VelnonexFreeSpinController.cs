@@ -317,7 +317,7 @@ namespace EvvaRel.Games.Velnonex
 				Spin();
 			
 			UniversalAnalyticsManager.Instance.LogEventWithParameters(
-				ConfigManager.GetAnalytics<SlotsAnalyticsConfig>().GetSlotsTrackingEvent(TrackingSlots.FreeSpin), 
+				ConfigManager.GetAnalytics<SlotsAnalyticsConfig>().GetSlotsTrackingEvent(TrackingSlots.Slots_FreeSpin), 
 					new Dictionary<string, string>(){{"st2", SubView.GameID},{"v", "0"}});
 		}
 
@@ -447,7 +447,7 @@ namespace EvvaRel.Games.Velnonex
 			if (spinResult.TotalPayout > 0)
 			{
 				UniversalAnalyticsManager.Instance.LogEventWithParameters(
-					ConfigManager.GetAnalytics<SlotsAnalyticsConfig>().GetSlotsTrackingEvent(TrackingSlots.ReelWin), 
+					ConfigManager.GetAnalytics<SlotsAnalyticsConfig>().GetSlotsTrackingEvent(TrackingSlots.Slots_ReelWin), 
 						new Dictionary<string, string>(){{"st2", SubView.GameID},{"v", spinResult.TotalPayout.ToString()}});
 			}
 

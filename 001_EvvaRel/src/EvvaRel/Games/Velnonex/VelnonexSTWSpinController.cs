@@ -334,7 +334,7 @@ namespace EvvaRel.Games.Velnonex
 
             // Each STW spin is logged with value "0", because it costs the player no wager.
             var dict = new System.Collections.Generic.Dictionary<string, string> { { "st2", SubView.GameID }, { "v", "0" } };
-            UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.GetAnalytics<SlotsAnalyticsConfig>().GetSlotsTrackingEvent(TrackingSlots.FreeSpin), dict);
+            UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.GetAnalytics<SlotsAnalyticsConfig>().GetSlotsTrackingEvent(TrackingSlots.Slots_FreeSpin), dict);
         }
 
         private IEnumerator updateTextBeforeFreeSpin()
@@ -453,7 +453,7 @@ namespace EvvaRel.Games.Velnonex
             if (spinResult.TotalPayout > 0)
             {
                 var dict = new System.Collections.Generic.Dictionary<string, string> { { "st2", SubView.GameID }, { "v", spinResult.TotalPayout.ToString() } };
-                UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.GetAnalytics<SlotsAnalyticsConfig>().GetSlotsTrackingEvent(TrackingSlots.ReelWin), dict);
+                UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.GetAnalytics<SlotsAnalyticsConfig>().GetSlotsTrackingEvent(TrackingSlots.Slots_ReelWin), dict);
             }
 
       

@@ -293,7 +293,7 @@ namespace EvvaRel.Games.Garvetra.ChinaMystery
                 {
                     // This lambda's bofa parameter hides the field, so the amount shown is the one
                     // the server returns.
-                    StartCoroutine(FinalAmountAnticipation(bofa.MoneyLeft));
+                    StartCoroutine(FinalAmountAnticipation((long)bofa.MoneyLeft));
                 }, () => { });
             }
             else

@@ -61,7 +61,7 @@ namespace EvvaRel.Games.Garvetra.ChinaMystery
 		{
 			DotNetMobileServer.GetInstance()
 				.Slots_Spin(SubView.GameName(), wagerPerLine, SubView.NUMBER_OF_PAYLINES,
-					new System.Action<SpinResult>(spinResult =>
+					new System.Action<DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.SpinResult>(spinResult =>
 					{
 						SubView.mostRecentResult = spinResult;
 						

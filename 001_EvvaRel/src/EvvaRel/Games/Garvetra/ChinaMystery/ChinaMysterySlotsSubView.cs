@@ -227,7 +227,7 @@ namespace EvvaRel.Games.Garvetra.ChinaMystery
 			// After skipping a winning spin, the chip counter jumps to its final value.
 			if (mostRecentResult.TotalPayout > 0)
 			{
-				EventManager.OnUpdateChipDisplay(skipToEnd: true);
+				EventManager.OnUpdateChipDisplay(rollup: false);
 			}
 			HideFSPlaque();
 			gong.transform.Find("SpinsAwarded").gameObject.SetActive(false);
@@ -267,7 +267,7 @@ namespace EvvaRel.Games.Garvetra.ChinaMystery
 				mpf = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter, new Vector3(6,-85,-50));
 				viewObjects.Add(mpf);
 				coroutainer = mpf.AddComponent<FxCoroutainer>();
-				}, recoverable:false, showLoadingScreen:false, showUnloadingScreen:false, cache: true);
+				}, persistent: true);
 		}
 		
 		protected override IEnumerator BuildGameView(Transform subViewRenderPlaneParent, float xOffset, float yOffset, float reelSpacing)
@@ -299,7 +299,7 @@ namespace EvvaRel.Games.Garvetra.ChinaMystery
 				// Starts the bar collapsed without the gong effect. The edge offset here is 498,
 				// while closing in GongDong uses 490.
 				StartCoroutine(scaleBar(new Vector3(0f, 0.1f, 0.1f), m_gongTextPosition - new Vector3(370, 0), m_edgePosition - new Vector3(498, 0), 0f, false));
-				}, recoverable:false, showLoadingScreen:false, showUnloadingScreen:false, cache: true);
+				}, persistent: true);
 
 			yield return StartCoroutine(AccumulatorFactory.CreateLoyaltyAccumulator(sidebarController, delegate(GameObject accumulator)
 			{
@@ -319,10 +319,10 @@ namespace EvvaRel.Games.Garvetra.ChinaMystery
 				balanceOfFortuneButtonHUDItem.hidingPosition += Vector3.forward;
 				balanceOfFortuneButtonHUDItem.showingPosition += Vector3.forward;
 				balanceOfFortuneButtonHUDItem.visiblePosition += Vector3.forward;
-				State slotsState = ((MetaData)metaData).SlotsState;
+				State slotsStateBase = ((MetaData)metaData).SlotsState;
 				// The balance button stays hidden unless at least 20 free spins remain from the
 				// stored state.
-				if (slotsState.FreeSpinState == null || slotsState.FreeSpinState.Length < 1 || slotsState.FreeSpinState[0].NumRemainingFreeSpins < 20)
+				if (slotsStateBase.FreeSpinState == null || slotsStateBase.FreeSpinState.Length < 1 || slotsStateBase.FreeSpinState[0].NumRemainingFreeSpins < 20)
 				{
 					//hide by default
 					if (subViewHUDItems.Contains(balanceOfFortuneButtonHUDItem))
@@ -332,17 +332,17 @@ namespace EvvaRel.Games.Garvetra.ChinaMystery
 					}
 				}
 			},
-			                                                                              recoverable:false, showLoadingScreen:false, showUnloadingScreen:false, cache: true);
+			                                                                              persistent: true);
 			yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("Chinamystery"), "FX/FiveOfAKindEffect",  
 			                                                               delegate(GameObject prefab) {
 				m_fiveOfAKindFXPrefab = prefab;
 			},
-			                                                                              recoverable:false, showLoadingScreen:false, showUnloadingScreen:false, cache: true);
+			                                                                              persistent: true);
 			yield return AssetBundleManager.GetAssetFromBundle<Material>(ConfigManager.Config.GetBundleForGame("CommonGarvetra"), "Materials/GarvetraPayLineMaterial",  
 			                                                                             delegate(Material plMaterial)
 			{
 				paylineMaterial = plMaterial;
-			}, recoverable:false, showLoadingScreen:false, showUnloadingScreen:false, cache: true);
+			}, persistent: true);
 		}
 
 		protected override IEnumerator BuildSlotReels(int numberOfReels, float xOffset, float yOffset, DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState, string slotSymbolPrefab = "prefabs/Slots/Reels/SlotSymbol", int[][] recoveredReelsBySymbolIndex = null)
@@ -352,7 +352,7 @@ namespace EvvaRel.Games.Garvetra.ChinaMystery
 			                                                               delegate(GameObject go)
 			{
 				symbolPrefab = go;
-			}, recoverable:false, showLoadingScreen:false, showUnloadingScreen:false, cache: true);
+			}, persistent: true);
 			
 			for(int reelIndex = 0; reelIndex < numberOfReels; reelIndex++)
 			{
@@ -464,7 +464,7 @@ namespace EvvaRel.Games.Garvetra.ChinaMystery
 			// int.MinValue marks a claim that could not be created. In that case the chip display
 			// jumps straight to its end value.
 			if (claimID == int.MinValue)
-				EventManager.OnUpdateChipDisplay(skipToEnd: true);
+				EventManager.OnUpdateChipDisplay(rollup: false);
 			else
 				EventManager.OnClaimChips(claimID, false);
 			// In a continuing auto-spin, Skip is set so the win display ends without waiting for
@@ -751,7 +751,7 @@ namespace EvvaRel.Games.Garvetra.ChinaMystery
 					gongFX = (GameObject)Instantiate (prefab);
 					gongFX.transform.parent = gong.transform;
 					gongFX.transform.localPosition = Vector3.zero;
-				}, recoverable: false, showLoadingScreen: false, showUnloadingScreen: false, cache: true);
+				}, persistent: true);
 			}		
 			m_barIsMoving = true;
 			GameObject bar = gong.transform.Find("Bar").gameObject;
@@ -803,7 +803,7 @@ namespace EvvaRel.Games.Garvetra.ChinaMystery
 				doober.transform.parent = gong.transform;
 				doober.transform.rotation = Quaternion.Euler (0, 0, 340f);
 				flyScript = doober.GetComponent<ChinaMysteryDooberFlyScript> ();
-			}, recoverable: false, showLoadingScreen: false, showUnloadingScreen: false);
+			}, persistent: false);
 			yield return coroutainer.StartCoroutine(StartDoober(doober, gongFX, flyScript));
 
 		}
@@ -1001,7 +1001,7 @@ namespace EvvaRel.Games.Garvetra.ChinaMystery
 			}
 			willGoIntoBonus = true;
 			// Auto-spin must stop before the server call and the transition to the bonus.
-			CurrentSpinController.StopAutoSpin(exitAutoSpin: true);
+			CurrentSpinController.StopAutoSpin(true);
 			spinButton.spinText.transform.localPosition = new Vector3(-8f, 20f, -2f);
 			DotNetMobileServer.GetInstance().ChinaMystery_BalanceOfFortune_Set(delegate
 		    {		

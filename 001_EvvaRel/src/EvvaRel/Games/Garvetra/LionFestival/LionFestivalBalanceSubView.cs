@@ -61,7 +61,7 @@ public class LionFestivalBalanceSubView : SubViewController
 	public override IEnumerator PrepareView()
 	{
 		// Get prize amounts
-		var meta = GameManager.GetInstance().GetMetaData() as EvvaRel.MetaData;
+		var meta = GameManager.GetInstance().GetMetaData() as MetaData;
 		
 		// With no free spin state, the choice is skipped and the credit prize is collected
 		// directly.
@@ -205,7 +205,7 @@ public class LionFestivalBalanceSubView : SubViewController
 		DotNetMobileServer.GetInstance().LionFestival_BalanceOfFortune_Clear(
 			delegate() 
 			{
-				var meta = GameManager.GetInstance().GetMetaData() as EvvaRel.MetaData;
+				var meta = GameManager.GetInstance().GetMetaData() as MetaData;
 				EventManager.OnTransitionToGame(ConfigManager.Config.GetGameName("LionFestival", CommonConfig.CommonGameTypes.Slots), meta.SlotsState, ViewTransition.Type.BONUSGAME_OUT, false);
 			});
 		this.WinDialogue.SetActive(false);
@@ -271,7 +271,7 @@ public class LionFestivalBalanceSubView : SubViewController
 			DotNetMobileServer.GetInstance().LionFestival_BalanceOfFortune_Create(
 				delegate(DorveRo.Network.Models.Games.Garvetra.LionFestival.BalanceOfFortuneState response) 
 				{
-					StartCoroutine(FinalAmountAnticipation(response.MoneyLeft));
+					StartCoroutine(FinalAmountAnticipation((long)response.MoneyLeft));
 				},
 				delegate() {
 				}
@@ -325,8 +325,8 @@ public class LionFestivalBalanceSubView : SubViewController
 			delegate(DorveRo.Network.Models.Games.Garvetra.LionFestival.BalanceOfFortuneClaimResult response) {
 				TriggerCommonDtoEvents.TriggerAllEvents(response.Common);
 			
-				var meta = GameManager.GetInstance().GetMetaData() as EvvaRel.MetaData;
-				var state = meta.GetState("SlotsState") as DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State;
+				var meta = GameManager.GetInstance().GetMetaData() as MetaData;
+				var state = meta.GetState("SlotsState") as State;
 				state.ClearFreeSpinState();
 				StartCoroutine(ExitBonusGame());
 			}, delegate{

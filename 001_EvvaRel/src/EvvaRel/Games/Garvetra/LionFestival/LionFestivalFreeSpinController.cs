@@ -211,7 +211,7 @@ namespace EvvaRel.Games.Garvetra.LionFestival
 		  // Disable input
 		  EventManager.OnLockView( true );
 		  EventManager.OnSuppressPopup(true);
-		  EvvaRel.Analytics.SlotsEventManager.OnSpinStart();
+		  SlotsEventManager.OnSpinStart();
 		  EventManager.OnWagerStart();
 
 		  // Stop any Coroutine loops

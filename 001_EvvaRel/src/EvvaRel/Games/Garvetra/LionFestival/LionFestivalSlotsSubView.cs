@@ -405,7 +405,7 @@ namespace EvvaRel.Games.Garvetra.LionFestival
                 balanceButton.hidingPosition += UnityEngine.Vector3.forward;
                 balanceButton.showingPosition += UnityEngine.Vector3.forward;
                 balanceButton.visiblePosition += UnityEngine.Vector3.forward;
-                SlotsStateBase slotsStateBase = ((MetaData)metaData).SlotsState;
+                State slotsStateBase = ((MetaData)metaData).SlotsState;
 
                 // The balance button stays hidden unless the restored free-spin state has at least
                 // 20 spins left. That also covers a null or empty free-spin list.

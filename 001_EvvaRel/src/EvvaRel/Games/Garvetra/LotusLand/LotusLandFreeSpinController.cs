@@ -320,7 +320,7 @@ namespace EvvaRel.Games.Garvetra.LotusLand
 			Spin();
 
 			var analytics = ConfigManager.GetAnalytics<SlotsAnalyticsConfig>();
-			UniversalAnalyticsManager.Instance.LogEventWithParameters(analytics.GetSlotsTrackingEvent(TrackingSlots.FreeSpin),
+			UniversalAnalyticsManager.Instance.LogEventWithParameters(analytics.GetSlotsTrackingEvent(TrackingSlots.Slots_FreeSpin),
 				new Dictionary<string, string>()
 				{
 					{ "st2", SubView.GameID },
@@ -495,7 +495,7 @@ namespace EvvaRel.Games.Garvetra.LotusLand
 			{
 				if (MetaControllers.GetInstance().ProgressiveController.progressiveIsQualified())
 				{
-					UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.GetAnalytics<SlotsAnalyticsConfig>().GetSlotsTrackingEvent(TrackingSlots.ReelWinProgressive),
+					UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.GetAnalytics<SlotsAnalyticsConfig>().GetSlotsTrackingEvent(TrackingSlots.Slots_ReelWinProgressive),
 						new Dictionary<string, string>()
 						{
 							{ "st2", SubView.GameID },
@@ -504,7 +504,7 @@ namespace EvvaRel.Games.Garvetra.LotusLand
 				}
 				else
 				{
-					UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.GetAnalytics<SlotsAnalyticsConfig>().GetSlotsTrackingEvent(TrackingSlots.ReelWin),
+					UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.GetAnalytics<SlotsAnalyticsConfig>().GetSlotsTrackingEvent(TrackingSlots.Slots_ReelWin),
 						new Dictionary<string, string>()
 						{
 							{ "st2", SubView.GameID },

@@ -66,7 +66,7 @@ namespace EvvaRel.Games.Garvetra.MaskedBallNights
 		
 		protected override void SendSpinReelsRequest(long wagerPerLine)
 		{
-			DotNetMobileServer.GetInstance().Slots_Spin("Maskedballnights", wagerPerLine, SubView.NUMBER_OF_PAYLINES, (SpinResult spinResult) => {
+			DotNetMobileServer.GetInstance().Slots_Spin("Maskedballnights", wagerPerLine, SubView.NUMBER_OF_PAYLINES, (spinResult) => {
 				SubView.mostRecentResult = spinResult;
 				var slotsState =  (DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State)GameManager.GetInstance().GetMetaData().GetState("SlotsState");
 				if(slotsState != null)
