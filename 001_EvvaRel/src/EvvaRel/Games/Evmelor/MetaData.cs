@@ -21,9 +21,16 @@ namespace EvvaRel.Games.Evmelor
 
 		public DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State SlotsState { get; private set; }
 
-		public MetaData(DorveRo.Network.Models.Games.Evmelor.GameStateDTO gameStateDto)
+		public MetaData(DorveRo.Network.Models.Games.Evmelor.GameStateDTO gameStateDto) : this(gameStateDto, "Evmelor")
 		{
-			GameToLaunch = ConfigManager.Config.GetGameName("Evmelor", CommonConfig.CommonGameTypes.Slots);
+		}
+
+		/// <summary>
+		/// For the machines on this model that launch under another game name (ForbiddenSeven).
+		/// </summary>
+		protected MetaData(DorveRo.Network.Models.Games.Evmelor.GameStateDTO gameStateDto, string gameName)
+		{
+			GameToLaunch = ConfigManager.Config.GetGameName(gameName, CommonConfig.CommonGameTypes.Slots);
 
 			if (gameStateDto == null)
 			{

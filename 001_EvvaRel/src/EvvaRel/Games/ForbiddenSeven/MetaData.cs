@@ -1,64 +1,22 @@
-using System.Collections.Generic;
-using System.Diagnostics;
-using System.Linq;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.GameModels;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
-using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
-
 namespace EvvaRel.Games.ForbiddenSeven
 {
 	/// <summary>
-	/// Game model of this four-row, forty-line machine: its slots state with instant free spins, built from
-	/// the server's game state (DorveRo.Network.Models.Games.Claudius.GameStateDTO), on the forty-line table EvmelorTwo uses.
+	/// Game model of this machine: Evmelor's four-row, forty-line model, built from the server's
+	/// game state (DorveRo.Network.Models.Games.Claudius.GameStateDTO, the same fields as Evmelor's).
 	/// </summary>
-	public class MetaData : DorveRo.MyVegas.Mobile.Network.Models.Games.GameModels.MetaData
+	public class MetaData : Evmelor.MetaData
 	{
-		public const int ROWS = 4;
-		public const int COLUMNS = 5;
-		public const int PAYLINE_PER_PAGE = 30;
-		public const int NUM_PAYLINES = 40;
-		private static PaylineDisplayConfig paylinesConfig = new PaylineDisplayConfig(ROWS, COLUMNS, PAYLINE_PER_PAGE, NUM_PAYLINES);
-
-		public DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State SlotsState { get; private set; }
-
 		public MetaData(DorveRo.Network.Models.Games.Claudius.GameStateDTO gameStateDto)
-		{
-			GameToLaunch = ConfigManager.Config.GetGameName("ForbiddenSeven", CommonConfig.CommonGameTypes.Slots);
-
-			if (gameStateDto == null)
+			: base(gameStateDto == null ? null : new DorveRo.Network.Models.Games.Evmelor.GameStateDTO
 			{
-				Trace.TraceWarning(string.Format("DataContract {0} should not be null when constructing {1}", typeof(DorveRo.Network.Models.Games.Claudius.GameStateDTO), GetType()));
-				return;
-			}
-
-			Common = gameStateDto.Common;
-			var stateBuilder = new StateBuilder(gameStateDto.Common, gameStateDto.SymbolsAtIndexPosition, gameStateDto.ValidPaylineWagers, gameStateDto.ReelsBySymbolIndex, gameStateDto.WinCelebrationThresholds, gameStateDto);
-			stateBuilder.SetFreeSpinState(gameStateDto.FreeSpinState == null ? null : gameStateDto.FreeSpinState.Select(entry => entry == null ? null : new FreeSpinState(entry)).ToArray());
-			SlotsState = new DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State(stateBuilder, new List<ISlotsModelComponent> { new InstantFreeSpinsState() });
-			GameManager.GetInstance().SetMetaData(this);
-		}
-
-		public override void SetState(IGameModelsState newState)
+				Common = gameStateDto.Common,
+				SymbolsAtIndexPosition = gameStateDto.SymbolsAtIndexPosition,
+				ValidPaylineWagers = gameStateDto.ValidPaylineWagers,
+				ReelsBySymbolIndex = gameStateDto.ReelsBySymbolIndex,
+				FreeSpinState = gameStateDto.FreeSpinState,
+				WinCelebrationThresholds = gameStateDto.WinCelebrationThresholds
+			}, "ForbiddenSeven")
 		{
-			if (newState is DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State)
-			{
-				SlotsState = (DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State)newState;
-			}
-		}
-
-		public override IGameModelsState GetState(string stateName)
-		{
-			return stateName == "SlotsState" ? SlotsState : null;
-		}
-
-		public override IPaylineDisplayConfig GetPaylineDisplayConfig()
-		{
-			return paylinesConfig;
-		}
-
-		public override List<List<int>> GetSlotPaylines()
-		{
-			return EvmelorTwo.MetaData.PAYLINES;
 		}
 	}
 }
