@@ -5,22 +5,17 @@ namespace EvvaRel.Framework
 	using UnityEngine;
 
 	/// <summary>
-	/// The loyalty meters beside the reels: shows the banana and fishbowl fill of the player's
-	/// loyalty accumulator and opens its tray when a meter rolls over.
+	/// The loyalty meters beside the reels: an accumulator bar (the loyalty prefab's, built by
+	/// BaseAccumulator.Initialize) that keeps the banana and fishbowl fill of the player's loyalty
+	/// accumulator and opens its tray when a meter rolls over.
 	/// </summary>
-	public class LoyaltyBarAccumulator : MonoBehaviour
+	public class LoyaltyBarAccumulator : BaseAccumulator
 	{
 		private const float FILL_SECONDS = 0.5f;
 
 		public decimal BananaFill { get; private set; }
 		public decimal FishbowlFill { get; private set; }
 		public bool IsLoyaltyAvailable { get; private set; }
-		public bool IsTrayOpen { get; private set; }
-
-		/// <summary>
-		/// While set, a rolled-over meter does not open the tray.
-		/// </summary>
-		public bool IsInteractionDisabled { get; private set; }
 
 		public void Setup(LoyaltyAccumulator accumulator, bool isLoyaltyAvailable)
 		{
@@ -34,7 +29,7 @@ namespace EvvaRel.Framework
 
 		/// <summary>
 		/// Moves both meters to the accumulator's fill over a short time; a meter that rolled over
-		/// opens the tray.
+		/// opens the tray (unless DisableInteraction holds it shut).
 		/// </summary>
 		public IEnumerator HandleLoyaltyAccumulation(LoyaltyAccumulator accumulator, bool isLoyaltyAvailable)
 		{
@@ -56,20 +51,10 @@ namespace EvvaRel.Framework
 			BananaFill = accumulator.BananaFillPercent;
 			FishbowlFill = accumulator.FishbowlFillPercent;
 
-			if (isLoyaltyAvailable && !IsInteractionDisabled && (accumulator.BananaRolledOver || accumulator.FishbowlRolledOver))
+			if (isLoyaltyAvailable && (accumulator.BananaRolledOver || accumulator.FishbowlRolledOver))
 			{
-				IsTrayOpen = true;
+				yield return StartCoroutine(showBar());
 			}
-		}
-
-		public void DisableInteraction(bool disable)
-		{
-			IsInteractionDisabled = disable;
-		}
-
-		public void CloseTray()
-		{
-			IsTrayOpen = false;
 		}
 	}
 }

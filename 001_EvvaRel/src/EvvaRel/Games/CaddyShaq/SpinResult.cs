@@ -9,8 +9,8 @@ using Newtonsoft.Json;
 namespace EvvaRel.Games.CaddyShaq
 {
 	/// <summary>
-	/// Spin result of a paid or a free spin; both carry the Shaq-spin and instant free-spin
-	/// components, and a paid spin may also trigger the golf bonus.
+	/// Spin result of a paid, a free or a Shaq spin; each carries the Shaq-spin and instant
+	/// free-spin components, and a paid spin may also trigger the golf bonus.
 	/// </summary>
 	public class SpinResult : DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.SpinResult
 	{
@@ -20,6 +20,20 @@ namespace EvvaRel.Games.CaddyShaq
 
 		public SpinResult(ReelSpinDTO<ReelSpinEventDTO_Free> reelSpinDto) : base(GetSpinResultBuilder(reelSpinDto), GetBonusComponents())
 		{
+		}
+
+		/// <summary>
+		/// A Shaq spin: the reels and line wins, and whether the Shaq spins end with it.
+		/// </summary>
+		public SpinResult(ShaqSpinResultDTO shaqSpinResultDto) : base(GetSpinResultBuilder(shaqSpinResultDto), GetBonusComponents())
+		{
+		}
+
+		private static SpinResultBuilder GetSpinResultBuilder(ShaqSpinResultDTO shaqSpinResultDto)
+		{
+			var spinResultBuilder = new SpinResultBuilder(shaqSpinResultDto.Common, shaqSpinResultDto.ReelIndex, shaqSpinResultDto.ReelsBySymbolIndex, shaqSpinResultDto.PLW, shaqSpinResultDto);
+			spinResultBuilder.SetSpinsToWinEnd(shaqSpinResultDto.SpinsEnd);
+			return spinResultBuilder;
 		}
 
 		private static List<ISlotsModelComponent> GetBonusComponents()

@@ -123,6 +123,8 @@ namespace DorveRo.MyVegas.Mobile.Network.Models.Games.GameModels
 /// </summary>
 public interface IGameModelsMetaData
 {
+    string GameToLaunch { get; set; }
+    DorveRo.Network.Models.Common Common { get; }
     IPaylineDisplayConfig GetPaylineDisplayConfig();
     List<List<int>> GetSlotPaylines();
     void SetState(IGameModelsState newState);
