@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DorveRo.LiteConfig;
+using GameEngine2;
 
 namespace DorveRo.Network
 {
@@ -36,7 +37,7 @@ namespace DorveRo.Network
 			FromDictionary(parsedJson as IDictionary<string, object>);
 		}
 		
-		public void FromData(TimedPromotion data)
+		public void FromData(DorveRo.LiteConfig.TimedPromotion data)
 		{
 			this.PromoId = data.PromoId;
 			int groupsCount = data.GroupsLength;

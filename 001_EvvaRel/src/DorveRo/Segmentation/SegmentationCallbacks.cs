@@ -49,7 +49,7 @@ namespace DorveRo.Segmentation {
 				// order.
 				promoManager.PromoBannerController.ReleaseView();
 				promoManager.UpdateBannerFactories(data);
-				promoManager.PromoBannerController.updateViewModel();
+				((DorveRo.Promo.Controllers.PromoBannerController)promoManager.PromoBannerController).updateViewModel();
 				promoManager.PromoBannerController.InitializeView();
 			}
 		}

@@ -200,7 +200,7 @@ namespace DorveRo.Store {
 			ApplyTMPText(item.BaseChipValueObj, NumberFormatter.FormatNumber(product.BaseCredits, NumberFormatter.FORMATTING.SHORT, 2));
 			
 			// Points are shown in short form with a "+ " prefix and an " MVPs" suffix.
-			ApplyTMPText(item.LPValueObj, "+ "+NumberFormatter.FormatNumber(product.VIPPointsInBundle, NumberFormatter.FORMATTING.SHORT, 2)+" MVPs");
+			ApplyTMPText(item.LPValueObj, "+ "+NumberFormatter.FormatNumber((long)product.VIPPointsInBundle, NumberFormatter.FORMATTING.SHORT, 2)+" MVPs");
 			
 			item.PBWButton.SetActive(product.SpinEnabled);
 			if(product.SpinEnabled) {

@@ -14,5 +14,7 @@ namespace DorveRo.Analytics
 		AdjustEvent = ADJUST,
 		Kontagent = KONTAGENT,
 		OtherLevels = OTHERLEVELS,
+		FACEBOOK = 1 << 3,
+		Mixpanel = 1 << 4,
 	}
 }

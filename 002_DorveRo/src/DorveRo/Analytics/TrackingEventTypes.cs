@@ -35,5 +35,6 @@ namespace DorveRo.Analytics
 		/// </summary>
 		VIP,					//Events from the VIP promo
 		Misc,
+		CLICK,					// Button presses in the slot games
 	}
 }

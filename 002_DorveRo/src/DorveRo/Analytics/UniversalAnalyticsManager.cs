@@ -56,6 +56,12 @@ namespace DorveRo.Analytics
 			commonParams[key] = value;
 		}
 
+		/// <summary>
+		/// The sender id the Kontagent SDK gives this device; the SDK is not part of this build, so
+		/// there is none (null).
+		/// </summary>
+		public string Kontagent_SenderId { get; private set; }
+
 		public void Kontagent_SetParam(string key, string value)
 		{
 			kontagentParams[key] = value;

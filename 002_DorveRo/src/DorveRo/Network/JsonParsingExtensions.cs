@@ -190,6 +190,15 @@ namespace DorveRo.Network
         }
 
         /// <summary>
+        /// The items of a list, array or Json.NET array as a list; null for null.
+        /// </summary>
+        public static IList<object> AsList(this object value)
+        {
+            IEnumerable<object> items = value.AsEnumerable();
+            return items == null ? null : items.ToList();
+        }
+
+        /// <summary>
         /// Null when the value is not an object.
         /// </summary>
         public static IDictionary<string, object> AsObjectDictionary(this object value)

@@ -10,7 +10,12 @@ namespace DorveRo.Segmentation
 	{
 		public string blockerId;
 		public double blockerPriority;
+		/// <summary>
+		/// Hours before the blocker may show again.
+		/// </summary>
+		public double recurs;
 		public string backgroundImage;
+		public string acceptButtonText;
 		public string acceptButtonAction;
 		public string acceptButtonData;
 	}

@@ -48,7 +48,7 @@ namespace DorveRo.Meta.DoubleXP
 		{
 			// Stays null when no PromoManager is bound; SubscribeToEvents and OnDestroy skip the
 			// purchase hook in that case.
-			_purchaseController = manager != null ? manager.PromoStoreController : null;
+			_purchaseController = manager != null ? manager.PromoStoreController as IPurchaseController : null;
 		}
 
 		public bool IsAssetDownloaded
@@ -75,7 +75,7 @@ namespace DorveRo.Meta.DoubleXP
 		public virtual void DownloadAssetBundle()
 		{
 			// Go ahead and download the asset bundle that contains our DoubleXP meter
-			AssetBundleManager.StartBundleDownloadIfRequired(GetAssetBundleName(), true, true);
+			AssetBundleManager.StartBundleDownloadIfRequired(GetAssetBundleName(), true, true, false);
 
 			// The bundle download is requested every time, but the meter is instantiated only once
 			// per controller while it survives.
@@ -258,7 +258,7 @@ namespace DorveRo.Meta.DoubleXP
 				if (timeRemaining.TotalSeconds < 0)
 				{
 					timeRemaining = TimeSpan.Zero;
-					State = DoubleXPController.ActiveStates.WaitingForPurchase;
+					State = ActiveStates.WaitingForPurchase;
 
 					if (StatusChange != null)
 					{
@@ -325,7 +325,7 @@ namespace DorveRo.Meta.DoubleXP
 			// Running is reported only after the reward effect finishes, not when the end time is
 			// set.
 			StartCoroutine(reward.coShowReward(()=>{
-				State = DoubleXPController.ActiveStates.Running;
+				State = ActiveStates.Running;
 
 				if (StatusChange != null)
 				{
@@ -363,7 +363,7 @@ namespace DorveRo.Meta.DoubleXP
 
 		private void BalancesUpdateHandler(Balances balances)
 		{
-			if (State == DoubleXPController.ActiveStates.Running || State == DoubleXPController.ActiveStates.Ended2XPActive)
+			if (State == ActiveStates.Running || State == ActiveStates.Ended2XPActive)
 			{
 				// The analytics event needs both a credits delta and an XP delta, so fewer than
 				// two deltas are skipped.

@@ -10,6 +10,8 @@ using DorveRo.Promo.ViewModels;
 
 namespace DorveRo.Promo.Parsers
 {
+    using TimedPromotion = DorveRo.LiteConfig.TimedPromotion;
+
     /// <summary>
     /// Builds TimedPromoConfiguration objects keyed by promo id; a later entry with the same id
     /// replaces an earlier one.

@@ -24,14 +24,14 @@ namespace DorveRo.Meta.Gamble.RedBlackSuit
 
     public IEnumerator coSendChoiceRequest(string hostGameName, RedBlackSuitGambleGameDialog.Choice choice, decimal wager, WagerCompletionDelegate completionCallback = null, WagerFailureDelegate failureCallback = null)
     {
-      yield return StartCoroutine(NetworkManager.Instance.PerformAuthenticatedRequest(
+      yield return StartCoroutine(NetworkManager.Instance.PerformRequest(
         () =>
         {
-          var requestModel = new RedBlackSuitGambleGameChoiceRequest
+          var requestModel = new RedBlackSuit_ChoiceRequest
           {
-            RedBlackSuit = new RedBlackSuitGambleGameChoiceRequest.PlayerChoice[]
+            RedBlackSuit = new RedBlackSuit_ChoiceRequest.PlayerChoice[]
             {
-              new RedBlackSuitGambleGameChoiceRequest.PlayerChoice
+              new RedBlackSuit_ChoiceRequest.PlayerChoice
               {
                 // The server receives the enum name as text, so renaming a Choice member changes
                 // the request.
@@ -60,13 +60,13 @@ namespace DorveRo.Meta.Gamble.RedBlackSuit
 
           RequestBuilder request = RequestBuilder.Post(GetPath(hostGameName, "gambleexchange"), requestModel);
 
-          return new Transaction<RedBlackSuitGambleGameChoiceResult>(request, null);
+          return new Transaction<RedBlackSuit_ChoiceResult>(request, null);
         },
         (transaction) =>
         {
           if (completionCallback != null)
           {
-            var response    = (transaction as Transaction<RedBlackSuitGambleGameChoiceResult>).Response;
+            var response    = (transaction as Transaction<RedBlackSuit_ChoiceResult>).Response;
             // The response is read and its card string converted only when a completion callback
             // was given.
             completionCallback(response.WagerWon, RedBlackSuit_Card.StringToCardValue(response.Card), response.CanPlayAgain);

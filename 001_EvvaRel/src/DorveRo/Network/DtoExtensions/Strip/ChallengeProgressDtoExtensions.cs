@@ -73,7 +73,7 @@ namespace DorveRo.Network.DtoExtensions.Strip
             return challengeProgress.GetFullChallengeName(challengeProgress.ChallengeTitleLocKey, challengeProgress.ZoneChallengeIndex);
         }
 
-        public static string GetChallengeStreetName(string challengeTitleLocalizationKey)
+        public static string GetChallengeStreetName(this string challengeTitleLocalizationKey)
         {
             // The title key gets a "STRIP_ZONE_" prefix before lookup, and the result is
             // upper-cased.
@@ -85,7 +85,7 @@ namespace DorveRo.Network.DtoExtensions.Strip
             return GetChallengeStreetName(challengeProgress.ChallengeTitleLocKey);
         }
 
-        public static string GetChallengeStreetNumber(string zoneChallengeId)
+        public static string GetChallengeStreetNumber(this string zoneChallengeId)
         {
             // For example, index "12" gives " #12", with a leading space.
             return " #" + zoneChallengeId;

@@ -23,6 +23,14 @@ namespace DorveRo.MyVegas.Mobile.Meta.Events
 			Add(eventName, handler);
 		}
 
+		/// <summary>
+		/// A handler that answers with a bool (SendGiftDialog's); TriggerEvent does not read the answer.
+		/// </summary>
+		public static void OnEvent<T>(string eventName, Func<T, bool> handler)
+		{
+			Add(eventName, handler);
+		}
+
 		public static void OnEvent<T1, T2>(string eventName, Action<T1, T2> handler)
 		{
 			Add(eventName, handler);

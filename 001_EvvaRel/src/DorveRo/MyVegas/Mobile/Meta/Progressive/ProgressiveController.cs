@@ -296,7 +296,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 			return true;
 		}
 
-		public virtual List<int> getProgressiveMinBet(string GameId)
+		public virtual List<int> getProgressiveMinBet(string GameId = null)
 		{
 			// Only null falls back to the current game, while an empty string stays as given. The
 			// caller must pass null to mean "current game".

@@ -8,6 +8,9 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 		SingleJackpot = 0,
 		MultiLevel,
 		NoJackpot,
-		MaxType
+		MaxType,
+		// Other names the callers use for the single-jackpot type.
+		Simple = SingleJackpot,
+		Single = SingleJackpot
 	}
 }

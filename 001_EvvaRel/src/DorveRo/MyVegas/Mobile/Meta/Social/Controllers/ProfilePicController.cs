@@ -268,7 +268,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.Social.Controllers
 			}
 			if(imagePlane != null && cloneFrom.imagePlane != null && HasProfileImage) {
 				HideDefaultUserImage();
-				imagePlane.SetMaterialTexture(cloneFrom.imagePlane.GetMainTexture());
+				imagePlane.GetComponent<Renderer>().material.mainTexture = cloneFrom.imagePlane.GetComponent<Renderer>().material.mainTexture;
 				defaultImage.gameObject.SetActive(false);
 			} else {
 				PlayerLevel = 1;

@@ -68,7 +68,7 @@ public class SlotsProgressiveContainerController : ProgressiveContainerControlle
 		{
 			// The counter is set up only for single-jackpot data, and only when the view has a
 			// ProgressiveCounterView.
-			if(containerCounterView != null && dataModel.TypeOfProgressive == JackpotDataType.SINGLE && (containerCounterView.GetComponent<ProgressiveCounterView>() != null))
+			if(containerCounterView != null && dataModel.TypeOfProgressive == ProgressiveType.SingleJackpot && (containerCounterView.GetComponent<ProgressiveCounterView>() != null))
 			{
 				ProgressiveCounterView counter = containerCounterView.GetComponent<ProgressiveCounterView>();
 				counter.Initialize(dataModel.GetSingleJackpotDataWrapper());
@@ -226,7 +226,7 @@ public class SlotsProgressiveContainerController : ProgressiveContainerControlle
 
 			// If base.changeState queued the state instead of applying it, the effects stay as
 			// they are.
-			if (queuedGameState != ProgressiveGameState.eStateNone)
+			if (queuedGameState != ProgressiveGameState.eNone)
 				return;
 
 			switch (state)

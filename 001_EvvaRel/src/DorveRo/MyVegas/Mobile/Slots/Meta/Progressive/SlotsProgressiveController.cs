@@ -519,7 +519,7 @@ namespace DorveRo.MyVegas.Mobile.Slots.Meta.Progressive
 						BoxCollider boxCollider = instanceOfContainer.GetComponent<BoxCollider> ();
 						if (boxCollider != null) {
 							
-							GameObject body = instanceOfContainer.gameObject.FindChildRecursive("Body");
+							GameObject body = GameObjectUtils.FindChildRecursive(instanceOfContainer.gameObject, "Body");
 							Bounds objectBounds = body.gameObject.GetComponent<MeshRenderer>().bounds;
 
 							boxCollider.center = new Vector3(0f,0f,0f);
@@ -575,7 +575,7 @@ namespace DorveRo.MyVegas.Mobile.Slots.Meta.Progressive
 						BoxCollider boxCollider = instanceOfContainer.GetComponent<BoxCollider> ();
 						if (boxCollider != null) {
 							
-							GameObject body = instanceOfContainer.gameObject.FindChildRecursive("Body");
+							GameObject body = GameObjectUtils.FindChildRecursive(instanceOfContainer.gameObject, "Body");
 							Bounds objectBounds = body.gameObject.GetComponent<MeshRenderer>().bounds;
 
 							boxCollider.center = new Vector3(0f,0f,0f);

@@ -127,8 +127,8 @@ namespace DorveRo.MyVegas.Mobile.Slots.Meta.Progressive
 				ProgressiveCounterView View = progressiveText.GetComponent<ProgressiveCounterView>();
 				if(View != null)
 				{
-					DorveRo.ZalvaRia.Mobile.Meta.Progressive.ProgressiveDataElement dataElement = MetaControllers.GetInstance().ProgressiveController.GetProgressiveDataElement(string.Empty);
-					if(dataElement != null && (dataElement.TypeOfProgressive == DorveRo.ZalvaRia.Mobile.Meta.Progressive.ProgressiveType.SingleJackpot))
+					DorveRo.MyVegas.Mobile.Meta.Progressive.ProgressiveDataElement dataElement = MetaControllers.GetInstance().ProgressiveController.GetProgressiveDataElement(string.Empty);
+					if(dataElement != null && (dataElement.TypeOfProgressive == DorveRo.MyVegas.Mobile.Meta.Progressive.ProgressiveType.SingleJackpot))
 					{
 						View.Initialize(dataElement.GetSingleJackpotDataWrapper());
 					}
