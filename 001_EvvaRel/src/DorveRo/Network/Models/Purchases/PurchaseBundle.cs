@@ -43,6 +43,11 @@ namespace DorveRo.Network.Models.Purchases
         public VIPBonusInfo VipBonusInfo { get; set; }
 
         public decimal VipPointsAwardedTotal { get; set; }
+
+        /// <summary>
+        /// Seconds a starter pack stays on offer.
+        /// </summary>
+        public long StarterpackTimeLimit { get; set; }
     }
 }
 
