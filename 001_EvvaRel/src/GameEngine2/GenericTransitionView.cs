@@ -80,8 +80,8 @@ namespace GameEngine2
 		{
 			string bundleToLoad = GE2GameManager.GetInstance().getCurrentTransition().MetaData.BundleToLoad;
 			string prefabToLoad = GE2GameManager.GetInstance().getCurrentTransition().MetaData.PrefabToLoad;
-			yield return AssetBundleManager.GetAssetFromBundle<GameObject>(bundleToLoad: bundleToLoad, assetName: prefabToLoad,
-				aCallback: delegate (GameObject prefab)
+			yield return AssetBundleManager.GetAssetFromBundle<GameObject>(bundleToLoad, prefabToLoad,
+				delegate (GameObject prefab)
 				{
 					if(prefab != null)
 					{
@@ -94,7 +94,7 @@ namespace GameEngine2
 						PSLog.LogError("Art Asset at ["+bundleToLoad+"/"+prefab+"] Not Found for Transition");
 					}
 				},
-				shouldCache: true, keepInMemory: false, b_addSuffixForMoreResolution: false);
+				persistent: false);
 			
 			// Waits one frame before asking for strategy data, even when the asset failed to load.
 			yield return null;

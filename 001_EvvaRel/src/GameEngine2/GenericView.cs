@@ -132,7 +132,7 @@ namespace GameEngine2
 		
 		protected IEnumerator AddAssets()
 		{
-			while( GE2GameManager.GetInstance().getCurrentStage() == null && GE2GameManager.GetInstance().getCurrentStage().parsingStage != StageConfig.ParsingStage.COMPLETE) 
+			while( GE2GameManager.GetInstance().getCurrentStage() == null || GE2GameManager.GetInstance().getCurrentStage().parsingStage != StageConfig.ParsingStage.eParsingComplete) 
 			{
 				yield return null;
 			}

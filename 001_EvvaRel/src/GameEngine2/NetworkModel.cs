@@ -25,7 +25,7 @@ namespace GameEngine2
 		/// Shared by all instances, so every game using this model gets the same payline display
 		/// settings.
 		/// </summary>
-		private static PaylineDisplayConfig paylinesConfig = new PaylineDisplayConfig(NumPaylinesOnReel: 4, NumSymbolsOnReel: 5, PaylineWidth: 30, PaylineAmplitude: 40);
+		private static PaylineDisplayConfig paylinesConfig = new PaylineDisplayConfig(4, 5, 30, 40);
 		public NetworkModel() { }
 		public NetworkModel(IDictionary<string, object> dictionary) : base(dictionary) { }
 
@@ -42,7 +42,7 @@ namespace GameEngine2
 			SlotsState = new State(dictionary);
 
 			// Runs on every deserialization, replacing whatever metadata was registered before.
-			DorveRo.MyVegas.Mobile.Utils.GameManager.GetInstance().SetMetaData(this);
+			GameManager.GetInstance().SetMetaData(this);
 		}
 
 		/// <summary>

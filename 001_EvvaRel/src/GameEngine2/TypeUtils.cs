@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 
 namespace GameEngine2
 {
@@ -24,6 +26,24 @@ namespace GameEngine2
 				}
 			}
 			return null;
+		}
+
+		/// <summary>
+		/// The dictionary's value for key as T; defaultValue when the key is missing or null.
+		/// Numbers read from JSON arrive as long or double, so another type is converted to T.
+		/// </summary>
+		public static T DictionaryValueOrDefault<T>(string key, IDictionary<string, object> dictionary, T defaultValue)
+		{
+			object value;
+			if (dictionary == null || !dictionary.TryGetValue(key, out value) || value == null)
+			{
+				return defaultValue;
+			}
+			if (value is T)
+			{
+				return (T)value;
+			}
+			return (T)Convert.ChangeType(value, typeof(T), CultureInfo.InvariantCulture);
 		}
 	}
 }

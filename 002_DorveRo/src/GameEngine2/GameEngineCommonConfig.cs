@@ -15,6 +15,7 @@ namespace GameEngine2
       Version1,
       Version2,
       GE1_5,
+      GE1 = Version1,
     }
   }
 }

@@ -19,7 +19,9 @@ namespace GameEngine2
             eBetIncrease,
             eBetDecrease,
             eBetMax,
-            eBetCurrentMax
+            eBetCurrentMax,
+            eSPECIAL,                   // changes nothing; CHANGE_WAGER_COMPLETE re-announces the current bet
+            SMALL
         };
 
         /// <summary>
@@ -176,6 +178,7 @@ namespace GameEngine2
         {
             GE2GameManager.GetInstance().Events.RegisterEvent(GameEvents.CoreEvents.CHANGE_WAGER, Handle_CHANGE_WAGER);
             GE2GameManager.GetInstance().Events.RegisterEvent(GameEvents.CoreEvents.CHANGE_WAGER_ATOMIC, Handle_CHANGE_WAGER_ATOMIC);
+            GE2GameManager.GetInstance().Events.RegisterEvent(GameEvents.CoreEvents.SET_WAGER_CHANGED, Handle_CHANGE_WAGER);
             GE2GameManager.GetInstance().Events.RegisterEvent(GameEvents.CoreEvents.MODEL_READY, Handle_MODEL_READY);
             GE2GameManager.GetInstance().Events.RegisterEvent(GameEvents.CoreEvents.ON_DESTROY, Handle_ON_DESTROY);
             // Reads the saved bet early so getters have a value before MODEL_READY clamps it.

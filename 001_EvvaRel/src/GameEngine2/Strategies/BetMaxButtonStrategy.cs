@@ -182,7 +182,7 @@ namespace GameEngine2.Strategies
             // Pressing switches the wager type to the highest possible valid bet and marks the
             // change as still to be finished once it completes.
             this.shouldBetMax = true;
-            GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.CHANGE_WAGER, WagerController.eWagerType.HighestPossibleValidBet);
+            GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.CHANGE_WAGER, WagerController.eWagerType.eBetMax);
         }
     }
 }

@@ -84,7 +84,7 @@ namespace GameEngine2.Strategies
 			// Init
 			initUpButtonLock();
 
-			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.CHANGE_WAGER, WagerController.eWagerType.INIT);
+			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.CHANGE_WAGER, WagerController.eWagerType.eBetRefresh);
 			GE2GameManager.GetInstance().Events.RegisterEvent(CoreEvents.CHANGE_WAGER_COMPLETE, new EventDelegate(Handle_CHANGE_WAGER_COMPLETE));
 
 			EventManager.LevelUpStart += OnLevelUpStart;		
@@ -170,7 +170,7 @@ namespace GameEngine2.Strategies
 		public override void UpButtonPressed()
 		{
 			base.UpButtonPressed();
-			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.CHANGE_WAGER, WagerController.eWagerType.BET_PLUS);
+			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.CHANGE_WAGER, WagerController.eWagerType.eBetIncrease);
 		}
 
 		/// <summary>
@@ -223,7 +223,7 @@ namespace GameEngine2.Strategies
 				tooltip.Hide(true);
 			}
 			
-			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.CHANGE_WAGER, WagerController.eWagerType.BET_MINUS);
+			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.CHANGE_WAGER, WagerController.eWagerType.eBetDecrease);
 		}
 
 		/// <summary>

@@ -204,7 +204,7 @@ namespace GameEngine2.Strategies {
 	        if (pickValues != null) {
 	            this.pickValues = new List<PickValue>(pickValues);
 	            foreach (PickValue value in pickValues) {
-		            if (value.AwardType == PickAwardType.Currency) {
+		            if (value.AwardType == PickAwardType.Chips) {
 		                if (ConcatValueDisplay) {
                             // An empty or null setting falls back to the default. A non-numeric
                             // setting makes Convert.ToInt32 throw a FormatException.

@@ -97,11 +97,11 @@ namespace GameEngine2.Strategies
             int minumumCost     = WagerController.GetLowestAffordableIndex() * baseBet;
             bool canReduceBet   = (PlayerProgressManager.GetInstance().creditsBalance >= minumumCost && minumumCost != bet);
 			
-			// The callback resets the wager to free spin values.
+			// The callback, run when the player chooses to reduce the bet, lowers the wager.
 			if(PlayerProgressManager.GetInstance().SpendCredits(ref OnCloseCallback, (decimal)bet, canReduceBet, () => 
 			                                                    {
-				// RESET THE BET TO FREE SPIN VALUES					
-				GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SET_WAGER_CHANGED, (object)WagerController.eWagerType.eWTFreeSpin);
+				// Lower the bet to the highest one the balance covers.
+				GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SET_WAGER_CHANGED, (object)WagerController.eWagerType.eBetCurrentMax);
 			}
 			) )
 			{

@@ -360,7 +360,7 @@ namespace GameEngine2.Strategies
                             effectsList.Add(fxHolder);
                         }
                     },
-                    NinePointAnchor.Location.Middle,
+                    NinePointAnchor.Location.MiddleCenter,
                     Vector3.zero,
                     GameObjectUtilities.LAYER.Middle);
 

@@ -225,7 +225,7 @@ namespace GameEngine2.Strategies
             }
 
             payline.renderedLine = payline.containerObject.AddComponent<SlotsMeshLineRenderer>();
-            payline.renderedLine.gameObject.SetLayerRecursively(PaylineLayerIndex);
+            GameObjectUtilities.SetLayerRecursively(payline.renderedLine.gameObject, PaylineLayerIndex);
             payline.renderedLine.facingCamera = CameraManager.GetInstance().GetSubViewCamera();
             payline.renderedLine.SetMaterial(stripeLineMaterial);
             payline.renderedLine.SetLineWidth(15f);

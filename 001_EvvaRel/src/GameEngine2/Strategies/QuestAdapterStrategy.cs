@@ -116,7 +116,8 @@ namespace GameEngine2.Strategies
                     slotsQuestController.GetComponent<SlotsQuestCelebrationFactory>();
                 StartCoroutine(questCelebrationFactory.PlayCelebrationEffect(
                                       CurrentQuest().UIConfig.MilestoneCelebrationType,
-                                      prizeAmt));
+                                      prizeAmt,
+                                      ViewManager.GetInstance().GetMainController().GetSubview()));
             }
         }
 
@@ -127,7 +128,8 @@ namespace GameEngine2.Strategies
                 slotsQuestController.GetComponent<SlotsQuestCelebrationFactory>();
             StartCoroutine(questCelebrationFactory.PlayCelebrationEffect(
                                   CurrentQuest().UIConfig.QuestCompleteCelebrationType,
-                                  prizeAmt));
+                                  prizeAmt,
+                                  ViewManager.GetInstance().GetMainController().GetSubview()));
         }
 
         /// <summary>

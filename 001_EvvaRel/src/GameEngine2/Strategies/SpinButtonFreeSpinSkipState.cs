@@ -33,7 +33,7 @@ namespace GameEngine2.Strategies
 		protected void CreateIncrementSoundEventData()
 		{
 			incrementSoundData = new SoundEventData();
-			incrementSoundData.Handler = GameEngine2.SoundEventData.SoundEventHandler.PlaySoundEffect;
+			incrementSoundData.Handler = SoundEventData.SoundEventHandler.PlaySoundEffect;
 			incrementSoundData.Volume = IncrementSoundVolume;
 			incrementSoundData.SoundName = IncrementSoundName;
 		}

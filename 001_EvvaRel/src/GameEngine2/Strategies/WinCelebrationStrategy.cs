@@ -1088,7 +1088,7 @@ namespace GameEngine2.Strategies
 						// at the bottom centre of the screen.
 						this.AddObjectToEpicWinClearList(fireworkEffect);
 					}
-				}, NinePointAnchor.Location.BOTTONCENTER, Vector3.zero,
+				}, NinePointAnchor.Location.LowerCenter, Vector3.zero,
 				GameObjectUtilities.LAYER.SORTED);
 			
 			if (particlesEffectObject != null)
