@@ -1,3 +1,7 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
 namespace GameEngine2
 {
     /// <summary>
@@ -56,6 +60,24 @@ namespace GameEngine2
         public const string NETWORK_REQUEST_FAILED = "NetworkRequestFailed";
         public const string CLEAR_MODEL_DATA = "ClearModelData";
         public const string SEND_CHEAT = "SendCheat";
+
+        /// <summary>
+        /// Each constant above is named after its CoreEvents member: delegates are registered under
+        /// the member's name ("MODEL_READY"), while the whole-bus listeners compare the constant's
+        /// value ("ModelReady"). These map one name to the other.
+        /// </summary>
+        private static readonly Dictionary<string, string> listenerNames = typeof(GameEvents)
+            .GetFields(BindingFlags.Public | BindingFlags.Static)
+            .Where(field => field.IsLiteral && field.FieldType == typeof(string))
+            .ToDictionary(field => field.Name, field => (string)field.GetRawConstantValue());
+
+        private static readonly Dictionary<string, string> coreNames = listenerNames.ToDictionary(pair => pair.Value, pair => pair.Key);
+
+        private static string MapName(Dictionary<string, string> names, string eventName)
+        {
+            string mapped;
+            return names.TryGetValue(eventName, out mapped) ? mapped : eventName;
+        }
 
         public delegate void DispatchEventHandler(string eventName, object data);
         /// <summary>

@@ -337,6 +337,8 @@ namespace GameEngine2
         /// <param name="EventName">Event identifier</param>
         public void DispatchEvent(string EventName, object data = null)
         {
+            // A constant's value ("ModelReady") reaches the delegates of its CoreEvents member.
+            EventName = MapName(coreNames, EventName);
 
             // Events with no listeners are dropped silently.
             if (RegisteredEvents.ContainsKey(EventName))
@@ -350,7 +352,7 @@ namespace GameEngine2
                 }
             }
             // Listeners of the whole bus (EventDispatched) hear every event too.
-            EventDispatched(EventName, data);
+            EventDispatched(MapName(listenerNames, EventName), data);
         }
         /// <summary>
         /// Calls a core event delegate with a possible argument

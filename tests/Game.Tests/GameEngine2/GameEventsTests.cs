@@ -6,8 +6,9 @@ namespace Game.Tests.GameEngine2
 {
 	public class GameEventsTests
 	{
-		// The bus joins its two forms: an event sent by enum reaches the listeners registered for
-		// it and the whole-bus listeners (EventDispatched), and OnDispatchEvent reaches both too.
+		// The bus joins its two forms: an event sent by enum reaches the delegates registered for
+		// it and the whole-bus listeners (EventDispatched), which hear it under its string constant
+		// ("ChangeWagerComplete"); an event sent under that constant reaches both too.
 		[Fact]
 		public void EnumAndStringDispatchReachRegisteredAndWholeBusListeners()
 		{
@@ -18,9 +19,9 @@ namespace Game.Tests.GameEngine2
 			events.EventDispatched += (name, data) => heard.Add("bus:" + name);
 
 			events.DispatchEvent(GameEvents.CoreEvents.CHANGE_WAGER_COMPLETE, 3);
-			events.OnDispatchEvent("CHANGE_WAGER_COMPLETE", 4);
+			events.OnDispatchEvent(GameEvents.CHANGE_WAGER_COMPLETE, 4);
 
-			Assert.Equal(new[] { "registered:3", "bus:CHANGE_WAGER_COMPLETE", "registered:4", "bus:CHANGE_WAGER_COMPLETE" }, heard);
+			Assert.Equal(new[] { "registered:3", "bus:ChangeWagerComplete", "registered:4", "bus:ChangeWagerComplete" }, heard);
 		}
 
 		// UnRegisterAll(target) drops only that listener's delegates; art events are keyed apart
