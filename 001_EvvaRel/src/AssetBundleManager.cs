@@ -1146,8 +1146,8 @@ public class AssetBundleManager : Manager {
         return GetInstance().WaitForBundlesCoroutine( bundleNames, loadAfterCached, persistent, bypassLoadQueue, progressCallback, loadedCallback, timeout );
     }
 
-    public static Coroutine< T > GetAssetFromBundle< T >( string bundleName, string assetName, bool forceBundleLoad = false, bool persistent = false, bool bypassLoadQueue = false, bool logMissingAssetError = true ) where T: UnityEngine.Object {
-        return GetInstance().GetAssetFromBundleCoroutine< T >( bundleName, assetName, forceBundleLoad, persistent, bypassLoadQueue, logMissingAssetError );
+    public static Coroutine< T > GetAssetFromBundle< T >( string bundleName, string assetPath, bool forceBundleLoad = false, bool persistent = false, bool bypassLoadQueue = false, bool logMissingAssetError = true ) where T: UnityEngine.Object {
+        return GetInstance().GetAssetFromBundleCoroutine< T >( bundleName, assetPath, forceBundleLoad, persistent, bypassLoadQueue, logMissingAssetError );
     }
 
     /// <summary>
@@ -1155,10 +1155,10 @@ public class AssetBundleManager : Manager {
     /// recoverable, showLoadingScreen and showUnloadingScreen change nothing here: this manager
     /// shows no loading screen and reports every failed load through EventManager.OnAssetBundleError.
     /// </summary>
-    public static Coroutine GetAssetFromBundle< T >( string bundleName, string assetName, AssetLoadedCallback< T > callback, bool forceBundleLoad = false, bool persistent = false, bool bypassLoadQueue = false, bool logMissingAssetError = true, bool useCache = false, bool cache = false, bool highPriority = false, bool recoverable = true, bool showLoadingScreen = false, bool showUnloadingScreen = false ) where T: UnityEngine.Object {
+    public static Coroutine GetAssetFromBundle< T >( string bundleName, string assetPath, AssetLoadedCallback< T > callback, bool forceBundleLoad = false, bool persistent = false, bool bypassLoadQueue = false, bool logMissingAssetError = true, bool useCache = false, bool cache = false, bool highPriority = false, bool recoverable = true, bool showLoadingScreen = false, bool showUnloadingScreen = false ) where T: UnityEngine.Object {
         bundleName = bundleName.ToLower();
 
-        return GetInstance().GetAssetFromBundleCoroutine< T >( bundleName, assetName, callback, forceBundleLoad, persistent || useCache || cache, bypassLoadQueue || highPriority, logMissingAssetError );
+        return GetInstance().GetAssetFromBundleCoroutine< T >( bundleName, assetPath, callback, forceBundleLoad, persistent || useCache || cache, bypassLoadQueue || highPriority, logMissingAssetError );
     }
 
     public Coroutine< T > GetAssetFromBundleCoroutine< T >( string bundleName, string assetPath, bool forceBundleLoad = false, bool persistent = false, bool bypassLoadQueue = false, bool logMissingAssetError = true ) where T: UnityEngine.Object {
