@@ -47,6 +47,14 @@ public class NumberFormatter
 		return FormatShort(num, options, decimals);
 	}
 
+	/// <summary>
+	/// A decimal amount (chips, points) formats as its whole part does.
+	/// </summary>
+	public static string FormatNumber(decimal num, FORMATTING options = FORMATTING.SHORT, int decimals = 2)
+	{
+		return FormatNumber((long)decimal.Truncate(num), options, decimals);
+	}
+
 	private static string FormatShort(long num, FORMATTING options, int decimals)
 	{
 		if (num < 0)
