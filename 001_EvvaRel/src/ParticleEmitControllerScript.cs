@@ -54,10 +54,14 @@ public class ParticleEmitControllerScript : MonoBehaviour
 	{
 		elapsed += Time.deltaTime;
 		bool emitting = elapsed >= TimeDelay && (EmitTime <= 0f || elapsed < TimeDelay + EmitTime);
-		foreach (ParticleSystem system in GetComponentsInChildren<ParticleSystem>(true))
+		// Without a delay or an emit time the systems are left as they are.
+		if (TimeDelay > 0f || EmitTime > 0f)
 		{
-			ParticleSystem.EmissionModule emission = system.emission;
-			emission.enabled = emitting;
+			foreach (ParticleSystem system in GetComponentsInChildren<ParticleSystem>(true))
+			{
+				ParticleSystem.EmissionModule emission = system.emission;
+				emission.enabled = emitting;
+			}
 		}
 		if (emitting)
 		{
