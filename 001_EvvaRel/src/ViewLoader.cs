@@ -50,10 +50,12 @@ public class ViewLoader : MonoBehaviour
 			transitionPrefabPath = "Prefabs/Transitions/Menu/MenuTransition";
 			break;
 		case ViewTransition.Type.STRIP:
+		case ViewTransition.Type.STRIP_BACK:
 			bundleName = "main";
             transitionPrefabPath = "Prefabs/Transitions/Strip/StripTransition";
 			break;
 		case ViewTransition.Type.GAME:
+		case ViewTransition.Type.GAME_BACK:
 		    bundleName = "main";
             transitionPrefabPath = "Prefabs/Transitions/Game/GameTransition";
 			break;
