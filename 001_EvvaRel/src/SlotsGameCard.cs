@@ -333,7 +333,7 @@ public class SlotsGameCard : ProgressCard
                     {
                         LogoGo.GetComponent<Renderer>().material.shader = shader;
                     }
-                }, bypassLoadQueue: true);
+                }, highPriority: true);
 
                 FavorateButton.gameObject.SetActive(false);
             }

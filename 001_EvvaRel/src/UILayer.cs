@@ -4,5 +4,5 @@
 /// </summary>
 public static class UILayer
 {
-	public const int TutorialLayer = (int)LayerOverride.ObjectLayer.TopUI;
+	public const int TutorialLayer = CommonConfig.LAYER_INDEX_TOPUI;
 }
