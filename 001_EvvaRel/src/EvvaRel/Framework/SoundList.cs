@@ -1,4 +1,3 @@
-using EvvaRel.Audio;
 namespace EvvaRel.Framework
 {
 	/// <summary>
