@@ -89,14 +89,6 @@ namespace DorveRo.MyVegas.Mobile.Network.Models.Games.GameModels
         }
 	}
 
-    public interface IPaylineDisplayConfig
-    {
-        int rows { get; }
-        int columns { get; }
-        int paylinesPerPage { get; }
-        int totalPaylines { get; }
-    }
-
     public class PaylineDisplayConfig : IPaylineDisplayConfig
     {
         public PaylineDisplayConfig(int r, int c, int payPerPage, int tPaylines) {
@@ -118,8 +110,9 @@ namespace DorveRo.MyVegas.Mobile.Network.Models.Games.GameModels
 }
 
 /// <summary>
-/// What the game managers and game controllers hold of a game's metadata; it stands outside the
-/// namespace because they reach it from the global namespace and from every game's.
+/// What the game managers and game controllers hold of a game's metadata; it and the payline
+/// layout it hands out stand outside the namespace because they reach them from the global
+/// namespace and from every game's.
 /// </summary>
 public interface IGameModelsMetaData
 {
@@ -130,4 +123,12 @@ public interface IGameModelsMetaData
     void SetState(IGameModelsState newState);
     IGameModelsState GetState(string stateName);
 	void FromJson(object parsedJson);
+}
+
+public interface IPaylineDisplayConfig
+{
+    int rows { get; }
+    int columns { get; }
+    int paylinesPerPage { get; }
+    int totalPaylines { get; }
 }
