@@ -443,7 +443,7 @@ namespace EvvaRel.Games.Atw
 			yield return AssetBundleManager.GetAssetFromBundle(ConfigManager.Config.GetBundleForGame("Atw"), "prefabs/Slots/MPF/Atw_MPFBG", (GameObject prefab) =>
             {
                     BG = viewAnchors.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter, new Vector3(0, 0, 5));
-            }, persistent: false);
+            }, useCache: false);
 
             SetInitialMPFScale(BG);
 		}
@@ -459,7 +459,7 @@ namespace EvvaRel.Games.Atw
             {
                 paylineMaterial = plMaterial;
 
-					}, persistent: false);
+					}, useCache: false);
 
 
 
@@ -520,7 +520,7 @@ namespace EvvaRel.Games.Atw
             yield return AssetBundleManager.GetAssetFromBundle(ConfigManager.Config.GetBundleForGame("Atw"), slotSymbolPrefab, (GameObject go) =>
             {
                 symbolPrefab = go;
-			}, persistent: false);
+			}, useCache: false);
 
 			for (var i = 0; i < numberOfReels; i++)
             {
@@ -642,7 +642,7 @@ namespace EvvaRel.Games.Atw
 				GameObject flagChange = Instantiate(gos[1]);
 				flagChange.transform.parent = atwTravelAccumulator.transform;
 				flagChange.transform.localPosition = Vector3.back * 7;
-			}, persistent: false);
+			}, useCache: false);
 
             // A new journey always starts again in Africa. The bonus sprites and the travel meter
             // are updated to match.
@@ -807,7 +807,7 @@ namespace EvvaRel.Games.Atw
                         atwWorldAccumulator.transform.position
                     )
                 );
-			}, persistent: false);
+			}, useCache: false);
 
             if (previousLocation == Location.AFRICA)
             {
@@ -849,7 +849,7 @@ namespace EvvaRel.Games.Atw
                     GameObject roundelGlow = Instantiate(gos[1]);
                     roundelGlow.transform.parent = atwWorldAccumulator.transform;
                     roundelGlow.transform.localPosition = Vector3.back * 7;
-                }, persistent: false);
+                }, useCache: false);
 
                 yield return new WaitForSeconds(.5f);
                 atwTravelAccumulator.UpdateTo(currentLocation);
@@ -1077,7 +1077,7 @@ namespace EvvaRel.Games.Atw
                 GameObject flagChange = Instantiate(gos[1]);
                 flagChange.transform.parent = atwTravelAccumulator.transform;
                 flagChange.transform.localPosition = Vector3.back * 7;
-            }, persistent: false);
+            }, useCache: false);
             ChangeBonusSymbols(currentLocation);
             yield return new WaitForSeconds(2.8f);
 			SetNormalSpinButton();
@@ -1156,7 +1156,7 @@ namespace EvvaRel.Games.Atw
                 meterEffectPrefab = prefabs[1];
                 accIconFilledPrefab = prefabs[2];
                 accIconEmptyPrefab = prefabs[3];
-			}, persistent: false);
+			}, useCache: false);
 
 
 

@@ -267,7 +267,7 @@ namespace EvvaRel.Games.Garvetra.ChinaMystery
 				mpf = InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter, new Vector3(6,-85,-50));
 				viewObjects.Add(mpf);
 				coroutainer = mpf.AddComponent<FxCoroutainer>();
-				}, persistent: true);
+				}, recoverable:false, showLoadingScreen:false, showUnloadingScreen:false, cache: true);
 		}
 		
 		protected override IEnumerator BuildGameView(Transform subViewRenderPlaneParent, float xOffset, float yOffset, float reelSpacing)
@@ -299,7 +299,7 @@ namespace EvvaRel.Games.Garvetra.ChinaMystery
 				// Starts the bar collapsed without the gong effect. The edge offset here is 498,
 				// while closing in GongDong uses 490.
 				StartCoroutine(scaleBar(new Vector3(0f, 0.1f, 0.1f), m_gongTextPosition - new Vector3(370, 0), m_edgePosition - new Vector3(498, 0), 0f, false));
-				}, persistent: true);
+				}, recoverable:false, showLoadingScreen:false, showUnloadingScreen:false, cache: true);
 
 			yield return StartCoroutine(AccumulatorFactory.CreateLoyaltyAccumulator(sidebarController, delegate(GameObject accumulator)
 			{
@@ -332,17 +332,17 @@ namespace EvvaRel.Games.Garvetra.ChinaMystery
 					}
 				}
 			},
-			                                                                              persistent: true);
+			                                                                              recoverable:false, showLoadingScreen:false, showUnloadingScreen:false, cache: true);
 			yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("Chinamystery"), "FX/FiveOfAKindEffect",  
 			                                                               delegate(GameObject prefab) {
 				m_fiveOfAKindFXPrefab = prefab;
 			},
-			                                                                              persistent: true);
+			                                                                              recoverable:false, showLoadingScreen:false, showUnloadingScreen:false, cache: true);
 			yield return AssetBundleManager.GetAssetFromBundle<Material>(ConfigManager.Config.GetBundleForGame("CommonGarvetra"), "Materials/GarvetraPayLineMaterial",  
 			                                                                             delegate(Material plMaterial)
 			{
 				paylineMaterial = plMaterial;
-			}, persistent: true);
+			}, recoverable:false, showLoadingScreen:false, showUnloadingScreen:false, cache: true);
 		}
 
 		protected override IEnumerator BuildSlotReels(int numberOfReels, float xOffset, float yOffset, DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState, string slotSymbolPrefab = "prefabs/Slots/Reels/SlotSymbol", int[][] recoveredReelsBySymbolIndex = null)
@@ -352,7 +352,7 @@ namespace EvvaRel.Games.Garvetra.ChinaMystery
 			                                                               delegate(GameObject go)
 			{
 				symbolPrefab = go;
-			}, persistent: true);
+			}, recoverable:false, showLoadingScreen:false, showUnloadingScreen:false, cache: true);
 			
 			for(int reelIndex = 0; reelIndex < numberOfReels; reelIndex++)
 			{
@@ -751,7 +751,7 @@ namespace EvvaRel.Games.Garvetra.ChinaMystery
 					gongFX = (GameObject)Instantiate (prefab);
 					gongFX.transform.parent = gong.transform;
 					gongFX.transform.localPosition = Vector3.zero;
-				}, persistent: true);
+				}, recoverable: false, showLoadingScreen: false, showUnloadingScreen: false, cache: true);
 			}		
 			m_barIsMoving = true;
 			GameObject bar = gong.transform.Find("Bar").gameObject;
@@ -803,7 +803,7 @@ namespace EvvaRel.Games.Garvetra.ChinaMystery
 				doober.transform.parent = gong.transform;
 				doober.transform.rotation = Quaternion.Euler (0, 0, 340f);
 				flyScript = doober.GetComponent<ChinaMysteryDooberFlyScript> ();
-			}, persistent: false);
+			}, recoverable: false, showLoadingScreen: false, showUnloadingScreen: false);
 			yield return coroutainer.StartCoroutine(StartDoober(doober, gongFX, flyScript));
 
 		}
