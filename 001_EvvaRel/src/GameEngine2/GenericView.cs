@@ -192,7 +192,7 @@ namespace GameEngine2
 		}
 		
 		/// <summary>
-		/// The listeners are registered before START_GAME is dispatched so that the events it
+		/// The listeners are registered before VIEW_READY is dispatched so that the events it
 		/// triggers are caught.
 		/// </summary>
 		public override IEnumerator PrepareView()
@@ -219,7 +219,7 @@ namespace GameEngine2
 			EventManager.TransitionToPrevious += new EventManager.TransitionToPreviousHandler(BackButtonPressed);
 		
 			//Start Game
-			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.START_GAME, null);
+			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.VIEW_READY, null);
 			
 			yield return null;
 		}
@@ -285,7 +285,7 @@ namespace GameEngine2
 			StrategyHolder.name = "StrategyNode";
 			
 			//Event To Create Non-Manual Strategies/Sequences
-			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.CREATE_AUTO_STRATEGIES, StrategyHolder.transform);
+			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PARSE_STRATEGY_DATA, StrategyHolder.transform);
 		}
 		
 		/// <summary>
