@@ -375,7 +375,8 @@ namespace GameEngine2
 		
 		/// <summary>
 		/// Nodes and parsed data are always cleared. Art is destroyed only when asked, and art
-		/// events are unregistered first.
+		/// events are unregistered first. Ends with UNLOAD_VIEW_ASSETS_COMPLETE, the reply the
+		/// stage controller waits for before it loads the next stage's view.
 		/// </summary>
 		public void UnloadAllAssets(bool unloadArtAssets)
 		{
@@ -427,7 +428,7 @@ namespace GameEngine2
 			
 			if(hasInstance != null && hasInstance.Events != null)
 			{
-				hasInstance.Events.DispatchEvent(CoreEvents.DESTROY_UNLOADABLE_ASSETS, null);
+				hasInstance.Events.DispatchEvent(CoreEvents.UNLOAD_VIEW_ASSETS_COMPLETE, null);
 			}
 		}
 		

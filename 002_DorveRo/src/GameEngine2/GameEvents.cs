@@ -179,12 +179,10 @@ namespace GameEngine2
 
             // Events the views and strategies raise by these names
             ADJUST_RANGE_SPIN_INDEX,
-            ASSETS_READY,
             AUTO_SPIN_CANCELED,
             AnalyticsChallengeRondelClick,
             BACK_BUTTON_PRESSED,
             DESTROY_DEFAULT_ASSETS,
-            DESTROY_UNLOADABLE_ASSETS,
             GamePresented_FreeSpinRequiredWager,
             GameTransitionOut,
             LOAD_NEW_SCENE,

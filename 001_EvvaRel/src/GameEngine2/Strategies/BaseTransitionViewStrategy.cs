@@ -20,7 +20,7 @@ namespace GameEngine2.Strategies
 			if(GE2GameManager.GetInstance())
 			{
 				GE2GameManager.GetInstance().Events.RegisterEvent( 
-					GameEvents.CoreEvents.ASSETS_READY,
+					GameEvents.CoreEvents.LOAD_VIEW_ASSETS_READY,
 					Handle_LOAD_VIEW_ASSETS_READY );
 			}
 		}
