@@ -1,6 +1,7 @@
 // Does the engine's part of starting the game, and no more: it makes the objects the first scene holds
 // (the GameObject with DorveRo.Slots.Bootstrap on it, the "Managers" object with the scene's
-// SlotsConfigManager and NativeBridge, the "Viewport" with its views anchor and cameras), then runs frames
+// SlotsConfigManager, NativeBridge, the game's managers that override a base manager, and ViewManager wired to its anchors, the "Viewport" with the
+// background, views, dialogs, alerts and transitions anchors and the cameras), then runs frames
 // through the engine stand-in's player loop (UnityEngine.EngineLoop) until the main view is up or the
 // frame limit passes. Exit code 0: the main view came up; 1: it did not; 2: Bootstrap is not in the build.
 // The game's classes are found by name, so this builds whatever the game build holds yet.
@@ -10,14 +11,30 @@ using UnityEngine;
 
 public static class Program
 {
-	/// <summary>What the first scene holds: object path, then the components on it (by type name).</summary>
+	/// <summary>What the first scene holds: object path, then the components on it (by type name) and the
+	/// scene references set on them (field=object path).</summary>
 	static readonly string[][] Scene =
 	{
 		new[] { "Managers" },
 		new[] { "Managers/ConfigManager", "SlotsConfigManager" },
 		new[] { "Managers/NativeBridge" },
+		// The game's own managers that stand under their base manager's name (Manager.GetInstance<TOverride, TBase>).
+		new[] { "Managers/EffectsManager", "SlotsEffectsManager" },
+		new[] { "Managers/EventManager", "SlotsEventManager" },
+		new[] { "Managers/GameManagerBase", "GameManager" },
+		new[] { "Managers/MetaControllers", "SlotsMetaControllers" },
+		new[] { "Managers/PersistentPlayerPrefsManager", "SlotsPersistentPlayerPrefsManager" },
+		new[] { "Managers/PlayerProgressManager", "SlotsPlayerProgressManager" },
+		new[] { "Managers/PromoManager", "SlotsPromoManager" },
+		new[] { "Managers/TutorialManager", "SlotsTutorialManager" },
 		new[] { "Viewport" },
+		new[] { "Viewport/Background" },
 		new[] { "Viewport/Views" },
+		new[] { "Viewport/Dialogs" },
+		new[] { "Viewport/Alerts" },
+		new[] { "Viewport/Transitions" },
+		new[] { "Managers/ViewManager", "ViewManager", "backgroundAnchor=Viewport/Background", "viewAnchor=Viewport/Views",
+			"dialogAnchor=Viewport/Dialogs", "alertAnchor=Viewport/Alerts", "transitionAnchor=Viewport/Transitions" },
 		new[] { "Viewport/MainCamera", "UnityEngine.Camera", "tk2dCamera" },
 		new[] { "Viewport/BackgroundCamera", "UnityEngine.Camera" },
 		new[] { "Viewport/DialogCamera", "UnityEngine.Camera" },
@@ -43,8 +60,12 @@ public static class Program
 			Console.WriteLine("[player] DorveRo.Slots.Bootstrap is not in the game build yet (LeftOut.txt)");
 			return 2;
 		}
+		// As a scene loads: every object is in place and wired before the first Awake.
 		foreach (var entry in Scene)
 			Make(entry);
+		foreach (var root in Made.Values)
+			if (root.transform.parent == null)
+				root.SetActive(true);
 		bool up = EngineLoop.RunUntil(MainViewUp, maxFrames);
 		Console.WriteLine(up ? "[player] main view is up after " + Time.frameCount + " frames"
 			: "[player] startup failed: no main view after " + maxFrames + " frames");
@@ -53,20 +74,33 @@ public static class Program
 
 	static Type Find(string name)
 	{
-		return Game.GetType(name) ?? typeof(GameObject).Assembly.GetType(name);
+		return Game.GetType(name) ?? typeof(GameObject).Assembly.GetType(name) ?? Array.Find(Game.GetTypes(), t => t.Name == name);
 	}
+
+	static readonly System.Collections.Generic.Dictionary<string, GameObject> Made = new System.Collections.Generic.Dictionary<string, GameObject>();
 
 	static void Make(string[] entry)
 	{
 		int slash = entry[0].LastIndexOf('/');
 		var go = new GameObject(entry[0].Substring(slash + 1));
 		if (slash > 0)
-			go.transform.parent = GameObject.Find("/" + entry[0].Substring(0, slash)).transform;
+			go.transform.parent = Made[entry[0].Substring(0, slash)].transform;
+		else
+			go.SetActive(false);
+		Made[entry[0]] = go;
+		Component component = null;
 		for (int i = 1; i < entry.Length; i++)
 		{
+			int eq = entry[i].IndexOf('=');
+			if (eq > 0)
+			{
+				if (component != null)
+					component.GetType().GetField(entry[i].Substring(0, eq)).SetValue(component, Made[entry[i].Substring(eq + 1)]);
+				continue;
+			}
 			var type = Find(entry[i]);
 			if (type != null)
-				go.AddComponent(type);
+				component = go.AddComponent(type);
 			else
 				Console.WriteLine("[player] " + entry[0] + ": " + entry[i] + " is not in the build; left off");
 		}

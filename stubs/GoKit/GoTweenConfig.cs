@@ -81,6 +81,12 @@ public class GoTweenConfig
 		return addTweenProperty(new ScaleTweenProperty(endValue, isRelative));
 	}
 
+	/// <summary>The uniform form: the same scale on every axis.</summary>
+	public GoTweenConfig scale(float endValue, bool isRelative = false)
+	{
+		return scale(new Vector3(endValue, endValue, endValue), isRelative);
+	}
+
 	/// <summary>Moves a Transform along the path; the path is offset by the start position when relative.</summary>
 	public GoTweenConfig positionPath(GoSpline path, bool isRelative = false, GoLookAtType lookAtType = GoLookAtType.None, Transform lookTarget = null)
 	{

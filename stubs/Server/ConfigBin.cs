@@ -9,6 +9,9 @@ namespace GameServer
 {
 	public static class ConfigBin
 	{
+		/// <summary>Wrong coupon codes a player may enter before the client stops taking more.</summary>
+		public const short CouponErrorMax = 5;
+
 		public static byte[] Build(short version)
 		{
 			var builder = new FlatBufferBuilder(1024);
@@ -18,8 +21,19 @@ namespace GameServer
 			var noVendors = VideoAdConfig.CreateVendorsVector(builder, new Offset<VideoAdVendor>[0]);
 			var adConfig = VideoAdConfig.CreateVideoAdConfig(builder, 0, 600, noVendors);
 			var minVersion = builder.CreateString("0.0.0");
+			// No promotions are running; coupons (the coupon route) are on.
+			var none = new Offset<DorveRo.LiteConfig.TimedPromotion>[0];
+			var promos = PromosConfig.CreatePromosConfig(builder, PromosConfig.CreateTimedPromotionsVector(builder, none),
+				PromosConfig.CreateBottomBannersVector(builder, new Offset<BottomBanner>[0]),
+				PromosConfig.CreateEventBlockersVector(builder, new Offset<EventBlocker>[0]),
+				PromosConfig.CreateCrossPromosVector(builder, new Offset<CrossPromoDialog>[0]),
+				PromosConfig.CreateLowFundsBundlesVector(builder, new Offset<LowFundsBundle>[0]),
+				PromosConfig.CreateLocalNotificationsVector(builder, new Offset<LocalNotification>[0]),
+				PromosConfig.CreateRatingIntervalsVector(builder, new Offset<RatingInterval>[0]), CouponErrorMax);
+			var keyValues = SlotsDataModel.CreateKeyValuesVector(builder, new[] { DorveRo.LiteConfig.KeyValuePair.CreateKeyValuePair(builder,
+				builder.CreateString("Coupons_Enabled"), builder.CreateString("true")) });
 			var root = SlotsDataModel.CreateSlotsDataModel(builder, version, adConfig, adConfig, cardsVector,
-				default(VectorOffset), minVersion, minVersion);
+				default(VectorOffset), minVersion, minVersion, promos, default(VectorOffset), keyValues);
 			SlotsDataModel.FinishSlotsDataModelBuffer(builder, root);
 			return builder.SizedByteArray();
 		}

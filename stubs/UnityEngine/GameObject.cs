@@ -64,27 +64,101 @@ namespace UnityEngine
 		}
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
-		public Component AddComponent(Type componentType)
+		public Component AddComponent(Type componentType) { return AddComponent(componentType, -1); }
+		// depth >= 0: made on demand in a placeholder, with what the prefab would have serialized into it.
+		Component AddComponent(Type componentType, int depth)
 		{
-			var c = (Component)NewInstance(componentType);
+			// As the engine makes a script: it is on its GameObject when its constructor runs, and a throw
+			// from the constructor is logged while the component stays.
+			var c = (Component)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(componentType);
 			c.m_GameObject = this;
+			var constructor = componentType.GetConstructor(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+			try { if (constructor != null) constructor.Invoke(c, null); }
+			catch (System.Reflection.TargetInvocationException e) { Debug.LogException(e.InnerException); }
 			m_Components.Add(c);
 			foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
 				foreach (var t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
 					if (t != null && !t.IsAbstract && GetComponent(t, false) == null) AddComponent(t);
+			if (depth >= 0) FillSerialized(c, this, depth);
 			if (InScene && activeInHierarchy) EngineLoop.Wake(c);
 			return c;
 		}
 
+		// What a missing prefab would have serialized into a component made on demand: a blank child (named
+		// as the field) for each GameObject or component it references, empty arrays and lists, "" for
+		// strings and an instance of each [Serializable] class, a few levels deep.
+		static void FillSerialized(object target, GameObject holder, int depth)
+		{
+			for (var type = target.GetType(); type != null && type.Assembly != typeof(Object).Assembly; type = type.BaseType)
+				foreach (var f in type.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+				{
+					if (!IsSerialized(f) || f.GetValue(target) != null) continue;
+					var value = SerializedBlank(f.FieldType, f.Name, holder, depth);
+					if (value != null) f.SetValue(target, value);
+				}
+		}
+
+		static object SerializedBlank(Type type, string name, GameObject holder, int depth)
+		{
+			if (type == typeof(string)) return "";
+			if (type.IsArray) return type.GetArrayRank() == 1 ? Array.CreateInstance(type.GetElementType(), 0) : null;
+			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
+			if (depth >= 3) return null;
+			if (type == typeof(GameObject)) return holder.transform.Find(name).gameObject;
+			if (type == typeof(Transform)) return holder.transform.Find(name);
+			if (typeof(Component).IsAssignableFrom(type)) return holder.transform.Find(name).gameObject.GetComponent(type, depth + 1);
+			if (type.IsClass && !type.IsAbstract && !type.IsGenericType && type.Assembly != typeof(object).Assembly && !typeof(Delegate).IsAssignableFrom(type)
+				&& !typeof(Object).IsAssignableFrom(type) && type.IsDefined(typeof(SerializableAttribute), false) && type.GetConstructor(Type.EmptyTypes) != null)
+			{
+				var value = Activator.CreateInstance(type);
+				FillSerialized(value, holder, depth + 1);
+				return value;
+			}
+			return null;
+		}
+
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 		public Component GetComponent(Type type) { return GetComponent(type, true); }
-		public Component GetComponent(string type) { return m_Components.FirstOrDefault(c => c.GetType().Name == type); }
-		internal Component GetComponent(Type type, bool onDemand)
+		// By class name: the component of that class or of a class derived from it (on demand in a placeholder).
+		public Component GetComponent(string type)
+		{
+			foreach (var c in m_Components)
+				for (var t = c.GetType(); t != null; t = t.BaseType)
+					if (t.Name == type && !c.m_Destroyed) return c;
+			if (!m_Placeholder) return null;
+			var named = ScriptNamed(typeof(Component), type);
+			return named == null ? null : GetComponent(named, true);
+		}
+		internal Component GetComponent(Type type, bool onDemand) { return GetComponent(type, onDemand ? 0 : -1); }
+		Component GetComponent(Type type, int depth)
 		{
 			foreach (var c in m_Components) if (type.IsInstanceOfType(c) && !c.m_Destroyed) return c;
-			if (onDemand && m_Placeholder && !m_Destroyed && typeof(Component).IsAssignableFrom(type) && !typeof(Transform).IsAssignableFrom(type) && !type.IsAbstract && !type.ContainsGenericParameters)
-				return AddComponent(type);
-			return null;
+			if (depth < 0 || !m_Placeholder || m_Destroyed || !typeof(Component).IsAssignableFrom(type) || typeof(Transform).IsAssignableFrom(type) || type.ContainsGenericParameters)
+				return null;
+			// The prefab's own script answers for its base types: the subclass named as the prefab, if there is
+			// one; for an abstract type, else its only script.
+			var script = ScriptNamed(type, name.Replace("(Clone)", "").Trim()) ?? (type.IsAbstract ? OnlyScript(type) : type);
+			return script == null ? null : AddComponent(script, depth);
+		}
+
+		static ILookup<string, Type> s_Scripts;
+		static int s_ScriptAssemblies;
+		static Type ScriptNamed(Type baseType, string name)
+		{
+			var assemblies = AppDomain.CurrentDomain.GetAssemblies();
+			if (s_Scripts == null || s_ScriptAssemblies != assemblies.Length)
+			{
+				s_ScriptAssemblies = assemblies.Length;
+				s_Scripts = assemblies.Where(a => !a.IsDynamic).SelectMany(a => { try { return a.GetTypes(); } catch (System.Reflection.ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); } })
+					.Where(t => typeof(Component).IsAssignableFrom(t) && !t.IsAbstract).ToLookup(t => t.Name);
+			}
+			return s_Scripts[name].FirstOrDefault(t => baseType.IsAssignableFrom(t));
+		}
+		static Type OnlyScript(Type baseType)
+		{
+			ScriptNamed(baseType, "");
+			var scripts = s_Scripts.SelectMany(g => g).Where(t => baseType.IsAssignableFrom(t)).Take(2).ToArray();
+			return scripts.Length == 1 ? scripts[0] : null;
 		}
 		public T[] GetComponents<T>() { return GetComponents(typeof(T)).Cast<T>().ToArray(); }
 		public Component[] GetComponents(Type type) { return m_Components.Where(c => type.IsInstanceOfType(c) && !c.m_Destroyed).ToArray(); }
@@ -162,6 +236,7 @@ namespace UnityEngine
 		// Finds an active GameObject by name, or by path ("/Root/Child" from a root, "A/B" from any A).
 		public static GameObject Find(string name)
 		{
+			if (name == null) return null;
 			var rooted = name.StartsWith("/");
 			var parts = name.Trim('/').Split(new[] { '/' }, 2);
 			foreach (var go in EngineLoop.s_Scene.ToArray())

@@ -154,7 +154,7 @@ namespace UnityEngine
 			}
 		}
 
-		static bool IsSerialized(FieldInfo f)
+		internal static bool IsSerialized(FieldInfo f)
 		{
 			if (f.IsInitOnly || f.IsLiteral || f.IsNotSerialized) return false;
 			return f.IsPublic || f.IsDefined(typeof(SerializeField), true);

@@ -64,7 +64,9 @@ namespace UnityEngine
 		internal static Object Blank(string path, Type type)
 		{
 			string name = path.Substring(path.LastIndexOf('/') + 1);
-			if (type == null || type == typeof(Object) || type == typeof(GameObject)) return GameObject.Placeholder(name);
+			// An untyped load gives whatever the path holds: a text asset where the Resources folder has its file.
+			if (type == null || type == typeof(Object)) return (Object)ReadText(path, name) ?? GameObject.Placeholder(name);
+			if (type == typeof(GameObject)) return GameObject.Placeholder(name);
 			if (typeof(Component).IsAssignableFrom(type)) return GameObject.Placeholder(name).GetComponent(type);
 			if (typeof(TextAsset).IsAssignableFrom(type)) return ReadText(path, name);
 			Object blank = null;
