@@ -179,13 +179,10 @@ namespace GameEngine2
 
             // Events the views and strategies raise by these names
             ADJUST_RANGE_SPIN_INDEX,
-            ASSETS_READY,
             AUTO_SPIN_CANCELED,
             AnalyticsChallengeRondelClick,
             BACK_BUTTON_PRESSED,
-            CREATE_AUTO_STRATEGIES,
             DESTROY_DEFAULT_ASSETS,
-            DESTROY_UNLOADABLE_ASSETS,
             GamePresented_FreeSpinRequiredWager,
             GameTransitionOut,
             LOAD_NEW_SCENE,
@@ -200,7 +197,6 @@ namespace GameEngine2
             RETRIEVE_OUTCOME,
             SET_WAGER_CHANGED,
             SLIDER_CLOSED,
-            START_GAME,
             START_NEW_BETLINE_FLOW,
             TRANSITION_COMMAND,
             TRANSITION_STATE_COMPLETE,
