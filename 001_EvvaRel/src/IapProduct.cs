@@ -27,6 +27,7 @@ public class IapProduct
 		SpinEnabled = bundle.SpinEnabled;
 		VIPPointsInBundle = bundle.VipPointsAwardedTotal;
 		VipBonusInfo = bundle.VipBonusInfo;
+		StarterpackTimeLimit = bundle.StarterpackTimeLimit;
 
 		// A missing or unparsable duration leaves TimeSpan.Zero. ToString treats Zero as having no
 		// experience boost.
