@@ -177,7 +177,7 @@ public class SlotsTutorialManager : TutorialManager
 		// The load callback fills in effectPrefab before ActivateShroud reads shroudData.
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>(
 			bundleName: "main",
-			assetName: "prefabs/tutorial/TutorialCardEffect",
+			assetPath: "prefabs/tutorial/TutorialCardEffect",
 			(effectPrefab) =>
 			{
 				shroudData.effectPrefab = effectPrefab;
@@ -208,7 +208,7 @@ public class SlotsTutorialManager : TutorialManager
 		Shroud.ShroudData shroudData = GetMenuCardShroudData(target);
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>(
 			bundleName: "main",
-			assetName: "prefabs/tutorial/TutorialCardEffect",
+			assetPath: "prefabs/tutorial/TutorialCardEffect",
 			(effectPrefab) =>
 			{
 				shroudData.effectPrefab = effectPrefab;
@@ -255,7 +255,7 @@ public class SlotsTutorialManager : TutorialManager
 		Shroud.ShroudData shroudData = GetHourlyBonusShroudData(target);
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>(
 			bundleName: "main",
-			assetName: "prefabs/tutorial/TutorialBackEffect",
+			assetPath: "prefabs/tutorial/TutorialBackEffect",
 			(effectPrefab) =>
 			{
 				shroudData.effectPrefab = effectPrefab;
@@ -301,7 +301,7 @@ public class SlotsTutorialManager : TutorialManager
 		Shroud.ShroudData shroudData = GetStripButtonShroudData(target);
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>(
 			bundleName: "main",
-			assetName: "prefabs/tutorial/TutorialBackEffect",
+			assetPath: "prefabs/tutorial/TutorialBackEffect",
 			(effectPrefab) =>
 			{
 				shroudData.effectPrefab = effectPrefab;
@@ -346,7 +346,7 @@ public class SlotsTutorialManager : TutorialManager
 			Shroud.ShroudData shroudData = GetSpinButtonShroudData(target);
 			yield return AssetBundleManager.GetAssetFromBundle<GameObject>(
 				bundleName: "main",
-				assetName: "prefabs/tutorial/TutorialSpinButtonEffect",
+				assetPath: "prefabs/tutorial/TutorialSpinButtonEffect",
 				(effectPrefab) =>
 				{
 					shroudData.effectPrefab = effectPrefab;
@@ -400,7 +400,7 @@ public class SlotsTutorialManager : TutorialManager
 		Shroud.ShroudData shroudData = GetBetMaxButtonShroudData(target);
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>(
 			bundleName: "main",
-			assetName: "prefabs/tutorial/TutorialBetMaxEffect",
+			assetPath: "prefabs/tutorial/TutorialBetMaxEffect",
 			(effectPrefab) =>
 			{
 				shroudData.effectPrefab = effectPrefab;
@@ -439,7 +439,7 @@ public class SlotsTutorialManager : TutorialManager
 		Shroud.ShroudData shroudData = GetBetMaxButtonShroudData(target);
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>(
 			bundleName: "main",
-			assetName: "prefabs/tutorial/TutorialBetMaxEffect",
+			assetPath: "prefabs/tutorial/TutorialBetMaxEffect",
 			(effectPrefab) =>
 			{
 				shroudData.effectPrefab = effectPrefab;
@@ -460,7 +460,7 @@ public class SlotsTutorialManager : TutorialManager
 			Shroud.ShroudData shroudData = GetBetMaxButtonShroudData(target);
 			yield return AssetBundleManager.GetAssetFromBundle<GameObject>(
 				bundleName: "main",
-				assetName: "prefabs/tutorial/TutorialBetMaxEffect",
+				assetPath: "prefabs/tutorial/TutorialBetMaxEffect",
 				(effectPrefab) =>
 				{
 					shroudData.effectPrefab = effectPrefab;
