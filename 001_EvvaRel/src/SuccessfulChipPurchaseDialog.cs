@@ -177,7 +177,7 @@ public class SuccessfulChipPurchaseDialog : Dialog
             tk2dTextMesh mvpText =
                 GameObjectUtils.GetChildGameObjectByName(_activeTextGroup, "TotalMVPValue").GetComponent<tk2dTextMesh>();
             tk2dTextMeshUtils.SetText(mvpText,
-                NumberFormatter.FormatNumber(product.VIPPointsInBundle, NumberFormatter.FORMATTING.SHORT, 2));
+                NumberFormatter.FormatNumber((long)product.VIPPointsInBundle, NumberFormatter.FORMATTING.SHORT, 2));
             VIPComponent vipText = _activeTextGroup.GetComponent<VIPComponent>();
             // Assumes SlotsMetaControllers exists; _vipEnabled is only true when it did in Awake.
             VIPStatus status = SlotsMetaControllers.GetInstance().VIP.Status;
