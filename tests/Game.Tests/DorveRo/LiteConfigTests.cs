@@ -5,6 +5,8 @@ using Xunit;
 
 namespace Game.Tests.DorveRo
 {
+	using TimedPromotion = global::DorveRo.LiteConfig.TimedPromotion;
+
 	public class LiteConfigTests
 	{
 		[Fact]
