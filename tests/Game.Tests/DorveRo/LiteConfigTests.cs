@@ -5,6 +5,9 @@ using Xunit;
 
 namespace Game.Tests.DorveRo
 {
+	// The game's global TimedPromotion (TimedPromoController.cs) would hide the LiteConfig table.
+	using TimedPromotion = global::DorveRo.LiteConfig.TimedPromotion;
+
 	public class LiteConfigTests
 	{
 		[Fact]
