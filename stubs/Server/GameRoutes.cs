@@ -60,6 +60,7 @@ namespace GameServer
 			"AroundTheWorld", "Beanstalk", "Evmelor2", "CaddyShaq", "ChinaMystery", "CrystalPlanet", "Excalibur", "Frontier",
 			"GleeMusketeers", "LionFestival", "LuckyBirds2", "Luxor", "ValraVex", "MaskedBallNights", "VALRALINGrand", "Mirage",
 			"MirageWildlife", "MonsterManiacs", "NewYork", "Pandarama", "Pirates", "ReelAmigos", "ReelChef", "SheerluckHound",
+			"Velnonex",
 		}.Select((key, i) => new GameDef { Id = key.ToLowerInvariant(), Keys = new[] { key }, UnlockLevel = 1 + 2 * i, Reels = MakeReels(key) }).ToArray();
 
 		public static void Add(Router router, World world)
@@ -70,7 +71,9 @@ namespace GameServer
 				router.Add("POST", Api + "games/{game}/" + action, r => WithGame(r, g => Spin(world, r, g)));
 			foreach (var action in new[] { "pick", "pickcomplete", "wheeladvance", "wheelshown", "wheelclaimcurrent", "wheelretryeager", "wheelretrylazy",
 				"wheelcleargameover", "missileadvance", "DiceAdvance", "PickGameClaimToChips", "PickGameClaimToFreeSpins", "AckGameOver",
-				"SongGameComplete", "SetInBScreen", "Rewind" })
+				"SongGameComplete", "SetInBScreen", "ClearInBScreen", "Rewind", "AckEndGame", "ChoosePlanet", "ClaimAndClearSectorPrize",
+				"CreateBalanceOfFortune", "BalanceOfFortuneCashOutAndClear", "CriticsPrizeAcknowledge", "DigGameAdvance",
+				"HiddenObjectGameComplete", "MusketeerAdvance" })
 				router.Add("POST", Api + "games/{game}/" + action, r => WithGame(r, g => PlayBonus(world, r.Account, g, action)));
 			router.Add("POST", Api + "games/{game}/gambleexchange", r => WithGame(r, g => Gamble(world, r, g)));
 		}
