@@ -51,6 +51,18 @@ namespace DorveRo.UnityTraceListener {
 			Write (message);
 		}
 
+		/// <summary>
+		/// .NET writes an event's header and its text in two calls; one line keeps the shape that
+		/// priorityParser reads.
+		/// </summary>
+		public override void TraceEvent(TraceEventCache eventCache, string source, TraceEventType eventType, int id, string message) {
+			Write (string.Format ("{0} : {1} : {2}", eventType, id, message));
+		}
+
+		public override void TraceEvent(TraceEventCache eventCache, string source, TraceEventType eventType, int id, string format, params object[] args) {
+			TraceEvent (eventCache, source, eventType, id, args == null ? format : string.Format (format, args));
+		}
+
 		public override void Write(object o, string category) {
 			OnTraceObject (category, o);
 		}

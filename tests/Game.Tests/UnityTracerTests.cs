@@ -15,7 +15,7 @@ namespace Game.Tests
 	public class UnityTracerTests
 	{
 		[Fact]
-		public void CategorisedTraceGoesToOnTraceCategoryAndUnmatchedTextToNoCallback()
+		public void TraceGoesToItsCategoryOrSeverityCallbackAndUnmatchedTextToNone()
 		{
 			var calls = new List<string>();
 			var tracer = new UnityTracer
@@ -30,6 +30,12 @@ namespace Game.Tests
 			{
 				Trace.Write("v:5", "analytics/X");
 				Assert.Equal(new[] { "analytics/X|v:5" }, calls);
+
+				calls.Clear();
+				Trace.TraceInformation("view up");
+				Trace.TraceWarning("slow {0}", "bundle");
+				Trace.TraceError("lost");
+				Assert.Equal(new[] { "info|view up", "warning|slow bundle", "error|lost" }, calls);
 
 				calls.Clear();
 				tracer.Write("no colon in this text");
