@@ -1,5 +1,5 @@
 // Stands in for the game's CDN (see Program.cs), the asset root that StartUpInfo hands out: the asset
-// manifest (AssetManifest: Meta, Bundles, Configs) that Bootstrap.LoadAssetManifest reads, the LiteConfig
+// manifest (AssetManifest: Meta, Bundles, Configs) that Bootstrap.LoadAssetManifest reads, the asset bundles it lists, the LiteConfig
 // version file and config.bin (LiteConfigAdapter), and the dynamic localization sheet that the manifest's
 // configs point at (RemoteLoadManager, LocalizationLoadController.LoadXml).
 using System;
@@ -15,6 +15,13 @@ namespace GameServer
 		public const string ManifestPath = "manifest/AssetManifest.json";
 		const string SheetSuffix = "_Dynamic_Sheet";
 		static readonly string[] Languages = { "EN", "ES", "FR", "DE", "IT", "PT", "JA", "KO", "ZH", "RU" };
+		/// <summary>
+		/// The asset bundles the client loads by name (main, strip, the daily bonus, the slot library, the store, meta features).
+		/// Their art is not in the repo: each is served as a small stand-in file naming the bundle, which the engine
+		/// stand-in opens as a bundle of blank assets.
+		/// </summary>
+		static readonly string[] BundleNames = { "main", "strip", "dailybonus", "dailybonuschest", "slot_lib", "default", "defaultvending",
+			"_meta/_revealyourdeal/revealyourdeal", "_meta/_vip/vipplatform" };
 		/// <summary>Version of the config the server publishes.</summary>
 		public static short ConfigVersion = 1;
 
@@ -23,12 +30,20 @@ namespace GameServer
 			router.Add("GET", Cdn + ManifestPath, r => Response.Json(new
 			{
 				Meta = new { _Date = DateTime.UtcNow.ToString("s"), _Hash = ConfigVersion.ToString() },
-				Bundles = new { },
+				Bundles = BundleNames.ToDictionary(b => b, b => new { Route = "bundles/", File = b.Replace('/', '.') + ".unity3d", Crc = ConfigVersion.ToString(), Type = "cdn" }),
 				Configs = Languages.ToDictionary(l => l + SheetSuffix, l => new { Route = "localization/", File = l + SheetSuffix + ".xml", Crc = "0" }),
 			}), auth: false);
 			router.Add("GET", Cdn + "{folder}/manifest/version.txt", r => Response.Bytes(Encoding.UTF8.GetBytes(ConfigVersion.ToString()), "text/plain"), auth: false);
 			router.Add("GET", Cdn + "{folder}/liteConfig/{platform}/config.bin", r => Response.Bytes(ConfigBin.Build(ConfigVersion), "application/octet-stream"), auth: false);
+			router.Add("GET", Cdn + "bundles/{file}", r => BundleNames.Contains(BundleName(r.Arg("file")))
+				? Response.Bytes(Encoding.UTF8.GetBytes("bundle " + BundleName(r.Arg("file"))), "application/octet-stream")
+				: Response.Error(404, "No such bundle"), auth: false);
 			router.Add("GET", Cdn + "localization/{file}", r => Response.Bytes(Encoding.UTF8.GetBytes(Sheet()), "text/xml"), auth: false);
+		}
+
+		static string BundleName(string file)
+		{
+			return file.EndsWith(".unity3d") ? file.Substring(0, file.Length - ".unity3d".Length).Replace('.', '/') : file;
 		}
 
 		/// <summary>The texts of the keys this server's own answers name (challenge titles, goals, zones).</summary>
