@@ -52,17 +52,7 @@ namespace Game.Tests.Start
             });
         }
 
-        /// <summary>A fact that runs once DorveRo.Slots.Bootstrap is in the game build, and is skipped while it is left out.</summary>
-        internal sealed class BootstrapFactAttribute : FactAttribute
-        {
-            public BootstrapFactAttribute()
-            {
-                if (typeof(NetworkManager).Assembly.GetType("DorveRo.Slots.Bootstrap") == null)
-                    Skip = "DorveRo.Slots.Bootstrap is not in the game build yet (LeftOut.txt)";
-            }
-        }
-
-        [BootstrapFact]
+        [Fact]
         public void Bootstrap_connects_gets_startup_and_brings_up_the_main_view()
         {
             string prefs = Path.Combine(Path.GetTempPath(), "start-test-prefs-" + Guid.NewGuid().ToString("N") + ".txt");
