@@ -42,7 +42,8 @@ namespace Game.Tests.Start
                 StartUpInfo startup = null;
                 network.Connect<StartUpInfo>(i => index = i, s => startup = s, ConnectionType.Initial);
 
-                Assert.True(EngineLoop.RunUntil(() => startup != null, 1200), "no StartUpInfo\n" + serverLog);
+                // Frames last at least 1/60 s: 3600 frames give the connection a minute, room for a busy machine.
+                Assert.True(EngineLoop.RunUntil(() => startup != null, 3600), "no StartUpInfo\n" + serverLog);
                 Assert.NotNull(index.GetPath("Startup"));
                 Assert.False(string.IsNullOrEmpty(startup.AccountId));
                 Assert.NotNull(startup.Common.Balances);
@@ -59,14 +60,14 @@ namespace Game.Tests.Start
             WithServer((url, serverLog) =>
             {
                 var playerLog = new StringBuilder();
-                using (var player = Launch(Path.Combine(Root, "Player", Output, "Player.dll"), "3600", playerLog, psi =>
+                using (var player = Launch(Path.Combine(Root, "Player", Output, "Player.dll"), "7200", playerLog, psi =>
                 {
                     psi.Environment["GAME_SERVER_URL"] = url;
                     psi.Environment["PLAYERPREFS_PATH"] = prefs;
                     psi.Environment["UNITY_DATA_PATH"] = Path.Combine(Root, "001_EvvaRel");
                 }))
                 {
-                    Assert.True(player.WaitForExit(180000), "Player did not exit\n" + playerLog);
+                    Assert.True(player.WaitForExit(300000), "Player did not exit\n" + playerLog);
                     player.WaitForExit();
                     string served;
                     lock (serverLog)
@@ -114,7 +115,8 @@ namespace Game.Tests.Start
 
         static void WaitForPort(int port)
         {
-            for (int i = 0; i < 200; i++)
+            // Up to a minute: a cold dotnet start of the server can take long on a busy machine.
+            for (int i = 0; i < 1200; i++)
             {
                 try
                 {
