@@ -106,7 +106,8 @@ public static class Program
 		}
 	}
 
-	/// <summary>True once ViewManager exists and its current view is the one registered as "Main".</summary>
+	/// <summary>True once ViewManager's current view is the one registered as "Main" and that view has finished
+	/// appearing (its ViewController is active).</summary>
 	static bool MainViewUp()
 	{
 		var viewManager = Find("ViewManager");
@@ -115,6 +116,9 @@ public static class Program
 			return false;
 		var current = viewManager.GetField("currentView", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(instance) as GameObject;
 		var main = viewManager.GetMethod("GetViewGameObjectNamed").Invoke(instance, new object[] { "Main" }) as GameObject;
-		return current != null && current == main;
+		if (current == null || current != main)
+			return false;
+		var controller = main.GetComponent(Find("ViewController"));
+		return controller != null && (bool)controller.GetType().GetMethod("IsActive").Invoke(controller, null);
 	}
 }

@@ -75,6 +75,8 @@ namespace Game.Tests.Start
                     Assert.True(player.ExitCode == 0, "player:\n" + playerLog + "\nserver:\n" + served);
                     Assert.Contains("GET /mobile/api/startup -> 200", served);
                     Assert.Contains("main view is up", playerLog.ToString());
+                    // ViewManager's own log once the main view has appeared.
+                    Assert.Contains("eventId[Load_InitialView]", playerLog.ToString());
                 }
             });
             File.Delete(prefs);
