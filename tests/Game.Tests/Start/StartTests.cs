@@ -42,7 +42,8 @@ namespace Game.Tests.Start
                 StartUpInfo startup = null;
                 network.Connect<StartUpInfo>(i => index = i, s => startup = s, ConnectionType.Initial);
 
-                Assert.True(EngineLoop.RunUntil(() => startup != null, 1200), "no StartUpInfo\n" + serverLog);
+                // Frames last at least 1/60 s: 3600 frames give the connection a minute, room for a busy machine.
+                Assert.True(EngineLoop.RunUntil(() => startup != null, 3600), "no StartUpInfo\n" + serverLog);
                 Assert.NotNull(index.GetPath("Startup"));
                 Assert.False(string.IsNullOrEmpty(startup.AccountId));
                 Assert.NotNull(startup.Common.Balances);
@@ -52,31 +53,21 @@ namespace Game.Tests.Start
             });
         }
 
-        /// <summary>A fact that runs once DorveRo.Slots.Bootstrap is in the game build, and is skipped while it is left out.</summary>
-        internal sealed class BootstrapFactAttribute : FactAttribute
-        {
-            public BootstrapFactAttribute()
-            {
-                if (typeof(NetworkManager).Assembly.GetType("DorveRo.Slots.Bootstrap") == null)
-                    Skip = "DorveRo.Slots.Bootstrap is not in the game build yet (LeftOut.txt)";
-            }
-        }
-
-        [BootstrapFact]
+        [Fact]
         public void Bootstrap_connects_gets_startup_and_brings_up_the_main_view()
         {
             string prefs = Path.Combine(Path.GetTempPath(), "start-test-prefs-" + Guid.NewGuid().ToString("N") + ".txt");
             WithServer((url, serverLog) =>
             {
                 var playerLog = new StringBuilder();
-                using (var player = Launch(Path.Combine(Root, "Player", Output, "Player.dll"), "3600", playerLog, psi =>
+                using (var player = Launch(Path.Combine(Root, "Player", Output, "Player.dll"), "7200", playerLog, psi =>
                 {
                     psi.Environment["GAME_SERVER_URL"] = url;
                     psi.Environment["PLAYERPREFS_PATH"] = prefs;
                     psi.Environment["UNITY_DATA_PATH"] = Path.Combine(Root, "001_EvvaRel");
                 }))
                 {
-                    Assert.True(player.WaitForExit(180000), "Player did not exit\n" + playerLog);
+                    Assert.True(player.WaitForExit(300000), "Player did not exit\n" + playerLog);
                     player.WaitForExit();
                     string served;
                     lock (serverLog)
@@ -84,6 +75,8 @@ namespace Game.Tests.Start
                     Assert.True(player.ExitCode == 0, "player:\n" + playerLog + "\nserver:\n" + served);
                     Assert.Contains("GET /mobile/api/startup -> 200", served);
                     Assert.Contains("main view is up", playerLog.ToString());
+                    // ViewManager's own log once the main view has appeared.
+                    Assert.Contains("eventId[Load_InitialView]", playerLog.ToString());
                 }
             });
             File.Delete(prefs);
@@ -124,7 +117,8 @@ namespace Game.Tests.Start
 
         static void WaitForPort(int port)
         {
-            for (int i = 0; i < 200; i++)
+            // Up to a minute: a cold dotnet start of the server can take long on a busy machine.
+            for (int i = 0; i < 1200; i++)
             {
                 try
                 {
