@@ -16,12 +16,13 @@ public class ParticleEmitControllerScript : MonoBehaviour
 	public float EmitTime;
 	public float LifeTime;
 
-	/// <summary>How long each particle lives, in seconds.</summary>
-	public float Energy { get; private set; }
-
+	/// <summary>Sets how long each particle lives, in seconds.</summary>
 	public void SetEnergy(float energy)
 	{
-		Energy = energy;
+		foreach (ParticleSystem system in GetComponentsInChildren<ParticleSystem>(true))
+		{
+			system.startLifetime = energy;
+		}
 	}
 
 	public void SetEmissionRate(float rate)

@@ -61,6 +61,7 @@ namespace UnityEngine
 		public float startSize { get; set; } = 1f;
 		public float startDelay { get; set; }
 		public float startSpeed { get; set; } = 5f;
+		public float startLifetime { get; set; } = 5f;
 		public float startRotation { get; set; }
 		public float duration { get; set; } = 5f;
 		public bool loop { get; set; } = true;

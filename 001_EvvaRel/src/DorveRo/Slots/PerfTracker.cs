@@ -17,14 +17,8 @@ namespace DorveRo.Slots
 			get { return instance ?? (instance = new PerfTracker()); }
 		}
 
-		/// <summary>
-		/// The last measured duration of each step, in milliseconds.
-		/// </summary>
-		public Dictionary<string, long> Durations { get; private set; }
-
 		private PerfTracker()
 		{
-			Durations = new Dictionary<string, long>();
 		}
 
 		/// <summary>
@@ -42,7 +36,6 @@ namespace DorveRo.Slots
 				if (running.TryGetValue(step, out watch))
 				{
 					running.Remove(step);
-					Durations[step] = watch.ElapsedMilliseconds;
 					PSLog.Log(string.Format("perf {0}: {1} ms", step, watch.ElapsedMilliseconds));
 				}
 			}
