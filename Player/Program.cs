@@ -55,6 +55,10 @@ public static class Program
 		int maxFrames;
 		if (!int.TryParse(args.Length > 0 ? args[0] : Environment.GetEnvironmentVariable("PLAYER_MAX_FRAMES"), out maxFrames))
 			maxFrames = 3600;
+		// The client reaches the game server through GAME_SERVER_URL; unset, it points at the stand-in on 127.0.0.1
+		// (GAME_SERVER_PORT, else 5080), so no run calls a fixed remote address.
+		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_SERVER_URL")))
+			Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + (Environment.GetEnvironmentVariable("GAME_SERVER_PORT") ?? "5080") + "/mobile/api/");
 		if (Find("DorveRo.Slots.Bootstrap") == null)
 		{
 			Console.WriteLine("[player] DorveRo.Slots.Bootstrap is not in the game build yet (LeftOut.txt)");
