@@ -21,9 +21,6 @@ public enum TrackingSlots
     Slots_SpinManualProgreessive,
     Slots_StopSpin,
     Lobby_PlayBlackjackMenuCardClick,
-    _MAX,
-    FreeSpin = Slots_FreeSpin,
-    ReelWin = Slots_ReelWin,
-    ReelWinProgressive = Slots_ReelWinProgressive
+    _MAX
 }
 // ReSharper restore InconsistentNaming
