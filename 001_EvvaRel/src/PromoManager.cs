@@ -251,10 +251,6 @@ public class PromoManager : Manager
     /// <value><c>true</c> if is loaded; otherwise, <c>false</c>.</value>
     public bool isLoaded { get; protected set; }
     
-    /// <summary>
-    /// Gets or sets the starter pack controller instance
-    /// </summary>
-    /// <value>The starter pack controller.</value>
     public TimedPromoController TimedPromoController
     {
         get
@@ -269,6 +265,10 @@ public class PromoManager : Manager
         }
     }
 
+    /// <summary>
+    /// Gets or sets the starter pack controller instance
+    /// </summary>
+    /// <value>The starter pack controller.</value>
     public StarterPackController StarterPackController
     {
         get
