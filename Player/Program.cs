@@ -1,7 +1,7 @@
 // Does the engine's part of starting the game, and no more: it makes the objects the first scene holds
 // (the GameObject with DorveRo.Slots.Bootstrap on it, the "Managers" object with the scene's
 // SlotsConfigManager, NativeBridge, the game's managers that override a base manager, and ViewManager wired to its anchors, the "Viewport" with the
-// background, views, dialogs, alerts and transitions anchors and the cameras), then runs frames
+// background, views, dialogs, alerts and transitions anchors and the cameras, the main one tagged "MainCamera"), then runs frames
 // through the engine stand-in's player loop (UnityEngine.EngineLoop) until the main view is up or the
 // frame limit passes. Exit code 0: the main view came up; 1: it did not; 2: Bootstrap is not in the build.
 // The game's classes are found by name, so this builds whatever the game build holds yet.
@@ -67,6 +67,7 @@ public static class Program
 		// As a scene loads: every object is in place and wired before the first Awake.
 		foreach (var entry in Scene)
 			Make(entry);
+		Made["Viewport/MainCamera"].tag = "MainCamera";
 		foreach (var root in Made.Values)
 			if (root.transform.parent == null)
 				root.SetActive(true);
