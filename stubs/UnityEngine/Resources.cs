@@ -60,10 +60,11 @@ namespace UnityEngine
 
 	internal static class Assets
 	{
-		// What the engine would load for a missing asset of this type: a blank of the art kinds, else null.
+		// What the engine would load for a missing asset of this type: a blank of the art kinds, else null. The
+		// asset is named as the engine names it: its file name without the extension (a bundle's "X.prefab" is X).
 		internal static Object Blank(string path, Type type)
 		{
-			string name = path.Substring(path.LastIndexOf('/') + 1);
+			string name = Path.GetFileNameWithoutExtension(path);
 			// An untyped load gives whatever the path holds: a text asset where the Resources folder has its file.
 			if (type == null || type == typeof(Object)) return (Object)ReadText(path, name) ?? GameObject.Placeholder(name);
 			if (type == typeof(GameObject)) return GameObject.Placeholder(name);
