@@ -50,9 +50,6 @@ namespace GameServer
 			new[] { 1, 1, 0, 1, 1 }, new[] { 1, 1, 2, 1, 1 }, new[] { 0, 2, 0, 2, 0 }, new[] { 2, 0, 2, 0, 2 }, new[] { 0, 2, 2, 2, 0 },
 		};
 		const int FreeSpinsAwarded = 10;
-		const int MaxGambles = 5;
-		static readonly string[] Suits = { "H", "D", "S", "C" };
-		static readonly string[] Ranks = { "2", "3", "4", "5", "6", "7", "8", "9", "10", "J", "Q", "K", "A" };
 		const int JackpotOdds = 5000;
 
 		public static readonly GameDef[] Games = new[]
@@ -75,32 +72,9 @@ namespace GameServer
 				"CreateBalanceOfFortune", "BalanceOfFortuneCashOutAndClear", "CriticsPrizeAcknowledge", "DigGameAdvance",
 				"HiddenObjectGameComplete", "MusketeerAdvance" })
 				router.Add("POST", Api + "games/{game}/" + action, r => WithGame(r, g => PlayBonus(world, r.Account, g, action)));
-			router.Add("POST", Api + "games/{game}/gambleexchange", r => WithGame(r, g => Gamble(world, r, g)));
 		}
 
-		/// <summary>
-		/// Red/black/suit gamble (RedBlackSuit_ChoiceRequest): stakes the last win on a drawn card; colour pays
-		/// double, suit four times. Only what the last spin or gamble won may be staked.
-		/// </summary>
-		static Response Gamble(World world, Request r, GameDef g)
-		{
-			var play = Play(r.Account, g);
-			var pick = r.Field("RedBlackSuit") is JArray picks && picks.Count > 0 ? picks[0] as JObject : null;
-			if (pick == null) return Response.Error(400, "No gamble choice");
-			string choice = (string)pick.GetValue("Choice", StringComparison.OrdinalIgnoreCase);
-			long wager = (long)(decimal)pick.GetValue("IKnowMyWager", StringComparison.OrdinalIgnoreCase);
-			if (wager <= 0 || wager != play.Gambleable || play.Gambles >= MaxGambles) return Response.Error(400, "Nothing to gamble");
-			string suit = Suits[world.Random.Next(4)], card = suit + Ranks[world.Random.Next(Ranks.Length)];
-			bool red = suit == "H" || suit == "D";
-			int multiplier = choice == "Red" || choice == "Black" ? 2 : 4;
-			bool won = choice == "Red" ? red : choice == "Black" ? !red : choice != null && choice.Length > 0 && suit == choice.Substring(0, 1);
-			world.Change(r.Account, Reason.SlotsGamePlay, won ? wager * (multiplier - 1) : -wager);
-			play.Gambles++;
-			play.Gambleable = won ? wager * multiplier : 0;
-			return Response.Json(new { Card = card, WagerWon = won, CanPlayAgain = won && play.Gambles < MaxGambles, BaseWager = wager, Common = world.Common(r.Account) });
-		}
-
-		static Response WithGame(Request r, Func<GameDef, Response> handle)
+		internal static Response WithGame(Request r, Func<GameDef, Response> handle)
 		{
 			var game = Games.FirstOrDefault(g => g.Id == r.Arg("game").ToLowerInvariant());
 			if (game == null) return Response.Error(404, "No game " + r.Arg("game"));
@@ -115,7 +89,7 @@ namespace GameServer
 			return Enumerable.Range(0, 5).Select(_ => bag.OrderBy(__ => random.Next()).ToArray()).ToArray();
 		}
 
-		static GamePlay Play(Account a, GameDef g)
+		internal static GamePlay Play(Account a, GameDef g)
 		{
 			GamePlay play;
 			if (!a.Games.TryGetValue(g.Id, out play)) a.Games[g.Id] = play = new GamePlay();
@@ -230,32 +204,6 @@ namespace GameServer
 			play.PendingBonus = 0;
 			world.Change(a, Reason.SlotsGamePlay, won);
 			return Response.Json(new { Common = world.Common(a), Action = action, Won = true, AmountWon = won, TotalWon = won, GameOver = true });
-		}
-
-		/// <summary>JackpotInfo (Jackpots3): one single-level progressive per game, open from the second line bet up.</summary>
-		public static object Jackpots(string gameId = null)
-		{
-			return new
-			{
-				BoundHighPercent = 1.05m,
-				BoundLowPercent = 0.95m,
-				ClientChangeRate = 0.01m,
-				Disabled = false,
-				JackpotIDToWinEvents = new Dictionary<int, object>(),
-				GameJackpots = Games.Select((g, i) => new { g, i }).Where(x => gameId == null || x.g.Keys.Contains(gameId, StringComparer.OrdinalIgnoreCase) || x.g.Id == gameId.ToLowerInvariant())
-					.Select(x => new { GameId = x.g.Keys[0], Disabled = false, CatIfSingle = new[] { new { JackpotID = x.i + 1, MinLineBet = (decimal)Unlockables.LineBets[1].Value, Disabled = false } } }).ToList(),
-			};
-		}
-
-		public static object JackpotNumerics()
-		{
-			return new { Jackpots = Games.Select((g, i) => new { JackpotID = i + 1, GameId = g.Keys[0], Amount = g.Jackpot }).ToList() };
-		}
-
-		public static object Winners(string gameId)
-		{
-			var game = Games.FirstOrDefault(g => gameId != null && (g.Id == gameId.ToLowerInvariant() || g.Keys.Contains(gameId)));
-			return new { GameId = gameId, Winners = game == null ? new List<object>() : game.Winners };
 		}
 	}
 }

@@ -118,6 +118,9 @@ namespace GameServer
 			MetaRoutes.Add(router, World);
 			StoreRoutes.Add(router, World);
 			GameRoutes.Add(router, World);
+			VipRoutes.Add(router, World);
+			JackpotRoutes.Add(router, World);
+			GambleRoutes.Add(router, World);
 			AssetRoutes.Add(router, World);
 		}
 

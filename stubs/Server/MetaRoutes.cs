@@ -1,6 +1,6 @@
 // Stands in for the game server's meta routes (see Program.cs): journeys and challenges
-// (ChallengesController, ChallengesModels), quests (QuestsController), VIP (VIPNetworkController), strip
-// friends (FriendsNetworkController) and progressive jackpots (ProgressiveController).
+// (ChallengesController, ChallengesModels), quests (QuestsController) and strip friends
+// (FriendsNetworkController).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,7 +13,6 @@ namespace GameServer
 		public static readonly string[] Journeys = { "Journey_PlanetHunters", "Journey_MagicConvey", "Journey_TinSoldiers" };
 		public const int ChallengesPerJourney = 10;
 		const int StarsPerChallenge = 3;
-		static readonly decimal[] VipTierUp = { 1000m, 10000m, 50000m };
 
 		public static void Add(Router router, World world)
 		{
@@ -35,36 +34,8 @@ namespace GameServer
 				return Response.Json(new { ActiveJourney = name, ChallengeProgress = Challenge(a, id) });
 			});
 			router.Add("GET", Api + "quests/QuestStates", r => Response.Json(new object[0]));
-			router.Add("GET", Api + "vip/currentstatus", r => Response.Json(VipStatus(r.Account)));
-			router.Add("GET", Api + "vip/config", r => Response.Json(new
-			{
-				TierEntries = Enumerable.Range(0, VipTierUp.Length + 1).Select(t => new
-				{
-					Tier = t,
-					DurationDays = 30,
-					RetainAmount = t == 0 ? 0m : VipTierUp[t - 1] / 2,
-					TierUpAmount = t < VipTierUp.Length ? VipTierUp[t] : 0m,
-				}),
-			}));
-			router.Add("GET", Api + "vip/tierbonuses", r => Response.Json(new
-			{
-				TierBonuses = Enumerable.Range(0, VipTierUp.Length + 1).Select(t => new
-				{
-					Tier = t,
-					DailyBonusMultiplier = 1m + 0.1m * t,
-					HourlyBonusMultiplier = 1m + 0.1m * t,
-					PurchaseBundleMultiplier = 1m + 0.1m * t,
-					HasPrioritySupport = t >= 2,
-					HasPersonalHost = t >= 3,
-					TierColor = new[] { "none", "silver", "gold", "platinum" }[t],
-				}),
-			}));
-			router.Add("POST", Api + "vip/checkendofstatus", r => Response.Json(new { EventType = "None", VipPointsDelta = 0m, CurrentStatus = VipStatus(r.Account) }));
 			router.Add("GET", Api + "friends/strip", r => Response.Json(Friends(world, r.Account, r.Account.ActiveJourney)));
 			router.Add("GET", Api + "friends/StripByJourneyId", r => Response.Json(Friends(world, r.Account, r.Query["journeyId"])));
-			router.Add("GET", Api + "progressive3/State", r => Response.Json(GameRoutes.Jackpots(r.Query["gameId"])));
-			router.Add("GET", Api + "progressive3/JackpotNumericsAllGames", r => Response.Json(GameRoutes.JackpotNumerics()));
-			router.Add("GET", Api + "progressive3/WinnersSpecificGame", r => Response.Json(GameRoutes.Winners(r.Query["gameIDString"])));
 		}
 
 		static string JourneyName(int id) { return id >= 1 && id <= Journeys.Length ? Journeys[id - 1] : null; }
@@ -151,22 +122,6 @@ namespace GameServer
 					},
 				},
 				ActiveChallenge = a.Level >= Unlockables.StripLevel ? Challenge(a, a.ActiveChallengeId) : null,
-			};
-		}
-
-		static object VipStatus(Account a)
-		{
-			int tier = World.VipTier(a.VipPoints);
-			var start = DateTime.UtcNow.Date.AddDays(-(DateTime.UtcNow.Day - 1));
-			return new
-			{
-				Tier = tier,
-				DurationDays = 30,
-				StartTime = start,
-				EndTime = start.AddDays(30),
-				RetainAmount = tier == 0 ? 0m : VipTierUp[tier - 1] / 2,
-				TierUpAmount = tier < VipTierUp.Length ? VipTierUp[tier] : 0m,
-				CurrentAmount = a.VipPoints,
 			};
 		}
 

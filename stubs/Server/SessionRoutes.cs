@@ -119,7 +119,7 @@ namespace GameServer
 				EnvironmentName = "local",
 				HasUnclaimedDailyBonusResult = account.UnclaimedDailyBonus.HasValue,
 				HasUnclaimedPurchaseSpinResult = false,
-				Jackpots3 = GameRoutes.Jackpots(),
+				Jackpots3 = JackpotRoutes.Jackpots(),
 				JourneySummary = MetaRoutes.JourneySummary(account),
 				LevelInfo = world.LevelInfo(account),
 				NextDailyBonusWheelAt = account.NextDailyBonusAt,
