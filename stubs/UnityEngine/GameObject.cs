@@ -137,9 +137,41 @@ namespace UnityEngine
 				return null;
 			// The prefab's own script answers for its base types: the subclass named as the prefab, if there is
 			// one; for an abstract type, else its only script.
-			var script = ScriptNamed(type, name.Replace("(Clone)", "").Trim()) ?? (type.IsAbstract ? OnlyScript(type) : type);
+			string prefab = name.Replace("(Clone)", "").Trim(), named;
+			var script = ScriptNamed(type, s_PrefabScripts.TryGetValue(prefab, out named) ? named : prefab) ?? (type.IsAbstract ? OnlyScript(type) : type);
 			return script == null ? null : AddComponent(script, depth);
 		}
+
+		// The prefabs whose script is not named as the prefab ("prefab|other prefab:script"), as the game loads them: menu
+		// sub-views and dialogs, then each game's slots sub-view (prefabs/subviews/<Game> or <Game>Slots) and bonus rounds.
+		static readonly Dictionary<string, string> s_PrefabScripts = string.Join(" ",
+			"DailyBonusView:DailyBonusSubView JourneyView:SlotsJourneyView Strip:StripSubView SubView:GenericView GenericAlert:Alert",
+			"LevelUpDialog:SlotsLevelUpDialog LevelUpEducationDialog:SlotsLevelUpEducationDialog LoadGameDialog:SlotsLoadGameDialog",
+			"StoreDialog|StoreDialog2A|StoreDialog2B:PromoStoreDialog RateDialog:AppRatingDialog ReelchefFSDialog:ReelChefFSDialog",
+			"StripChallengeDialogContainer:StripChallengeDialogController MultiLevelProgressiveHelpDialog:SlotsMultiLevelProgressiveHelpDialog",
+			"BasicMultiSymbolQuestProgressDialog:MultiSymbolV1QuestProgressDialog PuzzleQuestProgresDialog:PuzzleQuestProgressDialog",
+			"JourneyCard:SlotsMainJourneyCard GameTransition:SlotsGameTransition StripTransition:SlotsStripTransition BonusTransition:BonusGameTransition",
+			"Atw|AtwSlots:AtwSlotsSubView Beanstalk|BeanstalkSlots:BeanstalkSlotsSubView CaddyShaq|CaddyShaqSlots:CaddyShaqSlotsSubView",
+			"Chinamystery|ChinamysterySlots:ChinaMysterySlotsSubView CrystalPlanet|CrystalPlanetSlots:CrystalPlanetSlotsSubView",
+			"Evmelor|EvmelorSlots:EvmelorSlotsSubView Evmelor2|Evmelor2Slots:EvmelorTwoSlotsSubView Excalibur|ExcaliburSlots:ExcaliburSlotsSubView",
+			"ForbiddenSeven|ForbiddenSevenSlots:ForbiddenSevenSlotsSubView Frontier|FrontierSlots:FrontierSlotsSubView Generic|GenericSlots:GenericSlotsSubView",
+			"Glee|GleeSlots:GleeSlotsSubView LionFestival|LionFestivalSlots:LionFestivalSlotsSubView Lotusland|LotuslandSlots:LotusLandSlotsSubView",
+			"LuckyBirds2|LuckyBirds2Slots:LuckyBirds2SlotsSubView Maskedballnights|MaskedballnightsSlots:MaskedBallNightsSlotsSubView",
+			"Melribex|MelribexSlots:MelribexSlotsSubView Mirage|MirageSlots:MirageSlotsSubView MirageWildlife|MirageWildlifeSlots:MirageWildlifeSlotsSubView",
+			"MonsterManiacs|MonsterManiacsSlots|MonstermaniacsSlots:MonsterManiacsSlotsSubView Panda|PandaSlots:PandaSlotsSubView",
+			"Reelamigos|ReelamigosSlots:ReelAmigosSlotsSubView Reelchef|ReelchefSlots:ReelChefSlotsSubView Valralin|ValralinSlots:ValralinSlotsSubView",
+			"SheerluckHound|SheerluckHoundSlots:SheerluckHoundSlotsSubview Valravex|ValravexSlots:ValraVexSlotsSubView Velnonex|VelnonexSlots:VelnonexSlotsSubView",
+			"AtwHogBonus:AtwHogBonusSubView CaddyShaqGolfBonus:CaddyShaqGolfBonusSubView ChinamysteryBalanceOfFortunes:ChinaMysteryBalanceSubView",
+			"CrystalPlanetDigBonus:CPDigBonusSubView Evmelor2DiceBonus:EvmelorTwoDiceBonusSubView ExcaliburPickBonus:ExcaliburPickBonusSubView",
+			"ExcaliburWheelBonus:ExcaliburWheelBonusSubView FrontierHiLoBonus:FrontierHiloBonusSubView FrontierPickBonus:FrontierMatchTwoBonusSubView",
+			"GleeSwipeBonus:GleeSwipeBonusSubView LionFestivalBalanceOfFortunes:LionFestivalBalanceSubView LuxorPickBonus:LuxorPickBonusSubView",
+			"LuxorWheelBonus:LuxorWheelBonusSubView MelribexPickBonus:MelribexPickBonusSubView MelribexWheelBonus:MelribexWheelBonusSubView",
+			"MiragePickBonus:MiragePickBonusSubView MirageWheelBonus:MirageWheelBonusSubView PandaMissileBonus:PandaMissileBonusSubView",
+			"MonsterManiacsPickBonus|MonstermaniacsPickBonus:MonsterManiacsPickBonusSubView",
+			"MonsterManiacsWheelBonus|MonstermaniacsWheelBonus:MonsterManiacsWheelBonusSubView PiratescovePickBonus:PiratescovePickBonusSubView",
+			"PiratescoveRingBonus:PiratescoveRingBonusSubView ReelchefPickBonus:PickBonusSubView ReelchefWheelBonus:ReelChefWheelBonusSubView",
+			"ValralinSongBonus:MGMDDBonusSubView ValravexWheelBonus:ValraVexBonusSubView")
+			.Split(' ').Select(e => e.Split(':')).SelectMany(e => e[0].Split('|').Select(prefab => new[] { prefab, e[1] })).ToDictionary(e => e[0], e => e[1]);
 
 		static ILookup<string, Type> s_Scripts;
 		static int s_ScriptAssemblies;
