@@ -16,11 +16,12 @@ namespace GameServer
 		const string SheetSuffix = "_Dynamic_Sheet";
 		static readonly string[] Languages = { "EN", "ES", "FR", "DE", "IT", "PT", "JA", "KO", "ZH", "RU" };
 		/// <summary>
-		/// The asset bundles the client loads by name (main, strip, the daily bonus, the slot library, the store, meta features).
+		/// The asset bundles the client loads by name from the CDN (strip, the daily bonus, the slot library, the store, meta
+		/// features); "main" and "definitions" ship with the client (its AssetManifest-Android.json), so they are not listed.
 		/// Their art is not in the repo: each is served as a small stand-in file naming the bundle, which the engine
 		/// stand-in opens as a bundle of blank assets.
 		/// </summary>
-		static readonly string[] BundleNames = { "main", "strip", "dailybonus", "dailybonuschest", "slot_lib", "default", "defaultvending",
+		static readonly string[] BundleNames = { "strip", "dailybonus", "dailybonuschest", "slot_lib", "default", "defaultvending",
 			"_meta/_revealyourdeal/revealyourdeal", "_meta/_vip/vipplatform" };
 		/// <summary>Version of the config the server publishes.</summary>
 		public static short ConfigVersion = 1;
