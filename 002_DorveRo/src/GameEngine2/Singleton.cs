@@ -62,7 +62,8 @@ namespace GameEngine2
               Trace.TraceInformation(string.Format("Creating Singleton {0}", typeof(T).Name));
               // The container is named after T's namespace, but SingletonManager builds only one
               // container, so the name comes from whichever singleton is created first.
-              instance = SingletonManager.GetSingletonContainer(typeof(T).Namespace).AddComponent(typeof(T)) as T;
+              // A T that another namespace's Singleton already made is taken over, so each type has one instance.
+              instance = (UnityEngine.Object.FindObjectOfType(typeof(T)) ?? SingletonManager.GetSingletonContainer(typeof(T).Namespace).AddComponent(typeof(T))) as T;
             }
           }
         }
@@ -135,7 +136,8 @@ namespace GameEngine2
               //   - This is actually doing the work
               //----------------------------
               Trace.TraceInformation(string.Format("Creating Singleton {0}", typeof(T).Name));
-              instance = SingletonManager.GetSingletonContainer(typeof(T).Namespace).AddComponent(typeof(T)) as I;
+              // A T that another namespace's Singleton already made is taken over, so each type has one instance.
+              instance = (UnityEngine.Object.FindObjectOfType(typeof(T)) ?? SingletonManager.GetSingletonContainer(typeof(T).Namespace).AddComponent(typeof(T))) as I;
             }
           }
         }
