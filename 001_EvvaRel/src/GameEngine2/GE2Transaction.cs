@@ -30,7 +30,14 @@ namespace GameEngine2
                     hasDeserialized = true;
 
 					using (Newtonsoft.Json.JsonTextReader reader = new Newtonsoft.Json.JsonTextReader(new System.IO.StreamReader(new System.IO.MemoryStream(respBody), System.Text.Encoding.UTF8)))
-						GE2GameManager.GetInstance().GameModel.ComponentModel.BeginDeserialize(Newtonsoft.Json.Linq.JObject.Load(reader), new Newtonsoft.Json.JsonSerializer());
+					{
+						Newtonsoft.Json.Linq.JObject response = Newtonsoft.Json.Linq.JObject.Load(reader);
+						// The same JSONPath context Transaction.GetResponse gives, which the models'
+						// deserialization callbacks (Common's) query.
+						Newtonsoft.Json.JsonSerializerSettings settings = new Newtonsoft.Json.JsonSerializerSettings();
+						settings.Context = new System.Runtime.Serialization.StreamingContext(System.Runtime.Serialization.StreamingContextStates.Persistence, new JsonPathQueryable(response));
+						GE2GameManager.GetInstance().GameModel.ComponentModel.BeginDeserialize(response, Newtonsoft.Json.JsonSerializer.Create(settings));
+					}
                 }
                 else
                 {
