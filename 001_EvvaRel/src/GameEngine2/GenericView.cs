@@ -210,6 +210,10 @@ namespace GameEngine2
 
 			//Setup Event Listeners
 			GE2GameManager.GetInstance().Events.RegisterEvent(CoreEvents.CHANGE_STATE, Handle_CHANGE_STATE);
+			// The spin button's states ask for the outcome with a state event ("OnSpin"), and the main
+			// view adapter names the state to go to after spending credits: both are state changes.
+			GE2GameManager.GetInstance().Events.RegisterEvent(CoreEvents.RETRIEVE_OUTCOME, Handle_CHANGE_STATE);
+			GE2GameManager.GetInstance().Events.RegisterEvent(CoreEvents.TRANSITION_COMMAND, Handle_CHANGE_STATE);
 			GE2GameManager.GetInstance().Events.RegisterEvent(CoreEvents.INIT_COMPLETE, Handle_INIT_COMPLETE);
 			GE2GameManager.GetInstance().Events.RegisterEvent(CoreEvents.LOAD_VIEW_ASSETS, Handle_LOAD_VIEW_ASSETS);
 			GE2GameManager.GetInstance().Events.RegisterEvent(CoreEvents.PARSED_STRATEGY_DATA, Handle_PARSED_STRATEGY_DATA);
