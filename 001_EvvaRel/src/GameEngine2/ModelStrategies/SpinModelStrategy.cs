@@ -34,9 +34,7 @@ namespace GameEngine2.ModelStrategies
 			// already in the model is read back, defaulting to 0.
 			if(TotalPayout != null)
 			{
-				// The payout is written as int here, but the payline, scatter and ways strategies
-				// read it back as Int64.
-				GE2GameManager.GetInstance().GameModel.writableModel.SetTypedElement<int>("TotalPayout", (int)TotalPayout);
+				GE2GameManager.GetInstance().GameModel.writableModel.SetTypedElement<Int64>("TotalPayout", TotalPayout.Value);
 			}
 			else
 			{
