@@ -15,7 +15,7 @@ namespace GameServer
 		public static byte[] Build(short version)
 		{
 			var builder = new FlatBufferBuilder(1024);
-			var cards = GameRoutes.Games.Select((g, i) => GameCardConfig.CreateGameCardConfig(builder,
+			var cards = GameRoutes.Games.Concat(GE2Routes.Games).Select((g, i) => GameCardConfig.CreateGameCardConfig(builder,
 				builder.CreateString(g.Keys[0]), Availability.Available, g.UnlockLevel, i)).ToArray();
 			var cardsVector = SlotsDataModel.CreateGameCardsVector(builder, cards);
 			var noVendors = VideoAdConfig.CreateVendorsVector(builder, new Offset<VideoAdVendor>[0]);

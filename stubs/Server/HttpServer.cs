@@ -117,6 +117,7 @@ namespace GameServer
 			BonusRoutes.Add(router, World);
 			MetaRoutes.Add(router, World);
 			StoreRoutes.Add(router, World);
+			GE2Routes.Add(router, World); // before GameRoutes, whose games/{game}/... routes would take the GE2 games' paths
 			GameRoutes.Add(router, World);
 			AssetRoutes.Add(router, World);
 		}

@@ -82,7 +82,7 @@ namespace GameServer
 		static JObject Paths()
 		{
 			var games = new JObject();
-			foreach (var game in GameRoutes.Games)
+			foreach (var game in GameRoutes.Games.Concat(GE2Routes.Games))
 				foreach (var key in game.Keys)
 					games[key] = "games/" + game.Id;
 			return new JObject
