@@ -72,12 +72,13 @@ namespace GameEngine2.ModelStrategies
 
 		public int GetCollectsComplete() { return Get<int>("CollectsComplete"); }
 		public void SetCollectsComplete(int collectsRemaining) { Set("CollectsComplete", collectsRemaining); }
-		public int GetMaxCollects() { return Get<int>("MaxCollects"); }
+		// The collects are kept as complete and remaining (the interface sets no maximum), which add up to it.
+		public int GetMaxCollects() { return GetCollectsComplete() + Get<int>("CollectsRemaining"); }
 		public void SetCollectsRemaining(int collectsRemaining) { Set("CollectsRemaining", collectsRemaining); }
 
 		public int GetCollectsComplete(int currentRound) { return Get<int>(InRound("CollectsComplete", currentRound)); }
 		public void SetCollectsComplete(int currentRound, int collectsComplete) { Set(InRound("CollectsComplete", currentRound), collectsComplete); }
-		public int GetMaxCollects(int currentRound) { return Get<int>(InRound("MaxCollects", currentRound)); }
+		public int GetMaxCollects(int currentRound) { return GetCollectsComplete(currentRound) + Get<int>(InRound("CollectsRemaining", currentRound)); }
 		public void SetCollectsRemaining(int currentRound, int collectsRemaining) { Set(InRound("CollectsRemaining", currentRound), collectsRemaining); }
 
 		public PickIndexPair[] GetPickHistory(int currentRound) { return Get<PickIndexPair[]>(InRound("History", currentRound)); }
