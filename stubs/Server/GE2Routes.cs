@@ -168,15 +168,13 @@ namespace GameServer
 			return hunt;
 		}
 
-		/// <summary>GoosePickGameModelStrategy: the picks revealed so far, and once the collect egg is found all of them and what the other eggs held.</summary>
+		/// <summary>GoosePickGameModelStrategy: the hunt's outcome, which the client reveals pick by pick, and the eggs picked so far.</summary>
 		static JObject HuntModel(EggHunt hunt)
 		{
 			return new JObject
 			{
-				["PlayerPicks"] = new JArray(hunt.PlayerPicks.Take(hunt.Over ? hunt.PlayerPicks.Count : hunt.Picked.Count)),
-				["PostStopPicks"] = new JArray(hunt.Over ? hunt.PostStopPicks : new List<JObject>()),
-				["PickDisplayIDs"] = new JArray(hunt.Picked),
-				["SymbolAward"] = hunt.Over ? hunt.Award : (long)(hunt.Picked.Count == 0 ? 0L : hunt.PlayerPicks[hunt.Picked.Count - 1]["Accum"]),
+				["PlayerPicks"] = new JArray(hunt.PlayerPicks), ["PostStopPicks"] = new JArray(hunt.PostStopPicks),
+				["PickDisplayIDs"] = new JArray(hunt.Picked), ["SymbolAward"] = hunt.Award,
 			};
 		}
 
