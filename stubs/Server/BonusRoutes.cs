@@ -15,8 +15,14 @@ namespace GameServer
 		static readonly TimeSpan VideoInterval = TimeSpan.FromMinutes(15);
 		const decimal RatingBonus = 5000m;
 
-		/// <summary>Coupons the server has issued: code to credits. None are issued by this stand-in.</summary>
-		public static readonly Dictionary<string, decimal> Coupons = new Dictionary<string, decimal>(StringComparer.OrdinalIgnoreCase);
+		/// <summary>
+		/// Coupons the server has issued: code to credits, from GAME_SERVER_COUPONS ("CODE=credits,CODE=credits"),
+		/// else a few of its own. Each account redeems a code once.
+		/// </summary>
+		public static readonly Dictionary<string, decimal> Coupons = (Environment.GetEnvironmentVariable("GAME_SERVER_COUPONS") ?? "WELCOME5=5000,SPRING25=25000,BONUS100K=100000")
+			.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(c => c.Split('='))
+			.ToDictionary(c => c[0].Trim(), c => decimal.Parse(c[1]), StringComparer.OrdinalIgnoreCase);
+		static readonly HashSet<string> Redeemed = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 
 		public static void Add(Router router, World world)
 		{
@@ -90,7 +96,8 @@ namespace GameServer
 			var now = DateTime.UtcNow;
 			bool previous = a.UnclaimedDailyBonus.HasValue;
 			if (!previous && a.NextDailyBonusAt > now) return Response.Error(400, "Daily bonus not ready");
-			var wedges = new[] { 1, 2, 3, 5, 8, 10, 15, 25 }.Select(m => new { WedgeType = "Credits", Value = 500m * m * (1 + a.Level / 10) }).ToList();
+			// Ten wedges, as the game's wheel (DailyBonusCore) has.
+			var wedges = new[] { 1, 2, 3, 4, 5, 6, 8, 10, 15, 25 }.Select(m => new { WedgeType = "Credits", Value = 500m * m * (1 + a.Level / 10) }).ToList();
 			int selected = previous ? wedges.FindIndex(w => w.Value == a.UnclaimedDailyBonus.Value) : world.Random.Next(wedges.Count);
 			if (!previous)
 			{
@@ -131,7 +138,8 @@ namespace GameServer
 			decimal credits;
 			if (!Coupons.TryGetValue(r.Arg("code"), out credits))
 				return Response.Error(400, "Unknown coupon", new { CouponUnknown = true });
-			Coupons.Remove(r.Arg("code"));
+			if (!Redeemed.Add(r.Account.Id + ":" + r.Arg("code")))
+				return Response.Error(400, "Coupon already redeemed", new { AlreadyRedeemed = true });
 			world.Change(r.Account, Reason.Coupon, credits);
 			var balances = world.Balances(r.Account);
 			if (!analytics) return Response.Json(balances);
