@@ -21,9 +21,9 @@ namespace Game.Tests.Start
     [Collection("EngineLoop")]
     public class StartTests
     {
-        static readonly string Root = FindRoot();
+        internal static readonly string Root = FindRoot();
         // The same configuration as this test's build, e.g. bin/Debug/net10.0.
-        static readonly string Output = Path.GetRelativePath(Path.Combine(Root, "tests", "Game.Tests"), AppContext.BaseDirectory);
+        internal static readonly string Output = Path.GetRelativePath(Path.Combine(Root, "tests", "Game.Tests"), AppContext.BaseDirectory);
 
         [Fact]
         public void Connect_signs_the_device_up_and_delivers_StartUpInfo()
@@ -91,7 +91,7 @@ namespace Game.Tests.Start
         }
 
         /// <summary>Runs body with the server stand-in listening; body gets the API URL and the server's log.</summary>
-        static void WithServer(Action<string, StringBuilder> body)
+        internal static void WithServer(Action<string, StringBuilder> body)
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
