@@ -67,6 +67,10 @@ public class PromoManager : Manager
     {
         // Setup our cached asset bundles
         AssetBundleManager.InitilizeCache();
+
+        // The starter pack is read from the product list, which the server's products replace after the
+        // first build (from the config defaults): it is built again whenever the products arrive.
+        EventManager.IapProductsRecieved += products => StartCoroutine(StarterPackController.Build());
     }
 
     /// <summary>

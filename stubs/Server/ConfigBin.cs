@@ -21,13 +21,12 @@ namespace GameServer
 			var noVendors = VideoAdConfig.CreateVendorsVector(builder, new Offset<VideoAdVendor>[0]);
 			var adConfig = VideoAdConfig.CreateVideoAdConfig(builder, 0, 600, noVendors);
 			var minVersion = builder.CreateString("0.0.0");
-			// No promotions are running; coupons (the coupon route) are on.
-			var none = new Offset<DorveRo.LiteConfig.TimedPromotion>[0];
-			var promos = PromosConfig.CreatePromosConfig(builder, PromosConfig.CreateTimedPromotionsVector(builder, none),
-				PromosConfig.CreateBottomBannersVector(builder, new Offset<BottomBanner>[0]),
+			// The store's promotions (StoreRoutes) are running; coupons (the coupon route) are on.
+			var promos = PromosConfig.CreatePromosConfig(builder, PromosConfig.CreateTimedPromotionsVector(builder, StoreRoutes.TimedPromotions(builder)),
+				PromosConfig.CreateBottomBannersVector(builder, StoreRoutes.BottomBanners(builder)),
 				PromosConfig.CreateEventBlockersVector(builder, new Offset<EventBlocker>[0]),
 				PromosConfig.CreateCrossPromosVector(builder, new Offset<CrossPromoDialog>[0]),
-				PromosConfig.CreateLowFundsBundlesVector(builder, new Offset<LowFundsBundle>[0]),
+				PromosConfig.CreateLowFundsBundlesVector(builder, StoreRoutes.LowFundsBundles(builder)),
 				PromosConfig.CreateLocalNotificationsVector(builder, new Offset<LocalNotification>[0]),
 				PromosConfig.CreateRatingIntervalsVector(builder, new Offset<RatingInterval>[0]), CouponErrorMax);
 			var keyValues = SlotsDataModel.CreateKeyValuesVector(builder, new[] { DorveRo.LiteConfig.KeyValuePair.CreateKeyValuePair(builder,

@@ -125,7 +125,7 @@ namespace GameServer
 				NextDailyBonusWheelAt = account.NextDailyBonusAt,
 				NextHourlyBonusCollectAt = account.NextHourlyBonusAt,
 				NextVideoBonusCollectAt = account.NextVideoBonusAt,
-				Promos = new object[0],
+				Promos = StoreRoutes.StartupPromos(account),
 				account.RatingBonusCollected,
 				account.SessionId,
 				StripUnlocked = account.Level >= Unlockables.StripLevel,

@@ -47,7 +47,8 @@ namespace GameServer
 	public sealed class World
 	{
 		public const decimal StartingCredits = 250000m;
-		public const decimal StartingLoyalty = 100m;
+		/// <summary>Enough for the cheapest loyalty reward (StoreRoutes), not for every one.</summary>
+		public const decimal StartingLoyalty = 500m;
 		public const int MaxLevel = 200;
 
 		readonly Dictionary<string, Account> byDevice = new Dictionary<string, Account>();
