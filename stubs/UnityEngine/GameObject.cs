@@ -135,10 +135,20 @@ namespace UnityEngine
 			foreach (var c in m_Components) if (type.IsInstanceOfType(c) && !c.m_Destroyed) return c;
 			if (depth < 0 || !m_Placeholder || m_Destroyed || !typeof(Component).IsAssignableFrom(type) || typeof(Transform).IsAssignableFrom(type) || type.ContainsGenericParameters)
 				return null;
+			// A prefab holds one script of a kind: none of the asked type beside a script of the same project base.
+			if (m_Components.Any(c => SameKind(c.GetType(), type))) return null;
 			// The prefab's own script answers for its base types: the subclass named as the prefab, if there is
 			// one; for an abstract type, else its only script.
 			var script = ScriptNamed(type, name.Replace("(Clone)", "").Trim()) ?? (type.IsAbstract ? OnlyScript(type) : type);
 			return script == null ? null : AddComponent(script, depth);
+		}
+
+		// True where the asked script and the held one derive from one project class (both cards, both dialogs).
+		static bool SameKind(Type held, Type asked)
+		{
+			for (var b = asked.BaseType; b != null && b.Assembly != typeof(GameObject).Assembly; b = b.BaseType)
+				if (b.IsAssignableFrom(held)) return true;
+			return false;
 		}
 
 		static ILookup<string, Type> s_Scripts;
