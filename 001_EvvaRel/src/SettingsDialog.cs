@@ -187,7 +187,7 @@ public class SettingsDialog : Dialog
 		}
 
 		// Tracking events for setting dialog
-		Singleton<UniversalAnalyticsManager>.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.ACTIVATION_PAGE_SETTINGS));
+		Singleton<UniversalAnalyticsManager>.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Settings_View));
 		// Both analytics and Leanplum record the settings page view on each open.
 		DorveRo.Segmentation.Singleton<DorveRo.Segmentation.LeanplumManager>.Instance.Track(DorveRo.Segmentation.LeanplumEventId.VIEW_SETTINGS_PAGE);
 	}
@@ -318,7 +318,7 @@ public class SettingsDialog : Dialog
 		button.SetButtonText(button.IsButtonActive ? "On" : "Off");
 
 		// Setting option analytics
-		Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.ACTIVATION_SETTINGS_SOUND),
+		Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Settings_Sound),
 			new System.Collections.Generic.Dictionary<string, string> { { "st3", (button.IsButtonActive ? "On" : "Off") } });
 	}
 
@@ -332,7 +332,7 @@ public class SettingsDialog : Dialog
 		button.SetButtonText(button.IsButtonActive ? "On" : "Off");
 
 		// Setting option analytics
-		Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.ACTIVATION_SETTINGS_MUSIC),
+		Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Settings_Music),
 			new System.Collections.Generic.Dictionary<string, string> { { "st3", (button.IsButtonActive ? "On" : "Off") } });
 	}
 

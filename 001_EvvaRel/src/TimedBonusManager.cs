@@ -181,7 +181,7 @@ public class TimedBonusManager : Manager, IVIPEventController
             // processed this one causing us to overwrite the next bonus time
             SetDailyBonus(DateTime.Now.AddDays(1));
 
-			DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.DAILY_BONUS_WHEEL_LOAD_START));
+			DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.DailyBonus_Loading));
 			float dailyLoadStartTime = Time.realtimeSinceStartup;
 
 			DotNetMobileServer.GetInstance().DailyBonus_Spin(obj =>
@@ -205,7 +205,7 @@ public class TimedBonusManager : Manager, IVIPEventController
 				EventManager.OnTransitionToDailyBonus();
 				// Load time in whole milliseconds measured from the request start, e.g. 0.4235s
 				// gives "423".
-				DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.DAILY_BONUS_WHEEL_LOAD), new Dictionary<string, string>()
+				DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.DailyBonus_Loaded), new Dictionary<string, string>()
 					{
 						{"v", ((int)((Time.realtimeSinceStartup - dailyLoadStartTime)*1000)).ToString()}
 					});

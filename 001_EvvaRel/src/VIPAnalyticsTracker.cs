@@ -38,26 +38,26 @@ public class VIPAnalyticsTracker : System.IDisposable
     /// </summary>
     private static TrackingCommon[] _trackingEvents =
     {
-        TrackingCommon.eventid_vip_benefits_shown,          //VIP_TRACKING_EVENT.BENEFITS_SHOWN;
-        TrackingCommon.eventid_vip_benefits_closed,         //VIP_TRACKING_EVENT.BENEFITS_CLOSED;
-        TrackingCommon.eventid_vip_daily_collected,         //VIP_TRACKING_EVENT.COLLECT_DAILY;
-        TrackingCommon.eventid_vip_hourly_collected,        //VIP_TRACKING_EVENT.COLLECT_HOURLY;
-        TrackingCommon.eventid_vip_purchase_collected,      //VIP_TRACKING_EVENT.COLLECT_PURCHASE;
-        TrackingCommon.eventid_vip_howto_shown,             //VIP_TRACKING_EVENT.HOW_TO_SHOWN;
-        TrackingCommon.eventid_vip_howto_closed,            //VIP_TRACKING_EVENT.HOW_TO_CLOSED;
-        TrackingCommon.eventid_vip_levelup_shown,           //VIP_TRACKING_EVENT.LEVEL_UP_SHOWN;
-        TrackingCommon.eventid_vip_levelup_closed,          //VIP_TRACKING_EVENT.LEVEL_UP_CLOSED;
-        TrackingCommon.eventid_vip_levelup_status_clicked,  //VIP_TRACKING_EVENT.LEVEL_UP_STATUS_CLICK;
-        TrackingCommon.eventid_vip_maintain_shown,          //VIP_TRACKING_EVENT.MAINTAIN_SHOWN;
-        TrackingCommon.eventid_vip_maintain_closed,         //VIP_TRACKING_EVENT.MAINTAIN_CLOSED;
-        TrackingCommon.eventid_vip_maintain_status_clicked, //VIP_TRACKING_EVENT.MAINTAIN_STATUS_CLICK;
-        TrackingCommon.eventid_vip_status_shown,            //VIP_TRACKING_EVENT.STATUS_SHOWN;
-        TrackingCommon.eventid_vip_status_closed,           //VIP_TRACKING_EVENT.STATUS_CLOSED;
-        TrackingCommon.eventid_vip_status_howto_clicked,    //VIP_TRACKING_EVENT.STATUS_HOW_TO_CLICK;
-        TrackingCommon.eventid_vip_status_benefits_clicked, //VIP_TRACKING_EVENT.STATUS_BENEFITS_CLICK;
-        TrackingCommon.eventid_vip_periodend_maintain_shown, // VIP_TRACKING_EVENT.PERIOD_END_MAINTAIN_SHOWN;
-        TrackingCommon.eventid_vip_periodend_maintain_closed, // VIP_TRACKING_EVENT.PERIOD_END_MAINTAIN_CLOSED;
-        TrackingCommon.eventid_vip_periodend_maintain_status_clicked, //VIP_TRACKING_EVENT.PERIOD_END_MAINTAIN_STATUS_CLICK;
+        TrackingCommon.VIP_Benefits_Shown,          //VIP_TRACKING_EVENT.BENEFITS_SHOWN;
+        TrackingCommon.VIP_Benefits_Closed,         //VIP_TRACKING_EVENT.BENEFITS_CLOSED;
+        TrackingCommon.VIP_Collect_Daily,         //VIP_TRACKING_EVENT.COLLECT_DAILY;
+        TrackingCommon.VIP_Collect_Hourly,        //VIP_TRACKING_EVENT.COLLECT_HOURLY;
+        TrackingCommon.VIP_Collect_Purchase,      //VIP_TRACKING_EVENT.COLLECT_PURCHASE;
+        TrackingCommon.VIP_HowTo_Shown,             //VIP_TRACKING_EVENT.HOW_TO_SHOWN;
+        TrackingCommon.VIP_HowTo_Closed,            //VIP_TRACKING_EVENT.HOW_TO_CLOSED;
+        TrackingCommon.VIP_LevelUp_Shown,           //VIP_TRACKING_EVENT.LEVEL_UP_SHOWN;
+        TrackingCommon.VIP_LevelUp_Closed,          //VIP_TRACKING_EVENT.LEVEL_UP_CLOSED;
+        TrackingCommon.VIP_LevelUp_Status_Click,  //VIP_TRACKING_EVENT.LEVEL_UP_STATUS_CLICK;
+        TrackingCommon.VIP_Maintain_Shown,          //VIP_TRACKING_EVENT.MAINTAIN_SHOWN;
+        TrackingCommon.VIP_Maintain_Closed,         //VIP_TRACKING_EVENT.MAINTAIN_CLOSED;
+        TrackingCommon.VIP_Maintain_Status_Click, //VIP_TRACKING_EVENT.MAINTAIN_STATUS_CLICK;
+        TrackingCommon.VIP_StatusScreen_Shown,            //VIP_TRACKING_EVENT.STATUS_SHOWN;
+        TrackingCommon.VIP_StatusScreen_Closed,           //VIP_TRACKING_EVENT.STATUS_CLOSED;
+        TrackingCommon.VIP_StatusScreen_HowTo_Click,    //VIP_TRACKING_EVENT.STATUS_HOW_TO_CLICK;
+        TrackingCommon.VIP_StatusScreen_Benefits_Click, //VIP_TRACKING_EVENT.STATUS_BENEFITS_CLICK;
+        TrackingCommon.VIP_PeriodEnd_Shown, // VIP_TRACKING_EVENT.PERIOD_END_MAINTAIN_SHOWN;
+        TrackingCommon.VIP_PeriodEnd_Closed, // VIP_TRACKING_EVENT.PERIOD_END_MAINTAIN_CLOSED;
+        TrackingCommon.VIP_PeriodEnd_Status_Click, //VIP_TRACKING_EVENT.PERIOD_END_MAINTAIN_STATUS_CLICK;
     };
 
     public void Dispose()

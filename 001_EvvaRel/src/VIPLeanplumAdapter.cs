@@ -66,31 +66,31 @@ public class VIPLeanplumAdapter : System.IDisposable
 		// click events fall through to a warning.
 		switch (id)
 		{
-			case TrackingCommon.eventid_vip_levelup_status_clicked:
+			case TrackingCommon.VIP_LevelUp_Status_Click:
 				scriptId = LeanplumEventId.eventid_vip_levelup_status_clicked;
 				break;
-			case TrackingCommon.eventid_vip_periodend_maintain_shown:
+			case TrackingCommon.VIP_PeriodEnd_Shown:
 				scriptId = LeanplumEventId.eventid_vip_periodend_maintain_shown;
 				break;
-			case TrackingCommon.eventid_vip_periodend_maintain_status_clicked:
+			case TrackingCommon.VIP_PeriodEnd_Status_Click:
 				scriptId = LeanplumEventId.eventid_vip_periodend_maintain_status_clicked;
 				break;
-			case TrackingCommon.eventid_vip_periodend_maintain_closed:
+			case TrackingCommon.VIP_PeriodEnd_Closed:
 				scriptId = LeanplumEventId.eventid_vip_periodend_maintain_closed;
 				break;
-			case TrackingCommon.eventid_vip_benefits_shown:
+			case TrackingCommon.VIP_Benefits_Shown:
 				scriptId = LeanplumEventId.eventid_vip_benefits_shown;
 				break;
-            case TrackingCommon.eventid_vip_howto_shown:
+            case TrackingCommon.VIP_HowTo_Shown:
 				scriptId = LeanplumEventId.eventid_vip_howto_shown;
 				break;
-            case TrackingCommon.eventid_vip_levelup_shown:
+            case TrackingCommon.VIP_LevelUp_Shown:
                 scriptId = LeanplumEventId.eventid_vip_levelup_shown;
                 break;
-			case TrackingCommon.eventid_vip_maintain_shown:
+			case TrackingCommon.VIP_Maintain_Shown:
 				scriptId = LeanplumEventId.eventid_vip_maintain_shown;
 				break;
-			case TrackingCommon.eventid_vip_status_shown:
+			case TrackingCommon.VIP_StatusScreen_Shown:
                 scriptId = LeanplumEventId.eventid_vip_status_shown;
 				break;
 			default:

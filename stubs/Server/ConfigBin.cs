@@ -28,10 +28,10 @@ namespace GameServer
 				PromosConfig.CreateEventBlockersVector(builder, new Offset<EventBlocker>[0]),
 				PromosConfig.CreateCrossPromosVector(builder, new Offset<CrossPromoDialog>[0]),
 				PromosConfig.CreateLowFundsBundlesVector(builder, new Offset<LowFundsBundle>[0]),
-				PromosConfig.CreateLocalNotificationsVector(builder, new Offset<LocalNotification>[0]),
+				SocialConfig.LocalNotifications(builder),
 				PromosConfig.CreateRatingIntervalsVector(builder, new Offset<RatingInterval>[0]), CouponErrorMax);
 			var keyValues = SlotsDataModel.CreateKeyValuesVector(builder, new[] { DorveRo.LiteConfig.KeyValuePair.CreateKeyValuePair(builder,
-				builder.CreateString("Coupons_Enabled"), builder.CreateString("true")) });
+				builder.CreateString("Coupons_Enabled"), builder.CreateString("true")) }.Concat(SocialConfig.NotificationKeyValues(builder)).ToArray());
 			var root = SlotsDataModel.CreateSlotsDataModel(builder, version, adConfig, adConfig, cardsVector,
 				default(VectorOffset), minVersion, minVersion, promos, default(VectorOffset), keyValues);
 			SlotsDataModel.FinishSlotsDataModelBuffer(builder, root);

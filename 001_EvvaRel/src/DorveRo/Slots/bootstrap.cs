@@ -334,8 +334,8 @@ namespace DorveRo.Slots
             //Track player initial investment in the game.
             if ( PlayerPrefs.GetInt("SessionCount") == 0 ) 
             {
-                Trace.Write(string.Format("v:{0}",((long)PlayerProgressManager.GetInstance().creditsBalance).ToString()), "analytics/" + TrackingCommon.CreditsAwardedOnInstall);
-                Trace.Write(string.Format("v:{0}",((long)PlayerProgressManager.GetInstance().loyaltyBalance).ToString()), "analytics/" + TrackingCommon.LoyaltyAwardedOnInstall);
+                Trace.Write(string.Format("v:{0}",((long)startupInfo.Common.Balances.Credits).ToString()), "analytics/" + TrackingCommon.Balance_InitialChips);
+                Trace.Write(string.Format("v:{0}",((long)startupInfo.Common.Balances.Loyalty).ToString()), "analytics/" + TrackingCommon.Balance_InitialLP);
                 PlayerPrefs.SetString("InstallDate", DateTime.Now.ToFileTimeUtc().ToString());
             }
 

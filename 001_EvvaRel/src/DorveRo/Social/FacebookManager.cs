@@ -518,7 +518,7 @@ namespace DorveRo.Social
         {
             Trace.TraceInformation("Logging user out of Facebook SDK");
             FB.LogOut();
-            Trace.Write(string.Empty, $"analytics/{TrackingCommon.FB_LOGOUT.ToString()}");            
+            Trace.Write(string.Empty, $"analytics/{TrackingCommon.Facebook_LogoutClick.ToString()}");            
         }
 
         private void AquireFacebookPermissionsCallback(IGraphResult result)
@@ -614,7 +614,7 @@ namespace DorveRo.Social
             // The connect analytics event records the source and location set by the caller before
             // calling Login.
             Trace.Write(string.Format("st2:{0};st3:{1}", LastFacebookConnectSource, LastFacebookConnectLocation),
-                $"analytics/{TrackingCommon.FB_CONNECT.ToString()}");            
+                $"analytics/{TrackingCommon.Facebook_LoginClick.ToString()}");            
 
             Trace.TraceInformation("Logging in to Facebook SDK with permissions[" + LoginPermissions + "]");
 
