@@ -102,7 +102,7 @@ namespace GameServer
 
 	public sealed class HttpServer : IDisposable
 	{
-		readonly HttpListener listener = new HttpListener();
+		HttpListener listener;
 		readonly TextWriter log;
 		readonly Router router = new Router();
 		public readonly World World = new World();
@@ -112,7 +112,6 @@ namespace GameServer
 		{
 			this.log = log;
 			BaseUrl = "http://127.0.0.1:" + port + "/";
-			listener.Prefixes.Add(BaseUrl);
 			SessionRoutes.Add(router, World);
 			BonusRoutes.Add(router, World);
 			MetaRoutes.Add(router, World);
@@ -121,9 +120,25 @@ namespace GameServer
 			AssetRoutes.Add(router, World);
 		}
 
+		/// <summary>
+		/// On Linux, HttpListener.Start throws ArgumentNullException when a client connects while it starts (its endpoint
+		/// listener accepts before it is set up), and the failed listener is closed and leaves its socket bound: the socket
+		/// is let go (collected) and a new listener is started.
+		/// </summary>
 		public void Start()
 		{
-			listener.Start();
+			for (int attempt = 1; ; attempt++)
+			{
+				listener = new HttpListener();
+				listener.Prefixes.Add(BaseUrl);
+				try { listener.Start(); break; }
+				catch (ArgumentNullException) when (attempt < 10)
+				{
+					if (log != null) lock (log) log.WriteLine("[server] a client connected while the listener started; starting it again");
+					GC.Collect();
+					GC.WaitForPendingFinalizers();
+				}
+			}
 			new Thread(Loop) { IsBackground = true, Name = "server" }.Start();
 		}
 
