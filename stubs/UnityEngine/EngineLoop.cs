@@ -259,7 +259,8 @@ namespace UnityEngine
 				if (custom != null) { co.m_Ready = () => !custom.keepWaiting; return; }
 				if (current is IEnumerator) { co.m_Stack.Push((IEnumerator)current); continue; }
 				var other = current as Coroutine;
-				if (other != null) { if (other.m_Done) continue; co.m_Ready = () => other.m_Done; return; }
+				// As the engine does, a coroutine that yields one already finished comes back on a later frame.
+				if (other != null) { if (!other.m_Done) co.m_Ready = () => other.m_Done; return; }
 				if (current is WaitForEndOfFrame) { co.m_EndOfFrame = true; co.m_Ready = () => true; return; }
 				var seconds = current as WaitForSeconds;
 				if (seconds != null) { float at = Time.time + seconds.m_Seconds; co.m_Ready = () => Time.time >= at; return; }
