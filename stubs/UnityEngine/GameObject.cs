@@ -136,9 +136,14 @@ namespace UnityEngine
 			if (depth < 0 || !m_Placeholder || m_Destroyed || !typeof(Component).IsAssignableFrom(type) || typeof(Transform).IsAssignableFrom(type) || type.ContainsGenericParameters)
 				return null;
 			// The prefab's own script answers for its base types: the subclass named as the prefab, if there is
-			// one; for an abstract type, else its only script.
+			// one; for an abstract type, else its only script. Another script of its own script's kind (one with a
+			// common base class in the game) is not on the prefab: a StripCard prefab holds no HomeCardV2.
 			string prefab = name.Replace("(Clone)", "").Trim(), named;
-			var script = ScriptNamed(type, s_PrefabScripts.TryGetValue(prefab, out named) ? named : prefab) ?? (type.IsAbstract ? OnlyScript(type) : type);
+			if (s_PrefabScripts.TryGetValue(prefab, out named)) prefab = named;
+			var script = ScriptNamed(type, prefab) ?? (type.IsAbstract ? OnlyScript(type) : type);
+			var own = ScriptNamed(typeof(Component), prefab);
+			for (var kind = own == null || type.IsAssignableFrom(own) ? null : own.BaseType; kind != null && kind.Assembly != typeof(Object).Assembly; kind = kind.BaseType)
+				if (kind.IsAssignableFrom(type)) return null;
 			return script == null ? null : AddComponent(script, depth);
 		}
 
