@@ -91,7 +91,7 @@ namespace Game.Tests.Start
         }
 
         /// <summary>Runs body with the server stand-in listening; body gets the API URL and the server's log.</summary>
-        static void WithServer(Action<string, StringBuilder> body)
+        internal static void WithServer(Action<string, StringBuilder> body)
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
