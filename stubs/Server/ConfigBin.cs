@@ -21,17 +21,16 @@ namespace GameServer
 			var noVendors = VideoAdConfig.CreateVendorsVector(builder, new Offset<VideoAdVendor>[0]);
 			var adConfig = VideoAdConfig.CreateVideoAdConfig(builder, 0, 600, noVendors);
 			var minVersion = builder.CreateString("0.0.0");
-			// No promotions are running; coupons (the coupon route) are on.
-			var none = new Offset<DorveRo.LiteConfig.TimedPromotion>[0];
-			var promos = PromosConfig.CreatePromosConfig(builder, PromosConfig.CreateTimedPromotionsVector(builder, none),
-				PromosConfig.CreateBottomBannersVector(builder, new Offset<BottomBanner>[0]),
+			// The store's promotions (StoreRoutes) are running; coupons (the coupon route) are on.
+			var promos = PromosConfig.CreatePromosConfig(builder, PromosConfig.CreateTimedPromotionsVector(builder, StoreRoutes.TimedPromotions(builder)),
+				PromosConfig.CreateBottomBannersVector(builder, StoreRoutes.BottomBanners(builder)),
 				PromosConfig.CreateEventBlockersVector(builder, new Offset<EventBlocker>[0]),
 				PromosConfig.CreateCrossPromosVector(builder, new Offset<CrossPromoDialog>[0]),
-				PromosConfig.CreateLowFundsBundlesVector(builder, new Offset<LowFundsBundle>[0]),
-				PromosConfig.CreateLocalNotificationsVector(builder, new Offset<LocalNotification>[0]),
+				PromosConfig.CreateLowFundsBundlesVector(builder, StoreRoutes.LowFundsBundles(builder)),
+				SocialConfig.LocalNotifications(builder),
 				PromosConfig.CreateRatingIntervalsVector(builder, new Offset<RatingInterval>[0]), CouponErrorMax);
 			var keyValues = SlotsDataModel.CreateKeyValuesVector(builder, new[] { DorveRo.LiteConfig.KeyValuePair.CreateKeyValuePair(builder,
-				builder.CreateString("Coupons_Enabled"), builder.CreateString("true")) });
+				builder.CreateString("Coupons_Enabled"), builder.CreateString("true")) }.Concat(SocialConfig.NotificationKeyValues(builder)).ToArray());
 			var root = SlotsDataModel.CreateSlotsDataModel(builder, version, adConfig, adConfig, cardsVector,
 				default(VectorOffset), minVersion, minVersion, promos, default(VectorOffset), keyValues);
 			SlotsDataModel.FinishSlotsDataModelBuffer(builder, root);

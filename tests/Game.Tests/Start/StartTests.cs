@@ -21,9 +21,9 @@ namespace Game.Tests.Start
     [Collection("EngineLoop")]
     public class StartTests
     {
-        static readonly string Root = FindRoot();
+        internal static readonly string Root = FindRoot();
         // The same configuration as this test's build, e.g. bin/Debug/net10.0.
-        static readonly string Output = Path.GetRelativePath(Path.Combine(Root, "tests", "Game.Tests"), AppContext.BaseDirectory);
+        internal static readonly string Output = Path.GetRelativePath(Path.Combine(Root, "tests", "Game.Tests"), AppContext.BaseDirectory);
 
         [Fact]
         public void Connect_signs_the_device_up_and_delivers_StartUpInfo()
