@@ -31,6 +31,12 @@ public class DailyBonusSubView : WheelBonusSubView
 		// The wheel loads its wedges, texts and flipper from the daily bonus bundle itself.
 		wheelCore = new GameObject("DailyBonusCore").AddComponent<DailyBonusCore>();
 		wheelCore.transform.parent = transform;
+		// Spun as BonusPurchaseWheel spins the same wheel: backwards, so the flipper's pull-back
+		// settles it on a notch.
+		wheelCore.rampUpTime = 1.53f;
+		wheelCore.rampUpTargetAngle = -87f;
+		wheelCore.excessVelocityScale = 6f;
+		wheelCore.wheelStopAnglePad = 720;
 
 		yield return StartCoroutine(Base_WheelBonusSubView_PrepareView());
 	}
@@ -105,7 +111,6 @@ public class DailyBonusSubView : WheelBonusSubView
 
 	private void HandleWheelFinalize()
 	{
-		EffectsManager.GetInstance().CreateWedgeEffect(wheelCore.GetWedge(dailyBonusState.BonusWheel.SelectedWedgeIndex), null, false, true, true);
 		SoundManager.GetInstance().PlaySoundEffect("main", SoundList.SFX_dailybonus_widow_appear, 0.5f);
 
 		DotNetMobileServer.GetInstance().DailyBonus_Claim((common) =>
