@@ -160,6 +160,8 @@ public class RewardPropertyCard : MenuCardDynamic
 
 	protected void DownloadPropertyImages()
 	{
+		// The sprites both downloads make are gathered here (the base card starts with none).
+		spritesFromTextures = new List<tk2dSprite>();
 		WWWImageGet.GetDataForImageURL(propertyData.PropertyImageUrl, BGPlane, OnRewardPropertyForegroundLoadSuccess, OnRewardPropertyImageFailed);
 		WWWImageGet.GetDataForImageURL(propertyData.LogoImageUrl, LogoPlane, OnRewardPropertyLogoLoadSuccess, OnRewardPropertyImageFailed);
 	}

@@ -1,0 +1,318 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using DorveRo.DI.Utils;
+using DorveRo.DI.Utils.Modules;
+using DorveRo.LiteConfig;
+using DorveRo.Network;
+using DorveRo.Network.Models;
+using DorveRo.Promo.DI;
+using DorveRo.Promo.Factories;
+using DorveRo.Promo.Utils;
+using DorveRo.Promo.ViewModels;
+using DorveRo.Purchasing;
+using DorveRo.Rewards;
+using FlatBuffers;
+using Ninject;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using Xunit;
+
+namespace Game.Tests.DorveRo
+{
+	using BottomBannerGroup = global::DorveRo.LiteConfig.BottomBannerGroup;
+	using TimedPromotion = global::DorveRo.LiteConfig.TimedPromotion;
+
+	/// <summary>
+	/// The store's purchases (the game's billing manager against the billing stand-in, which declines
+	/// unless a test approves) and prices, the promotions (LiteConfig's
+	/// PromosConfig and the player's startup promos, through the promo module's wiring) and the loyalty
+	/// rewards catalogue (RewardsManager against a rewards server).
+	/// </summary>
+	[Collection("EngineLoop")]
+	public class StorePromosRewardsTests
+	{
+		public StorePromosRewardsTests()
+		{
+			Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", Path.Combine(Path.GetTempPath(), "dorvero-store-" + Guid.NewGuid() + ".txt"));
+			// The game's configuration (its default products among it), as the scene's SlotsConfigManager gives it.
+			ConfigManager.Get<SlotsConfig>();
+		}
+
+		[Fact]
+		public void A_purchase_goes_to_billing_which_declines_it_unless_a_test_approves_it()
+		{
+			var buyer = new Buyer();
+			IUnityIAP billing = Billing(buyer);
+			try
+			{
+				billing.BuyProduct("com.dorvero.myvegas.credit.2");
+				Assert.Equal(new[] { "failed com.dorvero.myvegas.credit.2 PaymentDeclined" }, buyer.Heard);
+
+				StandInBilling.ApprovePurchases = true;
+				billing.BuyProduct("com.dorvero.myvegas.credit.4");
+
+				Assert.Equal("bought com.dorvero.myvegas.credit.4", buyer.Heard.Last());
+				// Confirmed inside the callback: the store consumes the purchase at once.
+				Assert.False(buyer.Products.WithID("com.dorvero.myvegas.credit.4").hasReceipt);
+			}
+			finally
+			{
+				StandInBilling.ApprovePurchases = false;
+				billing.Initialize(UniversalIAPManager.GetInstance(), null);
+			}
+		}
+
+		[Fact]
+		public void A_purchase_confirmed_after_its_callback_stays_pending_until_then()
+		{
+			var buyer = new Buyer { ConfirmLater = true };
+			IUnityIAP billing = Billing(buyer);
+			try
+			{
+				StandInBilling.ApprovePurchases = true;
+				billing.BuyProduct("com.dorvero.myvegas.credit.1");
+				Product bought = buyer.Products.WithID("com.dorvero.myvegas.credit.1");
+				Assert.True(bought.hasReceipt);
+
+				buyer.Confirm();
+
+				Assert.False(bought.hasReceipt);
+			}
+			finally
+			{
+				StandInBilling.ApprovePurchases = false;
+				billing.Initialize(UniversalIAPManager.GetInstance(), null);
+			}
+		}
+
+		[Fact]
+		public void Products_the_store_gives_no_price_keep_the_price_the_game_set()
+		{
+			UniversalIAPManager store = UniversalIAPManager.GetInstance();
+			var prices = store.GetStorePurchasableProducts().ToDictionary(p => p.ProductId, p => p.FormattedPrice + " " + p.Price);
+			var buyer = new Buyer();
+			IUnityIAP billing = Billing(buyer, prices.Keys);
+			billing.Initialize(store, null);
+
+			store.OnReceiveProducts(buyer.Products);
+
+			Assert.All(store.GetStorePurchasableProducts(), p => Assert.Equal(prices[p.ProductId], p.FormattedPrice + " " + p.Price));
+		}
+
+		[Fact]
+		public void The_promotions_the_player_is_in_pick_the_store_and_banner_models_and_the_low_funds_bundles()
+		{
+			PromosConfig config = Promos();
+			IPromoModelFactory models = PromoKernel(new Promo { Id = "SalePricing", Group = "sale1" }, new Promo { Id = "SaleBanner", Group = "sale_a" }).Get<IPromoModelFactory>();
+			models.Init(config);
+			LowFundBundleController lowFunds = LowFundBundleController.Create();
+			lowFunds.Init(config);
+			var build = lowFunds.Build();
+			while (build.MoveNext()) { }
+
+			var store = (PromoStoreViewModel)models.GetActiveModel((int)PromoType.STORE);
+			Assert.Equal("SalePricing", store.PromoID);
+			Assert.Equal("sale1", store.GroupID);
+			Assert.Equal("WEEKEND SALE", store.SubtitleText);
+			Assert.Equal("SaleBanner", models.GetActiveModel((int)PromoType.BANNER).PromoID);
+			LowFundBundleModel bundle = lowFunds.LowFundBundleModels.Single();
+			Assert.Equal("LowFundsPricingTest1", bundle.PromoId);
+			Assert.Equal(new[] { "b:2,3" }, bundle.Groups.Select(g => g.GroupId + ":" + g.FirstBundleIndex + "," + g.SecondBundleIndex));
+		}
+
+		[Fact]
+		public void A_promotion_the_player_is_not_in_is_not_picked()
+		{
+			IPromoModelFactory models = PromoKernel(new Promo { Id = "SaleBanner", Group = "sale_a" }).Get<IPromoModelFactory>();
+			models.Init(Promos());
+
+			Assert.Null(models.GetActiveModel((int)PromoType.STORE));
+			Assert.Equal("SaleBanner", models.GetActiveModel((int)PromoType.BANNER).PromoID);
+		}
+
+		[Fact]
+		public void The_starter_pack_is_built_again_from_the_promos_and_products_each_time_the_products_arrive()
+		{
+			PlayerProgressManager player = PlayerProgressManager.GetInstance();
+			PromoManager promos = PromoManager.GetInstance();
+			promos.Init();
+			List<IapProduct> products = UniversalIAPManager.GetInstance().GetStorePurchasableProducts();
+			var on = new Promo { Id = "StarterPackOnOff", Group = "on" };
+
+			player.Init("s", "1", "S1", new List<Promo> { on, new Promo { Id = "StarterPackBanner", Group = "static" } }, false, false);
+			EventManager.OnIapProductsRecieved(products);
+			Assert.Equal(StarterPackController.BannerTypes.STATIC, promos.StarterPackController.BannerType);
+			Assert.Equal(IapProductProductTypes.STARTER_PACK, promos.StarterPackController.IAPProduct.ProductType);
+
+			player.Init("s", "1", "S1", new List<Promo> { on }, false, false);
+			EventManager.OnIapProductsRecieved(products);
+			Assert.Equal(StarterPackController.BannerTypes.DYNAMIC, promos.StarterPackController.BannerType);
+		}
+
+		[Fact]
+		public void The_rewards_catalogue_lists_the_rewards_once_partners_and_rewards_are_in()
+		{
+			var server = new RewardsServer();
+			RewardsManager rewards = Fetch(server, false, out Func<int> ready);
+
+			Assert.Equal(1, ready());
+			Assert.Equal(new[] { "Buffet", "Tickets", "Stay" }, rewards.GetRewardsListSortedByPrice().Select(r => r.Name));
+			Assert.Equal(new[] { 1, 2 }, rewards.GetPropertyList().Select(p => p.Id));
+			Assert.Equal(new[] { "Buffet", "Tickets" }, rewards.GetRewardsForProperty(1).Select(r => r.Name));
+		}
+
+		[Fact]
+		public void A_partner_without_image_links_is_left_out_and_with_none_left_the_catalogue_is_never_ready()
+		{
+			var server = new RewardsServer();
+			server.Properties[1].LogoImageUrl = "";
+			RewardsManager rewards = Fetch(server, false, out Func<int> ready);
+			Assert.Equal(1, ready());
+			Assert.Equal(new[] { 1 }, rewards.GetPropertyList(false).Select(p => p.Id));
+
+			server.Properties[0].PropertyImageUrl = null;
+			Fetch(server, false, out ready);
+			Assert.Equal(0, ready());
+		}
+
+		[Fact]
+		public void Signed_in_to_Facebook_the_catalogue_waits_for_the_partner_restrictions()
+		{
+			var server = new RewardsServer { HoldRestrictions = true };
+			RewardsManager rewards = Fetch(server, true, out Func<int> ready);
+			Assert.Equal(0, ready());
+
+			server.SendRestrictions();
+
+			Assert.Equal(1, ready());
+			Assert.Equal(3, ((RewardRestriction)rewards.GetPurchaseRestrictionsForPartner("Partner A")).SlotTotalCount);
+			Assert.Null(rewards.GetPurchaseRestrictionsForPartner("Partner C"));
+		}
+
+		/// <summary>
+		/// The promo module and the utilities module as Bootstrap wires them (no views: the promo models use none),
+		/// for a player in these promotions.
+		/// </summary>
+		static IKernel PromoKernel(params Promo[] playerPromos)
+		{
+			PlayerProgressManager player = PlayerProgressManager.GetInstance();
+			player.Init("s", "1", "S1", playerPromos.ToList(), false, false);
+			return new StandardKernel(new PromoDependencies(), new UtilityModule(null, null, null,
+				global::DorveRo.Analytics.Singleton<global::DorveRo.Analytics.UniversalAnalyticsManager>.Instance, player));
+		}
+
+		/// <summary>A PromosConfig with a sale, its bottom banner and a low-funds pricing group, built with LiteConfig's Create methods.</summary>
+		static PromosConfig Promos()
+		{
+			var b = new FlatBufferBuilder(256);
+			var saleGroup = PromotionGroup.CreatePromotionGroup(b, b.CreateString("sale1"), b.CreateString(""), b.CreateString("WEEKEND SALE"));
+			var sale = TimedPromotion.CreateTimedPromotion(b, b.CreateString("SalePricing"), TimedPromotion.CreateGroupsVector(b, new[] { saleGroup }));
+			var bannerGroup = BottomBannerGroup.CreateBottomBannerGroup(b, b.CreateString("sale_a"), b.CreateString(""), 1);
+			var banner = BottomBanner.CreateBottomBanner(b, b.CreateString("SaleBanner"), BottomBanner.CreateGroupsVector(b, new[] { bannerGroup }));
+			var lowFundsGroup = LowFundsBundleGroup.CreateLowFundsBundleGroup(b, b.CreateString("b"), 2, 3);
+			var lowFunds = LowFundsBundle.CreateLowFundsBundle(b, b.CreateString("LowFundsPricingTest1"), LowFundsBundle.CreateGroupsVector(b, new[] { lowFundsGroup }));
+			var promos = PromosConfig.CreatePromosConfig(b, PromosConfig.CreateTimedPromotionsVector(b, new[] { sale }),
+				PromosConfig.CreateBottomBannersVector(b, new[] { banner }), LowFundsBundlesOffset: PromosConfig.CreateLowFundsBundlesVector(b, new[] { lowFunds }));
+			SlotsDataModel.FinishSlotsDataModelBuffer(b, SlotsDataModel.CreateSlotsDataModel(b, PromosConfigOffset: promos));
+			return SlotsDataModel.GetRootAsSlotsDataModel(new ByteBuffer(b.SizedByteArray())).PromosConfig;
+		}
+
+		/// <summary>The game's billing manager with these products registered (the chip packs by default), answering to buyer.</summary>
+		static IUnityIAP Billing(Buyer buyer, IEnumerable<string> products = null)
+		{
+			IUnityIAP billing = Singleton<IUnityIAP, UnityIAPManager>.Instance;
+			billing.Initialize(buyer, null);
+			billing.BeginAddProducts();
+			foreach (string id in products ?? Enumerable.Range(1, 6).Select(i => "com.dorvero.myvegas.credit." + i))
+				billing.AddProduct(id, id, UnityEngine.Purchasing.ProductType.Consumable);
+			billing.EndAddProducts(() => { });
+			Assert.True(billing.IsInitialized());
+			return billing;
+		}
+
+		/// <summary>Hears what billing tells the game; confirms each purchase in its callback, or later when told.</summary>
+		class Buyer : IUnityIAPConsumer
+		{
+			public readonly List<string> Heard = new List<string>();
+			public ProductCollection Products;
+			public bool ConfirmLater;
+			Action confirm;
+
+			public void OnReceiveProducts(ProductCollection productCollection) { Products = productCollection; }
+
+			public void OnPurchaseComplete(Product product, Action onConsumptionComplete, bool isAttemptedForceRecovery = false)
+			{
+				Heard.Add("bought " + product.definition.id);
+				confirm = onConsumptionComplete;
+				if (!ConfirmLater) Confirm();
+			}
+
+			public void Confirm() { confirm(); }
+
+			public void OnPurchaseRecovered(Product product, Action onConsumptionComplete) { Heard.Add("recovered " + product.definition.id); }
+
+			public void OnPurchaseFailure(Product product, PurchaseFailureReason error) { Heard.Add("failed " + product.definition.id + " " + error); }
+		}
+
+		static RewardsManager Fetch(RewardsServer server, bool facebookLoggedIn, out Func<int> ready)
+		{
+			RewardsManager rewards = Singleton<RewardsManager>.Instance;
+			rewards.RewardServer = server;
+			int count = 0;
+			RewardsManager.RewardsViewDataReadyHandler onReady = () => count++;
+			rewards.RewardsViewDataReady += onReady;
+			rewards.FetchRewardsData(null, facebookLoggedIn);
+			ready = () => count;
+			return rewards;
+		}
+
+		/// <summary>Answers from its own partners, rewards and restrictions; the restrictions can be held back and sent later.</summary>
+		class RewardsServer : IRewardsServer
+		{
+			public readonly List<RewardPropertyData> Properties = new List<RewardPropertyData>
+			{
+				new RewardPropertyData { Id = 1, PropertyImageUrl = "http://127.0.0.1/cdn/rewards/property1.png", LogoImageUrl = "http://127.0.0.1/cdn/rewards/logo1.png" },
+				new RewardPropertyData { Id = 2, PropertyImageUrl = "http://127.0.0.1/cdn/rewards/property2.png", LogoImageUrl = "http://127.0.0.1/cdn/rewards/logo2.png" },
+			};
+			public bool HoldRestrictions;
+			Action sendRestrictions;
+
+			public void Rewards_GetPropertyData(Vector2? location, Action<IList<IRewardPropertyData>> successCallback, Action failureCallback)
+			{
+				successCallback(Properties.Cast<IRewardPropertyData>().ToList());
+			}
+
+			public void Rewards_GetAvailable(Vector2? location, Action<IList<IAvailableReward>> successCallback, Action failureCallback)
+			{
+				successCallback(new List<IAvailableReward>
+				{
+					Reward(3, 2, "Stay", 2500m), Reward(2, 1, "Tickets", 900m), Reward(1, 1, "Buffet", 400m),
+				});
+			}
+
+			public void Rewards_GetRewardPartnerRestrictions(Action<IList<IRewardRestriction>> successCallback, Action failureCallback)
+			{
+				sendRestrictions = () => successCallback(new List<IRewardRestriction>
+				{
+					new RewardRestriction { PartnerId = 1, PartnerName = "Partner A", SlotTotalCount = 3 },
+					new RewardRestriction { PartnerId = 2, PartnerName = "Partner B", SlotTotalCount = 3 },
+				});
+				if (!HoldRestrictions) SendRestrictions();
+			}
+
+			public void SendRestrictions() { sendRestrictions(); }
+
+			static IAvailableReward Reward(int id, int property, string name, decimal value)
+			{
+				return new AvailableReward { Id = id, TypeId = 1, PropertyId = property, Name = name, PartnerName = property == 1 ? "Partner A" : "Partner B", Value = value };
+			}
+
+			public void Rewards_GetDetailsForReward(int rewardId, Action<IAvailableRewardDetails> successCallback, Action failureCallback) { failureCallback(); }
+			public void Rewards_PurchaseReward(int rewardId, string firstName, string lastName, string email, Action<IPurchasedReward> successCallback, Func<IRewardPurchaseErrorResponse, bool> failureCallback) { failureCallback(null); }
+			public void Rewards_GetPurchasedRewards(Action<IList<IPurchasedReward>> successCallback, Action failureCallback) { failureCallback(); }
+			public void Rewards_CancelReward(int transactionId, Action<decimal> successCallback, Action failureCallback) { failureCallback(); }
+		}
+	}
+}
