@@ -18,13 +18,13 @@ public class VIPEventType
     private VIPEventEnum GetEventTypeFromString(string eventType)
     {
         string name = eventType.ToLowerInvariant();
-        VIPEventEnum vipEvent = VIPEventEnum.UNASSIGNED;
+        VIPEventEnum vipEvent;
         if (_enumMapping.TryGetValue(name, out vipEvent))
         {
             return vipEvent;
         }
 
-        return vipEvent;
+        return VIPEventEnum.UNASSIGNED;
     }
 
     private static Dictionary<string, VIPEventEnum> _enumMapping = new Dictionary<string, VIPEventEnum>()

@@ -1,6 +1,7 @@
 // Stands in for the Facebook SDK's FB (namespace Facebook.Unity): the sign-in stand-in. Init answers
-// initialised; a login call signs in one local stand-in user with a token it makes; LogOut signs
-// out; nothing signs in by itself. Graph, app-request, share and app-event calls reach no service:
+// initialised; a login call signs in one local stand-in user with the token it made for that user at
+// its first login (the same user and token at every later login); LogOut signs out; nothing signs in
+// by itself. Graph, app-request, share and app-event calls reach no service:
 // they answer from the signed-in user's own state (profile, granted permissions, the app requests
 // it sent, its posts, the events it logged).
 using System;
@@ -21,6 +22,8 @@ namespace Facebook.Unity
         private static readonly List<Dictionary<string, object>> posts = new List<Dictionary<string, object>>();
         private static readonly List<KeyValuePair<string, Dictionary<string, object>>> loggedEvents = new List<KeyValuePair<string, Dictionary<string, object>>>();
         private static int nextId;
+        /// <summary>The stand-in user's token, made at its first login and kept for the later ones.</summary>
+        private static string userToken;
 
         public static bool IsInitialized { get; private set; }
 
@@ -38,7 +41,7 @@ namespace Facebook.Unity
                 onInitComplete();
         }
 
-        /// <summary>Signs in the stand-in user with a new token holding the permissions asked for.</summary>
+        /// <summary>Signs in the stand-in user with its token, holding the permissions asked for.</summary>
         public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
         {
             if (!IsInitialized)
@@ -54,7 +57,9 @@ namespace Facebook.Unity
                 if (!grantedPermissions.Contains(permission))
                     grantedPermissions.Add(permission);
             }
-            AccessToken token = new AccessToken(Guid.NewGuid().ToString("N"), StandInUserId, DateTime.UtcNow.AddDays(60), grantedPermissions.ToList());
+            if (userToken == null)
+                userToken = Guid.NewGuid().ToString("N");
+            AccessToken token = new AccessToken(userToken, StandInUserId, DateTime.UtcNow.AddDays(60), grantedPermissions.ToList());
             AccessToken.CurrentAccessToken = token;
             if (callback != null)
             {

@@ -47,6 +47,7 @@ namespace GameServer
 					NextHourlyBonusCollectAt = a.NextHourlyBonusAt,
 					VipTierAtTimeOfCollect = World.VipTier(a.VipPoints),
 					VipBonusInfo = new { BonusPercent = VipPercent(a), BonusValue = vip },
+					VIPEvent = VipRoutes.Event(a),
 				});
 			});
 			router.Add("POST", Api + "hourlybonus/CheatForceCollect", r =>

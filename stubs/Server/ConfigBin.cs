@@ -16,7 +16,7 @@ namespace GameServer
 		{
 			var builder = new FlatBufferBuilder(1024);
 			var cards = GameRoutes.Games.Select((g, i) => GameCardConfig.CreateGameCardConfig(builder,
-				builder.CreateString(g.Keys[0]), Availability.Available, g.UnlockLevel, i)).ToArray();
+				builder.CreateString(g.Keys[0]), Availability.Available, g.UnlockLevel, i, GambleUnlockLevel: GambleRoutes.UnlockLevel(g))).ToArray();
 			var cardsVector = SlotsDataModel.CreateGameCardsVector(builder, cards);
 			var noVendors = VideoAdConfig.CreateVendorsVector(builder, new Offset<VideoAdVendor>[0]);
 			var adConfig = VideoAdConfig.CreateVideoAdConfig(builder, 0, 600, noVendors);

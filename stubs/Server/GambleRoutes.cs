@@ -1,6 +1,9 @@
-// Stands in for the game server's red/black/suit gamble (see Program.cs): the gamble exchange under a
-// game's path (RedBlackSuit_NetworkController).
+// Stands in for the game server's red/black/suit gamble (see Program.cs): the offer a paid spin's win
+// brings in a gamble host game (Common.GambleTrigger, RedBlackSuit_GambleTrigger) and the gamble exchange
+// under a game's path (RedBlackSuit_NetworkController).
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using Newtonsoft.Json.Linq;
 
 namespace GameServer
@@ -11,6 +14,37 @@ namespace GameServer
 		const int MaxGambles = 5;
 		static readonly string[] Suits = { "H", "D", "S", "C" };
 		static readonly string[] Ranks = { "2", "3", "4", "5", "6", "7", "8", "9", "10", "J", "Q", "K", "A" };
+		/// <summary>The gamble host games (their game cards' GambleUnlockLevel) and the level that opens the gamble in each.</summary>
+		static readonly Dictionary<string, int> Hosts = new Dictionary<string, int> { { "aroundtheworld", 1 }, { "luxor", 5 }, { "pirates", 10 } };
+
+		/// <summary>A game card's GambleUnlockLevel: -1 for a game that hosts no gamble.</summary>
+		public static int UnlockLevel(GameDef g)
+		{
+			int level;
+			return Hosts.TryGetValue(g.Id, out level) ? level : -1;
+		}
+
+		/// <summary>
+		/// Puts the gamble offer in a paid spin's Common when it won in a host game the account's level has
+		/// opened: the win is the stake, on a colour (2x) or a suit (4x).
+		/// </summary>
+		public static Dictionary<string, object> Offer(Dictionary<string, object> common, Account a, GameDef g, long won, bool free)
+		{
+			if (won <= 0 || free || UnlockLevel(g) < 0 || a.Level < UnlockLevel(g)) return common;
+			common["GambleTrigger"] = new
+			{
+				RedBlackSuit = new[]
+				{
+					new
+					{
+						BaseWager = won,
+						PriorCards = new string[0],
+						MultiplierBaseChoiceToChoices = new Dictionary<string, string[]> { { "2", new[] { "Red", "Black" } }, { "4", new[] { "Heart", "Diamond", "Spade", "Club" } } },
+					},
+				},
+			};
+			return common;
+		}
 
 		public static void Add(Router router, World world)
 		{

@@ -50,7 +50,6 @@ namespace GameServer
 			new[] { 1, 1, 0, 1, 1 }, new[] { 1, 1, 2, 1, 1 }, new[] { 0, 2, 0, 2, 0 }, new[] { 2, 0, 2, 0, 2 }, new[] { 0, 2, 2, 2, 0 },
 		};
 		const int FreeSpinsAwarded = 10;
-		const int JackpotOdds = 5000;
 
 		public static readonly GameDef[] Games = new[]
 		{
@@ -139,9 +138,8 @@ namespace GameServer
 			{
 				if (lineBet <= 0 || lineBet > Unlockables.MaxLineBet(a.Level)) return Response.Error(400, "Line bet not allowed at this level");
 				if (a.Credits < total) return Response.Error(400, "Insufficient credits");
-				world.Change(a, Reason.ReelSpin, -total, total / 10m, 0m);
-				a.VipPoints += total / 10000m;
-				g.Jackpot += total / 100m;
+				world.Change(a, Reason.ReelSpin, -total, DoubleXp.SpinExperience(a, total), 0m);
+				VipRoutes.CountSpin(a, total);
 			}
 			else play.FreeSpinsRemaining--;
 
@@ -172,12 +170,7 @@ namespace GameServer
 				play.FreeSpinsTotal += FreeSpinsAwarded;
 			}
 			if (bonusLines > 0) play.PendingBonus += lineBet * (5 + world.Random.Next(16)) * bonusLines;
-			if (!free && lineBet == Unlockables.MaxLineBet(a.Level) && world.Random.Next(JackpotOdds) == 0)
-			{
-				won += (long)g.Jackpot;
-				g.Winners.Add(new { FacebookId = a.FacebookToken == null ? null : a.Id.ToString(), AmountWon = g.Jackpot, EpochTimeM = (ulong)DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() });
-				g.Jackpot = 1000000m;
-			}
+			var progressive = JackpotRoutes.Spin(world, a, g, lineBet, total, free);
 			if (free) play.WonInBatch += won;
 			play.Gambleable = won;
 			play.Gambles = 0;
@@ -185,13 +178,14 @@ namespace GameServer
 			MetaRoutes.CountSpin(world, a);
 			return Response.Json(new
 			{
-				Common = world.Common(a),
+				Common = GambleRoutes.Offer(world.Common(a), a, g, won, free),
 				ReelIndex = stops,
 				ReelsBySymbolIndex = g.Reels,
 				PLW = plw,
 				SpinsEnd = true,
 				FreeSpinState = FreeSpinState(play),
 				BonusTriggered = play.PendingBonus > 0,
+				Progressive = progressive,
 			});
 		}
 

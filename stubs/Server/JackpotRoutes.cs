@@ -1,5 +1,7 @@
 // Stands in for the game server's progressive jackpot routes (see Program.cs): the jackpots' set-up, their
-// amounts and the winners of a game (ProgressiveController).
+// amounts and the winners of a game (ProgressiveController), and the jackpot's part of a spin: each paid spin
+// adds to its game's jackpot, and a spin at the jackpot's line bet or more may win it (one in
+// GAME_SERVER_JACKPOT_ODDS, default 5000), which the spin answer's Progressive reports.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,6 +11,10 @@ namespace GameServer
 	public static class JackpotRoutes
 	{
 		const string Api = SessionRoutes.Api;
+		public const decimal Seed = 1000000m;
+		/// <summary>One paid spin in this many at the jackpot's line bet or more wins it: GAME_SERVER_JACKPOT_ODDS, else 5000.</summary>
+		static readonly int Odds = int.TryParse(Environment.GetEnvironmentVariable("GAME_SERVER_JACKPOT_ODDS"), out int odds) && odds > 0 ? odds : 5000;
+		static readonly decimal MinLineBet = Unlockables.LineBets[1].Value;
 
 		public static void Add(Router router, World world)
 		{
@@ -26,9 +32,39 @@ namespace GameServer
 				BoundLowPercent = 0.95m,
 				ClientChangeRate = 0.01m,
 				Disabled = false,
-				JackpotIDToWinEvents = new Dictionary<int, object>(),
+				JackpotIDToWinEvents = GameRoutes.Games.Select((g, i) => new { g, i }).ToDictionary(x => x.i + 1, x => new { Balance = (long)x.g.Jackpot, WinEvents = Enumerable.Reverse(x.g.Winners).ToList() }),
 				GameJackpots = GameRoutes.Games.Select((g, i) => new { g, i }).Where(x => gameId == null || x.g.Keys.Contains(gameId, StringComparer.OrdinalIgnoreCase) || x.g.Id == gameId.ToLowerInvariant())
-					.Select(x => new { GameId = x.g.Keys[0], Disabled = false, CatIfSingle = new[] { new { JackpotID = x.i + 1, MinLineBet = (decimal)Unlockables.LineBets[1].Value, Disabled = false } } }).ToList(),
+					.Select(x => new { GameId = x.g.Keys[0], Disabled = false, CatIfSingle = new[] { new { JackpotID = x.i + 1, MinLineBet, Disabled = false } } }).ToList(),
+			};
+		}
+
+		/// <summary>
+		/// A spin's part in its game's jackpot: a paid spin adds a hundredth of its wager; one at the jackpot's line
+		/// bet or more may win it, paid to the balance, recorded among the game's winners and reset to the seed.
+		/// Answers the spin's Progressive (ProgressiveDTO): the jackpot symbols' rows and the win, or none.
+		/// </summary>
+		public static object[] Spin(World world, Account a, GameDef g, long lineBet, long wager, bool free)
+		{
+			if (free) return new object[0];
+			g.Jackpot += wager / 100m;
+			if (lineBet < MinLineBet || world.Random.Next(Odds) != 0) return new object[0];
+			decimal won = g.Jackpot;
+			world.Change(a, Reason.ReelSpin, won);
+			g.Winners.Add(new { FacebookId = a.FacebookToken == null ? null : a.Id.ToString(), AmountWon = won, EpochTimeM = (ulong)DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() });
+			g.Jackpot = Seed;
+			return new object[]
+			{
+				new
+				{
+					Active = new[]
+					{
+						new
+						{
+							PerReelRowNumbersContainingSymbols = Enumerable.Repeat(new[] { 1 }, 5).ToArray(),
+							OnWin2 = new[] { new { Conventional = new[] { new { JackpotWinAmount = won } } } },
+						},
+					},
+				},
 			};
 		}
 

@@ -102,7 +102,6 @@ namespace GameServer
 			var account = r.Account;
 			world.StartSession(account);
 			var now = DateTime.UtcNow;
-			int tier = World.VipTier(account.VipPoints);
 			return new
 			{
 				AccessToken = account.Token,
@@ -125,13 +124,14 @@ namespace GameServer
 				NextDailyBonusWheelAt = account.NextDailyBonusAt,
 				NextHourlyBonusCollectAt = account.NextHourlyBonusAt,
 				NextVideoBonusCollectAt = account.NextVideoBonusAt,
-				Promos = new object[0],
+				Promos = DoubleXp.StartupPromos(),
+				ExperienceMultiplierUntil = DoubleXp.MultiplierUntil(account),
 				account.RatingBonusCollected,
 				account.SessionId,
 				StripUnlocked = account.Level >= Unlockables.StripLevel,
 				Unlockables = Unlockables.Of(),
 				VipValue = account.VipPoints,
-				IsInVip = tier > 0,
+				IsInVip = true,
 			};
 		}
 	}

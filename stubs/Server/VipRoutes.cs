@@ -1,7 +1,10 @@
 // Stands in for the game server's VIP routes (see Program.cs): the player's status, the tier ladder and
-// the tier bonuses (VIPNetworkController).
+// the tier bonuses (VIPNetworkController), the VIP points a paid spin earns, and the VIP event (VIPEvent:
+// the tier's change since the last event, named as the client's VIPEventEnum) that the status check and
+// the hourly bonus carry.
 using System;
 using System.Linq;
+using System.Runtime.CompilerServices;
 
 namespace GameServer
 {
@@ -9,6 +12,12 @@ namespace GameServer
 	{
 		const string Api = SessionRoutes.Api;
 		static readonly decimal[] VipTierUp = { 1000m, 10000m, 50000m };
+		/// <summary>VIP points a paid spin earns per credit wagered: ten spins at the first line bet reach the first tier.</summary>
+		const decimal PointsPerCredit = 1m / 20m;
+
+		/// <summary>What the last VIP event told the account: its tier and points then.</summary>
+		sealed class Reported { public int Tier; public decimal Points; }
+		static readonly ConditionalWeakTable<Account, Reported> reported = new ConditionalWeakTable<Account, Reported>();
 
 		public static void Add(Router router, World world)
 		{
@@ -36,7 +45,27 @@ namespace GameServer
 					TierColor = new[] { "none", "silver", "gold", "platinum" }[t],
 				}),
 			}));
-			router.Add("POST", Api + "vip/checkendofstatus", r => Response.Json(new { EventType = "None", VipPointsDelta = 0m, CurrentStatus = VipStatus(r.Account) }));
+			router.Add("POST", Api + "vip/checkendofstatus", r => Response.Json(Event(r.Account)));
+		}
+
+		public static void CountSpin(Account a, decimal wager)
+		{
+			a.VipPoints += wager * PointsPerCredit;
+		}
+
+		/// <summary>
+		/// VIPEvent: "Up" or "Down" when the tier changed since the last event the account was told, else
+		/// "NoChange"; VipPointsDelta is the points earned since then.
+		/// </summary>
+		public static object Event(Account a)
+		{
+			var last = reported.GetValue(a, _ => new Reported());
+			int tier = World.VipTier(a.VipPoints);
+			string type = tier > last.Tier ? "Up" : tier < last.Tier ? "Down" : "NoChange";
+			decimal delta = a.VipPoints - last.Points;
+			last.Tier = tier;
+			last.Points = a.VipPoints;
+			return new { EventType = type, VipPointsDelta = delta, CurrentStatus = VipStatus(a) };
 		}
 
 		static object VipStatus(Account a)

@@ -227,16 +227,16 @@ namespace DorveRo.Slots
 
 
         /// <summary>
-        /// The caller's callback runs first, then OnStartupComplete, then the meter reset, in the
-        /// order of the delegate combine. With no callback, only OnStartupComplete and the meter
-        /// reset run.
+        /// OnStartupComplete runs first, so the caller's callback sees the new startup state
+        /// applied, then the meter reset, in the order of the delegate combine. With no callback,
+        /// only OnStartupComplete and the meter reset run.
         /// </summary>
         public void Reconnect(Action<StartUpInfo> onComplete = null)
         {
             if (onComplete == null)
                 onComplete = OnStartupComplete;
             else
-                onComplete += OnStartupComplete;
+                onComplete = (Action<StartUpInfo>)OnStartupComplete + onComplete;
 
             onComplete += (si) =>
             {

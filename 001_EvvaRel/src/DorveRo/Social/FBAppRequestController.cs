@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text;
 using Facebook;
 using Newtonsoft.Json;
+using DorveRo.MyVegas.Mobile.Meta.Events;
 using DorveRo.Network;
 using DorveRo.Network.Models;
 using UnityEngine;
@@ -14,6 +15,8 @@ namespace DorveRo.Social
 {
   /// <summary>
   /// Keeps the current player's incoming gift requests and deletes, on the server, any it drops.
+  /// It answers the gifting events: GetFBAppRequests fetches the requests, SendGiftAppRequest sends
+  /// a gift request to the chosen friend.
   /// </summary>
   public class FBAppRequestController
   {
@@ -37,6 +40,8 @@ namespace DorveRo.Social
     public FBAppRequestController()
     {
       this.giftRequests = new List<FBAppRequest>();
+      EventController.OnEvent(GiftingEvents.getFBAppRequests, this.RetrieveFBAppRequests);
+      EventController.OnEvent<GiftingDataInfo, FacebookUserInfo, int>(GiftingEvents.sendGift, this.SendGiftEventCallback);
     }
 
     /// <summary>

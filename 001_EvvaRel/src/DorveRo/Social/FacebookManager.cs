@@ -68,6 +68,7 @@ namespace DorveRo.Social
         private void Start()
         {
             if (friendController == null) friendController = new FriendController();
+            if (appRequestController == null) appRequestController = new FBAppRequestController();
 
             OnLoginStart += () => { 
                 Trace.TraceInformation("FBManager: OnLoginStart");
@@ -383,6 +384,7 @@ namespace DorveRo.Social
         private bool isInWeirdState = false;
 
         private FriendController friendController;
+        private FBAppRequestController appRequestController;
 
         #region FB INFO RETRIEVE
         /// <summary>

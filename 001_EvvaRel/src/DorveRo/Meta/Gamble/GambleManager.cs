@@ -92,7 +92,8 @@ namespace DorveRo.Meta.Gamble
 
 		/// <summary>
 		/// Shows the gamble button when an offer is held for this game (an offer that names no host
-		/// game is for any game). Returns whether it was shown; the offer is used up either way.
+		/// game is for any game). Returns whether it was shown; the offer is used up either way. The
+		/// offer handed to the gamble game names this host game and the gamble game's bundle.
 		/// </summary>
 		public bool CheckGambleTrigger(string gameName)
 		{
@@ -106,6 +107,8 @@ namespace DorveRo.Meta.Gamble
 			}
 
 			string bundle = GetBundleForGambleGame(trigger.GambleGameName);
+			trigger.HostGameName = gameName;
+			trigger.GambleGameBundle = bundle;
 			if (gambleButton == null) {
 				GameObject prefab = Resources.Load<GameObject>("Prefabs/" + trigger.GambleGameName + "_GambleButton");
 				if (prefab == null) {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DorveRo.MyVegas.Mobile.Meta.Social.Controllers;
 using DorveRo.Social;
 using UnityEngine;
 
@@ -116,12 +115,6 @@ namespace DorveRo.MyVegas.Mobile.Meta.Social.Views
 		{
 			FacebookFriendSliderModel model = GetSelectedFriendModel();
 			return model != null ? model.fbUser : null;
-		}
-
-		public ProfilePicController GetSelectedPicController()
-		{
-			ChooseFriendsHorizCell cell = GetSelectedView() as ChooseFriendsHorizCell;
-			return cell != null ? cell.profilePicController : null;
 		}
 
 		private SliderElementView GetSelectedView()

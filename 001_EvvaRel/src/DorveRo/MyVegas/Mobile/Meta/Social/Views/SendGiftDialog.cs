@@ -223,7 +223,6 @@ namespace DorveRo.MyVegas.Mobile.Meta.Social.Views
 			EventController.TriggerEvent ("SendGiftAppRequest",
 				GiftData,
 				slider.GetSelectedFriendInfo (),
-				slider.GetSelectedPicController(),
 				slider.GetSelectedFriendModel().FacebookPlayerLevel);
 		}
 
