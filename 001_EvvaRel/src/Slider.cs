@@ -47,6 +47,16 @@ public class Slider : MonoBehaviour
 
 	protected virtual void Awake()
 	{
+		FindParts();
+		lastUIPos = uiTransform.localPosition;
+	}
+
+	/// <summary>
+	/// Finds the "anchor" and "ui" transforms and the collider. The owner's Awake (PopSlideItem) may place the
+	/// anchor before this slider's own Awake has run, so the parts are also found on that first use.
+	/// </summary>
+	void FindParts()
+	{
 		if (uiAnchor == null)
 		{
 			uiAnchor = transform.Find("anchor");
@@ -70,7 +80,6 @@ public class Slider : MonoBehaviour
 		{
 			sliderCollider = GetComponentInChildren<BoxCollider>();
 		}
-		lastUIPos = uiTransform.localPosition;
 	}
 
 	/// <summary>
@@ -134,11 +143,13 @@ public class Slider : MonoBehaviour
 
 	public void SetUIAnchorPosition(Vector3 position)
 	{
+		FindParts();
 		uiAnchor.localPosition = position;
 	}
 
 	public Transform GetUITransform()
 	{
+		FindParts();
 		return uiTransform;
 	}
 
