@@ -24,7 +24,7 @@ namespace GameServer
 		/// </summary>
 		static readonly string[] BundleNames = new[] { "strip", "_journeys/mystrip", "dailybonus", "dailybonuschest", "slot_lib", "default",
 			"defaultvending", "_meta/_revealyourdeal/revealyourdeal", "_meta/_vip/vipplatform", "_rewards/crosspromo", "_rewards/price", "redblacksuit" }
-			.Concat(GameRoutes.Games.SelectMany(g => new[] { "_menus/_games/" + g.Id, "_games/" + g.Id }))
+			.Concat(GameRoutes.Games.Concat(GE2Routes.Games).SelectMany(g => new[] { "_menus/_games/" + g.Id, "_games/" + g.Id }))
 			.Concat(MetaRoutes.Journeys.SelectMany(j => new[] { "_journeys/" + j.ToLowerInvariant(), "_menus/_journeys/" + j.ToLowerInvariant() })).ToArray();
 		/// <summary>Version of the config the server publishes.</summary>
 		public static short ConfigVersion = 1;
