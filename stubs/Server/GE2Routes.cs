@@ -119,8 +119,8 @@ namespace GameServer
 				return Response.Error(400, "Wager not allowed at this level");
 			if (a.Credits < total) return Response.Error(400, "Insufficient credits");
 			if (Hunts.ContainsKey(a)) return Response.Error(400, "An egg hunt is in play");
-			world.Change(a, Reason.ReelSpin, -total, total / 10m, 0m);
-			a.VipPoints += total / 10000m;
+			world.Change(a, Reason.ReelSpin, -total, DoubleXp.SpinExperience(a, total), 0m);
+			VipRoutes.CountSpin(a, total);
 
 			var stops = g.Reels.Select(reel => world.Random.Next(reel.Length)).ToArray();
 			var window = Window(g, stops);
