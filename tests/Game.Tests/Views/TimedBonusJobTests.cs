@@ -1,5 +1,6 @@
 using System;
-using System.Linq;
+using System.IO;
+using System.Linq.Expressions;
 using System.Reflection;
 using System.Runtime.Loader;
 using Game.Tests.Start;
@@ -34,19 +35,22 @@ namespace Game.Tests.Views
 				return path == null ? null : LoadFromAssemblyPath(path);
 			}
 
-			/// <summary>Runs Player's Main against the server at url with fresh PlayerPrefs (a new account), then the job.</summary>
+			/// <summary>Runs Player's Main against the server at url with the PlayerPrefs file prefs (a new one: a new account).</summary>
+			public static Program Start(string url, string prefs)
+			{
+				Environment.SetEnvironmentVariable("GAME_SERVER_URL", url);
+				Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", prefs);
+				Environment.SetEnvironmentVariable("UNITY_DATA_PATH", Path.Combine(StartTests.Root, "001_EvvaRel"));
+				var program = new Program(Path.Combine(StartTests.Root, "Player", StartTests.Output, "Player.dll"));
+				MethodInfo main = program.LoadFromAssemblyName(new AssemblyName("Player")).GetType("Program").GetMethod("Main");
+				Assert.Equal(0, main.Invoke(null, new object[] { new[] { "3600" } }));
+				return program;
+			}
+
+			/// <summary>A new account's first start, then the job.</summary>
 			public static void Play(Action<Program> job)
 			{
-				StartTests.WithServer((url, serverLog) =>
-				{
-					Environment.SetEnvironmentVariable("GAME_SERVER_URL", url);
-					Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", System.IO.Path.GetTempFileName());
-					Environment.SetEnvironmentVariable("UNITY_DATA_PATH", System.IO.Path.Combine(StartTests.Root, "001_EvvaRel"));
-					var program = new Program(System.IO.Path.Combine(StartTests.Root, "Player", StartTests.Output, "Player.dll"));
-					MethodInfo main = program.LoadFromAssemblyName(new AssemblyName("Player")).GetType("Program").GetMethod("Main");
-					Assert.Equal(0, main.Invoke(null, new object[] { new[] { "3600" } }));
-					job(program);
-				});
+				StartTests.WithServer((url, serverLog) => job(Start(url, Path.GetTempFileName())));
 			}
 
 			public Type T(string name)
@@ -72,6 +76,39 @@ namespace Game.Tests.Views
 			public bool Until(Func<bool> done, int maxFrames = 1200)
 			{
 				return (bool)T("EngineLoop").GetMethod("RunUntil").Invoke(null, new object[] { done, maxFrames });
+			}
+
+			public dynamic Dialog
+			{
+				get { return Instance("DialogManager").activeDialog; }
+			}
+
+			/// <summary>A new account's first start with its daily wheel spun and claimed, then the job from home.</summary>
+			public static void FromHome(Action<Program> job)
+			{
+				Play(program =>
+				{
+					dynamic main = program.Find("MainController");
+					dynamic spin = null;
+					Assert.True(program.Until(() => program.Is(main.GetSubview(), "DailyBonusSubView") && (spin = Get(main.GetSubview(), "spinButton")) != null && spin.IsEnabled), "no daily wheel");
+					Tap(spin);
+					Assert.True(program.Until(() => program.Is(main.GetSubview(), "HomeView") && !main.IsTransitioning(), 2400), "not home after the daily wheel");
+					job(program);
+				});
+			}
+
+			/// <summary>OK on a dialog once it is up (its buttons take input when it has animated in).</summary>
+			public void Ok(dynamic dialog)
+			{
+				Assert.True(Until(() => !dialog.isAnimating), "dialog still animating in");
+				dialog.OnOk();
+			}
+
+			/// <summary>A delegate of the program's type delegateType (one parameter) that hands its argument to body.</summary>
+			public static object Callback(Type delegateType, Action<object> body)
+			{
+				ParameterExpression argument = Expression.Parameter(delegateType.GetMethod("Invoke").GetParameters()[0].ParameterType);
+				return Expression.Lambda(delegateType, Expression.Invoke(Expression.Constant(body), Expression.Convert(argument, typeof(object))), argument).Compile();
 			}
 
 			/// <summary>A field or property, public or not, of the object's class or a base class.</summary>
@@ -116,16 +153,179 @@ namespace Game.Tests.Views
 				Program.Tap(spin);
 				Assert.True(program.Until(() => progress.creditsBalance != before), "no claim");
 
-				// The wheel stands on the server's wedge (each wedge is 360/10 degrees, turned by its index).
+				// The pointer stands within the server's wedge (wedge i is turned by i * 36 degrees), its edges included.
 				float wedge = 360f / wheel.wheelSections;
 				float angle = ((wheel.transform.eulerAngles.z - wheel.DefaultAngle) % 360f + 360f) % 360f;
-				Assert.Equal((int)state.BonusWheel.SelectedWedgeIndex, (int)Math.Round(angle / wedge) % (int)wheel.wheelSections);
+				float offset = angle - state.BonusWheel.SelectedWedgeIndex * wedge;
+				Assert.InRange((offset + 540f) % 360f - 180f, -wedge / 2 - 0.5f, wedge / 2 + 0.5f);
 				Assert.Equal(before + state.BonusWheelResult.TotalBonus, progress.creditsBalance);
-				DateTime next = state.NextDailyBonusWheelAt.ToUniversalTime();
-				Assert.InRange((float)bonus.SecondsToDailyBonus(), (float)(next - DateTime.UtcNow).TotalSeconds - 60, (float)(next - DateTime.UtcNow).TotalSeconds + 60);
+				double next = (state.NextDailyBonusWheelAt.ToUniversalTime() - DateTime.UtcNow).TotalSeconds;
+				Assert.InRange((double)bonus.SecondsToDailyBonus(), next - 60, next + 60);
 
 				Assert.True(program.Until(() => program.Is(main.GetSubview(), "HomeView") && !main.IsTransitioning()), "not home after the wheel");
 				Assert.False(bonus.TryShowDaily(null));
+			});
+		}
+
+		[Fact]
+		public void The_hourly_collect_pays_and_is_not_offered_again_before_the_next_time()
+		{
+			Program.FromHome(program =>
+			{
+				dynamic ticker = program.Instance("ViewManager").GetMainView().HourlyBonusController;
+				dynamic bonus = program.Instance("TimedBonusManager");
+				dynamic progress = program.Instance("PlayerProgressManager");
+				Assert.True(bonus.CanShowHourly());
+				decimal before = progress.creditsBalance;
+
+				// The collect button's message.
+				ticker.OnCollect();
+				Assert.True(program.Until(() => progress.creditsBalance != before), "hourly collect paid nothing");
+
+				Assert.True(progress.creditsBalance > before);
+				Assert.InRange((float)bonus.SecondsToHourlyBonus(), 3540f, 3660f);
+				Assert.False(bonus.CanShowHourly());
+				Assert.False(ticker.CanAwardBonus());
+				Assert.False(ticker.collectButton.activeSelf);
+				Assert.True(ticker.notReadyButton.activeSelf);
+			});
+		}
+
+		[Fact]
+		public void Valid_coupons_add_their_credits_and_an_invalid_or_empty_code_is_refused()
+		{
+			Program.FromHome(program =>
+			{
+				dynamic progress = program.Instance("PlayerProgressManager");
+				dynamic coupons = program.Instance("CouponManager");
+				dynamic menu = null;
+				Assert.True(program.Until(() => (menu = program.Find("MainMenu")) != null), "no main menu");
+				Func<string, dynamic> redeem = code =>
+				{
+					if (!program.Is(program.Dialog, "MobileCouponDialog"))
+						menu.OnCouponButtonPressed((object)null);
+					Assert.True(program.Until(() => program.Is(program.Dialog, "MobileCouponDialog") && Program.Get(program.Dialog, "couponInputText") != null), "no coupon dialog");
+					dynamic dialog = program.Dialog;
+					// The player types once the dialog is up (its text field starts with its own text).
+					program.Until(() => false, 30);
+					Program.Get(dialog, "couponInputText").Text = code;
+					program.Until(() => false, 2);
+					dynamic button = Program.Get(dialog, "redeemBtn");
+					if (!button.IsEnabled)
+						return dialog;
+					Program.Tap(button);
+					Assert.True(program.Until(() => program.Is(program.Dialog, "CouponRedeemedSuccessfullyDialog")
+						|| program.Dialog != null && ((string)program.Dialog.gameObject.name).StartsWith("CouponErrorDialog")), "no answer to " + code);
+					return program.Dialog;
+				};
+
+				foreach (var coupon in new[] { new { Code = "WELCOME5", Credits = 5000m }, new { Code = "SPRING25", Credits = 25000m } })
+				{
+					decimal before = progress.creditsBalance;
+					dynamic success = redeem(coupon.Code);
+					Assert.True(program.Is(success, "CouponRedeemedSuccessfullyDialog"), coupon.Code + " refused");
+					program.Ok(success);
+					program.Until(() => progress.creditsBalance != before, 300);
+					Assert.Equal(before + coupon.Credits, progress.creditsBalance);
+				}
+
+				decimal credits = progress.creditsBalance;
+				dynamic refused = redeem("BAD-CODE!");
+				Assert.False(program.Is(refused, "CouponRedeemedSuccessfullyDialog"));
+				Assert.Equal(1, coupons.CurrentCouponErrors);
+				program.Ok(refused);
+				// An empty code leaves Redeem off and the coupon dialog up.
+				Assert.True(program.Is(redeem(""), "MobileCouponDialog"));
+				Assert.Equal(1, coupons.CurrentCouponErrors);
+				Assert.Equal(credits, progress.creditsBalance);
+			});
+		}
+
+		[Fact]
+		public void Levels_3_and_4_each_show_the_level_up_dialog_with_the_award_in_the_balance()
+		{
+			Program.FromHome(program =>
+			{
+				dynamic progress = program.Instance("PlayerProgressManager");
+				dynamic server = program.Instance("DotNetMobileServer");
+				Type spinDone = program.T("DotNetMobileServer").GetMethod("Slots_Spin").GetParameters()[3].ParameterType;
+				Type common = program.T("TriggerCommonDtoEvents");
+				var shown = new System.Collections.Generic.List<int>();
+				while (progress.currentLevel < 4)
+				{
+					dynamic result = null;
+					int level = progress.currentLevel;
+					decimal award = progress.levelInfo.CreditsAwardedForCompletion;
+					server.Slots_Spin("Atw", 100L, 20, (dynamic)Program.Callback(spinDone, r => result = r), (Action)(() => Assert.Fail("spin refused")), "");
+					Assert.True(program.Until(() => result != null), "no spin result");
+					// What the spin controller does with the spin's common block once the reels stop.
+					common.GetMethod("TriggerAllEvents").Invoke(null, new object[] { result.Common });
+					if (progress.currentLevel == level)
+						continue;
+
+					// The balance is the server's, with the level's award among its changes.
+					dynamic balances = result.Common.Balances;
+					Assert.Equal((decimal)balances.Credits, progress.creditsBalance);
+					decimal awarded = 0m;
+					foreach (dynamic delta in balances.Deltas)
+						if (delta.Reason.ToString() == "LevelUp" && delta.CurrencyType.ToString() == "Credits")
+							awarded += delta.Amount;
+					Assert.Equal(award, awarded);
+					if (program.Until(() => program.Is(program.Dialog, "LevelUpDialog"), 300))
+					{
+						dynamic dialog = program.Dialog;
+						Assert.True(program.Is(dialog, "SlotsLevelUpDialog"));
+						Assert.Equal((int)progress.currentLevel, (int)Program.Get(dialog, "currentLevel"));
+						Assert.Equal((long)award, (long)Program.Get(dialog, "chipAwardTotal"));
+						shown.Add(progress.currentLevel);
+						program.Ok(dialog);
+						program.Until(() => !program.Is(program.Dialog, "LevelUpDialog"), 300);
+					}
+				}
+				Assert.Equal(new[] { 3, 4 }, shown);
+			});
+		}
+
+		[Fact]
+		public void A_bet_above_the_balance_opens_the_insufficient_funds_dialog()
+		{
+			Program.FromHome(program =>
+			{
+				dynamic progress = program.Instance("PlayerProgressManager");
+				decimal balance = progress.creditsBalance;
+				object[] spend = { null, balance + 1000m, true, null, false, true, true, true };
+
+				bool spent = (bool)progress.GetType().GetMethod("SpendCredits").Invoke(progress, spend);
+
+				Assert.False(spent);
+				Assert.True(program.Until(() => program.Is(program.Dialog, "InsufficientFundsDialog")), "no low funds dialog");
+				Assert.Equal(balance, progress.creditsBalance);
+			});
+		}
+
+		[Fact]
+		public void A_daily_result_left_unclaimed_is_claimed_at_the_next_start_without_another_spin()
+		{
+			StartTests.WithServer((url, serverLog) =>
+			{
+				string prefs = Path.GetTempFileName();
+				// The first start spins (TimedBonusManager.TryShowDaily) and the app goes before the wheel is claimed.
+				Program first = Program.Start(url, prefs);
+				dynamic spun = null;
+				Assert.True(first.Until(() => (spun = first.Instance("TimedBonusManager").dailyBonusState) != null), "no daily spin");
+				decimal total = spun.BonusWheelResult.TotalBonus;
+				decimal credits = first.Instance("PlayerProgressManager").creditsBalance;
+
+				Program next = Program.Start(url, prefs);
+				dynamic progress = next.Instance("PlayerProgressManager");
+				Assert.Equal(credits, progress.creditsBalance);
+				// The recovery dialog claims by itself after a few seconds.
+				Assert.True(next.Until(() => progress.creditsBalance != credits, 1200), "unclaimed daily result not claimed");
+
+				Assert.Equal(credits + total, progress.creditsBalance);
+				Assert.Null(next.Instance("TimedBonusManager").dailyBonusState);
+				lock (serverLog)
+					Assert.Single(System.Text.RegularExpressions.Regex.Matches(serverLog.ToString(), "POST /mobile/api/dailybonus/spin"));
 			});
 		}
 	}
