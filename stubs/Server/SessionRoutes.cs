@@ -82,7 +82,7 @@ namespace GameServer
 		static JObject Paths()
 		{
 			var games = new JObject();
-			foreach (var game in GameRoutes.Games)
+			foreach (var game in GameRoutes.Games.Concat(GE2Routes.Games))
 				foreach (var key in game.Keys)
 					games[key] = "games/" + game.Id;
 			return new JObject
@@ -102,7 +102,6 @@ namespace GameServer
 			var account = r.Account;
 			world.StartSession(account);
 			var now = DateTime.UtcNow;
-			int tier = World.VipTier(account.VipPoints);
 			return new
 			{
 				AccessToken = account.Token,
@@ -125,13 +124,14 @@ namespace GameServer
 				NextDailyBonusWheelAt = account.NextDailyBonusAt,
 				NextHourlyBonusCollectAt = account.NextHourlyBonusAt,
 				NextVideoBonusCollectAt = account.NextVideoBonusAt,
-				Promos = new object[0],
+				Promos = StoreRoutes.StartupPromos(account).Concat(DoubleXp.StartupPromos()),
+				ExperienceMultiplierUntil = DoubleXp.MultiplierUntil(account),
 				account.RatingBonusCollected,
 				account.SessionId,
 				StripUnlocked = account.Level >= Unlockables.StripLevel,
 				Unlockables = Unlockables.Of(),
 				VipValue = account.VipPoints,
-				IsInVip = tier > 0,
+				IsInVip = true,
 			};
 		}
 	}
