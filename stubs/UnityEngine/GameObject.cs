@@ -87,7 +87,7 @@ namespace UnityEngine
 		// What a missing prefab would have serialized into a component made on demand: a blank child (named
 		// as the field) for each GameObject or component it references, empty arrays and lists, "" for
 		// strings and an instance of each [Serializable] class, a few levels deep.
-		static void FillSerialized(object target, GameObject holder, int depth)
+		internal static void FillSerialized(object target, GameObject holder, int depth)
 		{
 			for (var type = target.GetType(); type != null && type.Assembly != typeof(Object).Assembly; type = type.BaseType)
 				foreach (var f in type.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
@@ -103,7 +103,7 @@ namespace UnityEngine
 			if (type == typeof(string)) return "";
 			if (type.IsArray) return type.GetArrayRank() == 1 ? Array.CreateInstance(type.GetElementType(), 0) : null;
 			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
-			if (depth >= 3) return null;
+			if (depth >= 3 || holder == null && typeof(Object).IsAssignableFrom(type)) return null;
 			if (type == typeof(GameObject)) return holder.transform.Find(name).gameObject;
 			if (type == typeof(Transform)) return holder.transform.Find(name);
 			if (typeof(Component).IsAssignableFrom(type)) return holder.transform.Find(name).gameObject.GetComponent(type, depth + 1);

@@ -69,6 +69,7 @@ namespace UnityEngine
 			if (type == typeof(GameObject)) return GameObject.Placeholder(name);
 			if (typeof(Component).IsAssignableFrom(type)) return GameObject.Placeholder(name).GetComponent(type);
 			if (typeof(TextAsset).IsAssignableFrom(type)) return ReadText(path, name);
+			if (typeof(ScriptableObject).IsAssignableFrom(type)) return ReadData(path, type);
 			Object blank = null;
 			if (type == typeof(Material)) blank = new Material((Shader)null);
 			else if (type == typeof(Texture) || type == typeof(Texture2D)) blank = new Texture2D(4, 4);
@@ -77,6 +78,12 @@ namespace UnityEngine
 				blank = (Object)Object.NewInstance(type);
 			if (blank != null) blank.name = name;
 			return blank;
+		}
+
+		static ScriptableObject ReadData(string path, Type type)
+		{
+			var file = ReadText(path, Path.GetFileNameWithoutExtension(path));
+			return file == null ? null : DataAsset.Read(path, type, file);
 		}
 
 		static TextAsset ReadText(string path, string name)
@@ -88,6 +95,63 @@ namespace UnityEngine
 				if (file != null) return new TextAsset(File.ReadAllBytes(file)) { name = name };
 			}
 			return null;
+		}
+	}
+
+	// A data asset's file: a JSON object of its serialized fields. "m_Script" names its class where that is a
+	// subclass of the type asked; a field that references another asset names that asset's path from this file's
+	// folder; what the file leaves out is there as the engine would deserialize it (see GameObject.FillSerialized).
+	static class DataAsset
+	{
+		internal static ScriptableObject Read(string path, Type type, TextAsset file)
+		{
+			var json = Newtonsoft.Json.Linq.JObject.Parse(file.text);
+			var script = (string)json["m_Script"];
+			if (script != null)
+				type = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => { try { return a.GetTypes(); } catch (System.Reflection.ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); } })
+					.FirstOrDefault(t => t.Name == script && type.IsAssignableFrom(t)) ?? type;
+			var data = (ScriptableObject)Object.NewInstance(type);
+			var serializer = Newtonsoft.Json.JsonSerializer.Create(new Newtonsoft.Json.JsonSerializerSettings { ContractResolver = new Fields() });
+			serializer.Converters.Add(new Reference(path.Substring(0, Math.Max(0, path.LastIndexOf('/')))));
+			json.Remove("m_Script");
+			serializer.Populate(json.CreateReader(), data);
+			GameObject.FillSerialized(data, null, 0);
+			data.name = file.name;
+			EngineLoop.CallMessage(data, "Awake");
+			EngineLoop.CallMessage(data, "OnEnable");
+			return data;
+		}
+
+		// The engine's serialized fields: public or [SerializeField], on the class and its bases.
+		sealed class Fields : Newtonsoft.Json.Serialization.DefaultContractResolver
+		{
+			protected override List<System.Reflection.MemberInfo> GetSerializableMembers(Type objectType)
+			{
+				var fields = new List<System.Reflection.MemberInfo>();
+				for (var t = objectType; t != null && t != typeof(object) && t != typeof(Object); t = t.BaseType)
+					fields.AddRange(t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly).Where(Object.IsSerialized));
+				return fields;
+			}
+			protected override Newtonsoft.Json.Serialization.JsonProperty CreateProperty(System.Reflection.MemberInfo member, Newtonsoft.Json.MemberSerialization memberSerialization)
+			{
+				var property = base.CreateProperty(member, memberSerialization);
+				property.Readable = property.Writable = true;
+				return property;
+			}
+		}
+
+		// A reference to another asset, by its path from the referencing file's folder.
+		sealed class Reference : Newtonsoft.Json.JsonConverter
+		{
+			readonly string m_Folder;
+			public Reference(string folder) { m_Folder = folder; }
+			public override bool CanConvert(Type objectType) { return typeof(Object).IsAssignableFrom(objectType); }
+			public override bool CanWrite { get { return false; } }
+			public override object ReadJson(Newtonsoft.Json.JsonReader reader, Type objectType, object existingValue, Newtonsoft.Json.JsonSerializer serializer)
+			{
+				return reader.TokenType == Newtonsoft.Json.JsonToken.String ? Assets.Blank(m_Folder + "/" + (string)reader.Value, objectType) : null;
+			}
+			public override void WriteJson(Newtonsoft.Json.JsonWriter writer, object value, Newtonsoft.Json.JsonSerializer serializer) { throw new NotSupportedException(); }
 		}
 	}
 
