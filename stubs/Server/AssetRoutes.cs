@@ -20,8 +20,8 @@ namespace GameServer
 		/// Their art is not in the repo: each is served as a small stand-in file naming the bundle, which the engine
 		/// stand-in opens as a bundle of blank assets.
 		/// </summary>
-		static readonly string[] BundleNames = { "main", "strip", "dailybonus", "dailybonuschest", "slot_lib", "default", "defaultvending",
-			"_meta/_revealyourdeal/revealyourdeal", "_meta/_vip/vipplatform" };
+		static readonly string[] BundleNames = new[] { "main", "strip", "dailybonus", "dailybonuschest", "slot_lib", "default", "defaultvending",
+			"_meta/_revealyourdeal/revealyourdeal", "_meta/_vip/vipplatform" }.Concat(MetaRoutes.Bundles).ToArray();
 		/// <summary>Version of the config the server publishes.</summary>
 		public static short ConfigVersion = 1;
 

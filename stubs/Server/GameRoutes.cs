@@ -208,7 +208,7 @@ namespace GameServer
 			play.Gambleable = won;
 			play.Gambles = 0;
 			if (won > 0) world.Change(a, Reason.ReelSpin, won);
-			MetaRoutes.CountSpin(world, a);
+			MetaRoutes.CountSpin(world, a, g, lineBet, won);
 			return Response.Json(new
 			{
 				Common = world.Common(a),

@@ -1,6 +1,8 @@
 // Stands in for the game server's meta routes (see Program.cs): journeys and challenges
 // (ChallengesController, ChallengesModels), quests (QuestsController), VIP (VIPNetworkController), strip
-// friends (FriendsNetworkController) and progressive jackpots (ProgressiveController).
+// friends (FriendsNetworkController) and progressive jackpots (ProgressiveController); and the meta part of the
+// Common block (ChallengeProgress, ChallengeCompletedEvent, QuestStates, MysteryBoxes, AdventureCommon,
+// TreasureTrigger) with the adventure and treasure hunt of StartUpInfo, moved on by the spins (CountSpin).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,7 +14,39 @@ namespace GameServer
 		const string Api = SessionRoutes.Api;
 		public static readonly string[] Journeys = { "Journey_PlanetHunters", "Journey_MagicConvey", "Journey_TinSoldiers" };
 		public const int ChallengesPerJourney = 10;
-		const int StarsPerChallenge = 3;
+		const int StarsPerChallenge = 3, ChallengesPerZone = 5;
+		/// <summary>The quests, one an account (by its id): a repeatable one with mystery boxes, then single ones.</summary>
+		static readonly QuestDef[] Quests =
+		{
+			new QuestDef("Gems_1", "Repeatable", new[] { 5, 10, 15 }),
+			new QuestDef("Stars_1", "Single", new[] { 5, 10, 20 }),
+			new QuestDef("Planets_1", "Single", new[] { 10, 20, 30 }),
+			new QuestDef("Puzzle_1", "Single", new[] { 4, 8, 12, 16 }),
+		};
+		/// <summary>The mystery boxes a completed round of the repeatable quest opens, in turn.</summary>
+		static readonly string[] MysteryBoxes = { "Ruby", "Emerald", "Diamond" };
+		const string AdventureId = "Voyage_1";
+		/// <summary>Spins each node of the adventure's stages asks for.</summary>
+		static readonly int[][] AdventureStages = { new[] { 5, 10, 15 }, new[] { 20, 25, 30 } };
+		const string TreasureEventId = "Pirates";
+		/// <summary>The treasure hunt's treasures (multipliers of the wager) and the spins between two finds.</summary>
+		static readonly int[] TreasureMultipliers = { 2, 5, 10 };
+		const int TreasureLevel = 10, SpinsPerTreasure = 10;
+
+		/// <summary>
+		/// The asset bundles the meta features load by name: the strip's journeys (the strip's own and the
+		/// stand-in's), each quest's and the adventure's, the adventure's shared one and the treasure hunt's.
+		/// </summary>
+		public static IEnumerable<string> Bundles
+		{
+			get
+			{
+				return new[] { "_journeys/mystrip" }.Concat(Journeys.Select(j => "_journeys/" + j.ToLowerInvariant()))
+					.Concat(Quests.Select(q => QuestBundle(q.Id))).Concat(new[] { QuestBundle(AdventureId), "_meta/_adventurequest/adventure", "_meta/_treasurehunt/" + TreasureEventId.ToLowerInvariant() });
+			}
+		}
+
+		static string QuestBundle(string id) { return "_quests/" + id.Split('_')[0].ToLowerInvariant(); }
 		static readonly decimal[] VipTierUp = { 1000m, 10000m, 50000m };
 
 		public static void Add(Router router, World world)
@@ -34,7 +68,7 @@ namespace GameServer
 				a.ChallengeSpins = 0;
 				return Response.Json(new { ActiveJourney = name, ChallengeProgress = Challenge(a, id) });
 			});
-			router.Add("GET", Api + "quests/QuestStates", r => Response.Json(new object[0]));
+			router.Add("GET", Api + "quests/QuestStates", r => Response.Json(QuestStates(r.Account)));
 			router.Add("GET", Api + "vip/currentstatus", r => Response.Json(VipStatus(r.Account)));
 			router.Add("GET", Api + "vip/config", r => Response.Json(new
 			{
@@ -77,41 +111,78 @@ namespace GameServer
 
 		public static int SpinsForStar(int challengeId) { return 10 * challengeId; }
 
-		/// <summary>ChallengeProgress: a challenge asks for spins in any game; each target reached gives a star.</summary>
-		public static object Challenge(Account a, int id)
+		/// <summary>The game a challenge is played in: the games open at the strip's level, in turn.</summary>
+		public static GameDef ChallengeGame(int challengeId)
 		{
-			int target = SpinsForStar(id), done = id == a.ActiveChallengeId ? a.ChallengeSpins : 0;
+			var games = GameRoutes.Games.Where(g => g.UnlockLevel <= Unlockables.StripLevel).ToArray();
+			return games[(challengeId - 1) % games.Length];
+		}
+
+		/// <summary>The last challenge open on the strip: the one after the last with a star.</summary>
+		static int LastOpen(Account a)
+		{
+			int id = 1;
+			while (id < ChallengesPerJourney && Stars(a, id) > 0) id++;
+			return id;
+		}
+
+		/// <summary>
+		/// ChallengeProgress (fractions of each goal done). Challenge 0, the strip's welcome challenge (zone 0), asks
+		/// for the strip's level; the strip's challenges ask for spins in their game, each target reached a star.
+		/// </summary>
+		public static object Challenge(Account a, int id, bool justDone = false)
+		{
+			if (id == 0)
+			{
+				decimal part = a.Level >= Unlockables.StripLevel ? 1m : Math.Min(1m, a.Experience / World.ExperienceEnd(Unlockables.StripLevel - 1));
+				return ChallengeOf(a, 0, "CHALLENGE_REACH_LEVEL", a.Level >= Unlockables.StripLevel ? 1 : 0,
+					new { Complete = part >= 1m, ActionId = "Level", TargetTextLocKey = "GOAL_LEVEL", TargetNum = Unlockables.StripLevel, TargetImageCount = 0, PercentComplete = part });
+			}
+			int target = SpinsForStar(id), done = justDone ? target : id == a.ActiveChallengeId ? a.ChallengeSpins : 0;
+			return ChallengeOf(a, id, "CHALLENGE_SPINS",
+				Stars(a, id), new { Complete = done >= target, ActionId = ChallengeGame(id).Keys[0], TargetTextLocKey = "GOAL_SPINS", TargetNum = target, TargetImageCount = 0, PercentComplete = Math.Min(1m, (decimal)done / target) });
+		}
+
+		static object ChallengeOf(Account a, int id, string title, int stars, object goal)
+		{
+			int zone = id == 0 ? 0 : (id - 1) / ChallengesPerZone + 1;
 			return new
 			{
 				ChallengeId = id,
-				Zone = (id - 1) / 5 + 1,
-				ZoneLocKey = "ZONE_" + ((id - 1) / 5 + 1),
-				CompletedStars = Stars(a, id),
-				ChallengeTitleLocKey = "CHALLENGE_SPINS",
+				Zone = zone,
+				ZoneLocKey = "ZONE_" + zone,
+				CompletedStars = stars,
+				ChallengeTitleLocKey = title,
 				ZoneChallengeIndex = id.ToString(),
 				GoalRelationship = "All",
 				ChipAward = 1000L * id,
 				LoyaltyAward = 2L * id,
 				Skippable = false,
 				PlayerCanActivate = a.Level >= Unlockables.StripLevel,
-				CurrentGoalsForStar = Math.Min(Stars(a, id) + 1, StarsPerChallenge),
-				CurrentGoals = new[]
-				{
-					new { Complete = done >= target, ActionId = "Spin", TargetTextLocKey = "GOAL_SPINS", TargetNum = target, TargetImageCount = 0, PercentComplete = Math.Min(100m, 100m * done / target) },
-				},
+				CurrentGoalsForStar = Math.Min(stars + 1, StarsPerChallenge),
+				CurrentGoals = new[] { goal },
 			};
 		}
 
-		/// <summary>Counts a spin toward the active challenge; a reached target gives a star and the challenge's award.</summary>
-		public static void CountSpin(World world, Account a)
+		/// <summary>
+		/// Counts a spin in a game toward the meta features: the active challenge when it is played in that game (a
+		/// reached target gives a star and the challenge's award, and opens the next challenge), the quest, the
+		/// adventure's node and the treasure hunt.
+		/// </summary>
+		public static void CountSpin(World world, Account a, GameDef game, long lineBet, long won)
 		{
-			if (a.Level < Unlockables.StripLevel || Stars(a, a.ActiveChallengeId) >= StarsPerChallenge) return;
-			if (++a.ChallengeSpins < SpinsForStar(a.ActiveChallengeId)) return;
+			CountQuest(world, a, won);
+			CountAdventure(world, a, lineBet);
+			CountTreasure(world, a, lineBet * GameRoutes.Paylines.Length);
+			int id = a.ActiveChallengeId;
+			if (id < 1 || a.Level < Unlockables.StripLevel || Stars(a, id) >= StarsPerChallenge || ChallengeGame(id) != game) return;
+			a.Meta.ChallengeMoved = true;
+			if (++a.ChallengeSpins < SpinsForStar(id)) return;
+			a.ChallengeStars[id] = Stars(a, id) + 1;
+			a.Meta.ChallengeCompleted = new { ChallengeProgress = Challenge(a, id, true) };
 			a.ChallengeSpins = 0;
-			a.ChallengeStars[a.ActiveChallengeId] = Stars(a, a.ActiveChallengeId) + 1;
-			world.Change(a, Reason.Challenge, 1000m * a.ActiveChallengeId, 0m, 2m * a.ActiveChallengeId);
-			if (Stars(a, a.ActiveChallengeId) >= StarsPerChallenge && a.ActiveChallengeId < ChallengesPerJourney)
-				a.ActiveChallengeId++;
+			world.Change(a, Reason.Challenge, 1000m * id, 0m, 2m * id);
+			if (id < ChallengesPerJourney) a.ActiveChallengeId = id + 1;
 		}
 
 		static object JourneyState(Account a, string journey)
@@ -119,7 +190,7 @@ namespace GameServer
 			return new
 			{
 				ActiveChallengeId = journey == a.ActiveJourney ? a.ActiveChallengeId : 0,
-				Challenges = Enumerable.Range(1, ChallengesPerJourney).Select(id => Challenge(a, id)).ToList(),
+				Challenges = Enumerable.Range(1, LastOpen(a)).Select(id => Challenge(a, id)).ToList(),
 				ChallengeTotal = ChallengesPerJourney,
 			};
 		}
@@ -147,11 +218,198 @@ namespace GameServer
 						BronzeStars = new { Current = Math.Min(stars, ChallengesPerJourney), Max = ChallengesPerJourney },
 						SilverStars = new { Current = Math.Max(0, Math.Min(stars - ChallengesPerJourney, ChallengesPerJourney)), Max = ChallengesPerJourney },
 						GoldStars = new { Current = Math.Max(0, stars - 2 * ChallengesPerJourney), Max = ChallengesPerJourney },
-						NodesUnlocked = new { Current = a.ActiveChallengeId, Max = ChallengesPerJourney },
+						NodesUnlocked = new { Current = LastOpen(a), Max = ChallengesPerJourney },
 					},
 				},
-				ActiveChallenge = a.Level >= Unlockables.StripLevel ? Challenge(a, a.ActiveChallengeId) : null,
+				ActiveChallenge = Challenge(a, a.ActiveChallengeId),
 			};
+		}
+
+		/// <summary>
+		/// The meta part of a Common block: the quest states (always), and what the account's play left since the last
+		/// answer: the active challenge's progress, a completed challenge (the welcome challenge completes at the
+		/// strip's level and opens challenge 1), the mystery boxes (each session's first answer, then an opened box),
+		/// the adventure's progress and a found treasure.
+		/// </summary>
+		public static void AddTo(Dictionary<string, object> common, Account a)
+		{
+			var meta = a.Meta;
+			if (a.ActiveChallengeId == 0 && a.Level >= Unlockables.StripLevel)
+			{
+				meta.ChallengeCompleted = new { ChallengeProgress = Challenge(a, 0) };
+				a.ActiveChallengeId = 1;
+			}
+			common["QuestStates"] = QuestStates(a);
+			if (meta.ChallengeCompleted != null) common["ChallengeCompletedEvent"] = meta.ChallengeCompleted;
+			if (meta.ChallengeCompleted != null || meta.ChallengeMoved) common["ChallengeProgress"] = Challenge(a, a.ActiveChallengeId);
+			var quest = QuestOf(a);
+			if (quest.Type == "Repeatable" && (meta.BoxesSession != a.SessionId || meta.OpenedBox != null))
+				common["MysteryBoxes"] = MysteryBoxes.Where(b => meta.BoxesSession != a.SessionId || b == meta.OpenedBox).Select(b => new
+				{
+					QuestId = quest.Id,
+					Id = quest.Id.Split('_')[0] + "_" + b,
+					TimesCollected = meta.BoxesOpened.Count(o => o == b),
+					Award = BoxAward(b),
+					AwardType = "Credits",
+					Name = b,
+				}).ToList();
+			if (meta.AdventureCommon != null) common["AdventureCommon"] = meta.AdventureCommon;
+			if (meta.TreasureTrigger != null) common["TreasureTrigger"] = meta.TreasureTrigger;
+			meta.BoxesSession = a.SessionId;
+			meta.ChallengeCompleted = meta.AdventureCommon = meta.TreasureTrigger = null;
+			meta.ChallengeMoved = false;
+			meta.OpenedBox = null;
+		}
+
+		static QuestDef QuestOf(Account a) { return Quests[(a.Id - 1) % Quests.Length]; }
+
+		static decimal BoxAward(string box) { return 5000m * (Array.IndexOf(MysteryBoxes, box) + 1); }
+
+		/// <summary>PlayerQuestState list: the account's quest, its milestones in turn (symbols collected toward each).</summary>
+		static List<object> QuestStates(Account a)
+		{
+			var quest = QuestOf(a);
+			var accrued = a.Meta.QuestSymbols;
+			bool complete = accrued >= quest.Targets.Sum();
+			return new List<object>
+			{
+				new
+				{
+					QuestId = quest.Id,
+					NumericId = Array.IndexOf(Quests, quest) + 1,
+					State = complete && quest.Type == "Single" ? "Completed" : "Active",
+					QuestType = quest.Type,
+					Recurrence = a.Meta.QuestRounds,
+					Milestones = quest.Targets.Select((target, i) => new
+					{
+						MilestoneId = quest.Id + "_M" + (i + 1),
+						ProgressIndication = "B_Symbols",
+						GoalAccrued = Math.Max(0, Math.Min(target, accrued - quest.Targets.Take(i).Sum())),
+						GoalTarget = target,
+						PrizeType = "Chips",
+						PrizeAmount = MilestonePrize(i),
+					}).ToList(),
+					EndTime = DateTime.UtcNow.Date.AddDays(7),
+				},
+			};
+		}
+
+		static decimal MilestonePrize(int milestone) { return 2000m * (milestone + 1); }
+
+		/// <summary>
+		/// A spin collects the quest's symbol: one, and one more when it wins. A reached milestone pays its prize; the
+		/// repeatable quest's last one also opens the next mystery box, and the spin after it starts a new round.
+		/// </summary>
+		static void CountQuest(World world, Account a, long won)
+		{
+			var quest = QuestOf(a);
+			var meta = a.Meta;
+			int total = quest.Targets.Sum();
+			if (meta.QuestSymbols >= total)
+			{
+				if (quest.Type == "Single") return;
+				meta.QuestSymbols = 0;
+				meta.QuestRounds++;
+			}
+			int before = meta.QuestSymbols;
+			meta.QuestSymbols = Math.Min(total, before + (won > 0 ? 2 : 1));
+			for (int i = 0, end = 0; i < quest.Targets.Length; i++)
+			{
+				end += quest.Targets[i];
+				if (before < end && meta.QuestSymbols >= end) world.Change(a, Reason.Quest, MilestonePrize(i));
+			}
+			if (quest.Type == "Repeatable" && meta.QuestSymbols >= total)
+			{
+				meta.OpenedBox = MysteryBoxes[meta.BoxesOpened.Count % MysteryBoxes.Length];
+				meta.BoxesOpened.Add(meta.OpenedBox);
+				world.Change(a, Reason.Quest, BoxAward(meta.OpenedBox));
+			}
+		}
+
+		/// <summary>AdventureStartupDTO: the account's adventure, from the start.</summary>
+		public static object AdventureStartup(Account a)
+		{
+			return new { PossibleAdventureState = AdventureState(a) };
+		}
+
+		/// <summary>AdventureStateDTO: where the account stands in the adventure, the node being played and its progress.</summary>
+		static object AdventureState(Account a)
+		{
+			var meta = a.Meta;
+			bool complete = meta.AdventureStage >= AdventureStages.Length;
+			return new
+			{
+				Id = AdventureId,
+				EndDateTime = DateTime.UtcNow.Date.AddDays(7),
+				Complete = complete,
+				PossibleStageState = complete ? null : new
+				{
+					StageCount = AdventureStages.Length,
+					CurrentStageIndex = meta.AdventureStage,
+					StageNodeCount = AdventureStages[meta.AdventureStage].Length,
+					CurrentNodeIndex = meta.AdventureNode,
+					CurrentNodeState = new
+					{
+						Id = AdventureId + "_S" + (meta.AdventureStage + 1) + "N" + (meta.AdventureNode + 1),
+						GoalType = "Spins",
+						MinimumPaylineWager = AdventureMinimumLineBet,
+						NodeProgress = NodeProgress(a),
+					},
+				},
+			};
+		}
+
+		const int AdventureMinimumLineBet = 100;
+
+		static object NodeProgress(Account a)
+		{
+			int target = AdventureStages[a.Meta.AdventureStage][a.Meta.AdventureNode];
+			return new { GoalTarget = (long)target, GoalAccrued = (long)Math.Min(a.Meta.AdventureSpins, target), Complete = a.Meta.AdventureSpins >= target };
+		}
+
+		/// <summary>
+		/// A spin at the node's least line bet moves the adventure's node (AdventureCommon.PossibleNodeProgress); a
+		/// reached node pays its credits and moves on to the next node or stage (PossibleCollect).
+		/// </summary>
+		static void CountAdventure(World world, Account a, long lineBet)
+		{
+			var meta = a.Meta;
+			if (meta.AdventureStage >= AdventureStages.Length || lineBet < AdventureMinimumLineBet) return;
+			meta.AdventureSpins++;
+			var progress = NodeProgress(a);
+			object collect = null;
+			if (meta.AdventureSpins >= AdventureStages[meta.AdventureStage][meta.AdventureNode])
+			{
+				long credits = 2500L * (meta.AdventureStage + 1) * (meta.AdventureNode + 1);
+				world.Change(a, Reason.Adventure, credits);
+				meta.AdventureSpins = 0;
+				if (++meta.AdventureNode >= AdventureStages[meta.AdventureStage].Length) { meta.AdventureNode = 0; meta.AdventureStage++; }
+				collect = new { CreditsCollected = credits, NewState = AdventureState(a), AdventureComplete = meta.AdventureStage >= AdventureStages.Length };
+			}
+			meta.AdventureCommon = new { PossibleNodeProgress = progress, PossibleCollect = collect };
+		}
+
+		/// <summary>TreasureStartupInfo: the treasure hunt running this week, with its treasures.</summary>
+		public static object TreasureStartup()
+		{
+			return new
+			{
+				EventStart = DateTime.UtcNow.Date.AddDays(-1),
+				EventEnd = DateTime.UtcNow.Date.AddDays(7),
+				CurrentlyRunningEventID = TreasureEventId,
+				FTUE = false,
+				Treasures = TreasureMultipliers.Select((m, i) => new { Multiplier = m, TreasureID = TreasureEventId + "_" + (i + 1) }).ToList(),
+			};
+		}
+
+		/// <summary>From the hunt's level on, every so many spins find a treasure (the next in turn): the wager times its multiplier.</summary>
+		static void CountTreasure(World world, Account a, long wager)
+		{
+			var meta = a.Meta;
+			if (a.Level < TreasureLevel || ++meta.TreasureSpins % SpinsPerTreasure != 0) return;
+			int multiplier = TreasureMultipliers[(meta.TreasureSpins / SpinsPerTreasure - 1) % TreasureMultipliers.Length];
+			world.Change(a, Reason.Treasure, (decimal)wager * multiplier);
+			meta.TreasureTrigger = new { Wager = (decimal)wager, Multiplier = multiplier };
 		}
 
 		static object VipStatus(Account a)
@@ -184,5 +442,25 @@ namespace GameServer
 				ZoneChallengeIndex = a.ActiveChallengeId.ToString(),
 			}).ToList();
 		}
+	}
+
+	/// <summary>A quest the server offers: its id (the bundle is named by what stands before "_"), kind and milestone targets.</summary>
+	public sealed class QuestDef
+	{
+		public readonly string Id, Type;
+		public readonly int[] Targets;
+		public QuestDef(string id, string type, int[] targets) { Id = id; Type = type; Targets = targets; }
+	}
+
+	/// <summary>An account's meta play: quest symbols and rounds, mystery boxes, the adventure's place, treasure spins, and what the next Common tells.</summary>
+	public sealed class MetaState
+	{
+		public int QuestSymbols, QuestRounds;
+		public readonly List<string> BoxesOpened = new List<string>();
+		public string OpenedBox, BoxesSession;
+		public int AdventureStage, AdventureNode, AdventureSpins;
+		public int TreasureSpins;
+		public bool ChallengeMoved;
+		public object ChallengeCompleted, AdventureCommon, TreasureTrigger;
 	}
 }

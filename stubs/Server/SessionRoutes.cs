@@ -132,6 +132,8 @@ namespace GameServer
 				Unlockables = Unlockables.Of(),
 				VipValue = account.VipPoints,
 				IsInVip = tier > 0,
+				AdventureStartup = MetaRoutes.AdventureStartup(account),
+				TreasureStartupInfo = MetaRoutes.TreasureStartup(),
 			};
 		}
 	}

@@ -9,7 +9,7 @@ using System.Text;
 namespace GameServer
 {
 	/// <summary>DorveRo.Network.Models.DeltaReason values the server gives.</summary>
-	public enum Reason { ReelSpin = 13, Coupon = 6, DailyBonus = 7, FacebookAssociation = 9, HourlyBonus = 10, LevelUp = 12, RatingBonus = 17, VideoBonus = 18, Challenge = 4, SlotsGamePlay = 22 }
+	public enum Reason { ReelSpin = 13, Coupon = 6, DailyBonus = 7, FacebookAssociation = 9, HourlyBonus = 10, LevelUp = 12, RatingBonus = 17, VideoBonus = 18, Challenge = 4, SlotsGamePlay = 22, Quest = 21, Treasure = 24, Adventure = 25 }
 
 	public sealed class Account
 	{
@@ -33,9 +33,11 @@ namespace GameServer
 		public DateTime LastDailyClaim = DateTime.MinValue;
 		public bool RatingBonusCollected;
 		public string ActiveJourney = MetaRoutes.Journeys[0];
-		public int ActiveChallengeId = 1;
+		/// <summary>0, the strip's welcome challenge, until the strip's level opens challenge 1.</summary>
+		public int ActiveChallengeId;
 		public int ChallengeSpins;
 		public readonly Dictionary<int, int> ChallengeStars = new Dictionary<int, int>();
+		public readonly MetaState Meta = new MetaState();
 		public readonly List<object> Deltas = new List<object>();
 		public bool LeveledUp;
 		public readonly List<Dictionary<string, object>> PurchasedRewards = new List<Dictionary<string, object>>();
@@ -171,16 +173,16 @@ namespace GameServer
 
 		public static decimal HourlyBonus(Account account) { return 1000m + 100m * account.Level; }
 
-		/// <summary>The Common block: balances with the deltas since the last answer, and the level-up event if one happened.</summary>
+		/// <summary>The Common block: balances with the deltas since the last answer, the meta features' part, and the level-up event if one happened.</summary>
 		public Dictionary<string, object> Common(Account account)
 		{
 			var common = new Dictionary<string, object>
 			{
 				{ "Balances", Balances(account) },
 				{ "IsLoyaltyAvailable", true },
-				{ "QuestStates", new object[0] },
 				{ "JourneySummary", MetaRoutes.JourneySummary(account) },
 			};
+			MetaRoutes.AddTo(common, account);
 			if (account.LeveledUp)
 			{
 				common["LevelUpEvent"] = LevelInfo(account);
