@@ -54,9 +54,9 @@ namespace DorveRo.Utilities
         /// </summary>
         private static TrackingCommon[] _trackingEvents = new TrackingCommon[]
         {
-            TrackingCommon.QUEST_STARTED,
-            TrackingCommon.QUEST_MILESTONE_COMPLETED,
-            TrackingCommon.QUEST_COMPLETED
+            TrackingCommon.Quest_Started,
+            TrackingCommon.Quest_MilestoneCompleted,
+            TrackingCommon.Quest_Completed
         };
 
         public bool IsInGame
@@ -276,13 +276,13 @@ namespace DorveRo.Utilities
             // throws here after analytics got it.
             switch(trackingEvent.eventId)
             {
-                case TrackingCommon.QUEST_STARTED:
+                case TrackingCommon.Quest_Started:
                     eventId = LeanplumEventId.QUEST_STARTED;
                     break;
-                case TrackingCommon.QUEST_MILESTONE_COMPLETED:
+                case TrackingCommon.Quest_MilestoneCompleted:
                     eventId = LeanplumEventId.QUEST_MILESTONE_COMPLETED;
                     break;
-                case TrackingCommon.QUEST_COMPLETED:
+                case TrackingCommon.Quest_Completed:
                     eventId = LeanplumEventId.QUEST_COMPLETED;
                     break;
             }
