@@ -15,23 +15,22 @@ namespace GameServer
 		public static byte[] Build(short version)
 		{
 			var builder = new FlatBufferBuilder(1024);
-			var cards = GameRoutes.Games.Select((g, i) => GameCardConfig.CreateGameCardConfig(builder,
-				builder.CreateString(g.Keys[0]), Availability.Available, g.UnlockLevel, i)).ToArray();
+			var cards = GameRoutes.Games.Concat(GE2Routes.Games).Select((g, i) => GameCardConfig.CreateGameCardConfig(builder,
+				builder.CreateString(g.Keys[0]), Availability.Available, g.UnlockLevel, i, GambleUnlockLevel: GambleRoutes.UnlockLevel(g))).ToArray();
 			var cardsVector = SlotsDataModel.CreateGameCardsVector(builder, cards);
 			var noVendors = VideoAdConfig.CreateVendorsVector(builder, new Offset<VideoAdVendor>[0]);
 			var adConfig = VideoAdConfig.CreateVideoAdConfig(builder, 0, 600, noVendors);
 			var minVersion = builder.CreateString("0.0.0");
-			// No promotions are running; coupons (the coupon route) are on.
-			var none = new Offset<DorveRo.LiteConfig.TimedPromotion>[0];
-			var promos = PromosConfig.CreatePromosConfig(builder, PromosConfig.CreateTimedPromotionsVector(builder, none),
-				PromosConfig.CreateBottomBannersVector(builder, new Offset<BottomBanner>[0]),
+			// The store's promotions (StoreRoutes) are running; coupons (the coupon route) are on.
+			var promos = PromosConfig.CreatePromosConfig(builder, PromosConfig.CreateTimedPromotionsVector(builder, StoreRoutes.TimedPromotions(builder)),
+				PromosConfig.CreateBottomBannersVector(builder, StoreRoutes.BottomBanners(builder)),
 				PromosConfig.CreateEventBlockersVector(builder, new Offset<EventBlocker>[0]),
 				PromosConfig.CreateCrossPromosVector(builder, new Offset<CrossPromoDialog>[0]),
-				PromosConfig.CreateLowFundsBundlesVector(builder, new Offset<LowFundsBundle>[0]),
-				PromosConfig.CreateLocalNotificationsVector(builder, new Offset<LocalNotification>[0]),
+				PromosConfig.CreateLowFundsBundlesVector(builder, StoreRoutes.LowFundsBundles(builder)),
+				SocialConfig.LocalNotifications(builder),
 				PromosConfig.CreateRatingIntervalsVector(builder, new Offset<RatingInterval>[0]), CouponErrorMax);
 			var keyValues = SlotsDataModel.CreateKeyValuesVector(builder, new[] { DorveRo.LiteConfig.KeyValuePair.CreateKeyValuePair(builder,
-				builder.CreateString("Coupons_Enabled"), builder.CreateString("true")) });
+				builder.CreateString("Coupons_Enabled"), builder.CreateString("true")) }.Concat(SocialConfig.NotificationKeyValues(builder)).ToArray());
 			var root = SlotsDataModel.CreateSlotsDataModel(builder, version, adConfig, adConfig, cardsVector,
 				default(VectorOffset), minVersion, minVersion, promos, default(VectorOffset), keyValues);
 			SlotsDataModel.FinishSlotsDataModelBuffer(builder, root);

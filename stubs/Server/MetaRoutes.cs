@@ -1,8 +1,8 @@
 // Stands in for the game server's meta routes (see Program.cs): journeys and challenges
-// (ChallengesController, ChallengesModels), quests (QuestsController), VIP (VIPNetworkController), strip
-// friends (FriendsNetworkController) and progressive jackpots (ProgressiveController); and the meta part of the
-// Common block (ChallengeProgress, ChallengeCompletedEvent, QuestStates, MysteryBoxes, AdventureCommon,
-// TreasureTrigger) with the adventure and treasure hunt of StartUpInfo, moved on by the spins (CountSpin).
+// (ChallengesController, ChallengesModels), quests (QuestsController) and strip friends
+// (FriendsNetworkController); and the meta part of the Common block (ChallengeProgress, ChallengeCompletedEvent,
+// QuestStates, MysteryBoxes, AdventureCommon, TreasureTrigger) with the adventure and treasure hunt of StartUpInfo,
+// moved on by the spins (CountSpin).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -34,20 +34,18 @@ namespace GameServer
 		const int TreasureLevel = 10, SpinsPerTreasure = 10;
 
 		/// <summary>
-		/// The asset bundles the meta features load by name: the strip's journeys (the strip's own and the
-		/// stand-in's), each quest's and the adventure's, the adventure's shared one and the treasure hunt's.
+		/// The asset bundles the meta features load by name, beside the journeys': each quest's and the adventure's,
+		/// the adventure's shared one and the treasure hunt's.
 		/// </summary>
 		public static IEnumerable<string> Bundles
 		{
 			get
 			{
-				return new[] { "_journeys/mystrip" }.Concat(Journeys.Select(j => "_journeys/" + j.ToLowerInvariant()))
-					.Concat(Quests.Select(q => QuestBundle(q.Id))).Concat(new[] { QuestBundle(AdventureId), "_meta/_adventurequest/adventure", "_meta/_treasurehunt/" + TreasureEventId.ToLowerInvariant() });
+				return Quests.Select(q => QuestBundle(q.Id)).Concat(new[] { QuestBundle(AdventureId), "_meta/_adventurequest/adventure", "_meta/_treasurehunt/" + TreasureEventId.ToLowerInvariant() });
 			}
 		}
 
 		static string QuestBundle(string id) { return "_quests/" + id.Split('_')[0].ToLowerInvariant(); }
-		static readonly decimal[] VipTierUp = { 1000m, 10000m, 50000m };
 
 		public static void Add(Router router, World world)
 		{
@@ -69,36 +67,8 @@ namespace GameServer
 				return Response.Json(new { ActiveJourney = name, ChallengeProgress = Challenge(a, id) });
 			});
 			router.Add("GET", Api + "quests/QuestStates", r => Response.Json(QuestStates(r.Account)));
-			router.Add("GET", Api + "vip/currentstatus", r => Response.Json(VipStatus(r.Account)));
-			router.Add("GET", Api + "vip/config", r => Response.Json(new
-			{
-				TierEntries = Enumerable.Range(0, VipTierUp.Length + 1).Select(t => new
-				{
-					Tier = t,
-					DurationDays = 30,
-					RetainAmount = t == 0 ? 0m : VipTierUp[t - 1] / 2,
-					TierUpAmount = t < VipTierUp.Length ? VipTierUp[t] : 0m,
-				}),
-			}));
-			router.Add("GET", Api + "vip/tierbonuses", r => Response.Json(new
-			{
-				TierBonuses = Enumerable.Range(0, VipTierUp.Length + 1).Select(t => new
-				{
-					Tier = t,
-					DailyBonusMultiplier = 1m + 0.1m * t,
-					HourlyBonusMultiplier = 1m + 0.1m * t,
-					PurchaseBundleMultiplier = 1m + 0.1m * t,
-					HasPrioritySupport = t >= 2,
-					HasPersonalHost = t >= 3,
-					TierColor = new[] { "none", "silver", "gold", "platinum" }[t],
-				}),
-			}));
-			router.Add("POST", Api + "vip/checkendofstatus", r => Response.Json(new { EventType = "None", VipPointsDelta = 0m, CurrentStatus = VipStatus(r.Account) }));
 			router.Add("GET", Api + "friends/strip", r => Response.Json(Friends(world, r.Account, r.Account.ActiveJourney)));
 			router.Add("GET", Api + "friends/StripByJourneyId", r => Response.Json(Friends(world, r.Account, r.Query["journeyId"])));
-			router.Add("GET", Api + "progressive3/State", r => Response.Json(GameRoutes.Jackpots(r.Query["gameId"])));
-			router.Add("GET", Api + "progressive3/JackpotNumericsAllGames", r => Response.Json(GameRoutes.JackpotNumerics()));
-			router.Add("GET", Api + "progressive3/WinnersSpecificGame", r => Response.Json(GameRoutes.Winners(r.Query["gameIDString"])));
 		}
 
 		static string JourneyName(int id) { return id >= 1 && id <= Journeys.Length ? Journeys[id - 1] : null; }
@@ -410,22 +380,6 @@ namespace GameServer
 			int multiplier = TreasureMultipliers[(meta.TreasureSpins / SpinsPerTreasure - 1) % TreasureMultipliers.Length];
 			world.Change(a, Reason.Treasure, (decimal)wager * multiplier);
 			meta.TreasureTrigger = new { Wager = (decimal)wager, Multiplier = multiplier };
-		}
-
-		static object VipStatus(Account a)
-		{
-			int tier = World.VipTier(a.VipPoints);
-			var start = DateTime.UtcNow.Date.AddDays(-(DateTime.UtcNow.Day - 1));
-			return new
-			{
-				Tier = tier,
-				DurationDays = 30,
-				StartTime = start,
-				EndTime = start.AddDays(30),
-				RetainAmount = tier == 0 ? 0m : VipTierUp[tier - 1] / 2,
-				TierUpAmount = tier < VipTierUp.Length ? VipTierUp[tier] : 0m,
-				CurrentAmount = a.VipPoints,
-			};
 		}
 
 		/// <summary>StripFriend: the other players this server knows, on the journey asked for.</summary>

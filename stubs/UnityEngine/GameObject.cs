@@ -138,10 +138,47 @@ namespace UnityEngine
 			// A prefab holds one script of a kind: none of the asked type beside a script of the same project base.
 			if (m_Components.Any(c => SameKind(c.GetType(), type))) return null;
 			// The prefab's own script answers for its base types: the subclass named as the prefab, if there is
-			// one; for an abstract type, else its only script.
-			var script = ScriptNamed(type, name.Replace("(Clone)", "").Trim()) ?? (type.IsAbstract ? OnlyScript(type) : type);
+			// one; for an abstract type, else its only script. Another script of its own script's kind (one with a
+			// common base class in the game) is not on the prefab: a StripCard prefab holds no HomeCardV2.
+			string prefab = name.Replace("(Clone)", "").Trim(), named;
+			if (s_PrefabScripts.TryGetValue(prefab, out named)) prefab = named;
+			var script = ScriptNamed(type, prefab) ?? (type.IsAbstract ? OnlyScript(type) : type);
+			var own = ScriptNamed(typeof(Component), prefab);
+			for (var kind = own == null || type.IsAssignableFrom(own) ? null : own.BaseType; kind != null && kind.Assembly != typeof(Object).Assembly; kind = kind.BaseType)
+				if (kind.IsAssignableFrom(type)) return null;
 			return script == null ? null : AddComponent(script, depth);
 		}
+
+		// The prefabs whose script is not named as the prefab ("prefab|other prefab:script"), as the game loads them: menu
+		// sub-views and dialogs, then each game's slots sub-view (prefabs/subviews/<Game> or <Game>Slots) and bonus rounds.
+		static readonly Dictionary<string, string> s_PrefabScripts = string.Join(" ",
+			"DailyBonusView:DailyBonusSubView JourneyView:SlotsJourneyView Strip:StripSubView SubView:GenericView GenericAlert:Alert",
+			"LevelUpDialog:SlotsLevelUpDialog LevelUpEducationDialog:SlotsLevelUpEducationDialog LoadGameDialog:SlotsLoadGameDialog",
+			"StoreDialog|StoreDialog2A|StoreDialog2B:PromoStoreDialog RateDialog:AppRatingDialog ReelchefFSDialog:ReelChefFSDialog",
+			"StripChallengeDialogContainer:StripChallengeDialogController MultiLevelProgressiveHelpDialog:SlotsMultiLevelProgressiveHelpDialog",
+			"BasicMultiSymbolQuestProgressDialog:MultiSymbolV1QuestProgressDialog PuzzleQuestProgresDialog:PuzzleQuestProgressDialog",
+			"JourneyCard:SlotsMainJourneyCard GameTransition:SlotsGameTransition StripTransition:SlotsStripTransition BonusTransition:BonusGameTransition",
+			"Atw|AtwSlots:AtwSlotsSubView Beanstalk|BeanstalkSlots:BeanstalkSlotsSubView CaddyShaq|CaddyShaqSlots:CaddyShaqSlotsSubView",
+			"Chinamystery|ChinamysterySlots:ChinaMysterySlotsSubView CrystalPlanet|CrystalPlanetSlots:CrystalPlanetSlotsSubView",
+			"Evmelor|EvmelorSlots:EvmelorSlotsSubView Evmelor2|Evmelor2Slots:EvmelorTwoSlotsSubView Excalibur|ExcaliburSlots:ExcaliburSlotsSubView",
+			"ForbiddenSeven|ForbiddenSevenSlots:ForbiddenSevenSlotsSubView Frontier|FrontierSlots:FrontierSlotsSubView Generic|GenericSlots:GenericSlotsSubView",
+			"Glee|GleeSlots:GleeSlotsSubView LionFestival|LionFestivalSlots:LionFestivalSlotsSubView Lotusland|LotuslandSlots:LotusLandSlotsSubView",
+			"LuckyBirds2|LuckyBirds2Slots:LuckyBirds2SlotsSubView Maskedballnights|MaskedballnightsSlots:MaskedBallNightsSlotsSubView",
+			"Melribex|MelribexSlots:MelribexSlotsSubView Mirage|MirageSlots:MirageSlotsSubView MirageWildlife|MirageWildlifeSlots:MirageWildlifeSlotsSubView",
+			"MonsterManiacs|MonsterManiacsSlots|MonstermaniacsSlots:MonsterManiacsSlotsSubView Panda|PandaSlots:PandaSlotsSubView",
+			"Reelamigos|ReelamigosSlots:ReelAmigosSlotsSubView Reelchef|ReelchefSlots:ReelChefSlotsSubView Valralin|ValralinSlots:ValralinSlotsSubView",
+			"SheerluckHound|SheerluckHoundSlots:SheerluckHoundSlotsSubview Valravex|ValravexSlots:ValraVexSlotsSubView Velnonex|VelnonexSlots:VelnonexSlotsSubView",
+			"AtwHogBonus:AtwHogBonusSubView CaddyShaqGolfBonus:CaddyShaqGolfBonusSubView ChinamysteryBalanceOfFortunes:ChinaMysteryBalanceSubView",
+			"CrystalPlanetDigBonus:CPDigBonusSubView Evmelor2DiceBonus:EvmelorTwoDiceBonusSubView ExcaliburPickBonus:ExcaliburPickBonusSubView",
+			"ExcaliburWheelBonus:ExcaliburWheelBonusSubView FrontierHiLoBonus:FrontierHiloBonusSubView FrontierPickBonus:FrontierMatchTwoBonusSubView",
+			"GleeSwipeBonus:GleeSwipeBonusSubView LionFestivalBalanceOfFortunes:LionFestivalBalanceSubView LuxorPickBonus:LuxorPickBonusSubView",
+			"LuxorWheelBonus:LuxorWheelBonusSubView MelribexPickBonus:MelribexPickBonusSubView MelribexWheelBonus:MelribexWheelBonusSubView",
+			"MiragePickBonus:MiragePickBonusSubView MirageWheelBonus:MirageWheelBonusSubView PandaMissileBonus:PandaMissileBonusSubView",
+			"MonsterManiacsPickBonus|MonstermaniacsPickBonus:MonsterManiacsPickBonusSubView",
+			"MonsterManiacsWheelBonus|MonstermaniacsWheelBonus:MonsterManiacsWheelBonusSubView PiratescovePickBonus:PiratescovePickBonusSubView",
+			"PiratescoveRingBonus:PiratescoveRingBonusSubView ReelchefPickBonus:PickBonusSubView ReelchefWheelBonus:ReelChefWheelBonusSubView",
+			"ValralinSongBonus:MGMDDBonusSubView ValravexWheelBonus:ValraVexBonusSubView")
+			.Split(' ').Select(e => e.Split(':')).SelectMany(e => e[0].Split('|').Select(prefab => new[] { prefab, e[1] })).ToDictionary(e => e[0], e => e[1]);
 
 		// True where the asked script and the held one derive from one project class (both cards, both dialogs).
 		static bool SameKind(Type held, Type asked)
