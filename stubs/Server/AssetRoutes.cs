@@ -23,7 +23,7 @@ namespace GameServer
 		/// stand-in file naming the bundle, which the engine stand-in opens as a bundle of blank assets.
 		/// </summary>
 		static readonly string[] BundleNames = new[] { "strip", "_journeys/mystrip", "dailybonus", "dailybonuschest", "slot_lib", "default",
-			"defaultvending", "_meta/_revealyourdeal/revealyourdeal", "_meta/_vip/vipplatform", "_rewards/crosspromo", "_rewards/price", "redblacksuit" }
+			"defaultvending", "_meta/_revealyourdeal/revealyourdeal", "_meta/_vip/vipplatform", "_rewards/crosspromo", "_rewards/price", "redblacksuit", "_meta/_2xp/doublexp" }
 			.Concat(GameRoutes.Games.SelectMany(g => new[] { "_menus/_games/" + g.Id, "_games/" + g.Id }))
 			.Concat(MetaRoutes.Journeys.SelectMany(j => new[] { "_journeys/" + j.ToLowerInvariant(), "_menus/_journeys/" + j.ToLowerInvariant() })).ToArray();
 		/// <summary>Version of the config the server publishes.</summary>

@@ -52,17 +52,20 @@ namespace GameServer
 		public const int MaxLevel = 200;
 
 		readonly Dictionary<string, Account> byDevice = new Dictionary<string, Account>();
+		/// <summary>Every account made, also those a later sign-up of the same device no longer signs in (a Facebook or email account).</summary>
+		readonly List<Account> accounts = new List<Account>();
 		readonly Dictionary<string, Account> byToken = new Dictionary<string, Account>();
 		public readonly Random Random = new Random();
 		int nextId = 1;
 
-		public IEnumerable<Account> Accounts { get { return byDevice.Values; } }
+		public IEnumerable<Account> Accounts { get { return accounts; } }
 
 		/// <summary>Device sign-up (UsersController.PostDeviceUser): a new account with a new password.</summary>
 		public Account Register(string deviceId)
 		{
 			var account = new Account { Id = nextId++, DeviceId = deviceId, Password = Guid.NewGuid().ToString("N") };
 			byDevice[deviceId] = account;
+			accounts.Add(account);
 			return account;
 		}
 
@@ -83,7 +86,7 @@ namespace GameServer
 				return byToken.TryGetValue(header.Substring(6), out byTokenAccount) ? byTokenAccount : null;
 			}
 			if (header.StartsWith("Facebook "))
-				return byDevice.Values.FirstOrDefault(a => a.FacebookToken == header.Substring(9));
+				return accounts.FirstOrDefault(a => a.FacebookToken == header.Substring(9));
 			if (!header.StartsWith("Basic ")) return null;
 			string pair;
 			try { pair = Encoding.UTF8.GetString(Convert.FromBase64String(header.Substring(6))); }
@@ -91,7 +94,7 @@ namespace GameServer
 			int colon = pair.IndexOf(':');
 			if (colon < 0 || colon == pair.Length - 1) return null;
 			if (pair.StartsWith("email-"))
-				return byDevice.Values.FirstOrDefault(a => a.Email == pair.Substring(6, colon - 6) && a.EmailPassword == pair.Substring(colon + 1));
+				return accounts.FirstOrDefault(a => a.Email == pair.Substring(6, colon - 6) && a.EmailPassword == pair.Substring(colon + 1));
 			if (!pair.StartsWith("device-")) return null;
 			string deviceId = pair.Substring(7, colon - 7), password = pair.Substring(colon + 1);
 			Account account;
