@@ -5,7 +5,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Trace.Listeners is process-wide: run alone, so no other test's trace output lands here.</summary>
+	/// <summary>Trace.Listeners is process-wide: run alone, so no other test's trace output lands here, and with
+	/// only the tracer under test listening (a program run in-process leaves the game's own listener).</summary>
 	[CollectionDefinition("Trace listeners", DisableParallelization = true)]
 	public class TraceListenersCollection
 	{
@@ -25,6 +26,9 @@ namespace Game.Tests
 				OnTraceWarning = message => calls.Add("warning|" + message),
 				OnTraceError = message => calls.Add("error|" + message),
 			};
+			var others = new TraceListener[Trace.Listeners.Count];
+			Trace.Listeners.CopyTo(others, 0);
+			Trace.Listeners.Clear();
 			Trace.Listeners.Add(tracer);
 			try
 			{
@@ -44,6 +48,7 @@ namespace Game.Tests
 			finally
 			{
 				Trace.Listeners.Remove(tracer);
+				Trace.Listeners.AddRange(others);
 			}
 		}
 	}
