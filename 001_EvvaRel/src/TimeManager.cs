@@ -3,14 +3,14 @@ using DorveRo.Network;
 using UnityEngine;
 
 /// <summary>
-/// The game clock: DeltaTime is the frame's time while game time runs and zero while it is
-/// paused (dialogs pause it); RealTime never stops.
+/// The game clock. Pausing game time stops the engine's scaled time (Time.timeScale 0), so Go's
+/// tweens, WaitForSeconds and the particle emitters wait; DeltaTime is the frame's real time, which
+/// runs on while the game is paused, so what the dialogs, alerts and effects step by hand with it
+/// (EffectsManager.ForceTweenPlay, the chips' emitters at timeScale 0) still moves; RealTime never stops.
 /// </summary>
 public class TimeManager : Manager
 {
 	private static TimeManager instance;
-
-	private bool gameTimePaused;
 
 	public static TimeManager GetInstance()
 	{
@@ -19,7 +19,7 @@ public class TimeManager : Manager
 
 	public float DeltaTime
 	{
-		get { return gameTimePaused ? 0f : Time.deltaTime; }
+		get { return Time.unscaledDeltaTime; }
 	}
 
 	public float RealTime
@@ -27,14 +27,9 @@ public class TimeManager : Manager
 		get { return Time.realtimeSinceStartup; }
 	}
 
-	public bool IsGameTimePaused
-	{
-		get { return gameTimePaused; }
-	}
-
 	public void PauseGameTime(bool pause = true)
 	{
-		gameTimePaused = pause;
+		Time.timeScale = pause ? 0f : 1f;
 	}
 
 	/// <summary>
