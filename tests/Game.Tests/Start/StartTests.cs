@@ -21,7 +21,7 @@ namespace Game.Tests.Start
     [Collection("EngineLoop")]
     public class StartTests
     {
-        static readonly string Root = FindRoot();
+        internal static readonly string Root = FindRoot();
         // The same configuration as this test's build, e.g. bin/Debug/net10.0.
         static readonly string Output = Path.GetRelativePath(Path.Combine(Root, "tests", "Game.Tests"), AppContext.BaseDirectory);
 
@@ -93,14 +93,11 @@ namespace Game.Tests.Start
         /// <summary>Runs body with the server stand-in listening; body gets the API URL and the server's log.</summary>
         static void WithServer(Action<string, StringBuilder> body)
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            int port = FreePort();
             var serverLog = new StringBuilder();
             // No heartbeat: the game's NetworkManager is one per test run, and a heartbeat left running
             // would put requests in the queue of the tests that use it after this one.
-            using (var server = Launch(Path.Combine(Root, "stubs", "Server", Output, "Server.dll"), port.ToString(), serverLog,
+            using (var server = Launch(ServerDll, port.ToString(), serverLog,
                 psi => psi.Environment["GAME_SERVER_HEARTBEAT_SECONDS"] = "0"))
             {
                 try
@@ -115,7 +112,18 @@ namespace Game.Tests.Start
             }
         }
 
-        static void WaitForPort(int port)
+        internal static readonly string ServerDll = Path.Combine(Root, "stubs", "Server", Output, "Server.dll");
+
+        internal static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        internal static void WaitForPort(int port)
         {
             // Up to a minute: a cold dotnet start of the server can take long on a busy machine.
             for (int i = 0; i < 1200; i++)
@@ -133,7 +141,7 @@ namespace Game.Tests.Start
             throw new TimeoutException("server stand-in did not listen on " + port);
         }
 
-        static Process Launch(string dll, string argument, StringBuilder log, Action<ProcessStartInfo> setup)
+        internal static Process Launch(string dll, string argument, StringBuilder log, Action<ProcessStartInfo> setup)
         {
             Assert.True(File.Exists(dll), dll + " is not built");
             var psi = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false };
