@@ -650,7 +650,8 @@ public class GamesView : GamesViewBase
             // Input stays off until ActivateCards runs again after the page slide.
             m_cardsActive = false;
             PSLog.Log(this, "Wha-da-fuck");
-            OnSliderPage(page);
+            // OnSliderPage moves by pages from the one shown (the indicator counts from 1).
+            OnSliderPage(page - (m_pageIndicator.CurrentPage() - 1));
             currentPageIndex = page;
         }
     }

@@ -1,9 +1,10 @@
 // Stands in for the game server's slot games (see Program.cs): each game's state and spin routes under the
 // path the index gives for its key (Index.GetGamesPath, the EvvaRel.Games.* controllers and GE2 network
 // strategies), in the typical DTO shapes (ReelSpinDTO, StateDTO: ReelIndex, ReelsBySymbolIndex, PLW,
-// FreeSpinState). Spins are played on the server's own reels: the wager is checked against the level's
-// line bets and the balance, paylines are evaluated, scatters give free spins, bonus symbols a bonus game
-// that the game's bonus routes (pick, wheel, ...) pay out.
+// FreeSpinState, and the lists of rounds in play that each game's state readers take). The games go by the
+// client's names; spins are played on the server's own reels and the game's line count: the line bet is
+// checked against the level's line bets and the balance, paylines are evaluated, scatters give free spins,
+// bonus symbols a bonus game that the game's bonus routes (pick, wheel, ...) pay out.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,7 +17,11 @@ namespace GameServer
 		public string Id;
 		public string[] Keys;
 		public int UnlockLevel;
+		/// <summary>Paylines the game pays (its controller's NumPayLines) and the rows its reels show.</summary>
+		public int Lines, Rows;
 		public int[][] Reels;
+		/// <summary>Row per reel of each payline.</summary>
+		public int[][] Paylines;
 		public decimal Jackpot = 1000000m;
 		public readonly List<object> Winners = new List<object>();
 	}
@@ -41,8 +46,8 @@ namespace GameServer
 		static readonly int[][] Pays = { new[] { 125, 500, 2500 }, null, null, new[] { 60, 250, 1250 }, new[] { 40, 125, 500 }, new[] { 25, 75, 250 }, new[] { 12, 50, 150 }, new[] { 10, 40, 100 }, new[] { 8, 25, 75 }, new[] { 5, 12, 50 } };
 		/// <summary>Stops of each symbol on every reel (48 a reel): the pays above return about 90% with the free spins.</summary>
 		static readonly int[] Weights = { 2, 2, 2, 3, 4, 5, 6, 7, 8, 9 };
-		/// <summary>Row (0 top, 1 middle, 2 bottom) per reel of each payline.</summary>
-		public static readonly int[][] Paylines =
+		/// <summary>Row (0 top, 1 middle, 2 bottom) per reel of the first paylines of every game.</summary>
+		static readonly int[][] BasePaylines =
 		{
 			new[] { 1, 1, 1, 1, 1 }, new[] { 0, 0, 0, 0, 0 }, new[] { 2, 2, 2, 2, 2 }, new[] { 0, 1, 2, 1, 0 }, new[] { 2, 1, 0, 1, 2 },
 			new[] { 0, 0, 1, 2, 2 }, new[] { 2, 2, 1, 0, 0 }, new[] { 1, 0, 0, 0, 1 }, new[] { 1, 2, 2, 2, 1 }, new[] { 0, 1, 1, 1, 0 },
@@ -55,20 +60,42 @@ namespace GameServer
 		static readonly string[] Ranks = { "2", "3", "4", "5", "6", "7", "8", "9", "10", "J", "Q", "K", "A" };
 		const int JackpotOdds = 5000;
 
+		/// <summary>
+		/// The games, by the client's names (SlotsConfig.GAME_*, DotNetMobileServer's keys), each with the endpoint
+		/// key its controller asks the index for where that differs, its line count and rows; most open at level 1.
+		/// </summary>
 		public static readonly GameDef[] Games = new[]
 		{
-			"AroundTheWorld", "Beanstalk", "Evmelor2", "CaddyShaq", "ChinaMystery", "CrystalPlanet", "Excalibur", "Frontier",
-			"GleeMusketeers", "LionFestival", "LuckyBirds2", "Luxor", "ValraVex", "MaskedBallNights", "VALRALINGrand", "Mirage",
-			"MirageWildlife", "MonsterManiacs", "NewYork", "Pandarama", "Pirates", "ReelAmigos", "ReelChef", "SheerluckHound",
-			"Velnonex",
-		}.Select((key, i) => new GameDef { Id = key.ToLowerInvariant(), Keys = new[] { key }, UnlockLevel = 1 + 2 * i, Reels = MakeReels(key) }).ToArray();
+			Def("Atw", 30, 3, 1, "AroundTheWorld"), Def("Beanstalk", 40), Def("Evmelor2", 40, 4), Def("CaddyShaq", 30),
+			Def("Chinamystery", 20), Def("CrystalPlanet", 30), Def("Excalibur", 30), Def("Frontier", 30),
+			Def("Glee", 30, 3, 1, "GleeMusketeers"), Def("LionFestival", 20), Def("LuckyBirds2", 50), Def("Luxor", 30),
+			Def("Valravex", 40, 4), Def("Maskedballnights", 20), Def("Valralin", 40, 3, 1, "VALRALINGrand"), Def("Mirage", 30),
+			Def("MirageWildlife", 60, 4), Def("MonsterManiacs", 30), Def("Melribex", 30, 3, 1, "NewYork"), Def("Panda", 30, 3, 1, "Pandarama"),
+			Def("Piratescove", 30, 3, 1, "Pirates"), Def("Reelchef", 30), Def("Reelamigos", 50, 3, 2), Def("SheerluckHound", 40, 3, 3),
+			Def("Velnonex", 50, 3, 4),
+		};
+
+		static GameDef Def(string name, int lines, int rows = 3, int unlockLevel = 1, string endpointKey = null)
+		{
+			return new GameDef
+			{
+				Id = name.ToLowerInvariant(), Keys = endpointKey == null ? new[] { name } : new[] { name, endpointKey },
+				Lines = lines, Rows = rows, UnlockLevel = unlockLevel, Reels = MakeReels(name), Paylines = MakePaylines(lines, rows),
+			};
+		}
+
+		/// <summary>The client's names of the games open at a level.</summary>
+		public static List<string> Unlocked(int level)
+		{
+			return Games.Where(g => g.UnlockLevel <= level).Select(g => g.Keys[0]).ToList();
+		}
 
 		public static void Add(Router router, World world)
 		{
 			foreach (var method in new[] { "GET", "POST" })
 				router.Add(method, Api + "games/{game}/state", r => WithGame(r, g => Response.Json(State(world, r.Account, g))));
 			foreach (var action in new[] { "spin", "freespin", "free", "respin", "selectfreespins", "SpinTilWinSpin" })
-				router.Add("POST", Api + "games/{game}/" + action, r => WithGame(r, g => Spin(world, r, g)));
+				router.Add("POST", Api + "games/{game}/" + action, r => WithGame(r, g => Spin(world, r, g, action)));
 			foreach (var action in new[] { "pick", "pickcomplete", "wheeladvance", "wheelshown", "wheelclaimcurrent", "wheelretryeager", "wheelretrylazy",
 				"wheelcleargameover", "missileadvance", "DiceAdvance", "PickGameClaimToChips", "PickGameClaimToFreeSpins", "AckGameOver",
 				"SongGameComplete", "SetInBScreen", "ClearInBScreen", "Rewind", "AckEndGame", "ChoosePlanet", "ClaimAndClearSectorPrize",
@@ -115,6 +142,14 @@ namespace GameServer
 			return Enumerable.Range(0, 5).Select(_ => bag.OrderBy(__ => random.Next()).ToArray()).ToArray();
 		}
 
+		/// <summary>The base paylines, then further lines that step at most one row a reel, in order, up to the game's count.</summary>
+		static int[][] MakePaylines(int lines, int rows)
+		{
+			var all = Enumerable.Range(0, (int)Math.Pow(rows, 5)).Select(n => Enumerable.Range(0, 5).Select(reel => n / (int)Math.Pow(rows, 4 - reel) % rows).ToArray())
+				.Where(line => Enumerable.Range(1, 4).All(reel => Math.Abs(line[reel] - line[reel - 1]) <= 1));
+			return BasePaylines.Concat(all.Where(line => !BasePaylines.Any(b => b.SequenceEqual(line)))).Take(lines).ToArray();
+		}
+
 		static GamePlay Play(Account a, GameDef g)
 		{
 			GamePlay play;
@@ -122,24 +157,55 @@ namespace GameServer
 			return play;
 		}
 
-		static object FreeSpinState(GamePlay play)
+		static object FreeSpinState(GamePlay play, int lines)
 		{
 			if (play.FreeSpinsRemaining <= 0) return new object[0];
-			return new[] { new { OriginalTotalFreeSpins = new[] { play.FreeSpinsTotal }, NumRemainingFreeSpins = play.FreeSpinsRemaining, RequiredWager = play.FreeSpinWager, SampleCompliantFreeSpinWagers = new[] { play.FreeSpinWager / Paylines.Length }, AmountWonInBatchSoFar = play.WonInBatch } };
+			return new[] { new { OriginalTotalFreeSpins = new[] { play.FreeSpinsTotal }, NumRemainingFreeSpins = play.FreeSpinsRemaining, RequiredWager = play.FreeSpinWager, SampleCompliantFreeSpinWagers = new[] { play.FreeSpinWager / lines }, AmountWonInBatchSoFar = play.WonInBatch } };
 		}
+
+		/// <summary>
+		/// The lists the games' state readers take their rounds in play from (bonus games, respins, picks, wheels,
+		/// golf, dice, songs, ...): this server plays each bonus out at once, so none is in play between spins.
+		/// </summary>
+		static readonly string[] InPlayLists =
+		{
+			"HiddenObjectGameInPlay", "RewindAvailable", "GameOver", "RespinModeState", "ShaqSpinState", "GolfBonus", "PossibleGolfGameOver",
+			"MidGame", "EndGame", "SectorBonus", "DiceGameInPlay", "WheelBonusInProgress", "PickBonusInProgress", "WheelBonusGameOver",
+			"HiLoGameInProgress", "HiLoGameOver", "PickGameInProgress", "BalanceOfFortuneState", "MusketeerBonusInProgress",
+			"PossibleRecentlyCompletedMusketeerBonus", "CriticsPrizeAvailable", "PossibleWildFeature", "FacingChoiceState",
+			"FreeSpinChoiceAvailable", "MissileBonusInProgress", "RingBonusInProgress", "PickGameState", "SongGameInPlay", "SpinTilWinState",
+		};
 
 		static object State(World world, Account a, GameDef g)
 		{
 			long max = Unlockables.MaxLineBet(a.Level);
-			return new
+			var state = new Dictionary<string, object>
 			{
-				Common = world.Common(a),
-				SymbolsAtIndexPosition = Symbols,
-				ReelsBySymbolIndex = g.Reels,
-				ValidPaylineWagers = Unlockables.LineBets.Select(b => (long)b.Value).Where(v => v <= max).ToArray(),
-				FreeSpinState = FreeSpinState(Play(a, g)),
-				WinCelebrationThresholds = new { Entries = new[] { Threshold(20, "Small"), Threshold(100, "Big"), Threshold(200, "Mega"), Threshold(400, "Epic"), Threshold(1000, "Ultra"), Threshold(3000, "Jackpot") } },
+				{ "Common", world.Common(a) },
+				{ "SymbolsAtIndexPosition", Symbols },
+				{ "ReelsBySymbolIndex", g.Reels },
+				{ "ValidPaylineWagers", Unlockables.LineBets.Select(b => (long)b.Value).Where(v => v <= max).ToArray() },
+				{ "FreeSpinState", FreeSpinState(Play(a, g), g.Lines) },
+				// Wins in line bets, times the lines (SlotsSubView.ShowWinFlyoff): the last level takes every bigger win.
+				{ "WinCelebrationThresholds", new { Entries = new[] { Threshold(20 * g.Lines, "Small"), Threshold(100 * g.Lines, "Big"), Threshold(200 * g.Lines, "Mega"),
+					Threshold(400 * g.Lines, "Epic"), Threshold(1000 * g.Lines, "Ultra"), Threshold(int.MaxValue, "Jackpot") } } },
 			};
+			foreach (var list in InPlayLists) state[list] = new object[0];
+			GameState(state, g);
+			return state;
+		}
+
+		/// <summary>What a game's own state readers take beyond empty lists: the stage its base game stands at.</summary>
+		static void GameState(Dictionary<string, object> state, GameDef g)
+		{
+			switch (g.Id)
+			{
+				case "valravex":
+					// Between surf bonuses the game is spinning toward the next one (MidGame's SpinningToSurfBonus).
+					state["MidGame"] = new[] { new { CurrentOrTargetSurferNumber = 1, PastSurferNumberToStarCount = new Dictionary<int, int>(),
+						SpinningToSurfBonus = new[] { new { BonusSymbolCount = 0, FreeSpinState = new object[0], JustCameOutOfWheelBonus = false } }, WheelGameInPlay = new object[0] } };
+					break;
+			}
 		}
 
 		static object Threshold(long max, string level) { return new { Max = max, Level = level }; }
@@ -154,16 +220,17 @@ namespace GameServer
 			return wager == null ? 0L : (long)wager;
 		}
 
-		static Response Spin(World world, Request r, GameDef g)
+		static Response Spin(World world, Request r, GameDef g, string action)
 		{
 			var a = r.Account;
 			var play = Play(a, g);
-			bool free = play.FreeSpinsRemaining > 0;
-			long lineBet = free ? play.FreeSpinWager / Paylines.Length : LineBet(r);
-			long total = lineBet * Paylines.Length;
+			// A paid spin is always paid; the free spins won are played through the game's free-spin requests.
+			bool free = play.FreeSpinsRemaining > 0 && action != "spin";
+			long lineBet = free ? play.FreeSpinWager / g.Lines : LineBet(r);
+			long total = lineBet * g.Lines;
 			if (!free)
 			{
-				if (lineBet <= 0 || lineBet > Unlockables.MaxLineBet(a.Level)) return Response.Error(400, "Line bet not allowed at this level");
+				if (!Unlockables.LineBets.Any(b => b.Value == lineBet && b.Key <= a.Level)) return Response.Error(400, "Line bet not allowed at this level");
 				if (a.Credits < total) return Response.Error(400, "Insufficient credits");
 				world.Change(a, Reason.ReelSpin, -total, total / 10m, 0m);
 				a.VipPoints += total / 10000m;
@@ -175,9 +242,9 @@ namespace GameServer
 			Func<int, int, int> at = (reel, row) => g.Reels[reel][(stops[reel] + row) % g.Reels[reel].Length];
 			var plw = new List<long>();
 			int bonusLines = 0;
-			for (int line = 0; line < Paylines.Length; line++)
+			for (int line = 0; line < g.Paylines.Length; line++)
 			{
-				var symbols = Enumerable.Range(0, 5).Select(reel => at(reel, Paylines[line][reel])).ToArray();
+				var symbols = Enumerable.Range(0, 5).Select(reel => at(reel, g.Paylines[line][reel])).ToArray();
 				int pay = symbols.FirstOrDefault(s => s != Wild);
 				if (symbols.All(s => s == Wild)) pay = Wild;
 				int count = 0;
@@ -190,7 +257,7 @@ namespace GameServer
 				plw.Add((1 << count) - 1);
 			}
 			long won = Enumerable.Range(0, plw.Count / 3).Sum(i => plw[3 * i + 1]);
-			int scatters = Enumerable.Range(0, 5).Sum(reel => Enumerable.Range(0, 3).Count(row => at(reel, row) == Scatter));
+			int scatters = Enumerable.Range(0, 5).Sum(reel => Enumerable.Range(0, g.Rows).Count(row => at(reel, row) == Scatter));
 			if (scatters >= 3)
 			{
 				if (play.FreeSpinsRemaining <= 0) { play.FreeSpinsTotal = 0; play.WonInBatch = 0; play.FreeSpinWager = total; }
@@ -216,7 +283,7 @@ namespace GameServer
 				ReelsBySymbolIndex = g.Reels,
 				PLW = plw,
 				SpinsEnd = true,
-				FreeSpinState = FreeSpinState(play),
+				FreeSpinState = FreeSpinState(play, g.Lines),
 				BonusTriggered = play.PendingBonus > 0,
 			});
 		}

@@ -181,16 +181,17 @@ namespace GameServer
 				{ "QuestStates", new object[0] },
 				{ "JourneySummary", MetaRoutes.JourneySummary(account) },
 			};
+			// What the level has unlocked so far: the client keeps the last Unlocks it got (IsGameUnlocked).
+			common["Unlocks"] = new
+			{
+				Games = GameRoutes.Unlocked(account.Level),
+				Autospins = Unlockables.Autospins.Where(a => a.Key <= account.Level).Select(a => a.Value).ToList(),
+				LineBets = Unlockables.LineBets.Where(a => a.Key <= account.Level).Select(a => (decimal)a.Value).ToList(),
+				Strip = account.Level >= Unlockables.StripLevel,
+			};
 			if (account.LeveledUp)
 			{
 				common["LevelUpEvent"] = LevelInfo(account);
-				common["Unlocks"] = new
-				{
-					Games = GameRoutes.Games.Where(g => g.UnlockLevel == account.Level).Select(g => g.Id).ToList(),
-					Autospins = Unlockables.Autospins.Where(a => a.Key == account.Level).Select(a => a.Value).ToList(),
-					LineBets = Unlockables.LineBets.Where(a => a.Key == account.Level).Select(a => (decimal)a.Value).ToList(),
-					Strip = account.Level == Unlockables.StripLevel,
-				};
 				account.LeveledUp = false;
 			}
 			return common;
