@@ -55,10 +55,6 @@ namespace GameServer
 			new[] { 1, 1, 0, 1, 1 }, new[] { 1, 1, 2, 1, 1 }, new[] { 0, 2, 0, 2, 0 }, new[] { 2, 0, 2, 0, 2 }, new[] { 0, 2, 2, 2, 0 },
 		};
 		const int FreeSpinsAwarded = 10;
-		const int MaxGambles = 5;
-		static readonly string[] Suits = { "H", "D", "S", "C" };
-		static readonly string[] Ranks = { "2", "3", "4", "5", "6", "7", "8", "9", "10", "J", "Q", "K", "A" };
-		const int JackpotOdds = 5000;
 
 		/// <summary>
 		/// The games, by the client's names (SlotsConfig.GAME_*, DotNetMobileServer's keys), each with the endpoint
@@ -84,10 +80,10 @@ namespace GameServer
 			};
 		}
 
-		/// <summary>The client's names of the games open at a level.</summary>
+		/// <summary>The client's names of the games (the GE2 ones too) open at a level.</summary>
 		public static List<string> Unlocked(int level)
 		{
-			return Games.Where(g => g.UnlockLevel <= level).Select(g => g.Keys[0]).ToList();
+			return Games.Concat(GE2Routes.Games).Where(g => g.UnlockLevel <= level).Select(g => g.Keys[0]).ToList();
 		}
 
 		public static void Add(Router router, World world)
@@ -102,32 +98,9 @@ namespace GameServer
 				"CreateBalanceOfFortune", "BalanceOfFortuneCashOutAndClear", "CriticsPrizeAcknowledge", "DigGameAdvance",
 				"HiddenObjectGameComplete", "MusketeerAdvance" })
 				router.Add("POST", Api + "games/{game}/" + action, r => WithGame(r, g => PlayBonus(world, r.Account, g, action)));
-			router.Add("POST", Api + "games/{game}/gambleexchange", r => WithGame(r, g => Gamble(world, r, g)));
 		}
 
-		/// <summary>
-		/// Red/black/suit gamble (RedBlackSuit_ChoiceRequest): stakes the last win on a drawn card; colour pays
-		/// double, suit four times. Only what the last spin or gamble won may be staked.
-		/// </summary>
-		static Response Gamble(World world, Request r, GameDef g)
-		{
-			var play = Play(r.Account, g);
-			var pick = r.Field("RedBlackSuit") is JArray picks && picks.Count > 0 ? picks[0] as JObject : null;
-			if (pick == null) return Response.Error(400, "No gamble choice");
-			string choice = (string)pick.GetValue("Choice", StringComparison.OrdinalIgnoreCase);
-			long wager = (long)(decimal)pick.GetValue("IKnowMyWager", StringComparison.OrdinalIgnoreCase);
-			if (wager <= 0 || wager != play.Gambleable || play.Gambles >= MaxGambles) return Response.Error(400, "Nothing to gamble");
-			string suit = Suits[world.Random.Next(4)], card = suit + Ranks[world.Random.Next(Ranks.Length)];
-			bool red = suit == "H" || suit == "D";
-			int multiplier = choice == "Red" || choice == "Black" ? 2 : 4;
-			bool won = choice == "Red" ? red : choice == "Black" ? !red : choice != null && choice.Length > 0 && suit == choice.Substring(0, 1);
-			world.Change(r.Account, Reason.SlotsGamePlay, won ? wager * (multiplier - 1) : -wager);
-			play.Gambles++;
-			play.Gambleable = won ? wager * multiplier : 0;
-			return Response.Json(new { Card = card, WagerWon = won, CanPlayAgain = won && play.Gambles < MaxGambles, BaseWager = wager, Common = world.Common(r.Account) });
-		}
-
-		static Response WithGame(Request r, Func<GameDef, Response> handle)
+		internal static Response WithGame(Request r, Func<GameDef, Response> handle)
 		{
 			var game = Games.FirstOrDefault(g => g.Id == r.Arg("game").ToLowerInvariant());
 			if (game == null) return Response.Error(404, "No game " + r.Arg("game"));
@@ -150,7 +123,7 @@ namespace GameServer
 			return BasePaylines.Concat(all.Where(line => !BasePaylines.Any(b => b.SequenceEqual(line)))).Take(lines).ToArray();
 		}
 
-		static GamePlay Play(Account a, GameDef g)
+		internal static GamePlay Play(Account a, GameDef g)
 		{
 			GamePlay play;
 			if (!a.Games.TryGetValue(g.Id, out play)) a.Games[g.Id] = play = new GamePlay();
@@ -232,9 +205,8 @@ namespace GameServer
 			{
 				if (!Unlockables.LineBets.Any(b => b.Value == lineBet && b.Key <= a.Level)) return Response.Error(400, "Line bet not allowed at this level");
 				if (a.Credits < total) return Response.Error(400, "Insufficient credits");
-				world.Change(a, Reason.ReelSpin, -total, total / 10m, 0m);
-				a.VipPoints += total / 10000m;
-				g.Jackpot += total / 100m;
+				world.Change(a, Reason.ReelSpin, -total, DoubleXp.SpinExperience(a, total), 0m);
+				VipRoutes.CountSpin(a, total);
 			}
 			else play.FreeSpinsRemaining--;
 
@@ -265,26 +237,22 @@ namespace GameServer
 				play.FreeSpinsTotal += FreeSpinsAwarded;
 			}
 			if (bonusLines > 0) play.PendingBonus += lineBet * (5 + world.Random.Next(16)) * bonusLines;
-			if (!free && lineBet == Unlockables.MaxLineBet(a.Level) && world.Random.Next(JackpotOdds) == 0)
-			{
-				won += (long)g.Jackpot;
-				g.Winners.Add(new { FacebookId = a.FacebookToken == null ? null : a.Id.ToString(), AmountWon = g.Jackpot, EpochTimeM = (ulong)DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() });
-				g.Jackpot = 1000000m;
-			}
+			var progressive = JackpotRoutes.Spin(world, a, g, lineBet, total, free);
 			if (free) play.WonInBatch += won;
 			play.Gambleable = won;
 			play.Gambles = 0;
 			if (won > 0) world.Change(a, Reason.ReelSpin, won);
-			MetaRoutes.CountSpin(world, a);
+			MetaRoutes.CountSpin(world, a, g, lineBet, won);
 			return Response.Json(new
 			{
-				Common = world.Common(a),
+				Common = GambleRoutes.Offer(world.Common(a), a, g, won, free),
 				ReelIndex = stops,
 				ReelsBySymbolIndex = g.Reels,
 				PLW = plw,
 				SpinsEnd = true,
 				FreeSpinState = FreeSpinState(play, g.Lines),
 				BonusTriggered = play.PendingBonus > 0,
+				Progressive = progressive,
 			});
 		}
 
@@ -297,32 +265,6 @@ namespace GameServer
 			play.PendingBonus = 0;
 			world.Change(a, Reason.SlotsGamePlay, won);
 			return Response.Json(new { Common = world.Common(a), Action = action, Won = true, AmountWon = won, TotalWon = won, GameOver = true });
-		}
-
-		/// <summary>JackpotInfo (Jackpots3): one single-level progressive per game, open from the second line bet up.</summary>
-		public static object Jackpots(string gameId = null)
-		{
-			return new
-			{
-				BoundHighPercent = 1.05m,
-				BoundLowPercent = 0.95m,
-				ClientChangeRate = 0.01m,
-				Disabled = false,
-				JackpotIDToWinEvents = new Dictionary<int, object>(),
-				GameJackpots = Games.Select((g, i) => new { g, i }).Where(x => gameId == null || x.g.Keys.Contains(gameId, StringComparer.OrdinalIgnoreCase) || x.g.Id == gameId.ToLowerInvariant())
-					.Select(x => new { GameId = x.g.Keys[0], Disabled = false, CatIfSingle = new[] { new { JackpotID = x.i + 1, MinLineBet = (decimal)Unlockables.LineBets[1].Value, Disabled = false } } }).ToList(),
-			};
-		}
-
-		public static object JackpotNumerics()
-		{
-			return new { Jackpots = Games.Select((g, i) => new { JackpotID = i + 1, GameId = g.Keys[0], Amount = g.Jackpot }).ToList() };
-		}
-
-		public static object Winners(string gameId)
-		{
-			var game = Games.FirstOrDefault(g => gameId != null && (g.Id == gameId.ToLowerInvariant() || g.Keys.Contains(gameId)));
-			return new { GameId = gameId, Winners = game == null ? new List<object>() : game.Winners };
 		}
 	}
 }

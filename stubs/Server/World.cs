@@ -9,7 +9,7 @@ using System.Text;
 namespace GameServer
 {
 	/// <summary>DorveRo.Network.Models.DeltaReason values the server gives.</summary>
-	public enum Reason { ReelSpin = 13, Coupon = 6, DailyBonus = 7, FacebookAssociation = 9, HourlyBonus = 10, LevelUp = 12, RatingBonus = 17, VideoBonus = 18, Challenge = 4, SlotsGamePlay = 22 }
+	public enum Reason { ReelSpin = 13, Coupon = 6, DailyBonus = 7, FacebookAssociation = 9, HourlyBonus = 10, LevelUp = 12, RatingBonus = 17, VideoBonus = 18, Challenge = 4, SlotsGamePlay = 22, Quest = 21, Treasure = 24, Adventure = 25 }
 
 	public sealed class Account
 	{
@@ -33,9 +33,11 @@ namespace GameServer
 		public DateTime LastDailyClaim = DateTime.MinValue;
 		public bool RatingBonusCollected;
 		public string ActiveJourney = MetaRoutes.Journeys[0];
-		public int ActiveChallengeId = 1;
+		/// <summary>0, the strip's welcome challenge, until the strip's level opens challenge 1.</summary>
+		public int ActiveChallengeId;
 		public int ChallengeSpins;
 		public readonly Dictionary<int, int> ChallengeStars = new Dictionary<int, int>();
+		public readonly MetaState Meta = new MetaState();
 		public readonly List<object> Deltas = new List<object>();
 		public bool LeveledUp;
 		public readonly List<Dictionary<string, object>> PurchasedRewards = new List<Dictionary<string, object>>();
@@ -47,21 +49,25 @@ namespace GameServer
 	public sealed class World
 	{
 		public const decimal StartingCredits = 250000m;
-		public const decimal StartingLoyalty = 100m;
+		/// <summary>Enough for the cheapest loyalty reward (StoreRoutes), not for every one.</summary>
+		public const decimal StartingLoyalty = 500m;
 		public const int MaxLevel = 200;
 
 		readonly Dictionary<string, Account> byDevice = new Dictionary<string, Account>();
+		/// <summary>Every account made, also those a later sign-up of the same device no longer signs in (a Facebook or email account).</summary>
+		readonly List<Account> accounts = new List<Account>();
 		readonly Dictionary<string, Account> byToken = new Dictionary<string, Account>();
 		public readonly Random Random = new Random();
 		int nextId = 1;
 
-		public IEnumerable<Account> Accounts { get { return byDevice.Values; } }
+		public IEnumerable<Account> Accounts { get { return accounts; } }
 
 		/// <summary>Device sign-up (UsersController.PostDeviceUser): a new account with a new password.</summary>
 		public Account Register(string deviceId)
 		{
 			var account = new Account { Id = nextId++, DeviceId = deviceId, Password = Guid.NewGuid().ToString("N") };
 			byDevice[deviceId] = account;
+			accounts.Add(account);
 			return account;
 		}
 
@@ -82,7 +88,7 @@ namespace GameServer
 				return byToken.TryGetValue(header.Substring(6), out byTokenAccount) ? byTokenAccount : null;
 			}
 			if (header.StartsWith("Facebook "))
-				return byDevice.Values.FirstOrDefault(a => a.FacebookToken == header.Substring(9));
+				return accounts.FirstOrDefault(a => a.FacebookToken == header.Substring(9));
 			if (!header.StartsWith("Basic ")) return null;
 			string pair;
 			try { pair = Encoding.UTF8.GetString(Convert.FromBase64String(header.Substring(6))); }
@@ -90,7 +96,7 @@ namespace GameServer
 			int colon = pair.IndexOf(':');
 			if (colon < 0 || colon == pair.Length - 1) return null;
 			if (pair.StartsWith("email-"))
-				return byDevice.Values.FirstOrDefault(a => a.Email == pair.Substring(6, colon - 6) && a.EmailPassword == pair.Substring(colon + 1));
+				return accounts.FirstOrDefault(a => a.Email == pair.Substring(6, colon - 6) && a.EmailPassword == pair.Substring(colon + 1));
 			if (!pair.StartsWith("device-")) return null;
 			string deviceId = pair.Substring(7, colon - 7), password = pair.Substring(colon + 1);
 			Account account;
@@ -171,16 +177,16 @@ namespace GameServer
 
 		public static decimal HourlyBonus(Account account) { return 1000m + 100m * account.Level; }
 
-		/// <summary>The Common block: balances with the deltas since the last answer, and the level-up event if one happened.</summary>
+		/// <summary>The Common block: balances with the deltas since the last answer, the meta features' part, and the level-up event if one happened.</summary>
 		public Dictionary<string, object> Common(Account account)
 		{
 			var common = new Dictionary<string, object>
 			{
 				{ "Balances", Balances(account) },
 				{ "IsLoyaltyAvailable", true },
-				{ "QuestStates", new object[0] },
 				{ "JourneySummary", MetaRoutes.JourneySummary(account) },
 			};
+			MetaRoutes.AddTo(common, account);
 			// What the level has unlocked so far: the client keeps the last Unlocks it got (IsGameUnlocked).
 			common["Unlocks"] = new
 			{
