@@ -47,7 +47,7 @@ namespace GameServer
 		/// <summary>Stops of each symbol on every reel (48 a reel): the pays above return about 90% with the free spins.</summary>
 		static readonly int[] Weights = { 2, 2, 2, 3, 4, 5, 6, 7, 8, 9 };
 		/// <summary>Row (0 top, 1 middle, 2 bottom) per reel of the first paylines of every game.</summary>
-		static readonly int[][] BasePaylines =
+		public static readonly int[][] Paylines =
 		{
 			new[] { 1, 1, 1, 1, 1 }, new[] { 0, 0, 0, 0, 0 }, new[] { 2, 2, 2, 2, 2 }, new[] { 0, 1, 2, 1, 0 }, new[] { 2, 1, 0, 1, 2 },
 			new[] { 0, 0, 1, 2, 2 }, new[] { 2, 2, 1, 0, 0 }, new[] { 1, 0, 0, 0, 1 }, new[] { 1, 2, 2, 2, 1 }, new[] { 0, 1, 1, 1, 0 },
@@ -120,7 +120,7 @@ namespace GameServer
 		{
 			var all = Enumerable.Range(0, (int)Math.Pow(rows, 5)).Select(n => Enumerable.Range(0, 5).Select(reel => n / (int)Math.Pow(rows, 4 - reel) % rows).ToArray())
 				.Where(line => Enumerable.Range(1, 4).All(reel => Math.Abs(line[reel] - line[reel - 1]) <= 1));
-			return BasePaylines.Concat(all.Where(line => !BasePaylines.Any(b => b.SequenceEqual(line)))).Take(lines).ToArray();
+			return Paylines.Concat(all.Where(line => !Paylines.Any(b => b.SequenceEqual(line)))).Take(lines).ToArray();
 		}
 
 		internal static GamePlay Play(Account a, GameDef g)
