@@ -50,7 +50,29 @@ namespace Game.Tests.Views
 			/// <summary>A new account's first start, then the job.</summary>
 			public static void Play(Action<Program> job)
 			{
-				StartTests.WithServer((url, serverLog) => job(Start(url, Path.GetTempFileName())));
+				WithServer((url, serverLog) => job(Start(url, Path.GetTempFileName())));
+			}
+
+			/// <summary>
+			/// Runs body with the server stand-in; then gives back what the programs took of the process: their
+			/// trace listeners (Trace.Listeners is process-wide) and the settings they were started with.
+			/// </summary>
+			public static void WithServer(Action<string, System.Text.StringBuilder> body)
+			{
+				string[] settings = { "GAME_SERVER_URL", "PLAYERPREFS_PATH", "UNITY_DATA_PATH" };
+				string[] saved = Array.ConvertAll(settings, Environment.GetEnvironmentVariable);
+				try
+				{
+					StartTests.WithServer(body);
+				}
+				finally
+				{
+					foreach (System.Diagnostics.TraceListener listener in new System.Collections.ArrayList(System.Diagnostics.Trace.Listeners))
+						if (GetLoadContext(listener.GetType().Assembly) is Program)
+							System.Diagnostics.Trace.Listeners.Remove(listener);
+					for (int i = 0; i < settings.Length; i++)
+						Environment.SetEnvironmentVariable(settings[i], saved[i]);
+				}
 			}
 
 			public Type T(string name)
@@ -90,7 +112,7 @@ namespace Game.Tests.Views
 				{
 					dynamic main = program.Find("MainController");
 					dynamic spin = null;
-					Assert.True(program.Until(() => program.Is(main.GetSubview(), "DailyBonusSubView") && (spin = Get(main.GetSubview(), "spinButton")) != null && spin.IsEnabled), "no daily wheel");
+					Assert.True(program.Until(() => program.Is(main.GetSubview(), "DailyBonusSubView") && (spin = Get(main.GetSubview(), "spinButton")) != null && spin.IsEnabled), "no daily wheel: " + main.GetSubview());
 					Tap(spin);
 					Assert.True(program.Until(() => program.Is(main.GetSubview(), "HomeView") && !main.IsTransitioning(), 2400), "not home after the daily wheel");
 					job(program);
@@ -306,7 +328,7 @@ namespace Game.Tests.Views
 		[Fact]
 		public void A_daily_result_left_unclaimed_is_claimed_at_the_next_start_without_another_spin()
 		{
-			StartTests.WithServer((url, serverLog) =>
+			Program.WithServer((url, serverLog) =>
 			{
 				string prefs = Path.GetTempFileName();
 				// The first start spins (TimedBonusManager.TryShowDaily) and the app goes before the wheel is claimed.
