@@ -202,7 +202,7 @@ namespace GameServer
 	public static class Unlockables
 	{
 		public static readonly KeyValuePair<int, int>[] Autospins = { Pair(1, 10), Pair(3, 25), Pair(8, 50), Pair(15, 100) };
-		public static readonly KeyValuePair<int, int>[] LineBets = { Pair(1, 100), Pair(2, 200), Pair(5, 500), Pair(10, 1000), Pair(20, 2500), Pair(40, 5000) };
+		public static readonly KeyValuePair<int, int>[] LineBets = { Pair(1, 100), Pair(2, 200), Pair(4, 300), Pair(5, 500), Pair(10, 1000), Pair(20, 2500), Pair(40, 5000) };
 		public const int StripLevel = 5;
 
 		static KeyValuePair<int, int> Pair(int level, int value) { return new KeyValuePair<int, int>(level, value); }
