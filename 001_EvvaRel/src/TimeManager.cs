@@ -3,14 +3,14 @@ using DorveRo.Network;
 using UnityEngine;
 
 /// <summary>
-/// The game clock: DeltaTime is the frame's time while game time runs and zero while it is
-/// paused (dialogs pause it); RealTime never stops.
+/// The game clock: pausing game time (dialogs pause it) stops the engine's time scale, so the game's
+/// tweens and timed waits stand still; DeltaTime is the frame's time all the same, so what must run
+/// while a dialog is up steps with it (EffectsManager.ForceTweenPlay, dialog timers, doobers); RealTime
+/// never stops.
 /// </summary>
 public class TimeManager : Manager
 {
 	private static TimeManager instance;
-
-	private bool gameTimePaused;
 
 	public static TimeManager GetInstance()
 	{
@@ -19,7 +19,7 @@ public class TimeManager : Manager
 
 	public float DeltaTime
 	{
-		get { return gameTimePaused ? 0f : Time.deltaTime; }
+		get { return Time.unscaledDeltaTime; }
 	}
 
 	public float RealTime
@@ -29,12 +29,12 @@ public class TimeManager : Manager
 
 	public bool IsGameTimePaused
 	{
-		get { return gameTimePaused; }
+		get { return Time.timeScale == 0f; }
 	}
 
 	public void PauseGameTime(bool pause = true)
 	{
-		gameTimePaused = pause;
+		Time.timeScale = pause ? 0f : 1f;
 	}
 
 	/// <summary>
