@@ -307,7 +307,7 @@ public class JourneyCard : ProgressCard
 	protected override bool CheckLocked()
 	{
 		bool locked;
-        if (MetaControllers.GetInstance().JourneyController.isJourneyUnlocked(journeyPath))
+        if (MetaControllers.GetInstance().JourneyController.isJourneyUnlocked(journeyName))
         {
             locked = false;
         }
