@@ -31,8 +31,9 @@ namespace GameServer
 				PromosConfig.CreateRatingIntervalsVector(builder, new Offset<RatingInterval>[0]), CouponErrorMax);
 			var keyValues = SlotsDataModel.CreateKeyValuesVector(builder, new[] { DorveRo.LiteConfig.KeyValuePair.CreateKeyValuePair(builder,
 				builder.CreateString("Coupons_Enabled"), builder.CreateString("true")) }.Concat(SocialConfig.NotificationKeyValues(builder)).ToArray());
+			var journeyCards = SlotsDataModel.CreateJourneyCardsVector(builder, MetaRoutes.JourneyCards(builder));
 			var root = SlotsDataModel.CreateSlotsDataModel(builder, version, adConfig, adConfig, cardsVector,
-				default(VectorOffset), minVersion, minVersion, promos, default(VectorOffset), keyValues);
+				journeyCards, minVersion, minVersion, promos, default(VectorOffset), keyValues);
 			SlotsDataModel.FinishSlotsDataModelBuffer(builder, root);
 			return builder.SizedByteArray();
 		}

@@ -142,7 +142,7 @@ namespace GameServer
 			if (won > 0) world.Change(a, Reason.ReelSpin, won);
 			if (g.Id == "goose" && (anywhere(Bonus) >= 3 || world.Random.Next(100) < BonusPercent))
 				Hunts[a] = NewHunt(world.Random, lineBet);
-			MetaRoutes.CountSpin(world, a, g, lineBet, won);
+			MetaRoutes.CountSpin(world, a, g, lineBet, total, won);
 			return Response.Json(Answer(world, a, new { ReelIndex = stops, ReelsBySymbolIndex = window, PLW = plw, TotalPayout = won }));
 		}
 

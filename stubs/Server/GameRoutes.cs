@@ -175,7 +175,7 @@ namespace GameServer
 			play.Gambleable = won;
 			play.Gambles = 0;
 			if (won > 0) world.Change(a, Reason.ReelSpin, won);
-			MetaRoutes.CountSpin(world, a, g, lineBet, won);
+			MetaRoutes.CountSpin(world, a, g, lineBet, total, won);
 			return Response.Json(new
 			{
 				Common = GambleRoutes.Offer(world.Common(a), a, g, won, free),

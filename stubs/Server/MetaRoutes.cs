@@ -63,12 +63,21 @@ namespace GameServer
 					return Response.Error(400, "Challenge cannot be activated");
 				a.ActiveJourney = name;
 				a.ActiveChallengeId = id;
-				a.ChallengeSpins = 0;
+				a.Meta.GoalSpins = new int[2];
 				return Response.Json(new { ActiveJourney = name, ChallengeProgress = Challenge(a, id) });
 			});
 			router.Add("GET", Api + "quests/QuestStates", r => Response.Json(QuestStates(r.Account)));
 			router.Add("GET", Api + "friends/strip", r => Response.Json(Friends(world, r.Account, r.Account.ActiveJourney)));
 			router.Add("GET", Api + "friends/StripByJourneyId", r => Response.Json(Friends(world, r.Account, r.Query["journeyId"])));
+		}
+
+		public static int JourneyUnlockLevel(int journey) { return Unlockables.StripLevel + 10 * journey; }
+
+		/// <summary>The journeys' lobby cards in config.bin (JourneyCardConfig): id, name, unlock level, order.</summary>
+		public static FlatBuffers.Offset<DorveRo.LiteConfig.JourneyCardConfig>[] JourneyCards(FlatBuffers.FlatBufferBuilder builder)
+		{
+			return Journeys.Select((name, i) => DorveRo.LiteConfig.JourneyCardConfig.CreateJourneyCardConfig(builder, builder.CreateString(name),
+				builder.CreateString(name.Substring(name.IndexOf('_') + 1)), DorveRo.LiteConfig.Availability.Available, JourneyUnlockLevel(i), i)).ToArray();
 		}
 
 		static string JourneyName(int id) { return id >= 1 && id <= Journeys.Length ? Journeys[id - 1] : null; }
@@ -81,11 +90,11 @@ namespace GameServer
 
 		public static int SpinsForStar(int challengeId) { return 10 * challengeId; }
 
-		/// <summary>The game a challenge is played in: the games open at the strip's level, in turn.</summary>
-		public static GameDef ChallengeGame(int challengeId)
+		/// <summary>The two games a challenge may be played in (its goals, either one earns the star): the games open at the strip's level, in turn.</summary>
+		public static GameDef[] ChallengeGames(int challengeId)
 		{
 			var games = GameRoutes.Games.Where(g => g.UnlockLevel <= Unlockables.StripLevel).ToArray();
-			return games[(challengeId - 1) % games.Length];
+			return new[] { games[(challengeId - 1) % games.Length], games[challengeId % games.Length] };
 		}
 
 		/// <summary>The last challenge open on the strip: the one after the last with a star.</summary>
@@ -97,23 +106,27 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// ChallengeProgress (fractions of each goal done). Challenge 0, the strip's welcome challenge (zone 0), asks
-		/// for the strip's level; the strip's challenges ask for spins in their game, each target reached a star.
+		/// ChallengeProgress (fractions of each goal done; justDone, the goal a star was just earned by). Challenge 0,
+		/// the strip's welcome challenge (zone 0), asks for the strip's level; the strip's challenges ask for spins in
+		/// one of their two games, each target reached a star.
 		/// </summary>
-		public static object Challenge(Account a, int id, bool justDone = false)
+		public static object Challenge(Account a, int id, int justDone = -1)
 		{
 			if (id == 0)
 			{
 				decimal part = a.Level >= Unlockables.StripLevel ? 1m : Math.Min(1m, a.Experience / World.ExperienceEnd(Unlockables.StripLevel - 1));
 				return ChallengeOf(a, 0, "CHALLENGE_REACH_LEVEL", a.Level >= Unlockables.StripLevel ? 1 : 0,
-					new { Complete = part >= 1m, ActionId = "Level", TargetTextLocKey = "GOAL_LEVEL", TargetNum = Unlockables.StripLevel, TargetImageCount = 0, PercentComplete = part });
+					new object[] { new { Complete = part >= 1m, ActionId = "Level", TargetTextLocKey = "GOAL_LEVEL", TargetNum = Unlockables.StripLevel, TargetImageCount = 0, PercentComplete = part } });
 			}
-			int target = SpinsForStar(id), done = justDone ? target : id == a.ActiveChallengeId ? a.ChallengeSpins : 0;
-			return ChallengeOf(a, id, "CHALLENGE_SPINS",
-				Stars(a, id), new { Complete = done >= target, ActionId = ChallengeGame(id).Keys[0], TargetTextLocKey = "GOAL_SPINS", TargetNum = target, TargetImageCount = 0, PercentComplete = Math.Min(1m, (decimal)done / target) });
+			int target = SpinsForStar(id);
+			return ChallengeOf(a, id, "CHALLENGE_SPINS", Stars(a, id), ChallengeGames(id).Select((g, k) =>
+			{
+				int done = justDone == k ? target : id == a.ActiveChallengeId ? a.Meta.GoalSpins[k] : 0;
+				return (object)new { Complete = done >= target, ActionId = g.Keys[0], TargetTextLocKey = "GOAL_SPINS", TargetNum = target, TargetImageCount = 0, PercentComplete = Math.Min(1m, (decimal)done / target) };
+			}).ToArray());
 		}
 
-		static object ChallengeOf(Account a, int id, string title, int stars, object goal)
+		static object ChallengeOf(Account a, int id, string title, int stars, object[] goals)
 		{
 			int zone = id == 0 ? 0 : (id - 1) / ChallengesPerZone + 1;
 			return new
@@ -124,13 +137,13 @@ namespace GameServer
 				CompletedStars = stars,
 				ChallengeTitleLocKey = title,
 				ZoneChallengeIndex = id.ToString(),
-				GoalRelationship = "All",
+				GoalRelationship = "OR",
 				ChipAward = 1000L * id,
 				LoyaltyAward = 2L * id,
 				Skippable = false,
 				PlayerCanActivate = a.Level >= Unlockables.StripLevel,
 				CurrentGoalsForStar = Math.Min(stars + 1, StarsPerChallenge),
-				CurrentGoals = new[] { goal },
+				CurrentGoals = goals,
 			};
 		}
 
@@ -139,18 +152,18 @@ namespace GameServer
 		/// reached target gives a star and the challenge's award, and opens the next challenge), the quest, the
 		/// adventure's node and the treasure hunt.
 		/// </summary>
-		public static void CountSpin(World world, Account a, GameDef game, long lineBet, long won)
+		public static void CountSpin(World world, Account a, GameDef game, long lineBet, long wager, long won)
 		{
 			CountQuest(world, a, won);
 			CountAdventure(world, a, lineBet);
-			CountTreasure(world, a, lineBet * GameRoutes.Paylines.Length);
-			int id = a.ActiveChallengeId;
-			if (id < 1 || a.Level < Unlockables.StripLevel || Stars(a, id) >= StarsPerChallenge || ChallengeGame(id) != game) return;
+			CountTreasure(world, a, wager);
+			int id = a.ActiveChallengeId, goal = id < 1 ? -1 : Array.IndexOf(ChallengeGames(id), game);
+			if (goal < 0 || a.Level < Unlockables.StripLevel || Stars(a, id) >= StarsPerChallenge) return;
 			a.Meta.ChallengeMoved = true;
-			if (++a.ChallengeSpins < SpinsForStar(id)) return;
+			if (++a.Meta.GoalSpins[goal] < SpinsForStar(id)) return;
 			a.ChallengeStars[id] = Stars(a, id) + 1;
-			a.Meta.ChallengeCompleted = new { ChallengeProgress = Challenge(a, id, true) };
-			a.ChallengeSpins = 0;
+			a.Meta.ChallengeCompleted = new { ChallengeProgress = Challenge(a, id, goal) };
+			a.Meta.GoalSpins = new int[2];
 			world.Change(a, Reason.Challenge, 1000m * id, 0m, 2m * id);
 			if (id < ChallengesPerJourney) a.ActiveChallengeId = id + 1;
 		}
@@ -176,8 +189,8 @@ namespace GameServer
 				{
 					LockDate = DateTime.UtcNow.Date.AddDays(365),
 					UnlockDate = DateTime.UtcNow.Date.AddDays(-1),
-					UnlockLevel = Unlockables.StripLevel + 10 * i,
-					Unlocked = a.Level >= Unlockables.StripLevel + 10 * i,
+					UnlockLevel = JourneyUnlockLevel(i),
+					Unlocked = a.Level >= JourneyUnlockLevel(i),
 					Name = name,
 				}).ToList(),
 				JourneyProgress = new[]
@@ -196,10 +209,11 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The meta part of a Common block: the quest states (always), and what the account's play left since the last
-		/// answer: the active challenge's progress, a completed challenge (the welcome challenge completes at the
-		/// strip's level and opens challenge 1), the mystery boxes (each session's first answer, then an opened box),
-		/// the adventure's progress and a found treasure.
+		/// The meta part of a Common block: the quest states (always); in each session's first answer the games
+		/// unlocked so far (Unlocks, which the strip's challenges launch by) and the mystery boxes; and what the
+		/// account's play left since the last answer: the active challenge's progress, a completed challenge (the
+		/// welcome challenge completes at the strip's level and opens challenge 1), an opened mystery box, the
+		/// adventure's progress and a found treasure.
 		/// </summary>
 		public static void AddTo(Dictionary<string, object> common, Account a)
 		{
@@ -209,12 +223,21 @@ namespace GameServer
 				meta.ChallengeCompleted = new { ChallengeProgress = Challenge(a, 0) };
 				a.ActiveChallengeId = 1;
 			}
+			bool sessionStart = meta.Session != a.SessionId;
+			if (sessionStart)
+				common["Unlocks"] = new
+				{
+					Games = GameRoutes.Games.Concat(GE2Routes.Games).Where(g => g.UnlockLevel <= a.Level).Select(g => g.Id).ToList(),
+					Autospins = new int[0],
+					LineBets = new decimal[0],
+					Strip = false,
+				};
 			common["QuestStates"] = QuestStates(a);
 			if (meta.ChallengeCompleted != null) common["ChallengeCompletedEvent"] = meta.ChallengeCompleted;
 			if (meta.ChallengeCompleted != null || meta.ChallengeMoved) common["ChallengeProgress"] = Challenge(a, a.ActiveChallengeId);
 			var quest = QuestOf(a);
-			if (quest.Type == "Repeatable" && (meta.BoxesSession != a.SessionId || meta.OpenedBox != null))
-				common["MysteryBoxes"] = MysteryBoxes.Where(b => meta.BoxesSession != a.SessionId || b == meta.OpenedBox).Select(b => new
+			if (quest.Type == "Repeatable" && (sessionStart || meta.OpenedBox != null))
+				common["MysteryBoxes"] = MysteryBoxes.Where(b => sessionStart || b == meta.OpenedBox).Select(b => new
 				{
 					QuestId = quest.Id,
 					Id = quest.Id.Split('_')[0] + "_" + b,
@@ -225,7 +248,7 @@ namespace GameServer
 				}).ToList();
 			if (meta.AdventureCommon != null) common["AdventureCommon"] = meta.AdventureCommon;
 			if (meta.TreasureTrigger != null) common["TreasureTrigger"] = meta.TreasureTrigger;
-			meta.BoxesSession = a.SessionId;
+			meta.Session = a.SessionId;
 			meta.ChallengeCompleted = meta.AdventureCommon = meta.TreasureTrigger = null;
 			meta.ChallengeMoved = false;
 			meta.OpenedBox = null;
@@ -411,9 +434,11 @@ namespace GameServer
 	{
 		public int QuestSymbols, QuestRounds;
 		public readonly List<string> BoxesOpened = new List<string>();
-		public string OpenedBox, BoxesSession;
+		public string OpenedBox, Session;
 		public int AdventureStage, AdventureNode, AdventureSpins;
 		public int TreasureSpins;
+		/// <summary>Spins toward each goal of the active challenge.</summary>
+		public int[] GoalSpins = new int[2];
 		public bool ChallengeMoved;
 		public object ChallengeCompleted, AdventureCommon, TreasureTrigger;
 	}

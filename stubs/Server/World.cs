@@ -35,7 +35,6 @@ namespace GameServer
 		public string ActiveJourney = MetaRoutes.Journeys[0];
 		/// <summary>0, the strip's welcome challenge, until the strip's level opens challenge 1.</summary>
 		public int ActiveChallengeId;
-		public int ChallengeSpins;
 		public readonly Dictionary<int, int> ChallengeStars = new Dictionary<int, int>();
 		public readonly MetaState Meta = new MetaState();
 		public readonly List<object> Deltas = new List<object>();
