@@ -38,11 +38,12 @@ public class VIPAnalyticsTracker : System.IDisposable
     /// </summary>
     private static TrackingCommon[] _trackingEvents =
     {
+        TrackingCommon.VIP_StatusScreen_Shown,            //VIP_TRACKING_EVENT.STATUS_SHOWN;
+        TrackingCommon.VIP_StatusScreen_Closed,           //VIP_TRACKING_EVENT.STATUS_CLOSED;
+        TrackingCommon.VIP_StatusScreen_HowTo_Click,    //VIP_TRACKING_EVENT.STATUS_HOW_TO_CLICK;
+        TrackingCommon.VIP_StatusScreen_Benefits_Click, //VIP_TRACKING_EVENT.STATUS_BENEFITS_CLICK;
         TrackingCommon.VIP_Benefits_Shown,          //VIP_TRACKING_EVENT.BENEFITS_SHOWN;
         TrackingCommon.VIP_Benefits_Closed,         //VIP_TRACKING_EVENT.BENEFITS_CLOSED;
-        TrackingCommon.VIP_Collect_Daily,         //VIP_TRACKING_EVENT.COLLECT_DAILY;
-        TrackingCommon.VIP_Collect_Hourly,        //VIP_TRACKING_EVENT.COLLECT_HOURLY;
-        TrackingCommon.VIP_Collect_Purchase,      //VIP_TRACKING_EVENT.COLLECT_PURCHASE;
         TrackingCommon.VIP_HowTo_Shown,             //VIP_TRACKING_EVENT.HOW_TO_SHOWN;
         TrackingCommon.VIP_HowTo_Closed,            //VIP_TRACKING_EVENT.HOW_TO_CLOSED;
         TrackingCommon.VIP_LevelUp_Shown,           //VIP_TRACKING_EVENT.LEVEL_UP_SHOWN;
@@ -51,13 +52,12 @@ public class VIPAnalyticsTracker : System.IDisposable
         TrackingCommon.VIP_Maintain_Shown,          //VIP_TRACKING_EVENT.MAINTAIN_SHOWN;
         TrackingCommon.VIP_Maintain_Closed,         //VIP_TRACKING_EVENT.MAINTAIN_CLOSED;
         TrackingCommon.VIP_Maintain_Status_Click, //VIP_TRACKING_EVENT.MAINTAIN_STATUS_CLICK;
-        TrackingCommon.VIP_StatusScreen_Shown,            //VIP_TRACKING_EVENT.STATUS_SHOWN;
-        TrackingCommon.VIP_StatusScreen_Closed,           //VIP_TRACKING_EVENT.STATUS_CLOSED;
-        TrackingCommon.VIP_StatusScreen_HowTo_Click,    //VIP_TRACKING_EVENT.STATUS_HOW_TO_CLICK;
-        TrackingCommon.VIP_StatusScreen_Benefits_Click, //VIP_TRACKING_EVENT.STATUS_BENEFITS_CLICK;
         TrackingCommon.VIP_PeriodEnd_Shown, // VIP_TRACKING_EVENT.PERIOD_END_MAINTAIN_SHOWN;
         TrackingCommon.VIP_PeriodEnd_Closed, // VIP_TRACKING_EVENT.PERIOD_END_MAINTAIN_CLOSED;
         TrackingCommon.VIP_PeriodEnd_Status_Click, //VIP_TRACKING_EVENT.PERIOD_END_MAINTAIN_STATUS_CLICK;
+        TrackingCommon.VIP_Collect_Daily,         //VIP_TRACKING_EVENT.COLLECT_DAILY;
+        TrackingCommon.VIP_Collect_Hourly,        //VIP_TRACKING_EVENT.COLLECT_HOURLY;
+        TrackingCommon.VIP_Collect_Purchase,      //VIP_TRACKING_EVENT.COLLECT_PURCHASE;
     };
 
     public void Dispose()

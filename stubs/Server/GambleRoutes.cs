@@ -15,13 +15,13 @@ namespace GameServer
 		static readonly string[] Suits = { "H", "D", "S", "C" };
 		static readonly string[] Ranks = { "2", "3", "4", "5", "6", "7", "8", "9", "10", "J", "Q", "K", "A" };
 		/// <summary>The gamble host games (their game cards' GambleUnlockLevel) and the level that opens the gamble in each.</summary>
-		static readonly Dictionary<string, int> Hosts = new Dictionary<string, int> { { "aroundtheworld", 1 }, { "luxor", 5 }, { "pirates", 10 } };
+		static readonly Dictionary<string, int> Hosts = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase) { { "AroundTheWorld", 1 }, { "Luxor", 5 }, { "Pirates", 10 } };
 
 		/// <summary>A game card's GambleUnlockLevel: -1 for a game that hosts no gamble.</summary>
 		public static int UnlockLevel(GameDef g)
 		{
-			int level;
-			return Hosts.TryGetValue(g.Id, out level) ? level : -1;
+			string host = g.Keys.FirstOrDefault(Hosts.ContainsKey);
+			return host == null ? -1 : Hosts[host];
 		}
 
 		/// <summary>
