@@ -132,6 +132,8 @@ namespace GameServer
 				Unlockables = Unlockables.Of(),
 				VipValue = account.VipPoints,
 				IsInVip = true,
+				AdventureStartup = MetaRoutes.AdventureStartup(account),
+				TreasureStartupInfo = MetaRoutes.TreasureStartup(),
 			};
 		}
 	}

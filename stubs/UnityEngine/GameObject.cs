@@ -87,7 +87,7 @@ namespace UnityEngine
 		// What a missing prefab would have serialized into a component made on demand: a blank child (named
 		// as the field) for each GameObject or component it references, empty arrays and lists, "" for
 		// strings and an instance of each [Serializable] class, a few levels deep.
-		static void FillSerialized(object target, GameObject holder, int depth)
+		internal static void FillSerialized(object target, GameObject holder, int depth)
 		{
 			for (var type = target.GetType(); type != null && type.Assembly != typeof(Object).Assembly; type = type.BaseType)
 				foreach (var f in type.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
@@ -103,7 +103,7 @@ namespace UnityEngine
 			if (type == typeof(string)) return "";
 			if (type.IsArray) return type.GetArrayRank() == 1 ? Array.CreateInstance(type.GetElementType(), 0) : null;
 			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
-			if (depth >= 3) return null;
+			if (depth >= 3 || holder == null && typeof(Object).IsAssignableFrom(type)) return null;
 			if (type == typeof(GameObject)) return holder.transform.Find(name).gameObject;
 			if (type == typeof(Transform)) return holder.transform.Find(name);
 			if (typeof(Component).IsAssignableFrom(type)) return holder.transform.Find(name).gameObject.GetComponent(type, depth + 1);
@@ -138,9 +138,14 @@ namespace UnityEngine
 			// A prefab holds one script of a kind: none of the asked type beside a script of the same project base.
 			if (m_Components.Any(c => SameKind(c.GetType(), type))) return null;
 			// The prefab's own script answers for its base types: the subclass named as the prefab, if there is
-			// one; for an abstract type, else its only script.
+			// one; for an abstract type, else its only script. Another script of its own script's kind (one with a
+			// common base class in the game) is not on the prefab: a StripCard prefab holds no HomeCardV2.
 			string prefab = name.Replace("(Clone)", "").Trim(), named;
-			var script = ScriptNamed(type, s_PrefabScripts.TryGetValue(prefab, out named) ? named : prefab) ?? (type.IsAbstract ? OnlyScript(type) : type);
+			if (s_PrefabScripts.TryGetValue(prefab, out named)) prefab = named;
+			var script = ScriptNamed(type, prefab) ?? (type.IsAbstract ? OnlyScript(type) : type);
+			var own = ScriptNamed(typeof(Component), prefab);
+			for (var kind = own == null || type.IsAssignableFrom(own) ? null : own.BaseType; kind != null && kind.Assembly != typeof(Object).Assembly; kind = kind.BaseType)
+				if (kind.IsAssignableFrom(type)) return null;
 			return script == null ? null : AddComponent(script, depth);
 		}
 
