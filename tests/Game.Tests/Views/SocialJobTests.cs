@@ -1,0 +1,420 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using DorveRo.Analytics;
+using Game.Tests.Start;
+using Xunit;
+using Program = Game.Tests.Views.TimedBonusJobTests.Program;
+
+namespace Game.Tests.Views
+{
+	/// <summary>
+	/// The settings, support, Facebook, VIP, double XP, jackpot and gamble jobs as a new player reaches them
+	/// from the main view, each from a first start of the program (as TimedBonusJobTests starts it) against
+	/// the server stand-in. The analytics events the game logs are read from its trace.
+	/// </summary>
+	[Collection("EngineLoop")]
+	public class SocialJobTests
+	{
+		/// <summary>The analytics events the game logs (UniversalAnalyticsManager's trace line) while it is listening.</summary>
+		sealed class AnalyticsLog : TraceListener
+		{
+			readonly List<string> lines = new List<string>();
+
+			public override void Write(string message)
+			{
+			}
+
+			public override void WriteLine(string message)
+			{
+				if (message != null && message.Contains("Analytics event"))
+					lock (lines)
+						lines.Add(message);
+			}
+
+			/// <summary>Whether an event with the table id of eventId was logged (its payload holds "id":"N").</summary>
+			public bool Logged(TrackingCommon eventId)
+			{
+				lock (lines)
+					return lines.Any(l => l.Contains("\"id\":\"" + (int)eventId + "\""));
+			}
+		}
+
+		static void Listening(Action<AnalyticsLog> body)
+		{
+			var log = new AnalyticsLog();
+			Trace.Listeners.Add(log);
+			try
+			{
+				body(log);
+			}
+			finally
+			{
+				Trace.Listeners.Remove(log);
+			}
+		}
+
+		/// <summary>A new account's first start, its daily wheel and its home's opening dialogs done, then the job.</summary>
+		static void FromHome(Action<Program> job)
+		{
+			Program.FromHome(program =>
+			{
+				CloseOpeningDialogs(program);
+				job(program);
+			});
+		}
+
+		/// <summary>The home view's opening dialogs (Facebook benefits, offers), each closed as its close button does.</summary>
+		static void CloseOpeningDialogs(Program program)
+		{
+			dynamic main = program.Find("MainController");
+			for (int i = 0; i < 10 && !main.GetSubview().HomeViewStartupFinished; i++)
+			{
+				dynamic dialog = program.Dialog;
+				if (dialog != null && !dialog.isAnimating)
+					dialog.OnClose();
+				program.Until(() => false, 90);
+			}
+			Assert.True(main.GetSubview().HomeViewStartupFinished, "home's opening did not finish");
+		}
+
+		static dynamic MainMenu(Program program)
+		{
+			return Program.Get(program.Instance("ViewManager").GetMainView(), "mainMenu");
+		}
+
+		/// <summary>The settings dialog, opened from the main menu's settings button (its handler) unless it is up.</summary>
+		static dynamic Settings(Program program)
+		{
+			if (!program.Is(program.Dialog, "SettingsDialog"))
+				MainMenu(program).OnViewSettings(null);
+			Assert.True(program.Until(() => program.Is(program.Dialog, "SettingsDialog") && !program.Dialog.isAnimating), "no settings dialog");
+			program.Until(() => false, 5);
+			return program.Dialog;
+		}
+
+		/// <summary>
+		/// A press of one of the settings dialog's buttons: a tap on the button its field holds, else its handler called
+		/// with a button of the prefab's kind (SettingsDialog finds its buttons with GameObject.Find by path, which in the
+		/// engine stand-in can meet a child made on demand that carries no button, and the field stays empty).
+		/// </summary>
+		static void Press(Program program, dynamic settings, string field, string kind, string handler)
+		{
+			dynamic button = Program.Get(settings, field);
+			if (button != null)
+			{
+				Program.Tap(button);
+				return;
+			}
+			dynamic go = Activator.CreateInstance(program.T("GameObject"), field);
+			button = go.AddComponent(program.T(kind));
+			// A toggle's tap turns it over before its handler reads it: on when the Facebook one logs out.
+			if (field == "facebookToggleButton")
+			{
+				dynamic facebook = program.T("DorveRo.Social.FacebookManager").GetProperty("Instance", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.FlattenHierarchy).GetValue(null);
+				program.T("ScalingToggleButton").GetField("m_isButtonActive", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(button, (bool)facebook.IsLoggedIn);
+			}
+			program.T("SettingsDialog").GetMethod(handler, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(settings, new object[] { button });
+		}
+
+		/// <summary>A paid spin of AroundTheWorld through the client's spin call, its common block handled as the spin controller does.</summary>
+		static dynamic Spin(Program program, long lineBet)
+		{
+			dynamic result = null;
+			Type done = program.T("DotNetMobileServer").GetMethod("Slots_Spin").GetParameters()[3].ParameterType;
+			program.Instance("DotNetMobileServer").Slots_Spin("Atw", lineBet, 20, (dynamic)Program.Callback(done, r => result = r), (Action)(() => Assert.Fail("spin refused")), "");
+			Assert.True(program.Until(() => result != null), "no spin result");
+			program.T("TriggerCommonDtoEvents").GetMethod("TriggerAllEvents").Invoke(null, new object[] { result.Common });
+			return result;
+		}
+
+		[Fact]
+		public void The_start_has_the_notification_texts_and_logs_the_install_awards()
+		{
+			Listening(log => Program.Play(program =>
+			{
+				dynamic notifications = program.T("DorveRo.Notifications.NotificationManager").GetMethod("GetInstance").Invoke(null, null);
+				var texts = (System.Collections.IDictionary)Program.Get(notifications, "NotifConfigDict");
+				Assert.Equal(7, texts.Count);
+				Assert.All(texts.Values.Cast<object>(), text => Assert.False(string.IsNullOrEmpty((string)text)));
+				Assert.Equal(new[] { 1, 3, 7, 14 }, ((IEnumerable<int>)Program.Get(notifications, "IdleDays")).ToArray());
+				Assert.True(log.Logged(TrackingCommon.Balance_InitialChips));
+				Assert.True(log.Logged(TrackingCommon.Balance_InitialLP));
+			}));
+		}
+
+		[Fact]
+		public void Settings_toggles_log_their_events_and_the_FAQ_opens_in_support_with_the_players_id()
+		{
+			Listening(log => FromHome(program =>
+			{
+				dynamic settings = Settings(program);
+				Press(program, settings, "soundToggleButton", "ScalingToggleButton", "OnSoundButtonToggled");
+				Press(program, settings, "musicToggleButton", "ScalingToggleButton", "OnMusicButtonToggled");
+				Assert.True(log.Logged(TrackingCommon.Settings_View));
+				Assert.True(log.Logged(TrackingCommon.Settings_Sound));
+				Assert.True(log.Logged(TrackingCommon.Settings_Music));
+
+				Press(program, settings, "helpButton", "ScalingButton", "OnHelpButtonPressed");
+				Assert.True(program.Until(() => program.Is(program.Dialog, "HelpDialog") && !program.Dialog.isAnimating), "no help dialog");
+				Program.Tap(Program.Get(program.Dialog, "faqBtn"));
+
+				dynamic support = program.T("Helpshift.HelpshiftSdk").GetMethod("getInstance").Invoke(null, null);
+				Assert.Equal((string)program.Instance("PlayerProgressManager").accountSupportCode, (string)support.UserIdentifier);
+				Assert.Equal(1, (int)support.FaqsShown.Count);
+				Assert.Equal("always", (string)support.FaqsShown[0]["enableContactUs"]);
+			}));
+		}
+
+		[Fact]
+		public void A_Facebook_connect_awards_once_and_a_second_login_reaches_the_same_account()
+		{
+			Listening(log => FromHome(program =>
+			{
+				dynamic progress = program.Instance("PlayerProgressManager");
+				string account = progress.accountId;
+				Action facebook = () =>
+				{
+					dynamic settings = Settings(program);
+					Press(program, settings, "facebookToggleButton", "ScalingToggleButton", "OnFacebookButtonToggled");
+					program.Until(() => false, 60);
+					// The settings dialog's close button, as a player leaves it.
+					if (program.Is(program.Dialog, "SettingsDialog"))
+						program.Dialog.OnClose();
+				};
+				facebook();
+				Assert.True(program.Until(() => program.Is(program.Dialog, "FacebookDeviceSyncedDialog"), 1800), "no synced dialog");
+				decimal shown = progress.creditsBalance;
+				program.Ok(program.Dialog);
+				Assert.True(program.Until(() => program.Is(program.Dialog, "FacebookBonusChipDialog")), "no bonus chip dialog");
+				program.Ok(program.Dialog);
+				Assert.True(TimeRunningUntil(program, new[] { "FacebookBonusChipDialog" }, () => progress.creditsBalance != shown, 900), "the award did not land");
+				Assert.Equal(shown + 10000m, progress.creditsBalance);
+				Assert.True(log.Logged(TrackingCommon.Facebook_LoginClick));
+				decimal connected = progress.creditsBalance;
+
+				facebook();
+				Assert.True(program.Until(() => (string)progress.accountId != account, 1800), "logout kept the Facebook account");
+				Assert.True(log.Logged(TrackingCommon.Facebook_LogoutClick));
+				facebook();
+				Assert.True(program.Until(() => program.Is(program.Dialog, "FacebookAlreadyPlayingDialog"), 1800), "the second login was not known");
+				Program.Tap(Program.Get(program.Dialog, "m_yesButton"));
+				Assert.True(program.Until(() => (string)progress.accountId == account, 1800), "not back on the Facebook account");
+				program.Until(() => false, 120);
+				// No second award.
+				Assert.Equal(connected, progress.creditsBalance);
+			}));
+		}
+
+		[Fact]
+		public void The_app_requests_load_and_a_gift_goes_out_through_Facebook()
+		{
+			FromHome(program =>
+			{
+				dynamic facebook = program.T("DorveRo.Social.FacebookManager").GetProperty("Instance", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.FlattenHierarchy).GetValue(null);
+				facebook.Login();
+				Assert.True(program.Until(() => facebook.IsLoggedIn && facebook.CurrentUser != null), "no Facebook login");
+				Type sdk = program.T("Facebook.Unity.FB");
+				dynamic sent = sdk.GetProperty("SentRequests").GetValue(null);
+
+				// The messages button's handler asks for the player's app requests (none come to the stand-in user).
+				MainMenu(program).OnViewMessages(null);
+
+				program.Instance("DialogManager").ShowDialogInAssetBundle("main", "prefabs/Dialogs/Meta/PurchaseAndGift/SendGiftDialog");
+				Assert.True(program.Until(() => program.Is(program.Dialog, "DorveRo.MyVegas.Mobile.Meta.Social.Views.SendGiftDialog") && !program.Dialog.isAnimating), "no gift dialog");
+				dynamic gift = program.Dialog;
+				dynamic friends = Activator.CreateInstance(program.T("DorveRo.Network.Models.GiftingFriends"));
+				dynamic friend = Activator.CreateInstance(program.T("DorveRo.Network.Models.GiftingFriends+Friend"));
+				friend.FacebookId = "100000000000002";
+				friend.Level = 7;
+				dynamic list = Activator.CreateInstance(typeof(List<>).MakeGenericType(friend.GetType()));
+				list.Add(friend);
+				friends.Friends = list;
+				// The suggested friends as the SuggestedFriendsReceived event hands them on; the friend's cell selected.
+				gift.GetType().GetMethod("initializeFriendsList", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(gift, new object[] { friends });
+				dynamic cell = Program.Get(gift.slider, "views")[0];
+				cell.setSelected(true);
+				cell.processSelectedElement();
+				// The dialog's Update turns the send button on once a friend is selected.
+				program.Until(() => gift.sendGiftButton.IsEnabled, 10);
+				Program.Tap(gift.sendGiftButton);
+
+				Assert.Equal(1, (int)sent.Count);
+				Assert.Equal(new[] { "100000000000002" }, ((IEnumerable<string>)sent[0]["to"]).ToArray());
+				Assert.Contains("\"RequestType\":1", (string)sent[0]["data"]);
+			});
+		}
+
+		[Fact]
+		public void A_player_who_reaches_VIP_gets_the_VIP_hourly_bonus_and_the_level_up_dialog()
+		{
+			Listening(log => FromHome(program =>
+			{
+				dynamic vip = program.Instance("SlotsMetaControllers").VIP;
+				dynamic progress = program.Instance("PlayerProgressManager");
+				Assert.Equal(0, (int)vip.Status.Tier);
+				for (int i = 0; i < 10; i++)
+					Spin(program, 100L);
+
+				decimal before = progress.creditsBalance;
+				program.Instance("ViewManager").GetMainView().HourlyBonusController.OnCollect();
+				Assert.True(program.Until(() => progress.creditsBalance != before), "no hourly bonus");
+				Assert.True(program.Until(() => (int)vip.Status.Tier == 1, 300), "VIP tier " + vip.Status.Tier + " with " + vip.Status.CurrentAmount + " points");
+				Assert.True(log.Logged(TrackingCommon.VIP_Collect_Hourly));
+
+				Program.Tap(vip.HUDButton);
+				Assert.True(program.Until(() => Program.Get(vip, "_activeDialog") != null), "no VIP dialog");
+				Assert.True(log.Logged(TrackingCommon.VIP_LevelUp_Shown));
+			}));
+		}
+
+		[Fact]
+		public void Double_XP_runs_from_the_start_and_a_spin_earns_twice_the_XP()
+		{
+			FromHome(program =>
+			{
+				dynamic doubleXP = program.T("DorveRo.Meta.DoubleXP.DoubleXPController").GetProperty("Instance", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.FlattenHierarchy).GetValue(null);
+				Assert.True(program.Until(() => doubleXP.State.ToString() == "Running"), "double XP is " + doubleXP.State);
+				dynamic progress = program.Instance("PlayerProgressManager");
+				decimal xp = progress.experienceBalance;
+
+				dynamic result = Spin(program, 100L);
+
+				// A tenth of the wager, doubled.
+				decimal wager = 0m, earned = 0m;
+				foreach (dynamic delta in result.Common.Balances.Deltas)
+				{
+					if (delta.CurrencyType.ToString() == "Credits" && delta.Amount < 0m)
+						wager -= delta.Amount;
+					if (delta.CurrencyType.ToString() == "Experience")
+						earned += delta.Amount;
+				}
+				Assert.Equal(wager / 5m, earned);
+				Assert.Equal(xp + earned, progress.experienceBalance);
+			});
+		}
+
+		[Fact]
+		public void The_jackpot_meters_count_up_to_the_servers_amounts_and_a_jackpot_win_is_read_as_one()
+		{
+			Environment.SetEnvironmentVariable("GAME_SERVER_JACKPOT_ODDS", "1");
+			try
+			{
+				FromHome(program =>
+				{
+					dynamic jackpots = program.Instance("SlotsMetaControllers").SlotsProgressiveController;
+					dynamic jackpot = Program.Get(jackpots, "parsedProgressiveData").GameJackpots["Atw"].GetSingleJackpotDataWrapper();
+					Assert.Equal(1000000L, (long)jackpot.Balance);
+					long shown = jackpot.DisplayedBalance;
+					program.Until(() => false, 60);
+					Assert.True(jackpot.UpdateDisplayBalance(1f, Program.Get(jackpots, "CounterChangeRate")) > shown);
+
+					// The jackpot opens at the second line bet, from level 2.
+					while (program.Instance("PlayerProgressManager").currentLevel < 2)
+						Spin(program, 100L);
+					Assert.False(jackpots.progressiveWonOnSpin());
+					Spin(program, 200L);
+					Assert.True(jackpots.progressiveWonOnSpin());
+				});
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("GAME_SERVER_JACKPOT_ODDS", null);
+			}
+		}
+
+		[Fact]
+		public void A_win_in_a_gamble_host_game_offers_the_gamble_and_its_rounds_move_the_balance_as_the_server_says()
+		{
+			FromHome(program =>
+			{
+				dynamic gamble = program.Instance("DorveRo.Meta.Gamble.GambleManager");
+				dynamic progress = program.Instance("PlayerProgressManager");
+				dynamic anchor = Activator.CreateInstance(program.T("GameObject"), "WinCelebrationText");
+				var rounds = new List<string>();
+				// A colour round is lost half the time, ending the gamble: the next win brings another offer.
+				for (int offer = 0; offer < 10 && !rounds.Contains("Spade lost"); offer++)
+				{
+					dynamic result;
+					do
+						result = Spin(program, 100L);
+					while (result.Common.GambleTrigger == null);
+					var setAnchor = program.T("DorveRo.Meta.Gamble.GambleManager").GetMethod("SetGambleButtonAnchor");
+					setAnchor.Invoke(gamble, new object[] { anchor.transform, Activator.CreateInstance(setAnchor.GetParameters()[1].ParameterType, 0f, -50f, 0f), 16 });
+					// The win celebration's check, in the game the win came from.
+					Assert.True(gamble.CheckGambleTrigger("Atw"));
+					Program.Tap(gamble.gambleButton.GetComponentInChildren(program.T("ScalingButton")));
+					Assert.True(GambleUntil(program, () => program.Is(program.Dialog, "DorveRo.Meta.Gamble.RedBlackSuit.RedBlackSuit_Dialog")), "no gamble dialog");
+					dynamic dialog = program.Dialog;
+					Func<string> state = () => Program.Get(dialog, "currentState").ToString();
+					Assert.True(GambleUntil(program, () => state() == "WAITING_FOR_CHOICE" || state() == "DISPLAYING_FTUE"), "the gamble did not start");
+					if (state() == "DISPLAYING_FTUE")
+					{
+						// The first-time help, closed with its OK.
+						Assert.True(GambleUntil(program, () => program.Is(program.Dialog, "DorveRo.Meta.Gamble.RedBlackSuit.RedBlackSuit_FTUEDialog") && !program.Dialog.isAnimating), "no first-time help");
+						program.Dialog.OnOk();
+						Assert.True(GambleUntil(program, () => state() == "WAITING_FOR_CHOICE"), "the gamble did not start");
+					}
+					Assert.Equal((long)result.Common.GambleTrigger.BaseWager, (long)Program.Get(dialog, "currentWager"));
+					for (string pick = "Red"; pick != null; )
+					{
+						object won = Program.Get(dialog, "wagersWon");
+						dynamic button = ((IEnumerable<dynamic>)Program.Get(dialog, "choiceButtons")).First(b => b.gameObject.name == pick + "Button");
+						dialog.GetType().GetMethod("OnChoiceButtonPressed", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(dialog, new object[] { button });
+						Assert.True(GambleUntil(program, () => !program.Is(program.Dialog, "DorveRo.Meta.Gamble.RedBlackSuit.RedBlackSuit_Dialog") || state() == "WAITING_FOR_CHOICE" && !Program.Get(dialog, "wagersWon").Equals(won), 1800), "no answer to " + pick);
+						GambleUntil(program, () => false, 60);
+						Assert.Equal(ServerCredits(program), (decimal)progress.creditsBalance);
+						bool again = program.Is(program.Dialog, "DorveRo.Meta.Gamble.RedBlackSuit.RedBlackSuit_Dialog") && state() == "WAITING_FOR_CHOICE";
+						rounds.Add(pick + (again ? " won" : " lost"));
+						pick = again ? "Spade" : null;
+					}
+					GambleUntil(program, () => program.Dialog == null, 900);
+				}
+				Assert.Equal("Red won", rounds[rounds.Count - 2]);
+				Assert.Equal("Spade lost", rounds[rounds.Count - 1]);
+			});
+		}
+
+		/// <summary>
+		/// Runs frames as program.Until does, with the named dialogs leaving game time running as their prefabs do (they
+		/// wait on scaled time while shown; their placeholders have Dialog's default shouldPauseGame, true).
+		/// </summary>
+		static bool TimeRunningUntil(Program program, string[] dialogs, Func<bool> done, int maxFrames = 1200)
+		{
+			return program.Until(() =>
+			{
+				bool up = false;
+				foreach (dynamic dialog in (IEnumerable<object>)program.T("Object").GetMethod("FindObjectsOfType", new[] { typeof(Type) }).Invoke(null, new object[] { program.T("Dialog") }))
+					if (dialogs.Any(name => dialog.GetType().Name.StartsWith(name)))
+					{
+						dialog.shouldPauseGame = false;
+						up = true;
+					}
+				if (up)
+					program.Instance("TimeManager").PauseGameTime(false);
+				return done();
+			}, maxFrames);
+		}
+
+		static bool GambleUntil(Program program, Func<bool> done, int maxFrames = 1200)
+		{
+			return TimeRunningUntil(program, new[] { "RedBlackSuit_" }, done, maxFrames);
+		}
+
+		/// <summary>The server's own balance, asked with the client's credentials.</summary>
+		static decimal ServerCredits(Program program)
+		{
+			dynamic auth = Program.Get(program.T("DorveRo.Network.NetworkManager").GetProperty("Instance", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.FlattenHierarchy).GetValue(null), "AuthenticationProvider");
+			var headers = new Dictionary<string, string>();
+			auth.AddHeaders(headers);
+			using (var http = new System.Net.Http.HttpClient())
+			{
+				var request = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Get, Environment.GetEnvironmentVariable("GAME_SERVER_URL") + "balances");
+				foreach (var header in headers)
+					request.Headers.TryAddWithoutValidation(header.Key, header.Value);
+				return (decimal)Newtonsoft.Json.Linq.JObject.Parse(http.SendAsync(request).Result.Content.ReadAsStringAsync().Result)["Credits"];
+			}
+		}
+	}
+}
