@@ -116,7 +116,11 @@ namespace GameServer
 			BonusRoutes.Add(router, World);
 			MetaRoutes.Add(router, World);
 			StoreRoutes.Add(router, World);
+			GE2Routes.Add(router, World); // before GameRoutes, whose games/{game}/... routes would take the GE2 games' paths
 			GameRoutes.Add(router, World);
+			VipRoutes.Add(router, World);
+			JackpotRoutes.Add(router, World);
+			GambleRoutes.Add(router, World);
 			AssetRoutes.Add(router, World);
 		}
 

@@ -37,12 +37,11 @@ namespace Game.Tests.Views
 			foreach (Type manager in new[] { typeof(SlotsConfigManager), typeof(EvvaRel.Framework.SlotsEffectsManager) })
 			{
 				string name = manager.BaseType.Name;
-				if (managers.transform.Find(name) == null)
-				{
-					GameObject go = new GameObject(name);
-					go.transform.parent = managers.transform;
+				Transform held = managers.transform.Find(name);
+				GameObject go = held != null ? held.gameObject : new GameObject(name);
+				go.transform.parent = managers.transform;
+				if (go.GetComponent(manager.BaseType) == null)
 					go.AddComponent(manager);
-				}
 			}
 		}
 

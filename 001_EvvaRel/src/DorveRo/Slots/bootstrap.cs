@@ -227,16 +227,16 @@ namespace DorveRo.Slots
 
 
         /// <summary>
-        /// The caller's callback runs first, then OnStartupComplete, then the meter reset, in the
-        /// order of the delegate combine. With no callback, only OnStartupComplete and the meter
-        /// reset run.
+        /// OnStartupComplete runs first, so the caller's callback sees the new startup state
+        /// applied, then the meter reset, in the order of the delegate combine. With no callback,
+        /// only OnStartupComplete and the meter reset run.
         /// </summary>
         public void Reconnect(Action<StartUpInfo> onComplete = null)
         {
             if (onComplete == null)
                 onComplete = OnStartupComplete;
             else
-                onComplete += OnStartupComplete;
+                onComplete = (Action<StartUpInfo>)OnStartupComplete + onComplete;
 
             onComplete += (si) =>
             {
@@ -334,8 +334,8 @@ namespace DorveRo.Slots
             //Track player initial investment in the game.
             if ( PlayerPrefs.GetInt("SessionCount") == 0 ) 
             {
-                Trace.Write(string.Format("v:{0}",((long)PlayerProgressManager.GetInstance().creditsBalance).ToString()), "analytics/" + TrackingCommon.CreditsAwardedOnInstall);
-                Trace.Write(string.Format("v:{0}",((long)PlayerProgressManager.GetInstance().loyaltyBalance).ToString()), "analytics/" + TrackingCommon.LoyaltyAwardedOnInstall);
+                Trace.Write(string.Format("v:{0}",((long)startupInfo.Common.Balances.Credits).ToString()), "analytics/" + TrackingCommon.Balance_InitialChips);
+                Trace.Write(string.Format("v:{0}",((long)startupInfo.Common.Balances.Loyalty).ToString()), "analytics/" + TrackingCommon.Balance_InitialLP);
                 PlayerPrefs.SetString("InstallDate", DateTime.Now.ToFileTimeUtc().ToString());
             }
 
