@@ -25,7 +25,9 @@ namespace GameServer
 		public decimal Loyalty = World.StartingLoyalty;
 		public int Level = 1;
 		public decimal VipPoints;
-		public DateTime NextDailyBonusAt = DateTime.UtcNow;
+		// A new account's first daily is due at once: a time already past, as the client reads the server's clock
+		// from the Date header (whole seconds) and would see "now" as up to a second ahead.
+		public DateTime NextDailyBonusAt = DateTime.UtcNow.AddMinutes(-1);
 		public DateTime NextHourlyBonusAt = DateTime.UtcNow;
 		public DateTime NextVideoBonusAt = DateTime.UtcNow;
 		public decimal? UnclaimedDailyBonus;
@@ -207,7 +209,7 @@ namespace GameServer
 	public static class Unlockables
 	{
 		public static readonly KeyValuePair<int, int>[] Autospins = { Pair(1, 10), Pair(3, 25), Pair(8, 50), Pair(15, 100) };
-		public static readonly KeyValuePair<int, int>[] LineBets = { Pair(1, 100), Pair(2, 200), Pair(4, 300), Pair(5, 500), Pair(10, 1000), Pair(20, 2500), Pair(40, 5000) };
+		public static readonly KeyValuePair<int, int>[] LineBets = { Pair(1, 100), Pair(2, 200), Pair(5, 500), Pair(10, 1000), Pair(20, 2500), Pair(40, 5000) };
 		public const int StripLevel = 5;
 
 		static KeyValuePair<int, int> Pair(int level, int value) { return new KeyValuePair<int, int>(level, value); }

@@ -264,26 +264,30 @@ namespace Game.Tests.Views
 		}
 
 		[Fact]
-		public void Levels_3_and_4_each_show_the_level_up_dialog_with_the_award_in_the_balance()
+		public void Levels_3_and_4_each_show_the_level_up_dialog_with_the_award_in_the_balance_and_what_they_unlock()
 		{
 			Program.FromHome(program =>
 			{
 				dynamic progress = program.Instance("PlayerProgressManager");
 				dynamic server = program.Instance("DotNetMobileServer");
 				Type spinDone = program.T("DotNetMobileServer").GetMethod("Slots_Spin").GetParameters()[3].ParameterType;
-				Type common = program.T("TriggerCommonDtoEvents");
+				Func<string, object, object> call = (method, argument) =>
+					program.T(method.Split('.')[0]).GetMethod(method.Split('.')[1]).Invoke(null, new[] { argument });
 				var shown = new System.Collections.Generic.List<int>();
-				while (progress.currentLevel < 4)
+				for (int spins = 0, level = 1; level < 4 && spins < 100; spins++)
 				{
 					dynamic result = null;
-					int level = progress.currentLevel;
 					decimal award = progress.levelInfo.CreditsAwardedForCompletion;
+					// A spin as the spin controller makes it: pop-ups held back until its common block is handled.
+					call("EventManager.OnSuppressPopup", true);
 					server.Slots_Spin("Atw", 100L, 20, (dynamic)Program.Callback(spinDone, r => result = r), (Action)(() => Assert.Fail("spin refused")), "");
 					Assert.True(program.Until(() => result != null), "no spin result");
-					// What the spin controller does with the spin's common block once the reels stop.
-					common.GetMethod("TriggerAllEvents").Invoke(null, new object[] { result.Common });
-					if (progress.currentLevel == level)
+					call("TriggerCommonDtoEvents.TriggerMetaEvents", result.Common);
+					call("TriggerCommonDtoEvents.TriggerEvents", result.Common);
+					call("EventManager.OnSuppressPopup", false);
+					if (result.Common.LevelUpEvent == null)
 						continue;
+					level = result.Common.LevelUpEvent.Level;
 
 					// The balance is the server's, with the level's award among its changes.
 					dynamic balances = result.Common.Balances;
@@ -293,15 +297,25 @@ namespace Game.Tests.Views
 						if (delta.Reason.ToString() == "LevelUp" && delta.CurrencyType.ToString() == "Credits")
 							awarded += delta.Amount;
 					Assert.Equal(award, awarded);
-					if (program.Until(() => program.Is(program.Dialog, "LevelUpDialog"), 300))
+					// The pop-ups held back come up one by one: the level-up dialog (none at level 2), others closed.
+					for (int popups = 0; popups < 5 && program.Until(() => program.Dialog != null && !program.Dialog.isAnimating, 300); popups++)
 					{
 						dynamic dialog = program.Dialog;
-						Assert.True(program.Is(dialog, "SlotsLevelUpDialog"));
-						Assert.Equal((int)progress.currentLevel, (int)Program.Get(dialog, "currentLevel"));
-						Assert.Equal((long)award, (long)Program.Get(dialog, "chipAwardTotal"));
-						shown.Add(progress.currentLevel);
-						program.Ok(dialog);
-						program.Until(() => !program.Is(program.Dialog, "LevelUpDialog"), 300);
+						if (program.Is(dialog, "LevelUpDialog"))
+						{
+							Assert.True(program.Is(dialog, "SlotsLevelUpDialog"));
+							Assert.Equal(level, (int)Program.Get(dialog, "currentLevel"));
+							Assert.Equal((long)award, (long)Program.Get(dialog, "chipAwardTotal"));
+							// What the level unlocks (a game, autospins, a line bet) comes up once the dialog is in.
+							Assert.True(program.Until(() => Program.Get(dialog, "youveUnlockedTextObject").activeSelf, 300), "no unlock shown");
+							shown.Add(level);
+							program.Ok(dialog);
+						}
+						else
+						{
+							dialog.OnClose();
+						}
+						program.Until(() => program.Dialog != dialog, 300);
 					}
 				}
 				Assert.Equal(new[] { 3, 4 }, shown);
