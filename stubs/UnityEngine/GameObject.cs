@@ -85,13 +85,18 @@ namespace UnityEngine
 		}
 
 		// What a missing prefab would have serialized into a component made on demand: a blank child (named
-		// as the field) for each GameObject or component it references, empty arrays and lists, "" for
-		// strings and an instance of each [Serializable] class, a few levels deep.
+		// as the field) for each GameObject or component it references (each slot of an array of them the
+		// script sized, named as the field and its index), empty arrays and lists, "" for strings and an
+		// instance of each [Serializable] class, a few levels deep.
 		internal static void FillSerialized(object target, GameObject holder, int depth)
 		{
 			for (var type = target.GetType(); type != null && type.Assembly != typeof(Object).Assembly; type = type.BaseType)
 				foreach (var f in type.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
 				{
+					var slots = f.GetValue(target) as Array;
+					if (IsSerialized(f) && slots != null && holder != null && slots.Rank == 1 && (f.FieldType.GetElementType() == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType.GetElementType())))
+						for (int i = 0; i < slots.Length; i++)
+							if (slots.GetValue(i) == null) slots.SetValue(SerializedBlank(f.FieldType.GetElementType(), f.Name + i, holder, depth), i);
 					if (!IsSerialized(f) || f.GetValue(target) != null) continue;
 					var value = SerializedBlank(f.FieldType, f.Name, holder, depth);
 					if (value != null) f.SetValue(target, value);

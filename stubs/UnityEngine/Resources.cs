@@ -116,11 +116,26 @@ namespace UnityEngine
 			serializer.Converters.Add(new Reference(path.Substring(0, Math.Max(0, path.LastIndexOf('/')))));
 			json.Remove("m_Script");
 			serializer.Populate(json.CreateReader(), data);
-			GameObject.FillSerialized(data, null, 0);
+			Fill(data, 0);
 			data.name = file.name;
 			EngineLoop.CallMessage(data, "Awake");
 			EngineLoop.CallMessage(data, "OnEnable");
 			return data;
+		}
+
+		// What the file left out of the asset and of each [Serializable] value it gave (array and list items too).
+		static void Fill(object target, int depth)
+		{
+			if (depth > 6) return;
+			GameObject.FillSerialized(target, null, 0);
+			for (var t = target.GetType(); t != null && t.Assembly != typeof(Object).Assembly && t != typeof(object); t = t.BaseType)
+				foreach (var f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly).Where(Object.IsSerialized))
+				{
+					var value = f.GetValue(target);
+					var items = value as System.Collections.IList;
+					foreach (var item in items != null ? items.Cast<object>() : new[] { value })
+						if (item != null && !(item is Object) && !(item is string) && item.GetType().IsDefined(typeof(SerializableAttribute), false) && item.GetType().IsClass) Fill(item, depth + 1);
+				}
 		}
 
 		// The engine's serialized fields: public or [SerializeField], on the class and its bases.
