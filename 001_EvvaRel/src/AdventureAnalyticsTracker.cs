@@ -25,10 +25,10 @@ public class AdventureAnalyticsTracker
 	/// here at the same position.
 	/// </summary>
 	static TrackingCommon[] _trackingEvents = {
-		TrackingCommon.SLOTS_ADV_START,
-		TrackingCommon.SLOTS_ADV_NODE_ACCRUE,
-		TrackingCommon.SLOTS_ADV_COMPLETE,
-		TrackingCommon.SLOTS_ADV_NODE_COMPLETE
+		TrackingCommon.Stage_Started,
+		TrackingCommon.Node_Accrual,
+		TrackingCommon.Stage_Complete,
+		TrackingCommon.Node_Complete
 	};
 	#endregion
 	IUniversalAnalyticsManager _analytics;

@@ -116,7 +116,7 @@ public class SymbolQuest : Quest
                         this.UIConfig = config;
                         base.onAssetsPrepared(true);
                     }
-                });
+                }, true, false, true, true);
         }
     }
 

@@ -81,6 +81,6 @@ public class TreasureHunt
                 {
                     this.UIConfig = config;
                 }
-            });
+            }, true, false, true, true);
     }
 }
