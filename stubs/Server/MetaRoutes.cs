@@ -21,10 +21,10 @@ namespace GameServer
 			new QuestDef("Gems_1", "Repeatable", new[] { 5, 10, 15 }),
 			new QuestDef("Stars_1", "Single", new[] { 5, 10, 20 }),
 			new QuestDef("Planets_1", "Single", new[] { 10, 20, 30 }),
-			new QuestDef("Puzzle_1", "Single", new[] { 4, 8, 12, 16 }),
+			new QuestDef("Puzzle_1", "Single", new[] { 2, 4, 6, 8, 10, 12 }),
 		};
 		/// <summary>The mystery boxes a completed round of the repeatable quest opens, in turn.</summary>
-		static readonly string[] MysteryBoxes = { "Ruby", "Emerald", "Diamond" };
+		static readonly string[] MysteryBoxes = { "MysteryBox1", "MysteryBox2", "MysteryBox3" };
 		const string AdventureId = "Voyage_1";
 		/// <summary>Spins each node of the adventure's stages asks for.</summary>
 		static readonly int[][] AdventureStages = { new[] { 5, 10, 15 }, new[] { 20, 25, 30 } };
@@ -32,6 +32,8 @@ namespace GameServer
 		/// <summary>The treasure hunt's treasures (multipliers of the wager) and the spins between two finds.</summary>
 		static readonly int[] TreasureMultipliers = { 2, 5, 10 };
 		const int TreasureLevel = 10, SpinsPerTreasure = 10;
+		/// <summary>The level the quests open at (a quest's milestone holds the game's popups until its spin ends).</summary>
+		const int QuestLevel = 10;
 
 		/// <summary>
 		/// The asset bundles the meta features load by name, beside the journeys': each quest's and the adventure's,
@@ -66,7 +68,7 @@ namespace GameServer
 				a.Meta.GoalSpins = new int[2];
 				return Response.Json(new { ActiveJourney = name, ChallengeProgress = Challenge(a, id) });
 			});
-			router.Add("GET", Api + "quests/QuestStates", r => Response.Json(QuestStates(r.Account)));
+			router.Add("GET", Api + "quests/QuestStates", r => Response.Json(r.Account.Level >= QuestLevel ? QuestStates(r.Account) : new List<object>()));
 			router.Add("GET", Api + "friends/strip", r => Response.Json(Friends(world, r.Account, r.Account.ActiveJourney)));
 			router.Add("GET", Api + "friends/StripByJourneyId", r => Response.Json(Friends(world, r.Account, r.Query["journeyId"])));
 		}
@@ -209,8 +211,9 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The meta part of a Common block: the quest states (always); in each session's first answer the games
-		/// unlocked so far (Unlocks, which the strip's challenges launch by) and the mystery boxes; and what the
+		/// The meta part of a Common block: the quest states (from the quests' level on); in each session's first
+		/// answer the games unlocked so far (Unlocks, which the strip's challenges launch by), in its first with the
+		/// quest the mystery boxes; and what the
 		/// account's play left since the last answer: the active challenge's progress, a completed challenge (the
 		/// welcome challenge completes at the strip's level and opens challenge 1), an opened mystery box, the
 		/// adventure's progress and a found treasure.
@@ -232,12 +235,13 @@ namespace GameServer
 					LineBets = new decimal[0],
 					Strip = false,
 				};
-			common["QuestStates"] = QuestStates(a);
 			if (meta.ChallengeCompleted != null) common["ChallengeCompletedEvent"] = meta.ChallengeCompleted;
 			if (meta.ChallengeCompleted != null || meta.ChallengeMoved) common["ChallengeProgress"] = Challenge(a, a.ActiveChallengeId);
 			var quest = QuestOf(a);
-			if (quest.Type == "Repeatable" && (sessionStart || meta.OpenedBox != null))
-				common["MysteryBoxes"] = MysteryBoxes.Where(b => sessionStart || b == meta.OpenedBox).Select(b => new
+			bool questOpening = a.Level >= QuestLevel && meta.QuestSession != a.SessionId;
+			if (a.Level >= QuestLevel) common["QuestStates"] = QuestStates(a);
+			if (quest.Type == "Repeatable" && (questOpening || meta.OpenedBox != null))
+				common["MysteryBoxes"] = MysteryBoxes.Where(b => questOpening || b == meta.OpenedBox).Select(b => new
 				{
 					QuestId = quest.Id,
 					Id = quest.Id.Split('_')[0] + "_" + b,
@@ -249,6 +253,7 @@ namespace GameServer
 			if (meta.AdventureCommon != null) common["AdventureCommon"] = meta.AdventureCommon;
 			if (meta.TreasureTrigger != null) common["TreasureTrigger"] = meta.TreasureTrigger;
 			meta.Session = a.SessionId;
+			if (a.Level >= QuestLevel) meta.QuestSession = a.SessionId;
 			meta.ChallengeCompleted = meta.AdventureCommon = meta.TreasureTrigger = null;
 			meta.ChallengeMoved = false;
 			meta.OpenedBox = null;
@@ -295,6 +300,7 @@ namespace GameServer
 		/// </summary>
 		static void CountQuest(World world, Account a, long won)
 		{
+			if (a.Level < QuestLevel) return;
 			var quest = QuestOf(a);
 			var meta = a.Meta;
 			int total = quest.Targets.Sum();
@@ -434,7 +440,7 @@ namespace GameServer
 	{
 		public int QuestSymbols, QuestRounds;
 		public readonly List<string> BoxesOpened = new List<string>();
-		public string OpenedBox, Session;
+		public string OpenedBox, Session, QuestSession;
 		public int AdventureStage, AdventureNode, AdventureSpins;
 		public int TreasureSpins;
 		/// <summary>Spins toward each goal of the active challenge.</summary>
