@@ -96,8 +96,8 @@ namespace GameServer
 				"wheelcleargameover", "missileadvance", "DiceAdvance", "PickGameClaimToChips", "PickGameClaimToFreeSpins", "AckGameOver",
 				"SongGameComplete", "SetInBScreen", "ClearInBScreen", "Rewind", "AckEndGame", "ChoosePlanet", "ClaimAndClearSectorPrize",
 				"CreateBalanceOfFortune", "BalanceOfFortuneCashOutAndClear", "CriticsPrizeAcknowledge", "DigGameAdvance",
-				"HiddenObjectGameComplete", "MusketeerAdvance" })
-				router.Add("POST", Api + "games/{game}/" + action, r => WithGame(r, g => PlayBonus(world, r.Account, g, action)));
+				"HiddenObjectGameComplete", "MusketeerAdvance" }.Union(BonusGames.Actions))
+				router.Add("POST", Api + "games/{game}/" + action, r => WithGame(r, g => PlayBonus(world, r, g, action)));
 		}
 
 		internal static Response WithGame(Request r, Func<GameDef, Response> handle)
@@ -165,6 +165,8 @@ namespace GameServer
 			};
 			foreach (var list in InPlayLists) state[list] = new object[0];
 			GameState(state, g);
+			var rounds = BonusGames.For(g);
+			if (rounds != null) rounds.State(state, a, g, Play(a, g));
 			return state;
 		}
 
@@ -193,6 +195,28 @@ namespace GameServer
 			return wager == null ? 0L : (long)wager;
 		}
 
+		/// <summary>The spin's line wins (PLW: line, win, reel mask each) and the lines that show three or more bonus symbols.</summary>
+		static List<long> Lines(GameDef g, Func<int, int, int> at, long lineBet, out int bonusLines)
+		{
+			var plw = new List<long>();
+			bonusLines = 0;
+			for (int line = 0; line < g.Paylines.Length; line++)
+			{
+				var symbols = Enumerable.Range(0, 5).Select(reel => at(reel, g.Paylines[line][reel])).ToArray();
+				int pay = symbols.FirstOrDefault(s => s != Wild);
+				if (symbols.All(s => s == Wild)) pay = Wild;
+				int count = 0;
+				while (count < 5 && (symbols[count] == pay || symbols[count] == Wild)) count++;
+				if (count < 3) continue;
+				if (pay == Bonus) { bonusLines++; continue; }
+				if (Pays[pay] == null) continue;
+				plw.Add(line);
+				plw.Add(Pays[pay][count - 3] * lineBet);
+				plw.Add((1 << count) - 1);
+			}
+			return plw;
+		}
+
 		static Response Spin(World world, Request r, GameDef g, string action)
 		{
 			var a = r.Account;
@@ -210,56 +234,59 @@ namespace GameServer
 			}
 			else play.FreeSpinsRemaining--;
 
-			var stops = g.Reels.Select(reel => world.Random.Next(reel.Length)).ToArray();
+			int[] stops = null;
 			Func<int, int, int> at = (reel, row) => g.Reels[reel][(stops[reel] + row) % g.Reels[reel].Length];
-			var plw = new List<long>();
-			int bonusLines = 0;
-			for (int line = 0; line < g.Paylines.Length; line++)
+			List<long> plw;
+			int bonusLines, scatters;
+			bool redraw = world.Random.Next(100) < BonusGames.Percent;
+			for (int draw = 0; ; draw++)
 			{
-				var symbols = Enumerable.Range(0, 5).Select(reel => at(reel, g.Paylines[line][reel])).ToArray();
-				int pay = symbols.FirstOrDefault(s => s != Wild);
-				if (symbols.All(s => s == Wild)) pay = Wild;
-				int count = 0;
-				while (count < 5 && (symbols[count] == pay || symbols[count] == Wild)) count++;
-				if (count < 3) continue;
-				if (pay == Bonus) { bonusLines++; continue; }
-				if (Pays[pay] == null) continue;
-				plw.Add(line);
-				plw.Add(Pays[pay][count - 3] * lineBet);
-				plw.Add((1 << count) - 1);
+				stops = g.Reels.Select(reel => world.Random.Next(reel.Length)).ToArray();
+				plw = Lines(g, at, lineBet, out bonusLines);
+				scatters = Enumerable.Range(0, 5).Sum(reel => Enumerable.Range(0, g.Rows).Count(row => at(reel, row) == Scatter));
+				if (!redraw || bonusLines > 0 || scatters >= 3 || draw >= BonusGames.BonusRedraws) break;
 			}
 			long won = Enumerable.Range(0, plw.Count / 3).Sum(i => plw[3 * i + 1]);
-			int scatters = Enumerable.Range(0, 5).Sum(reel => Enumerable.Range(0, g.Rows).Count(row => at(reel, row) == Scatter));
 			if (scatters >= 3)
 			{
 				if (play.FreeSpinsRemaining <= 0) { play.FreeSpinsTotal = 0; play.WonInBatch = 0; play.FreeSpinWager = total; }
 				play.FreeSpinsRemaining += FreeSpinsAwarded;
 				play.FreeSpinsTotal += FreeSpinsAwarded;
 			}
-			if (bonusLines > 0) play.PendingBonus += lineBet * (5 + world.Random.Next(16)) * bonusLines;
+			var rounds = BonusGames.For(g);
+			if (bonusLines > 0 && rounds == null) play.PendingBonus += lineBet * (5 + world.Random.Next(16)) * bonusLines;
 			var progressive = JackpotRoutes.Spin(world, a, g, lineBet, total, free);
 			if (free) play.WonInBatch += won;
 			play.Gambleable = won;
 			play.Gambles = 0;
 			if (won > 0) world.Change(a, Reason.ReelSpin, won);
 			MetaRoutes.CountSpin(world, a, g, lineBet, total, won);
-			return Response.Json(new
+			var answer = new Dictionary<string, object>
 			{
-				Common = GambleRoutes.Offer(world.Common(a), a, g, won, free),
-				ReelIndex = stops,
-				ReelsBySymbolIndex = g.Reels,
-				PLW = plw,
-				SpinsEnd = true,
-				FreeSpinState = FreeSpinState(play, g.Lines),
-				BonusTriggered = play.PendingBonus > 0,
-				Progressive = progressive,
-			});
+				{ "Common", GambleRoutes.Offer(world.Common(a), a, g, won, free) },
+				{ "ReelIndex", stops },
+				{ "ReelsBySymbolIndex", g.Reels },
+				{ "PLW", plw },
+				{ "SpinsEnd", true },
+				{ "FreeSpinState", FreeSpinState(play, g.Lines) },
+				{ "BonusTriggered", play.PendingBonus > 0 },
+				{ "Progressive", progressive },
+			};
+			if (rounds != null)
+				rounds.Spin(new BonusSpin { World = world, Account = a, Game = g, Play = play, LineBet = lineBet, Total = total, Free = free, Stops = stops,
+					BonusLines = bonusLines, Scatters = scatters, Answer = answer });
+			return Response.Json(answer);
 		}
 
-		/// <summary>A bonus game's step: pays out the bonus the spin left waiting, or refuses when none is.</summary>
-		static Response PlayBonus(World world, Account a, GameDef g, string action)
+		/// <summary>A bonus game's step: the game's own round's step where it has one, else pays out the bonus the spin
+		/// left waiting, or refuses when none is.</summary>
+		static Response PlayBonus(World world, Request r, GameDef g, string action)
 		{
+			var a = r.Account;
 			var play = Play(a, g);
+			var rounds = BonusGames.For(g);
+			var step = rounds == null ? null : rounds.Step(world, r, g, play, action);
+			if (step != null) return step;
 			if (play.PendingBonus <= 0) return Response.Error(400, "No bonus game in play for " + g.Id);
 			long won = play.PendingBonus;
 			play.PendingBonus = 0;

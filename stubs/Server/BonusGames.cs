@@ -1,0 +1,71 @@
+// Stands in for the game server's bonus rounds (see Program.cs): each game's own rounds, in the DTOs its
+// controllers read. A spin that lands a game's bonus asks that game's rounds what it triggers (its
+// ReelSpinEvents); the game's bonus routes (pick, wheeladvance, ...) play the round a step at a time; its
+// state answer lists the rounds in play. A game without rounds of its own keeps GameRoutes' plain bonus.
+// GAME_SERVER_BONUS_PERCENT (0-100, default 0): the share of spins whose stops are drawn again, up to
+// BonusRedraws times, until they land a bonus, so that a try reaches each round within a few spins.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace GameServer
+{
+	/// <summary>What a spin landed, and its answer before it is sent.</summary>
+	public sealed class BonusSpin
+	{
+		public World World;
+		public Account Account;
+		public GameDef Game;
+		public GamePlay Play;
+		public long LineBet, Total;
+		public bool Free;
+		public int[] Stops;
+		/// <summary>Lines that show three or more bonus symbols, and the scatters in view.</summary>
+		public int BonusLines, Scatters;
+		public Dictionary<string, object> Answer;
+
+		/// <summary>The symbol at a reel's row of the spin's view.</summary>
+		public int At(int reel, int row) { return Game.Reels[reel][(Stops[reel] + row) % Game.Reels[reel].Length]; }
+	}
+
+	/// <summary>A game's bonus rounds; each class is found by reflection and serves the games it names.</summary>
+	public abstract class BonusGame
+	{
+		/// <summary>The games (GameDef.Id) whose rounds these are.</summary>
+		public abstract string[] Games { get; }
+
+		/// <summary>Bonus routes of the game's own beside GameRoutes' (games/{game}/ACTION).</summary>
+		public virtual string[] Actions { get { return new string[0]; } }
+
+		/// <summary>Adds to the spin's answer what it triggers.</summary>
+		public virtual void Spin(BonusSpin spin) { }
+
+		/// <summary>A step of a round, or null where the game has no such step.</summary>
+		public virtual Response Step(World world, Request r, GameDef g, GamePlay play, string action) { return null; }
+
+		/// <summary>Adds to the game's state answer the rounds in play.</summary>
+		public virtual void State(Dictionary<string, object> state, Account a, GameDef g, GamePlay play) { }
+	}
+
+	public static class BonusGames
+	{
+		public const int BonusRedraws = 200;
+
+		static readonly Dictionary<string, BonusGame> ById = typeof(BonusGame).Assembly.GetTypes()
+			.Where(t => !t.IsAbstract && typeof(BonusGame).IsAssignableFrom(t)).Select(t => (BonusGame)Activator.CreateInstance(t))
+			.SelectMany(b => b.Games.Select(id => new KeyValuePair<string, BonusGame>(id, b))).ToDictionary(p => p.Key, p => p.Value);
+
+		/// <summary>The share of spins (0-100) redrawn until they land a bonus: GAME_SERVER_BONUS_PERCENT.</summary>
+		public static readonly int Percent = Math.Max(0, Math.Min(100, int.TryParse(Environment.GetEnvironmentVariable("GAME_SERVER_BONUS_PERCENT"), out var p) ? p : 0));
+
+		/// <summary>Every game's own bonus routes.</summary>
+		public static IEnumerable<string> Actions { get { return ById.Values.SelectMany(b => b.Actions); } }
+
+		/// <summary>The game's rounds, or null where it has none of its own.</summary>
+		public static BonusGame For(GameDef g)
+		{
+			BonusGame rounds;
+			return ById.TryGetValue(g.Id, out rounds) ? rounds : null;
+		}
+	}
+}
