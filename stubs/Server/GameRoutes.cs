@@ -80,6 +80,9 @@ namespace GameServer
 			};
 		}
 
+		/// <summary>The games' bundles beside each one's own: the art the Garvetra games share (GetBundleForGame("CommonGarvetra")).</summary>
+		public static readonly string[] Bundles = { "_games/commongarvetra" };
+
 		/// <summary>The client's names of the games (the GE2 ones too) open at a level.</summary>
 		public static List<string> Unlocked(int level)
 		{
