@@ -18,7 +18,7 @@ namespace Game.Tests.Views
 	public class TimedBonusJobTests
 	{
 		/// <summary>The program started in its own load context; its objects are reached by name.</summary>
-		sealed class Program : AssemblyLoadContext
+		internal sealed class Program : AssemblyLoadContext
 		{
 			readonly AssemblyDependencyResolver resolver;
 			readonly Assembly game;

@@ -1,0 +1,214 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using DorveRo.Network.Models;
+using DorveRo.Network.Models.Challenges;
+using DorveRo.Network.Models.Quests;
+using Xunit;
+using Program = Game.Tests.Views.TimedBonusJobTests.Program;
+
+namespace Game.Tests.Views
+{
+	/// <summary>
+	/// The strip and its meta features as a new player reaches them from home (issue 19): the locked strip card's
+	/// tooltip, the strip's unlock at level 5 onto the server's journey, a challenge's goal and completion, the
+	/// quest, the adventure and the treasure hunt; then the rules of the strip state they rest on.
+	/// </summary>
+	[Collection("EngineLoop")]
+	public class StripMetaTests
+	{
+		/// <summary>
+		/// A spin as a slot game's spin controller makes it: the popups held while it plays, its Common handled,
+		/// then the held ones shown (SlotsSpinController.DrainSuppressionQueue), each taken with its OK (but a
+		/// level-up dialog that offers a journey, where keepJourney).
+		/// </summary>
+		static dynamic Spin(Program program, long lineBet, bool keepJourney = false)
+		{
+			Type events = program.T("EventManager");
+			events.GetMethod("OnSuppressPopup").Invoke(null, new object[] { true });
+			dynamic result = null;
+			Type spinDone = program.T("DotNetMobileServer").GetMethod("Slots_Spin").GetParameters()[3].ParameterType;
+			program.Instance("DotNetMobileServer").Slots_Spin("Atw", lineBet, 20, (dynamic)Program.Callback(spinDone, r => result = r), (Action)(() => Assert.Fail("spin refused")), "");
+			Assert.True(program.Until(() => result != null), "no spin result");
+			program.T("TriggerCommonDtoEvents").GetMethod("TriggerAllEvents").Invoke(null, new object[] { result.Common });
+			events.GetMethod("OnSuppressPopup").Invoke(null, new object[] { false });
+			for (int i = 0; i < 8 && program.Until(() => program.Dialog != null, 90); i++)
+			{
+				dynamic dialog = program.Dialog;
+				if (keepJourney && program.Is(dialog, "SlotsLevelUpDialog") && program.Until(() => Program.Get(dialog, "journeyUnlockAwardObject").activeSelf, 300))
+					return result;
+				program.Ok(dialog);
+				program.Until(() => false, 30);
+			}
+			return result;
+		}
+
+		/// <summary>Spins at the level's line bet until the server's level-up reaches the level.</summary>
+		static void PlayTo(Program program, int level, bool keepJourney = false)
+		{
+			int at = 1;
+			for (int spins = 0; at < level; spins++)
+			{
+				Assert.True(spins < 120, "level " + level + " not reached");
+				dynamic common = Spin(program, at >= 5 ? 500 : at >= 2 ? 200 : 100, keepJourney).Common;
+				if (common.LevelUpEvent != null)
+					at = common.LevelUpEvent.Level;
+			}
+		}
+
+		static void AtLevel5OnTheJourney(Program program)
+		{
+			PlayTo(program, 5, true);
+			dynamic dialog = program.Dialog;
+			Assert.True(program.Is(dialog, "SlotsLevelUpDialog"), "no level-up dialog at level 5");
+			dynamic card = Program.Get(dialog, "journeyCard");
+			Assert.True(program.Until(() => card.IsLaunchable(), 600), "journey card not ready");
+			dialog.JourneyCardPressed(Program.Get(dialog, "journeyCardObject").GetComponent(program.T("ScalingButton")));
+			Assert.True(program.Until(() => program.Find("StripSubView") != null && !program.Find("MainController").IsTransitioning(), 1800), "no strip");
+		}
+
+		[Fact]
+		public void The_locked_strip_card_shows_its_tooltip_at_level_1()
+		{
+			Program.FromHome(program =>
+			{
+				dynamic card = program.Find("StripCard");
+				Assert.True(card.IsLocked());
+
+				program.Find("HomeView").ShowStripView(card.GetComponent(program.T("ScalingButton")));
+
+				dynamic tooltip = Program.Get(card, "tooltip");
+				Assert.True(tooltip.showing);
+				Assert.Equal("KEEP PLAYING TO UNLOCK", (string)tooltip.text.text);
+			});
+		}
+
+		[Fact]
+		public void At_level_5_the_strip_unlocks_and_its_journey_card_opens_the_strip_on_the_servers_journey()
+		{
+			Program.FromHome(program =>
+			{
+				AtLevel5OnTheJourney(program);
+
+				Assert.True(program.Instance("PlayerProgressManager").stripIsUnlocked);
+				dynamic journeys = program.Instance("MetaControllers").JourneyController;
+				Assert.Equal("_journeys/journey_planethunters", (string)journeys.getCurrentJourney());
+				Assert.Equal("Journey_PlanetHunters", (string)journeys.getCurrentJourneyData().ServerId);
+				var nodes = (IEnumerable<dynamic>)Program.Get(program.Find("StripSubView"), "challengeGameObjectLookup").Keys;
+				Assert.Equal(Enumerable.Range(1, 10).Select(i => "c" + i), nodes.Select(n => (string)n).OrderBy(n => int.Parse(n.Substring(1))));
+			});
+		}
+
+		[Fact]
+		public void A_challenge_spun_in_its_game_moves_its_goal_and_once_complete_offers_the_next_game_and_moves_the_pin()
+		{
+			Program.FromHome(program =>
+			{
+				AtLevel5OnTheJourney(program);
+				dynamic progress = program.Instance("PlayerProgressManager");
+				Type events = program.T("EventManager");
+				dynamic strip = program.Find("StripSubView");
+				events.GetMethod("OnChangeActiveChallenge").Invoke(null, new object[] { 1 });
+				program.Until(() => false, 300);
+				program.Instance("DialogManager").DismissAllDialogs();
+
+				Spin(program, 500);
+				Assert.Equal(0.1m, (decimal)progress.GetMetaForChallengeId(1).CurrentGoals[0].PercentComplete);
+				dynamic result = null;
+				for (int i = 2; i <= 10; i++)
+					result = Spin(program, 500);
+
+				Assert.Equal(1, (int)result.Common.ChallengeCompletedEvent.ChallengeProgress.CompletedStars);
+				Assert.Equal(2, (int)progress.currentChallengeId);
+				dynamic next = progress.GetMetaForChallengeId(2);
+				Assert.Equal(new[] { "Beanstalk", "Evmelor2" }, ((IEnumerable<dynamic>)next.CurrentGoals).Select(g => (string)g.ActionId));
+				events.GetMethod("OnChangeActiveChallenge").Invoke(null, new object[] { 2 });
+				Assert.True(program.Until(() => (int)Program.Get(strip, "mePinChallengeNodeLocation") == 2, 600), "the pin did not move to c2");
+			});
+		}
+
+		[Fact]
+		public void The_quest_progresses_with_spins_and_shows_its_progress_dialog()
+		{
+			Program.FromHome(program =>
+			{
+				PlayTo(program, 10);
+				dynamic quests = program.Instance("SlotsMetaControllers").SlotsQuestController;
+				dynamic quest = quests.GetCurrentQuest();
+				int before = quest.QuestProgress.SymbolCount;
+				Spin(program, 500);
+				Assert.True(quest.QuestProgress.SymbolCount > before);
+
+				// What a game view does as it builds, then the quest accumulator's tap.
+				quest.LoadAssetsForView();
+				Assert.True(program.Until(() => quest.UIConfig != null, 1200), "no quest UI config");
+				quests.ShowProgressDialog("");
+				Assert.True(program.Until(() => program.Is(program.Dialog, "RepeatableSymbolQuestProgressDialog"), 600));
+			});
+		}
+
+		[Fact]
+		public void The_adventure_and_the_treasure_hunt_start_from_the_servers_data_and_reach_their_dialogs()
+		{
+			Program.FromHome(program =>
+			{
+				dynamic adventure = program.Instance("SlotsMetaControllers").AdventureController.CurrentAdventure;
+				Assert.Equal("Voyage_1", (string)adventure.AdventureId);
+				adventure.LoadAssetsForView();
+				Assert.True(program.Until(() => adventure.AssetsReadyForView, 1200), "no adventure assets");
+				adventure.ShowIntroductionDialog();
+				Assert.True(program.Until(() => program.Is(program.Dialog, "AdventureQuestProgressDialog"), 600));
+				program.Instance("DialogManager").DismissAllDialogs();
+
+				PlayTo(program, 10);
+				dynamic hunt = program.Instance("SlotsMetaControllers").SlotsTreasureHuntController;
+				Assert.True(hunt.IsCurrentTreasureHuntActive());
+				hunt.StartCoroutine(hunt.PrepareTreasureHuntForView());
+				Assert.True(program.Until(() => hunt.treasureHunt.Prepared, 1200), "treasure hunt not prepared");
+				hunt.ShowIntroductionDialog(false);
+				Assert.True(program.Until(() => program.Is(program.Dialog, "TreasureHuntInfoDialog"), 600));
+			});
+		}
+
+		static ChallengeProgress Challenge(int id, int zone, int stars, params decimal[] goals)
+		{
+			return new ChallengeProgress
+			{
+				ChallengeId = id, Zone = zone, CompletedStars = stars, GoalRelationship = "OR",
+				CurrentGoals = goals.Select((done, i) => new GoalProgress { ActionId = "Game" + i, PercentComplete = done }).ToList(),
+			};
+		}
+
+		[Fact]
+		public void Progress_moves_each_goal_of_the_challenge_it_names_and_no_other()
+		{
+			PlayerProgressManager manager = PlayerProgressManager.GetInstance();
+			manager.ProcessNewStripState(new JourneyStateResponse { ActiveChallengeId = 1, ChallengeTotal = 10, Challenges = new List<ChallengeProgress> { Challenge(1, 1, 0, 0m, 0m), Challenge(2, 1, 0, 0m, 0m) } });
+
+			EventManager.OnChallengeProgress(Challenge(1, 1, 0, 0.3m, 0.1m));
+
+			Assert.Equal(new[] { 0.3m, 0.1m }, manager.currentStripState.Challenges[0].CurrentGoals.Select(g => g.PercentComplete));
+			Assert.Equal(new[] { 0m, 0m }, manager.currentStripState.Challenges[1].CurrentGoals.Select(g => g.PercentComplete));
+		}
+
+		[Fact]
+		public void A_quests_current_milestone_is_the_first_short_of_its_target_and_the_box_opened_since_is_its_reward()
+		{
+			var state = new PlayerQuestState
+			{
+				QuestId = "Gems_1", QuestType = PlayerQuestType.Repeatable, EndTime = DateTime.UtcNow.AddDays(7),
+				Milestones = new[] { 5, 3, 0 }.Select((done, i) => new PlayerQuestState.PlayerMilestoneState { MilestoneId = "M" + i, GoalAccrued = done, GoalTarget = 5 * (i + 1) }).ToList(),
+			};
+			Func<int, int, MysteryBoxNode> box = (n, collected) => new MysteryBoxNode { Id = "Gems_MysteryBox" + n, Name = "MysteryBox" + n, TimesCollected = collected };
+			var quest = new RepeatableSymbolQuest(state);
+
+			quest.SetupMysteryBoxes(new List<MysteryBoxNode> { box(1, 0), box(2, 0), box(3, 0) });
+			quest.SetupMysteryBoxes(new List<MysteryBoxNode> { box(2, 1) });
+
+			Assert.Equal(1, quest.QuestProgress.CurrentMilestone());
+			Assert.False(quest.IsQuestComplete());
+			Assert.Equal("Gems_MysteryBox2", quest.justRecievedReward.Id);
+			Assert.Equal(1, quest.mysteryBoxes["Gems_MysteryBox2"].TimesCollected);
+		}
+	}
+}
