@@ -3,10 +3,10 @@ using DorveRo.Network;
 using UnityEngine;
 
 /// <summary>
-/// The game clock: pausing game time (dialogs pause it) stops the engine's time scale, so the game's
-/// tweens and timed waits stand still; DeltaTime is the frame's time all the same, so what must run
-/// while a dialog is up steps with it (EffectsManager.ForceTweenPlay, dialog timers, doobers); RealTime
-/// never stops.
+/// The game clock. Pausing game time stops the engine's scaled time (Time.timeScale 0), so Go's
+/// tweens, WaitForSeconds and the particle emitters wait; DeltaTime is the frame's real time, which
+/// runs on while the game is paused, so what the dialogs, alerts and effects step by hand with it
+/// (EffectsManager.ForceTweenPlay, the chips' emitters at timeScale 0) still moves; RealTime never stops.
 /// </summary>
 public class TimeManager : Manager
 {
@@ -25,11 +25,6 @@ public class TimeManager : Manager
 	public float RealTime
 	{
 		get { return Time.realtimeSinceStartup; }
-	}
-
-	public bool IsGameTimePaused
-	{
-		get { return Time.timeScale == 0f; }
 	}
 
 	public void PauseGameTime(bool pause = true)

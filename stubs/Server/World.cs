@@ -25,7 +25,9 @@ namespace GameServer
 		public decimal Loyalty = World.StartingLoyalty;
 		public int Level = 1;
 		public decimal VipPoints;
-		public DateTime NextDailyBonusAt = DateTime.UtcNow;
+		// A new account's first daily is due at once: a time already past, as the client reads the server's clock
+		// from the Date header (whole seconds) and would see "now" as up to a second ahead.
+		public DateTime NextDailyBonusAt = DateTime.UtcNow.AddMinutes(-1);
 		public DateTime NextHourlyBonusAt = DateTime.UtcNow;
 		public DateTime NextVideoBonusAt = DateTime.UtcNow;
 		public decimal? UnclaimedDailyBonus;
@@ -186,16 +188,17 @@ namespace GameServer
 				{ "JourneySummary", MetaRoutes.JourneySummary(account) },
 			};
 			MetaRoutes.AddTo(common, account);
+			// What the level has unlocked so far: the client keeps the last Unlocks it got (IsGameUnlocked).
+			common["Unlocks"] = new
+			{
+				Games = GameRoutes.Unlocked(account.Level),
+				Autospins = Unlockables.Autospins.Where(a => a.Key <= account.Level).Select(a => a.Value).ToList(),
+				LineBets = Unlockables.LineBets.Where(a => a.Key <= account.Level).Select(a => (decimal)a.Value).ToList(),
+				Strip = account.Level >= Unlockables.StripLevel,
+			};
 			if (account.LeveledUp)
 			{
 				common["LevelUpEvent"] = LevelInfo(account);
-				common["Unlocks"] = new
-				{
-					Games = GameRoutes.Games.Where(g => g.UnlockLevel == account.Level).Select(g => g.Id).ToList(),
-					Autospins = Unlockables.Autospins.Where(a => a.Key == account.Level).Select(a => a.Value).ToList(),
-					LineBets = Unlockables.LineBets.Where(a => a.Key == account.Level).Select(a => (decimal)a.Value).ToList(),
-					Strip = account.Level == Unlockables.StripLevel,
-				};
 				account.LeveledUp = false;
 			}
 			return common;

@@ -140,17 +140,16 @@ namespace UnityEngine
 			foreach (var c in m_Components) if (type.IsInstanceOfType(c) && !c.m_Destroyed) return c;
 			if (depth < 0 || !m_Placeholder || m_Destroyed || !typeof(Component).IsAssignableFrom(type) || typeof(Transform).IsAssignableFrom(type) || type.ContainsGenericParameters)
 				return null;
-			// A prefab holds one script of a kind: none of the asked type beside a script of the same project base.
-			if (m_Components.Any(c => SameKind(c.GetType(), type))) return null;
-			// The prefab's own script answers for its base types: the subclass named as the prefab, if there is
-			// one; for an abstract type, else its only script. Another script of its own script's kind (one with a
-			// common base class in the game) is not on the prefab: a StripCard prefab holds no HomeCardV2.
+			// The prefab's own script answers for its base types: the subclass named as the prefab (or listed for
+			// it), if there is one; for an abstract type, else its only script. A prefab holds one script of a
+			// kind: none of the asked type beside its own script, or one it holds, of the same project base (a
+			// StripCard prefab holds no HomeCardV2).
 			string prefab = name.Replace("(Clone)", "").Trim(), named;
 			if (s_PrefabScripts.TryGetValue(prefab, out named)) prefab = named;
 			var script = ScriptNamed(type, prefab) ?? (type.IsAbstract ? OnlyScript(type) : type);
 			var own = ScriptNamed(typeof(Component), prefab);
-			for (var kind = own == null || type.IsAssignableFrom(own) ? null : own.BaseType; kind != null && kind.Assembly != typeof(Object).Assembly; kind = kind.BaseType)
-				if (kind.IsAssignableFrom(type)) return null;
+			if (m_Components.Select(c => c.GetType()).Concat(new[] { own }).Any(t => t != null && !type.IsAssignableFrom(t) && SameKind(t, type)))
+				return null;
 			return script == null ? null : AddComponent(script, depth);
 		}
 
