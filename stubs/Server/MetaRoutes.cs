@@ -211,9 +211,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The meta part of a Common block: the quest states (from the quests' level on); in each session's first
-		/// answer the games unlocked so far (Unlocks, which the strip's challenges launch by), in its first with the
-		/// quest the mystery boxes; and what the
+		/// The meta part of a Common block: the quest states (from the quests' level on), with the mystery boxes in
+		/// a session's first answer that has the quest; and what the
 		/// account's play left since the last answer: the active challenge's progress, a completed challenge (the
 		/// welcome challenge completes at the strip's level and opens challenge 1), an opened mystery box, the
 		/// adventure's progress and a found treasure.
@@ -226,15 +225,6 @@ namespace GameServer
 				meta.ChallengeCompleted = new { ChallengeProgress = Challenge(a, 0) };
 				a.ActiveChallengeId = 1;
 			}
-			bool sessionStart = meta.Session != a.SessionId;
-			if (sessionStart)
-				common["Unlocks"] = new
-				{
-					Games = GameRoutes.Games.Concat(GE2Routes.Games).Where(g => g.UnlockLevel <= a.Level).Select(g => g.Id).ToList(),
-					Autospins = new int[0],
-					LineBets = new decimal[0],
-					Strip = false,
-				};
 			if (meta.ChallengeCompleted != null) common["ChallengeCompletedEvent"] = meta.ChallengeCompleted;
 			if (meta.ChallengeCompleted != null || meta.ChallengeMoved) common["ChallengeProgress"] = Challenge(a, a.ActiveChallengeId);
 			var quest = QuestOf(a);
@@ -252,7 +242,6 @@ namespace GameServer
 				}).ToList();
 			if (meta.AdventureCommon != null) common["AdventureCommon"] = meta.AdventureCommon;
 			if (meta.TreasureTrigger != null) common["TreasureTrigger"] = meta.TreasureTrigger;
-			meta.Session = a.SessionId;
 			if (a.Level >= QuestLevel) meta.QuestSession = a.SessionId;
 			meta.ChallengeCompleted = meta.AdventureCommon = meta.TreasureTrigger = null;
 			meta.ChallengeMoved = false;
@@ -440,7 +429,7 @@ namespace GameServer
 	{
 		public int QuestSymbols, QuestRounds;
 		public readonly List<string> BoxesOpened = new List<string>();
-		public string OpenedBox, Session, QuestSession;
+		public string OpenedBox, QuestSession;
 		public int AdventureStage, AdventureNode, AdventureSpins;
 		public int TreasureSpins;
 		/// <summary>Spins toward each goal of the active challenge.</summary>

@@ -122,6 +122,9 @@ namespace Game.Tests.Views
 				Assert.Equal(2, (int)progress.currentChallengeId);
 				dynamic next = progress.GetMetaForChallengeId(2);
 				Assert.Equal(new[] { "Beanstalk", "Evmelor2" }, ((IEnumerable<dynamic>)next.CurrentGoals).Select(g => (string)g.ActionId));
+				// The completed challenge's dialog, then the next one's, as the player takes them.
+				for (int i = 0; i < 8 && program.Until(() => program.Dialog != null, 120); i++)
+					program.Ok(program.Dialog);
 				events.GetMethod("OnChangeActiveChallenge").Invoke(null, new object[] { 2 });
 				Assert.True(program.Until(() => (int)Program.Get(strip, "mePinChallengeNodeLocation") == 2, 600), "the pin did not move to c2");
 			});
