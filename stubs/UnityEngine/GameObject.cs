@@ -85,13 +85,18 @@ namespace UnityEngine
 		}
 
 		// What a missing prefab would have serialized into a component made on demand: a blank child (named
-		// as the field) for each GameObject or component it references, empty arrays and lists, "" for
-		// strings and an instance of each [Serializable] class, a few levels deep.
+		// as the field) for each GameObject or component it references (each slot of an array of them the
+		// script sized, named as the field and its index), empty arrays and lists, "" for strings and an
+		// instance of each [Serializable] class, a few levels deep.
 		internal static void FillSerialized(object target, GameObject holder, int depth)
 		{
 			for (var type = target.GetType(); type != null && type.Assembly != typeof(Object).Assembly; type = type.BaseType)
 				foreach (var f in type.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
 				{
+					var slots = f.GetValue(target) as Array;
+					if (IsSerialized(f) && slots != null && holder != null && slots.Rank == 1 && (f.FieldType.GetElementType() == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType.GetElementType())))
+						for (int i = 0; i < slots.Length; i++)
+							if (slots.GetValue(i) == null) slots.SetValue(SerializedBlank(f.FieldType.GetElementType(), f.Name + i, holder, depth), i);
 					if (!IsSerialized(f) || f.GetValue(target) != null) continue;
 					var value = SerializedBlank(f.FieldType, f.Name, holder, depth);
 					if (value != null) f.SetValue(target, value);
@@ -135,17 +140,16 @@ namespace UnityEngine
 			foreach (var c in m_Components) if (type.IsInstanceOfType(c) && !c.m_Destroyed) return c;
 			if (depth < 0 || !m_Placeholder || m_Destroyed || !typeof(Component).IsAssignableFrom(type) || typeof(Transform).IsAssignableFrom(type) || type.ContainsGenericParameters)
 				return null;
-			// A prefab holds one script of a kind: none of the asked type beside a script of the same project base.
-			if (m_Components.Any(c => SameKind(c.GetType(), type))) return null;
-			// The prefab's own script answers for its base types: the subclass named as the prefab, if there is
-			// one; for an abstract type, else its only script. Another script of its own script's kind (one with a
-			// common base class in the game) is not on the prefab: a StripCard prefab holds no HomeCardV2.
+			// The prefab's own script answers for its base types: the subclass named as the prefab (or listed for
+			// it), if there is one; for an abstract type, else its only script. A prefab holds one script of a
+			// kind: none of the asked type beside its own script, or one it holds, of the same project base (a
+			// StripCard prefab holds no HomeCardV2).
 			string prefab = name.Replace("(Clone)", "").Trim(), named;
 			if (s_PrefabScripts.TryGetValue(prefab, out named)) prefab = named;
 			var script = ScriptNamed(type, prefab) ?? (type.IsAbstract ? OnlyScript(type) : type);
 			var own = ScriptNamed(typeof(Component), prefab);
-			for (var kind = own == null || type.IsAssignableFrom(own) ? null : own.BaseType; kind != null && kind.Assembly != typeof(Object).Assembly; kind = kind.BaseType)
-				if (kind.IsAssignableFrom(type)) return null;
+			if (m_Components.Select(c => c.GetType()).Concat(new[] { own }).Any(t => t != null && !type.IsAssignableFrom(t) && SameKind(t, type)))
+				return null;
 			return script == null ? null : AddComponent(script, depth);
 		}
 
