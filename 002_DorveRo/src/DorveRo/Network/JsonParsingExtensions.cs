@@ -90,9 +90,13 @@ namespace DorveRo.Network
             return obj.GetDateTime(key);
         }
 
+        /// <summary>
+        /// The field's items; null when the field is missing or null (callers test an optional field so).
+        /// </summary>
         public static IEnumerable<object> GetEnumerable(this IDictionary<string, object> obj, string key)
         {
-            return obj[key].AsEnumerable();
+            object value;
+            return obj.TryGetValue(key, out value) ? value.AsEnumerable() : null;
         }
 
         public static List<object> GetList(this IDictionary<string, object> obj, string key)
