@@ -87,7 +87,9 @@ namespace UnityEngine
 		// What a missing prefab would have serialized into a component made on demand: a blank child (named
 		// as the field) for each GameObject or component it references (each slot of an array of them the
 		// script sized, named as the field and its index), empty arrays and lists, "" for strings and an
-		// instance of each [Serializable] class, a few levels deep.
+		// instance of each [Serializable] class, a few levels deep. A list of the prefab's parts (its own
+		// scripts), which no script can size, holds PartsInList blank ones, as a store's pre-arranged wedges.
+		const int PartsInList = 3;
 		internal static void FillSerialized(object target, GameObject holder, int depth)
 		{
 			for (var type = target.GetType(); type != null && type.Assembly != typeof(Object).Assembly; type = type.BaseType)
@@ -107,7 +109,14 @@ namespace UnityEngine
 		{
 			if (type == typeof(string)) return "";
 			if (type.IsArray) return type.GetArrayRank() == 1 ? Array.CreateInstance(type.GetElementType(), 0) : null;
-			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
+			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+			{
+				var list = (System.Collections.IList)Activator.CreateInstance(type);
+				var part = type.GetGenericArguments()[0];
+				if (holder != null && depth < 3 && typeof(MonoBehaviour).IsAssignableFrom(part) && part.Assembly != typeof(Object).Assembly)
+					for (int i = 0; i < PartsInList; i++) list.Add(SerializedBlank(part, name + i, holder, depth));
+				return list;
+			}
 			if (depth >= 3 || holder == null && typeof(Object).IsAssignableFrom(type)) return null;
 			if (type == typeof(GameObject)) return holder.transform.Find(name).gameObject;
 			if (type == typeof(Transform)) return holder.transform.Find(name);
@@ -144,8 +153,7 @@ namespace UnityEngine
 			// it), if there is one; for an abstract type, else its only script. A prefab holds one script of a
 			// kind: none of the asked type beside its own script, or one it holds, of the same project base (a
 			// StripCard prefab holds no HomeCardV2).
-			string prefab = name.Replace("(Clone)", "").Trim(), named;
-			if (s_PrefabScripts.TryGetValue(prefab, out named)) prefab = named;
+			string prefab = PrefabScriptName();
 			var script = ScriptNamed(type, prefab) ?? (type.IsAbstract ? OnlyScript(type) : type);
 			var own = ScriptNamed(typeof(Component), prefab);
 			if (m_Components.Select(c => c.GetType()).Concat(new[] { own }).Any(t => t != null && !type.IsAssignableFrom(t) && SameKind(t, type)))
@@ -153,12 +161,19 @@ namespace UnityEngine
 			return script == null ? null : AddComponent(script, depth);
 		}
 
+		// The name of the prefab's own script: the prefab's (less "(Clone)"), or the one listed for it.
+		string PrefabScriptName()
+		{
+			string prefab = name.Replace("(Clone)", "").Trim(), named;
+			return s_PrefabScripts.TryGetValue(prefab, out named) ? named : prefab;
+		}
+
 		// The prefabs whose script is not named as the prefab ("prefab|other prefab:script"), as the game loads them: menu
 		// sub-views and dialogs, then each game's slots sub-view (prefabs/subviews/<Game> or <Game>Slots) and bonus rounds.
 		static readonly Dictionary<string, string> s_PrefabScripts = string.Join(" ",
 			"DailyBonusView:DailyBonusSubView JourneyView:SlotsJourneyView Strip:StripSubView SubView:GenericView GenericAlert:Alert",
 			"LevelUpDialog:SlotsLevelUpDialog LevelUpEducationDialog:SlotsLevelUpEducationDialog LoadGameDialog:SlotsLoadGameDialog",
-			"StoreDialog|StoreDialog2A|StoreDialog2B:PromoStoreDialog RateDialog:AppRatingDialog ReelchefFSDialog:ReelChefFSDialog",
+			"StoreDialog:PromoStoreDialog StoreDialog2A|StoreDialog2B:StoreDialog2 RateDialog:AppRatingDialog ReelchefFSDialog:ReelChefFSDialog",
 			"StripChallengeDialogContainer:StripChallengeDialogController MultiLevelProgressiveHelpDialog:SlotsMultiLevelProgressiveHelpDialog",
 			"BasicMultiSymbolQuestProgressDialog:MultiSymbolV1QuestProgressDialog PuzzleQuestProgresDialog:PuzzleQuestProgressDialog",
 			"JourneyCard:SlotsMainJourneyCard GameTransition:SlotsGameTransition StripTransition:SlotsStripTransition BonusTransition:BonusGameTransition",
@@ -221,7 +236,13 @@ namespace UnityEngine
 		public Component GetComponentInChildren(Type type, bool includeInactive)
 		{
 			var found = FindInChildren(type, includeInactive).FirstOrDefault();
-			return found ?? (m_Placeholder ? GetComponent(type, true) : null);
+			if (found != null || !m_Placeholder) return found;
+			// A prefab with a script of its own holds the other scripts its children are asked for on a child (named
+			// as the script), as a banner holds its sub-views.
+			var own = ScriptNamed(typeof(Component), PrefabScriptName());
+			if (own != null && typeof(MonoBehaviour).IsAssignableFrom(type) && !type.IsAssignableFrom(own))
+				return m_Transform.Find(type.Name).gameObject.GetComponent(type, true);
+			return GetComponent(type, true);
 		}
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return FindInChildren(typeof(T), includeInactive).Cast<T>().ToArray(); }
