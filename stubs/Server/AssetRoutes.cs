@@ -26,7 +26,7 @@ namespace GameServer
 			"defaultvending", "_meta/_revealyourdeal/revealyourdeal", "_meta/_vip/vipplatform", "_rewards/crosspromo", "_rewards/price", "redblacksuit", "_meta/_2xp/doublexp" }
 			.Concat(GameRoutes.Games.Concat(GE2Routes.Games).SelectMany(g => new[] { "_menus/_games/" + g.Id, "_games/" + g.Id }))
 			.Concat(MetaRoutes.Journeys.SelectMany(j => new[] { "_journeys/" + j.ToLowerInvariant(), "_menus/_journeys/" + j.ToLowerInvariant() }))
-			.Concat(MetaRoutes.Bundles).Concat(GameRoutes.Bundles).ToArray();
+			.Concat(MetaRoutes.Bundles).Concat(GameRoutes.Bundles).Concat(StoreRoutes.PromoBundles).ToArray();
 		/// <summary>Version of the config the server publishes.</summary>
 		public static short ConfigVersion = 1;
 
