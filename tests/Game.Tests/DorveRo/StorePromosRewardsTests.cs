@@ -14,6 +14,7 @@ using DorveRo.Promo.ViewModels;
 using DorveRo.Purchasing;
 using DorveRo.Rewards;
 using FlatBuffers;
+using Game.Tests.Views;
 using Ninject;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -22,6 +23,7 @@ using Xunit;
 namespace Game.Tests.DorveRo
 {
 	using BottomBannerGroup = global::DorveRo.LiteConfig.BottomBannerGroup;
+	using Program = global::Game.Tests.Views.TimedBonusJobTests.Program;
 	using TimedPromotion = global::DorveRo.LiteConfig.TimedPromotion;
 
 	/// <summary>
@@ -99,6 +101,115 @@ namespace Game.Tests.DorveRo
 			store.OnReceiveProducts(buyer.Products);
 
 			Assert.All(store.GetStorePurchasableProducts(), p => Assert.Equal(prices[p.ProductId], p.FormattedPrice + " " + p.Price));
+		}
+
+		[Fact]
+		public void A_VIP_players_store_shows_the_dearest_bundles_in_its_wedges_and_each_Buy_ends_in_the_declined_alert()
+		{
+			Program.FromHome(program =>
+			{
+				dynamic store = OpenStore(program);
+				dynamic controller = program.Instance("PromoManager").PromoStoreController;
+				List<dynamic> products = ((IEnumerable<dynamic>)controller.Products).OrderByDescending(p => (decimal)p.Price).ToList();
+				var wedges = ((System.Collections.IEnumerable)Program.Get(Program.Get(store, "StoreObjects"), "storeItems")).Cast<dynamic>().ToList();
+				Assert.Equal(3, wedges.Count);
+				dynamic progress = program.Instance("PlayerProgressManager");
+				decimal credits = progress.creditsBalance;
+
+				for (int i = 0; i < wedges.Count; i++)
+				{
+					dynamic buy = wedges[i].transform.Find("BuyButton").GetComponent(program.T("ScalingButton"));
+					Assert.Same(products[i], buy.Tag);
+					Assert.Equal((string)products[i].FormattedPrice, (string)buy.transform.Find("PRICE_TXT").GetComponent(program.T("TMPro.TMP_Text")).text);
+					Assert.NotEmpty((string)products[i].FormattedPrice);
+					if (i == 0) continue;
+
+					Program.Tap(buy);
+					dynamic alert = null;
+					Assert.True(program.Until(() => (alert = Shown(program, "Alert").FirstOrDefault(a => !program.Is(a, "WaitingAlert"))) != null && !alert.isAnimating, 1800), "no alert after Buy");
+					Assert.Equal("ALERT_IAP_TITLE_FAILURE", (string)alert.titleText.GetComponent(program.T("tk2dTextMesh")).text);
+					alert.OnOk();
+					program.Until(() => !Shown(program, "Alert").Any(), 300);
+					Assert.Equal(credits, progress.creditsBalance);
+				}
+				// The sale the player is in: the store loaded its bundle's group.
+				Assert.Equal("sale1", (string)controller.StoreGroup.id);
+			});
+		}
+
+		[Fact]
+		public void Outside_the_VIP_layout_the_store_lists_every_chip_bundle_under_the_sales_subtitle()
+		{
+			Program.FromHome(program =>
+			{
+				dynamic controller = program.Instance("PromoManager").PromoStoreController;
+				controller.SetDialogVersion((dynamic)Enum.Parse(program.T("DorveRo.Promo.Controllers.PromoStoreDialogVersionEnum"), "Original"), true);
+
+				dynamic store = OpenStore(program);
+
+				Assert.True(program.Is(store, "DorveRo.Promo.Components.PromoStoreDialog"));
+				var texts = ((System.Collections.IEnumerable)store.GetComponentsInChildren(program.T("tk2dTextMesh"), true)).Cast<dynamic>().ToList();
+				Assert.Equal("WEEKEND SALE", (string)texts.Single(t => t.name == "SaleText").text);
+				var rows = ((System.Collections.IEnumerable)store.GetComponentsInChildren(program.T("ScalingButton"), true)).Cast<dynamic>().Where(b => b.name == "BuyButton").ToList();
+				Assert.Equal(Enumerable.Range(1, 6).Select(i => "com.dorvero.myvegas.credit." + i), rows.Select(b => (string)b.Tag.ProductId));
+			});
+		}
+
+		[Fact]
+		public void A_new_players_bottom_banner_shows_the_starter_pack_view_alone()
+		{
+			Program.FromHome(program =>
+			{
+				dynamic banner = null;
+				Assert.True(program.Until(() => (banner = program.Find("DorveRo.Promo.Components.PromoBanner")) != null && banner.IsOnScreen), "no banner");
+				Assert.True(program.Instance("PromoManager").StarterPackController.IsActive());
+
+				Assert.Equal("STARTERPACK", Program.Get(banner, "_bannerType").ToString());
+				Assert.True(banner.gameObject.activeInHierarchy);
+				var views = new[] { "_starterPackViewContainer", "_storeView", "_promoView", "_facebookView" }.Select(v => Program.Get(banner, v)).ToList();
+				Assert.All(views, v => Assert.NotSame(banner.gameObject, v.gameObject));
+				Assert.Equal(new[] { true, false, false, false }, views.Select(v => (bool)v.gameObject.activeSelf));
+			});
+		}
+
+		[Fact]
+		public void Signed_in_a_player_buys_the_reward_its_loyalty_covers_into_the_wallet_and_is_refused_a_dearer_one()
+		{
+			Program.FromHome(program =>
+			{
+				CloseDialogs(program);
+				dynamic facebook = Singleton(program, "DorveRo.Social.FacebookManager");
+				facebook.Login();
+				Assert.True(program.Until(() => facebook.IsLoggedIn, 600), "not signed in");
+				program.Until(() => false, 240);
+				CloseDialogs(program);
+				dynamic progress = program.Instance("PlayerProgressManager");
+				decimal loyalty = progress.loyaltyBalance;
+
+				dynamic shell = ChooseReward(program, () => program.Find("HomeView").ShowRewardsView(null), "Buffet for two");
+				Program.Tap(Program.Get(shell, "m_nextButton"));
+				Assert.True(program.Until(() => !shell.isAnimating && Program.Get(shell, "m_dialogState").ToString() == "UserDataEntry", 120), "no data entry");
+				program.Until(() => false, 60);
+				dynamic entry = Program.Get(shell, "m_dataEntryContent");
+				Program.Get(entry, "m_firstNameInputText").Text = "Pat";
+				Program.Get(entry, "m_lastNameInputText").Text = "Player";
+				Program.Get(entry, "m_emailInputText").Text = "pat@example.com";
+				Program.Tap(Program.Get(shell, "m_purchaseButton"));
+				Assert.True(program.Until(() => Program.Get(shell, "m_dialogState").ToString() == "PurchaseConfirmed", 1800), "not bought: " + Program.Get(shell, "m_dialogState") + " " + Program.Get(shell, "m_purchaseButton").CurrentState);
+				Assert.Equal(loyalty - 400m, progress.loyaltyBalance);
+				Program.Tap(Program.Get(shell, "m_gotoWalletButton"));
+				Assert.True(program.Until(() => program.Instance("ViewManager").GetTopViewName() == "RewardsWallet", 900), "no wallet");
+				dynamic rewards = Singleton(program, "DorveRo.Rewards.RewardsManager");
+				Assert.True(program.Until(() => rewards.Wallet != null, 900), "no wallet data");
+				var pending = ((System.Collections.IEnumerable)rewards.Wallet.getSectionByName("REWARDS_WALLET_PENDING").rewards).Cast<dynamic>();
+				Assert.Equal(new[] { "Buffet for two" }, pending.Select(r => (string)r.Name));
+
+				Assert.True(program.Until(() => program.Find("MainMenu") != null, 600), "no menu");
+				shell = ChooseReward(program, () => program.Find("MainMenu").OnViewRewards(null), "Show tickets");
+				Program.Tap(Program.Get(shell, "m_nextButton"));
+				Assert.True(program.Until(() => program.Is(program.Dialog, "InsufficientLoyaltyDialog"), 600), "no insufficient loyalty dialog");
+				Assert.Equal(loyalty - 400m, progress.loyaltyBalance);
+			});
 		}
 
 		[Fact]
@@ -189,6 +300,61 @@ namespace Game.Tests.DorveRo
 			Assert.Equal(1, ready());
 			Assert.Equal(3, ((RewardRestriction)rewards.GetPurchaseRestrictionsForPartner("Partner A")).SlotTotalCount);
 			Assert.Null(rewards.GetPurchaseRestrictionsForPartner("Partner C"));
+		}
+
+		/// <summary>The dialogs up (the home's opening ones, the sign-in's) closed as their close buttons do.</summary>
+		static void CloseDialogs(Program program)
+		{
+			for (int i = 0; i < 5 && program.Until(() => program.Dialog != null && !program.Dialog.isAnimating, 120); i++)
+				program.Dialog.OnClose();
+		}
+
+		/// <summary>
+		/// The rewards view opened (by open), the first partner's card tapped, then the named reward's Buy, which brings up
+		/// the purchase dialog: its terms accepted as a tap on the checkbox does.
+		/// </summary>
+		static dynamic ChooseReward(Program program, Action open, string reward)
+		{
+			open();
+			dynamic view = null;
+			Assert.True(program.Until(() => (view = program.Find("RewardsView")) != null && Program.Get(view, "rewardsViewDataReady")
+				&& Shown(program, "RewardPropertyCard").Any(c => c.prepared), 1800), "no rewards catalogue");
+			dynamic card = Shown(program, "RewardPropertyCard").Select(c => c.GetComponent(program.T("BaseButton"))).First(b => b.Tag.Id == 1);
+			Assert.True(program.Until(() => card.IsAcceptingInput, 600), "the partner's card takes no taps");
+			Program.Tap(card);
+			dynamic buy = null;
+			Assert.True(program.Until(() => (buy = Shown(program, "RewardPreviewCard").Select(c => Program.Get(c, "purchaseButton"))
+				.FirstOrDefault(b => b != null && b.Tag != null && b.Tag.Name == reward)) != null, 600), "no " + reward);
+			Program.Tap(buy);
+			dynamic shell = null;
+			Assert.True(program.Until(() => (shell = Shown(program, "RewardPurchaseDialogShell").FirstOrDefault()) != null && !shell.isAnimating, 600), "no purchase dialog");
+			dynamic terms = Program.Get(shell, "m_acceptTermsCheckbox");
+			program.T("CheckboxBase").GetMethod("ToggleCheckbox", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(terms, null);
+			return shell;
+		}
+
+		/// <summary>The home's opening dialogs closed, then the store opened from the home's store card, its wedges or rows filled.</summary>
+		static dynamic OpenStore(Program program)
+		{
+			CloseDialogs(program);
+			program.Find("HomeView").DisplayStore(null);
+			dynamic store = null;
+			Assert.True(program.Until(() => (store = program.Find("DorveRo.Promo.Components.APromoStoreDialog")) != null && !store.isAnimating
+				&& ((System.Collections.IEnumerable)store.GetComponentsInChildren(program.T("ScalingButton"), true)).Cast<dynamic>().Any(b => b.name == "BuyButton" && b.Tag != null), 1800), "no store");
+			return store;
+		}
+
+		/// <summary>The program's instance of a Singleton class.</summary>
+		static dynamic Singleton(Program program, string type)
+		{
+			return program.T(type).GetProperty("Instance", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.FlattenHierarchy).GetValue(null);
+		}
+
+		/// <summary>The program's active objects of a type.</summary>
+		static IEnumerable<dynamic> Shown(Program program, string type)
+		{
+			var all = (Array)program.T("Object").GetMethod("FindObjectsOfType", new[] { typeof(Type) }).Invoke(null, new object[] { program.T(type) });
+			return all.Cast<dynamic>().Where(o => o.gameObject.activeInHierarchy);
 		}
 
 		/// <summary>
