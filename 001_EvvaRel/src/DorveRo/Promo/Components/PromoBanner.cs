@@ -129,6 +129,7 @@ namespace DorveRo.Promo.Components
             EventManager.BannerButtonClicked	+= OnBannerButtonClicked;
             EventManager.LockView              += OnLockView;
             EventManager.UnlockView            += OnUnlockView;
+            EventManager.StarterPackRefresh    += RefreshView;
         }
 
         private void RefreshView()
@@ -459,6 +460,7 @@ namespace DorveRo.Promo.Components
             EventManager.BannerButtonClicked		-= OnBannerButtonClicked;
             EventManager.LockView                  -= OnLockView;
             EventManager.UnlockView                -= OnUnlockView;
+            EventManager.StarterPackRefresh        -= RefreshView;
         }
 
         /// <summary>
