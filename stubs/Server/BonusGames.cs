@@ -42,7 +42,7 @@ namespace GameServer
 			{
 				if (spinEvent == null)
 				{
-					spinEvent = BonusGames.For(Game).EventLists.Concat(FreeSpins.TriggerKeys).Distinct().ToDictionary(list => list, list => (object)new object[0]);
+					spinEvent = BonusGames.For(Game).EventLists.Concat(FreeSpins.TriggerKeys).Concat(BonusGames.TriggerLists).Distinct().ToDictionary(list => list, list => (object)new object[0]);
 					Answer["ReelSpinEvents"] = new[] { spinEvent };
 				}
 				return spinEvent;
@@ -78,6 +78,20 @@ namespace GameServer
 	public static class BonusGames
 	{
 		public const int BonusRedraws = 200;
+
+		/// <summary>
+		/// The trigger lists of the games' reel-spin event DTOs, which every event carries (empty unless filled), also
+		/// where a game has no rounds of its own here: a game's spin result reads its event back through its DTO, which
+		/// turns a list left out into null, and its components then read that null as a list.
+		/// </summary>
+		public static readonly string[] TriggerLists =
+		{
+			"AccumulatedSymbols", "BonusAccumulatedSymbols", "ChoiceTriggered", "DiceGameTriggered", "DigBonusPlanetChoiceTriggered",
+			"FreeSpinChoiceTriggered", "FreeSpinsTriggeredFromAccumulated", "GolfBonusTriggered", "HiLoGameTriggered",
+			"HiddenObjectGameTriggered", "MissileBonusTriggered", "MusketeerBonusTriggered", "PickBonusTriggered", "PickGameTriggered",
+			"RespinTriggerInstant", "RingBonusTriggered", "SectorBonusTriggered", "ShaqSpinsTriggered", "SongGameTriggered",
+			"SpinTilWinTriggered", "WheelBonusTriggered", "WheelGameTriggered",
+		};
 
 		static readonly Dictionary<string, BonusGame> ById = typeof(BonusGame).Assembly.GetTypes()
 			.Where(t => !t.IsAbstract && typeof(BonusGame).IsAssignableFrom(t)).Select(t => (BonusGame)Activator.CreateInstance(t))

@@ -34,8 +34,9 @@ namespace Game.Tests.Games
 				network.Connect<StartUpInfo>(i => index = i, s => startup = s, ConnectionType.Initial);
 				Assert.True(EngineLoop.RunUntil(() => startup != null, 3600), "no StartUpInfo\n" + serverLog);
 				// What the scene holds: the managers the games' models register with and report to, and Bootstrap, the
-				// state requests' recovery target (this test has made the connection itself).
-				var managers = new GameObject("Managers");
+				// state requests' recovery target (this test has made the connection itself). Managers is the scene's one
+				// root of that name (Manager.GetInstance finds the first): an earlier test's managers may have made it.
+				var managers = GameObject.Find("/Managers") ?? new GameObject("Managers");
 				managers.AddComponent<GameManager>();
 				managers.AddComponent<SlotsMetaControllers>();
 				new GameObject("Bootstrap").AddComponent<global::DorveRo.Slots.Bootstrap>().enabled = false;
