@@ -22,6 +22,8 @@ namespace GameServer
 		public int[][] Reels;
 		/// <summary>Row per reel of each payline.</summary>
 		public int[][] Paylines;
+		/// <summary>The names the game's reels know its symbols by, in the server's symbol order (wild, scatter, bonus, the pays).</summary>
+		public string[] SymbolNames;
 		public decimal Jackpot = 1000000m;
 		public readonly List<object> Winners = new List<object>();
 	}
@@ -67,16 +69,19 @@ namespace GameServer
 			Def("Glee", 30, 3, 1, "GleeMusketeers"), Def("LionFestival", 20), Def("LuckyBirds2", 50), Def("Luxor", 30),
 			Def("Valravex", 40, 4), Def("Maskedballnights", 20), Def("Valralin", 40, 3, 1, "VALRALINGrand"), Def("Mirage", 30),
 			Def("MirageWildlife", 60, 4), Def("MonsterManiacs", 30), Def("Melribex", 30, 3, 1, "NewYork"), Def("Panda", 30, 3, 1, "Pandarama"),
-			Def("Piratescove", 30, 3, 1, "Pirates"), Def("Reelchef", 30), Def("Reelamigos", 50, 3, 2), Def("SheerluckHound", 40, 3, 3),
+			Def("Piratescove", 30, 3, 1, "Pirates"), Def("Reelchef", 30), Def("Reelamigos", 50, 3, 2),
+			// Its reels stop only on the symbols of its own (SheerluckHoundSlotsSubview.SetupAvailableSymbolsPerReel).
+			Def("SheerluckHound", 40, 3, 3, symbols: new[] { "WILD", "MEOWIARTY", "BONUS", "SHEERLUCK", "ADLER", "LARSON", "WHEATEN", "PISTOL", "PIPE", "HAT" }),
 			Def("Velnonex", 50, 3, 4),
 		};
 
-		static GameDef Def(string name, int lines, int rows = 3, int unlockLevel = 1, string endpointKey = null)
+		static GameDef Def(string name, int lines, int rows = 3, int unlockLevel = 1, string endpointKey = null, string[] symbols = null)
 		{
 			return new GameDef
 			{
 				Id = name.ToLowerInvariant(), Keys = endpointKey == null ? new[] { name } : new[] { name, endpointKey },
 				Lines = lines, Rows = rows, UnlockLevel = unlockLevel, Reels = MakeReels(name), Paylines = MakePaylines(lines, rows),
+				SymbolNames = symbols ?? Symbols,
 			};
 		}
 
@@ -161,7 +166,7 @@ namespace GameServer
 			var state = new Dictionary<string, object>
 			{
 				{ "Common", world.Common(a) },
-				{ "SymbolsAtIndexPosition", Symbols },
+				{ "SymbolsAtIndexPosition", g.SymbolNames },
 				{ "ReelsBySymbolIndex", g.Reels },
 				{ "ValidPaylineWagers", Unlockables.LineBets.Select(b => (long)b.Value).Where(v => v <= max).ToArray() },
 				{ "FreeSpinState", FreeSpinState(Play(a, g), g.Lines) },

@@ -199,6 +199,11 @@ namespace EvvaRel.Games.Velnonex
 
         public override IEnumerator HandleSpinResult(ISpinResult spinResult)
         {
+            if (spinResult.ShouldTriggerCommonEvents)
+            {
+                TriggerCommonDtoEvents.TriggerMetaEvents(spinResult.Common);
+            }
+
             //player has won something - fire an analytics event
             if (spinResult.TotalPayout > 0)
             {
@@ -231,6 +236,12 @@ namespace EvvaRel.Games.Velnonex
 
             //trigger the reels to stop
             yield return StartCoroutine(StopSpin(spinResult.ReelsBySymbolIndex, spinResult));
+
+            // The server's balances, level and meta progress apply once the reels show the result, as in the base sequence.
+            if (spinResult.ShouldTriggerCommonEvents)
+            {
+                TriggerCommonDtoEvents.TriggerEvents(spinResult.Common);
+            }
 
             yield return StartCoroutine(WaitForReelSpinCompletion());
 

@@ -65,7 +65,8 @@ namespace EvvaRel.Games.Garvetra.ChinaMystery
 					{
 						SubView.mostRecentResult = spinResult;
 						
-						State state = (State) GameManager.GetInstance().GetMetaData().GetState("SlotsState");
+						// LionFestival's spin controller sends its spins through this one too, with its own State.
+						var state = (DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State) GameManager.GetInstance().GetMetaData().GetState("SlotsState");
 						if (state != null)
 						{
 							state.ApplySpinResult(spinResult);
