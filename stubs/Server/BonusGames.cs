@@ -26,11 +26,31 @@ namespace GameServer
 		public Dictionary<string, object> Answer;
 		Dictionary<string, object> spinEvent;
 
-		/// <summary>The symbol at a reel's row of the spin's view.</summary>
-		public int At(int reel, int row) { return Game.Reels[reel][(Stops[reel] + row) % Game.Reels[reel].Length]; }
+		/// <summary>The symbol at a reel's row of the spin's view (row -1 the one above it, Rows the one below).</summary>
+		public int At(int reel, int row) { return BonusGames.At(Game, Stops, reel, row); }
 
 		/// <summary>The symbols in view, reel by reel (top row first).</summary>
 		public int[][] Window() { return Enumerable.Range(0, Stops.Length).Select(reel => Enumerable.Range(0, Game.Rows).Select(row => At(reel, row)).ToArray()).ToArray(); }
+
+		/// <summary>Sends the view (ReelsBySymbolIndex) as the symbols in sight, top row first, with the symbol above and below each reel's (the paddings).</summary>
+		public void SendView()
+		{
+			Answer["ReelsBySymbolIndex"] = Window();
+			Answer["SpinResultPaddingBefore"] = Stops.Select((_, reel) => new[] { At(reel, -1) }).ToArray();
+			Answer["SpinResultPaddingAfter"] = Stops.Select((_, reel) => new[] { At(reel, Game.Rows) }).ToArray();
+		}
+
+		/// <summary>Pays a further win of the spin's (a feature's wilds): into the balance, and into the answer's Common with its deltas.</summary>
+		public void Pay(long won)
+		{
+			if (won <= 0) return;
+			World.Change(Account, Reason.ReelSpin, won);
+			var common = (Dictionary<string, object>)Answer["Common"];
+			var before = (IEnumerable<object>)common["Balances"].GetType().GetProperty("Deltas").GetValue(common["Balances"]);
+			var now = World.Balances(Account);
+			var deltas = before.Concat((IEnumerable<object>)now.GetType().GetProperty("Deltas").GetValue(now)).ToList();
+			common["Balances"] = new { Account.Credits, Account.Experience, Account.Loyalty, Deltas = deltas };
+		}
 
 		/// <summary>
 		/// The spin's reel-spin event (the one entry of its ReelSpinEvents), sent once something fills it: every list
@@ -68,7 +88,7 @@ namespace GameServer
 		/// <summary>Adds to the spin's answer what it triggers: here its free spins; a game's own rounds call this first.</summary>
 		public virtual void Spin(BonusSpin spin) { FreeSpins.Trigger(spin); }
 
-		/// <summary>A step of a round, or null where the game has no such step.</summary>
+		/// <summary>A step of a round (a bonus route, or a spin route the round takes over), or null where the game has no such step.</summary>
 		public virtual Response Step(World world, Request r, GameDef g, GamePlay play, string action) { return null; }
 
 		/// <summary>Adds to the game's state answer the rounds in play.</summary>
@@ -88,6 +108,16 @@ namespace GameServer
 
 		/// <summary>Every game's own bonus routes.</summary>
 		public static IEnumerable<string> Actions { get { return ById.Values.SelectMany(b => b.Actions); } }
+
+		/// <summary>The symbol at a reel's row of a view whose top row stands at the stop (rows wrap round the strip).</summary>
+		public static int At(GameDef g, int[] stops, int reel, int row)
+		{
+			int length = g.Reels[reel].Length;
+			return g.Reels[reel][((stops[reel] + row) % length + length) % length];
+		}
+
+		/// <summary>Fresh stops, one a reel.</summary>
+		public static int[] Draw(World world, GameDef g) { return g.Reels.Select(reel => world.Random.Next(reel.Length)).ToArray(); }
 
 		/// <summary>The game's rounds: its own, else the free spins alone.</summary>
 		public static BonusGame For(GameDef g)

@@ -39,7 +39,8 @@ namespace GameServer
 				NumFreeSpins = count,
 				SampleCompliantFreeSpinWagers = new[] { spin.Play.FreeSpinWager / spin.Game.Lines, spin.Game.Lines },
 				RequiredWager = spin.Play.FreeSpinWager,
-				IndicatorReels = Enumerable.Range(0, window.Length).Where(reel => window[reel].Contains(GameRoutes.Scatter)).ToArray(),
+				// A flag a reel (BitMask<int>(int[])): 1 where the reel shows a scatter.
+				IndicatorReels = window.Select(reel => reel.Contains(GameRoutes.Scatter) ? 1 : 0).ToArray(),
 			};
 		}
 

@@ -202,7 +202,7 @@ namespace GameServer
 		}
 
 		/// <summary>The spin's line wins (PLW: line, win, reel mask each) and the lines that show three or more bonus symbols.</summary>
-		static List<long> Lines(GameDef g, Func<int, int, int> at, long lineBet, out int bonusLines)
+		internal static List<long> Lines(GameDef g, Func<int, int, int> at, long lineBet, out int bonusLines)
 		{
 			var plw = new List<long>();
 			bonusLines = 0;
@@ -227,6 +227,8 @@ namespace GameServer
 		{
 			var a = r.Account;
 			var play = Play(a, g);
+			var own = BonusGames.For(g).Step(world, r, g, play, action);
+			if (own != null) return own;
 			// A paid spin is always paid; the free spins won are played through the game's free-spin requests.
 			bool free = play.FreeSpinsRemaining > 0 && FreeSpins.Requested(r, action);
 			long lineBet = free ? play.FreeSpinWager / g.Lines : LineBet(r);
