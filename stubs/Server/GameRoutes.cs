@@ -80,8 +80,11 @@ namespace GameServer
 			};
 		}
 
-		/// <summary>The games' bundles beside each one's own: the art the Garvetra games share (GetBundleForGame("CommonGarvetra")).</summary>
-		public static readonly string[] Bundles = { "_games/commongarvetra" };
+		/// <summary>
+		/// The games' bundles beside each one's own: the art the Garvetra games share (GetBundleForGame("CommonGarvetra")),
+		/// and the generic slot view the data-driven games (Luxor, Piratescove) open in (GetBundleForGame("Generic")).
+		/// </summary>
+		public static readonly string[] Bundles = { "_games/commongarvetra", "_games/generic" };
 
 		/// <summary>The client's names of the games (the GE2 ones too) open at a level.</summary>
 		public static List<string> Unlocked(int level)
