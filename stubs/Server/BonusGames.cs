@@ -1,7 +1,8 @@
 // Stands in for the game server's bonus rounds (see Program.cs): each game's own rounds, in the DTOs its
 // controllers read. A spin that lands a game's bonus asks that game's rounds what it triggers (its
 // ReelSpinEvents); the game's bonus routes (pick, wheeladvance, ...) play the round a step at a time; its
-// state answer lists the rounds in play. A game without rounds of its own keeps GameRoutes' plain bonus.
+// state answer lists the rounds in play. Every game has free spins (FreeSpins.cs): a game without rounds of its
+// own gets those alone, and a game's own rounds send them too (their Spin calls the base first).
 // GAME_SERVER_BONUS_PERCENT (0-100, default 0): the share of spins whose stops are drawn again, up to
 // BonusRedraws times, until they land a bonus, so that a try reaches each round within a few spins.
 using System;
@@ -23,9 +24,30 @@ namespace GameServer
 		/// <summary>Lines that show three or more bonus symbols, and the scatters in view.</summary>
 		public int BonusLines, Scatters;
 		public Dictionary<string, object> Answer;
+		Dictionary<string, object> spinEvent;
 
 		/// <summary>The symbol at a reel's row of the spin's view.</summary>
 		public int At(int reel, int row) { return Game.Reels[reel][(Stops[reel] + row) % Game.Reels[reel].Length]; }
+
+		/// <summary>The symbols in view, reel by reel (top row first).</summary>
+		public int[][] Window() { return Enumerable.Range(0, Stops.Length).Select(reel => Enumerable.Range(0, Game.Rows).Select(row => At(reel, row)).ToArray()).ToArray(); }
+
+		/// <summary>
+		/// The spin's reel-spin event (the one entry of its ReelSpinEvents), sent once something fills it: every list
+		/// the game's results read is there, empty unless filled (BonusGame.EventLists, the free-spin triggers).
+		/// </summary>
+		public Dictionary<string, object> Event
+		{
+			get
+			{
+				if (spinEvent == null)
+				{
+					spinEvent = BonusGames.For(Game).EventLists.Concat(FreeSpins.TriggerKeys).Distinct().ToDictionary(list => list, list => (object)new object[0]);
+					Answer["ReelSpinEvents"] = new[] { spinEvent };
+				}
+				return spinEvent;
+			}
+		}
 	}
 
 	/// <summary>A game's bonus rounds; each class is found by reflection and serves the games it names.</summary>
@@ -37,8 +59,14 @@ namespace GameServer
 		/// <summary>Bonus routes of the game's own beside GameRoutes' (games/{game}/ACTION).</summary>
 		public virtual string[] Actions { get { return new string[0]; } }
 
-		/// <summary>Adds to the spin's answer what it triggers.</summary>
-		public virtual void Spin(BonusSpin spin) { }
+		/// <summary>The lists the game's reel-spin event always carries (its results read each), empty unless filled.</summary>
+		public virtual string[] EventLists { get { return new string[0]; } }
+
+		/// <summary>Whether three or more scatters award free spins (false where the game's own rounds award them).</summary>
+		public virtual bool ScatterFreeSpins { get { return true; } }
+
+		/// <summary>Adds to the spin's answer what it triggers: here its free spins; a game's own rounds call this first.</summary>
+		public virtual void Spin(BonusSpin spin) { FreeSpins.Trigger(spin); }
 
 		/// <summary>A step of a round, or null where the game has no such step.</summary>
 		public virtual Response Step(World world, Request r, GameDef g, GamePlay play, string action) { return null; }
@@ -61,11 +89,11 @@ namespace GameServer
 		/// <summary>Every game's own bonus routes.</summary>
 		public static IEnumerable<string> Actions { get { return ById.Values.SelectMany(b => b.Actions); } }
 
-		/// <summary>The game's rounds, or null where it has none of its own.</summary>
+		/// <summary>The game's rounds: its own, else the free spins alone.</summary>
 		public static BonusGame For(GameDef g)
 		{
 			BonusGame rounds;
-			return ById.TryGetValue(g.Id, out rounds) ? rounds : null;
+			return ById.TryGetValue(g.Id, out rounds) ? rounds : FreeSpins.Only;
 		}
 	}
 }

@@ -228,7 +228,7 @@ namespace GameServer
 			var a = r.Account;
 			var play = Play(a, g);
 			// A paid spin is always paid; the free spins won are played through the game's free-spin requests.
-			bool free = play.FreeSpinsRemaining > 0 && action != "spin";
+			bool free = play.FreeSpinsRemaining > 0 && FreeSpins.Requested(r, action);
 			long lineBet = free ? play.FreeSpinWager / g.Lines : LineBet(r);
 			long total = lineBet * g.Lines;
 			if (!free)
@@ -253,7 +253,7 @@ namespace GameServer
 				if (!redraw || bonusLines > 0 || scatters >= 3 || draw >= BonusGames.BonusRedraws) break;
 			}
 			long won = Enumerable.Range(0, plw.Count / 3).Sum(i => plw[3 * i + 1]);
-			if (scatters >= 3)
+			if (scatters >= 3 && BonusGames.For(g).ScatterFreeSpins)
 			{
 				if (play.FreeSpinsRemaining <= 0) { play.FreeSpinsTotal = 0; play.WonInBatch = 0; play.FreeSpinWager = total; }
 				play.FreeSpinsRemaining += FreeSpinsAwarded;

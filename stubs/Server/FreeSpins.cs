@@ -1,0 +1,54 @@
+// Stands in for the game server's free spins (see BonusGames.cs), the part every game's free spins rest on:
+// a spin that lands three or more scatters (GameRoutes.Spin counts them into the play) triggers a batch,
+// sent in its reel-spin event as the games' free-spin components read it (FreeSpinsTriggeredInstant, or
+// FreeSpinsTriggerInstant as some games' DTOs name it: one FreeSpinPackage), a free spin retriggering adds to
+// the batch the same way. The batch is played through the game's free-spin requests (its free-spin route, or
+// the spin route with the spins remaining in FSRT), each at the wager that triggered it and free of charge,
+// each win paid as it lands and added to the batch's AmountWonInBatchSoFar.
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+	public sealed class FreeSpins : BonusGame
+	{
+		/// <summary>Free spins a trigger awards (GameRoutes.Spin's award).</summary>
+		public const int PerTrigger = 10;
+
+		/// <summary>The names the games' free-spin components read a trigger under.</summary>
+		public static readonly string[] TriggerKeys = { "FreeSpinsTriggeredInstant", "FreeSpinsTriggerInstant" };
+
+		/// <summary>The rounds of a game that has none of its own: its free spins.</summary>
+		public static readonly FreeSpins Only = new FreeSpins();
+
+		public override string[] Games { get { return new string[0]; } }
+
+		/// <summary>A free spin's request: a free-spin route, or a spin whose FSRT names the spins remaining (the paid spin sends it empty).</summary>
+		public static bool Requested(Request r, string action)
+		{
+			var fsrt = r.Field("FSRT") as JArray;
+			return action != "spin" || (fsrt != null && fsrt.Count > 0);
+		}
+
+		/// <summary>The batch a trigger awards, in the games' FreeSpinPackageDTO: its spins, the wager they play at, the reels showing scatters.</summary>
+		public static object Package(BonusSpin spin, int count)
+		{
+			var window = spin.Window();
+			return new
+			{
+				NumFreeSpins = count,
+				SampleCompliantFreeSpinWagers = new[] { spin.Play.FreeSpinWager / spin.Game.Lines, spin.Game.Lines },
+				RequiredWager = spin.Play.FreeSpinWager,
+				IndicatorReels = Enumerable.Range(0, window.Length).Where(reel => window[reel].Contains(GameRoutes.Scatter)).ToArray(),
+			};
+		}
+
+		/// <summary>Puts the batch the spin triggered (three or more scatters, where the game awards free spins for them) in its event.</summary>
+		public static void Trigger(BonusSpin spin)
+		{
+			if (spin.Scatters < 3 || !BonusGames.For(spin.Game).ScatterFreeSpins) return;
+			var package = new[] { Package(spin, PerTrigger) };
+			foreach (var key in TriggerKeys) spin.Event[key] = package;
+		}
+	}
+}
