@@ -156,7 +156,7 @@ namespace Game.Tests.DorveRo
 		}
 
 		[Fact]
-		public void A_new_players_bottom_banner_shows_the_starter_pack_view_alone()
+		public void A_new_players_bottom_banner_shows_the_starter_pack_view_alone_until_the_offer_ends()
 		{
 			Program.FromHome(program =>
 			{
@@ -169,6 +169,13 @@ namespace Game.Tests.DorveRo
 				var views = new[] { "_starterPackViewContainer", "_storeView", "_promoView", "_facebookView" }.Select(v => Program.Get(banner, v)).ToList();
 				Assert.All(views, v => Assert.NotSame(banner.gameObject, v.gameObject));
 				Assert.Equal(new[] { true, false, false, false }, views.Select(v => (bool)v.gameObject.activeSelf));
+
+				// The offer runs out (its timer brought to its end): the banner turns to the Facebook connect.
+				dynamic timer = Program.Get(program.Instance("PromoManager").StarterPackController, "timer");
+				timer.SetTimer(TimeSpan.Zero);
+				timer.StartTimer();
+				Assert.True(program.Until(() => Program.Get(banner, "_bannerType").ToString() == "FACEBOOK", 300), "the banner kept the ended starter pack");
+				Assert.Equal(new[] { false, false, false, true }, views.Select(v => (bool)v.gameObject.activeSelf));
 			});
 		}
 
