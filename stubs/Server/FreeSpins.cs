@@ -40,6 +40,8 @@ namespace GameServer
 				SampleCompliantFreeSpinWagers = new[] { spin.Play.FreeSpinWager / spin.Game.Lines, spin.Game.Lines },
 				RequiredWager = spin.Play.FreeSpinWager,
 				IndicatorReels = Enumerable.Range(0, window.Length).Where(reel => window[reel].Contains(GameRoutes.Scatter)).ToArray(),
+				// The spins paylines add (none here), a list the package DTOs that carry it always send.
+				PaylineIndexToNumFreeSpins = new int[0][],
 			};
 		}
 

@@ -356,9 +356,15 @@ namespace Game.Tests.Views
 						program.Dialog.OnOk();
 						Assert.True(GambleUntil(program, () => state() == "WAITING_FOR_CHOICE"), "the gamble did not start");
 					}
-					Assert.Equal((long)result.Common.GambleTrigger.BaseWager, (long)Program.Get(dialog, "currentWager"));
-					for (string pick = "Red"; pick != null; )
+					long wager = (long)result.Common.GambleTrigger.BaseWager;
+					Assert.Equal(wager, (long)Program.Get(dialog, "currentWager"));
+					for (string pick = "Red"; pick != null; wager *= 2)
 					{
+						// As the player sees it before a pick: the pick's payout for the stake (a win's payout becomes the
+						// stake, and the fields roll up to it after the win's animation; a win pays what its field shows).
+						dynamic payout = Program.Get(dialog, pick == "Red" ? "redBlackPayoutRollUpText" : "suitPayoutRollUpText");
+						long stake = wager, times = pick == "Red" ? 2 : 4;
+						Assert.True(GambleUntil(program, () => (long)Program.Get(dialog, "currentWager") == stake && (decimal)payout.currentValue == times * stake), "no payout shown for " + pick);
 						object won = Program.Get(dialog, "wagersWon");
 						dynamic button = ((IEnumerable<dynamic>)Program.Get(dialog, "choiceButtons")).First(b => b.gameObject.name == pick + "Button");
 						dialog.GetType().GetMethod("OnChoiceButtonPressed", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(dialog, new object[] { button });
