@@ -41,6 +41,8 @@ namespace GameServer
 				RequiredWager = spin.Play.FreeSpinWager,
 				// A flag a reel (BitMask<int>(int[])): 1 where the reel shows a scatter.
 				IndicatorReels = window.Select(reel => reel.Contains(GameRoutes.Scatter) ? 1 : 0).ToArray(),
+				// The spins paylines add (none here), a list the package DTOs that carry it always send.
+				PaylineIndexToNumFreeSpins = new int[0][],
 			};
 		}
 
