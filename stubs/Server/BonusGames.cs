@@ -3,7 +3,7 @@
 // ReelSpinEvents); the game's bonus routes (pick, wheeladvance, ...) play the round a step at a time; its
 // state answer lists the rounds in play. Every game has free spins (FreeSpins.cs): a game without rounds of its
 // own gets those alone, and a game's own rounds send them too (their Spin calls the base first).
-// GAME_SERVER_BONUS_PERCENT (0-100, default 0): the share of spins whose stops are drawn again, up to
+// GAME_SERVER_BONUS_PERCENT (0-100, default 0): the share of paid spins whose stops are drawn again, up to
 // BonusRedraws times, until they land a bonus, so that a try reaches each round within a few spins.
 using System;
 using System.Collections.Generic;
