@@ -16,6 +16,8 @@ namespace UnityEngine
 		internal Func<bool> m_Ready;
 		internal bool m_Done, m_EndOfFrame;
 		internal int m_Frame;
+		/// <summary>The coroutines that yielded this one and wait for it to finish.</summary>
+		internal readonly List<Coroutine> m_Waiters = new List<Coroutine>();
 	}
 
 	public sealed class WaitForSeconds : YieldInstruction

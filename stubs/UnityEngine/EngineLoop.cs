@@ -260,7 +260,7 @@ namespace UnityEngine
 				if (current is IEnumerator) { co.m_Stack.Push((IEnumerator)current); continue; }
 				var other = current as Coroutine;
 				// As the engine does, a coroutine that yields one already finished comes back on a later frame.
-				if (other != null) { if (!other.m_Done) co.m_Ready = () => other.m_Done; return; }
+				if (other != null) { if (!other.m_Done) { co.m_Ready = () => other.m_Done; other.m_Waiters.Add(co); } return; }
 				if (current is WaitForEndOfFrame) { co.m_EndOfFrame = true; co.m_Ready = () => true; return; }
 				var seconds = current as WaitForSeconds;
 				if (seconds != null) { float at = Time.time + seconds.m_Seconds; co.m_Ready = () => Time.time >= at; return; }
@@ -269,6 +269,10 @@ namespace UnityEngine
 				return;
 			}
 			Finish(co);
+			// As the engine does, a coroutine waiting on this one goes on in the same frame, before anything it started
+			// to destroy (at the end of the frame) is gone.
+			foreach (var waiter in co.m_Waiters)
+				if (!waiter.m_Done && !waiter.m_Owner.m_Destroyed && waiter.m_Ready != null && waiter.m_Ready()) Step(waiter);
 		}
 	}
 }
