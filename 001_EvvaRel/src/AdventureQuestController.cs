@@ -645,7 +645,7 @@ public class AdventureQuestController : IDisposable
 
         if ( gameManager != null && gameManager != null && !string.IsNullOrEmpty( gameManager.GetGameName() ) ) {
             var engineResult = gamelistController.getVersionByGameName( gameManager.GetGameName() );
-            isGE1 = ( engineResult == EngineConfig.GameEngineVersion.GE1 );
+            isGE1 = ( engineResult == EngineConfig.GameEngineVersion.GE1_5 );
         }
 
         return isGE1;
