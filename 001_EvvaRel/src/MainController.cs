@@ -449,7 +449,7 @@ public class MainController : TieredController
 	/// </summary>
 	private void GameTransitionHelper(string gameName, object gameState, bool gameStateRequired, ViewTransition.Type transitionType)
 	{
-		var gameEngineVersion = DorveRo.CacheDataManager.Singleton<CachedDataManager, CachedDataManager>.Instance.GetController<GameListController>().getVersionByGameName(gameName);
+		var gameEngineVersion = DorveRo.CacheDataManager.Singleton<CachedDataManager, CachedDataManager>.Instance.GetController<GameListController>().getVersionByGameName(ConfigManager.Config.GetBaseGameName(gameName));
 		if (gameEngineVersion == GameEngine2.GameEngineCommonConfig.GameEngineVersion.GE1_5)
 		{
 			GuiWidgetManager.GetInstance().EnableInput(false);

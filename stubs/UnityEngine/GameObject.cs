@@ -146,7 +146,7 @@ namespace UnityEngine
 			// StripCard prefab holds no HomeCardV2).
 			string prefab = name.Replace("(Clone)", "").Trim(), named;
 			if (s_PrefabScripts.TryGetValue(prefab, out named)) prefab = named;
-			var script = ScriptNamed(type, prefab) ?? (type.IsAbstract ? OnlyScript(type) : type);
+			var script = ScriptNamed(type, prefab) ?? GameScript(type) ?? (type.IsAbstract ? OnlyScript(type) : type);
 			var own = ScriptNamed(typeof(Component), prefab);
 			if (m_Components.Select(c => c.GetType()).Concat(new[] { own }).Any(t => t != null && !type.IsAssignableFrom(t) && SameKind(t, type)))
 				return null;
@@ -204,6 +204,17 @@ namespace UnityEngine
 					.Where(t => typeof(Component).IsAssignableFrom(t) && !t.IsAbstract).ToLookup(t => t.Name);
 			}
 			return s_Scripts[name].FirstOrDefault(t => baseType.IsAssignableFrom(t));
+		}
+		// A prefab a game's own script references (a field of it, made as its child) holds that game's script of the
+		// asked kind, where the game (its namespace, EvvaRel.Games.<Game>) has one only (a game's pick card).
+		Type GameScript(Type baseType)
+		{
+			var parent = transform.parent;
+			var ns = parent == null ? null : parent.gameObject.m_Components.Select(c => c.GetType().Namespace).FirstOrDefault(n => n != null && n.StartsWith("EvvaRel.Games."));
+			if (ns == null) return null;
+			ScriptNamed(baseType, "");
+			var scripts = s_Scripts.SelectMany(g => g).Where(t => t != baseType && baseType.IsAssignableFrom(t) && t.Namespace == ns).Take(2).ToArray();
+			return scripts.Length == 1 ? scripts[0] : null;
 		}
 		static Type OnlyScript(Type baseType)
 		{
