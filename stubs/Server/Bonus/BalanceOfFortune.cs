@@ -27,7 +27,16 @@ namespace GameServer
 		public override void Spin(BonusSpin spin)
 		{
 			base.Spin(spin);
-			if (spin.Play.FreeSpinsRemaining > 0) spin.Answer["BalanceOfFortuneAvailable"] = new[] { Offer(spin.Play, false) };
+			if (spin.Play.FreeSpinsRemaining <= 0) return;
+			var offer = new[] { Offer(spin.Play, HeldRounds.Of<Screen>(spin.Play) != null) };
+			spin.Answer["BalanceOfFortuneAvailable"] = offer;
+			// These games' free-spin package counts its spins by payline (PaylineIndexToNumFreeSpins) and carries the offer.
+			if (spin.Scatters >= 3)
+				spin.Event["FreeSpinsTriggeredInstant"] = new[] { new
+				{
+					PaylineIndexToNumFreeSpins = new[] { new[] { 0, FreeSpins.PerTrigger } }, SampleCompliantFreeSpinWagers = new[] { spin.Play.FreeSpinWager / spin.Game.Lines, spin.Game.Lines },
+					RequiredWager = spin.Play.FreeSpinWager, BalanceOfFortuneAvailable = offer,
+				} };
 		}
 
 		public override Response Step(World world, Request r, GameDef g, GamePlay play, string action)
