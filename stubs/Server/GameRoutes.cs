@@ -244,7 +244,7 @@ namespace GameServer
 			Func<int, int, int> at = (reel, row) => g.Reels[reel][(stops[reel] + row) % g.Reels[reel].Length];
 			List<long> plw;
 			int bonusLines, scatters;
-			bool redraw = world.Random.Next(100) < BonusGames.Percent;
+			bool redraw = !free && world.Random.Next(100) < BonusGames.Percent;
 			for (int draw = 0; ; draw++)
 			{
 				stops = g.Reels.Select(reel => world.Random.Next(reel.Length)).ToArray();
