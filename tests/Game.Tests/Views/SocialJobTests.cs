@@ -358,7 +358,7 @@ namespace Game.Tests.Views
 					}
 					long wager = (long)result.Common.GambleTrigger.BaseWager;
 					Assert.Equal(wager, (long)Program.Get(dialog, "currentWager"));
-					for (string pick = "Red"; pick != null; wager *= 2)
+					for (string pick = "Red"; pick != null; )
 					{
 						// As the player sees it before a pick: the pick's payout for the stake (a win's payout becomes the
 						// stake, and the fields roll up to it after the win's animation; a win pays what its field shows).
@@ -373,11 +373,14 @@ namespace Game.Tests.Views
 						Assert.Equal(ServerCredits(program), (decimal)progress.creditsBalance);
 						bool again = program.Is(program.Dialog, "DorveRo.Meta.Gamble.RedBlackSuit.RedBlackSuit_Dialog") && state() == "WAITING_FOR_CHOICE";
 						rounds.Add(pick + (again ? " won" : " lost"));
+						wager *= times;
 						pick = again ? "Spade" : null;
 					}
 					GambleUntil(program, () => program.Dialog == null, 900);
 				}
-				Assert.Equal("Red won", rounds[rounds.Count - 2]);
+				// A suit is won a quarter of the time and played again: a won round, Red's first, comes before the Spade lost.
+				Assert.Contains("Red won", rounds);
+				Assert.EndsWith(" won", rounds[rounds.Count - 2]);
 				Assert.Equal("Spade lost", rounds[rounds.Count - 1]);
 			});
 		}
