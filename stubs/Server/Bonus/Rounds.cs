@@ -1,7 +1,7 @@
 // Stands in for the game server's pick and wheel rounds (see BonusGames.cs) of the games that play them out on
 // the client from an outcome the server draws when the round starts: a paid spin whose bonus symbols line up
-// (three or more BONUS from the left on a payline) starts one of the game's rounds, the first reel's stop
-// choosing which. The round's entry (its outcome, in the game's own DTO) goes out in the spin's reel-spin event
+// (three or more BONUS from the left on a payline) starts one of the game's rounds, each trigger the next of its
+// kinds in turn. The round's entry (its outcome, in the game's own DTO) goes out in the spin's reel-spin event
 // under the game's trigger list and stays in the state answer's in-progress list until the round is over; each
 // step the client reports (a pick, a wheel shown or advanced) moves it on, and the step that ends it (a claim,
 // a clear, the last pick) pays what the server drew, whatever the client claims.
@@ -27,6 +27,7 @@ namespace GameServer
 	public abstract class RoundGame : BonusGame
 	{
 		static readonly Dictionary<GamePlay, Round> inPlay = new Dictionary<GamePlay, Round>();
+		static readonly Dictionary<GamePlay, int> started = new Dictionary<GamePlay, int>();
 
 		/// <summary>The round the account is playing in the game, or null.</summary>
 		public static Round InPlay(GamePlay play)
@@ -35,7 +36,7 @@ namespace GameServer
 			return inPlay.TryGetValue(play, out round) ? round : null;
 		}
 
-		/// <summary>How many kinds of round the game has (a spin's first reel stop chooses one).</summary>
+		/// <summary>How many kinds of round the game has (its triggers start each in turn).</summary>
 		protected abstract int Kinds { get; }
 
 		/// <summary>Draws a round of the kind chosen: its entry and what it pays.</summary>
@@ -51,7 +52,10 @@ namespace GameServer
 		{
 			base.Spin(spin);
 			if (spin.Free || spin.BonusLines == 0 || InPlay(spin.Play) != null) return;
-			var round = Start(spin, spin.Stops[0] % Kinds, spin.World.Random);
+			int count;
+			started.TryGetValue(spin.Play, out count);
+			started[spin.Play] = count + 1;
+			var round = Start(spin, count % Kinds, spin.World.Random);
 			inPlay[spin.Play] = round;
 			spin.Event[round.Trigger] = new[] { round.Entry };
 		}
