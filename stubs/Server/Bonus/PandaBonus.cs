@@ -14,7 +14,7 @@ namespace GameServer
 	{
 		public override string[] Games { get { return new[] { "panda" }; } }
 		public override string[] Actions { get { return new[] { "missileadvance" }; } }
-		public override string[] EventLists { get { return new[] { "MissileBonusTriggered", "FreeSpinChoiceTriggered" }; } }
+		public override string[] EventLists { get { return new[] { "MissileBonusTriggered", "FreeSpinChoiceTriggered", "AccumulatedSymbols" }; } }
 
 		const int Waves = 3, Drops = 6, Freeze = 3;
 
