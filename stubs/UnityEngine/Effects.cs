@@ -148,7 +148,16 @@ namespace UnityEngine
 		public AnimationClip clip { get; set; }
 		public WrapMode wrapMode { get; set; }
 
-		public AnimationState this[string name] { get { return m_States.Find(s => s.name == name); } }
+		// In a placeholder, the missing prefab's clip of that name (a blank one) is there on demand.
+		public AnimationState this[string name]
+		{
+			get
+			{
+				var state = m_States.Find(s => s.name == name);
+				if (state == null && name != null && gameObject.m_Placeholder) { AddClip(new AnimationClip { name = name }, name); state = m_States.Find(s => s.name == name); }
+				return state;
+			}
+		}
 		public IEnumerator GetEnumerator() { return m_States.ToArray().GetEnumerator(); }
 		public void AddClip(AnimationClip clip, string newName)
 		{
