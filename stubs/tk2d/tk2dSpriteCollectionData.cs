@@ -1,6 +1,6 @@
 // Stands in for 2D Toolkit's sprite collection (tk2dSpriteCollectionData), sprite definition,
 // collection size and tk2dUtil.SetCollectionAndSprite. The collections' art is not in the repo: a
-// collection names its sprites, and a name it has not seen gets a blank definition on first lookup,
+// collection names its sprites, and a name or id it has not seen gets a blank definition on first lookup,
 // as a placeholder for the missing atlas.
 using System.Collections.Generic;
 using UnityEngine;
@@ -35,7 +35,17 @@ public class tk2dSpriteDefinition
 
 public class tk2dSpriteCollectionData : MonoBehaviour
 {
-	public List<tk2dSpriteDefinition> spriteDefinitions = new List<tk2dSpriteDefinition>();
+	/// <summary>The collection's sprites; one asked by an id it has not seen is blank, as one of the missing atlas.</summary>
+	public class Definitions : List<tk2dSpriteDefinition>
+	{
+		public new tk2dSpriteDefinition this[int id]
+		{
+			get { while (Count <= id) Add(new tk2dSpriteDefinition { name = "" }); return base[id]; }
+			set { base[id] = value; }
+		}
+	}
+
+	public Definitions spriteDefinitions = new Definitions();
 
 	private static tk2dSpriteCollectionData blank;
 
