@@ -14,6 +14,10 @@ namespace UnityEngine
 	{
 		internal readonly List<Component> m_Components = new List<Component>();
 		internal bool m_Active = true, m_Placeholder, m_IsAsset, m_DontDestroyOnLoad;
+		// A child made on demand inside a placeholder: named by the path the code asked, not as a prefab.
+		internal bool m_Part;
+		// A placeholder copy that was active in the scene when instantiated: its prefab's scripts had their Awake then.
+		internal bool m_Woke;
 		internal string m_Tag = "Untagged";
 		Transform m_Transform;
 
@@ -80,27 +84,85 @@ namespace UnityEngine
 				foreach (var t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
 					if (t != null && !t.IsAbstract && GetComponent(t, false) == null) AddComponent(t);
 			if (depth >= 0) FillSerialized(c, this, depth);
-			if (InScene && activeInHierarchy) EngineLoop.Wake(c);
+			// A script made on demand in a copy that woke at its instantiation wakes now even where it has been
+			// put under an inactive parent since (Awake; OnEnable only while active).
+			if (InScene && (activeInHierarchy || depth >= 0 && m_Woke)) EngineLoop.Wake(c);
 			return c;
 		}
 
 		// What a missing prefab would have serialized into a component made on demand: a blank child (named
 		// as the field) for each GameObject or component it references (each slot of an array of them the
-		// script sized, named as the field and its index), empty arrays and lists, "" for strings and an
-		// instance of each [Serializable] class, a few levels deep.
+		// script sized, or of one the script's code reads at fixed slots, named as the field and its index),
+		// other arrays and lists empty, "" for strings and an instance of each [Serializable] class, a few
+		// levels deep. A reference to a script of the kind of the one filled, or of the placeholder's own
+		// script at its root (a dialog's restartDialog, a strip map's parentViewController), is another
+		// prefab's or set at run time, not a new part: left empty.
 		internal static void FillSerialized(object target, GameObject holder, int depth)
 		{
 			for (var type = target.GetType(); type != null && type.Assembly != typeof(Object).Assembly; type = type.BaseType)
 				foreach (var f in type.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
 				{
+					if (typeof(MonoBehaviour).IsAssignableFrom(f.FieldType) && (f.FieldType.IsInstanceOfType(target) || HeldAtRoot(holder, f.FieldType))) continue;
 					var slots = f.GetValue(target) as Array;
 					if (IsSerialized(f) && slots != null && holder != null && slots.Rank == 1 && (f.FieldType.GetElementType() == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType.GetElementType())))
 						for (int i = 0; i < slots.Length; i++)
 							if (slots.GetValue(i) == null) slots.SetValue(SerializedBlank(f.FieldType.GetElementType(), f.Name + i, holder, depth), i);
 					if (!IsSerialized(f) || f.GetValue(target) != null) continue;
 					var value = SerializedBlank(f.FieldType, f.Name, holder, depth);
+					if (value is Array && holder != null && (f.FieldType.GetElementType() == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType.GetElementType())))
+					{
+						value = Array.CreateInstance(f.FieldType.GetElementType(), FixedSlots(f));
+						for (int i = 0; i < ((Array)value).Length; i++) ((Array)value).SetValue(SerializedBlank(f.FieldType.GetElementType(), f.Name + i, holder, depth), i);
+					}
 					if (value != null) f.SetValue(target, value);
 				}
+		}
+
+		// How many slots of an array field its class's own code reads at a fixed index (chipStacks[0], chipStacks[1]:
+		// two), by the IL of its methods and of those nested in it (iterators, lambdas): a field load, a constant, an
+		// element load.
+		static readonly Dictionary<System.Reflection.FieldInfo, int> s_FixedSlots = new Dictionary<System.Reflection.FieldInfo, int>();
+		static readonly Dictionary<short, System.Reflection.Emit.OpCode> s_OpCodes = typeof(System.Reflection.Emit.OpCodes).GetFields()
+			.Select(o => (System.Reflection.Emit.OpCode)o.GetValue(null)).ToDictionary(o => o.Value);
+		static int FixedSlots(System.Reflection.FieldInfo field)
+		{
+			int slots;
+			if (s_FixedSlots.TryGetValue(field, out slots)) return slots;
+			const System.Reflection.BindingFlags all = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly;
+			var types = new List<Type> { field.DeclaringType };
+			for (int t = 0; t < types.Count; t++) types.AddRange(types[t].GetNestedTypes(all));
+			foreach (var method in types.SelectMany(t => t.GetMethods(all).Cast<System.Reflection.MethodBase>().Concat(t.GetConstructors(all))))
+			{
+				var il = method.GetMethodBody() == null ? new byte[0] : method.GetMethodBody().GetILAsByteArray();
+				int loaded = -1, index = -1;
+				for (int at = 0; at < il.Length; )
+				{
+					System.Reflection.Emit.OpCode op;
+					if (!s_OpCodes.TryGetValue(il[at] == 0xFE ? (short)(0xFE00 | il[at + 1]) : (short)il[at], out op)) break;
+					at += op.Size;
+					var operand = op.OperandType == System.Reflection.Emit.OperandType.InlineNone ? 0 : op.OperandType == System.Reflection.Emit.OperandType.ShortInlineBrTarget || op.OperandType == System.Reflection.Emit.OperandType.ShortInlineI || op.OperandType == System.Reflection.Emit.OperandType.ShortInlineVar ? 1
+						: op.OperandType == System.Reflection.Emit.OperandType.InlineVar ? 2 : op.OperandType == System.Reflection.Emit.OperandType.InlineI8 || op.OperandType == System.Reflection.Emit.OperandType.InlineR ? 8
+						: op.OperandType == System.Reflection.Emit.OperandType.InlineSwitch ? 4 + 4 * BitConverter.ToInt32(il, at) : 4;
+					if (op.Name.StartsWith("ldelem") && loaded == 2) slots = Math.Max(slots, index + 1);
+					int constant = op.Name.StartsWith("ldc.i4.") && op.Name.Length == 8 && char.IsDigit(op.Name[7]) ? op.Name[7] - '0' : op == System.Reflection.Emit.OpCodes.Ldc_I4_S ? (sbyte)il[at] : op == System.Reflection.Emit.OpCodes.Ldc_I4 ? BitConverter.ToInt32(il, at) : -1;
+					loaded = op == System.Reflection.Emit.OpCodes.Ldfld && Resolves(method, BitConverter.ToInt32(il, at), field) ? 1 : loaded == 1 && constant >= 0 ? 2 : 0;
+					if (loaded == 2) index = constant;
+					at += operand;
+				}
+			}
+			return s_FixedSlots[field] = slots;
+		}
+		static bool Resolves(System.Reflection.MethodBase method, int token, System.Reflection.FieldInfo field)
+		{
+			try { return method.Module.ResolveField(token, method.DeclaringType.IsGenericType ? method.DeclaringType.GetGenericArguments() : null, null) == field; }
+			catch (ArgumentException) { return false; }
+		}
+
+		static bool HeldAtRoot(GameObject holder, Type script)
+		{
+			var root = holder == null ? null : holder.transform;
+			while (root != null && root.m_Parent != null && root.m_Parent.gameObject.m_Placeholder) root = root.m_Parent;
+			return root != null && root != holder.transform && root.gameObject.m_Components.Any(script.IsInstanceOfType);
 		}
 
 		static object SerializedBlank(Type type, string name, GameObject holder, int depth)
@@ -143,11 +205,12 @@ namespace UnityEngine
 			// The prefab's own script answers for its base types: the subclass named as the prefab (or listed for
 			// it), if there is one; for an abstract type, else its only script. A prefab holds one script of a
 			// kind: none of the asked type beside its own script, or one it holds, of the same project base (a
-			// StripCard prefab holds no HomeCardV2).
+			// StripCard prefab holds no HomeCardV2); a part's name is no script's (a ToggleButton child may hold a
+			// ScalingToggleButton).
 			string prefab = name.Replace("(Clone)", "").Trim(), named;
 			if (s_PrefabScripts.TryGetValue(prefab, out named)) prefab = named;
 			var script = ScriptNamed(type, prefab) ?? (type.IsAbstract ? OnlyScript(type) : type);
-			var own = ScriptNamed(typeof(Component), prefab);
+			var own = m_Part ? null : ScriptNamed(typeof(Component), prefab);
 			if (m_Components.Select(c => c.GetType()).Concat(new[] { own }).Any(t => t != null && !type.IsAssignableFrom(t) && SameKind(t, type)))
 				return null;
 			return script == null ? null : AddComponent(script, depth);

@@ -98,7 +98,7 @@ namespace UnityEngine
 			if (position.HasValue) root.transform.position = position.Value;
 			if (rotation.HasValue) root.transform.rotation = rotation.Value;
 			foreach (var go in created) EngineLoop.s_Scene.Add(go);
-			foreach (var go in created) if (go.activeInHierarchy) foreach (var c in go.m_Components.ToArray()) EngineLoop.Wake(c);
+			foreach (var go in created) if (go.activeInHierarchy) { go.m_Woke = go.m_Placeholder; foreach (var c in go.m_Components.ToArray()) EngineLoop.Wake(c); }
 			return map[original];
 		}
 
@@ -111,6 +111,7 @@ namespace UnityEngine
 			go.m_Tag = source.m_Tag;
 			go.layer = source.layer;
 			go.m_Placeholder = source.m_Placeholder;
+			go.m_Part = source.m_Part;
 			var t = go.transform;
 			map[source.transform] = t;
 			t.m_LocalPosition = source.transform.m_LocalPosition;

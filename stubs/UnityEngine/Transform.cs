@@ -113,7 +113,8 @@ namespace UnityEngine
 				if (next == null && t.gameObject.m_Placeholder)
 				{
 					var go = new GameObject(part, t.gameObject.InScene);
-					go.m_Placeholder = true;
+					go.m_Placeholder = go.m_Part = true;
+					go.m_Woke = t.gameObject.m_Woke;
 					go.m_IsAsset = t.gameObject.m_IsAsset;
 					go.transform.SetParent(t, false);
 					next = go.transform;
