@@ -154,7 +154,7 @@ namespace UnityEngine
 		}
 		static bool Resolves(System.Reflection.MethodBase method, int token, System.Reflection.FieldInfo field)
 		{
-			try { return method.Module.ResolveField(token, method.DeclaringType.IsGenericType ? method.DeclaringType.GetGenericArguments() : null, null) == field; }
+			try { return method.Module.ResolveField(token, method.DeclaringType.IsGenericType ? method.DeclaringType.GetGenericArguments() : null, method.IsGenericMethod ? method.GetGenericArguments() : null) == field; }
 			catch (ArgumentException) { return false; }
 		}
 
@@ -348,19 +348,25 @@ namespace UnityEngine
 		}
 
 		// Finds an active GameObject by name, or by path ("/Root/Child" from a root, "A/B" from any A).
+		// By path: where the path is there; else made on demand in the newest placeholder that starts it (the one
+		// whose script looks, not another placeholder's part of the same name).
 		public static GameObject Find(string name)
 		{
 			if (name == null) return null;
 			var rooted = name.StartsWith("/");
 			var parts = name.Trim('/').Split(new[] { '/' }, 2);
-			foreach (var go in EngineLoop.s_Scene.ToArray())
-			{
-				if (go.name != parts[0] || !go.activeInHierarchy || (rooted && go.transform.parent != null)) continue;
-				if (parts.Length == 1) return go;
-				var child = go.transform.Find(parts[1]);
-				if (child != null && child.gameObject.activeInHierarchy) return child.gameObject;
-			}
-			return null;
+			var starts = EngineLoop.s_Scene.Where(go => go.name == parts[0] && go.activeInHierarchy && (!rooted || go.transform.parent == null)).ToList();
+			if (parts.Length == 1) return starts.FirstOrDefault();
+			var found = starts.Select(go => Existing(go.transform, parts[1])).FirstOrDefault(t => t != null && t.gameObject.activeInHierarchy);
+			var newest = starts.LastOrDefault(go => go.m_Placeholder);
+			if (found == null && newest != null) found = newest.transform.Find(parts[1]);
+			return found != null && found.gameObject.activeInHierarchy ? found.gameObject : null;
+		}
+		static Transform Existing(Transform t, string path)
+		{
+			foreach (var part in path.Split('/'))
+				if (t != null) t = t.m_Children.Find(c => c.name == part && !c.m_Destroyed);
+			return t;
 		}
 		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 		public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
