@@ -94,28 +94,12 @@ namespace Game.Tests.Views
 			return program.Dialog;
 		}
 
-		/// <summary>
-		/// A press of one of the settings dialog's buttons: a tap on the button its field holds, else its handler called
-		/// with a button of the prefab's kind (SettingsDialog finds its buttons with GameObject.Find by path, which in the
-		/// engine stand-in can meet a child made on demand that carries no button, and the field stays empty).
-		/// </summary>
-		static void Press(Program program, dynamic settings, string field, string kind, string handler)
+		/// <summary>A tap on the settings dialog's button that its field holds (found by SettingsDialog's own path lookups).</summary>
+		static void Press(dynamic settings, string field)
 		{
 			dynamic button = Program.Get(settings, field);
-			if (button != null)
-			{
-				Program.Tap(button);
-				return;
-			}
-			dynamic go = Activator.CreateInstance(program.T("GameObject"), field);
-			button = go.AddComponent(program.T(kind));
-			// A toggle's tap turns it over before its handler reads it: on when the Facebook one logs out.
-			if (field == "facebookToggleButton")
-			{
-				dynamic facebook = program.T("DorveRo.Social.FacebookManager").GetProperty("Instance", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.FlattenHierarchy).GetValue(null);
-				program.T("ScalingToggleButton").GetField("m_isButtonActive", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(button, (bool)facebook.IsLoggedIn);
-			}
-			program.T("SettingsDialog").GetMethod(handler, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(settings, new object[] { button });
+			Assert.True(button != null, "the settings dialog has no " + field);
+			Program.Tap(button);
 		}
 
 		/// <summary>A paid spin of AroundTheWorld through the client's spin call, its common block handled as the spin controller does.</summary>
@@ -150,13 +134,13 @@ namespace Game.Tests.Views
 			Listening(log => FromHome(program =>
 			{
 				dynamic settings = Settings(program);
-				Press(program, settings, "soundToggleButton", "ScalingToggleButton", "OnSoundButtonToggled");
-				Press(program, settings, "musicToggleButton", "ScalingToggleButton", "OnMusicButtonToggled");
+				Press(settings, "soundToggleButton");
+				Press(settings, "musicToggleButton");
 				Assert.True(log.Logged(TrackingCommon.Settings_View));
 				Assert.True(log.Logged(TrackingCommon.Settings_Sound));
 				Assert.True(log.Logged(TrackingCommon.Settings_Music));
 
-				Press(program, settings, "helpButton", "ScalingButton", "OnHelpButtonPressed");
+				Press(settings, "helpButton");
 				Assert.True(program.Until(() => program.Is(program.Dialog, "HelpDialog") && !program.Dialog.isAnimating), "no help dialog");
 				Program.Tap(Program.Get(program.Dialog, "faqBtn"));
 
@@ -177,7 +161,7 @@ namespace Game.Tests.Views
 				Action facebook = () =>
 				{
 					dynamic settings = Settings(program);
-					Press(program, settings, "facebookToggleButton", "ScalingToggleButton", "OnFacebookButtonToggled");
+					Press(settings, "facebookToggleButton");
 					program.Until(() => false, 60);
 					// The settings dialog's close button, as a player leaves it.
 					if (program.Is(program.Dialog, "SettingsDialog"))
@@ -340,6 +324,12 @@ namespace Game.Tests.Views
 					do
 						result = Spin(program, 100L);
 					while (result.Common.GambleTrigger == null);
+					// A level-up on the way shows its dialog (its award lands with its OK): the player takes it first.
+					while (program.Dialog != null && program.Is(program.Dialog, "LevelUpDialog"))
+					{
+						program.Ok(program.Dialog);
+						GambleUntil(program, () => false, 60);
+					}
 					var setAnchor = program.T("DorveRo.Meta.Gamble.GambleManager").GetMethod("SetGambleButtonAnchor");
 					setAnchor.Invoke(gamble, new object[] { anchor.transform, Activator.CreateInstance(setAnchor.GetParameters()[1].ParameterType, 0f, -50f, 0f), 16 });
 					// The win celebration's check, in the game the win came from.
