@@ -94,9 +94,11 @@ namespace UnityEngine
 		// as the field) for each GameObject or component it references (each slot of an array of them the
 		// script sized, or of one the script's code reads at fixed slots, named as the field and its index),
 		// other arrays and lists empty, "" for strings and an instance of each [Serializable] class, a few
-		// levels deep. A reference to a script of the kind of the one filled, or of the placeholder's own
-		// script at its root (a dialog's restartDialog, a strip map's parentViewController), is another
-		// prefab's or set at run time, not a new part: left empty.
+		// levels deep. A list of the prefab's parts (its own scripts), which no script can size, holds
+		// PartsInList blank ones, as a store's pre-arranged wedges. A reference to a script of the kind of the
+		// one filled, or of the placeholder's own script at its root (a dialog's restartDialog, a strip map's
+		// parentViewController), is another prefab's or set at run time, not a new part: left empty.
+		const int PartsInList = 3;
 		internal static void FillSerialized(object target, GameObject holder, int depth)
 		{
 			for (var type = target.GetType(); type != null && type.Assembly != typeof(Object).Assembly; type = type.BaseType)
@@ -169,7 +171,14 @@ namespace UnityEngine
 		{
 			if (type == typeof(string)) return "";
 			if (type.IsArray) return type.GetArrayRank() == 1 ? Array.CreateInstance(type.GetElementType(), 0) : null;
-			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
+			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+			{
+				var list = (System.Collections.IList)Activator.CreateInstance(type);
+				var part = type.GetGenericArguments()[0];
+				if (holder != null && depth < 3 && typeof(MonoBehaviour).IsAssignableFrom(part) && part.Assembly != typeof(Object).Assembly)
+					for (int i = 0; i < PartsInList; i++) list.Add(SerializedBlank(part, name + i, holder, depth));
+				return list;
+			}
 			if (depth >= 3 || holder == null && typeof(Object).IsAssignableFrom(type)) return null;
 			if (type == typeof(GameObject)) return holder.transform.Find(name).gameObject;
 			if (type == typeof(Transform)) return holder.transform.Find(name);
@@ -207,13 +216,19 @@ namespace UnityEngine
 			// kind: none of the asked type beside its own script, or one it holds, of the same project base (a
 			// StripCard prefab holds no HomeCardV2); a part's name is no script's (a ToggleButton child may hold a
 			// ScalingToggleButton).
-			string prefab = name.Replace("(Clone)", "").Trim(), named;
-			if (s_PrefabScripts.TryGetValue(prefab, out named)) prefab = named;
-			var script = ScriptNamed(type, prefab) ?? (type.IsAbstract ? OnlyScript(type) : type);
+			string prefab = PrefabScriptName();
+			var script = ScriptNamed(type, prefab) ?? GameScript(type) ?? (type.IsAbstract ? OnlyScript(type) : type);
 			var own = m_Part ? null : ScriptNamed(typeof(Component), prefab);
 			if (m_Components.Select(c => c.GetType()).Concat(new[] { own }).Any(t => t != null && !type.IsAssignableFrom(t) && SameKind(t, type)))
 				return null;
 			return script == null ? null : AddComponent(script, depth);
+		}
+
+		// The name of the prefab's own script: the prefab's (less "(Clone)"), or the one listed for it.
+		string PrefabScriptName()
+		{
+			string prefab = name.Replace("(Clone)", "").Trim(), named;
+			return s_PrefabScripts.TryGetValue(prefab, out named) ? named : prefab;
 		}
 
 		// The prefabs whose script is not named as the prefab ("prefab|other prefab:script"), as the game loads them: menu
@@ -221,7 +236,7 @@ namespace UnityEngine
 		static readonly Dictionary<string, string> s_PrefabScripts = string.Join(" ",
 			"DailyBonusView:DailyBonusSubView JourneyView:SlotsJourneyView Strip:StripSubView SubView:GenericView GenericAlert:Alert",
 			"LevelUpDialog:SlotsLevelUpDialog LevelUpEducationDialog:SlotsLevelUpEducationDialog LoadGameDialog:SlotsLoadGameDialog",
-			"StoreDialog|StoreDialog2A|StoreDialog2B:PromoStoreDialog RateDialog:AppRatingDialog ReelchefFSDialog:ReelChefFSDialog",
+			"StoreDialog:PromoStoreDialog StoreDialog2A|StoreDialog2B:StoreDialog2 RateDialog:AppRatingDialog ReelchefFSDialog:ReelChefFSDialog",
 			"StripChallengeDialogContainer:StripChallengeDialogController MultiLevelProgressiveHelpDialog:SlotsMultiLevelProgressiveHelpDialog",
 			"BasicMultiSymbolQuestProgressDialog:MultiSymbolV1QuestProgressDialog PuzzleQuestProgresDialog:PuzzleQuestProgressDialog",
 			"JourneyCard:SlotsMainJourneyCard GameTransition:SlotsGameTransition StripTransition:SlotsStripTransition BonusTransition:BonusGameTransition",
@@ -268,6 +283,17 @@ namespace UnityEngine
 			}
 			return s_Scripts[name].FirstOrDefault(t => baseType.IsAssignableFrom(t));
 		}
+		// A prefab a game's own script references (a field of it, made as its child) holds that game's script of the
+		// asked kind, where the game (its namespace, EvvaRel.Games.<Game>) has one only (a game's pick card).
+		Type GameScript(Type baseType)
+		{
+			var parent = transform.parent;
+			var ns = parent == null ? null : parent.gameObject.m_Components.Select(c => c.GetType().Namespace).FirstOrDefault(n => n != null && n.StartsWith("EvvaRel.Games."));
+			if (ns == null) return null;
+			ScriptNamed(baseType, "");
+			var scripts = s_Scripts.SelectMany(g => g).Where(t => t != baseType && baseType.IsAssignableFrom(t) && t.Namespace == ns).Take(2).ToArray();
+			return scripts.Length == 1 ? scripts[0] : null;
+		}
 		static Type OnlyScript(Type baseType)
 		{
 			ScriptNamed(baseType, "");
@@ -284,7 +310,13 @@ namespace UnityEngine
 		public Component GetComponentInChildren(Type type, bool includeInactive)
 		{
 			var found = FindInChildren(type, includeInactive).FirstOrDefault();
-			return found ?? (m_Placeholder ? GetComponent(type, true) : null);
+			if (found != null || !m_Placeholder) return found;
+			// A prefab with a script of its own holds the other scripts its children are asked for on a child (named
+			// as the script), as a banner holds its sub-views.
+			var own = ScriptNamed(typeof(Component), PrefabScriptName());
+			if (own != null && typeof(MonoBehaviour).IsAssignableFrom(type) && !type.IsAssignableFrom(own))
+				return m_Transform.Find(type.Name).gameObject.GetComponent(type, true);
+			return GetComponent(type, true);
 		}
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return FindInChildren(typeof(T), includeInactive).Cast<T>().ToArray(); }
