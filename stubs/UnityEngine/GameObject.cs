@@ -95,9 +95,9 @@ namespace UnityEngine
 		// script sized, or of one the script's code reads at fixed slots, named as the field and its index),
 		// other arrays and lists empty, "" for strings and an instance of each [Serializable] class, a few
 		// levels deep. A list of the prefab's parts (its own scripts), which no script can size, holds
-		// PartsInList blank ones, as a store's pre-arranged wedges. A reference to a script of the kind of
-		// the one filled, or of the placeholder's own script at its root (a dialog's restartDialog, a strip
-		// map's parentViewController), is another prefab's or set at run time, not a new part: left empty.
+		// PartsInList blank ones, as a store's pre-arranged wedges. A reference to a script of the kind of the
+		// one filled, or of the placeholder's own script at its root (a dialog's restartDialog, a strip map's
+		// parentViewController), is another prefab's or set at run time, not a new part: left empty.
 		const int PartsInList = 3;
 		internal static void FillSerialized(object target, GameObject holder, int depth)
 		{
@@ -156,7 +156,7 @@ namespace UnityEngine
 		}
 		static bool Resolves(System.Reflection.MethodBase method, int token, System.Reflection.FieldInfo field)
 		{
-			try { return method.Module.ResolveField(token, method.DeclaringType.IsGenericType ? method.DeclaringType.GetGenericArguments() : null, null) == field; }
+			try { return method.Module.ResolveField(token, method.DeclaringType.IsGenericType ? method.DeclaringType.GetGenericArguments() : null, method.IsGenericMethod ? method.GetGenericArguments() : null) == field; }
 			catch (ArgumentException) { return false; }
 		}
 
@@ -380,19 +380,25 @@ namespace UnityEngine
 		}
 
 		// Finds an active GameObject by name, or by path ("/Root/Child" from a root, "A/B" from any A).
+		// By path: where the path is there; else made on demand in the newest placeholder that starts it (the one
+		// whose script looks, not another placeholder's part of the same name).
 		public static GameObject Find(string name)
 		{
 			if (name == null) return null;
 			var rooted = name.StartsWith("/");
 			var parts = name.Trim('/').Split(new[] { '/' }, 2);
-			foreach (var go in EngineLoop.s_Scene.ToArray())
-			{
-				if (go.name != parts[0] || !go.activeInHierarchy || (rooted && go.transform.parent != null)) continue;
-				if (parts.Length == 1) return go;
-				var child = go.transform.Find(parts[1]);
-				if (child != null && child.gameObject.activeInHierarchy) return child.gameObject;
-			}
-			return null;
+			var starts = EngineLoop.s_Scene.Where(go => go.name == parts[0] && go.activeInHierarchy && (!rooted || go.transform.parent == null)).ToList();
+			if (parts.Length == 1) return starts.FirstOrDefault();
+			var found = starts.Select(go => Existing(go.transform, parts[1])).FirstOrDefault(t => t != null && t.gameObject.activeInHierarchy);
+			var newest = starts.LastOrDefault(go => go.m_Placeholder);
+			if (found == null && newest != null) found = newest.transform.Find(parts[1]);
+			return found != null && found.gameObject.activeInHierarchy ? found.gameObject : null;
+		}
+		static Transform Existing(Transform t, string path)
+		{
+			foreach (var part in path.Split('/'))
+				if (t != null) t = t.m_Children.Find(c => c.name == part && !c.m_Destroyed);
+			return t;
 		}
 		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 		public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
