@@ -58,6 +58,8 @@ namespace GameServer
 
 		public override Response Step(World world, Request r, GameDef g, GamePlay play, string action)
 		{
+			// Not a step of these rounds (the spin route asks every game's rounds first): no answer of theirs.
+			if (Array.IndexOf(Actions, action) < 0) return null;
 			var round = InPlay(play);
 			if (round == null) return Response.Error(400, "No bonus game in play for " + g.Id);
 			round.Reply = null;
