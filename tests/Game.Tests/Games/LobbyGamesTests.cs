@@ -5,6 +5,7 @@ using DorveRo.Network;
 using DorveRo.Network.Models;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
 using Game.Tests.Start;
+using Game.Tests.Views;
 using UnityEngine;
 using Xunit;
 
@@ -13,7 +14,8 @@ namespace Game.Tests.Games
 	/// <summary>
 	/// The lobby's games against the server stand-in: each first-engine game of the shipped game list is one that
 	/// DotNetMobileServer registers (by the client's names), and reads its state and spins through its own
-	/// controller unless the server's level ladder keeps it locked for a new player.
+	/// controller unless the server's level ladder keeps it locked for a new player; and a game opens from its lobby
+	/// card as a player opens it and spins in its own view.
 	/// </summary>
 	[Collection("EngineLoop")]
 	public class LobbyGamesTests
@@ -32,7 +34,7 @@ namespace Game.Tests.Games
 				global::DorveRo.Network.Models.Index index = null;
 				StartUpInfo startup = null;
 				network.Connect<StartUpInfo>(i => index = i, s => startup = s, ConnectionType.Initial);
-				Assert.True(EngineLoop.RunUntil(() => startup != null, 3600), "no StartUpInfo\n" + serverLog);
+				Assert.True(Until(() => startup != null), "no StartUpInfo\n" + serverLog);
 				// What the scene holds: the managers the games' models register with and report to, and Bootstrap, the
 				// state requests' recovery target (this test has made the connection itself).
 				var managers = new GameObject("Managers");
@@ -57,7 +59,7 @@ namespace Game.Tests.Games
 					Assert.Contains(100L, ((State)metaData.GetState("SlotsState")).ValidPaylineWagers);
 					SpinResult spin = null;
 					server.Slots_Spin(game, 100, 0, s => spin = s, () => { });
-					Assert.True(EngineLoop.RunUntil(() => spin != null, 1200), game + ": no spin answer\n" + serverLog);
+					Assert.True(Until(() => spin != null), game + ": no spin answer\n" + serverLog);
 					var deltas = spin.Common.Balances.Deltas.Where(d => d.CurrencyType == DeltaCurrencyType.Credits).ToList();
 					long bet = 100L * metaData.GetPaylineDisplayConfig().totalPaylines;
 					long paylines = Enumerable.Range(0, spin.PLW.Length / 3).Sum(i => spin.PLW[3 * i + 1]);
@@ -70,13 +72,100 @@ namespace Game.Tests.Games
 			});
 		}
 
+		/// <summary>Frames (each at least 1/60 s) a wait in a started program may take: generous, it ends once its condition holds.</summary>
+		const int Limit = 10800;
+
+		[Fact]
+		public void A_game_opens_from_its_lobby_card_and_spins_in_its_view()
+		{
+			TimedBonusJobTests.Program.FromHome(program =>
+			{
+				dynamic main = program.Find("MainController");
+				dynamic progress = program.Instance("PlayerProgressManager");
+				// The pop-ups the home shows after the wheel, closed as their close buttons close them.
+				dynamic dialog = null;
+				while (program.Until(() => (dialog = program.Dialog) != null, 300))
+				{
+					dialog.OnClose(false);
+					Assert.True(program.Until(() => program.Dialog != dialog, Limit), "a pop-up stays up");
+				}
+				// The home's Games card: the lobby; the first tap on a game's card downloads it, the next opens it.
+				program.T("EventManager").GetMethod("OnTransitionToMenu").Invoke(null, new object[] { "Games", false });
+				dynamic card = null, cardScript = null;
+				Assert.True(program.Until(() => program.Is(main.GetSubview(), "GamesView") && TimedBonusJobTests.Program.Get(main.GetSubview(), "m_cardsActive")
+					&& (card = Card(main.GetSubview(), "Atw")) != null && card.IsAcceptingInput && (cardScript = card.GetComponent(program.T("SlotsGameCard"))).IsClickable(), Limit),
+					"no Atw card to tap");
+				TimedBonusJobTests.Program.Tap(card);
+				Assert.True(program.Until(() => TimedBonusJobTests.Program.Get(cardScript, "status").ToString() == "READY", Limit),
+					"the card did not download: " + TimedBonusJobTests.Program.Get(cardScript, "status"));
+				TimedBonusJobTests.Program.Tap(card);
+				// A pop-up the view brings up as it opens (the adventure's introduction) is answered with its OK.
+				dynamic slots = null, button = null;
+				Assert.True(program.Until(() => Answered(program) && program.Is(slots = main.GetSubview(), "EvvaRel.Framework.SlotsSubView") && !main.IsTransitioning()
+					&& slots.GetPopsicle().GetWagerPerLine() == 100L && (button = slots.spinButton.GetComponent(program.T("ScalingButton"))).IsAcceptingInput, Limit),
+					"the game's view did not open: " + main.GetSubview() + " transitioning=" + main.IsTransitioning() + " dialog=" + program.Dialog
+					+ " wager=" + (slots == null ? "-" : slots.GetPopsicle().GetWagerPerLine().ToString()) + " accepting=" + (button == null ? "-" : button.IsAcceptingInput.ToString()));
+
+				// A spin through the view's spin button; a dialog it brings up (the adventure's progress) is answered too.
+				decimal before = progress.creditsBalance;
+				long bet = slots.GetSpinCost();
+				TimedBonusJobTests.Program.Tap(button);
+				Assert.True(program.Until(() => slots.CurrentSpinController.IsSpinning(), Limit), "the spin did not start");
+				Assert.True(program.Until(() => Answered(program) && !slots.CurrentSpinController.IsSpinning(), Limit), "the spin did not end");
+
+				// It charged the bet and paid the stops' win; the balance is the server's.
+				dynamic spin = program.Instance("GameManager").GetMetaData().GetState("SlotsState").LastSpinResult;
+				long paylines = 0, credits = 0, charged = 0;
+				for (int i = 0; i < spin.PLW.Length / 3; i++) paylines += (long)spin.PLW[3 * i + 1];
+				foreach (dynamic delta in spin.Common.Balances.Deltas)
+					if (delta.CurrencyType.ToString() == "Credits")
+					{
+						if (charged == 0) charged = (long)delta.Amount;
+						credits += (long)delta.Amount;
+					}
+				Assert.Equal(-bet, charged);
+				Assert.True(credits >= paylines - bet, "the stops' win is not paid");
+				Assert.Equal(before + credits, progress.creditsBalance);
+				Assert.Equal((decimal)spin.Common.Balances.Credits, progress.creditsBalance);
+				Assert.True(progress.experienceBalance > 0m, "no XP");
+			});
+		}
+
+		/// <summary>Answers a dialog that is up, once it has animated in, with its OK; true when none is up.</summary>
+		static bool Answered(TimedBonusJobTests.Program program)
+		{
+			dynamic dialog = program.Dialog;
+			if (dialog != null && !dialog.isAnimating)
+				dialog.OnOk();
+			return program.Dialog == null;
+		}
+
+		/// <summary>The lobby's card for the game.</summary>
+		static dynamic Card(dynamic lobby, string game)
+		{
+			foreach (dynamic button in TimedBonusJobTests.Program.Get(lobby, "m_cardList"))
+				if (button.Tag != null && button.Tag.GameId == game)
+					return button;
+			return null;
+		}
+
+		/// <summary>Runs frames until done, with a generous real-time limit (a slow machine answers late, not never).</summary>
+		static bool Until(Func<bool> done, int seconds = 180)
+		{
+			var clock = System.Diagnostics.Stopwatch.StartNew();
+			while (!EngineLoop.RunUntil(done, 60))
+				if (clock.Elapsed.TotalSeconds > seconds)
+					return false;
+			return true;
+		}
+
 		/// <summary>The game's state through its controller, or null where the server refuses it.</summary>
 		static IGameModelsMetaData State(DotNetMobileServer server, string game, System.Text.StringBuilder serverLog)
 		{
 			IGameModelsMetaData metaData = null;
 			bool refused = false;
 			server.Game_GetMetaData(game, m => metaData = m, () => refused = true, false);
-			Assert.True(EngineLoop.RunUntil(() => metaData != null || refused, 1200), game + ": no state answer\n" + serverLog);
+			Assert.True(Until(() => metaData != null || refused), game + ": no state answer\n" + serverLog);
 			return metaData;
 		}
 	}
