@@ -444,13 +444,13 @@ public class MainController : TieredController
 	}
 
 	/// <summary>
-	/// Only GE1_5 goes to the first engine path. Every other version uses GE2, which ignores
-	/// gameStateRequired.
+	/// Version2 games use GE2, which ignores gameStateRequired. The first engine's games (GE1_5, and
+	/// GE1, which names not in the list fall back to, as a game's bonus rounds) go to the first engine path.
 	/// </summary>
 	private void GameTransitionHelper(string gameName, object gameState, bool gameStateRequired, ViewTransition.Type transitionType)
 	{
 		var gameEngineVersion = DorveRo.CacheDataManager.Singleton<CachedDataManager, CachedDataManager>.Instance.GetController<GameListController>().getVersionByGameName(gameName);
-		if (gameEngineVersion == GameEngine2.GameEngineCommonConfig.GameEngineVersion.GE1_5)
+		if (gameEngineVersion != GameEngine2.GameEngineCommonConfig.GameEngineVersion.Version2)
 		{
 			GuiWidgetManager.GetInstance().EnableInput(false);
 			StartCoroutine(coGameTransitionHelper(gameName, gameState, gameStateRequired, transitionType));
