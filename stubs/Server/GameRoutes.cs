@@ -247,12 +247,14 @@ namespace GameServer
 			List<long> plw;
 			int bonusLines, scatters;
 			bool redraw = !free && world.Random.Next(100) < BonusGames.Percent;
+			// A redrawn spin aims at the game's own round (bonus symbols on a line) or at its free spins (scatters), by turns at random.
+			bool aimRound = world.Random.Next(2) == 0;
 			for (int draw = 0; ; draw++)
 			{
 				stops = g.Reels.Select(reel => world.Random.Next(reel.Length)).ToArray();
 				plw = Lines(g, at, lineBet, out bonusLines);
 				scatters = Enumerable.Range(0, 5).Sum(reel => Enumerable.Range(0, g.Rows).Count(row => at(reel, row) == Scatter));
-				if (!redraw || bonusLines > 0 || scatters >= 3 || draw >= BonusGames.BonusRedraws) break;
+				if (!redraw || (aimRound ? bonusLines > 0 : scatters >= 3) || draw >= BonusGames.BonusRedraws) break;
 			}
 			long won = Enumerable.Range(0, plw.Count / 3).Sum(i => plw[3 * i + 1]);
 			if (scatters >= 3 && BonusGames.For(g).ScatterFreeSpins)
