@@ -25,7 +25,7 @@ namespace GameServer
 
 		protected override Round Start(BonusSpin spin, int kind, Random random)
 		{
-			return kind == 0 ? Flip(spin.LineBet, random) : Wheel(spin.LineBet, random);
+			return kind == 0 ? Wheel(spin.LineBet, random) : Flip(spin.LineBet, random);
 		}
 
 		/// <summary>

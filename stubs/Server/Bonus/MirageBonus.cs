@@ -21,7 +21,7 @@ namespace GameServer
 
 		protected override Round Start(BonusSpin spin, int kind, Random random)
 		{
-			return kind == 0 ? Balloons(spin.LineBet, random) : TwoWheels(spin.LineBet, random);
+			return kind == 0 ? TwoWheels(spin.LineBet, random) : Balloons(spin.LineBet, random);
 		}
 
 		/// <summary>The cards picked in turn ({chips, more picks}) until the picks run out, and those left unpicked.</summary>

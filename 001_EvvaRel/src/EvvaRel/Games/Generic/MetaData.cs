@@ -49,7 +49,7 @@ namespace EvvaRel.Games.Generic
             Register();
         }
 
-        public MetaData(DorveRo.Network.Models.Games.PiratesCove.GameStateDTO gameStateDto) : this("PiratesCove")
+        public MetaData(DorveRo.Network.Models.Games.PiratesCove.GameStateDTO gameStateDto) : this("Piratescove")
         {
             if (gameStateDto == null)
             {
