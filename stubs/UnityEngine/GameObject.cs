@@ -100,9 +100,20 @@ namespace UnityEngine
 						for (int i = 0; i < slots.Length; i++)
 							if (slots.GetValue(i) == null) slots.SetValue(SerializedBlank(f.FieldType.GetElementType(), f.Name + i, holder, depth), i);
 					if (!IsSerialized(f) || f.GetValue(target) != null) continue;
-					var value = SerializedBlank(f.FieldType, f.Name, holder, depth);
+					var value = SerializedBlank(GameScript(f.FieldType, target.GetType()), f.Name, holder, depth);
 					if (value != null) f.SetValue(target, value);
 				}
+		}
+
+		// An abstract script a game's script references (a wheel bonus's wheelCore) is, in that game's prefab, the
+		// game's own subclass: the one named after the game (the last part of the referencing script's namespace).
+		static Type GameScript(Type type, Type referrer)
+		{
+			if (!type.IsAbstract || !typeof(Component).IsAssignableFrom(type) || referrer.Namespace == null) return type;
+			string game = referrer.Namespace.Substring(referrer.Namespace.LastIndexOf('.') + 1);
+			ScriptNamed(type, "");
+			var scripts = s_Scripts.SelectMany(g => g).Where(t => type.IsAssignableFrom(t) && !t.IsAbstract && t.Name.StartsWith(game, StringComparison.OrdinalIgnoreCase)).Take(2).ToArray();
+			return scripts.Length == 1 ? scripts[0] : type;
 		}
 
 		static object SerializedBlank(Type type, string name, GameObject holder, int depth)
