@@ -1,5 +1,6 @@
 // Stands in for the game server's bonus rounds (see BonusGames.cs): each account's round in play in a game (Frontier,
-// Glee, Panda, Valralin, ValraVex, ChinaMystery, LionFestival), kept beside its GamePlay.
+// Glee, Panda, Valralin, ValraVex, ChinaMystery, LionFestival, and the pick and wheel rounds of Rounds.cs), kept
+// beside its GamePlay.
 using System.Runtime.CompilerServices;
 
 namespace GameServer

@@ -26,15 +26,10 @@ namespace GameServer
 	/// <summary>The rounds of a game that plays them from a drawn outcome.</summary>
 	public abstract class RoundGame : BonusGame
 	{
-		static readonly Dictionary<GamePlay, Round> inPlay = new Dictionary<GamePlay, Round>();
 		static readonly Dictionary<GamePlay, int> started = new Dictionary<GamePlay, int>();
 
 		/// <summary>The round the account is playing in the game, or null.</summary>
-		public static Round InPlay(GamePlay play)
-		{
-			Round round;
-			return inPlay.TryGetValue(play, out round) ? round : null;
-		}
+		public static Round InPlay(GamePlay play) { return HeldRounds.Of<Round>(play); }
 
 		/// <summary>How many kinds of round the game has (its triggers start each in turn).</summary>
 		protected abstract int Kinds { get; }
@@ -56,7 +51,7 @@ namespace GameServer
 			started.TryGetValue(spin.Play, out count);
 			started[spin.Play] = count + 1;
 			var round = Start(spin, count % Kinds, spin.World.Random);
-			inPlay[spin.Play] = round;
+			HeldRounds.Start(spin.Play, round);
 			spin.Event[round.Trigger] = new[] { round.Entry };
 		}
 
@@ -73,7 +68,7 @@ namespace GameServer
 			var answer = round.Reply ?? new Dictionary<string, object>();
 			if (over.Value)
 			{
-				inPlay.Remove(play);
+				HeldRounds.End(play);
 				if (round.Won > 0) world.Change(r.Account, Reason.SlotsGamePlay, round.Won);
 			}
 			answer["Common"] = world.Common(r.Account);
