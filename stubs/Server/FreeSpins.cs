@@ -5,6 +5,9 @@
 // the batch the same way. The batch is played through the game's free-spin requests (its free-spin route, or
 // the spin route with the spins remaining in FSRT), each at the wager that triggered it and free of charge,
 // each win paid as it lands and added to the batch's AmountWonInBatchSoFar.
+// GAME_SERVER_BONUS_AIM ("freespins" or "rounds"; unset: either, by turns at random) is what a redrawn spin
+// (GAME_SERVER_BONUS_PERCENT) aims at, so a try reaches the one it plays.
+using System;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 
@@ -22,6 +25,11 @@ namespace GameServer
 		public static readonly FreeSpins Only = new FreeSpins();
 
 		public override string[] Games { get { return new string[0]; } }
+
+		static readonly string Aim = Environment.GetEnvironmentVariable("GAME_SERVER_BONUS_AIM");
+
+		/// <summary>Whether a redrawn spin aims at the game's own round (bonus symbols on a line) rather than at its free spins (scatters).</summary>
+		public static bool AimRound(World world) { return Aim == "rounds" || (Aim != "freespins" && world.Random.Next(2) == 0); }
 
 		/// <summary>A free spin's request: a free-spin route, or a spin whose FSRT names the spins remaining (the paid spin sends it empty).</summary>
 		public static bool Requested(Request r, string action)

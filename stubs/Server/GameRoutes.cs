@@ -253,7 +253,7 @@ namespace GameServer
 			int bonusLines, scatters;
 			bool redraw = !free && world.Random.Next(100) < BonusGames.Percent;
 			// A redrawn spin aims at the game's own round (bonus symbols on a line) or at its free spins (scatters), by turns at random.
-			bool aimRound = world.Random.Next(2) == 0;
+			bool aimRound = FreeSpins.AimRound(world);
 			for (int draw = 0; ; draw++)
 			{
 				stops = g.Reels.Select(reel => world.Random.Next(reel.Length)).ToArray();
