@@ -60,6 +60,10 @@ namespace GameServer
 			if (spin.Scatters < 3 || !BonusGames.For(spin.Game).ScatterFreeSpins) return;
 			var package = new[] { Package(spin, PerTrigger) };
 			foreach (var key in TriggerKeys) spin.Event[key] = package;
+			// The scatters that triggered it, as the games that show them read them (MaskedBallNights' PossibleScatterPayWin:
+			// each scatter's reel and row; no chips, the stand-in's scatters pay nothing of their own).
+			var cells = spin.Window().SelectMany((reel, r) => reel.Select((symbol, row) => new { symbol, r, row }));
+			spin.Answer["PossibleScatterPayWin"] = new[] { new { Chips = 0L, ReelRowsContributing = cells.Where(c => c.symbol == GameRoutes.Scatter).Select(c => new[] { c.r, c.row }).ToArray() } };
 		}
 	}
 }

@@ -31,12 +31,14 @@ namespace GameServer
 			var offer = new[] { Offer(spin.Play, HeldRounds.Of<Screen>(spin.Play) != null) };
 			spin.Answer["BalanceOfFortuneAvailable"] = offer;
 			// These games' free-spin package counts its spins by payline (PaylineIndexToNumFreeSpins) and carries the offer.
-			if (spin.Scatters >= 3)
-				spin.Event["FreeSpinsTriggeredInstant"] = new[] { new
-				{
-					PaylineIndexToNumFreeSpins = new[] { new[] { 0, FreeSpins.PerTrigger } }, SampleCompliantFreeSpinWagers = new[] { spin.Play.FreeSpinWager / spin.Game.Lines, spin.Game.Lines },
-					RequiredWager = spin.Play.FreeSpinWager, BalanceOfFortuneAvailable = offer,
-				} };
+			if (spin.Scatters < 3) return;
+			spin.Event["FreeSpinsTriggeredInstant"] = new[] { new
+			{
+				PaylineIndexToNumFreeSpins = new[] { new[] { 0, FreeSpins.PerTrigger } }, SampleCompliantFreeSpinWagers = new[] { spin.Play.FreeSpinWager / spin.Game.Lines, spin.Game.Lines },
+				RequiredWager = spin.Play.FreeSpinWager, BalanceOfFortuneAvailable = offer,
+			} };
+			// The games show the trigger from the first PLW entry (its reel mask, lowest bit the leftmost reel): the package's line, no win, the reels showing scatters.
+			((List<long>)spin.Answer["PLW"]).InsertRange(0, new long[] { 0, 0, spin.Window().Select((reel, i) => reel.Contains(GameRoutes.Scatter) ? 1L << i : 0).Sum() });
 		}
 
 		public override Response Step(World world, Request r, GameDef g, GamePlay play, string action)
