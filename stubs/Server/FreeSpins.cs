@@ -5,10 +5,15 @@
 // the batch the same way. The batch is played through the game's free-spin requests (its free-spin route, or
 // the spin route with the spins remaining in FSRT), each at the wager that triggered it and free of charge,
 // each win paid as it lands and added to the batch's AmountWonInBatchSoFar.
+// Panda's and ReelChef's paid spins offer the batch as a choice of multipliers instead (FreeSpinChoiceTriggered, their
+// ChoiceBasedAccumFreeSpinResult's Choices), taken by selectfreespins {Selection} (answered with the batch's
+// FreeSpinPackageDTO); each of its free spins then pays its wins times the multiplier chosen.
 // GAME_SERVER_BONUS_AIM ("freespins" or "rounds"; unset: either, by turns at random) is what a redrawn spin
 // (GAME_SERVER_BONUS_PERCENT) aims at, so a try reaches the one it plays.
 using System;
 using System.Linq;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using Newtonsoft.Json.Linq;
 
 namespace GameServer
@@ -54,12 +59,45 @@ namespace GameServer
 			};
 		}
 
+		/// <summary>The games whose paid spins offer the batch as a choice of multipliers.</summary>
+		static readonly string[] ChoiceGames = { "panda", "reelchef" };
+
+		/// <summary>The choices, in the order the games show them (2X, 3X, 4X): the multiplier is the index plus two.</summary>
+		static readonly string[] Selections = { "A", "B", "C" };
+
+		sealed class Chosen { public int Multiplier = 1; }
+		/// <summary>The multiplier an account's batch in a choice game was taken at.</summary>
+		static readonly ConditionalWeakTable<GamePlay, Chosen> ChosenOf = new ConditionalWeakTable<GamePlay, Chosen>();
+
+		/// <summary>selectfreespins {Selection}: takes the choice the trigger offered and answers the batch (FreeSpinPackageDTO).</summary>
+		public static Response Select(World world, Request r, GameDef g, GamePlay play)
+		{
+			var selection = r.Field("Selection");
+			int choice = selection == null ? -1 : Array.IndexOf(Selections, (string)selection);
+			if (play.FreeSpinsRemaining <= 0 || choice < 0) return Response.Error(400, "No free spin choice for " + g.Id);
+			ChosenOf.GetOrCreateValue(play).Multiplier = choice + 2;
+			return Response.Json(new { NumFreeSpins = play.FreeSpinsRemaining, SampleCompliantFreeSpinWagers = new[] { play.FreeSpinWager / g.Lines, g.Lines }, RequiredWager = play.FreeSpinWager });
+		}
+
 		/// <summary>Puts the batch the spin triggered (three or more scatters, where the game awards free spins for them) in its event.</summary>
 		public static void Trigger(BonusSpin spin)
 		{
+			bool choiceGame = ChoiceGames.Contains(spin.Game.Id);
+			if (choiceGame && spin.Free)
+			{
+				var plw = (List<long>)spin.Answer["PLW"];
+				long extra = Enumerable.Range(0, plw.Count / 3).Sum(i => plw[3 * i + 1]) * (ChosenOf.GetOrCreateValue(spin.Play).Multiplier - 1);
+				spin.Play.WonInBatch += extra;
+				spin.Pay(extra);
+			}
 			if (spin.Scatters < 3 || !BonusGames.For(spin.Game).ScatterFreeSpins) return;
 			var package = new[] { Package(spin, PerTrigger) };
-			foreach (var key in TriggerKeys) spin.Event[key] = package;
+			if (choiceGame && !spin.Free)
+			{
+				ChosenOf.GetOrCreateValue(spin.Play).Multiplier = 1;
+				spin.Event["FreeSpinChoiceTriggered"] = new[] { new { Choices = Selections.Select((selection, i) => new { Selection = selection, Multiplier = i + 2, SpinCount = PerTrigger }).ToArray() } };
+			}
+			else foreach (var key in TriggerKeys) spin.Event[key] = package;
 			// The scatters that triggered it, as the games that show them read them (MaskedBallNights' PossibleScatterPayWin:
 			// each scatter's reel and row; no chips, the stand-in's scatters pay nothing of their own).
 			var cells = spin.Window().SelectMany((reel, r) => reel.Select((symbol, row) => new { symbol, r, row }));

@@ -234,6 +234,7 @@ namespace GameServer
 			var play = Play(a, g);
 			var own = BonusGames.For(g).Step(world, r, g, play, action);
 			if (own != null) return own;
+			if (action == "selectfreespins") return FreeSpins.Select(world, r, g, play);
 			// A paid spin is always paid; the free spins won are played through the game's free-spin requests.
 			bool free = play.FreeSpinsRemaining > 0 && FreeSpins.Requested(r, action);
 			long lineBet = free ? play.FreeSpinWager / g.Lines : LineBet(r);
