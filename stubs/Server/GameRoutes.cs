@@ -22,7 +22,8 @@ namespace GameServer
 		public int[][] Reels;
 		/// <summary>Row per reel of each payline.</summary>
 		public int[][] Paylines;
-		/// <summary>The names the game's reels know its symbols by, in the server's symbol order (wild, scatter, bonus, the pays).</summary>
+		/// <summary>The names the game's reels know its symbols by, in the server's symbol order (wild, scatter, bonus, the pays),
+		/// then the game's symbols the server's reels never land on (its reels spin through every name they know).</summary>
 		public string[] SymbolNames;
 		public decimal Jackpot = 1000000m;
 		public readonly List<object> Winners = new List<object>();
@@ -34,6 +35,8 @@ namespace GameServer
 		public int FreeSpinsRemaining, FreeSpinsTotal;
 		public long FreeSpinWager, WonInBatch;
 		public long PendingBonus;
+		/// <summary>The last spin's stops, whose view the state shows (the strips' first rows before any spin).</summary>
+		public int[] Stops;
 		/// <summary>What the last paid spin (or won gamble) left that a gamble may stake.</summary>
 		public long Gambleable;
 		public int Gambles;
@@ -57,6 +60,7 @@ namespace GameServer
 			new[] { 1, 1, 0, 1, 1 }, new[] { 1, 1, 2, 1, 1 }, new[] { 0, 2, 0, 2, 0 }, new[] { 2, 0, 2, 0, 2 }, new[] { 0, 2, 2, 2, 0 },
 		};
 		const int FreeSpinsAwarded = 10;
+		static readonly string Aim = Environment.GetEnvironmentVariable("GAME_SERVER_BONUS_AIM");
 
 		/// <summary>
 		/// The games, by the client's names (SlotsConfig.GAME_*, DotNetMobileServer's keys), each with the endpoint
@@ -64,14 +68,17 @@ namespace GameServer
 		/// </summary>
 		public static readonly GameDef[] Games = new[]
 		{
-			Def("Atw", 30, 3, 1, "AroundTheWorld"), Def("Beanstalk", 40), Def("Evmelor2", 40, 4), Def("CaddyShaq", 30),
+			// Its reels and bonus checks know its symbols by their own names (AtwSlotsSubView.SetupAvailableSymbolsPerReel, "Bonus");
+			// it has no scatter, so the server's lands as a minor that pays nothing, and two minors never land.
+			Def("Atw", 30, 3, 1, "AroundTheWorld", new[] { "Wild", "Minor6", "Bonus", "Major1", "Major2", "Major3", "Major4", "Minor1", "Minor2", "Minor3", "Minor4", "Minor5" }), Def("Beanstalk", 40), Def("Evmelor2", 40, 4), Def("CaddyShaq", 30),
 			Def("Chinamystery", 20), Def("CrystalPlanet", 30), Def("Excalibur", 30), Def("Frontier", 30),
 			Def("Glee", 30, 3, 1, "GleeMusketeers"), Def("LionFestival", 20), Def("LuckyBirds2", 50), Def("Luxor", 30),
 			Def("Valravex", 40, 4), Def("Maskedballnights", 20), Def("Valralin", 40, 3, 1, "VALRALINGrand"), Def("Mirage", 30),
 			Def("MirageWildlife", 60, 4), Def("MonsterManiacs", 30), Def("Melribex", 30, 3, 1, "NewYork"), Def("Panda", 30, 3, 1, "Pandarama"),
 			Def("Piratescove", 30, 3, 1, "Pirates"), Def("Reelchef", 30), Def("Reelamigos", 50, 3, 2),
-			// Its reels stop only on the symbols of its own (SheerluckHoundSlotsSubview.SetupAvailableSymbolsPerReel).
-			Def("SheerluckHound", 40, 3, 3, symbols: new[] { "WILD", "MEOWIARTY", "BONUS", "SHEERLUCK", "ADLER", "LARSON", "WHEATEN", "PISTOL", "PIPE", "HAT" }),
+			// Its reels stop only on the symbols of its own (SheerluckHoundSlotsSubview.SetupAvailableSymbolsPerReel), and spin
+			// through all of them, the two the server's reels never land on too.
+			Def("SheerluckHound", 40, 3, 3, symbols: new[] { "WILD", "MEOWIARTY", "BONUS", "SHEERLUCK", "ADLER", "LARSON", "WHEATEN", "PISTOL", "PIPE", "HAT", "MAGNIFYINGGLASS", "JABBS" }),
 			Def("Velnonex", 50, 3, 4),
 		};
 
@@ -167,7 +174,6 @@ namespace GameServer
 			{
 				{ "Common", world.Common(a) },
 				{ "SymbolsAtIndexPosition", g.SymbolNames },
-				{ "ReelsBySymbolIndex", g.Reels },
 				{ "ValidPaylineWagers", Unlockables.LineBets.Select(b => (long)b.Value).Where(v => v <= max).ToArray() },
 				{ "FreeSpinState", FreeSpinState(Play(a, g), g.Lines) },
 				// Wins in line bets, times the lines (SlotsSubView.ShowWinFlyoff): the last level takes every bigger win.
@@ -175,6 +181,8 @@ namespace GameServer
 					Threshold(400 * g.Lines, "Epic"), Threshold(1000 * g.Lines, "Ultra"), Threshold(int.MaxValue, "Jackpot") } } },
 			};
 			foreach (var list in InPlayLists) state[list] = new object[0];
+			// The reels at rest show the last spin's view (ReelsBySymbolIndex: the symbols in sight, as a spin's answer sends them).
+			new BonusSpin { Game = g, Stops = Play(a, g).Stops ?? new int[g.Reels.Length], Answer = state }.SendView();
 			GameState(state, g);
 			var rounds = BonusGames.For(g);
 			if (rounds != null) rounds.State(state, a, g, Play(a, g));
@@ -252,8 +260,9 @@ namespace GameServer
 			List<long> plw;
 			int bonusLines, scatters;
 			bool redraw = !free && world.Random.Next(100) < BonusGames.Percent;
-			// A redrawn spin aims at the game's own round (bonus symbols on a line) or at its free spins (scatters), by turns at random.
-			bool aimRound = world.Random.Next(2) == 0;
+			// A redrawn spin aims at the game's own round (bonus symbols on a line) or at its free spins (scatters), by turns at
+			// random, or at the one GAME_SERVER_BONUS_AIM names (round, freespins).
+			bool aimRound = Aim == null ? world.Random.Next(2) == 0 : Aim == "round";
 			for (int draw = 0; ; draw++)
 			{
 				stops = g.Reels.Select(reel => world.Random.Next(reel.Length)).ToArray();
@@ -280,16 +289,18 @@ namespace GameServer
 			{
 				{ "Common", GambleRoutes.Offer(world.Common(a), a, g, won, free) },
 				{ "ReelIndex", stops },
-				{ "ReelsBySymbolIndex", g.Reels },
 				{ "PLW", plw },
 				{ "SpinsEnd", true },
 				{ "FreeSpinState", FreeSpinState(play, g.Lines) },
 				{ "BonusTriggered", play.PendingBonus > 0 },
 				{ "Progressive", progressive },
 			};
-			if (rounds != null)
-				rounds.Spin(new BonusSpin { World = world, Account = a, Game = g, Play = play, LineBet = lineBet, Total = total, Free = free, Stops = stops,
-					BonusLines = bonusLines, Scatters = scatters, Answer = answer });
+			play.Stops = stops;
+			var spin = new BonusSpin { World = world, Account = a, Game = g, Play = play, LineBet = lineBet, Total = total, Free = free, Stops = stops,
+				BonusLines = bonusLines, Scatters = scatters, Answer = answer };
+			// The reels read the symbols in view (ReelsBySymbolIndex, top row first, with the paddings above and below).
+			spin.SendView();
+			rounds.Spin(spin);
 			return Response.Json(answer);
 		}
 
