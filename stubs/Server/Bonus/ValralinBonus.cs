@@ -16,6 +16,8 @@ namespace GameServer
 		public override string[] Games { get { return new[] { "valralin" }; } }
 		public override string[] Actions { get { return new[] { "SongGameComplete", "AckGameOver" }; } }
 		public override string[] EventLists { get { return new[] { "SongGameTriggered" }; } }
+		// Its free spins come from the song (its paid spin's event, ReelSpinEventDTO, carries no free-spin trigger).
+		public override bool ScatterFreeSpins { get { return false; } }
 
 		const int Songs = 3;
 
