@@ -61,6 +61,8 @@ namespace GameServer
 		};
 		const int FreeSpinsAwarded = 10;
 		static readonly string Aim = Environment.GetEnvironmentVariable("GAME_SERVER_BONUS_AIM");
+		/// <summary>The one game (its client's name) whose spins are redrawn where GAME_SERVER_BONUS_GAME names one.</summary>
+		static readonly string AimGame = Environment.GetEnvironmentVariable("GAME_SERVER_BONUS_GAME");
 
 		/// <summary>
 		/// The games, by the client's names (SlotsConfig.GAME_*, DotNetMobileServer's keys), each with the endpoint
@@ -259,7 +261,7 @@ namespace GameServer
 			Func<int, int, int> at = (reel, row) => g.Reels[reel][(stops[reel] + row) % g.Reels[reel].Length];
 			List<long> plw;
 			int bonusLines, scatters;
-			bool redraw = !free && world.Random.Next(100) < BonusGames.Percent;
+			bool redraw = !free && (AimGame == null || AimGame == g.Keys[0]) && world.Random.Next(100) < BonusGames.Percent;
 			// A redrawn spin aims at the game's own round (bonus symbols on a line) or at its free spins (scatters), by turns at
 			// random, or at the one GAME_SERVER_BONUS_AIM names (round, freespins).
 			bool aimRound = Aim == null ? world.Random.Next(2) == 0 : Aim == "round";
