@@ -1078,7 +1078,7 @@ public class VIPController : IDisposable, IVIPController
     GameManager instance = GameManager.GetInstance();
     bool flag = false;
     // A missing game name or no GameManager counts as not GE1.
-    if((bool) (UnityEngine.Object) instance && (bool) (UnityEngine.Object) instance && (!string.IsNullOrEmpty(instance.GetGameName()) && controller.getVersionByGameName(instance.GetGameName()) == GameEngineCommonConfig.GameEngineVersion.GE1))
+    if((bool) (UnityEngine.Object) instance && (bool) (UnityEngine.Object) instance && (!string.IsNullOrEmpty(instance.GetGameName()) && (controller.getVersionByGameName(instance.GetGameName()) == GameEngineCommonConfig.GameEngineVersion.GE1 || controller.getVersionByGameName(instance.GetGameName()) == GameEngineCommonConfig.GameEngineVersion.GE1_5)))
       flag = true;
     return flag;
   }
