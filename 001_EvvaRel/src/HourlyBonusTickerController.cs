@@ -330,7 +330,7 @@ public class HourlyBonusTickerController : MonoBehaviour, IVIPEventController
             Facebook.Unity.FB.LogAppEvent("HourlyBonus");
             // track chips earned in hourly
             // New Tracking
-            UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.HourlyBonusCollect), new Dictionary<string, string>()
+            UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.HourlyBonus_Collect), new Dictionary<string, string>()
             {
 
                 {"st3", "chips"},
@@ -358,7 +358,7 @@ public class HourlyBonusTickerController : MonoBehaviour, IVIPEventController
                 PlayerPrefs.SetInt("FirstHourlyBonusCollected", 1);
                 PlayerPrefs.Save();
                 // New Tracking
-                UniversalAnalyticsManager.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.FirstHourlyCollect));
+                UniversalAnalyticsManager.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Adjust_FirstHourlyBonusCollect));
             }
 
             EffectsManager.GetInstance().CreateHourlyDoobers();

@@ -293,7 +293,7 @@ public class MainController : TieredController
 
 		if(bLog)
 		{
-			DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.GameLoadStart),
+			DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.Game_Loading),
 			new Dictionary<string, string>() { { "st2", gameName } });
 		}
 
@@ -310,7 +310,7 @@ public class MainController : TieredController
 		{
 			// Elapsed seconds converted to whole milliseconds. For example, 1.2504 s gives 1250.
 			int loadedTime = (int)((UnityEngine.Time.realtimeSinceStartup - loadingStartTime) * 1000f);
-			DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.GameLoadEnd),
+			DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.Game_Loaded),
 				new Dictionary<string, string>() { { "st2", gameName }, { "v", loadedTime.ToString() } });
 			
 			DorveRo.Analytics.Singleton<DorveRo.Analytics.UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.GameLoadingGameIndex),

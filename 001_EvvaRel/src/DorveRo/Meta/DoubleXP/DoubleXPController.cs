@@ -376,7 +376,7 @@ namespace DorveRo.Meta.DoubleXP
 						decimal xp = balances.Deltas.Where(x => x.CurrencyType == DeltaCurrencyType.Experience).First().Amount;
 
 						// We need to make an event because this game creates credits and XP, and it's messy
-						UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.DOUBLEXP_CREDITS_DEDUCTION), new Dictionary<string, string>(){{"v", credits.ToString()}, {"st3", xp.ToString()}});
+						UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.DoubleXP_Balances), new Dictionary<string, string>(){{"v", credits.ToString()}, {"st3", xp.ToString()}});
 					}
 					catch (Exception e)
 					{
