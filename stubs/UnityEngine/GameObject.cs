@@ -16,6 +16,9 @@ namespace UnityEngine
 		internal bool m_Active = true, m_Placeholder, m_IsAsset, m_DontDestroyOnLoad;
 		// A child made on demand inside a placeholder: named by the path the code asked, not as a prefab.
 		internal bool m_Part;
+		// A blank made for a field of a script made on demand: the depth it stands at, where what is asked of it on
+		// demand later starts (a sprite's collection blank, whose own sprite would make another, without end).
+		internal int m_Depth;
 		// A placeholder copy that was active in the scene when instantiated: its prefab's scripts had their Awake then.
 		internal bool m_Woke;
 		internal string m_Tag = "Untagged";
@@ -113,7 +116,7 @@ namespace UnityEngine
 					var value = SerializedBlank(GameScript(f.FieldType, target.GetType()), f.Name, holder, depth);
 					if (value is Array && holder != null && (f.FieldType.GetElementType() == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType.GetElementType())))
 					{
-						value = Array.CreateInstance(f.FieldType.GetElementType(), FixedSlots(f));
+						value = Array.CreateInstance(f.FieldType.GetElementType(), FixedSlots(f, target.GetType()));
 						for (int i = 0; i < ((Array)value).Length; i++) ((Array)value).SetValue(SerializedBlank(f.FieldType.GetElementType(), f.Name + i, holder, depth), i);
 					}
 					if (value != null) f.SetValue(target, value);
@@ -131,20 +134,21 @@ namespace UnityEngine
 			return scripts.Length == 1 ? scripts[0] : type;
 		}
 
-		// How many slots of an array field its class's own code reads at a fixed index (chipStacks[0], chipStacks[1]:
-		// two), by the IL of its methods and of those nested in it (iterators, lambdas): a field load, a constant, an
-		// element load.
-		static readonly Dictionary<System.Reflection.FieldInfo, int> s_FixedSlots = new Dictionary<System.Reflection.FieldInfo, int>();
+		// How many slots of an array field the script's code (its class's and its bases' up to the field's) reads at a
+		// fixed index (chipStacks[0], chipStacks[1]: two), by the IL of its methods and of those nested in it
+		// (iterators, lambdas): a field load, a constant, an element load. One read at the index its caller passes (a card's result faces, resultCardPrefabs[resultType])
+		// has SlotsByArgument, as a set of faces the caller picks among.
+		const int SlotsByArgument = 8;
+		static readonly Dictionary<Tuple<System.Reflection.FieldInfo, Type>, int> s_FixedSlots = new Dictionary<Tuple<System.Reflection.FieldInfo, Type>, int>();
 		static readonly Dictionary<short, System.Reflection.Emit.OpCode> s_OpCodes = typeof(System.Reflection.Emit.OpCodes).GetFields()
 			.Select(o => (System.Reflection.Emit.OpCode)o.GetValue(null)).ToDictionary(o => o.Value);
-		static int FixedSlots(System.Reflection.FieldInfo field)
+		static int FixedSlots(System.Reflection.FieldInfo field, Type script)
 		{
 			int slots;
-			if (s_FixedSlots.TryGetValue(field, out slots)) return slots;
-			const System.Reflection.BindingFlags all = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly;
-			var types = new List<Type> { field.DeclaringType };
-			for (int t = 0; t < types.Count; t++) types.AddRange(types[t].GetNestedTypes(all));
-			foreach (var method in types.SelectMany(t => t.GetMethods(all).Cast<System.Reflection.MethodBase>().Concat(t.GetConstructors(all))))
+			if (s_FixedSlots.TryGetValue(Tuple.Create(field, script), out slots)) return slots;
+			var classes = new List<Type>();
+			for (var t = script; t != null && field.DeclaringType.IsAssignableFrom(t); t = t.BaseType) classes.Add(t);
+			foreach (var method in classes.SelectMany(WithNested).SelectMany(t => t.GetMethods(DeclaredAll).Cast<System.Reflection.MethodBase>().Concat(t.GetConstructors(DeclaredAll))))
 			{
 				var il = method.GetMethodBody() == null ? new byte[0] : method.GetMethodBody().GetILAsByteArray();
 				int loaded = -1, index = -1;
@@ -157,13 +161,15 @@ namespace UnityEngine
 						: op.OperandType == System.Reflection.Emit.OperandType.InlineVar ? 2 : op.OperandType == System.Reflection.Emit.OperandType.InlineI8 || op.OperandType == System.Reflection.Emit.OperandType.InlineR ? 8
 						: op.OperandType == System.Reflection.Emit.OperandType.InlineSwitch ? 4 + 4 * BitConverter.ToInt32(il, at) : 4;
 					if (op.Name.StartsWith("ldelem") && loaded == 2) slots = Math.Max(slots, index + 1);
+					if (op.Name.StartsWith("ldelem") && loaded == 3) slots = Math.Max(slots, SlotsByArgument);
 					int constant = op.Name.StartsWith("ldc.i4.") && op.Name.Length == 8 && char.IsDigit(op.Name[7]) ? op.Name[7] - '0' : op == System.Reflection.Emit.OpCodes.Ldc_I4_S ? (sbyte)il[at] : op == System.Reflection.Emit.OpCodes.Ldc_I4 ? BitConverter.ToInt32(il, at) : -1;
-					loaded = op == System.Reflection.Emit.OpCodes.Ldfld && Resolves(method, BitConverter.ToInt32(il, at), field) ? 1 : loaded == 1 && constant >= 0 ? 2 : 0;
+					bool argument = !method.IsStatic && (op == System.Reflection.Emit.OpCodes.Ldarg_1 || op == System.Reflection.Emit.OpCodes.Ldarg_2 || op == System.Reflection.Emit.OpCodes.Ldarg_3 || op == System.Reflection.Emit.OpCodes.Ldarg_S);
+					loaded = op == System.Reflection.Emit.OpCodes.Ldfld && Resolves(method, BitConverter.ToInt32(il, at), field) ? 1 : loaded == 1 && constant >= 0 ? 2 : loaded == 1 && argument ? 3 : 0;
 					if (loaded == 2) index = constant;
 					at += operand;
 				}
 			}
-			return s_FixedSlots[field] = slots;
+			return s_FixedSlots[Tuple.Create(field, script)] = slots;
 		}
 		static bool Resolves(System.Reflection.MethodBase method, int token, System.Reflection.FieldInfo field)
 		{
@@ -191,9 +197,9 @@ namespace UnityEngine
 				return list;
 			}
 			if (depth >= 3 || holder == null && typeof(Object).IsAssignableFrom(type)) return null;
-			if (type == typeof(GameObject)) return holder.transform.Find(name).gameObject;
-			if (type == typeof(Transform)) return holder.transform.Find(name);
-			if (typeof(Component).IsAssignableFrom(type)) return holder.transform.Find(name).gameObject.GetComponent(type, depth + 1);
+			if (type == typeof(GameObject)) return Blank(holder, name, depth);
+			if (type == typeof(Transform)) return Blank(holder, name, depth).transform;
+			if (typeof(Component).IsAssignableFrom(type)) return Blank(holder, name, depth).GetComponent(type, depth + 1);
 			if (type.IsClass && !type.IsAbstract && !type.IsGenericType && type.Assembly != typeof(object).Assembly && !typeof(Delegate).IsAssignableFrom(type)
 				&& !typeof(Object).IsAssignableFrom(type) && type.IsDefined(typeof(SerializableAttribute), false) && type.GetConstructor(Type.EmptyTypes) != null)
 			{
@@ -202,6 +208,15 @@ namespace UnityEngine
 				return value;
 			}
 			return null;
+		}
+
+		// The holder's child named as the field; one made here stands a level deeper than the script filled.
+		static GameObject Blank(GameObject holder, string name, int depth)
+		{
+			bool made = Existing(holder.transform, name) == null;
+			var go = holder.transform.Find(name).gameObject;
+			if (made) go.m_Depth = depth + 1;
+			return go;
 		}
 
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
@@ -216,7 +231,7 @@ namespace UnityEngine
 			var named = ScriptNamed(typeof(Component), type);
 			return named == null ? null : GetComponent(named, true);
 		}
-		internal Component GetComponent(Type type, bool onDemand) { return GetComponent(type, onDemand ? 0 : -1); }
+		internal Component GetComponent(Type type, bool onDemand) { return GetComponent(type, onDemand ? m_Depth : -1); }
 		Component GetComponent(Type type, int depth)
 		{
 			foreach (var c in m_Components) if (type.IsInstanceOfType(c) && !c.m_Destroyed) return c;
@@ -295,15 +310,34 @@ namespace UnityEngine
 			return s_Scripts[name].FirstOrDefault(t => baseType.IsAssignableFrom(t));
 		}
 		// A prefab a game's own script references (a field of it, made as its child) holds that game's script of the
-		// asked kind, where the game (its namespace, EvvaRel.Games.<Game>) has one only (a game's pick card).
+		// asked kind, where the game (its namespace, EvvaRel.Games.<Game>) has one only (a game's pick card); else the
+		// one script of the kind that the referencing script's code works with (a local of its methods: Melribex's
+		// flip card beside its unused plunging one, Mirage's card outside the game's namespace).
 		Type GameScript(Type baseType)
 		{
 			var parent = transform.parent;
-			var ns = parent == null ? null : parent.gameObject.m_Components.Select(c => c.GetType().Namespace).FirstOrDefault(n => n != null && n.StartsWith("EvvaRel.Games."));
-			if (ns == null) return null;
+			var game = parent == null ? null : parent.gameObject.m_Components.Select(c => c.GetType()).FirstOrDefault(t => t.Namespace != null && t.Namespace.StartsWith("EvvaRel.Games."));
+			if (game == null) return null;
 			ScriptNamed(baseType, "");
-			var scripts = s_Scripts.SelectMany(g => g).Where(t => t != baseType && baseType.IsAssignableFrom(t) && t.Namespace == ns).Take(2).ToArray();
+			var kind = s_Scripts.SelectMany(g => g).Where(t => t != baseType && baseType.IsAssignableFrom(t)).ToArray();
+			var scripts = kind.Where(t => t.Namespace == game.Namespace).Take(2).ToArray();
+			if (scripts.Length != 1) scripts = kind.Where(LocalTypes(game).Contains).Take(2).ToArray();
 			return scripts.Length == 1 ? scripts[0] : null;
+		}
+		static HashSet<Type> LocalTypes(Type script)
+		{
+			// An iterator's locals are fields of its nested class.
+			var types = WithNested(script);
+			return new HashSet<Type>(types.SelectMany(t => t.GetMethods(DeclaredAll)).Where(m => m.GetMethodBody() != null).SelectMany(m => m.GetMethodBody().LocalVariables).Select(l => l.LocalType)
+				.Concat(types.Skip(1).SelectMany(t => t.GetFields(DeclaredAll)).Select(f => f.FieldType)));
+		}
+		// A class and those nested in it (its iterators and lambdas).
+		const System.Reflection.BindingFlags DeclaredAll = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly;
+		static List<Type> WithNested(Type type)
+		{
+			var types = new List<Type> { type };
+			for (int t = 0; t < types.Count; t++) types.AddRange(types[t].GetNestedTypes(DeclaredAll));
+			return types;
 		}
 		static Type OnlyScript(Type baseType)
 		{
