@@ -158,7 +158,15 @@ namespace UnityEngine
 				return state;
 			}
 		}
-		public IEnumerator GetEnumerator() { return m_States.ToArray().GetEnumerator(); }
+		// In a placeholder, the missing prefab's clips are there (blank): those the scripts beside it name (their constant strings).
+		public IEnumerator GetEnumerator()
+		{
+			if (gameObject.m_Placeholder)
+				foreach (var script in gameObject.m_Components.Where(c => c is MonoBehaviour))
+					foreach (var f in script.GetType().GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+						if (f.IsLiteral && f.FieldType == typeof(string)) { var state = this[(string)f.GetRawConstantValue()]; }
+			return m_States.ToArray().GetEnumerator();
+		}
 		public void AddClip(AnimationClip clip, string newName)
 		{
 			RemoveClip(newName);

@@ -109,7 +109,8 @@ namespace UnityEngine
 					if (IsSerialized(f) && slots != null && holder != null && slots.Rank == 1 && (f.FieldType.GetElementType() == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType.GetElementType())))
 						for (int i = 0; i < slots.Length; i++)
 							if (slots.GetValue(i) == null) slots.SetValue(SerializedBlank(f.FieldType.GetElementType(), f.Name + i, holder, depth), i);
-					if (!IsSerialized(f) || f.GetValue(target) != null) continue;
+					// A list the script's constructor made empty is the prefab's serialized list all the same.
+					if (!IsSerialized(f) || f.GetValue(target) != null && !(f.FieldType.IsGenericType && f.GetValue(target) is System.Collections.IList { Count: 0 })) continue;
 					var value = SerializedBlank(GameScript(f.FieldType, target.GetType()), f.Name, holder, depth);
 					if (value is Array && holder != null && (f.FieldType.GetElementType() == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType.GetElementType())))
 					{
