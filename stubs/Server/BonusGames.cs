@@ -130,6 +130,18 @@ namespace GameServer
 			return g.Reels[reel][((stops[reel] + row) % length + length) % length];
 		}
 
+		/// <summary>
+		/// Adds free spins a round awards to the game's batch (a new batch at the wager given) and answers them in the
+		/// games' FreeSpinPackageDTO.
+		/// </summary>
+		public static object AwardFreeSpins(GamePlay play, GameDef g, long wager, int spins)
+		{
+			if (play.FreeSpinsRemaining <= 0) { play.FreeSpinsTotal = 0; play.WonInBatch = 0; play.FreeSpinWager = wager; }
+			play.FreeSpinsRemaining += spins;
+			play.FreeSpinsTotal += spins;
+			return new { NumFreeSpins = spins, SampleCompliantFreeSpinWagers = new[] { play.FreeSpinWager / g.Lines, g.Lines }, RequiredWager = play.FreeSpinWager, IndicatorReels = new int[0], PaylineIndexToNumFreeSpins = new int[0][] };
+		}
+
 		/// <summary>Fresh stops, one a reel.</summary>
 		public static int[] Draw(World world, GameDef g) { return g.Reels.Select(reel => world.Random.Next(reel.Length)).ToArray(); }
 
