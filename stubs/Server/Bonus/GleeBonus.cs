@@ -40,7 +40,8 @@ namespace GameServer
 		public override void Spin(BonusSpin spin)
 		{
 			base.Spin(spin);
-			if (spin.BonusLines == 0 || HeldRounds.Of<object>(spin.Play) != null) return;
+			// A free spin's event (ReelSpinEventDTO_Free) carries no bonus round.
+			if (spin.Free || spin.BonusLines == 0 || HeldRounds.Of<object>(spin.Play) != null) return;
 			var random = spin.World.Random;
 			var kinds = Enumerable.Range(0, Waves).Select(_ => Enumerable.Range(0, Drops).Select(__ => random.Next(Kinds.Length)).ToArray()).ToArray();
 			var show = new Show

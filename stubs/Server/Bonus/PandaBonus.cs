@@ -28,7 +28,8 @@ namespace GameServer
 		public override void Spin(BonusSpin spin)
 		{
 			base.Spin(spin);
-			if (spin.BonusLines == 0 || HeldRounds.Of<object>(spin.Play) != null) return;
+			// A free spin's event (ReelSpinEventDTO_Free) carries no bonus round.
+			if (spin.Free || spin.BonusLines == 0 || HeldRounds.Of<object>(spin.Play) != null) return;
 			var random = spin.World.Random;
 			var missile = new Missile { Original = 2 * spin.Total, Consolation = 2 * spin.Total };
 			for (int wave = 0; wave < Waves; wave++)
