@@ -63,7 +63,7 @@ namespace EvvaRel.Games.ValraVex
 			var list = new List<ISlotsModelComponent>() 
 			{
 				new InstantFreeSpinsSpinResult(),
-				new WheelBonusTriggeredComponent("ValraVex", BonusModelUpdater.ActivateAndInitBonus)
+				new WheelBonusTriggeredComponent("Valravex", BonusModelUpdater.ActivateAndInitBonus)
 			};
 			return list;
 		}

@@ -35,7 +35,7 @@ namespace EvvaRel.Games.ValraVex
 		private static List<ISlotsModelComponent> GetModelComponents() {
 			List<ISlotsModelComponent> list = new List<ISlotsModelComponent>() 
 			{
-				new EvvaRel.Framework.WheelBonusInProgressComponent("ValraVex", BonusModelUpdater.ActivateAndInitBonus),
+				new EvvaRel.Framework.WheelBonusInProgressComponent("Valravex", BonusModelUpdater.ActivateAndInitBonus),
 				new InstantFreeSpinsState()
 			};
 			return list;
