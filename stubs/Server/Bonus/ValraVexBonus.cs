@@ -62,7 +62,8 @@ namespace GameServer
 
 		public override Response Step(World world, Request r, GameDef g, GamePlay play, string action)
 		{
-			if (action != "WheelAdvance") return null;
+			// Routes match without regard to case: the client's WheelAdvance comes in under wheeladvance, which is registered first.
+			if (!string.Equals(action, "WheelAdvance", StringComparison.OrdinalIgnoreCase)) return null;
 			var ride = HeldRounds.Of<Ride>(play);
 			if (ride == null) return Response.Error(400, "No wheel game in play");
 			int advance = r.Field("AdvanceWheel") == null ? 0 : (int)r.Field("AdvanceWheel");
