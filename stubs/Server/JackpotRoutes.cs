@@ -12,12 +12,16 @@ namespace GameServer
 	{
 		const string Api = SessionRoutes.Api;
 		public const decimal Seed = 1000000m;
+		/// <summary>Each game's jackpot starts (and starts again after a win) from its own seed: apart, as the client shows
+		/// jackpots of one balance as one shared counter.</summary>
+		static decimal SeedOf(GameDef g) { return Seed + 25000m * Array.IndexOf(GameRoutes.Games, g); }
 		/// <summary>One paid spin in this many at the jackpot's line bet or more wins it: GAME_SERVER_JACKPOT_ODDS, else 5000.</summary>
 		static readonly int Odds = int.TryParse(Environment.GetEnvironmentVariable("GAME_SERVER_JACKPOT_ODDS"), out int odds) && odds > 0 ? odds : 5000;
 		static readonly decimal MinLineBet = Unlockables.LineBets[1].Value;
 
 		public static void Add(Router router, World world)
 		{
+			foreach (var g in GameRoutes.Games) g.Jackpot = SeedOf(g);
 			router.Add("GET", Api + "progressive3/State", r => Response.Json(Jackpots(r.Query["gameId"])));
 			router.Add("GET", Api + "progressive3/JackpotNumericsAllGames", r => Response.Json(JackpotNumerics()));
 			router.Add("GET", Api + "progressive3/WinnersSpecificGame", r => Response.Json(Winners(r.Query["gameIDString"])));
@@ -30,7 +34,7 @@ namespace GameServer
 			{
 				BoundHighPercent = 1.05m,
 				BoundLowPercent = 0.95m,
-				ClientChangeRate = 0.01m,
+				ClientChangeRate = 2.5m,
 				Disabled = false,
 				JackpotIDToWinEvents = GameRoutes.Games.Select((g, i) => new { g, i }).ToDictionary(x => x.i + 1, x => new { Balance = (long)x.g.Jackpot, WinEvents = Enumerable.Reverse(x.g.Winners).ToList() }),
 				GameJackpots = GameRoutes.Games.Select((g, i) => new { g, i }).Where(x => gameId == null || x.g.Keys.Contains(gameId, StringComparer.OrdinalIgnoreCase) || x.g.Id == gameId.ToLowerInvariant())
@@ -51,7 +55,7 @@ namespace GameServer
 			decimal won = g.Jackpot;
 			world.Change(a, Reason.ReelSpin, won);
 			g.Winners.Add(new { FacebookId = a.FacebookToken == null ? null : a.Id.ToString(), AmountWon = won, EpochTimeM = (ulong)DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() });
-			g.Jackpot = Seed;
+			g.Jackpot = SeedOf(g);
 			return new object[]
 			{
 				new

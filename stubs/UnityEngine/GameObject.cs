@@ -110,7 +110,7 @@ namespace UnityEngine
 						for (int i = 0; i < slots.Length; i++)
 							if (slots.GetValue(i) == null) slots.SetValue(SerializedBlank(f.FieldType.GetElementType(), f.Name + i, holder, depth), i);
 					if (!IsSerialized(f) || f.GetValue(target) != null) continue;
-					var value = SerializedBlank(GameScript(f.FieldType, target.GetType()), f.Name, holder, depth);
+					var value = SerializedBlank(GameScript(f.FieldType, target.GetType()), PlaceholderParts.Path(f), holder, depth);
 					if (value is Array && holder != null && (f.FieldType.GetElementType() == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType.GetElementType())))
 					{
 						value = Array.CreateInstance(f.FieldType.GetElementType(), FixedSlots(f));
