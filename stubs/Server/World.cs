@@ -188,6 +188,8 @@ namespace GameServer
 				{ "JourneySummary", MetaRoutes.JourneySummary(account) },
 			};
 			MetaRoutes.AddTo(common, account);
+			// The jackpots as they stand (TriggerCommonDtoEvents.TriggerProgressiveEvents): the meters follow each spin's growth.
+			common["Jackpots3"] = JackpotRoutes.Jackpots();
 			// What the level has unlocked so far: the client keeps the last Unlocks it got (IsGameUnlocked).
 			common["Unlocks"] = new
 			{

@@ -1,8 +1,11 @@
 // Stands in for 2D Toolkit's camera (tk2dCamera) and camera anchor (tk2dCameraAnchor). The camera
 // keeps its target resolution and reports the extents it shows; an anchor keeps its camera, anchor
-// point and pixel offset, and ForceUpdateTransform places it at that point of the camera's extents.
+// point and pixel offset, and ForceUpdateTransform places it at that point of the camera's extents. As tk2d's
+// does, the camera shows the target resolution one unit a pixel (an orthographic projection), so a view's
+// screen-space checks (ProgressiveCounterView's) see the layout's pixels.
 using UnityEngine;
 
+[RequireComponent(typeof(Camera))]
 public class tk2dCamera : MonoBehaviour
 {
 	[SerializeField] private Vector2 targetResolution = new Vector2(Screen.width, Screen.height);
@@ -12,6 +15,13 @@ public class tk2dCamera : MonoBehaviour
 	{
 		get { return targetResolution; }
 		set { targetResolution = value; }
+	}
+
+	void Awake()
+	{
+		var cam = GetComponent<Camera>();
+		cam.orthographic = true;
+		cam.orthographicSize = targetResolution.y * 0.5f;
 	}
 
 	/// <summary>What the camera shows, in units around its centre: the target resolution, one unit a pixel.</summary>
