@@ -114,7 +114,7 @@ namespace UnityEngine
 							if (slots.GetValue(i) == null) slots.SetValue(SerializedBlank(f.FieldType.GetElementType(), f.Name + i, holder, depth), i);
 					// A list the script's constructor made empty is the prefab's serialized list all the same.
 					if (!IsSerialized(f) || f.GetValue(target) != null && !(f.FieldType.IsGenericType && f.GetValue(target) is System.Collections.IList { Count: 0 })) continue;
-					var value = SerializedBlank(GameScript(f.FieldType, target.GetType()), f.Name, holder, depth);
+					var value = SerializedBlank(GameScript(f.FieldType, target.GetType()), PlaceholderParts.Path(f), holder, depth);
 					if (value is Array && holder != null && (f.FieldType.GetElementType() == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType.GetElementType())))
 					{
 						value = Array.CreateInstance(f.FieldType.GetElementType(), FixedSlots(f, target.GetType()));
