@@ -76,7 +76,16 @@ namespace UnityEngine
 		public Transform root { get { var t = this; while (t.m_Parent != null) t = t.m_Parent; return t; } }
 		public int childCount { get { return m_Children.Count; } }
 		public Transform GetChild(int index) { return m_Children[index]; }
-		public IEnumerator GetEnumerator() { return m_Children.ToArray().GetEnumerator(); }
+		public IEnumerator GetEnumerator()
+		{
+			// A part of a placeholder that the code goes through while it has no children (a hidden-object scene's
+			// objects, a map's planets) holds the prefab's parts, blank, named by their number from 1 (these hold none).
+			if (gameObject.m_Part && m_Children.Count == 0 && !s_Numbered.TryGetValue(this, out _))
+				for (int i = 1; i <= PrefabParts; i++) s_Numbered.Add(Find(i.ToString()), null);
+			return m_Children.ToArray().GetEnumerator();
+		}
+		const int PrefabParts = 10;
+		static readonly System.Runtime.CompilerServices.ConditionalWeakTable<Transform, object> s_Numbered = new System.Runtime.CompilerServices.ConditionalWeakTable<Transform, object>();
 		public bool IsChildOf(Transform parent) { for (var t = this; t != null; t = t.m_Parent) if (t == parent) return true; return false; }
 
 		public void SetParent(Transform parent) { SetParent(parent, true); }

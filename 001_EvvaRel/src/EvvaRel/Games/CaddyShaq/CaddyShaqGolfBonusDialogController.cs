@@ -135,9 +135,10 @@ public class CaddyShaqGolfBonusDialogController : MonoBehaviour
 			(d) => {
 				if (d != null)
 				{
-					// Game time is unpaused when the dialog loads so the WaitForSeconds steps in
-					// the sequence run.
+					// Game time is unpaused when the dialog loads, and the dialog does not pause it
+					// once shown, so the WaitForSeconds steps in the sequence run.
 					TimeManager.GetInstance().PauseGameTime(false);
+					d.shouldPauseGame = false;
 					okButton = d.transform.Find("Body/ScoreCard/okButton").gameObject.GetComponent<ScalingButton>();
 					okButton.SetButtonEnabled(false);
 					((tk2dSprite)okButton.transform.Find("Base/frame").GetComponent<tk2dSprite>()).color = new Color(0.33f, 0.33f, 0.33f);
