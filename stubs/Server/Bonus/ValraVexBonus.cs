@@ -39,6 +39,8 @@ namespace GameServer
 		public override void Spin(BonusSpin spin)
 		{
 			base.Spin(spin);
+			// Its reels land on the symbols in sight (ValraVexSlotsSubView.StopSpin repacks ReelsBySymbolIndex with the paddings).
+			spin.SendView();
 			if (spin.Free || spin.BonusLines == 0 || HeldRounds.Of<object>(spin.Play) != null) return;
 			var random = spin.World.Random;
 			long t = spin.Total;
