@@ -39,8 +39,9 @@ namespace GameServer
 		public override void Spin(BonusSpin spin)
 		{
 			base.Spin(spin);
-			// Its reels land on the symbols in sight (ValraVexSlotsSubView.StopSpin repacks ReelsBySymbolIndex with the paddings).
-			spin.SendView();
+			// Its reels land on the symbols in sight (ValraVexSlotsSubView.StopSpin takes ReelsBySymbolIndex as them), without
+			// the rows around them, as its state sends none: its reels, built unpadded, take the strip's symbols for those.
+			spin.Answer["ReelsBySymbolIndex"] = spin.Window();
 			if (spin.Free || spin.BonusLines == 0 || HeldRounds.Of<object>(spin.Play) != null) return;
 			var random = spin.World.Random;
 			long t = spin.Total;
