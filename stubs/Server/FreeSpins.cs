@@ -8,8 +8,6 @@
 // Panda's and ReelChef's paid spins offer the batch as a choice of multipliers instead (FreeSpinChoiceTriggered, their
 // ChoiceBasedAccumFreeSpinResult's Choices), taken by selectfreespins {Selection} (answered with the batch's
 // FreeSpinPackageDTO); each of its free spins then pays its wins times the multiplier chosen.
-// GAME_SERVER_BONUS_AIM ("freespins" or "rounds"; unset: either, by turns at random) is what a redrawn spin
-// (GAME_SERVER_BONUS_PERCENT) aims at, so a try reaches the one it plays.
 using System;
 using System.Linq;
 using System.Collections.Generic;
@@ -30,11 +28,6 @@ namespace GameServer
 		public static readonly FreeSpins Only = new FreeSpins();
 
 		public override string[] Games { get { return new string[0]; } }
-
-		static readonly string Aim = Environment.GetEnvironmentVariable("GAME_SERVER_BONUS_AIM");
-
-		/// <summary>Whether a redrawn spin aims at the game's own round (bonus symbols on a line) rather than at its free spins (scatters).</summary>
-		public static bool AimRound(World world) { return Aim == "rounds" || (Aim != "freespins" && world.Random.Next(2) == 0); }
 
 		/// <summary>A free spin's request: a free-spin route, or a spin whose FSRT names the spins remaining (the paid spin sends it empty).</summary>
 		public static bool Requested(Request r, string action)
