@@ -87,6 +87,7 @@ namespace UnityEngine
 				foreach (var t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
 					if (t != null && !t.IsAbstract && GetComponent(t, false) == null) AddComponent(t);
 			if (depth >= 0) FillSerialized(c, this, depth);
+			if (depth >= 0) PrefabValues(c);
 			// A script made on demand in a copy that woke at its instantiation wakes now even where it has been
 			// put under an inactive parent since (Awake; OnEnable only while active).
 			if (InScene && (activeInHierarchy || depth >= 0 && m_Woke)) EngineLoop.Wake(c);
@@ -122,6 +123,19 @@ namespace UnityEngine
 					}
 					if (value != null) f.SetValue(target, value);
 				}
+		}
+
+		// The few values a prefab sets over its script's defaults that the code cannot run without ("Script.field=value"):
+		// ValraVex's wheel has twelve wedges (its core's wedges array and its sub-view read twelve; WheelBonusCore's
+		// default is ten).
+		static readonly string[] s_PrefabValues = { "ValraVexWheelBonusCore.wheelSections=12" };
+		static void PrefabValues(Component c)
+		{
+			foreach (var entry in s_PrefabValues.Select(e => e.Split('.', '=')).Where(e => e[0] == c.GetType().Name))
+			{
+				var field = c.GetType().GetField(entry[1], System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+				field.SetValue(c, Convert.ChangeType(entry[2], field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+			}
 		}
 
 		// An abstract script a game's script references (a wheel bonus's wheelCore) is, in that game's prefab, the
