@@ -22,27 +22,12 @@ namespace Game.Tests.Games
 			{
 				Program.FromHome(program =>
 				{
-					dynamic main = program.Find("MainController");
 					dynamic progress = program.Instance("PlayerProgressManager");
 					dynamic jackpots = program.Instance("SlotsMetaControllers").SlotsProgressiveController;
-					dynamic dialog = null;
-					while (program.Until(() => (dialog = program.Dialog) != null, 300))
-					{
-						dialog.OnClose(false);
-						Assert.True(program.Until(() => program.Dialog != dialog, Limit), "a pop-up stays up");
-					}
-					program.T("EventManager").GetMethod("OnTransitionToMenu").Invoke(null, new object[] { "Games", false });
-					dynamic card = null, cardScript = null;
-					Assert.True(program.Until(() => program.Is(main.GetSubview(), "GamesView") && Program.Get(main.GetSubview(), "m_cardsActive")
-						&& (card = Card(main.GetSubview(), "Luxor")) != null && card.IsAcceptingInput && (cardScript = card.GetComponent(program.T("SlotsGameCard"))).IsClickable(), Limit), "no Luxor card");
-					Program.Tap(card);
-					Assert.True(program.Until(() => Program.Get(cardScript, "status").ToString() == "READY", Limit), "the card did not download");
-					Program.Tap(card);
-					dynamic slots = null, button = null;
-					Assert.True(program.Until(() => Answered(program) && program.Is(slots = main.GetSubview(), "EvvaRel.Framework.SlotsSubView") && !main.IsTransitioning()
-						&& slots.GetPopsicle().GetWagerPerLine() == 100L && (button = slots.spinButton.GetComponent(program.T("ScalingButton"))).IsAcceptingInput, Limit), "the game's view did not open");
+					dynamic slots = LobbyGamesTests.OpenGame(program, "Luxor");
+					dynamic button = slots.spinButton.GetComponent(program.T("ScalingButton"));
 
-					// The meter in view shows the game's jackpot as it counts up to the server's amount.
+					// The meter in view shows the game's jackpot, the server's amount, counted up from its lower bound and shown as its text.
 					dynamic counter = Program.Get(jackpots.getProgressiveContainer(), "containerCounterView").GetComponent(program.T("ProgressiveCounterView"));
 					dynamic jackpot = Program.Get(counter, "progressiveData");
 					program.Until(() => false, 30);
@@ -64,7 +49,7 @@ namespace Game.Tests.Games
 
 					Program.Tap(button);
 					dynamic celebration = null;
-					Assert.True(program.Until(() => Answered(program) & (celebration = program.Find("DorveRo.MyVegas.Mobile.Meta.Progressive.ProgressiveWinCelebration")) != null, Limit), "no jackpot celebration");
+					Assert.True(program.Until(() => LobbyGamesTests.Answered(program) & (celebration = program.Find("DorveRo.MyVegas.Mobile.Meta.Progressive.ProgressiveWinCelebration")) != null, Limit), "no jackpot celebration");
 					Assert.True(jackpots.progressiveWonOnSpin());
 					dynamic spin = program.Instance("GameManager").GetMetaData().GetState("SlotsState").LastSpinResult;
 					Assert.Equal((decimal)spin.Common.Balances.Credits, progress.creditsBalance);
@@ -83,26 +68,10 @@ namespace Game.Tests.Games
 		/// <summary>A spin through the view's spin button, a dialog it brings up answered with its OK.</summary>
 		static void Spin(Program program, dynamic slots, dynamic button)
 		{
-			Assert.True(program.Until(() => Answered(program) && button.IsAcceptingInput, Limit), "the spin button takes no tap");
+			Assert.True(program.Until(() => LobbyGamesTests.Answered(program) && button.IsAcceptingInput, Limit), "the spin button takes no tap");
 			Program.Tap(button);
 			Assert.True(program.Until(() => slots.CurrentSpinController.IsSpinning(), Limit), "the spin did not start");
-			Assert.True(program.Until(() => Answered(program) && !slots.CurrentSpinController.IsSpinning(), Limit), "the spin did not end");
-		}
-
-		static bool Answered(Program program)
-		{
-			dynamic dialog = program.Dialog;
-			if (dialog != null && !dialog.isAnimating)
-				dialog.OnOk();
-			return program.Dialog == null;
-		}
-
-		static dynamic Card(dynamic lobby, string game)
-		{
-			foreach (dynamic button in Program.Get(lobby, "m_cardList"))
-				if (button.Tag != null && button.Tag.GameId == game)
-					return button;
-			return null;
+			Assert.True(program.Until(() => LobbyGamesTests.Answered(program) && !slots.CurrentSpinController.IsSpinning(), Limit), "the spin did not end");
 		}
 	}
 }

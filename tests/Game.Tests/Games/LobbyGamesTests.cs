@@ -81,31 +81,9 @@ namespace Game.Tests.Games
 		{
 			TimedBonusJobTests.Program.FromHome(program =>
 			{
-				dynamic main = program.Find("MainController");
 				dynamic progress = program.Instance("PlayerProgressManager");
-				// The pop-ups the home shows after the wheel, closed as their close buttons close them.
-				dynamic dialog = null;
-				while (program.Until(() => (dialog = program.Dialog) != null, 300))
-				{
-					dialog.OnClose(false);
-					Assert.True(program.Until(() => program.Dialog != dialog, Limit), "a pop-up stays up");
-				}
-				// The home's Games card: the lobby; the first tap on a game's card downloads it, the next opens it.
-				program.T("EventManager").GetMethod("OnTransitionToMenu").Invoke(null, new object[] { "Games", false });
-				dynamic card = null, cardScript = null;
-				Assert.True(program.Until(() => program.Is(main.GetSubview(), "GamesView") && TimedBonusJobTests.Program.Get(main.GetSubview(), "m_cardsActive")
-					&& (card = Card(main.GetSubview(), "Atw")) != null && card.IsAcceptingInput && (cardScript = card.GetComponent(program.T("SlotsGameCard"))).IsClickable(), Limit),
-					"no Atw card to tap");
-				TimedBonusJobTests.Program.Tap(card);
-				Assert.True(program.Until(() => TimedBonusJobTests.Program.Get(cardScript, "status").ToString() == "READY", Limit),
-					"the card did not download: " + TimedBonusJobTests.Program.Get(cardScript, "status"));
-				TimedBonusJobTests.Program.Tap(card);
-				// A pop-up the view brings up as it opens (the adventure's introduction) is answered with its OK.
-				dynamic slots = null, button = null;
-				Assert.True(program.Until(() => Answered(program) && program.Is(slots = main.GetSubview(), "EvvaRel.Framework.SlotsSubView") && !main.IsTransitioning()
-					&& slots.GetPopsicle().GetWagerPerLine() == 100L && (button = slots.spinButton.GetComponent(program.T("ScalingButton"))).IsAcceptingInput, Limit),
-					"the game's view did not open: " + main.GetSubview() + " transitioning=" + main.IsTransitioning() + " dialog=" + program.Dialog
-					+ " wager=" + (slots == null ? "-" : slots.GetPopsicle().GetWagerPerLine().ToString()) + " accepting=" + (button == null ? "-" : button.IsAcceptingInput.ToString()));
+				dynamic slots = OpenGame(program, "Atw");
+				dynamic button = slots.spinButton.GetComponent(program.T("ScalingButton"));
 
 				// A spin through the view's spin button; a dialog it brings up (the adventure's progress) is answered too.
 				decimal before = progress.creditsBalance;
@@ -132,8 +110,39 @@ namespace Game.Tests.Games
 			});
 		}
 
+		/// <summary>From home: the home's pop-ups closed, the lobby, then the game's card tapped until its view is up at the
+		/// first bet, ready to spin.</summary>
+		internal static dynamic OpenGame(TimedBonusJobTests.Program program, string game)
+		{
+			dynamic main = program.Find("MainController");
+			// The pop-ups the home shows after the wheel, closed as their close buttons close them.
+			dynamic dialog = null;
+			while (program.Until(() => (dialog = program.Dialog) != null, 300))
+			{
+				dialog.OnClose(false);
+				Assert.True(program.Until(() => program.Dialog != dialog, Limit), "a pop-up stays up");
+			}
+			// The home's Games card: the lobby; the first tap on a game's card downloads it, the next opens it.
+			program.T("EventManager").GetMethod("OnTransitionToMenu").Invoke(null, new object[] { "Games", false });
+			dynamic card = null, cardScript = null;
+			Assert.True(program.Until(() => program.Is(main.GetSubview(), "GamesView") && TimedBonusJobTests.Program.Get(main.GetSubview(), "m_cardsActive")
+				&& (card = Card(main.GetSubview(), game)) != null && card.IsAcceptingInput && (cardScript = card.GetComponent(program.T("SlotsGameCard"))).IsClickable(), Limit),
+				"no " + game + " card to tap");
+			TimedBonusJobTests.Program.Tap(card);
+			Assert.True(program.Until(() => TimedBonusJobTests.Program.Get(cardScript, "status").ToString() == "READY", Limit),
+				"the card did not download: " + TimedBonusJobTests.Program.Get(cardScript, "status"));
+			TimedBonusJobTests.Program.Tap(card);
+			// A pop-up the view brings up as it opens (the adventure's introduction) is answered with its OK.
+			dynamic slots = null, button = null;
+			Assert.True(program.Until(() => Answered(program) && program.Is(slots = main.GetSubview(), "EvvaRel.Framework.SlotsSubView") && !main.IsTransitioning()
+				&& slots.GetPopsicle().GetWagerPerLine() == 100L && (button = slots.spinButton.GetComponent(program.T("ScalingButton"))).IsAcceptingInput, Limit),
+				"the game's view did not open: " + main.GetSubview() + " transitioning=" + main.IsTransitioning() + " dialog=" + program.Dialog
+				+ " wager=" + (slots == null ? "-" : slots.GetPopsicle().GetWagerPerLine().ToString()) + " accepting=" + (button == null ? "-" : button.IsAcceptingInput.ToString()));
+			return slots;
+		}
+
 		/// <summary>Answers a dialog that is up, once it has animated in, with its OK; true when none is up.</summary>
-		static bool Answered(TimedBonusJobTests.Program program)
+		internal static bool Answered(TimedBonusJobTests.Program program)
 		{
 			dynamic dialog = program.Dialog;
 			if (dialog != null && !dialog.isAnimating)
