@@ -1060,7 +1060,7 @@ namespace EvvaRel.Framework
 		        return;
 		    }
 		    
-		    metaSideBarController.AddTopItem(progressiveContainer, "progressiveContainer");
+		    metaSideBarController.AddTopItem(progressiveContainer, "progressiveContainer", null, false);
 
             //initialize it also (allows the progressives to know about assets they will need to interact with, such as buttons)
 		    if (progressiveContainer.GetComponent<DorveRo.MyVegas.Mobile.Slots.Meta.Progressive.SlotsProgressiveContainerController>() != null)
