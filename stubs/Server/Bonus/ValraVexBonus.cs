@@ -39,6 +39,9 @@ namespace GameServer
 		public override void Spin(BonusSpin spin)
 		{
 			base.Spin(spin);
+			// Its reels land on the symbols in sight (ValraVexSlotsSubView.StopSpin takes ReelsBySymbolIndex as them), without
+			// the rows around them, as its state sends none: its reels, built unpadded, take the strip's symbols for those.
+			spin.Answer["ReelsBySymbolIndex"] = spin.Window();
 			if (spin.Free || spin.BonusLines == 0 || HeldRounds.Of<object>(spin.Play) != null) return;
 			var random = spin.World.Random;
 			long t = spin.Total;
@@ -62,7 +65,8 @@ namespace GameServer
 
 		public override Response Step(World world, Request r, GameDef g, GamePlay play, string action)
 		{
-			if (action != "WheelAdvance") return null;
+			// Routes match without regard to case: the client's WheelAdvance comes in under wheeladvance, which is registered first.
+			if (!string.Equals(action, "WheelAdvance", StringComparison.OrdinalIgnoreCase)) return null;
 			var ride = HeldRounds.Of<Ride>(play);
 			if (ride == null) return Response.Error(400, "No wheel game in play");
 			int advance = r.Field("AdvanceWheel") == null ? 0 : (int)r.Field("AdvanceWheel");
