@@ -27,6 +27,7 @@ namespace GameServer
 		public override void Spin(BonusSpin spin)
 		{
 			base.Spin(spin);
+			HalfRows(spin.Answer, spin.Game);
 			if (spin.Play.FreeSpinsRemaining <= 0) return;
 			var offer = new[] { Offer(spin.Play, HeldRounds.Of<Screen>(spin.Play) != null) };
 			spin.Answer["BalanceOfFortuneAvailable"] = offer;
@@ -76,8 +77,20 @@ namespace GameServer
 		public override void State(Dictionary<string, object> state, Account a, GameDef g, GamePlay play)
 		{
 			state["BalanceOfFortuneFreeSpinMinimum"] = FreeSpins.PerTrigger;
+			HalfRows(state, g);
 			var screen = HeldRounds.Of<Screen>(play);
 			if (screen != null) state["BalanceOfFortuneState"] = new[] { new { BasisFreeSpinCount = screen.Basis, MoneyLeft = screen.MoneyLeft } };
+		}
+
+		/// <summary>
+		/// LionFestival's middle reel shows each row as two half-height symbols (LionFestivalSlotReel.CreateReel: twice the
+		/// rows; paylines 0-19 read the upper, 20-39 the lower): the view sends each of its symbols twice there.
+		/// </summary>
+		static void HalfRows(Dictionary<string, object> answer, GameDef g)
+		{
+			if (g.Id != "lionfestival") return;
+			var view = (int[][])answer["ReelsBySymbolIndex"];
+			view[2] = view[2].SelectMany(symbol => new[] { symbol, symbol }).ToArray();
 		}
 
 		sealed class BalanceOffer

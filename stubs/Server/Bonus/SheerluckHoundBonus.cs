@@ -1,9 +1,9 @@
-// Stands in for the game server's SheerluckHound mystery pick (see BonusGames.cs), in the DTOs of
+// Stands in for the game server's SheerluckHound and Reelamigos mystery pick (see BonusGames.cs), in the DTOs of
 // DorveRo.Network.Models.Games.Nero: three or more BONUS symbols in view (paid or free spin) trigger the pick
 // (PickGameTriggered: the award of the symbol the player taps, Primary, and those of the other BONUS symbols,
 // Alternates, each chips or free spins); PickGameClaimToChips pays the chips, PickGameClaimToFreeSpins starts
-// the free spins at the triggering wager (a FreeSpinPackageDTO), played as every game's (FreeSpins.cs). The game
-// awards its free spins only through the pick, not for scatters; the state carries a pick left open (PickGameState).
+// the free spins at the triggering wager (a FreeSpinPackageDTO), played as every game's (FreeSpins.cs). The games
+// award their free spins only through the pick, not for scatters; the state carries a pick left open (PickGameState).
 using System.Collections.Generic;
 using System.Linq;
 
@@ -14,7 +14,7 @@ namespace GameServer
 		static readonly int[] ChipMultiples = { 20, 40, 60, 100 };
 		static readonly int[] FreeSpinCounts = { 5, 8, 10, 15 };
 
-		public override string[] Games { get { return new[] { "sheerluckhound" }; } }
+		public override string[] Games { get { return new[] { "sheerluckhound", "reelamigos" }; } }
 		public override string[] Actions { get { return new[] { "PickGameClaimToChips", "PickGameClaimToFreeSpins" }; } }
 		public override string[] EventLists { get { return new[] { "PickGameTriggered" }; } }
 		public override bool ScatterFreeSpins { get { return false; } }
