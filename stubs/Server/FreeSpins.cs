@@ -7,7 +7,8 @@
 // each win paid as it lands and added to the batch's AmountWonInBatchSoFar.
 // Panda's and ReelChef's paid spins offer the batch as a choice of multipliers instead (FreeSpinChoiceTriggered, their
 // ChoiceBasedAccumFreeSpinResult's Choices), taken by selectfreespins {Selection} (answered with the batch's
-// FreeSpinPackageDTO); each of its free spins then pays its wins times the multiplier chosen.
+// FreeSpinPackageDTO); each of its free spins then pays its wins times the multiplier chosen. Panda's spins also
+// send their line wins as PLWA, the form its spin DTOs read.
 using System;
 using System.Linq;
 using System.Collections.Generic;
@@ -72,10 +73,15 @@ namespace GameServer
 			return Response.Json(new { NumFreeSpins = play.FreeSpinsRemaining, SampleCompliantFreeSpinWagers = new[] { play.FreeSpinWager / g.Lines, g.Lines }, RequiredWager = play.FreeSpinWager });
 		}
 
+		/// <summary>The line wins (PLW: line, win, reel mask each) as PLWA entries, one a line, with no aux entries.</summary>
+		static object[] PLWA(List<long> plw) { return Enumerable.Range(0, plw.Count / 3).Select(i => (object)new { PLW = plw.Skip(3 * i).Take(3).ToArray(), AEs = new object[0] }).ToArray(); }
+
 		/// <summary>Puts the batch the spin triggered (three or more scatters, where the game awards free spins for them) in its event.</summary>
 		public static void Trigger(BonusSpin spin)
 		{
 			bool choiceGame = ChoiceGames.Contains(spin.Game.Id);
+			// Panda's spin DTOs read the line wins as PLWA entries (FixedReel.PLWAEntry: a PLW triple each), not as PLW.
+			if (spin.Game.Id == "panda") spin.Answer["PLWA"] = PLWA((List<long>)spin.Answer["PLW"]);
 			if (choiceGame && spin.Free)
 			{
 				var plw = (List<long>)spin.Answer["PLW"];

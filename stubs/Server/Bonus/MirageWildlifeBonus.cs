@@ -3,7 +3,8 @@
 // (FreeSpins.cs) and offers it as a choice of the symbol that plays wild (ChoiceTriggered, a FacingChoiceDTO);
 // the state always names the choices (KnownSelections, in the order the game's dialog shows them), and
 // selectfreespins {Selection} takes one and answers the batch in the game's FreeSpinPackageDTO with its
-// SymbolConsideredWild, which each free spin of the batch sends back.
+// SymbolConsideredWild, which each free spin of the batch sends back; a free spin's lines count that symbol wild where
+// that pays more (the further win paid as it lands).
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
@@ -25,9 +26,25 @@ namespace GameServer
 		public override void Spin(BonusSpin spin)
 		{
 			base.Spin(spin);
-			if (spin.Free) spin.Answer["SymbolConsideredWild"] = ChosenOf.GetOrCreateValue(spin.Play).Wild;
+			if (spin.Free) PlayWild(spin, ChosenOf.GetOrCreateValue(spin.Play).Wild);
 			else if (spin.Scatters >= 3) spin.Event["ChoiceTriggered"] = new[] { new { SelectionToPerChoice = Selections } };
 		}
+
+		/// <summary>A free spin's lines with the chosen symbol wild, where they pay more than without: the further win paid and sent.</summary>
+		static void PlayWild(BonusSpin spin, string wild)
+		{
+			spin.Answer["SymbolConsideredWild"] = wild;
+			int symbol = System.Array.IndexOf(spin.Game.SymbolNames, wild);
+			int bonusLines;
+			var plw = GameRoutes.Lines(spin.Game, (reel, row) => spin.At(reel, row) == symbol ? GameRoutes.Wild : spin.At(reel, row), spin.LineBet, out bonusLines);
+			long extra = Won(plw) - Won((List<long>)spin.Answer["PLW"]);
+			if (extra <= 0) return;
+			spin.Answer["PLW"] = plw;
+			spin.Play.WonInBatch += extra;
+			spin.Pay(extra);
+		}
+
+		static long Won(List<long> plw) { return Enumerable.Range(0, plw.Count / 3).Sum(i => plw[3 * i + 1]); }
 
 		public override Response Step(World world, Request r, GameDef g, GamePlay play, string action)
 		{
