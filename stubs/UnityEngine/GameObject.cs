@@ -179,17 +179,12 @@ namespace UnityEngine
 					if (op.Name.StartsWith("ldelem") && loaded == 3) slots = Math.Max(slots, SlotsByArgument);
 					int constant = op.Name.StartsWith("ldc.i4.") && op.Name.Length == 8 && char.IsDigit(op.Name[7]) ? op.Name[7] - '0' : op == System.Reflection.Emit.OpCodes.Ldc_I4_S ? (sbyte)il[at] : op == System.Reflection.Emit.OpCodes.Ldc_I4 ? BitConverter.ToInt32(il, at) : -1;
 					bool argument = !method.IsStatic && (op == System.Reflection.Emit.OpCodes.Ldarg_1 || op == System.Reflection.Emit.OpCodes.Ldarg_2 || op == System.Reflection.Emit.OpCodes.Ldarg_3 || op == System.Reflection.Emit.OpCodes.Ldarg_S);
-					loaded = op == System.Reflection.Emit.OpCodes.Ldfld && Resolves(method, BitConverter.ToInt32(il, at), field) ? 1 : loaded == 1 && constant >= 0 ? 2 : loaded == 1 && argument ? 3 : 0;
+					loaded = op == System.Reflection.Emit.OpCodes.Ldfld && PlaceholderParts.Member(method, il, at) as System.Reflection.FieldInfo == field ? 1 : loaded == 1 && constant >= 0 ? 2 : loaded == 1 && argument ? 3 : 0;
 					if (loaded == 2) index = constant;
 					at += operand;
 				}
 			}
 			return s_FixedSlots[Tuple.Create(field, script)] = slots;
-		}
-		static bool Resolves(System.Reflection.MethodBase method, int token, System.Reflection.FieldInfo field)
-		{
-			try { return method.Module.ResolveField(token, method.DeclaringType.IsGenericType ? method.DeclaringType.GetGenericArguments() : null, method.IsGenericMethod ? method.GetGenericArguments() : null) == field; }
-			catch (ArgumentException) { return false; }
 		}
 
 		static bool HeldAtRoot(GameObject holder, Type script)

@@ -55,7 +55,8 @@ namespace UnityEngine
 			return called != null && called.Name == name;
 		}
 
-		static MemberInfo Member(MethodInfo method, byte[] il, int at)
+		/// <summary>The member the IL's token at `at` names (in the method's generic context), or null where it names none.</summary>
+		internal static MemberInfo Member(MethodBase method, byte[] il, int at)
 		{
 			try
 			{
