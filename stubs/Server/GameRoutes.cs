@@ -70,14 +70,16 @@ namespace GameServer
 		/// </summary>
 		public static readonly GameDef[] Games = new[]
 		{
+			// Each game's symbols go by the names its reels spin through (its SetupAvailableSymbolsPerReel): the server's wild, scatter
+			// (the free-spin symbol) and bonus first, then the pays; where a game has no such symbol a plain one lands there and pays nothing.
 			// Its reels and bonus checks know its symbols by their own names (AtwSlotsSubView.SetupAvailableSymbolsPerReel, "Bonus");
 			// it has no scatter, so the server's lands as a minor that pays nothing, and two minors never land.
 			Def("Atw", 30, 3, 1, "AroundTheWorld", new[] { "Wild", "Minor6", "Bonus", "Major1", "Major2", "Major3", "Major4", "Minor1", "Minor2", "Minor3", "Minor4", "Minor5" }), Def("Beanstalk", 40), Def("Evmelor2", 40, 4), Def("CaddyShaq", 30),
-			Def("Chinamystery", 20), Def("CrystalPlanet", 30), Def("Excalibur", 30), Def("Frontier", 30),
-			Def("Glee", 30, 3, 1, "GleeMusketeers"), Def("LionFestival", 20), Def("LuckyBirds2", 50), Def("Luxor", 30),
-			Def("Valravex", 40, 4), Def("Maskedballnights", 20), Def("Valralin", 40, 3, 1, "VALRALINGrand"), Def("Mirage", 30),
-			Def("MirageWildlife", 60, 4), Def("MonsterManiacs", 30), Def("Melribex", 30, 3, 1, "NewYork"), Def("Panda", 30, 3, 1, "Pandarama"),
-			Def("Piratescove", 30, 3, 1, "Pirates"), Def("Reelchef", 30), Def("Reelamigos", 50, 3, 2),
+			Def("Chinamystery", 20), Def("CrystalPlanet", 30), Def("Excalibur", 30, symbols: new[] { "Wild", "FreeSpinBonus", "Bonus", "Major1", "Major2", "Major3", "Major4", "Minor1", "Minor2", "Minor3", "Minor4", "PickBonus", "WheelBonus" }), Def("Frontier", 30, symbols: new[] { "Wild", "FreeSpinBonus", "Bonus", "Major1", "Major2", "Major3", "Major4", "Minor1", "Minor2", "Minor3", "Minor4", "PickBonus", "HiLoBonus" }),
+			Def("Glee", 30, 3, 1, "GleeMusketeers", new[] { "Wild", "FreeSpinBonus", "PickBonus", "Athos", "Porthos", "Aramis", "Logo", "AceHeart", "KingHeart", "QueenHeart", "AceClub", "AceDiamond", "AceSpade", "KingClub", "KingDiamond", "KingSpade", "QueenClub", "QueenDiamond", "QueenSpade", "JackClub", "JackDiamond", "JackHeart", "JackSpade", "TenClub", "TenDiamond", "TenHeart", "TenSpade" }), Def("LionFestival", 20), Def("LuckyBirds2", 50), Def("Luxor", 30),
+			Def("Valravex", 40, 4), Def("Maskedballnights", 20), Def("Valralin", 40, 3, 1, "VALRALINGrand"), Def("Mirage", 30, symbols: new[] { "Wild", "FreeSpinBonus", "Bonus", "Major1", "Major2", "Major3", "Major4", "Minor1", "Minor2", "Minor3", "Minor4", "PickBonus", "WheelBonus" }),
+			Def("MirageWildlife", 60, 4), Def("MonsterManiacs", 30), Def("Melribex", 30, 3, 1, "NewYork", new[] { "Wild", "FreeSpinBonus", "Bonus", "Major1", "Major2", "Major3", "Major4", "Minor1", "Minor2", "Minor3", "Minor4", "PickBonus", "WheelBonus" }), Def("Panda", 30, 3, 1, "Pandarama", new[] { "Wild", "FreeSpinBonus", "Bonus", "GirlPanda", "BoyPanda", "BabyPanda", "Sheriff", "Mayor", "Cuffs", "Phone", "Cash", "Car", "MissileBonus" }),
+			Def("Piratescove", 30, 3, 1, "Pirates"), Def("Reelchef", 30, symbols: new[] { "Wild", "FreeSpinBonus", "Bonus", "Major1", "Major2", "Major3", "Mid1", "Mid2", "Mid3", "Minor1", "Minor2", "Minor3", "PickBonus", "WheelBonus" }), Def("Reelamigos", 50, 3, 2),
 			// Its reels stop only on the symbols of its own (SheerluckHoundSlotsSubview.SetupAvailableSymbolsPerReel), and spin
 			// through all of them, the two the server's reels never land on too.
 			Def("SheerluckHound", 40, 3, 3, symbols: new[] { "WILD", "MEOWIARTY", "BONUS", "SHEERLUCK", "ADLER", "LARSON", "WHEATEN", "PISTOL", "PIPE", "HAT", "MAGNIFYINGGLASS", "JABBS" }),
