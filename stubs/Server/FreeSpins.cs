@@ -85,7 +85,7 @@ namespace GameServer
 			if (choiceGame && spin.Free)
 			{
 				var plw = (List<long>)spin.Answer["PLW"];
-				long extra = Enumerable.Range(0, plw.Count / 3).Sum(i => plw[3 * i + 1]) * (ChosenOf.GetOrCreateValue(spin.Play).Multiplier - 1);
+				long extra = GameRoutes.Won(plw) * (ChosenOf.GetOrCreateValue(spin.Play).Multiplier - 1);
 				spin.Play.WonInBatch += extra;
 				spin.Pay(extra);
 			}

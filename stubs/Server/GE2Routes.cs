@@ -138,7 +138,7 @@ namespace GameServer
 			}
 			Func<int, int> anywhere = symbol => window.Sum(reel => reel.Count(s => s == symbol));
 			int scatters = Math.Min(anywhere(Scatter), 5);
-			long won = Enumerable.Range(0, plw.Count / 3).Sum(i => plw[3 * i + 1]) + (scatters >= 3 ? Pays[Scatter][scatters - 3] * total : 0L);
+			long won = GameRoutes.Won(plw) + (scatters >= 3 ? Pays[Scatter][scatters - 3] * total : 0L);
 			if (won > 0) world.Change(a, Reason.ReelSpin, won);
 			if (g.Id == "goose" && (anywhere(Bonus) >= 3 || world.Random.Next(100) < BonusPercent))
 				Hunts[a] = NewHunt(world.Random, lineBet);

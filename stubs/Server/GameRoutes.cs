@@ -219,6 +219,9 @@ namespace GameServer
 		}
 
 		/// <summary>The spin's line wins (PLW: line, win, reel mask each) and the lines that show three or more bonus symbols.</summary>
+		/// <summary>What the line wins (PLW: line, win, reel mask each) pay in all.</summary>
+		internal static long Won(List<long> plw) { return Enumerable.Range(0, plw.Count / 3).Sum(i => plw[3 * i + 1]); }
+
 		internal static List<long> Lines(GameDef g, Func<int, int, int> at, long lineBet, out int bonusLines)
 		{
 			var plw = new List<long>();
@@ -275,7 +278,7 @@ namespace GameServer
 				scatters = Enumerable.Range(0, 5).Sum(reel => Enumerable.Range(0, g.Rows).Count(row => at(reel, row) == Scatter));
 				if (!redraw || (aimRound ? bonusLines > 0 : scatters >= 3) || draw >= BonusGames.BonusRedraws) break;
 			}
-			long won = Enumerable.Range(0, plw.Count / 3).Sum(i => plw[3 * i + 1]);
+			long won = Won(plw);
 			if (scatters >= 3 && BonusGames.For(g).ScatterFreeSpins)
 			{
 				if (play.FreeSpinsRemaining <= 0) { play.FreeSpinsTotal = 0; play.WonInBatch = 0; play.FreeSpinWager = total; }

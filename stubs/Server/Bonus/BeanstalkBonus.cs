@@ -43,7 +43,7 @@ namespace GameServer
 			var overlay = Enumerable.Range(0, spin.Stops.Length).Select(reel => cells.Where(c => c[0] == reel).Select(c => c[1]).OrderBy(row => row).ToArray()).ToArray();
 			int bonusLines;
 			var plw = GameRoutes.Lines(spin.Game, (reel, row) => overlay[reel].Contains(row) ? GameRoutes.Wild : spin.At(reel, row), spin.LineBet, out bonusLines);
-			long won = Won(plw) - Won((List<long>)spin.Answer["PLW"]);
+			long won = GameRoutes.Won(plw) - GameRoutes.Won((List<long>)spin.Answer["PLW"]);
 			spin.Pay(won);
 			spin.Play.WonInBatch += won;
 			spin.Answer["PLW"] = plw;
@@ -67,7 +67,7 @@ namespace GameServer
 			var extra = NewJacks(window, jacks);
 			for (int reel = 0; reel < jacks.Length; reel++) if (extra[reel] >= 0) jacks[reel] = extra[reel];
 			if (extra.Any(row => row >= 0) && jacks[respins.Rising] < 0) respins.Rising = System.Array.FindIndex(jacks, row => row >= 0);
-			long won = Won(plw);
+			long won = GameRoutes.Won(plw);
 			if (won > 0) world.Change(a, Reason.ReelSpin, won);
 			if (!jacks.Any(row => row >= 0)) InPlay.Remove(play);
 			return Response.Json(new
@@ -91,8 +91,6 @@ namespace GameServer
 			var jacks = Jack(respins.Jacks).ToList();
 			state["RespinModeState"] = new[] { new { EmptyLocked = new int[0], LeftMost = jacks.First(), Others = jacks.Skip(1).ToArray() } };
 		}
-
-		static long Won(List<long> plw) { return Enumerable.Range(0, plw.Count / 3).Sum(i => plw[3 * i + 1]); }
 
 		/// <summary>The row of a BONUS on each reel that has no jack yet (its lowest), else -1.</summary>
 		static int[] NewJacks(int[][] window, int[] jacks)

@@ -37,14 +37,12 @@ namespace GameServer
 			int symbol = System.Array.IndexOf(spin.Game.SymbolNames, wild);
 			int bonusLines;
 			var plw = GameRoutes.Lines(spin.Game, (reel, row) => spin.At(reel, row) == symbol ? GameRoutes.Wild : spin.At(reel, row), spin.LineBet, out bonusLines);
-			long extra = Won(plw) - Won((List<long>)spin.Answer["PLW"]);
+			long extra = GameRoutes.Won(plw) - GameRoutes.Won((List<long>)spin.Answer["PLW"]);
 			if (extra <= 0) return;
 			spin.Answer["PLW"] = plw;
 			spin.Play.WonInBatch += extra;
 			spin.Pay(extra);
 		}
-
-		static long Won(List<long> plw) { return Enumerable.Range(0, plw.Count / 3).Sum(i => plw[3 * i + 1]); }
 
 		public override Response Step(World world, Request r, GameDef g, GamePlay play, string action)
 		{

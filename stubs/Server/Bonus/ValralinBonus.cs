@@ -43,7 +43,7 @@ namespace GameServer
 			var run = RunOf.GetOrCreateValue(spin.Play);
 			if (spin.Free && run.InFreeSpins)
 			{
-				run.Money += spin.Answer["PLW"] is List<long> plw ? Enumerable.Range(0, plw.Count / 3).Sum(i => plw[3 * i + 1]) : 0;
+				run.Money += spin.Answer["PLW"] is List<long> plw ? GameRoutes.Won(plw) : 0;
 				if (spin.Play.FreeSpinsRemaining > 0) return;
 				run.InFreeSpins = false;
 				run.Over = run.Song == Songs - 1;
