@@ -327,8 +327,9 @@ namespace Game.Tests.Views
 					// A level-up on the way shows its dialog (its award lands with its OK): the player takes it first.
 					while (program.Dialog != null && program.Is(program.Dialog, "LevelUpDialog"))
 					{
-						program.Ok(program.Dialog);
-						GambleUntil(program, () => false, 60);
+						dynamic levelUp = program.Dialog;
+						program.Ok(levelUp);
+						Assert.True(GambleUntil(program, () => !ReferenceEquals(program.Dialog, levelUp)), "the level-up dialog stays");
 					}
 					var setAnchor = program.T("DorveRo.Meta.Gamble.GambleManager").GetMethod("SetGambleButtonAnchor");
 					setAnchor.Invoke(gamble, new object[] { anchor.transform, Activator.CreateInstance(setAnchor.GetParameters()[1].ParameterType, 0f, -50f, 0f), 16 });
