@@ -1044,7 +1044,7 @@ namespace EvvaRel.Framework
 				return;
 			}
 
-			metaSideBarController.AddSideItem(adventureAccumulator, "AdventureAccumulator");
+			metaSideBarController.AddSideItem(adventureAccumulator, "AdventureAccumulator", null, false);
             adventureController.NumberOfPayLines = (long)NUMBER_OF_PAYLINES;
         }
 
