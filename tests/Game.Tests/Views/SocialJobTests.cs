@@ -105,6 +105,8 @@ namespace Game.Tests.Views
 		/// <summary>A paid spin of AroundTheWorld through the client's spin call, its common block handled as the spin controller does.</summary>
 		static dynamic Spin(Program program, long lineBet)
 		{
+			if (program.Instance("GameManagerBase").GetMetaData() == null)
+				program.Enter("Atw");
 			dynamic result = null;
 			Type done = program.T("DotNetMobileServer").GetMethod("Slots_Spin").GetParameters()[3].ParameterType;
 			program.Instance("DotNetMobileServer").Slots_Spin("Atw", lineBet, 20, (dynamic)Program.Callback(done, r => result = r), (Action)(() => Assert.Fail("spin refused")), "");

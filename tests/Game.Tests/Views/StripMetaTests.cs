@@ -26,6 +26,8 @@ namespace Game.Tests.Views
 		{
 			Type events = program.T("EventManager");
 			events.GetMethod("OnSuppressPopup").Invoke(null, new object[] { true });
+			if (program.Instance("GameManagerBase").GetMetaData() == null)
+				program.Enter("Atw");
 			dynamic result = null;
 			Type spinDone = program.T("DotNetMobileServer").GetMethod("Slots_Spin").GetParameters()[3].ParameterType;
 			program.Instance("DotNetMobileServer").Slots_Spin("Atw", lineBet, 20, (dynamic)Program.Callback(spinDone, r => result = r), (Action)(() => Assert.Fail("spin refused")), "");

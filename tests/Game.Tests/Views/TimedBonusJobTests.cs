@@ -119,6 +119,19 @@ namespace Game.Tests.Views
 				});
 			}
 
+			/// <summary>
+			/// The game's state fetched and kept as the game manager's, as opening the game does: a spin's round
+			/// (Atw's hidden-object game) is handed to the game it is in.
+			/// </summary>
+			public void Enter(string game)
+			{
+				object state = null;
+				Type done = T("DotNetMobileServer").GetMethod("Game_GetMetaData").GetParameters()[1].ParameterType;
+				Instance("DotNetMobileServer").Game_GetMetaData(game, (dynamic)Callback(done, m => state = m), (Action)(() => Assert.Fail("no game state")), true);
+				Assert.True(Until(() => state != null), "no game state");
+				Instance("GameManagerBase").SetMetaData((dynamic)state);
+			}
+
 			/// <summary>OK on a dialog once it is up (its buttons take input when it has animated in).</summary>
 			public void Ok(dynamic dialog)
 			{
@@ -274,6 +287,7 @@ namespace Game.Tests.Views
 				Func<string, object, object> call = (method, argument) =>
 					program.T(method.Split('.')[0]).GetMethod(method.Split('.')[1]).Invoke(null, new[] { argument });
 				var shown = new System.Collections.Generic.List<int>();
+				program.Enter("Atw");
 				for (int spins = 0, level = 1; level < 4 && spins < 100; spins++)
 				{
 					dynamic result = null;

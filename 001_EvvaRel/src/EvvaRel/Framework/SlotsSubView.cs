@@ -1022,7 +1022,7 @@ namespace EvvaRel.Framework
 				return;
 			}
 
-			metaSideBarController.AddSideItem(questAccumulator, "questAccum");
+			metaSideBarController.AddSideItem(questAccumulator, "questAccum", null, false);
 		}
 
 		/// <summary>
