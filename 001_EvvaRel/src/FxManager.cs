@@ -47,7 +47,7 @@ public class FxManager : MonoBehaviour
         {
             if (m_instance == null)
             {
-                m_instance = new FxManager();
+                m_instance = new GameObject("FxManager").AddComponent<FxManager>();
             }
 
             return m_instance;

@@ -356,7 +356,8 @@ namespace EvvaRel.Audio
 
 		private static string KeyOf(string soundPath)
 		{
-			return soundPath.Substring(soundPath.LastIndexOf('/') + 1);
+			// A null name (a celebration that stops the loop it never started) names no sound.
+			return soundPath == null ? string.Empty : soundPath.Substring(soundPath.LastIndexOf('/') + 1);
 		}
 
 		private IEnumerator LoadClip(string bundle, string soundPath, Action<AudioClip> loaded)
