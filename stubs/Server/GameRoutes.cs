@@ -205,6 +205,12 @@ namespace GameServer
 					state["MidGame"] = new[] { new { CurrentOrTargetSurferNumber = 1, PastSurferNumberToStarCount = new Dictionary<int, int>(),
 						SpinningToSurfBonus = new[] { new { BonusSymbolCount = 0, FreeSpinState = new object[0], JustCameOutOfWheelBonus = false } }, WheelGameInPlay = new object[0] } };
 					break;
+				case "chinamystery":
+				case "lionfestival":
+				case "maskedballnights":
+					// The Garvetra games' celebrations (GarvetraWinCelebrations) go by levels Win_01 to Win_24: level k up to k * k line bets.
+					state["WinCelebrationThresholds"] = new { Entries = Enumerable.Range(1, 24).Select(k => Threshold(k < 24 ? k * k * g.Lines : int.MaxValue, "Win_" + k.ToString("00"))).ToArray() };
+					break;
 			}
 		}
 
