@@ -72,12 +72,14 @@ namespace GameServer
 		{
 			// Each game's symbols go by the names its reels spin through (its SetupAvailableSymbolsPerReel): the server's wild, scatter
 			// (the free-spin symbol) and bonus first, then the pays; where a game has no such symbol a plain one lands there and pays nothing.
-			// Its reels and bonus checks know its symbols by their own names (AtwSlotsSubView.SetupAvailableSymbolsPerReel, "Bonus");
+			// CaddyShaq's free spins come from its golf, so a plain TEN takes the scatter's place; its STACKSHAQ (the Shaq spins, not served) never lands.
+			// Maskedballnights: DIAMOND the wild, WOMAN the free-spin scatter; it has no bonus symbol, so NINE lands there and pays nothing.
+			// Atw's reels and bonus checks know its symbols by their own names (AtwSlotsSubView.SetupAvailableSymbolsPerReel, "Bonus");
 			// it has no scatter, so the server's lands as a minor that pays nothing, and two minors never land.
-			Def("Atw", 30, 3, 1, "AroundTheWorld", new[] { "Wild", "Minor6", "Bonus", "Major1", "Major2", "Major3", "Major4", "Minor1", "Minor2", "Minor3", "Minor4", "Minor5" }), Def("Beanstalk", 40), Def("Evmelor2", 40, 4, symbols: new[] { "Wild", "Minor6", "Bonus", "Major1", "Major2", "Major3", "Major4", "Minor1", "Minor2", "Minor3", "Minor4", "Minor5" }), Def("CaddyShaq", 30),
+			Def("Atw", 30, 3, 1, "AroundTheWorld", new[] { "Wild", "Minor6", "Bonus", "Major1", "Major2", "Major3", "Major4", "Minor1", "Minor2", "Minor3", "Minor4", "Minor5" }), Def("Beanstalk", 40), Def("Evmelor2", 40, 4, symbols: new[] { "Wild", "Minor6", "Bonus", "Major1", "Major2", "Major3", "Major4", "Minor1", "Minor2", "Minor3", "Minor4", "Minor5" }), Def("CaddyShaq", 30, symbols: new[] { "WILD", "TEN", "GOLFBONUS", "SHAQ1", "SHAQ2", "SHAQ3", "ACE", "KING", "QUEEN", "JACK", "STACKSHAQ" }),
 			Def("Chinamystery", 20, symbols: new[] { "WOMAN", "COIN", "NINE", "TURTLE", "MARK", "LANTERN", "POT", "A", "K", "Q", "J", "TEN" }), Def("CrystalPlanet", 30, symbols: new[] { "WILD", "RUBY", "DIGBONUS", "HAL", "CRYSTAL", "HELMET", "ROCKET", "RAYGUN", "FLINT", "AMETHYST", "JASPER" }), Def("Excalibur", 30, symbols: new[] { "Wild", "FreeSpinBonus", "Bonus", "Major1", "Major2", "Major3", "Major4", "Minor1", "Minor2", "Minor3", "Minor4", "PickBonus", "WheelBonus" }), Def("Frontier", 30, symbols: new[] { "Wild", "FreeSpinBonus", "Bonus", "Major1", "Major2", "Major3", "Major4", "Minor1", "Minor2", "Minor3", "Minor4", "PickBonus", "HiLoBonus" }),
 			Def("Glee", 30, 3, 1, "GleeMusketeers", new[] { "Wild", "FreeSpinBonus", "PickBonus", "Athos", "Porthos", "Aramis", "Logo", "AceHeart", "KingHeart", "QueenHeart", "AceClub", "AceDiamond", "AceSpade", "KingClub", "KingDiamond", "KingSpade", "QueenClub", "QueenDiamond", "QueenSpade", "JackClub", "JackDiamond", "JackHeart", "JackSpade", "TenClub", "TenDiamond", "TenHeart", "TenSpade" }), Def("LionFestival", 20, symbols: new[] { "LIONHEAD", "PAGODA", "NINE", "DRUM", "FIRECRACKER", "GOLDCOIN", "LANTERN", "A", "K", "Q", "J", "TEN" }), Def("LuckyBirds2", 50), Def("Luxor", 30, symbols: new[] { "Wild", "FreeSpinBonus", "PickBonus", "Major1", "Major2", "Major3", "Major4", "Minor1", "Minor2", "Minor3", "Minor4", "WheelBonus" }),
-			Def("Valravex", 40, 4), Def("Maskedballnights", 20), Def("Valralin", 40, 3, 1, "VALRALINGrand", new[] { "Wild", "Minor4", "Bonus", "Major1", "Major2", "Major3", "Major4", "Minor1", "Minor2", "Minor3", "MegaBonus", "SuperBonus" }), Def("Mirage", 30, symbols: new[] { "Wild", "FreeSpinBonus", "Bonus", "Major1", "Major2", "Major3", "Major4", "Minor1", "Minor2", "Minor3", "Minor4", "PickBonus", "WheelBonus" }),
+			Def("Valravex", 40, 4), Def("Maskedballnights", 20, symbols: new[] { "DIAMOND", "WOMAN", "NINE", "FAN", "LAMP", "MASK", "CARRIAGE", "A", "K", "Q", "J", "TEN" }), Def("Valralin", 40, 3, 1, "VALRALINGrand", new[] { "Wild", "Minor4", "Bonus", "Major1", "Major2", "Major3", "Major4", "Minor1", "Minor2", "Minor3", "MegaBonus", "SuperBonus" }), Def("Mirage", 30, symbols: new[] { "Wild", "FreeSpinBonus", "Bonus", "Major1", "Major2", "Major3", "Major4", "Minor1", "Minor2", "Minor3", "Minor4", "PickBonus", "WheelBonus" }),
 			Def("MirageWildlife", 60, 4), Def("MonsterManiacs", 30, symbols: new[] { "Wild", "FreeSpinBonus", "PickBonus", "Major1", "Major2", "Major3", "Major4", "Minor1", "Minor2", "Minor3", "Minor4", "WheelBonus" }), Def("Melribex", 30, 3, 1, "NewYork", new[] { "Wild", "FreeSpinBonus", "Bonus", "Major1", "Major2", "Major3", "Major4", "Minor1", "Minor2", "Minor3", "Minor4", "PickBonus", "WheelBonus" }), Def("Panda", 30, 3, 1, "Pandarama", new[] { "Wild", "FreeSpinBonus", "Bonus", "GirlPanda", "BoyPanda", "BabyPanda", "Sheriff", "Mayor", "Cuffs", "Phone", "Cash", "Car", "MissileBonus" }),
 			Def("Piratescove", 30, 3, 1, "Pirates", new[] { "Wild", "FreeSpinBonus", "PickBonus", "Major1", "Major2", "Major3", "Major4", "Minor1", "Minor2", "Minor3", "Minor4", "WheelBonus" }), Def("Reelchef", 30, symbols: new[] { "Wild", "FreeSpinBonus", "Bonus", "Major1", "Major2", "Major3", "Mid1", "Mid2", "Mid3", "Minor1", "Minor2", "Minor3", "PickBonus", "WheelBonus" }), Def("Reelamigos", 50, 3, 2),
 			// Its reels stop only on the symbols of its own (SheerluckHoundSlotsSubview.SetupAvailableSymbolsPerReel), and spin
@@ -202,6 +204,12 @@ namespace GameServer
 					// Between surf bonuses the game is spinning toward the next one (MidGame's SpinningToSurfBonus).
 					state["MidGame"] = new[] { new { CurrentOrTargetSurferNumber = 1, PastSurferNumberToStarCount = new Dictionary<int, int>(),
 						SpinningToSurfBonus = new[] { new { BonusSymbolCount = 0, FreeSpinState = new object[0], JustCameOutOfWheelBonus = false } }, WheelGameInPlay = new object[0] } };
+					break;
+				case "chinamystery":
+				case "lionfestival":
+				case "maskedballnights":
+					// The Garvetra games' celebrations (GarvetraWinCelebrations) go by levels Win_01 to Win_24: level k up to k * k line bets.
+					state["WinCelebrationThresholds"] = new { Entries = Enumerable.Range(1, 24).Select(k => Threshold(k < 24 ? k * k * g.Lines : int.MaxValue, "Win_" + k.ToString("00"))).ToArray() };
 					break;
 			}
 		}
