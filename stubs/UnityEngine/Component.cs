@@ -9,6 +9,8 @@ namespace UnityEngine
 	public class Component : Object
 	{
 		internal GameObject m_GameObject;
+		// Made on demand in a placeholder, standing in for the missing prefab's script of its kind.
+		internal bool m_OnDemand;
 
 		public GameObject gameObject { get { return m_GameObject; } }
 		public Transform transform { get { return m_GameObject.transform; } }

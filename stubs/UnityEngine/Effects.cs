@@ -9,6 +9,8 @@ namespace UnityEngine
 {
 	public enum ParticleSystemCurveMode { Constant, Curve, TwoCurves, TwoConstants }
 
+	// As the engine's, a particle system comes with its renderer.
+	[RequireComponent(typeof(ParticleSystemRenderer))]
 	public sealed class ParticleSystem : Component
 	{
 		public struct MinMaxCurve

@@ -86,6 +86,7 @@ namespace UnityEngine
 			foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
 				foreach (var t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
 					if (t != null && !t.IsAbstract && GetComponent(t, false) == null) AddComponent(t);
+			c.m_OnDemand = depth >= 0;
 			if (depth >= 0) FillSerialized(c, this, depth);
 			if (depth >= 0) PrefabValues(c);
 			// A script made on demand in a copy that woke at its instantiation wakes now even where it has been
@@ -255,6 +256,18 @@ namespace UnityEngine
 			string prefab = PrefabScriptName();
 			var script = ScriptNamed(type, prefab) ?? GameScript(type) ?? (type.IsAbstract ? OnlyScript(type) : type);
 			var own = m_Part ? null : ScriptNamed(typeof(Component), prefab);
+			// One made on demand for a base of the asked class (a tk2dBaseSprite) stood for the prefab's script of that
+			// kind, which this ask names: the asked one takes its place, with its values.
+			var guess = m_Components.FirstOrDefault(c => c.m_OnDemand && !c.m_Destroyed && c.GetType() != script && c.GetType().IsAssignableFrom(script));
+			if (guess != null && script == type)
+			{
+				var made = AddComponent(script, depth);
+				for (var t = guess.GetType(); t != typeof(Component); t = t.BaseType)
+					foreach (var field in t.GetFields(DeclaredAll).Where(f => !f.IsStatic)) field.SetValue(made, field.GetValue(guess));
+				m_Components.Remove(guess);
+				guess.m_Destroyed = true;
+				return made;
+			}
 			if (m_Components.Select(c => c.GetType()).Concat(new[] { own }).Any(t => t != null && !type.IsAssignableFrom(t) && SameKind(t, type)))
 				return null;
 			return script == null ? null : AddComponent(script, depth);
@@ -273,6 +286,7 @@ namespace UnityEngine
 			"DailyBonusView:DailyBonusSubView JourneyView:SlotsJourneyView Strip:StripSubView SubView:GenericView GenericAlert:Alert",
 			"LevelUpDialog:SlotsLevelUpDialog LevelUpEducationDialog:SlotsLevelUpEducationDialog LoadGameDialog:SlotsLoadGameDialog",
 			"StoreDialog:PromoStoreDialog StoreDialog2A|StoreDialog2B:StoreDialog2 RateDialog:AppRatingDialog ReelchefFSDialog:ReelChefFSDialog",
+			"ContinueScreen:ContinuePopUp",
 			"StripChallengeDialogContainer:StripChallengeDialogController MultiLevelProgressiveHelpDialog:SlotsMultiLevelProgressiveHelpDialog",
 			"BasicMultiSymbolQuestProgressDialog:MultiSymbolV1QuestProgressDialog PuzzleQuestProgresDialog:PuzzleQuestProgressDialog",
 			"JourneyCard:SlotsMainJourneyCard GameTransition:SlotsGameTransition StripTransition:SlotsStripTransition BonusTransition:BonusGameTransition",
@@ -434,7 +448,8 @@ namespace UnityEngine
 			return go;
 		}
 
-		// Finds an active GameObject by name, or by path ("/Root/Child" from a root, "A/B" from any A).
+		// Finds an active GameObject by name, or by path ("/Root/Child" from a root, "A/B" from any A); a name that the
+		// caller relies on and the scene lacks is a part of the placeholder holding the calling script (PlaceholderParts.ReliedOn).
 		// By path: where the path is there; else made on demand in the newest placeholder that starts it (the one
 		// whose script looks, not another placeholder's part of the same name).
 		public static GameObject Find(string name)
@@ -443,7 +458,7 @@ namespace UnityEngine
 			var rooted = name.StartsWith("/");
 			var parts = name.Trim('/').Split(new[] { '/' }, 2);
 			var starts = EngineLoop.s_Scene.Where(go => go.name == parts[0] && go.activeInHierarchy && (!rooted || go.transform.parent == null)).ToList();
-			if (parts.Length == 1) return starts.FirstOrDefault();
+			if (parts.Length == 1) return starts.FirstOrDefault() ?? (rooted ? null : PlaceholderParts.ReliedOn(name));
 			var found = starts.Select(go => Existing(go.transform, parts[1])).FirstOrDefault(t => t != null && t.gameObject.activeInHierarchy);
 			var newest = starts.LastOrDefault(go => go.m_Placeholder);
 			if (found == null && newest != null) found = newest.transform.Find(parts[1]);

@@ -9,7 +9,7 @@ namespace UnityEngine
 	internal static class PlaceholderParts
 	{
 		const BindingFlags All = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-		const byte Ldfld = 0x7B, Callvirt = 0x6F;
+		const byte Ldfld = 0x7B, Callvirt = 0x6F, Ldstr = 0x72, Call = 0x28;
 		static readonly Dictionary<FieldInfo, int> s_Climbs = new Dictionary<FieldInfo, int>();
 
 		/// <summary>
@@ -47,6 +47,38 @@ namespace UnityEngine
 				}
 			}
 			return s_Climbs[field] = climbs;
+		}
+
+		/// <summary>
+		/// What a scene-wide GameObject.Find(name) that found nothing answers: where the calling code reads a member straight
+		/// off the answer (relies on the object, as Atw's GetParticleSystemForLocation does on "Particles"), the missing art
+		/// that holds the calling script would hold it: a blank part of the newest active placeholder holding that script.
+		/// Else (a caller that checks for null, or no such placeholder) null, as the scene has it.
+		/// </summary>
+		internal static GameObject ReliedOn(string name)
+		{
+			var method = new System.Diagnostics.StackTrace().GetFrames().Select(f => f.GetMethod())
+				.FirstOrDefault(m => m != null && m.DeclaringType != null && m.DeclaringType.Assembly != typeof(GameObject).Assembly);
+			if (method == null || !ReadsOff(method, name)) return null;
+			var script = method.DeclaringType;
+			while (script.IsNested && !typeof(Component).IsAssignableFrom(script)) script = script.DeclaringType;
+			var holder = EngineLoop.s_Scene.LastOrDefault(go => go.m_Placeholder && go.activeInHierarchy && go.m_Components.Any(script.IsInstanceOfType));
+			return holder == null ? null : holder.transform.Find(name).gameObject;
+		}
+
+		/// <summary>Whether the method's IL reads a member off GameObject.Find(name): ldstr name, call Find, callvirt.</summary>
+		static bool ReadsOff(MethodBase method, string name)
+		{
+			var body = method.GetMethodBody();
+			byte[] il = body == null ? new byte[0] : body.GetILAsByteArray();
+			var find = typeof(GameObject).GetMethod("Find");
+			for (int at = 0; at + 15 <= il.Length; at++)
+			{
+				if (il[at] != Ldstr || il[at + 5] != Call || il[at + 10] != Callvirt || !find.Equals(Member(method, il, at + 6))) continue;
+				try { if (method.Module.ResolveString(System.BitConverter.ToInt32(il, at + 1)) == name) return true; }
+				catch (System.ArgumentException) { }
+			}
+			return false;
 		}
 
 		static bool Calls(MethodInfo method, byte[] il, int at, string name)
