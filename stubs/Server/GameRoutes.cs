@@ -60,6 +60,14 @@ namespace GameServer
 			new[] { 1, 1, 0, 1, 1 }, new[] { 1, 1, 2, 1, 1 }, new[] { 0, 2, 0, 2, 0 }, new[] { 2, 0, 2, 0, 2 }, new[] { 0, 2, 2, 2, 0 },
 		};
 		const int FreeSpinsAwarded = 10;
+		/// <summary>
+		/// The games that offer a side wager (SW, the Garvetra games' Xtra Reward) and its size: ten times the wager the
+		/// request's CLP ends with (their SpinReel and FreeSpin requests; the ten lines their spin cost adds to the paylines).
+		/// </summary>
+		static readonly string[] SideWagerGames = { "chinamystery", "lionfestival", "maskedballnights" };
+		const int SideLines = 10;
+		/// <summary>Maskedballnights' reel-0 symbol list (its SetupAvailableSymbolsPerReel): its SymbolRemaps name symbols by position in it.</summary>
+		static readonly string[] MaskedReel0 = { "NINE", "CARRIAGE", "J", "DIAMOND", "A", "K", "MASK", "LAMP", "TEN", "WOMAN", "Q", "FAN" };
 		static readonly string Aim = Environment.GetEnvironmentVariable("GAME_SERVER_BONUS_AIM");
 		/// <summary>The one game (its client's name) whose spins are redrawn where GAME_SERVER_BONUS_GAME names one.</summary>
 		static readonly string AimGame = Environment.GetEnvironmentVariable("GAME_SERVER_BONUS_GAME");
@@ -226,10 +234,29 @@ namespace GameServer
 			return wager == null ? 0L : (long)wager;
 		}
 
-		/// <summary>The spin's line wins (PLW: line, win, reel mask each) and the lines that show three or more bonus symbols.</summary>
+		/// <summary>The side wager a spin request carries (SW): none where it sends none or the game offers none, -1 where it is not the one offered.</summary>
+		static long SideWager(Request r, GameDef g)
+		{
+			var sw = r.Field("SW");
+			var clp = r.Field("CLP") as JArray;
+			if (sw == null || (long)sw == 0 || !SideWagerGames.Contains(g.Id)) return 0L;
+			return clp != null && clp.Count > 0 && (long)sw == SideLines * (long)clp.Last ? (long)sw : -1L;
+		}
+
+		/// <summary>
+		/// What Maskedballnights' side wager buys: each of its four pays (FAN, LAMP, MASK, CARRIAGE) turns wild for the spin, one
+		/// time in four; the spin's lines pay with them as wilds.
+		/// </summary>
+		static int[] SideWilds(World world, GameDef g, long side)
+		{
+			if (side <= 0 || g.Id != "maskedballnights") return new int[0];
+			return Enumerable.Range(3, 4).Where(_ => world.Random.Next(4) == 0).ToArray();
+		}
+
 		/// <summary>What the line wins (PLW: line, win, reel mask each) pay in all.</summary>
 		internal static long Won(List<long> plw) { return Enumerable.Range(0, plw.Count / 3).Sum(i => plw[3 * i + 1]); }
 
+		/// <summary>The spin's line wins (PLW: line, win, reel mask each) and the lines that show three or more bonus symbols.</summary>
 		internal static List<long> Lines(GameDef g, Func<int, int, int> at, long lineBet, out int bonusLines)
 		{
 			var plw = new List<long>();
@@ -262,12 +289,14 @@ namespace GameServer
 			bool free = play.FreeSpinsRemaining > 0 && FreeSpins.Requested(r, action);
 			long lineBet = free ? play.FreeSpinWager / g.Lines : LineBet(r);
 			long total = lineBet * g.Lines;
+			long side = SideWager(r, g);
+			if (side < 0) return Response.Error(400, "Side wager not offered");
 			if (!free)
 			{
 				if (!Unlockables.LineBets.Any(b => b.Value == lineBet && b.Key <= a.Level)) return Response.Error(400, "Line bet not allowed at this level");
-				if (a.Credits < total) return Response.Error(400, "Insufficient credits");
-				world.Change(a, Reason.ReelSpin, -total, DoubleXp.SpinExperience(a, total), 0m);
-				VipRoutes.CountSpin(a, total);
+				if (a.Credits < total + side) return Response.Error(400, "Insufficient credits");
+				world.Change(a, Reason.ReelSpin, -(total + side), DoubleXp.SpinExperience(a, total + side), 0m);
+				VipRoutes.CountSpin(a, total + side);
 			}
 			else play.FreeSpinsRemaining--;
 
@@ -279,10 +308,11 @@ namespace GameServer
 			// A redrawn spin aims at the game's own round (bonus symbols on a line) or at its free spins (scatters), by turns at
 			// random, or at the one GAME_SERVER_BONUS_AIM names (round, freespins).
 			bool aimRound = Aim == null ? world.Random.Next(2) == 0 : Aim == "round";
+			var wilds = SideWilds(world, g, side);
 			for (int draw = 0; ; draw++)
 			{
 				stops = g.Reels.Select(reel => world.Random.Next(reel.Length)).ToArray();
-				plw = Lines(g, at, lineBet, out bonusLines);
+				plw = Lines(g, (reel, row) => wilds.Contains(at(reel, row)) ? Wild : at(reel, row), lineBet, out bonusLines);
 				scatters = Enumerable.Range(0, 5).Sum(reel => Enumerable.Range(0, g.Rows).Count(row => at(reel, row) == Scatter));
 				if (!redraw || (aimRound ? bonusLines > 0 : scatters >= 3) || draw >= BonusGames.BonusRedraws) break;
 			}
@@ -310,6 +340,8 @@ namespace GameServer
 				{ "FreeSpinState", FreeSpinState(play, g.Lines) },
 				{ "BonusTriggered", play.PendingBonus > 0 },
 				{ "Progressive", progressive },
+				// The symbols the side wager turned wild: {symbol, the wild it became}, each a position in the game's reel-0 list.
+				{ "SymbolRemaps", wilds.Select(s => new[] { Array.IndexOf(MaskedReel0, g.SymbolNames[s]), Array.IndexOf(MaskedReel0, g.SymbolNames[Wild]) }).ToArray() },
 			};
 			play.Stops = stops;
 			var spin = new BonusSpin { World = world, Account = a, Game = g, Play = play, LineBet = lineBet, Total = total, Free = free, Stops = stops,

@@ -62,7 +62,9 @@ namespace Game.Tests.Games
 					server.Slots_Spin(game, 100, 0, s => spin = s, () => { });
 					Assert.True(Until(() => spin != null), game + ": no spin answer\n" + serverLog);
 					var deltas = spin.Common.Balances.Deltas.Where(d => d.CurrencyType == DeltaCurrencyType.Credits).ToList();
-					long bet = 100L * metaData.GetPaylineDisplayConfig().totalPaylines;
+					// The Garvetra games' spins wager a side bet beside the paylines (SW: ten line bets, their SIDEBET).
+					long side = new[] { "Chinamystery", "LionFestival", "Maskedballnights" }.Contains(game) ? 100L * global::EvvaRel.Games.Garvetra.MaskedBallNights.MaskedBallNightsSlotsSubView.SIDEBET : 0L;
+					long bet = 100L * metaData.GetPaylineDisplayConfig().totalPaylines + side;
 					long paylines = Enumerable.Range(0, spin.PLW.Length / 3).Sum(i => spin.PLW[3 * i + 1]);
 					Assert.Equal(-bet, deltas.First().Amount);
 					Assert.True(deltas.Where(d => d.Reason == DeltaReason.ReelSpin).Sum(d => d.Amount) >= paylines - bet, game + ": the stops' win is not paid");
