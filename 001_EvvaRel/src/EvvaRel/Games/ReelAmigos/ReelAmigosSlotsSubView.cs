@@ -418,6 +418,7 @@ namespace EvvaRel.Games.ReelAmigos {
 		}
 		#region picker screen
 		public IEnumerator ShowPicker(OnReelChoiceBasedFreeSpinModel.PickGameData data) {
+			curState = ReelAmigosSTATE.PICKER;
 			EventManager.OnLockView(true);
 			currentPickData = data;
 
