@@ -88,6 +88,7 @@ namespace UnityEngine
 					if (t != null && !t.IsAbstract && GetComponent(t, false) == null) AddComponent(t);
 			if (depth >= 0) FillSerialized(c, this, depth);
 			if (depth >= 0) PrefabValues(c);
+			if (depth >= 0) PlaceholderParts.Hold(c);
 			// A script made on demand in a copy that woke at its instantiation wakes now even where it has been
 			// put under an inactive parent since (Awake; OnEnable only while active).
 			if (InScene && (activeInHierarchy || depth >= 0 && m_Woke)) EngineLoop.Wake(c);

@@ -13,6 +13,27 @@ namespace UnityEngine
 		static readonly Dictionary<FieldInfo, int> s_Climbs = new Dictionary<FieldInfo, int>();
 
 		/// <summary>
+		/// The parts a prefab holds under a part made for a script's serialized reference, where the script's code
+		/// neither finds them by name nor reads them at fixed slots but counts or walks them and reads their names
+		/// ("Script.part=paths|script|child": each path a part holding that script, its first child named child):
+		/// Luxor's pyramid, each layer's button part holding its row of tiles (the row named 1 to 4 and the tiles a to
+		/// e, as the pick's index reads them), each a button with its level-up mark as its first child.
+		/// </summary>
+		static readonly string[] s_Held =
+		{
+			"LuxorPickBonusSubView.LayersButton0=1/a 1/b 1/c 1/d 1/e|ScalingButton|LevelUp",
+			"LuxorPickBonusSubView.LayersButton1=2/a 2/b 2/c 2/d|ScalingButton|LevelUp",
+			"LuxorPickBonusSubView.LayersButton2=3/a 3/b 3/c|ScalingButton|LevelUp",
+			"LuxorPickBonusSubView.LayersButton3=4/a 4/b|ScalingButton|LevelUp",
+		};
+		internal static void Hold(Component script)
+		{
+			foreach (var entry in s_Held.Select(e => e.Split('.', '=', '|')).Where(e => e[0] == script.GetType().Name))
+				foreach (var path in entry[2].Split(' '))
+					script.transform.Find(entry[1] + "/" + path + "/" + entry[4]).parent.gameObject.GetComponent(entry[3]);
+		}
+
+		/// <summary>
 		/// The path of the part for a field that references a GameObject or component. Where the script's own code
 		/// climbs from the part to its parent's parent (a win celebration's JackpotLetters.transform.parent.parent,
 		/// switched on while the letters change), the prefab held the part that deep: blank parents, named as the
