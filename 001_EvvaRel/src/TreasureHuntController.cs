@@ -218,7 +218,9 @@ public class TreasureHuntController : MonoBehaviour
 
     public IEnumerator Base_TreasureHuntController_PrepareTreasureHuntForView()
     {
-        if (!IsCurrentTreasureHuntActive())
+        // The hunt's assets load for any player while it runs: one who reaches PlayerMinLevel in this
+        // view gets the server's trigger, and SetCurrentTrigger reads the UI config.
+        if (CurrentTreasureHuntTimeLeft() <= TimeSpan.Zero)
         {
             yield break;
         }
