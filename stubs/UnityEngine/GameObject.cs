@@ -116,7 +116,7 @@ namespace UnityEngine
 						for (int i = 0; i < slots.Length; i++)
 							if (slots.GetValue(i) == null) slots.SetValue(SerializedBlank(f.FieldType.GetElementType(), f.Name + i, holder, depth), i);
 					// A list the script's constructor made empty is the prefab's serialized list all the same.
-					if (!IsSerialized(f) || f.GetValue(target) != null && !(f.FieldType.IsGenericType && f.GetValue(target) is System.Collections.IList { Count: 0 })) continue;
+					if (!IsSerialized(f) || PlaceholderParts.SetInAwake(f) || f.GetValue(target) != null && !(f.FieldType.IsGenericType && f.GetValue(target) is System.Collections.IList { Count: 0 })) continue;
 					var value = SerializedBlank(GameScript(f.FieldType, target.GetType()), PlaceholderParts.Path(f), holder, depth);
 					if (value is Array && holder != null && (f.FieldType.GetElementType() == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType.GetElementType())))
 					{

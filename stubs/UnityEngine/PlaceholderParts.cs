@@ -9,7 +9,7 @@ namespace UnityEngine
 	internal static class PlaceholderParts
 	{
 		const BindingFlags All = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-		const byte Ldfld = 0x7B, Callvirt = 0x6F, Ldstr = 0x72, Call = 0x28;
+		const byte Ldfld = 0x7B, Stfld = 0x7D, Callvirt = 0x6F, Ldstr = 0x72, Call = 0x28;
 		static readonly Dictionary<FieldInfo, int> s_Climbs = new Dictionary<FieldInfo, int>();
 
 		/// <summary>
@@ -99,6 +99,18 @@ namespace UnityEngine
 				try { if (method.Module.ResolveString(System.BitConverter.ToInt32(il, at + 1)) == name) return true; }
 				catch (System.ArgumentException) { }
 			}
+			return false;
+		}
+
+		/// <summary>True where the field's class finds the part itself in its own Awake (a store to the field there: a
+		/// dialog's okButton, looked up as Body/NP-okButton, with its okButtonComp, when the prefab left it empty): the
+		/// prefab left it empty.</summary>
+		internal static bool SetInAwake(FieldInfo field)
+		{
+			var awake = field.DeclaringType.GetMethod("Awake", All);
+			byte[] il = awake == null || awake.GetMethodBody() == null ? new byte[0] : awake.GetMethodBody().GetILAsByteArray();
+			for (int at = 0; at + 5 <= il.Length; at++)
+				if (il[at] == Stfld && Member(awake, il, at + 1) as FieldInfo == field) return true;
 			return false;
 		}
 
