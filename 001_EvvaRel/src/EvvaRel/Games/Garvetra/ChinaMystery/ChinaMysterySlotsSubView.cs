@@ -540,6 +540,15 @@ namespace EvvaRel.Games.Garvetra.ChinaMystery
 				CMSkipButtonPressed();
 		}
 
+		/// <summary>
+		/// The controllers' payline cycle (StartPaylineCycle) runs this game's own cycle, which ends
+		/// after one pass when a bonus game follows.
+		/// </summary>
+		protected override IEnumerator CyclePaylinesBase(DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.ISpinResult spinResult)
+		{
+			return CyclePaylines((DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.SpinResult)spinResult);
+		}
+
 		protected override IEnumerator CyclePaylines(DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.SpinResult spinResult)
 		{
 			bool loopedOnce = false;
