@@ -167,7 +167,7 @@ namespace UnityEngine
 			for (var t = script; t != null && field.DeclaringType.IsAssignableFrom(t); t = t.BaseType) classes.Add(t);
 			foreach (var method in classes.SelectMany(WithNested).SelectMany(t => t.GetMethods(DeclaredAll).Cast<System.Reflection.MethodBase>().Concat(t.GetConstructors(DeclaredAll))))
 			{
-				var il = method.GetMethodBody() == null ? new byte[0] : method.GetMethodBody().GetILAsByteArray();
+				var il = PlaceholderParts.IL(method);
 				int loaded = -1, index = -1;
 				for (int at = 0; at < il.Length; )
 				{

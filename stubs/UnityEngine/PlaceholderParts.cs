@@ -11,6 +11,14 @@ namespace UnityEngine
 		const BindingFlags All = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 		const byte Ldfld = 0x7B, Stfld = 0x7D, Callvirt = 0x6F, Ldstr = 0x72, Call = 0x28;
 		static readonly Dictionary<FieldInfo, int> s_Climbs = new Dictionary<FieldInfo, int>();
+		static readonly Dictionary<FieldInfo, bool> s_SetInAwake = new Dictionary<FieldInfo, bool>();
+
+		/// <summary>The method's IL bytes, none where it has no body.</summary>
+		internal static byte[] IL(MethodBase method)
+		{
+			var body = method == null ? null : method.GetMethodBody();
+			return body == null ? new byte[0] : body.GetILAsByteArray();
+		}
 
 		/// <summary>
 		/// The parts a prefab holds under a part made for a script's serialized reference, where the script's code
@@ -56,9 +64,9 @@ namespace UnityEngine
 			if (s_Climbs.TryGetValue(field, out climbs)) return climbs;
 			var types = new List<System.Type> { field.DeclaringType };
 			for (int t = 0; t < types.Count; t++) types.AddRange(types[t].GetNestedTypes(All));
-			foreach (var method in types.SelectMany(t => t.GetMethods(All)).Where(m => m.GetMethodBody() != null))
+			foreach (var method in types.SelectMany(t => t.GetMethods(All)))
 			{
-				byte[] il = method.GetMethodBody().GetILAsByteArray();
+				byte[] il = IL(method);
 				for (int at = 0; at + 10 <= il.Length; at++)
 				{
 					if (il[at] != Ldfld || Member(method, il, at + 1) as FieldInfo != field || !Calls(method, il, at + 5, "get_transform")) continue;
@@ -90,8 +98,7 @@ namespace UnityEngine
 		/// <summary>Whether the method's IL reads a member off GameObject.Find(name): ldstr name, call Find, callvirt.</summary>
 		static bool ReadsOff(MethodBase method, string name)
 		{
-			var body = method.GetMethodBody();
-			byte[] il = body == null ? new byte[0] : body.GetILAsByteArray();
+			byte[] il = IL(method);
 			var find = typeof(GameObject).GetMethod("Find");
 			for (int at = 0; at + 15 <= il.Length; at++)
 			{
@@ -107,11 +114,13 @@ namespace UnityEngine
 		/// prefab left it empty.</summary>
 		internal static bool SetInAwake(FieldInfo field)
 		{
+			bool set;
+			if (s_SetInAwake.TryGetValue(field, out set)) return set;
 			var awake = field.DeclaringType.GetMethod("Awake", All);
-			byte[] il = awake == null || awake.GetMethodBody() == null ? new byte[0] : awake.GetMethodBody().GetILAsByteArray();
-			for (int at = 0; at + 5 <= il.Length; at++)
-				if (il[at] == Stfld && Member(awake, il, at + 1) as FieldInfo == field) return true;
-			return false;
+			byte[] il = IL(awake);
+			for (int at = 0; at + 5 <= il.Length && !set; at++)
+				set = il[at] == Stfld && Member(awake, il, at + 1) as FieldInfo == field;
+			return s_SetInAwake[field] = set;
 		}
 
 		static bool Calls(MethodInfo method, byte[] il, int at, string name)
