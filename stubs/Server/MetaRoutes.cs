@@ -13,6 +13,8 @@ namespace GameServer
 	{
 		const string Api = SessionRoutes.Api;
 		public static readonly string[] Journeys = { "Journey_PlanetHunters", "Journey_MagicConvey", "Journey_TinSoldiers" };
+		/// <summary>The strip's own journey, as the client names it by its bundle (_journeys/mystrip).</summary>
+		const string StripJourney = "MyStrip";
 		public const int ChallengesPerJourney = 10;
 		const int StarsPerChallenge = 3, ChallengesPerZone = 5;
 		/// <summary>The quests, one an account (by its id): a repeatable one with mystery boxes, then single ones.</summary>
@@ -61,7 +63,7 @@ namespace GameServer
 				var journey = r.Field("NewJourneyId");
 				int id = (int?)r.Field("NewChallengeId") ?? a.ActiveChallengeId;
 				string name = journey == null ? a.ActiveJourney : journey.Type == Newtonsoft.Json.Linq.JTokenType.Integer ? JourneyName((int)journey) : (string)journey;
-				if (!Journeys.Contains(name) || id < 1 || id > ChallengesPerJourney || a.Level < Unlockables.StripLevel)
+				if (!Journeys.Contains(name) || id < 1 || id > LastOpen(a) || a.Level < Unlockables.StripLevel)
 					return Response.Error(400, "Challenge cannot be activated");
 				a.ActiveJourney = name;
 				a.ActiveChallengeId = id;
@@ -118,13 +120,13 @@ namespace GameServer
 			{
 				decimal part = a.Level >= Unlockables.StripLevel ? 1m : Math.Min(1m, a.Experience / World.ExperienceEnd(Unlockables.StripLevel - 1));
 				return ChallengeOf(a, 0, "CHALLENGE_REACH_LEVEL", a.Level >= Unlockables.StripLevel ? 1 : 0,
-					new object[] { new { Complete = part >= 1m, ActionId = "Level", TargetTextLocKey = "GOAL_LEVEL", TargetNum = Unlockables.StripLevel, TargetImageCount = 0, PercentComplete = part } });
+					new object[] { new { Complete = part >= 1m, ActionId = "Level", TargetTextLocKey = "GOAL_LEVEL", TargetNum = Unlockables.StripLevel, TargetImage = "Experience", TargetImageCount = 0, PercentComplete = part } });
 			}
 			int target = SpinsForStar(id);
 			return ChallengeOf(a, id, "CHALLENGE_SPINS", Stars(a, id), ChallengeGames(id).Select((g, k) =>
 			{
 				int done = justDone == k ? target : id == a.ActiveChallengeId ? a.Meta.GoalSpins[k] : 0;
-				return (object)new { Complete = done >= target, ActionId = g.Keys[0], TargetTextLocKey = "GOAL_SPINS", TargetNum = target, TargetImageCount = 0, PercentComplete = Math.Min(1m, (decimal)done / target) };
+				return (object)new { Complete = done >= target, ActionId = g.Keys[0], TargetTextLocKey = "GOAL_SPINS", TargetNum = target, TargetImage = "Spins", TargetImageCount = 0, PercentComplete = Math.Min(1m, (decimal)done / target) };
 			}).ToArray());
 		}
 
@@ -143,7 +145,7 @@ namespace GameServer
 				ChipAward = 1000L * id,
 				LoyaltyAward = 2L * id,
 				Skippable = false,
-				PlayerCanActivate = a.Level >= Unlockables.StripLevel,
+				PlayerCanActivate = a.Level >= Unlockables.StripLevel && id <= LastOpen(a),
 				CurrentGoalsForStar = Math.Min(stars + 1, StarsPerChallenge),
 				CurrentGoals = goals,
 			};
@@ -170,16 +172,26 @@ namespace GameServer
 			if (id < ChallengesPerJourney) a.ActiveChallengeId = id + 1;
 		}
 
+		/// <summary>The strip's state: every challenge of the zones open so far (the client shows each dot of a zone it lists).</summary>
 		static object JourneyState(Account a, string journey)
 		{
 			return new
 			{
 				ActiveChallengeId = journey == a.ActiveJourney ? a.ActiveChallengeId : 0,
-				Challenges = Enumerable.Range(1, LastOpen(a)).Select(id => Challenge(a, id)).ToList(),
+				Challenges = Enumerable.Range(1, ((LastOpen(a) - 1) / ChallengesPerZone + 1) * ChallengesPerZone).Select(id => Challenge(a, id)).ToList(),
 				ChallengeTotal = ChallengesPerJourney,
 			};
 		}
 
+		static object JourneyUnlock(Account a, string name, int level)
+		{
+			return new { LockDate = DateTime.UtcNow.Date.AddDays(365), UnlockDate = DateTime.UtcNow.Date.AddDays(-1), UnlockLevel = level, Unlocked = a.Level >= level, Name = name };
+		}
+
+		/// <summary>
+		/// The journeys (AvailableJourneys, each with its unlock) and their progress, the strip's own journey (the MyStrip
+		/// card's _journeys/mystrip, which plays the active journey's challenges) listed last.
+		/// </summary>
 		public static object JourneySummary(Account a)
 		{
 			int stars = Enumerable.Range(1, ChallengesPerJourney).Sum(id => Stars(a, id));
@@ -187,25 +199,15 @@ namespace GameServer
 			{
 				JourneysEnabled = a.Level >= Unlockables.StripLevel,
 				a.ActiveJourney,
-				AvailableJourneys = Journeys.Select((name, i) => new
+				AvailableJourneys = Journeys.Select((name, i) => JourneyUnlock(a, name, JourneyUnlockLevel(i))).Concat(new[] { JourneyUnlock(a, StripJourney, Unlockables.StripLevel) }).ToList(),
+				JourneyProgress = new[] { a.ActiveJourney, StripJourney }.Select(journey => new
 				{
-					LockDate = DateTime.UtcNow.Date.AddDays(365),
-					UnlockDate = DateTime.UtcNow.Date.AddDays(-1),
-					UnlockLevel = JourneyUnlockLevel(i),
-					Unlocked = a.Level >= JourneyUnlockLevel(i),
-					Name = name,
+					Journey = journey,
+					BronzeStars = new { Current = Math.Min(stars, ChallengesPerJourney), Max = ChallengesPerJourney },
+					SilverStars = new { Current = Math.Max(0, Math.Min(stars - ChallengesPerJourney, ChallengesPerJourney)), Max = ChallengesPerJourney },
+					GoldStars = new { Current = Math.Max(0, stars - 2 * ChallengesPerJourney), Max = ChallengesPerJourney },
+					NodesUnlocked = new { Current = LastOpen(a), Max = ChallengesPerJourney },
 				}).ToList(),
-				JourneyProgress = new[]
-				{
-					new
-					{
-						Journey = a.ActiveJourney,
-						BronzeStars = new { Current = Math.Min(stars, ChallengesPerJourney), Max = ChallengesPerJourney },
-						SilverStars = new { Current = Math.Max(0, Math.Min(stars - ChallengesPerJourney, ChallengesPerJourney)), Max = ChallengesPerJourney },
-						GoldStars = new { Current = Math.Max(0, stars - 2 * ChallengesPerJourney), Max = ChallengesPerJourney },
-						NodesUnlocked = new { Current = LastOpen(a), Max = ChallengesPerJourney },
-					},
-				},
 				ActiveChallenge = Challenge(a, a.ActiveChallengeId),
 			};
 		}
