@@ -126,6 +126,7 @@ public class StarterPackController : MonoBehaviour
 						isEnabled = false;
 						EventManager.OnStarterPackRefresh();
 					};
+					timer.RegisterForTick(EventManager.OnStarterPackTimerTick);
 
 					timer.Go();
 
