@@ -126,7 +126,7 @@ public sealed class IAPPurchaser
 								}
 							});
 						
-						UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.PurchaseCancelled), new Dictionary<string, string> {
+						UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Monetization_Cancel), new Dictionary<string, string> {
 	                        { "st3",    errorCode.ToString() }
 	                    });
 					}
@@ -158,7 +158,7 @@ public sealed class IAPPurchaser
 							ConfigManager.Config.ALERT_DEFAULT_WIDTH, 
 							true, 1f, "DIALOG_GENERIC_OK", null, null, null, null);
 						
-						UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.PurchaseCancelled), new Dictionary<string, string> {
+						UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Monetization_Cancel), new Dictionary<string, string> {
 	                        { "st3",    errorCode.ToString() }
 	                    });
                     }

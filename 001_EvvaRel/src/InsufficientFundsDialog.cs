@@ -79,7 +79,7 @@ public class InsufficientFundsDialog : Dialog
 		// event and store source to be logged.
 		if (isHighRollerDialog)
 		{
-			DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.HighRollerDialogShown), parameters, null);
+			DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.LowFunds_HighRollerChips), parameters, null);
 			// OnVisitStore passes this value to the store as its view source.
 			AnalyticsConfig.LastStoreViewSource = "High_Roller_Dialog";
 			DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.HighRollerDialogShown, new Dictionary<string, object>
@@ -356,7 +356,7 @@ public class InsufficientFundsDialog : Dialog
 	/// </summary>
 	public void OnReduceBet(BaseButton button)
 	{
-		DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.HighRollerReduceBet));
+		DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.LowFunds_HighRollerChipsReduceBet));
 		DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.HighRollerReduceBet);
 		if (reduceBetAction != null)
 		{
@@ -369,7 +369,7 @@ public class InsufficientFundsDialog : Dialog
 	{
 		if (isHighRollerDialog)
 		{
-			DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.HighRollerVisitStore));
+			DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.LowFunds_HighRollerChipsGoToStore));
 			DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.HighRollerVisitStore);
 		}
 		else

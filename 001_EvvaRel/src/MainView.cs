@@ -1311,7 +1311,7 @@ public class MainView : MainViewBase, IMainView
         {
             DisplayStore(ViewManager.GetInstance().GetTopViewName());
             Singleton<UniversalAnalyticsManager>.Instance.LogEvent(
-    ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.StoreClicked)
+    ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Navigation_BuyButtonClick)
 );
             Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(
 ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.InAppCurrencyMenuOpened),

@@ -906,7 +906,7 @@ public class RewardPurchaseDialogShell : Dialog
 		Dictionary<string, string> jsonDict = new Dictionary<string, string>();
 		jsonDict.Add("reward_name", purchasedReward.NameShort);
 		
-		UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.PURCHASED_REWARD),
+		UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Rewards_Purchase),
 		                                                          trackingParams, jsonDict);
 		UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.PURCHASED_REWARD_DETAILED_DIALOG),
 		                                                          trackingParams);

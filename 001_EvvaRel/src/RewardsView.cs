@@ -160,7 +160,7 @@ public class RewardsView : CardSliderView
 
 		ViewManager.GetInstance().GetMainView().SetBackButtonOverride(OnTransitionHomeFromRewards, null, Language.Get("MAIN_VIEW_BACK_BUTTON_HOME_LABEL"));
 		FB.LogAppEvent("RewardsVisit");
-		DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.CashierViewOpen), new Dictionary<string, string>() 
+		DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Rewards_View), new Dictionary<string, string>() 
 		{
 			{
 				"st2",
@@ -661,7 +661,7 @@ public class RewardsView : CardSliderView
 
 		ChangeView(RewardsViewTypeEnum.PropertyRewardsListView);
 
-		DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.CashierViewOpen), new Dictionary<string, string>() 
+		DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Rewards_View), new Dictionary<string, string>() 
 		{
 			{
 				"st2",
@@ -698,7 +698,7 @@ public class RewardsView : CardSliderView
 
 		ChangeView(RewardsViewTypeEnum.CategoryRewardsListView);
 
-		DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.CashierViewOpen), new Dictionary<string, string>() 
+		DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Rewards_View), new Dictionary<string, string>() 
 		{
 			{
 				"st2",
@@ -728,7 +728,7 @@ public class RewardsView : CardSliderView
 
 		ChangeView(RewardsViewTypeEnum.PriceBracketRewardsListView);
 
-		DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.CashierViewOpen), new Dictionary<string, string>() 
+		DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Rewards_View), new Dictionary<string, string>() 
 		{
 			{
 				"st2",
@@ -828,7 +828,7 @@ public class RewardsView : CardSliderView
 
 		ChangeView(newViewType);
 
-		DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.CashierViewOpen), new Dictionary<string, string>() 
+		DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Rewards_View), new Dictionary<string, string>() 
 		{
 			{
 				"st2",
@@ -889,7 +889,7 @@ public class RewardsView : CardSliderView
 					}
 				}
 				extraDataParams.Add("v", m_selectedReward.Id.ToString());
-				DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.RewardsSelectPackage), extraDataParams);
+				DorveRo.Analytics.Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Rewards_Click), extraDataParams);
 			});
 		}
 	}

@@ -76,7 +76,7 @@ public class RewardsWalletView : CardSliderView
         // and card config read wallet.currentSection.
         yield return StartCoroutine(Base_CardSliderView_PrepareView());
 
-        UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.StartRewardsWalletView),
+        UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Wallet_View),
             new Dictionary<string, string>() { { "st2", wallet.currentSection.name } });
     }
 
@@ -241,7 +241,7 @@ public class RewardsWalletView : CardSliderView
         ChangeView((WalletSection)button.Tag);
         m_sortByPopsicle.ButtonSelected(button);
 
-        UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.StartRewardsWalletView),
+        UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Wallet_View),
             new Dictionary<string, string>() { { "st2", wallet.currentSection.name } });
     }
 

@@ -859,7 +859,7 @@ void SendPurchaseFailureBIEvent(string productId, ErrorCodes errorCode, string e
 	else
 	{
 		UniversalAnalyticsManager.Instance.LogEventWithParameters(
-			ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.PURCHASE_FAILURE),
+			ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Monetization_Error),
 			new Dictionary<string,string>
 			{
 				{"st2", AnalyticsConfig.LastStoreViewSource}, 

@@ -287,7 +287,7 @@ namespace DorveRo.Promo.Controllers
                 int userCentsAmount = Mathf.RoundToInt((float)product.USDAmount * 100f);
                 FB.LogAppEvent("AddedToCart", (float)product.USDAmount, null);
                 var analyticsManager = Analytics;
-                analyticsManager.LogEventWithParameters(BIEventTrigger.constructEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.BI_AddToCart)), new Dictionary<string, string>() { { "st2", AnalyticsConfig.LastStoreViewSource }, { "st3", UniversalIAPManager.GetShortProductId(product.ProductId) }, { "v", userCentsAmount.ToString() } }, new Dictionary<string, string>() { { "GameView", Views.GetTopViewName() }, { "chips", product.CreditsTotal.ToString() } });
+                analyticsManager.LogEventWithParameters(BIEventTrigger.constructEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Store_BundleClick)), new Dictionary<string, string>() { { "st2", AnalyticsConfig.LastStoreViewSource }, { "st3", UniversalIAPManager.GetShortProductId(product.ProductId) }, { "v", userCentsAmount.ToString() } }, new Dictionary<string, string>() { { "GameView", Views.GetTopViewName() }, { "chips", product.CreditsTotal.ToString() } });
                 analyticsManager.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.GA_AddToCart));
                 LeanplumManager.Instance.Track(LeanplumEventId.PurchaseInStore, new Dictionary<string, object>() { { "productId", UniversalIAPManager.GetShortProductId(product.ProductId) }, { "cents", userCentsAmount }, { "chips", product.CreditsTotal }, { "view", Views.GetTopViewName() } });
             }
@@ -302,7 +302,7 @@ namespace DorveRo.Promo.Controllers
         private void ExecuteAnalyticsOnStoreOpen(int highestBonus)
         {
             var analyticsManager = Analytics;
-            analyticsManager.LogEventWithParameters(BIEventTrigger.constructEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.BI_OpenStore)), new Dictionary<string, string>() { { "st2", AnalyticsConfig.LastStoreViewSource }, { "st3", IapProductProductTypes.CREDITS.ToString() }, { "v", highestBonus.ToString() } }, new Dictionary<string, string>() { { "GameView", Views.GetTopViewName() } });
+            analyticsManager.LogEventWithParameters(BIEventTrigger.constructEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Store_View)), new Dictionary<string, string>() { { "st2", AnalyticsConfig.LastStoreViewSource }, { "st3", IapProductProductTypes.CREDITS.ToString() }, { "v", highestBonus.ToString() } }, new Dictionary<string, string>() { { "GameView", Views.GetTopViewName() } });
             LeanplumManager.Instance.Track(LeanplumEventId.OpenStore, new Dictionary<string, object>() { { "view", Views.GetTopViewName() } });
             FB.LogAppEvent("OpenStore");
             analyticsManager.LogEvent(ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.GA_OpenStore));
