@@ -393,6 +393,7 @@ namespace EvvaRel.Framework
         //TREASURE:
         public void UpdateTreasureSymbol(GameObject newInsertSymbol)
         {
+            bool shown = insertTreasureSymbol != null && insertTreasureSymbol.activeSelf;
             if (insertTreasureSymbol != null)
             {
                 DestroyImmediate(insertTreasureSymbol.transform.parent.gameObject);
@@ -400,7 +401,7 @@ namespace EvvaRel.Framework
             insertTreasureSymbol = newInsertSymbol;
             if (insertTreasureSymbol != null)
             {
-                insertTreasureSymbol.SetActive(false);
+                insertTreasureSymbol.SetActive(shown);
             }
         }
         private void InitializeTreasureSymbol()
