@@ -3,6 +3,7 @@
 // clip rectangle, sort order) and draw nothing.
 using UnityEngine;
 
+[RequireComponent(typeof(MeshRenderer), typeof(MeshFilter))]
 public class tk2dBaseSprite : MonoBehaviour
 {
 	[SerializeField] private tk2dSpriteCollectionData collection;
