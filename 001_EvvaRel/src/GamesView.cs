@@ -556,7 +556,9 @@ public class GamesView : GamesViewBase
                 foreach (ScalingButton button in m_cardList)
                 {
                     SlotsGameCard gameCard = button.gameObject.GetComponent<SlotsGameCard>();
-                    // A button with no SlotsGameCard accepts input.
+                    // A button with no SlotsGameCard accepts input. One not clickable yet is disabled, so that the
+                    // card's own SetButtonEnabled(true) gives it input once it is.
+                    button.SetButtonEnabled(gameCard == null || gameCard.IsClickable());
                     button.IsAcceptingInput = gameCard == null || gameCard.IsClickable();
                 }
             }
@@ -566,6 +568,7 @@ public class GamesView : GamesViewBase
                 {
                     if (go != null) {
                         SlotsGameCard gameCard = go.GetComponent<SlotsGameCard>();
+                        go.GetComponent<ScalingButton>().SetButtonEnabled(gameCard == null || gameCard.IsClickable());
                         go.GetComponent<ScalingButton>().IsAcceptingInput = gameCard == null || gameCard.IsClickable();
                     }
                 }
@@ -648,7 +651,7 @@ public class GamesView : GamesViewBase
             // With a remote order the key is the order position, not the visible index.
             int page = Mathf.FloorToInt(card / (float)m_cardsPerPage);
             // Input stays off until ActivateCards runs again after the page slide.
-            m_cardsActive = false;
+            DeactivateCards();
             PSLog.Log(this, "Wha-da-fuck");
             // OnSliderPage moves by pages from the one shown (the indicator counts from 1).
             OnSliderPage(page - (m_pageIndicator.CurrentPage() - 1));

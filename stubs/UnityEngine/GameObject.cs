@@ -110,7 +110,7 @@ namespace UnityEngine
 			for (var type = target.GetType(); type != null && type.Assembly != typeof(Object).Assembly; type = type.BaseType)
 				foreach (var f in type.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
 				{
-					if (typeof(MonoBehaviour).IsAssignableFrom(f.FieldType) && (f.FieldType.IsInstanceOfType(target) || HeldAtRoot(holder, f.FieldType))) continue;
+					if (typeof(MonoBehaviour).IsAssignableFrom(f.FieldType) && (f.FieldType.IsInstanceOfType(target) || HeldAtRoot(holder, f.FieldType) || s_SetAtRunTime.Contains(type.Name + "." + f.Name))) continue;
 					var slots = f.GetValue(target) as Array;
 					if (IsSerialized(f) && slots != null && holder != null && slots.Rank == 1 && (f.FieldType.GetElementType() == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType.GetElementType())))
 						for (int i = 0; i < slots.Length; i++)
@@ -126,6 +126,15 @@ namespace UnityEngine
 					if (value != null) f.SetValue(target, value);
 				}
 		}
+
+		// References to another prefab's script that a prefab leaves empty and the game hands over at run time ("Script.field"):
+		// the progressive container's popsicle and spin button are the game view's, given by setGameAssets (a blank popsicle
+		// that the container popped open had no parentView; a blank spin button had no effect made for it).
+		static readonly string[] s_SetAtRunTime =
+		{
+			"SlotsProgressiveContainerController.popsicle",
+			"SlotsProgressiveContainerController.spinButton",
+		};
 
 		// The few values a prefab sets over its script's defaults that the code cannot run without ("Script.field=value"):
 		// ValraVex's wheel has twelve wedges (its core's wedges array and its sub-view read twelve; WheelBonusCore's
@@ -386,8 +395,17 @@ namespace UnityEngine
 			var own = ScriptNamed(typeof(Component), PrefabScriptName());
 			if (own != null && typeof(MonoBehaviour).IsAssignableFrom(type) && !type.IsAssignableFrom(own))
 				return m_Transform.Find(type.Name).gameObject.GetComponent(type, true);
+			var part = s_PartHolds.Select(e => e.Split('=')).FirstOrDefault(e => e[0] == name.Replace("(Clone)", "").Trim());
+			if (part != null) return m_Transform.Find(part[1]).gameObject.GetComponent(type, true);
 			return GetComponent(type, true);
 		}
+
+		// Prefabs that hold the script their children are asked for on a part, not at their root ("prefab=part"): the
+		// BackButton's ScalingButton is its Button part, the one MainView wires to BackButtonTransition.
+		static readonly string[] s_PartHolds =
+		{
+			"BackButton=Button",
+		};
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return FindInChildren(typeof(T), includeInactive).Cast<T>().ToArray(); }
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return FindInChildren(type, includeInactive).ToArray(); }

@@ -133,13 +133,15 @@ namespace Game.Tests.Games
 			TimedBonusJobTests.Program.Tap(card);
 			Assert.True(program.Until(() => TimedBonusJobTests.Program.Get(cardScript, "status").ToString() == "READY", Limit),
 				"the card did not download: " + TimedBonusJobTests.Program.Get(cardScript, "status"));
+			// The open tap once the lobby takes taps again (its cards come in after a download begun as the lobby opened).
+			Assert.True(program.Until(() => TimedBonusJobTests.Program.Get(main.GetSubview(), "m_cardsActive") && card.IsAcceptingInput, Limit), "the card takes no tap to open");
 			TimedBonusJobTests.Program.Tap(card);
 			// A pop-up the view brings up as it opens (the adventure's introduction) is answered with its OK.
 			dynamic slots = null, button = null;
 			Assert.True(program.Until(() => Answered(program) && program.Is(slots = main.GetSubview(), "EvvaRel.Framework.SlotsSubView") && !main.IsTransitioning()
 				&& slots.GetPopsicle().GetWagerPerLine() == 100L && (button = slots.spinButton.GetComponent(program.T("ScalingButton"))).IsAcceptingInput, Limit),
 				"the game's view did not open: " + main.GetSubview() + " transitioning=" + main.IsTransitioning() + " dialog=" + program.Dialog
-				+ " wager=" + (slots == null ? "-" : slots.GetPopsicle().GetWagerPerLine().ToString()) + " accepting=" + (button == null ? "-" : button.IsAcceptingInput.ToString()));
+				+ " wager=" + (program.Is(slots, "EvvaRel.Framework.SlotsSubView") ? slots.GetPopsicle().GetWagerPerLine().ToString() : "-") + " accepting=" + (button == null ? "-" : button.IsAcceptingInput.ToString()));
 			return slots;
 		}
 

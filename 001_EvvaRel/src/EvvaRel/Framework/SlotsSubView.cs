@@ -296,6 +296,7 @@ namespace EvvaRel.Framework
 			EventManager.PopsicleOpened += OnPopsicleOpened;
 
 			popsicle.Lock();
+			popsicle.RestoreBetline();
 			// The spin button stays disabled while a free spin mode is being recovered.
 			spinButton.SetButtonEnabled(!recoveringFreeSpinMode);
 
@@ -354,8 +355,6 @@ namespace EvvaRel.Framework
             yield return new WaitForSeconds(ConfigManager.Config.MasterAnimationTuner(2f) * .4f);
             StartCoroutine(ShowSubViewHUDItems());
             StartCoroutine(CurrentSpinController.PlayOpeningAnimation());
-
-			popsicle.RestoreBetline();
 
 			yield return new WaitForSeconds(.5f);
 
