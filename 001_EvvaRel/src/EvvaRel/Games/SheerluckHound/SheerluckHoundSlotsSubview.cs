@@ -423,6 +423,7 @@ namespace EvvaRel.Games.SheerluckHound
       EventManager.LoyaltyAccumulator += new EventManager.LoyaltyAccumulatorHandler(this.OnLoyaltyAccumulator);
       EventManager.PopsicleOpened += new EventManager.PopsicleOpenedHandler(this.OnPopsicleOpened);
       this.popsicle.Lock();
+      this.popsicle.RestoreBetline();
       // The spin button stays disabled while free-spin mode is being recovered.
       this.spinButton.SetButtonEnabled(!this.recoveringFreeSpinMode);
       ViewManager.GetInstance().GetMainView().SetBackButtonOverride((Action<object>) (obj =>
