@@ -87,8 +87,8 @@ namespace UnityEngine
 				foreach (var t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
 					if (t != null && !t.IsAbstract && GetComponent(t, false) == null) AddComponent(t);
 			c.m_OnDemand = depth >= 0;
-			if (depth >= 0) FillSerialized(c, this, depth);
 			if (depth >= 0) PrefabValues(c);
+			if (depth >= 0) FillSerialized(c, this, depth);
 			if (depth >= 0) PlaceholderParts.Hold(c);
 			// A script made on demand in a copy that woke at its instantiation wakes now even where it has been
 			// put under an inactive parent since (Awake; OnEnable only while active).
@@ -127,16 +127,28 @@ namespace UnityEngine
 				}
 		}
 
-		// The few values a prefab sets over its script's defaults that the code cannot run without ("Script.field=value"):
-		// ValraVex's wheel has twelve wedges (its core's wedges array and its sub-view read twelve; WheelBonusCore's
-		// default is ten).
-		static readonly string[] s_PrefabValues = { "ValraVexWheelBonusCore.wheelSections=12" };
+		// The few values a prefab sets over its script's defaults that the code cannot run without ("Script.field=value", or
+		// "part/Script.field=value" for the script on the part so named; for an array of parts, its slots, each a blank
+		// part as FillSerialized makes them): ValraVex's wheel has twelve wedges (its core's wedges array and its sub-view
+		// read twelve; WheelBonusCore's default is ten); the free-spin choice buttons Body/1 to Body/3 hand on the choices 0
+		// to 2; a wheel's tally window has a slot for each wedge a round flies to it (up to Melribex's four wheels);
+		// MonsterManiacs' pick has the three vampires its coffins name.
+		static readonly string[] s_PrefabValues =
+		{
+			"ValraVexWheelBonusCore.wheelSections=12",
+			"1/FSChoiceInfo.position=0",
+			"2/FSChoiceInfo.position=1",
+			"3/FSChoiceInfo.position=2",
+			"WheelCalculationWindowScript.Wedges=4",
+			"MonsterManiacsPickBonusSubView.Vampires=3",
+		};
 		static void PrefabValues(Component c)
 		{
-			foreach (var entry in s_PrefabValues.Select(e => e.Split('.', '=')).Where(e => e[0] == c.GetType().Name))
+			foreach (var entry in s_PrefabValues.Select(e => e.Split('.', '=')).Where(e => e[0] == c.GetType().Name || e[0] == c.name + "/" + c.GetType().Name))
 			{
 				var field = c.GetType().GetField(entry[1], System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
-				field.SetValue(c, Convert.ChangeType(entry[2], field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+				field.SetValue(c, field.FieldType.IsArray ? Array.CreateInstance(field.FieldType.GetElementType(), int.Parse(entry[2]))
+					: Convert.ChangeType(entry[2], field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
 			}
 		}
 

@@ -25,7 +25,8 @@ namespace UnityEngine
 		/// neither finds them by name nor reads them at fixed slots but counts or walks them and reads their names
 		/// ("Script.part=paths|script|child": each path a part holding that script, its first child named child):
 		/// Luxor's pyramid, each layer's button part holding its row of tiles (the row named 1 to 4 and the tiles a to
-		/// e, as the pick's index reads them), each a button with its level-up mark as its first child.
+		/// e, as the pick's index reads them), each a button with its level-up mark as its first child; Piratescove's ring,
+		/// its twenty chests box1 to box20 (one a slice of the ring the server sends), each a sprite with its value text.
 		/// </summary>
 		static readonly string[] s_Held =
 		{
@@ -33,6 +34,7 @@ namespace UnityEngine
 			"LuxorPickBonusSubView.LayersButton1=2/a 2/b 2/c 2/d|ScalingButton|LevelUp",
 			"LuxorPickBonusSubView.LayersButton2=3/a 3/b 3/c|ScalingButton|LevelUp",
 			"LuxorPickBonusSubView.LayersButton3=4/a 4/b|ScalingButton|LevelUp",
+			"PiratescoveRingBonusSubView.Ring=" + string.Join(" ", Enumerable.Range(1, 20).Select(i => "box" + i)) + "|tk2dSprite|Value",
 		};
 		internal static void Hold(Component script)
 		{
