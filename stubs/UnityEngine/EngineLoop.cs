@@ -222,10 +222,12 @@ namespace UnityEngine
 			return co;
 		}
 
+		// As the engine does, a coroutine that yielded one stopped here waits on for good: only one that runs to its end
+		// lets those waiting on it go on.
 		internal static void StopCoroutines(MonoBehaviour owner, Predicate<Coroutine> which)
 		{
 			foreach (var co in s_Coroutines.ToArray())
-				if (co.m_Owner == owner && which(co)) Finish(co);
+				if (co.m_Owner == owner && which(co)) { Finish(co); co.m_Waiters.ForEach(waiter => waiter.m_Ready = () => false); }
 		}
 
 		static void Finish(Coroutine co) { co.m_Done = true; co.m_Stack.Clear(); s_Coroutines.Remove(co); }
