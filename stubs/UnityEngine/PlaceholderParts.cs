@@ -26,7 +26,8 @@ namespace UnityEngine
 		/// ("Script.part=paths|script|child": each path a part holding that script, its first child named child):
 		/// Luxor's pyramid, each layer's button part holding its row of tiles (the row named 1 to 4 and the tiles a to
 		/// e, as the pick's index reads them), each a button with its level-up mark as its first child; Piratescove's ring,
-		/// its twenty chests box1 to box20 (one a slice of the ring the server sends), each a sprite with its value text.
+		/// its twenty chests box1 to box20 (one a slice of the ring the server sends), each a sprite with its value text;
+		/// MonsterManiacs' vampires (no path: the part itself), each a sprite with its attack sprite as its first child.
 		/// </summary>
 		static readonly string[] s_Held =
 		{
@@ -34,13 +35,16 @@ namespace UnityEngine
 			"LuxorPickBonusSubView.LayersButton1=2/a 2/b 2/c 2/d|ScalingButton|LevelUp",
 			"LuxorPickBonusSubView.LayersButton2=3/a 3/b 3/c|ScalingButton|LevelUp",
 			"LuxorPickBonusSubView.LayersButton3=4/a 4/b|ScalingButton|LevelUp",
+			"MonsterManiacsPickBonusSubView.Vampires0=|tk2dSprite|Attack",
+			"MonsterManiacsPickBonusSubView.Vampires1=|tk2dSprite|Attack",
+			"MonsterManiacsPickBonusSubView.Vampires2=|tk2dSprite|Attack",
 			"PiratescoveRingBonusSubView.Ring=" + string.Join(" ", Enumerable.Range(1, 20).Select(i => "box" + i)) + "|tk2dSprite|Value",
 		};
 		internal static void Hold(Component script)
 		{
 			foreach (var entry in s_Held.Select(e => e.Split('.', '=', '|')).Where(e => e[0] == script.GetType().Name))
 				foreach (var path in entry[2].Split(' '))
-					script.transform.Find(entry[1] + "/" + path + "/" + entry[4]).parent.gameObject.GetComponent(entry[3]);
+					script.transform.Find(string.Join("/", new[] { entry[1], path, entry[4] }.Where(p => p != ""))).parent.gameObject.GetComponent(entry[3]);
 		}
 
 		/// <summary>
