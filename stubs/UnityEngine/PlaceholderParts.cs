@@ -28,6 +28,8 @@ namespace UnityEngine
 		/// e, as the pick's index reads them), each a button with its level-up mark as its first child; Piratescove's ring,
 		/// its twenty chests box1 to box20 (one a slice of the ring the server sends), each a sprite with its value text;
 		/// MonsterManiacs' vampires (no path: the part itself), each a sprite with its attack sprite as its first child.
+		/// The part holds those alone: nothing more is made on it on demand (the ring's code counts its children, and a
+		/// sprite asked of the ring itself would add its collection's blank among them).
 		/// </summary>
 		static readonly string[] s_Held =
 		{
@@ -43,8 +45,11 @@ namespace UnityEngine
 		internal static void Hold(Component script)
 		{
 			foreach (var entry in s_Held.Select(e => e.Split('.', '=', '|')).Where(e => e[0] == script.GetType().Name))
+			{
 				foreach (var path in entry[2].Split(' '))
 					script.transform.Find(string.Join("/", new[] { entry[1], path, entry[4] }.Where(p => p != ""))).parent.gameObject.GetComponent(entry[3]);
+				script.transform.Find(entry[1]).gameObject.m_Placeholder = false;
+			}
 		}
 
 		/// <summary>
