@@ -36,7 +36,12 @@ namespace Game.Tests.Views
 			events.GetMethod("OnSuppressPopup").Invoke(null, new object[] { false });
 			for (int i = 0; i < 8 && program.Until(() => program.Dialog != null, 90); i++)
 			{
-				dynamic dialog = program.Dialog;
+				// The dialog in front once it has animated in: one the queue shows over a dialog still animating in
+				// covers it, and the covered one's intro stops until it is in front again.
+				dynamic dialog = null;
+				Assert.True(program.Until(() => (dialog = program.Dialog) == null || !dialog.isAnimating), "dialog still animating in");
+				if (dialog == null)
+					continue;
 				if (keepJourney && program.Is(dialog, "SlotsLevelUpDialog") && program.Until(() => Program.Get(dialog, "journeyUnlockAwardObject").activeSelf, 300))
 					return result;
 				program.Ok(dialog);
