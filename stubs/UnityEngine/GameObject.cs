@@ -130,7 +130,13 @@ namespace UnityEngine
 		// The few values a prefab sets over its script's defaults that the code cannot run without ("Script.field=value"):
 		// ValraVex's wheel has twelve wedges (its core's wedges array and its sub-view read twelve; WheelBonusCore's
 		// default is ten).
-		static readonly string[] s_PrefabValues = { "ValraVexWheelBonusCore.wheelSections=12" };
+		static readonly string[] s_PrefabValues =
+		{
+			"ValraVexWheelBonusCore.wheelSections=12",
+			// The gamble's dialogs leave game time running while up: their rounds and cards wait on it (WaitForSeconds, tweens).
+			"RedBlackSuit_Dialog.shouldPauseGame=False",
+			"RedBlackSuit_FTUEDialog.shouldPauseGame=False",
+		};
 		static void PrefabValues(Component c)
 		{
 			foreach (var entry in s_PrefabValues.Select(e => e.Split('.', '=')).Where(e => e[0] == c.GetType().Name))

@@ -22,8 +22,6 @@ namespace DorveRo.Meta.Gamble.RedBlackSuit
 															    d => {
 																	gameDialog = (RedBlackSuit_Dialog)d;
 																	gameDialog.name = "RedBlackSuit_Dialog";
-																	// Its rounds run on game time (WaitForSeconds, tweens), so the open dialog leaves it running.
-																	gameDialog.shouldPauseGame = false;
 																	StartCoroutine(gameDialog.coInitWithTrigger((RedBlackSuit_GambleTrigger)trigger));
 															    });
 		}
