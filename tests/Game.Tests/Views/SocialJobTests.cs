@@ -173,9 +173,10 @@ namespace Game.Tests.Views
 				Assert.True(program.Until(() => program.Is(program.Dialog, "FacebookDeviceSyncedDialog"), 1800), "no synced dialog");
 				decimal shown = progress.creditsBalance;
 				program.Ok(program.Dialog);
-				Assert.True(program.Until(() => program.Is(program.Dialog, "FacebookBonusChipDialog")), "no bonus chip dialog");
+				// Up as the player sees it: its chip effect made once it has shown (the tap comes after its first frame).
+				Assert.True(program.Until(() => program.Is(program.Dialog, "FacebookBonusChipDialog") && Program.Get(program.Dialog, "m_effect") != null), "no bonus chip dialog");
 				program.Ok(program.Dialog);
-				Assert.True(TimeRunningUntil(program, new[] { "FacebookBonusChipDialog" }, () => progress.creditsBalance != shown, 900), "the award did not land");
+				Assert.True(program.Until(() => progress.creditsBalance != shown, 900), "the award did not land");
 				Assert.Equal(shown + 10000m, progress.creditsBalance);
 				Assert.True(log.Logged(TrackingCommon.Facebook_LoginClick));
 				decimal connected = progress.creditsBalance;
@@ -331,23 +332,23 @@ namespace Game.Tests.Views
 					{
 						dynamic levelUp = program.Dialog;
 						program.Ok(levelUp);
-						Assert.True(GambleUntil(program, () => !ReferenceEquals(program.Dialog, levelUp)), "the level-up dialog stays");
+						Assert.True(program.Until(() => !ReferenceEquals(program.Dialog, levelUp)), "the level-up dialog stays");
 					}
 					var setAnchor = program.T("DorveRo.Meta.Gamble.GambleManager").GetMethod("SetGambleButtonAnchor");
 					setAnchor.Invoke(gamble, new object[] { anchor.transform, Activator.CreateInstance(setAnchor.GetParameters()[1].ParameterType, 0f, -50f, 0f), 16 });
 					// The win celebration's check, in the game the win came from.
 					Assert.True(gamble.CheckGambleTrigger("Atw"));
 					Program.Tap(gamble.gambleButton.GetComponentInChildren(program.T("ScalingButton")));
-					Assert.True(GambleUntil(program, () => program.Is(program.Dialog, "DorveRo.Meta.Gamble.RedBlackSuit.RedBlackSuit_Dialog")), "no gamble dialog");
+					Assert.True(program.Until(() => program.Is(program.Dialog, "DorveRo.Meta.Gamble.RedBlackSuit.RedBlackSuit_Dialog")), "no gamble dialog");
 					dynamic dialog = program.Dialog;
 					Func<string> state = () => Program.Get(dialog, "currentState").ToString();
-					Assert.True(GambleUntil(program, () => state() == "WAITING_FOR_CHOICE" || state() == "DISPLAYING_FTUE"), "the gamble did not start");
+					Assert.True(program.Until(() => state() == "WAITING_FOR_CHOICE" || state() == "DISPLAYING_FTUE"), "the gamble did not start");
 					if (state() == "DISPLAYING_FTUE")
 					{
 						// The first-time help, closed with its OK.
-						Assert.True(GambleUntil(program, () => program.Is(program.Dialog, "DorveRo.Meta.Gamble.RedBlackSuit.RedBlackSuit_FTUEDialog") && !program.Dialog.isAnimating), "no first-time help");
+						Assert.True(program.Until(() => program.Is(program.Dialog, "DorveRo.Meta.Gamble.RedBlackSuit.RedBlackSuit_FTUEDialog") && !program.Dialog.isAnimating), "no first-time help");
 						program.Dialog.OnOk();
-						Assert.True(GambleUntil(program, () => state() == "WAITING_FOR_CHOICE"), "the gamble did not start");
+						Assert.True(program.Until(() => state() == "WAITING_FOR_CHOICE"), "the gamble did not start");
 					}
 					long wager = (long)result.Common.GambleTrigger.BaseWager;
 					Assert.Equal(wager, (long)Program.Get(dialog, "currentWager"));
@@ -357,51 +358,25 @@ namespace Game.Tests.Views
 						// stake, and the fields roll up to it after the win's animation; a win pays what its field shows).
 						dynamic payout = Program.Get(dialog, pick == "Red" ? "redBlackPayoutRollUpText" : "suitPayoutRollUpText");
 						long stake = wager, times = pick == "Red" ? 2 : 4;
-						Assert.True(GambleUntil(program, () => (long)Program.Get(dialog, "currentWager") == stake && (decimal)payout.currentValue == times * stake), "no payout shown for " + pick);
+						Assert.True(program.Until(() => (long)Program.Get(dialog, "currentWager") == stake && (decimal)payout.currentValue == times * stake), "no payout shown for " + pick);
 						object won = Program.Get(dialog, "wagersWon");
 						dynamic button = ((IEnumerable<dynamic>)Program.Get(dialog, "choiceButtons")).First(b => b.gameObject.name == pick + "Button");
 						dialog.GetType().GetMethod("OnChoiceButtonPressed", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(dialog, new object[] { button });
-						Assert.True(GambleUntil(program, () => !program.Is(program.Dialog, "DorveRo.Meta.Gamble.RedBlackSuit.RedBlackSuit_Dialog") || state() == "WAITING_FOR_CHOICE" && !Program.Get(dialog, "wagersWon").Equals(won), 1800), "no answer to " + pick);
-						GambleUntil(program, () => false, 60);
+						Assert.True(program.Until(() => !program.Is(program.Dialog, "DorveRo.Meta.Gamble.RedBlackSuit.RedBlackSuit_Dialog") || state() == "WAITING_FOR_CHOICE" && !Program.Get(dialog, "wagersWon").Equals(won), 1800), "no answer to " + pick);
+						program.Until(() => false, 60);
 						Assert.Equal(ServerCredits(program), (decimal)progress.creditsBalance);
 						bool again = program.Is(program.Dialog, "DorveRo.Meta.Gamble.RedBlackSuit.RedBlackSuit_Dialog") && state() == "WAITING_FOR_CHOICE";
 						rounds.Add(pick + (again ? " won" : " lost"));
 						wager *= times;
 						pick = again ? "Spade" : null;
 					}
-					GambleUntil(program, () => program.Dialog == null, 900);
+					program.Until(() => program.Dialog == null, 900);
 				}
 				// A suit is won a quarter of the time and played again: a won round, Red's first, comes before the Spade lost.
 				Assert.Contains("Red won", rounds);
 				Assert.EndsWith(" won", rounds[rounds.Count - 2]);
 				Assert.Equal("Spade lost", rounds[rounds.Count - 1]);
 			});
-		}
-
-		/// <summary>
-		/// Runs frames as program.Until does, with the named dialogs leaving game time running as their prefabs do (they
-		/// wait on scaled time while shown; their placeholders have Dialog's default shouldPauseGame, true).
-		/// </summary>
-		static bool TimeRunningUntil(Program program, string[] dialogs, Func<bool> done, int maxFrames = 1200)
-		{
-			return program.Until(() =>
-			{
-				bool up = false;
-				foreach (dynamic dialog in (IEnumerable<object>)program.T("Object").GetMethod("FindObjectsOfType", new[] { typeof(Type) }).Invoke(null, new object[] { program.T("Dialog") }))
-					if (dialogs.Any(name => dialog.GetType().Name.StartsWith(name)))
-					{
-						dialog.shouldPauseGame = false;
-						up = true;
-					}
-				if (up)
-					program.Instance("TimeManager").PauseGameTime(false);
-				return done();
-			}, maxFrames);
-		}
-
-		static bool GambleUntil(Program program, Func<bool> done, int maxFrames = 1200)
-		{
-			return TimeRunningUntil(program, new[] { "RedBlackSuit_" }, done, maxFrames);
 		}
 
 		/// <summary>The server's own balance, asked with the client's credentials.</summary>
