@@ -47,6 +47,8 @@ namespace Game.Tests.Games
 					popsicle.OnBetLinePlus();
 					Assert.Equal(200L, (long)popsicle.GetWagerPerLine());
 
+					// The last spin's win celebration holds the spin button until it ends: the player taps once it takes input.
+					Assert.True(program.Until(() => LobbyGamesTests.Answered(program) && button.IsAcceptingInput, Limit), "the spin button takes no tap");
 					Program.Tap(button);
 					dynamic celebration = null;
 					Assert.True(program.Until(() => LobbyGamesTests.Answered(program) & (celebration = program.Find("DorveRo.MyVegas.Mobile.Meta.Progressive.ProgressiveWinCelebration")) != null, Limit), "no jackpot celebration");
