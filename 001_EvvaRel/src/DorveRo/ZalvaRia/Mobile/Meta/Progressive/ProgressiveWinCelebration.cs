@@ -210,7 +210,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
         
         public void processWin()
         {
-            // collectPressed is cleared in coHideWinCelebration once play goes on, so one
+            // collectPressed is cleared only at the end of coHideWinCelebration, so one
             // celebration counts down at most once.
             if(!collectPressed)
             {
@@ -356,11 +356,6 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
                     MetaControllers.GetInstance().ProgressiveController.handleWinCelebrationComplete();
                 }
 
-				// to reset the button once play goes on: a jackpot won on the next spin stops this routine in the wait below
-				collectPressed = false;
-				CollectButton.SetButtonEnabled(true);
-				CollectButton.ColorButtonDeactivated(false);
-
                 yield return new WaitForSeconds(2.4f);
 
                 if (JackpotAnimator != null)
@@ -376,6 +371,11 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
                     this.gameObject.GetComponent<HUDItem>().Show();
                 }
 				Activated = false;
+
+				// to reset the button after the celebration is complete
+				collectPressed = false;
+				CollectButton.SetButtonEnabled(true);
+				CollectButton.ColorButtonDeactivated(false);
                 GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PROGRESSIVE_CELEBRATION_HIDE_COMPLETE, null);
 			}
         }
