@@ -150,6 +150,9 @@ namespace UnityEngine
 			"3/FSChoiceInfo.position=2",
 			"WheelCalculationWindowScript.Wedges=4",
 			"MonsterManiacsPickBonusSubView.Vampires=3",
+			// The gamble's dialogs leave game time running while up: their rounds and cards wait on it (WaitForSeconds, tweens).
+			"RedBlackSuit_Dialog.shouldPauseGame=False",
+			"RedBlackSuit_FTUEDialog.shouldPauseGame=False",
 		};
 		static void PrefabValues(Component c)
 		{
