@@ -100,7 +100,7 @@ namespace GameServer
 				ReelIndex = stops,
 				ReelsBySymbolIndex = Window(g, stops),
 				ValidPaylineWagers = Unlockables.LineBets.Select(b => (long)b.Value).Where(v => v <= max).ToArray(),
-				WinCelebrationThresholds = new { Entries = new[] { new { Max = 20L, Level = "Small" }, new { Max = 100L, Level = "Big" }, new { Max = 1000L, Level = "Mega" } } },
+				WinCelebrationThresholds = new { Entries = new[] { new { Max = 20L, Level = "SMALL" }, new { Max = 100L, Level = "MEDIUM" }, new { Max = 1000L, Level = "HUGE" }, new { Max = long.MaxValue, Level = "EPIC" } } },
 			};
 		}
 

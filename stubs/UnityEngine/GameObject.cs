@@ -153,6 +153,10 @@ namespace UnityEngine
 			// The gamble's dialogs leave game time running while up: their rounds and cards wait on it (WaitForSeconds, tweens).
 			"RedBlackSuit_Dialog.shouldPauseGame=False",
 			"RedBlackSuit_FTUEDialog.shouldPauseGame=False",
+			// Reelamigos' balloons send themselves with their message (PickSelected reads the source as the balloon).
+			"Pick1/ScalingButton.SendSourceObject=True",
+			"Pick2/ScalingButton.SendSourceObject=True",
+			"Pick3/ScalingButton.SendSourceObject=True",
 		};
 		static void PrefabValues(Component c)
 		{

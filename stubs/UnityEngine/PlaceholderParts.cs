@@ -41,6 +41,7 @@ namespace UnityEngine
 			"MonsterManiacsPickBonusSubView.Vampires1=|tk2dSprite|Attack",
 			"MonsterManiacsPickBonusSubView.Vampires2=|tk2dSprite|Attack",
 			"PiratescoveRingBonusSubView.Ring=" + string.Join(" ", Enumerable.Range(1, 20).Select(i => "box" + i)) + "|tk2dSprite|Value",
+			"ReelAmigosMPF.ReelAmigosPicker=Pick1 Pick2 Pick3|ScalingButton|HighlightBox",
 		};
 		internal static void Hold(Component script)
 		{
@@ -50,6 +51,17 @@ namespace UnityEngine
 					script.transform.Find(string.Join("/", new[] { entry[1], path, entry[4] }.Where(p => p != ""))).parent.gameObject.GetComponent(entry[3]);
 				script.transform.Find(entry[1]).gameObject.m_Placeholder = false;
 			}
+		}
+
+		/// <summary>The same for a part a prefab's code finds by its name, not through a script's field ("Prefab.part=...", held
+		/// once the part is made under the prefab's root): Reelamigos' picker, its balloons Pick1 to Pick3 (the fewest BONUS
+		/// symbols that trigger the pick), each a button with its highlight as its first child.</summary>
+		internal static void Hold(GameObject part)
+		{
+			var root = part.transform.parent;
+			foreach (var entry in s_Held.Select(e => e.Split('.', '=', '|')).Where(e => e[0] == root.name.Replace("(Clone)", "").Trim() && e[1] == part.name))
+				foreach (var path in entry[2].Split(' '))
+					part.transform.Find(path + "/" + entry[4]).parent.gameObject.GetComponent(entry[3]);
 		}
 
 		/// <summary>

@@ -127,6 +127,7 @@ namespace UnityEngine
 					go.m_IsAsset = t.gameObject.m_IsAsset;
 					go.transform.SetParent(t, false);
 					next = go.transform;
+					PlaceholderParts.Hold(go);
 				}
 				if (next == null) return null;
 				t = next;
