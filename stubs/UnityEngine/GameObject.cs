@@ -470,7 +470,8 @@ namespace UnityEngine
 		// Finds an active GameObject by name, or by path ("/Root/Child" from a root, "A/B" from any A); a name that the
 		// caller relies on and the scene lacks is a part of the placeholder holding the calling script (PlaceholderParts.ReliedOn).
 		// By path: where the path is there; else made on demand in the newest placeholder that starts it (the one
-		// whose script looks, not another placeholder's part of the same name).
+		// whose script looks, not another placeholder's part of the same name), or, where none starts it, in the
+		// placeholder holding the calling script (a dialog's Awake finding its own Body/StripCard before Body is made).
 		public static GameObject Find(string name)
 		{
 			if (name == null) return null;
@@ -481,6 +482,7 @@ namespace UnityEngine
 			var found = starts.Select(go => Existing(go.transform, parts[1])).FirstOrDefault(t => t != null && t.gameObject.activeInHierarchy);
 			var newest = starts.LastOrDefault(go => go.m_Placeholder);
 			if (found == null && newest != null) found = newest.transform.Find(parts[1]);
+			else if (found == null && !rooted && (newest = PlaceholderParts.Holder(PlaceholderParts.Caller())) != null) found = newest.transform.Find(name);
 			return found != null && found.gameObject.activeInHierarchy ? found.gameObject : null;
 		}
 		static Transform Existing(Transform t, string path)

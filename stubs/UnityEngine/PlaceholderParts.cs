@@ -86,13 +86,26 @@ namespace UnityEngine
 		/// </summary>
 		internal static GameObject ReliedOn(string name)
 		{
-			var method = new System.Diagnostics.StackTrace().GetFrames().Select(f => f.GetMethod())
-				.FirstOrDefault(m => m != null && m.DeclaringType != null && m.DeclaringType.Assembly != typeof(GameObject).Assembly);
+			var method = Caller();
 			if (method == null || !ReadsOff(method, name)) return null;
+			var holder = Holder(method);
+			return holder == null ? null : holder.transform.Find(name).gameObject;
+		}
+
+		/// <summary>The game's method that called into the engine.</summary>
+		internal static MethodBase Caller()
+		{
+			return new System.Diagnostics.StackTrace().GetFrames().Select(f => f.GetMethod())
+				.FirstOrDefault(m => m != null && m.DeclaringType != null && m.DeclaringType.Assembly != typeof(GameObject).Assembly);
+		}
+
+		/// <summary>The newest active placeholder holding the script whose code the method is (or null).</summary>
+		internal static GameObject Holder(MethodBase method)
+		{
+			if (method == null) return null;
 			var script = method.DeclaringType;
 			while (script.IsNested && !typeof(Component).IsAssignableFrom(script)) script = script.DeclaringType;
-			var holder = EngineLoop.s_Scene.LastOrDefault(go => go.m_Placeholder && go.activeInHierarchy && go.m_Components.Any(script.IsInstanceOfType));
-			return holder == null ? null : holder.transform.Find(name).gameObject;
+			return EngineLoop.s_Scene.LastOrDefault(go => go.m_Placeholder && go.activeInHierarchy && go.m_Components.Any(script.IsInstanceOfType));
 		}
 
 		/// <summary>Whether the method's IL reads a member off GameObject.Find(name): ldstr name, call Find, callvirt.</summary>
