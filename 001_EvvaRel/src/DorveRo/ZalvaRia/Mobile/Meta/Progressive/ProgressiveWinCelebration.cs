@@ -210,7 +210,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
         
         public void processWin()
         {
-            // collectPressed is cleared only at the end of coHideWinCelebration, so one
+            // collectPressed is cleared only once coHideWinCelebration lets play go on, so one
             // celebration counts down at most once.
             if(!collectPressed)
             {
@@ -328,7 +328,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
         /// <summary>
         /// Hiding also calls processWin, so an uncollected prize is still counted down. Because
         /// processWin starts coOnCollectButtonPressed, which calls hideWinCelebration again when
-        /// done, that second hide finds Activated already true.
+        /// done, that second hide finds Activated already false once the first let play go on.
         /// </summary>
         protected IEnumerator coHideWinCelebration()
         {
@@ -355,6 +355,12 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
                 {
                     MetaControllers.GetInstance().ProgressiveController.handleWinCelebrationComplete();
                 }
+				Activated = false;
+
+				// to reset the button once play goes on, before the wait a next win's show cuts short
+				collectPressed = false;
+				CollectButton.SetButtonEnabled(true);
+				CollectButton.ColorButtonDeactivated(false);
 
                 yield return new WaitForSeconds(2.4f);
 
@@ -370,12 +376,6 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
                 {
                     this.gameObject.GetComponent<HUDItem>().Show();
                 }
-				Activated = false;
-
-				// to reset the button after the celebration is complete
-				collectPressed = false;
-				CollectButton.SetButtonEnabled(true);
-				CollectButton.ColorButtonDeactivated(false);
                 GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.PROGRESSIVE_CELEBRATION_HIDE_COMPLETE, null);
 			}
         }
