@@ -322,7 +322,7 @@ namespace EvvaRel.Games.Atw
             ViewManager.GetInstance().GetMainView().SetBackButtonOverride(
                 (obj) =>
                 {
-                    EventManager.OnTransitionToMenu("Games");
+                    EventManager.OnTransitionToMenu("Games", true);
                 },
                 null,
                 Language.Get("MAIN_VIEW_BACK_BUTTON_BACK_LABEL"));

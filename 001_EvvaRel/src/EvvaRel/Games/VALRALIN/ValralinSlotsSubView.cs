@@ -176,7 +176,7 @@ namespace EvvaRel.Games.VALRALIN
 			// the game-over dialog from PrepareView is pending.
 			spinButton.SetButtonEnabled(!recoveringFreeSpinMode && !m_willDisplayDialogue);
 
-			ViewManager.GetInstance().GetMainView().SetBackButtonOverride((obj) =>{EventManager.OnTransitionToMenu("Games");}, null, Language.Get("MAIN_VIEW_BACK_BUTTON_BACK_LABEL"));
+			ViewManager.GetInstance().GetMainView().SetBackButtonOverride((obj) =>{EventManager.OnTransitionToMenu("Games", true);}, null, Language.Get("MAIN_VIEW_BACK_BUTTON_BACK_LABEL"));
 		}
 		public override void OnViewDidDisappear()
 		{
