@@ -222,7 +222,7 @@ namespace EvvaRel.Games.Garvetra.ChinaMystery
             DotNetMobileServer.GetInstance().ChinaMystery_BalanceOfFortune_Clear(() =>
             {
                 MetaData metaData = (MetaData)GameManager.GetInstance().GetMetaData();
-                EventManager.OnTransitionToGame(ConfigManager.Config.GetGameName("Chinamystery", CommonConfig.CommonGameTypes.Slots), metaData.SlotsState, ViewTransition.Type.BONUSGAME_OUT, false);
+                EventManager.OnTransitionToGame("Chinamystery", metaData.SlotsState, ViewTransition.Type.BONUSGAME_OUT, false);
             });
             WinDialogue.SetActive(false);
         }
@@ -368,7 +368,7 @@ namespace EvvaRel.Games.Garvetra.ChinaMystery
 
             // The transition is given null state here, unlike the free-spins exit, because the
             // free-spin state has already been cleared.
-            EventManager.OnTransitionToGame(ConfigManager.Config.GetGameName("Chinamystery", CommonConfig.CommonGameTypes.Slots), null, ViewTransition.Type.BONUSGAME_OUT, false);
+            EventManager.OnTransitionToGame("Chinamystery", null, ViewTransition.Type.BONUSGAME_OUT, false);
             WinDialogue.SetActive(false);
         }
 

@@ -206,7 +206,7 @@ public class LionFestivalBalanceSubView : SubViewController
 			delegate() 
 			{
 				var meta = GameManager.GetInstance().GetMetaData() as MetaData;
-				EventManager.OnTransitionToGame(ConfigManager.Config.GetGameName("LionFestival", CommonConfig.CommonGameTypes.Slots), meta.SlotsState, ViewTransition.Type.BONUSGAME_OUT, false);
+				EventManager.OnTransitionToGame("LionFestival", meta.SlotsState, ViewTransition.Type.BONUSGAME_OUT, false);
 			});
 		this.WinDialogue.SetActive(false);
 	}
@@ -340,7 +340,7 @@ public class LionFestivalBalanceSubView : SubViewController
 		//Wait a bit so we don't update too soon and cause a race condition
 		yield return new WaitForSeconds(5.0f);
 		// A null state here, unlike the free spins path, which passes meta.SlotsState.
-		EventManager.OnTransitionToGame(ConfigManager.Config.GetGameName("LionFestival", CommonConfig.CommonGameTypes.Slots), null, ViewTransition.Type.BONUSGAME_OUT, false);
+		EventManager.OnTransitionToGame("LionFestival", null, ViewTransition.Type.BONUSGAME_OUT, false);
 		this.WinDialogue.SetActive(false);
 	}
 	//End of credit amount path
