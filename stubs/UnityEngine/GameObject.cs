@@ -110,7 +110,7 @@ namespace UnityEngine
 			for (var type = target.GetType(); type != null && type.Assembly != typeof(Object).Assembly; type = type.BaseType)
 				foreach (var f in type.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
 				{
-					if (typeof(MonoBehaviour).IsAssignableFrom(f.FieldType) && (f.FieldType.IsInstanceOfType(target) || HeldAtRoot(holder, f.FieldType) || s_SetAtRunTime.Contains(type.Name + "." + f.Name))) continue;
+					if (s_SetAtRunTime.Contains(type.Name + "." + f.Name) || typeof(MonoBehaviour).IsAssignableFrom(f.FieldType) && (f.FieldType.IsInstanceOfType(target) || HeldAtRoot(holder, f.FieldType))) continue;
 					var slots = f.GetValue(target) as Array;
 					if (IsSerialized(f) && slots != null && holder != null && slots.Rank == 1 && (f.FieldType.GetElementType() == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType.GetElementType())))
 						for (int i = 0; i < slots.Length; i++)
@@ -129,11 +129,14 @@ namespace UnityEngine
 
 		// References to another prefab's script that a prefab leaves empty and the game hands over at run time ("Script.field"):
 		// the progressive container's popsicle and spin button are the game view's, given by setGameAssets (a blank popsicle
-		// that the container popped open had no parentView; a blank spin button had no effect made for it).
+		// that the container popped open had no parentView; a blank spin button had no effect made for it); a button's
+		// targetObject, the object its message goes to, is the prefab's or the code's to set (a blank one took no message, and
+		// the dialogs that wire a button with no target, the gamble's choices and Collect, left it with no handler).
 		static readonly string[] s_SetAtRunTime =
 		{
 			"SlotsProgressiveContainerController.popsicle",
 			"SlotsProgressiveContainerController.spinButton",
+			"BaseButton.targetObject",
 		};
 
 		// The few values a prefab sets over its script's defaults that the code cannot run without ("Script.field=value", or

@@ -320,8 +320,10 @@ namespace Game.Tests.Views
 				dynamic progress = program.Instance("PlayerProgressManager");
 				dynamic anchor = Activator.CreateInstance(program.T("GameObject"), "WinCelebrationText");
 				var rounds = new List<string>();
-				// A colour round is lost half the time, ending the gamble: the next win brings another offer.
-				for (int offer = 0; offer < 10 && !rounds.Contains("Spade lost"); offer++)
+				bool collected = false;
+				// A colour round is lost half the time, ending the gamble: the next win brings another offer. A won round
+				// is played on with a suit until one has been played, then collected.
+				for (int offer = 0; offer < 20 && !collected; offer++)
 				{
 					dynamic result;
 					do
@@ -345,9 +347,15 @@ namespace Game.Tests.Views
 					Assert.True(program.Until(() => state() == "WAITING_FOR_CHOICE" || state() == "DISPLAYING_FTUE"), "the gamble did not start");
 					if (state() == "DISPLAYING_FTUE")
 					{
-						// The first-time help, closed with its OK.
+						// The first-time help, its three steps tapped through (the last closes it).
 						Assert.True(program.Until(() => program.Is(program.Dialog, "DorveRo.Meta.Gamble.RedBlackSuit.RedBlackSuit_FTUEDialog") && !program.Dialog.isAnimating), "no first-time help");
-						program.Dialog.OnOk();
+						dynamic next = program.Dialog.transform.Find("NP-alphaMask").GetComponent(program.T("ScalingButton"));
+						for (int step = 0; step < 3; step++)
+						{
+							Assert.True(program.Until(() => next.IsAcceptingInput), "the first-time help takes no tap");
+							Program.Tap(next);
+							program.Until(() => false, 30);
+						}
 						Assert.True(program.Until(() => state() == "WAITING_FOR_CHOICE"), "the gamble did not start");
 					}
 					long wager = (long)result.Common.GambleTrigger.BaseWager;
@@ -361,21 +369,33 @@ namespace Game.Tests.Views
 						Assert.True(program.Until(() => (long)Program.Get(dialog, "currentWager") == stake && (decimal)payout.currentValue == times * stake), "no payout shown for " + pick);
 						object won = Program.Get(dialog, "wagersWon");
 						dynamic button = ((IEnumerable<dynamic>)Program.Get(dialog, "choiceButtons")).First(b => b.gameObject.name == pick + "Button");
-						dialog.GetType().GetMethod("OnChoiceButtonPressed", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(dialog, new object[] { button });
+						Assert.True(program.Until(() => button.IsAcceptingInput), pick + " takes no tap");
+						Program.Tap(button);
 						Assert.True(program.Until(() => !program.Is(program.Dialog, "DorveRo.Meta.Gamble.RedBlackSuit.RedBlackSuit_Dialog") || state() == "WAITING_FOR_CHOICE" && !Program.Get(dialog, "wagersWon").Equals(won), 1800), "no answer to " + pick);
 						program.Until(() => false, 60);
 						Assert.Equal(ServerCredits(program), (decimal)progress.creditsBalance);
 						bool again = program.Is(program.Dialog, "DorveRo.Meta.Gamble.RedBlackSuit.RedBlackSuit_Dialog") && state() == "WAITING_FOR_CHOICE";
 						rounds.Add(pick + (again ? " won" : " lost"));
 						wager *= times;
-						pick = again ? "Spade" : null;
+						pick = again && !rounds.Any(r => r.StartsWith("Spade")) ? "Spade" : null;
+						if (again && pick == null)
+						{
+							// Collect, its winnings kept: the dialog closes on the balance the server holds.
+							dynamic collect = ((IEnumerable<dynamic>)Program.Get(dialog, "choiceButtons")).First(b => b.gameObject.name == "CollectButton");
+							Assert.True(program.Until(() => collect.IsAcceptingInput), "Collect takes no tap");
+							Program.Tap(collect);
+							Assert.True(program.Until(() => !program.Is(program.Dialog, "DorveRo.Meta.Gamble.RedBlackSuit.RedBlackSuit_Dialog"), 1800), "the gamble was not collected");
+							Assert.Equal(ServerCredits(program), (decimal)progress.creditsBalance);
+							collected = true;
+						}
 					}
 					program.Until(() => program.Dialog == null, 900);
 				}
-				// A suit is won a quarter of the time and played again: a won round, Red's first, comes before the Spade lost.
+				// A suit round was played (after a won one) and a later won round collected.
+				Assert.True(collected, "no won round collected: " + string.Join(", ", rounds));
 				Assert.Contains("Red won", rounds);
-				Assert.EndsWith(" won", rounds[rounds.Count - 2]);
-				Assert.Equal("Spade lost", rounds[rounds.Count - 1]);
+				Assert.Contains(rounds, r => r.StartsWith("Spade"));
+				Assert.EndsWith(" won", rounds[rounds.Count - 1]);
 			});
 		}
 
