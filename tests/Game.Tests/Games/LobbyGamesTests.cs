@@ -15,7 +15,7 @@ namespace Game.Tests.Games
 	/// The lobby's games against the server stand-in: each first-engine game of the shipped game list is one that
 	/// DotNetMobileServer registers (by the client's names), and reads its state and spins through its own
 	/// controller unless the server's level ladder keeps it locked for a new player; and a game opens from its lobby
-	/// card as a player opens it and spins in its own view.
+	/// card as a player opens it, spins in its own view, and its back button goes to the lobby, the lobby's home.
 	/// </summary>
 	[Collection("EngineLoop")]
 	public class LobbyGamesTests
@@ -79,7 +79,7 @@ namespace Game.Tests.Games
 		const int Limit = 10800;
 
 		[Fact]
-		public void A_game_opens_from_its_lobby_card_and_spins_in_its_view()
+		public void A_game_opens_from_its_lobby_card_spins_in_its_view_and_goes_back_to_the_lobby_then_home()
 		{
 			TimedBonusJobTests.Program.FromHome(program =>
 			{
@@ -109,7 +109,23 @@ namespace Game.Tests.Games
 				Assert.Equal(before + credits, progress.creditsBalance);
 				Assert.Equal((decimal)spin.Common.Balances.Credits, progress.creditsBalance);
 				Assert.True(progress.experienceBalance > 0m, "no XP");
+
+				// Back, as a player taps it: the game's back opens the lobby, and the lobby's goes home.
+				dynamic main = program.Find("MainController");
+				Back(program);
+				Assert.True(program.Until(() => program.Is(main.GetSubview(), "GamesView") && !main.IsTransitioning(), Limit), "back from the game: " + main.GetSubview());
+				Back(program);
+				Assert.True(program.Until(() => program.Is(main.GetSubview(), "HomeView") && !main.IsTransitioning(), Limit), "back from the lobby: " + main.GetSubview());
 			});
+		}
+
+		/// <summary>Taps MainView's back button once a player can: shown, and taking touches.</summary>
+		static void Back(TimedBonusJobTests.Program program)
+		{
+			dynamic view = program.Find("MainView"), button = TimedBonusJobTests.Program.Get(view, "backButton");
+			Assert.True(program.Until(() => Answered(program) && !program.Find("MainController").IsTransitioning() && TimedBonusJobTests.Program.Get(view, "backButtonHI").isShown()
+				&& button.gameObject.activeInHierarchy && button.IsAcceptingInput && program.Instance("GuiWidgetManager").IsInputEnabled(), Limit), "the back button takes no tap");
+			TimedBonusJobTests.Program.Tap(button);
 		}
 
 		/// <summary>From home: the home's pop-ups closed, the lobby, then the game's card tapped until its view is up at the
