@@ -258,20 +258,29 @@ namespace EvvaRel.Games.ReelAmigos {
 				yield return new WaitForSeconds(0.75f);
 				SendFreeSpin();
 			} else {
-				// FinishFreeSpins runs in parallel, so the summary popup below still reads
-				// freeSpinWinTotal before it is set to zero here.
-				StartCoroutine(FinishFreeSpins());
-				SoundManager.GetInstance ().PlaySoundEffect (ConfigManager.Config.GetBundleForGame("Reelamigos"), "Audio/ReelAmigos_endFreespins", 0.5f);
-				SoundManager.GetInstance ().StopLoopingSoundEffect ("ReelAmigos_bonusMusicLoop");
-				SlotsEffectsManager.GetInstance().FreeSpinEffectsCtrller.gameName = SubView.GameName();
-				yield return StartCoroutine (SlotsEffectsManager.GetInstance ().FreeSpinEffectsCtrller.coShowFreeSpinResult (freeSpinWinTotal,
-					SlotsSpinController.static_RESUME_AUTOSPIN_COUNT > 0, 4));
-				freeSpinWinTotal = 0;
-
-				StartCoroutine(SpinResultHelper(spinResult));
-
-				SlotsEffectsManager.GetInstance ().TriggerFreeSpinEffects (spinButton.gameObject, SubView.GameName(), false);
+				yield return StartCoroutine(EndFreeSpins(spinResult));
 			}
+		}
+
+		/// <summary>
+		/// Closes the batch after its last free spin, or after the pick that spin won, and shows
+		/// its total.
+		/// </summary>
+		public IEnumerator EndFreeSpins(ISpinResult spinResult)
+		{
+			// FinishFreeSpins runs in parallel, so the summary popup below still reads
+			// freeSpinWinTotal before it is set to zero here.
+			StartCoroutine(FinishFreeSpins());
+			SoundManager.GetInstance ().PlaySoundEffect (ConfigManager.Config.GetBundleForGame("Reelamigos"), "Audio/ReelAmigos_endFreespins", 0.5f);
+			SoundManager.GetInstance ().StopLoopingSoundEffect ("ReelAmigos_bonusMusicLoop");
+			SlotsEffectsManager.GetInstance().FreeSpinEffectsCtrller.gameName = SubView.GameName();
+			yield return StartCoroutine (SlotsEffectsManager.GetInstance ().FreeSpinEffectsCtrller.coShowFreeSpinResult (freeSpinWinTotal,
+				SlotsSpinController.static_RESUME_AUTOSPIN_COUNT > 0, 4));
+			freeSpinWinTotal = 0;
+
+			StartCoroutine(SpinResultHelper(spinResult));
+
+			SlotsEffectsManager.GetInstance ().TriggerFreeSpinEffects (spinButton.gameObject, SubView.GameName(), false);
 		}
 
 

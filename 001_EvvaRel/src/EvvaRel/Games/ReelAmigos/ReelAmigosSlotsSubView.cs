@@ -591,10 +591,13 @@ namespace EvvaRel.Games.ReelAmigos {
 			else {//Case: No Trig: check if we have any active FS
 				ReelAmigosSlotsSpinController ctrl = CurrentSpinController as ReelAmigosSlotsSpinController;
 				// A chip pick can still leave earlier free spins pending. They resume with 0 added
-				// spins.
-				if (ctrl.freeSpinMode) {//EZ path: Start FS
+				// spins; a chip pick won on the batch's last free spin ends the batch instead.
+				if (ctrl.freeSpinMode && ctrl.remainingFreeSpins > 0) {//EZ path: Start FS
 					curState = ReelAmigosSTATE.FS;
 					StartCoroutine(ctrl.BeginFreeSpins(0, ctrl.requiredFreeSpinWager));
+				}
+				else if (ctrl.freeSpinMode) {
+					StartCoroutine(ctrl.EndFreeSpins(mostRecentResult));
 				}
 				else {//We are done
 					// The bonus music loop keeps playing into free spins and stops only here. The
