@@ -85,6 +85,9 @@ namespace GameServer
 		/// <summary>Whether three or more scatters award free spins (false where the game's own rounds award them).</summary>
 		public virtual bool ScatterFreeSpins { get { return true; } }
 
+		/// <summary>Whether the stops land the game's own round, as a spin redrawn for it (GAME_SERVER_BONUS_PERCENT) asks: a bonus line.</summary>
+		public virtual bool RoundLanded(GameDef g, int[] stops, int bonusLines) { return bonusLines > 0; }
+
 		/// <summary>Adds to the spin's answer what it triggers: here its free spins; a game's own rounds call this first.</summary>
 		public virtual void Spin(BonusSpin spin) { FreeSpins.Trigger(spin); }
 

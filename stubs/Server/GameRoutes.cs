@@ -315,7 +315,7 @@ namespace GameServer
 				stops = g.Reels.Select(reel => world.Random.Next(reel.Length)).ToArray();
 				plw = Lines(g, (reel, row) => wilds.Contains(at(reel, row)) ? Wild : at(reel, row), lineBet, out bonusLines);
 				scatters = Enumerable.Range(0, 5).Sum(reel => Enumerable.Range(0, g.Rows).Count(row => at(reel, row) == Scatter));
-				if (!redraw || (aimRound ? bonusLines > 0 : scatters >= 3) || draw >= BonusGames.BonusRedraws) break;
+				if (!redraw || (aimRound ? BonusGames.For(g).RoundLanded(g, stops, bonusLines) : scatters >= 3) || draw >= BonusGames.BonusRedraws) break;
 			}
 			long won = Won(plw);
 			if (scatters >= 3 && BonusGames.For(g).ScatterFreeSpins)

@@ -26,6 +26,12 @@ namespace GameServer
 			public int FreeSpins;
 		}
 
+		/// <summary>The pick's trigger, three or more BONUS in view (a bonus line may hold wilds and fewer).</summary>
+		public override bool RoundLanded(GameDef g, int[] stops, int bonusLines)
+		{
+			return Enumerable.Range(0, stops.Length).Sum(reel => Enumerable.Range(0, g.Rows).Count(row => BonusGames.At(g, stops, reel, row) == GameRoutes.Bonus)) >= 3;
+		}
+
 		public override void Spin(BonusSpin spin)
 		{
 			base.Spin(spin);
