@@ -356,6 +356,9 @@ public class BaseQuestAccumulator : BaseAccumulator
 			var progress = currentQuest.QuestProgress as SingleSymbolQuestProgress;
 			this.CurrentAccumulation = progress.CurrentMilestoneSymbolProgress();
 			this.AccumulationTotal = progress.CurrentMilestoneSymbolTotal();
+			// The meter starts at the server's progress, so the quest's symbol count starts there too: symbols
+			// collected while no meter was in view (the quest came mid-view) are shown, not flown in again.
+			currentQuest.SymbolAccumulator = new DorveRo.Utilities.QuestSymbolAccumulator(progress);
 			setupAccumulatorWithQuestConfig(currentQuest.UIConfig);
 
 			milestoneProgress = currentQuest.QuestProgress.CompletedMilestones;
@@ -945,7 +948,8 @@ public class BaseQuestAccumulator : BaseAccumulator
 		var progress = currentQuest.QuestProgress as SingleSymbolQuestProgress;
 
 		AccumulationTotal = progress.CurrentMilestoneSymbolTotal();
-		CurrentAccumulation = 0;
+		// A symbol flown past the milestone just completed (a spin's second) counts toward the next one.
+		CurrentAccumulation = currentQuest.SymbolAccumulator.CurrentSymbolsCollected;
 
 		// Uses the default milestone lookup and plays the transition sound; the transition effect
 		// follows the milestone config.

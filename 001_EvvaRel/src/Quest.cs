@@ -17,7 +17,7 @@ public abstract class Quest
     public decimal NumericId { get; protected set; }
     public IList<QuestMilestone> QuestMilestones { get; protected set; }
     public string QuestState { get; protected set; }
-	public QuestSymbolAccumulator SymbolAccumulator { get; protected set; }
+	public QuestSymbolAccumulator SymbolAccumulator { get; set; }
 	public DateTime EndDate { get; protected set; }
     public bool isRepeatable;
     public bool isActive = true;
