@@ -16,13 +16,13 @@ namespace GameServer
 		const string SheetSuffix = "_Dynamic_Sheet";
 		static readonly string[] Languages = { "EN", "ES", "FR", "DE", "IT", "PT", "JA", "KO", "ZH", "RU" };
 		/// <summary>
-		/// The asset bundles the client loads by name from the CDN (strip and its journey, the daily bonus, the slot library,
+		/// The asset bundles the client loads by name from the CDN (strip and its journey with its card, the daily bonus, the slot library,
 		/// the store, meta features, the rewards cards, the red/black/suit gamble, each game's lobby card and game bundle,
 		/// each journey and its card: SlotsConfig's GetBundleFor* names); "main" and "definitions" ship with the client (its
 		/// AssetManifest-Android.json), so they are not listed. Their art is not in the repo: each is served as a small
 		/// stand-in file naming the bundle, which the engine stand-in opens as a bundle of blank assets.
 		/// </summary>
-		static readonly string[] BundleNames = new[] { "strip", "_journeys/mystrip", "dailybonus", "dailybonuschest", "slot_lib", "default",
+		static readonly string[] BundleNames = new[] { "strip", "_journeys/mystrip", "_menus/_journeys/mystrip", "dailybonus", "dailybonuschest", "slot_lib", "default",
 			"defaultvending", "_meta/_revealyourdeal/revealyourdeal", "_meta/_vip/vipplatform", "_rewards/crosspromo", "_rewards/price", "redblacksuit", "_meta/_2xp/doublexp" }
 			.Concat(GameRoutes.Games.Concat(GE2Routes.Games).SelectMany(g => new[] { "_menus/_games/" + g.Id, "_games/" + g.Id }))
 			.Concat(MetaRoutes.Journeys.SelectMany(j => new[] { "_journeys/" + j.ToLowerInvariant(), "_menus/_journeys/" + j.ToLowerInvariant() }))

@@ -172,12 +172,15 @@ namespace GameServer
 			if (id < ChallengesPerJourney) a.ActiveChallengeId = id + 1;
 		}
 
-		/// <summary>The strip's state: every challenge of the zones open so far (the client shows each dot of a zone it lists).</summary>
+		/// <summary>
+		/// The strip's state: every challenge of the zones open so far (the client shows each dot of a zone it lists); the
+		/// strip's own journey plays the active journey's challenges.
+		/// </summary>
 		static object JourneyState(Account a, string journey)
 		{
 			return new
 			{
-				ActiveChallengeId = journey == a.ActiveJourney ? a.ActiveChallengeId : 0,
+				ActiveChallengeId = journey == a.ActiveJourney || journey == StripJourney ? a.ActiveChallengeId : 0,
 				Challenges = Enumerable.Range(1, ((LastOpen(a) - 1) / ChallengesPerZone + 1) * ChallengesPerZone).Select(id => Challenge(a, id)).ToList(),
 				ChallengeTotal = ChallengesPerJourney,
 			};
@@ -402,9 +405,10 @@ namespace GameServer
 			meta.TreasureTrigger = new { Wager = (decimal)wager, Multiplier = multiplier };
 		}
 
-		/// <summary>StripFriend: the other players this server knows, on the journey asked for.</summary>
+		/// <summary>StripFriend: the other players this server knows, on the journey asked for (on the strip's own, on the player's).</summary>
 		static List<object> Friends(World world, Account me, string journey)
 		{
+			if (journey == StripJourney) journey = me.ActiveJourney;
 			return world.Accounts.Where(a => a != me && a.FacebookToken != null && a.ActiveJourney == journey).Select(a => (object)new
 			{
 				ChallengeId = a.ActiveChallengeId,
