@@ -107,6 +107,32 @@ namespace Game.Tests.Views
 		}
 
 		[Fact]
+		public void At_level_5_taken_with_OK_the_strip_opens_on_its_own_journey_by_the_servers_id_with_the_pin_on_the_challenge()
+		{
+			Program.FromHome(program =>
+			{
+				PlayTo(program, 5);
+				dynamic dialog = null;
+				Assert.True(program.Until(() => program.Is(dialog = program.Dialog, "Dialog") && ((string)dialog.name).StartsWith("PreStripTransitionDialog"), 900), "no strip unlocked dialog");
+				program.Ok(dialog);
+				dynamic main = program.Find("MainController"), strip = null;
+				Assert.True(program.Until(() => (strip = program.Find("StripSubView")) != null && !main.IsTransitioning(), 1800), "no strip");
+
+				dynamic journeys = program.Instance("MetaControllers").JourneyController;
+				Assert.Equal("_journeys/mystrip", (string)journeys.getCurrentJourney());
+				Assert.Equal("MyStrip", (string)journeys.getCurrentJourneyData().ServerId);
+				// The strip's welcome pop-ups closed as they come; the pin lands on the first challenge.
+				for (int i = 0; i < 4 && program.Until(() => (dialog = program.Dialog) != null, 300); i++)
+				{
+					program.Until(() => false, 60);
+					dialog.OnClose(false);
+				}
+				Assert.True(program.Until(() => (int)Program.Get(strip, "mePinChallengeNodeLocation") == 1, 600), "no pin on c1: at " + Program.Get(strip, "mePinChallengeNodeLocation") + " active=" + journeys.getActiveJourney() + " current=" + program.Instance("PlayerProgressManager").currentChallengeId + " dialog=" + program.Dialog + " sub=" + main.GetSubview() + " pin=" + Program.Get(strip, "mePin").activeSelf);
+				Assert.True((bool)program.T("AssetBundleManager").GetMethod("DoesBundleExist").Invoke(null, new object[] { "_menus/_journeys/mystrip" }));
+			});
+		}
+
+		[Fact]
 		public void A_challenge_spun_in_its_game_moves_its_goal_and_once_complete_offers_the_next_game_and_moves_the_pin()
 		{
 			Program.FromHome(program =>
@@ -148,6 +174,12 @@ namespace Game.Tests.Views
 				int before = quest.QuestProgress.SymbolCount;
 				Spin(program, 500);
 				Assert.True(quest.QuestProgress.SymbolCount > before);
+
+				// A game view opened now builds the quest's meter at the server's progress: the symbols collected
+				// with no meter in view are shown, none left to fly in on its next spin (issue 33).
+				Games.LobbyGamesTests.OpenGame(program, "Atw");
+				Assert.True(program.Until(() => quests.QuestAccumulator != null, 1200), "no quest meter");
+				Assert.Equal(0, (int)quest.SymbolAccumulator.SymbolsCollectedThisSpin);
 
 				// What a game view does as it builds, then the quest accumulator's tap.
 				quest.LoadAssetsForView();
