@@ -13,8 +13,11 @@ namespace GameServer
 	{
 		const string Api = SessionRoutes.Api;
 		public static readonly string[] Journeys = { "Journey_PlanetHunters", "Journey_MagicConvey", "Journey_TinSoldiers" };
-		/// <summary>The strip's own journey, as the client names it by its bundle (_journeys/mystrip).</summary>
-		const string StripJourney = "MyStrip";
+		/// <summary>
+		/// The strip's own journey: its name in the journey summary, as the client names it by its bundle (_journeys/mystrip),
+		/// and its id in requests, the client's JourneyId 0 (its data's ServerId); it plays the active journey's challenges.
+		/// </summary>
+		const string StripJourney = "MyStrip", StripJourneyId = "DynamicChallenge";
 		public const int ChallengesPerJourney = 10;
 		const int StarsPerChallenge = 3, ChallengesPerZone = 5;
 		/// <summary>The quests, one an account (by its id): a repeatable one with mystery boxes, then single ones.</summary>
@@ -63,12 +66,12 @@ namespace GameServer
 				var journey = r.Field("NewJourneyId");
 				int id = (int?)r.Field("NewChallengeId") ?? a.ActiveChallengeId;
 				string name = journey == null ? a.ActiveJourney : journey.Type == Newtonsoft.Json.Linq.JTokenType.Integer ? JourneyName((int)journey) : (string)journey;
-				if (!Journeys.Contains(name) || id < 1 || id > LastOpen(a) || a.Level < Unlockables.StripLevel)
+				if (!Journeys.Contains(name) && name != StripJourneyId || id < 1 || id > LastOpen(a) || a.Level < Unlockables.StripLevel)
 					return Response.Error(400, "Challenge cannot be activated");
-				a.ActiveJourney = name;
+				if (name != StripJourneyId) a.ActiveJourney = name;
 				a.ActiveChallengeId = id;
 				a.Meta.GoalSpins = new int[2];
-				return Response.Json(new { ActiveJourney = name, ChallengeProgress = Challenge(a, id) });
+				return Response.Json(new { a.ActiveJourney, ChallengeProgress = Challenge(a, id) });
 			});
 			router.Add("GET", Api + "quests/QuestStates", r => Response.Json(r.Account.Level >= QuestLevel ? QuestStates(r.Account) : new List<object>()));
 			router.Add("GET", Api + "friends/strip", r => Response.Json(Friends(world, r.Account, r.Account.ActiveJourney)));
@@ -84,7 +87,7 @@ namespace GameServer
 				builder.CreateString(name.Substring(name.IndexOf('_') + 1)), DorveRo.LiteConfig.Availability.Available, JourneyUnlockLevel(i), i)).ToArray();
 		}
 
-		static string JourneyName(int id) { return id >= 1 && id <= Journeys.Length ? Journeys[id - 1] : null; }
+		static string JourneyName(int id) { return id == 0 ? StripJourneyId : id >= 1 && id <= Journeys.Length ? Journeys[id - 1] : null; }
 
 		static int Stars(Account a, int challengeId)
 		{
@@ -180,7 +183,7 @@ namespace GameServer
 		{
 			return new
 			{
-				ActiveChallengeId = journey == a.ActiveJourney || journey == StripJourney ? a.ActiveChallengeId : 0,
+				ActiveChallengeId = journey == a.ActiveJourney || journey == StripJourneyId ? a.ActiveChallengeId : 0,
 				Challenges = Enumerable.Range(1, ((LastOpen(a) - 1) / ChallengesPerZone + 1) * ChallengesPerZone).Select(id => Challenge(a, id)).ToList(),
 				ChallengeTotal = ChallengesPerJourney,
 			};
@@ -408,7 +411,7 @@ namespace GameServer
 		/// <summary>StripFriend: the other players this server knows, on the journey asked for (on the strip's own, on the player's).</summary>
 		static List<object> Friends(World world, Account me, string journey)
 		{
-			if (journey == StripJourney) journey = me.ActiveJourney;
+			if (journey == StripJourneyId) journey = me.ActiveJourney;
 			return world.Accounts.Where(a => a != me && a.FacebookToken != null && a.ActiveJourney == journey).Select(a => (object)new
 			{
 				ChallengeId = a.ActiveChallengeId,

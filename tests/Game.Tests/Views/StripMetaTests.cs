@@ -120,7 +120,7 @@ namespace Game.Tests.Views
 
 				dynamic journeys = program.Instance("MetaControllers").JourneyController;
 				Assert.Equal("_journeys/mystrip", (string)journeys.getCurrentJourney());
-				Assert.Equal("MyStrip", (string)journeys.getCurrentJourneyData().ServerId);
+				Assert.Equal("DynamicChallenge", (string)journeys.getCurrentJourneyData().ServerId);
 				// The strip's welcome pop-ups closed as they come; the pin lands on the first challenge.
 				for (int i = 0; i < 4 && program.Until(() => (dialog = program.Dialog) != null, 300); i++)
 				{
@@ -129,6 +129,12 @@ namespace Game.Tests.Views
 				}
 				Assert.True(program.Until(() => (int)Program.Get(strip, "mePinChallengeNodeLocation") == 1, 600), "no pin on c1: at " + Program.Get(strip, "mePinChallengeNodeLocation") + " active=" + journeys.getActiveJourney() + " current=" + program.Instance("PlayerProgressManager").currentChallengeId + " dialog=" + program.Dialog + " sub=" + main.GetSubview() + " pin=" + Program.Get(strip, "mePin").activeSelf);
 				Assert.True((bool)program.T("AssetBundleManager").GetMethod("DoesBundleExist").Invoke(null, new object[] { "_menus/_journeys/mystrip" }));
+				// A challenge activated on it goes to the server under that id, which the client's JourneyId parses.
+				dynamic activated = null;
+				Type done = program.T("DotNetMobileServer").GetMethod("Strip_ActivateChallenge").GetParameters()[1].ParameterType;
+				program.Instance("DotNetMobileServer").Strip_ActivateChallenge(1, (dynamic)Program.Callback(done, c => activated = c), (Action)(() => Assert.Fail("activation refused")));
+				Assert.True(program.Until(() => activated != null), "no activation answer");
+				Assert.Equal(1, (int)activated.ChallengeId);
 			});
 		}
 
