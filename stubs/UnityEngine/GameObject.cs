@@ -313,10 +313,11 @@ namespace UnityEngine
 		}
 
 		// The prefabs whose script is not named as the prefab ("prefab|other prefab:script"), as the game loads them: menu
-		// sub-views and dialogs, then each game's slots sub-view (prefabs/subviews/<Game> or <Game>Slots) and bonus rounds.
+		// sub-views and dialogs (and the lobby's card that the level-up and load-game dialogs nest as GameCard, whose
+		// ProgressCard LoadGameDialog asks), then each game's slots sub-view (prefabs/subviews/<Game> or <Game>Slots) and bonus rounds.
 		static readonly Dictionary<string, string> s_PrefabScripts = string.Join(" ",
 			"DailyBonusView:DailyBonusSubView JourneyView:SlotsJourneyView Strip:StripSubView SubView:GenericView GenericAlert:Alert",
-			"LevelUpDialog:SlotsLevelUpDialog LevelUpEducationDialog:SlotsLevelUpEducationDialog LoadGameDialog:SlotsLoadGameDialog",
+			"LevelUpDialog:SlotsLevelUpDialog LevelUpEducationDialog:SlotsLevelUpEducationDialog LoadGameDialog:SlotsLoadGameDialog GameCard:SlotsGameCard",
 			"StoreDialog:PromoStoreDialog StoreDialog2A|StoreDialog2B:StoreDialog2 RateDialog:AppRatingDialog ReelchefFSDialog:ReelChefFSDialog",
 			"ContinueScreen:ContinuePopUp",
 			"StripChallengeDialogContainer:StripChallengeDialogController MultiLevelProgressiveHelpDialog:SlotsMultiLevelProgressiveHelpDialog",

@@ -12,9 +12,10 @@ namespace Game.Tests.Views
 {
 	/// <summary>
 	/// Taps, prefabs and dialogs reach the game's own scripts (issue 13): a tap on a button runs its handler; a
-	/// dialog loaded from the shipped "main" bundle is its prefab's own class and the bundle stays loaded when the
-	/// views unload the unused ones; the start reports its data controllers done once; an alert that follows a
-	/// waiting alert shows; the server stand-in starts while a client connects.
+	/// dialog loaded from the shipped "main" bundle is its prefab's own class (the load-game dialog with the lobby's
+	/// game card) and the bundle stays loaded when the views unload the unused ones; the start reports its data
+	/// controllers done once; an alert that follows a waiting alert shows; the server stand-in starts while a client
+	/// connects.
 	/// </summary>
 	[Collection("EngineLoop")]
 	public class TapsTests
@@ -79,6 +80,25 @@ namespace Game.Tests.Views
 			Assert.True(EngineLoop.RunUntil(() => shown != null, 600));
 
 			Assert.IsType<SlotsLevelUpDialog>(shown);
+			DialogManager.GetInstance().DismissAllDialogs();
+		}
+
+		[Fact]
+		public void The_load_game_dialog_from_the_main_bundle_holds_the_lobbys_game_card()
+		{
+			DialogManagerTests.MakeViewport();
+			ViewManager.GetInstance().dialogAnchor = new GameObject("DialogAnchor");
+			bool loaded = false;
+			AssetBundleManager.GetInstance().LoadSystemBundles(null, ok => loaded = ok);
+			Assert.True(EngineLoop.RunUntil(() => loaded, 600));
+
+			// The strip's challenge opens it for a game not downloaded yet; its Init downloads the game on this card.
+			Dialog shown = null;
+			DialogManager.GetInstance().ShowDialogInAssetBundle("main", "prefabs/Dialogs/LoadGameDialog", d => shown = d);
+			Assert.True(EngineLoop.RunUntil(() => shown != null, 600));
+
+			Assert.IsType<SlotsLoadGameDialog>(shown);
+			Assert.IsType<SlotsGameCard>(typeof(LoadGameDialog).GetField("gameCard", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(shown));
 			DialogManager.GetInstance().DismissAllDialogs();
 		}
 
