@@ -126,8 +126,11 @@ namespace GameServer
 
 		/// <summary>
 		/// On Linux, HttpListener.Start throws ArgumentNullException when a client connects while it starts (its endpoint
-		/// listener accepts before it is set up), and the failed listener is closed and leaves its socket bound: the socket
-		/// is let go (collected) and a new listener is started.
+		/// listener accepts that connection before it is set up). The failed listener's socket stays bound and listening,
+		/// accepting nothing, until it is collected, which closes it (resetting what queued on it) and lets a new listener
+		/// bind the port: so it is collected and a new listener started, which serves every request from then on. A client
+		/// whose connect landed on the failed socket took the port for open too early: what it sends before the new
+		/// listener is up is refused or reset, so a client waits for an answer, not a connect (StartTests.WaitForPort).
 		/// </summary>
 		public void Start()
 		{

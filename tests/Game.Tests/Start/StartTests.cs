@@ -125,20 +125,24 @@ namespace Game.Tests.Start
 
         internal static void WaitForPort(int port)
         {
-            // Up to a minute: a cold dotnet start of the server can take long on a busy machine.
+            // Up to a minute: a cold dotnet start of the server can take long on a busy machine. It waits for an
+            // answer, not a connect: a connect can land on a listener that the server's start throws away
+            // (HttpServer.Start), and a request sent before the new one listens is refused or reset, which the
+            // game's NetworkManager does not retry.
             for (int i = 0; i < 1200; i++)
             {
                 try
                 {
-                    using (new TcpClient("127.0.0.1", port))
-                        return;
+                    using (var http = new System.Net.Http.HttpClient { Timeout = TimeSpan.FromSeconds(5) })
+                        http.GetAsync("http://127.0.0.1:" + port + "/mobile/api/index").Wait();
+                    return;
                 }
-                catch (SocketException)
+                catch (AggregateException)
                 {
                     Thread.Sleep(50);
                 }
             }
-            throw new TimeoutException("server stand-in did not listen on " + port);
+            throw new TimeoutException("server stand-in did not answer on " + port);
         }
 
         internal static Process Launch(string dll, string argument, StringBuilder log, Action<ProcessStartInfo> setup)
