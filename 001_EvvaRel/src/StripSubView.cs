@@ -580,6 +580,9 @@ public class StripSubView : SubViewController {
 		EventManager.PrepareNodesForZoneUnlock -= PrepareForZoneUnlock;
 		EventManager.ChangeActiveChallengeMultiChoice -= OnChangeActiveChallengeMultiChoice;
 		EventManager.TransitionToMenu -= OnTranstionToMenuBegun;
+		// The unlock flow's steps still queued (priority 700) raise events only this view handled, and
+		// none advances the queue: drop them, as StripEventHandler.OnCloseButton does.
+		GlobalEventManager.GetInstance().DequePriority(GlobalEventManager.GLOBAL_PRIORITY_STRIP_INTRODUCTION);
 
 		DestroyObject(helpButtonGO);
         DestroyObject(leftRoundelGO);
