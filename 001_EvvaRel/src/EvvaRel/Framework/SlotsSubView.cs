@@ -339,9 +339,11 @@ namespace EvvaRel.Framework
 			AnimateReelsIntoPlace();
 			State slotsState = (State)metaData.GetState("SlotsState");
 
+            // Not waited on: the helper's payline cycle runs until the next spin, which clears the
+            // payline it may be waiting on for good, and the HUD items below must still show.
             if (slotsState != null && slotsState.LastSpinResult != null)
             {
-                yield return StartCoroutine(CurrentSpinController.SpinResultHelper(slotsState.LastSpinResult));
+                StartCoroutine(CurrentSpinController.SpinResultHelper(slotsState.LastSpinResult));
             }
 
             // The reels-down sound plays partway through the 2 second tuned wait, at 60 percent,
