@@ -119,6 +119,20 @@ public class Popsicle : PopSlideItem
 
         CheckBetMaxEnabled();
     }
+
+    /// <summary>
+    /// An opening asked for while the popsicle was hidden (the HUD is hidden during a gamble, when the
+    /// level-up tutorial opens it) could not start coOpen, and one running when it was hidden stopped:
+    /// the state stayed OPENING, so it never opened or closed again. The opening goes on when it shows.
+    /// </summary>
+    protected void OnEnable()
+    {
+        if (this.state == State.OPENING)
+        {
+            StartCoroutine("coOpen");
+        }
+    }
+
     /// <summary>
     /// Clean up the popsicle
     /// </summary>

@@ -93,6 +93,7 @@ namespace EvvaRel.Framework
 		public bool StripButtonActive { get; private set; }				// If the strip is unlocked then show this button
 
 		protected bool cyclePayLines;									// This is the flag that determines if we are cycling paylines between spins
+		protected bool showingWinFlyoff;								// Set while a spin's win celebration plays in ShowAllPaylineWin
 
 		protected Material paylineMaterial;			// This is the material to use when drawing paylines
 		public Color paylineColor = Color.white;	// Color of line
@@ -1241,7 +1242,9 @@ namespace EvvaRel.Framework
 
 			// The win celebration plays while the lines are shown, and the lines are cleared only
 			// after it ends.
+			showingWinFlyoff = true;
 			yield return StartCoroutine(ShowWinFlyoff(spinResult.TotalPayout));
+			showingWinFlyoff = false;
 
 			ClearPayLines (true);
 		}
@@ -2251,7 +2254,7 @@ namespace EvvaRel.Framework
 		{
 			EventManager.OnLockView(true);
 			StartCoroutine(coKillPaylineCycle());
-			StartCoroutine(SlotsEffectsManager.GetInstance().coClearAllEffects());
+			StartCoroutine(coClearAllEffectsAfterWinFlyoff());
 			SoundManager.GetInstance().StopAllLoopingSoundEffects();
 			
 			// Spinning is suspended for the gamble round and resumed in OnGambleGameEnd, so each
@@ -2259,6 +2262,21 @@ namespace EvvaRel.Framework
 			CurrentSpinController.Suspend();
 
 			StartCoroutine(HideSubViewHUDItems());
+		}
+
+		/// <summary>
+		/// The gamble button comes up during the spin's win celebration, which the spin waits on in ShowAllPaylineWin.
+		/// Clearing the effects stops the celebration's coroutine, so a gamble taken while it still played left the
+		/// spin waiting for good: no bonus events, OnSpinComplete or OnWagerComplete (the level-up tutorial's bet panel).
+		/// The clear waits until the win has shown.
+		/// </summary>
+		protected IEnumerator coClearAllEffectsAfterWinFlyoff()
+		{
+			while (showingWinFlyoff)
+			{
+				yield return null;
+			}
+			yield return StartCoroutine(SlotsEffectsManager.GetInstance().coClearAllEffects());
 		}
 
         /// <summary>
