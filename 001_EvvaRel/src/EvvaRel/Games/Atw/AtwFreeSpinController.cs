@@ -462,8 +462,12 @@ namespace EvvaRel.Games.Atw
 			{
 				yield return null;
 			}
+			// The quest's symbols go on the reels and fly to its meter as on a paid spin (SlotsSpinController): a milestone
+			// reached on a free spin queues its completion dialog behind the meter, which DrainSuppressionQueue waits on.
+			yield return StartCoroutine(SlotsMetaControllers.GetInstance().SlotsQuestController.coHandleGameResult());
 			yield return StartCoroutine(StopSpin(spinResult.ReelsBySymbolIndex, spinResult));
 			SubView.OnSpinComplete();
+			yield return StartCoroutine(SlotsMetaControllers.GetInstance().SlotsQuestController.coProcessSymbolCollection());
 			if (spinResult.Common.ChallengeCompletedEvent != null)
 			{
 				System.Diagnostics.Trace.TraceInformation("Challenge Completed: " + spinResult.Common.ChallengeProgress.ChallengeTitleLocKey + ", Stars Completed: " + spinResult.Common.ChallengeProgress.CompletedStars + " Progress: " + spinResult.Common.ChallengeProgress.CurrentGoals);
