@@ -24,8 +24,7 @@ namespace Game.Tests.Games
 				{
 					dynamic progress = program.Instance("PlayerProgressManager");
 					dynamic jackpots = program.Instance("SlotsMetaControllers").SlotsProgressiveController;
-					dynamic slots = LobbyGamesTests.OpenGame(program, "Luxor");
-					dynamic button = slots.spinButton.GetComponent(program.T("ScalingButton"));
+					LobbyGamesTests.OpenGame(program, "Luxor");
 
 					// The meter in view shows the game's jackpot, the server's amount, counted up from its lower bound and shown as its text.
 					dynamic counter = Program.Get(jackpots.getProgressiveContainer(), "containerCounterView").GetComponent(program.T("ProgressiveCounterView"));
@@ -39,17 +38,18 @@ namespace Game.Tests.Games
 
 					// The jackpot opens at the second line bet, from level 2.
 					while (progress.currentLevel < 2)
-						Spin(program, slots, button);
-					dynamic popsicle = slots.GetPopsicle();
-					// The bet buttons sit on the popsicle, which the player drags open first.
-					program.T("PopSlideItem").GetMethod("PopOpen", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(popsicle, null);
-					program.Until(() => false, 60);
+						Spin(program);
+					// The bet buttons sit on the bet panel, which the level-2 tutorial opens; where a bonus round came between (the
+					// game's view built again), the player opens it with its grip (OnPopPopsicle, the grip's handler).
+					dynamic popsicle = Ready(program).GetPopsicle();
+					if (!program.Until(() => popsicle.IsOpen(), 120))
+						popsicle.OnPopPopsicle();
+					Assert.True(program.Until(() => popsicle.IsOpen(), Limit), "the bet panel does not open");
 					popsicle.OnBetLinePlus();
 					Assert.Equal(200L, (long)popsicle.GetWagerPerLine());
 
-					// The last spin's win celebration holds the spin button until it ends: the player taps once it takes input.
-					Assert.True(program.Until(() => LobbyGamesTests.Answered(program) && button.IsAcceptingInput, Limit), "the spin button takes no tap");
-					Program.Tap(button);
+					// The jackpot spin.
+					Program.Tap(Button(program, Ready(program)));
 					dynamic celebration = null;
 					Assert.True(program.Until(() => LobbyGamesTests.Answered(program) & (celebration = program.Find("DorveRo.MyVegas.Mobile.Meta.Progressive.ProgressiveWinCelebration")) != null, Limit), "no jackpot celebration");
 					Assert.True(jackpots.progressiveWonOnSpin());
@@ -57,8 +57,7 @@ namespace Game.Tests.Games
 					Assert.Equal((decimal)spin.Common.Balances.Credits, progress.creditsBalance);
 					program.Until(() => false, 120);
 					celebration.OnCollectButtonPressed(celebration.CollectButton);
-					Assert.True(program.Until(() => !jackpots.progressiveWonOnSpin() && button.IsAcceptingInput, Limit), "play does not go on after the celebration");
-					Spin(program, slots, button);
+					Spin(program, "play does not go on after the celebration");
 				});
 			}
 			finally
@@ -67,13 +66,54 @@ namespace Game.Tests.Games
 			}
 		}
 
-		/// <summary>A spin through the view's spin button, a dialog it brings up answered with its OK.</summary>
-		static void Spin(Program program, dynamic slots, dynamic button)
+		/// <summary>A spin through the view's spin button once the game takes one (see Ready).</summary>
+		static void Spin(Program program, string refused = "the spin button takes no tap")
 		{
-			Assert.True(program.Until(() => LobbyGamesTests.Answered(program) && button.IsAcceptingInput, Limit), "the spin button takes no tap");
-			Program.Tap(button);
+			dynamic slots = Ready(program, refused);
+			Program.Tap(Button(program, slots));
 			Assert.True(program.Until(() => slots.CurrentSpinController.IsSpinning(), Limit), "the spin did not start");
-			Assert.True(program.Until(() => LobbyGamesTests.Answered(program) && !slots.CurrentSpinController.IsSpinning(), Limit), "the spin did not end");
+		}
+
+		/// <summary>
+		/// Plays on as a player does until the game's view takes a spin, and returns that view: a dialog answered with its
+		/// OK, a pick or wheel round that a spin brought (its own view; the game's view is built again after it) played
+		/// through its tiles' and buttons' handlers, free spins watched. A spin's end is not enough: the spin button takes
+		/// input again before the spin's bonus round comes up, and the game refuses a spin (CoStartSpinReels) till that round
+		/// is over (IsReadyToSpin) and a jackpot won is collected.
+		/// </summary>
+		static dynamic Ready(Program program, string refused = "the spin button takes no tap")
+		{
+			dynamic main = program.Find("MainController"), view = null;
+			Assert.True(program.Until(() => LobbyGamesTests.Answered(program) && !main.IsTransitioning() && Play(program, view = main.GetSubview()), Limit),
+				refused + ": " + view);
+			return view;
+		}
+
+		static bool Play(Program program, dynamic view)
+		{
+			if (program.Is(view, "EvvaRel.Games.Luxor.LuxorPickBonusSubView"))
+			{
+				// A tile of the layer in play, once the opening has lifted the scrim (lastActionTime set); a picked tile leaves its row.
+				dynamic row = Program.Get(view, "LayersButton")[Math.Min(3, (int)Program.Get(view, "LayerIndex"))].transform.GetChild(0);
+				if (Program.Get(view, "lastActionTime") > 0f && row.childCount > 0)
+					view.Picked(row.GetChild(0).gameObject);
+			}
+			else if (program.Is(view, "EvvaRel.Games.Luxor.LuxorWheelBonusSubView"))
+			{
+				// The wheel spun once, then its win collected.
+				if (view.CollectButton.IsEnabled)
+					view.Collect();
+				else if (view.SpinButton.IsEnabled && !Program.Get(view, "hasShownWheel"))
+					view.Spin();
+			}
+			return program.Is(view, "EvvaRel.Framework.SlotsSubView") && program.Is(view.CurrentSpinController, "EvvaRel.Framework.SlotsSpinController")
+				&& view.CurrentSpinController.IsReadyToSpin() && !program.Instance("SlotsMetaControllers").SlotsProgressiveController.progressiveWonOnSpin()
+				&& view.spinButton.GetComponent(program.T("HUDItem")).isShown() && Button(program, view).IsAcceptingInput;
+		}
+
+		static dynamic Button(Program program, dynamic slots)
+		{
+			return slots.spinButton.GetComponent(program.T("ScalingButton"));
 		}
 	}
 }

@@ -164,6 +164,9 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 				this.symbolSize = symbolSize;
 				this.symbolSizeWidth = symbolSizeWidth;
 				hasSpun = false;
+				// A view set up anew has a new container: the celebration whose end clears the won flag went with the
+				// last view (a bonus round that the jackpot spin also brought), and the flag left set refused every spin.
+				didWinProgressive = false;
 				// A change of game clears previousGameId, so later code can't treat this entry as
 				// a return to the same game.
 				if (previousGameId != gameId)
@@ -655,8 +658,8 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 		}
 
 		/// <summary>
-		/// Clears the won flag only once the celebration ends, so progressiveWonOnSpin stays true
-		/// throughout it.
+		/// Clears the won flag only once the celebration ends (or a game view is set up anew), so
+		/// progressiveWonOnSpin stays true throughout it.
 		/// </summary>
 		public void handleWinCelebrationComplete()
 		{
