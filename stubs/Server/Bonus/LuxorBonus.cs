@@ -35,7 +35,8 @@ namespace GameServer
 			var future = new List<long[]>();
 			var picked = new int[LayerTiles.Length];
 			int layer = 0;
-			for (int chips = 0; chips < ChipPicks; )
+			// The top layer's tiles end the round when they run out before the chip picks do.
+			for (int chips = 0; chips < ChipPicks && picked[layer] < LayerTiles[layer]; )
 			{
 				bool full = picked[layer] == LayerTiles[layer] - 1;
 				if (layer < LayerTiles.Length - 1 && (full || random.Next(3) == 0))
