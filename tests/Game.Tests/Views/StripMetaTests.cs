@@ -20,9 +20,10 @@ namespace Game.Tests.Views
 		/// <summary>
 		/// A spin as a slot game's spin controller makes it: the popups held while it plays, its Common handled,
 		/// then the held ones shown (SlotsSpinController.DrainSuppressionQueue), each taken with its OK (but a
-		/// level-up dialog that offers a journey, where keepJourney).
+		/// level-up dialog that offers a journey, where keepJourney, and a completed challenge's next one, where
+		/// keepNewChallenge: left in front).
 		/// </summary>
-		static dynamic Spin(Program program, long lineBet, bool keepJourney = false)
+		static dynamic Spin(Program program, long lineBet, bool keepJourney = false, bool keepNewChallenge = false)
 		{
 			Type events = program.T("EventManager");
 			events.GetMethod("OnSuppressPopup").Invoke(null, new object[] { true });
@@ -43,6 +44,9 @@ namespace Game.Tests.Views
 				if (dialog == null)
 					continue;
 				if (keepJourney && program.Is(dialog, "SlotsLevelUpDialog") && program.Until(() => Program.Get(dialog, "journeyUnlockAwardObject").activeSelf, 300))
+					return result;
+				// The completed challenge's dialog names the next challenge; the next one's, shown after it, none.
+				if (keepNewChallenge && program.Is(dialog, "StripChallengeDialog") && dialog.nextChallenge == null)
 					return result;
 				program.Ok(dialog);
 				program.Until(() => false, 30);
@@ -146,25 +150,28 @@ namespace Game.Tests.Views
 				AtLevel5OnTheJourney(program);
 				dynamic progress = program.Instance("PlayerProgressManager");
 				Type events = program.T("EventManager");
-				dynamic strip = program.Find("StripSubView");
+				dynamic main = program.Find("MainController"), strip = null;
+				// The challenge taken up on the strip opens its game (Atw, downloaded first), where the player spins.
 				events.GetMethod("OnChangeActiveChallenge").Invoke(null, new object[] { 1 });
-				program.Until(() => false, 300);
-				program.Instance("DialogManager").DismissAllDialogs();
+				Assert.True(program.Until(() => program.Is(main.GetSubview(), "EvvaRel.Games.Atw.AtwSlotsSubView") && !main.IsTransitioning(), 1800), "the challenge's game did not open: " + main.GetSubview());
 
 				Spin(program, 500);
 				Assert.Equal(0.1m, (decimal)progress.GetMetaForChallengeId(1).CurrentGoals[0].PercentComplete);
 				dynamic result = null;
 				for (int i = 2; i <= 10; i++)
-					result = Spin(program, 500);
+					result = Spin(program, 500, keepNewChallenge: i == 10);
 
 				Assert.Equal(1, (int)result.Common.ChallengeCompletedEvent.ChallengeProgress.CompletedStars);
 				Assert.Equal(2, (int)progress.currentChallengeId);
 				dynamic next = progress.GetMetaForChallengeId(2);
 				Assert.Equal(new[] { "Beanstalk", "Evmelor2" }, ((IEnumerable<dynamic>)next.CurrentGoals).Select(g => (string)g.ActionId));
-				// The completed challenge's dialog, then the next one's, as the player takes them.
-				for (int i = 0; i < 8 && program.Until(() => program.Dialog != null, 120); i++)
-					program.Ok(program.Dialog);
-				events.GetMethod("OnChangeActiveChallenge").Invoke(null, new object[] { 2 });
+				// The next challenge's dialog, its action taken as the player takes it: to the journey's strip, the pin on c2.
+				dynamic dialog = program.Dialog;
+				Assert.True(program.Is(dialog, "StripChallengeDialog") && dialog.nextChallenge == null, "no next challenge's dialog: " + dialog);
+				// Its buttons are there once it is laid out and scaled in (its intro runs after the layout, isAnimating stays false).
+				Assert.True(program.Until(() => Program.Get(dialog, "awardsSectionController") != null && Program.Get(dialog, "bodyTransform").localScale.x == 1f, 600), "the next challenge's dialog did not come in");
+				Program.Get(dialog, "awardsSectionController").ActionButtonPressed();
+				Assert.True(program.Until(() => (strip = program.Find("StripSubView")) != null && !main.IsTransitioning(), 1800), "no strip");
 				Assert.True(program.Until(() => (int)Program.Get(strip, "mePinChallengeNodeLocation") == 2, 600), "the pin did not move to c2");
 			});
 		}
