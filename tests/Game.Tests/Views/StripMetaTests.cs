@@ -21,9 +21,10 @@ namespace Game.Tests.Views
 		/// A spin as a slot game's spin controller makes it: the popups held while it plays, its Common handled,
 		/// then the held ones shown (SlotsSpinController.DrainSuppressionQueue), each taken with its OK (but a
 		/// level-up dialog that offers a journey, where keepJourney, and a completed challenge's next one, where
-		/// keepNewChallenge: left in front).
+		/// keepNewChallenge: left in front). In Atw unless a game is named: the level and the quest are played in
+		/// Maskedballnights, which has no bonus round to land and leave unplayed, and which no test here opens.
 		/// </summary>
-		static dynamic Spin(Program program, long lineBet, bool keepJourney = false, bool keepNewChallenge = false)
+		static dynamic Spin(Program program, long lineBet, bool keepJourney = false, bool keepNewChallenge = false, string game = "Atw")
 		{
 			Type events = program.T("EventManager");
 			events.GetMethod("OnSuppressPopup").Invoke(null, new object[] { true });
@@ -31,7 +32,7 @@ namespace Game.Tests.Views
 				program.Enter("Atw");
 			dynamic result = null;
 			Type spinDone = program.T("DotNetMobileServer").GetMethod("Slots_Spin").GetParameters()[3].ParameterType;
-			program.Instance("DotNetMobileServer").Slots_Spin("Atw", lineBet, 20, (dynamic)Program.Callback(spinDone, r => result = r), (Action)(() => Assert.Fail("spin refused")), "");
+			program.Instance("DotNetMobileServer").Slots_Spin(game, lineBet, 20, (dynamic)Program.Callback(spinDone, r => result = r), (Action)(() => Assert.Fail("spin refused")), "");
 			Assert.True(program.Until(() => result != null), "no spin result");
 			program.T("TriggerCommonDtoEvents").GetMethod("TriggerAllEvents").Invoke(null, new object[] { result.Common });
 			events.GetMethod("OnSuppressPopup").Invoke(null, new object[] { false });
@@ -61,7 +62,7 @@ namespace Game.Tests.Views
 			for (int spins = 0; at < level; spins++)
 			{
 				Assert.True(spins < 120, "level " + level + " not reached");
-				dynamic common = Spin(program, at >= 5 ? 500 : at >= 2 ? 200 : 100, keepJourney).Common;
+				dynamic common = Spin(program, at >= 5 ? 500 : at >= 2 ? 200 : 100, keepJourney, game: "Maskedballnights").Common;
 				if (common.LevelUpEvent != null)
 					at = common.LevelUpEvent.Level;
 			}
@@ -185,7 +186,7 @@ namespace Game.Tests.Views
 				dynamic quests = program.Instance("SlotsMetaControllers").SlotsQuestController;
 				dynamic quest = quests.GetCurrentQuest();
 				int before = quest.QuestProgress.SymbolCount;
-				Spin(program, 500);
+				Spin(program, 500, game: "Maskedballnights");
 				Assert.True(quest.QuestProgress.SymbolCount > before);
 
 				// A game view opened now builds the quest's meter at the server's progress: the symbols collected
