@@ -226,6 +226,9 @@ namespace EvvaRel.Games.ReelAmigos {
 		}
 
 		public override IEnumerator PlayOpeningAnimation() {
+			// The state restored, read before the waits: a restored pick claimed meanwhile sets FS
+			// itself, and its outro starts those free spins.
+			ReelAmigosSTATE restoredState = curState;
 			SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("Reelamigos"), 
 				"Audio/ReelAmigos_introTheme", 0.5f, 0f, false, true);
 			yield return StartCoroutine(base.PlayOpeningAnimation());
@@ -235,10 +238,10 @@ namespace EvvaRel.Games.ReelAmigos {
 			}
 			yield return new WaitForSeconds(1.0f);
 			// Resumes restored free spins with 0 added, using the wager stored by UpdateFSInfo.
-			if (curState == ReelAmigosSTATE.FS) {
+			if (restoredState == ReelAmigosSTATE.FS) {
 				StartCoroutine ((CurrentSpinController as ReelAmigosSlotsSpinController).BeginFreeSpins (0, ctrl.requiredFreeSpinWager));
 			}
-			else if (curState == ReelAmigosSTATE.NORMAL) {
+			else if (restoredState == ReelAmigosSTATE.NORMAL) {
 				EventManager.OnUnlockView();
 			}
 		}
