@@ -94,6 +94,7 @@ namespace EvvaRel.Framework
 
 		protected bool cyclePayLines;									// This is the flag that determines if we are cycling paylines between spins
 		protected bool showingWinFlyoff;								// Set while a spin's win celebration plays in ShowAllPaylineWin
+		protected Coroutine gambleEffectsClear;							// The effects clear that OnGambleGameStart started
 
 		protected Material paylineMaterial;			// This is the material to use when drawing paylines
 		public Color paylineColor = Color.white;	// Color of line
@@ -2254,7 +2255,7 @@ namespace EvvaRel.Framework
 		{
 			EventManager.OnLockView(true);
 			StartCoroutine(coKillPaylineCycle());
-			StartCoroutine(coClearAllEffectsAfterWinFlyoff());
+			gambleEffectsClear = StartCoroutine(coClearAllEffectsAfterWinFlyoff());
 			SoundManager.GetInstance().StopAllLoopingSoundEffects();
 			
 			// Spinning is suspended for the gamble round and resumed in OnGambleGameEnd, so each
@@ -2289,6 +2290,9 @@ namespace EvvaRel.Framework
 
 		protected IEnumerator coOnGambleGameResults(bool allWagersWon, long totalWinnings, System.Action completionCallback)
 		{
+			// The clear stops every running win celebration, so one still waiting for the spin's win to show
+			// stopped this one too and the callback never came: the gamble dialog stayed up for good.
+			yield return gambleEffectsClear;
             if (allWagersWon)
             {
                 yield return StartCoroutine( SlotsEffectsManager.GetInstance().coAllPaylineWinHuge( totalWinnings, false, 
