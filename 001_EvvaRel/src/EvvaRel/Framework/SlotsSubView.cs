@@ -1616,25 +1616,27 @@ namespace EvvaRel.Framework
 
 		/// <summary>
 		/// Base logic for SlotsSubView AllPaylineLevelCelebration function
+		/// The celebration offers no gamble in free spins, autospin, or on a spin that brings a blocking bonus (its round
+		/// follows the win, and a gamble taken there stopped the round's start or was dismissed by its transition).
 		/// </summary>
 		protected virtual IEnumerator Base_SlotsSubView_AllPaylineLevelCelebration(string level, long totalWinnings)
 		{
 			switch (level)
 			{
 				case "SMALL":
-					yield return StartCoroutine(SlotsEffectsManager.GetInstance().coAllPaylineWinSmall(totalWinnings, CurrentSpinController.IsFreeSpinMode() || CurrentSpinController.IsAutoSpinMode(), 
+					yield return StartCoroutine(SlotsEffectsManager.GetInstance().coAllPaylineWinSmall(totalWinnings, CurrentSpinController.IsFreeSpinMode() || CurrentSpinController.IsAutoSpinMode() || SpinCompleteHandler.blockingBonusInProgress, 
 						ViewManager.GetInstance().GetMainView().AddChipClaim(totalWinnings), true, new Vector3()));
 					break;
 				case "MEDIUM":
-					yield return StartCoroutine(SlotsEffectsManager.GetInstance().coAllPaylineWinMedium(totalWinnings, CurrentSpinController.IsFreeSpinMode() || CurrentSpinController.IsAutoSpinMode(), 
+					yield return StartCoroutine(SlotsEffectsManager.GetInstance().coAllPaylineWinMedium(totalWinnings, CurrentSpinController.IsFreeSpinMode() || CurrentSpinController.IsAutoSpinMode() || SpinCompleteHandler.blockingBonusInProgress, 
 						ViewManager.GetInstance().GetMainView().AddChipClaim(totalWinnings), true, new Vector3()));
 					break;
 				case "HUGE":
-					yield return StartCoroutine(SlotsEffectsManager.GetInstance().coAllPaylineWinHuge(totalWinnings, CurrentSpinController.IsFreeSpinMode() || CurrentSpinController.IsAutoSpinMode(), 
+					yield return StartCoroutine(SlotsEffectsManager.GetInstance().coAllPaylineWinHuge(totalWinnings, CurrentSpinController.IsFreeSpinMode() || CurrentSpinController.IsAutoSpinMode() || SpinCompleteHandler.blockingBonusInProgress, 
 						ViewManager.GetInstance().GetMainView().AddChipClaim(totalWinnings), true, new Vector3(), null));
 					break;
 				case "EPIC":
-					yield return StartCoroutine(SlotsEffectsManager.GetInstance().coAllPaylineWinEpic(totalWinnings, CurrentSpinController.IsFreeSpinMode() || CurrentSpinController.IsAutoSpinMode(), 
+					yield return StartCoroutine(SlotsEffectsManager.GetInstance().coAllPaylineWinEpic(totalWinnings, CurrentSpinController.IsFreeSpinMode() || CurrentSpinController.IsAutoSpinMode() || SpinCompleteHandler.blockingBonusInProgress, 
 						ViewManager.GetInstance().GetMainView().AddChipClaim(totalWinnings), true, new Vector3(), null));
 					break;
 			}
