@@ -59,14 +59,6 @@ namespace EvvaRel.Games.ReelAmigos {
 			}
 		}
 
-		/// <summary>
-		/// Free spins are chained by code, so readiness depends only on whether the reels are still
-		/// moving.
-		/// </summary>
-		public override bool IsReadyToSpin() {
-			return !IsSpinning();
-		}
-
 		public override IEnumerator PlayOpeningAnimation() {
 			// No opening animation or auto-spin resume while free spins are running.
 			if (freeSpinMode) {

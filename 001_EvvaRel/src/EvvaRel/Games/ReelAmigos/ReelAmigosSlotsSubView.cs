@@ -585,6 +585,9 @@ namespace EvvaRel.Games.ReelAmigos {
 
 		private void HandleOutroComplete() {
 			pickerPrefab.SetActive(false);
+			// The pick is played: the spin that brought it (HandleSpinResult's blockingBonusInProgress) no longer
+			// holds the next spin back (IsReadyToSpin).
+			SpinCompleteHandler.blockingBonusInProgress = false;
 			SoundManager.GetInstance().StopLoopingSoundEffect("ReelAmigos_bonusFireLoop");
 			// FS is set here only by a free spin pick, or by the opening state when no picker was
 			// pending. The new award comes from the values stored in RevealPick.
