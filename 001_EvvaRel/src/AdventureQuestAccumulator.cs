@@ -504,10 +504,11 @@ public class AdventureQuestAccumulator : BaseAccumulator
 
     public void ResetAdventureAccumulator()
     {
-        // Unlike SetupAccumulator, this has no null check on NodeProgress. A broken adventure
-        // throws here.
-        this.CurrentAccumulation = Convert.ToInt32(this.currentAdventure.NodeProgress.GoalAccrued);
-        this.AccumulationTotal = Convert.ToInt32(this.currentAdventure.NodeProgress.GoalTarget);
+        // The next node is the progress's current node (the collection's new state). The
+        // adventure's NodeProgress still holds the finished node until the next node's progress
+        // comes, as the completion dialog reads it.
+        this.CurrentAccumulation = Convert.ToInt32(this.currentAdventure.AdventureProgress.CurrentNodeProgress.GoalAccrued);
+        this.AccumulationTotal = Convert.ToInt32(this.currentAdventure.AdventureProgress.CurrentNodeProgress.GoalTarget);
         this.setMeterFill(0);
         this.mainProgressBar.SetProgressMeter(0);
         this.SetProgressMeterText();
