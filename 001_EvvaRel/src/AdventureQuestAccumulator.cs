@@ -387,14 +387,17 @@ public class AdventureQuestAccumulator : BaseAccumulator
         {
             // when the node progress is null, it should only occur when the adventure is broken,
             // but we are attempting to setup adventure portions anyway in order to prevent further
-            // problems further on down the line.
-            bool hasNodeProgress = (this.currentAdventure.NodeProgress != null);
+            // problems further on down the line. The meter's node is the progress's current node:
+            // after a collection the adventure's NodeProgress still holds the finished node (see
+            // ResetAdventureAccumulator).
+            AdventureNodeProgress nodeProgress = this.currentAdventure.AdventureProgress.CurrentNodeProgress;
+            bool hasNodeProgress = (nodeProgress != null);
             bool isComplete = this.currentAdventure.IsComplete;
 
             // Without node progress, this falls back to 0 of 1. That keeps the percentage below
             // from dividing by zero.
-            this.CurrentAccumulation = (hasNodeProgress) ? Convert.ToInt32(this.currentAdventure.NodeProgress.GoalAccrued) : 0;
-            this.AccumulationTotal = (hasNodeProgress) ? Convert.ToInt32(this.currentAdventure.NodeProgress.GoalTarget) : 1;
+            this.CurrentAccumulation = (hasNodeProgress) ? Convert.ToInt32(nodeProgress.GoalAccrued) : 0;
+            this.AccumulationTotal = (hasNodeProgress) ? Convert.ToInt32(nodeProgress.GoalTarget) : 1;
 
             setupAccumulatorWithAdventureConfig(this.currentAdventure.UIConfig);
 
