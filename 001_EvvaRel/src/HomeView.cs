@@ -1229,9 +1229,13 @@ public class HomeView : CardSliderView
         if (jo.IsLaunchable() == true)
         {
             KillPromoCoroutine();
-            if (MetaControllers.GetInstance().JourneyController.isActive() == true)
+            // The active journey is named by its server id, which names its bundle but for the strip's
+            // own journey (_journeys/mystrip, DynamicChallenge): the journey whose data carries that id
+            // stays current.
+            JourneyController journeyController = MetaControllers.GetInstance().JourneyController;
+            if (journeyController.isActive() == true && (journeyController.getCurrentJourneyData() == null || journeyController.getActiveJourney() != journeyController.getCurrentJourneyData().ServerId))
             {
-                MetaControllers.GetInstance().JourneyController.setCurrentJourney("_journeys/" + MetaControllers.GetInstance().JourneyController.getActiveJourney().ToLower());
+                journeyController.setCurrentJourney("_journeys/" + journeyController.getActiveJourney().ToLower());
             }
             UniversalAnalyticsManager.Instance.LogEventWithParameters(
                 ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Journeys_JourneysCardSelected),

@@ -383,10 +383,15 @@ public class StripChallengeDialog : Dialog {
 				{
 					// In both branches the active journey is set as the current one before
 					// leaving. Without a cached strip bundle, the download dialog starts the
-					// download instead of the transition.
+					// download instead of the transition. The active journey is named by its
+					// server id, which names its bundle but for the strip's own journey
+					// (_journeys/mystrip, DynamicChallenge): the journey whose data carries
+					// that id stays current.
+					JourneyController journeyController = MetaControllers.GetInstance().JourneyController;
+					bool toActiveJourney = journeyController.isActive() && (journeyController.getCurrentJourneyData() == null || journeyController.getActiveJourney() != journeyController.getCurrentJourneyData().ServerId);
 					if(AssetBundleManager.IsBundleCached("strip"))
 					{
-						if(MetaControllers.GetInstance().JourneyController.isActive())
+						if(toActiveJourney)
 							MetaControllers.GetInstance().JourneyController.setCurrentJourney("_journeys/" + MetaControllers.GetInstance().JourneyController.getActiveJourney().ToLower());
 
 						EventManager.OnTransitionToStrip();
@@ -394,7 +399,7 @@ public class StripChallengeDialog : Dialog {
 					else
 					{
 						// assets aren't cached so flip to download strip warning dialog which will kick off the download
-						if(MetaControllers.GetInstance().JourneyController.isActive())
+						if(toActiveJourney)
 							MetaControllers.GetInstance().JourneyController.setCurrentJourney("_journeys/" + MetaControllers.GetInstance().JourneyController.getActiveJourney().ToLower());
 
 						DialogManager.GetInstance().ShowDialogInAssetBundle( "main", "Prefabs/Dialogs/Strip/DownloadStripDialog");

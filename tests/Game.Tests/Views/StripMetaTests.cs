@@ -79,6 +79,29 @@ namespace Game.Tests.Views
 			Assert.True(program.Until(() => program.Find("StripSubView") != null && !program.Find("MainController").IsTransitioning(), 1800), "no strip");
 		}
 
+		/// <summary>
+		/// Level 5 as the player takes it: the level-up dialog with OK, then the strip's unlock with OK, which opens the
+		/// strip on its own journey (_journeys/mystrip); its welcome pop-ups closed as they come, up to the first
+		/// challenge's dialog, given back once it is laid out and scaled in.
+		/// </summary>
+		static dynamic AtLevel5OnItsOwnJourney(Program program)
+		{
+			PlayTo(program, 5);
+			dynamic dialog = null;
+			Assert.True(program.Until(() => program.Is(dialog = program.Dialog, "Dialog") && ((string)dialog.name).StartsWith("PreStripTransitionDialog"), 900), "no strip unlocked dialog");
+			program.Ok(dialog);
+			dynamic main = program.Find("MainController");
+			Assert.True(program.Until(() => program.Find("StripSubView") != null && !main.IsTransitioning(), 1800), "no strip");
+			for (int i = 0; i < 4 && program.Until(() => (dialog = program.Dialog) != null, 900) && !program.Is(dialog, "StripChallengeDialogController"); i++)
+			{
+				program.Until(() => false, 60);
+				dialog.OnClose(false);
+			}
+			Assert.True(program.Is(dialog, "StripChallengeDialogController"), "no first challenge's dialog: " + dialog);
+			Assert.True(program.Until(() => Program.Get(dialog, "awardsSectionController") != null && Program.Get(dialog, "bodyTransform").localScale.x == 1f, 900), "the first challenge's dialog did not come in");
+			return dialog;
+		}
+
 		[Fact]
 		public void The_locked_strip_card_shows_its_tooltip_at_level_1()
 		{
@@ -116,22 +139,14 @@ namespace Game.Tests.Views
 		{
 			Program.FromHome(program =>
 			{
-				PlayTo(program, 5);
-				dynamic dialog = null;
-				Assert.True(program.Until(() => program.Is(dialog = program.Dialog, "Dialog") && ((string)dialog.name).StartsWith("PreStripTransitionDialog"), 900), "no strip unlocked dialog");
-				program.Ok(dialog);
-				dynamic main = program.Find("MainController"), strip = null;
-				Assert.True(program.Until(() => (strip = program.Find("StripSubView")) != null && !main.IsTransitioning(), 1800), "no strip");
+				dynamic dialog = AtLevel5OnItsOwnJourney(program);
+				dialog.OnClose(false);
+				dynamic main = program.Find("MainController"), strip = program.Find("StripSubView");
 
 				dynamic journeys = program.Instance("MetaControllers").JourneyController;
 				Assert.Equal("_journeys/mystrip", (string)journeys.getCurrentJourney());
 				Assert.Equal("DynamicChallenge", (string)journeys.getCurrentJourneyData().ServerId);
-				// The strip's welcome pop-ups closed as they come; the pin lands on the first challenge.
-				for (int i = 0; i < 4 && program.Until(() => (dialog = program.Dialog) != null, 300); i++)
-				{
-					program.Until(() => false, 60);
-					dialog.OnClose(false);
-				}
+				// The pin lands on the first challenge.
 				Assert.True(program.Until(() => (int)Program.Get(strip, "mePinChallengeNodeLocation") == 1, 600), "no pin on c1: at " + Program.Get(strip, "mePinChallengeNodeLocation") + " active=" + journeys.getActiveJourney() + " current=" + program.Instance("PlayerProgressManager").currentChallengeId + " dialog=" + program.Dialog + " sub=" + main.GetSubview() + " pin=" + Program.Get(strip, "mePin").activeSelf);
 				Assert.True((bool)program.T("AssetBundleManager").GetMethod("DoesBundleExist").Invoke(null, new object[] { "_menus/_journeys/mystrip" }));
 				// A challenge activated on it goes to the server under that id, which the client's JourneyId parses.
@@ -148,12 +163,12 @@ namespace Game.Tests.Views
 		{
 			Program.FromHome(program =>
 			{
-				AtLevel5OnTheJourney(program);
+				dynamic first = AtLevel5OnItsOwnJourney(program);
 				dynamic progress = program.Instance("PlayerProgressManager");
-				Type events = program.T("EventManager");
 				dynamic main = program.Find("MainController"), strip = null;
-				// The challenge taken up on the strip opens its game (Atw, downloaded first), where the player spins.
-				events.GetMethod("OnChangeActiveChallenge").Invoke(null, new object[] { 1 });
+				// The challenge taken up on the strip with its dialog's action opens its game (Atw, downloaded first), where
+				// the player spins.
+				Program.Get(first, "awardsSectionController").ActionButtonPressed();
 				Assert.True(program.Until(() => program.Is(main.GetSubview(), "EvvaRel.Games.Atw.AtwSlotsSubView") && !main.IsTransitioning(), 1800), "the challenge's game did not open: " + main.GetSubview());
 
 				Spin(program, 500);
@@ -166,13 +181,15 @@ namespace Game.Tests.Views
 				Assert.Equal(2, (int)progress.currentChallengeId);
 				dynamic next = progress.GetMetaForChallengeId(2);
 				Assert.Equal(new[] { "Beanstalk", "Evmelor2" }, ((IEnumerable<dynamic>)next.CurrentGoals).Select(g => (string)g.ActionId));
-				// The next challenge's dialog, its action taken as the player takes it: to the journey's strip, the pin on c2.
+				// The next challenge's dialog, its action taken as the player takes it: back to the strip on its own journey
+				// (_journeys/mystrip, whose server id DynamicChallenge names no bundle), the pin on c2.
 				dynamic dialog = program.Dialog;
 				Assert.True(program.Is(dialog, "StripChallengeDialog") && dialog.nextChallenge == null, "no next challenge's dialog: " + dialog);
 				// Its buttons are there once it is laid out and scaled in (its intro runs after the layout, isAnimating stays false).
 				Assert.True(program.Until(() => Program.Get(dialog, "awardsSectionController") != null && Program.Get(dialog, "bodyTransform").localScale.x == 1f, 600), "the next challenge's dialog did not come in");
 				Program.Get(dialog, "awardsSectionController").ActionButtonPressed();
 				Assert.True(program.Until(() => (strip = program.Find("StripSubView")) != null && !main.IsTransitioning(), 1800), "no strip");
+				Assert.Equal("_journeys/mystrip", (string)program.Instance("MetaControllers").JourneyController.getCurrentJourney());
 				Assert.True(program.Until(() => (int)Program.Get(strip, "mePinChallengeNodeLocation") == 2, 600), "the pin did not move to c2");
 			});
 		}
