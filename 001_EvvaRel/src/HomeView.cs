@@ -1069,6 +1069,15 @@ public class HomeView : CardSliderView
 
                 stripCard.Init();
             }
+
+            // The JOURNEYS card is the card of the journey that opens the feature, as the level-up
+            // dialog shows it at that level.
+            SlotsMainJourneyCard journeyCard = go.GetComponent<SlotsMainJourneyCard>();
+            if (journeyCard != null)
+            {
+                JourneyController journeyController = MetaControllers.GetInstance().JourneyController;
+                journeyCard.Init(DorveRo.LiteConfig.DataModelExtensions.GetJourneyCard(LiteConfigAdapter.Instance.DataModel, journeyController.getJourneyUnlockedAtLevel(journeyController.getJourneyFeatureUnlockLevel())));
+            }
         }
 
         go.name = homeCardConfig.titleText + " - Card";

@@ -195,6 +195,35 @@ namespace Game.Tests.Views
 		}
 
 		[Fact]
+		public void From_level_5_the_home_JOURNEYS_card_opens_the_journey_view_whose_card_opens_its_journeys_strip()
+		{
+			Program.FromHome(program =>
+			{
+				AtLevel5OnItsOwnJourney(program).OnClose(false);
+				dynamic main = program.Find("MainController"), home = null, card = null, view = null;
+				program.T("EventManager").GetMethod("OnTransitionToHome").Invoke(null, null);
+				Assert.True(program.Until(() => program.Is(home = main.GetSubview(), "HomeView") && !main.IsTransitioning(), 1800), "not home");
+				// Its handler as a tap gives it: the first downloads the strip and the card's journey, the next opens the view.
+				Assert.True(program.Until(() => (card = program.Find("SlotsMainJourneyCard")) != null && card.IsClickable(), 900), "no JOURNEYS card");
+				dynamic button = card.GetComponent(program.T("ScalingButton"));
+				home.ShowJourneyView(button);
+				Assert.True(program.Until(() => card.IsReady(), 1800), "the JOURNEYS card did not download");
+				home.ShowJourneyView(button);
+				Assert.True(program.Until(() => program.Is(view = main.GetSubview(), "SlotsJourneyView") && !main.IsTransitioning() && Program.Get(view, "m_cardsActive"), 1800), "no journey view: " + main.GetSubview());
+
+				// A card for each journey in the server's config, each set up once the one before it is prepared.
+				var cards = ((IEnumerable<dynamic>)Program.Get(view, "m_cardList")).ToList();
+				Assert.True(program.Until(() => cards.All(b => b.GetComponent(program.T("SlotsJourneyCard")).GetJourneyName() != null), 1200), "the journey cards were not set up");
+				Assert.Equal(new[] { "journey_planethunters", "journey_magicconvey", "journey_tinsoldiers" }, cards.Select(b => (string)b.GetComponent(program.T("SlotsJourneyCard")).GetJourneyName()));
+				dynamic first = cards[0].GetComponent(program.T("SlotsJourneyCard"));
+				Assert.True(program.Until(() => first.IsLaunchable(), 1200), "the first journey's card is not ready");
+				view.CardPressed(cards[0]);
+				Assert.True(program.Until(() => program.Find("StripSubView") != null && !main.IsTransitioning(), 1800), "no strip");
+				Assert.Equal("_journeys/journey_planethunters", (string)program.Instance("MetaControllers").JourneyController.getCurrentJourney());
+			});
+		}
+
+		[Fact]
 		public void The_quest_progresses_with_spins_and_shows_its_progress_dialog()
 		{
 			Program.FromHome(program =>
