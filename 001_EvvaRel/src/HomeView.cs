@@ -1069,6 +1069,15 @@ public class HomeView : CardSliderView
 
                 stripCard.Init();
             }
+
+            // The JOURNEYS card is the card of the journey that opens the feature, as the level-up
+            // dialog shows it at that level.
+            SlotsMainJourneyCard journeyCard = go.GetComponent<SlotsMainJourneyCard>();
+            if (journeyCard != null)
+            {
+                JourneyController journeyController = MetaControllers.GetInstance().JourneyController;
+                journeyCard.Init(DorveRo.LiteConfig.DataModelExtensions.GetJourneyCard(LiteConfigAdapter.Instance.DataModel, journeyController.getJourneyUnlockedAtLevel(journeyController.getJourneyFeatureUnlockLevel())));
+            }
         }
 
         go.name = homeCardConfig.titleText + " - Card";
@@ -1229,9 +1238,13 @@ public class HomeView : CardSliderView
         if (jo.IsLaunchable() == true)
         {
             KillPromoCoroutine();
-            if (MetaControllers.GetInstance().JourneyController.isActive() == true)
+            // The active journey is named by its server id, which names its bundle but for the strip's
+            // own journey (_journeys/mystrip, DynamicChallenge): the journey whose data carries that id
+            // stays current.
+            JourneyController journeyController = MetaControllers.GetInstance().JourneyController;
+            if (journeyController.isActive() == true && (journeyController.getCurrentJourneyData() == null || journeyController.getActiveJourney() != journeyController.getCurrentJourneyData().ServerId))
             {
-                MetaControllers.GetInstance().JourneyController.setCurrentJourney("_journeys/" + MetaControllers.GetInstance().JourneyController.getActiveJourney().ToLower());
+                journeyController.setCurrentJourney("_journeys/" + journeyController.getActiveJourney().ToLower());
             }
             UniversalAnalyticsManager.Instance.LogEventWithParameters(
                 ConfigManager.Analytics.GetCommonTrackingEvent(TrackingCommon.Journeys_JourneysCardSelected),
