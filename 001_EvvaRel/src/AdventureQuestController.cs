@@ -8,6 +8,7 @@ using DorveRo.Network;
 using DorveRo.Network.Models;
 using DorveRo.MyVegas.Mobile.Slots.Meta.Progressive;
 using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels;
+using DorveRo.Meta.Gamble;
 using EngineConfig = GameEngine2.GameEngineCommonConfig;
 
 /// <summary>
@@ -530,6 +531,19 @@ public class AdventureQuestController : IDisposable
 
     private void SpinFinished(ISpinResult spin)
     {
+        // A gamble taken while the spin's win shows is still up when the spin ends. The completion dialog
+        // opened over it would hide it (DialogManager.PushActiveDialog), which stops its coroutines, and
+        // its close dismisses every dialog, the gamble's too: the gamble never ended. It opens after the gamble's end.
+        if ( GambleManager.GetInstance().IsGambleGameInProgress() ) {
+            Action afterGamble = null;
+            afterGamble = delegate {
+                GambleManager.GambleGameEnd -= afterGamble;
+                SpinFinished( spin );
+            };
+            GambleManager.GambleGameEnd += afterGamble;
+            return;
+        }
+
         var creditsToCollect = _currentAdventure.CreditsToCollect;
 
         // The flag keeps repeated spins from opening a second completion dialog for the same

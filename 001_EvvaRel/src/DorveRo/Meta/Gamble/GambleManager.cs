@@ -154,6 +154,11 @@ namespace DorveRo.Meta.Gamble
 			gambleGame.StartCoroutine(gambleGame.coStartGambleGame(trigger));
 		}
 
+		public bool IsGambleGameInProgress()
+		{
+			return gambleGame != null;
+		}
+
 		public void ShowGambleGameResults(bool allWagersWon, long totalWinnings, Action completionCallback)
 		{
 			if (GambleGameResults != null) {
