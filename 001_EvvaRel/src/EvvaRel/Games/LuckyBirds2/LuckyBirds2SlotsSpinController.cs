@@ -54,11 +54,6 @@ namespace EvvaRel.Games.LuckyBirds2
             }
         }
 
-        public override bool IsReadyToSpin()
-        {
-            return !IsSpinning();
-        }
-
         public override IEnumerator PlayOpeningAnimation()
         {
             // During free spins, auto-spins are not restarted here; FinishFreeSpins does that once
