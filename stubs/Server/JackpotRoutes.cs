@@ -1,8 +1,8 @@
 // Stands in for the game server's progressive jackpot routes (see Program.cs): the jackpots' set-up, their
 // amounts and the winners of a game (ProgressiveController), and the jackpot's part of a spin: each paid spin
 // adds to its game's jackpot, and a spin at the jackpot's line bet or more may win it (one in
-// GAME_SERVER_JACKPOT_ODDS, default 5000), which the spin answer's Progressive reports. Only the games whose
-// spin answer the client reads with a Progressive have a jackpot.
+// GAME_SERVER_JACKPOT_ODDS, default 5000), which the spin answer's Progressive reports. A jackpot is won only in
+// the games whose spin answer the client reads with a Progressive.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -20,9 +20,8 @@ namespace GameServer
 		static readonly int Odds = int.TryParse(Environment.GetEnvironmentVariable("GAME_SERVER_JACKPOT_ODDS"), out int odds) && odds > 0 ? odds : 5000;
 		static readonly decimal MinLineBet = Unlockables.LineBets[1].Value;
 		/// <summary>The games whose spin answer the client reads with no Progressive (LionFestival's and Maskedballnights'
-		/// ReelSpinDTO, NetworkModel.cs, and their SpinResult): no jackpot, as one won there would be paid unseen.</summary>
-		static readonly string[] NoJackpot = { "lionfestival", "maskedballnights" };
-		static bool HasJackpot(GameDef g) { return !NoJackpot.Contains(g.Id); }
+		/// ReelSpinDTO, NetworkModel.cs, and their SpinResult): their jackpot is never won, as a win there would be paid unseen.</summary>
+		static readonly string[] NoProgressiveAnswer = { "lionfestival", "maskedballnights" };
 
 		public static void Add(Router router, World world)
 		{
@@ -41,8 +40,8 @@ namespace GameServer
 				BoundLowPercent = 0.95m,
 				ClientChangeRate = 2.5m,
 				Disabled = false,
-				JackpotIDToWinEvents = GameRoutes.Games.Select((g, i) => new { g, i }).Where(x => HasJackpot(x.g)).ToDictionary(x => x.i + 1, x => new { Balance = (long)x.g.Jackpot, WinEvents = Enumerable.Reverse(x.g.Winners).ToList() }),
-				GameJackpots = GameRoutes.Games.Select((g, i) => new { g, i }).Where(x => HasJackpot(x.g) && (gameId == null || x.g.Keys.Contains(gameId, StringComparer.OrdinalIgnoreCase) || x.g.Id == gameId.ToLowerInvariant()))
+				JackpotIDToWinEvents = GameRoutes.Games.Select((g, i) => new { g, i }).ToDictionary(x => x.i + 1, x => new { Balance = (long)x.g.Jackpot, WinEvents = Enumerable.Reverse(x.g.Winners).ToList() }),
+				GameJackpots = GameRoutes.Games.Select((g, i) => new { g, i }).Where(x => gameId == null || x.g.Keys.Contains(gameId, StringComparer.OrdinalIgnoreCase) || x.g.Id == gameId.ToLowerInvariant())
 					.Select(x => new { GameId = x.g.Keys[0], Disabled = false, CatIfSingle = new[] { new { JackpotID = x.i + 1, MinLineBet, Disabled = false } } }).ToList(),
 			};
 		}
@@ -54,9 +53,9 @@ namespace GameServer
 		/// </summary>
 		public static object[] Spin(World world, Account a, GameDef g, long lineBet, long wager, bool free)
 		{
-			if (free || !HasJackpot(g)) return new object[0];
+			if (free) return new object[0];
 			g.Jackpot += wager / 100m;
-			if (lineBet < MinLineBet || world.Random.Next(Odds) != 0) return new object[0];
+			if (NoProgressiveAnswer.Contains(g.Id) || lineBet < MinLineBet || world.Random.Next(Odds) != 0) return new object[0];
 			decimal won = g.Jackpot;
 			world.Change(a, Reason.ReelSpin, won);
 			g.Winners.Add(new { FacebookId = a.FacebookToken == null ? null : a.Id.ToString(), AmountWon = won, EpochTimeM = (ulong)DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() });
@@ -79,7 +78,7 @@ namespace GameServer
 
 		public static object JackpotNumerics()
 		{
-			return new { Jackpots = GameRoutes.Games.Select((g, i) => new { g, i }).Where(x => HasJackpot(x.g)).Select(x => new { JackpotID = x.i + 1, GameId = x.g.Keys[0], Amount = x.g.Jackpot }).ToList() };
+			return new { Jackpots = GameRoutes.Games.Select((g, i) => new { JackpotID = i + 1, GameId = g.Keys[0], Amount = g.Jackpot }).ToList() };
 		}
 
 		public static object Winners(string gameId)
