@@ -231,10 +231,13 @@ namespace GameEngine2.Strategies {
 		}
 
 		protected void ResetAdventureAccumulator() {
-			currentAccumulation = Convert.ToInt32(this.currentAdventure.NodeProgress.GoalAccrued);
+			// The next node is the progress's current node (the collection's new state). The
+			// adventure's NodeProgress still holds the finished node until the next node's progress
+			// comes, as the completion dialog reads it.
+			currentAccumulation = Convert.ToInt32(this.currentAdventure.AdventureProgress.CurrentNodeProgress.GoalAccrued);
 			this.accumulatedProgress = this.currentAccumulation;
 
-			accumulationTotal = Convert.ToInt32(this.currentAdventure.NodeProgress.GoalTarget);
+			accumulationTotal = Convert.ToInt32(this.currentAdventure.AdventureProgress.CurrentNodeProgress.GoalTarget);
 			AccumulationTotal = accumulationTotal;
 			StartCoroutine(this.SetupAccumulatorForNewNode(true, true));
 
@@ -396,12 +399,15 @@ namespace GameEngine2.Strategies {
 			                                                  false,
 			                                                  true);
 
-			bool validNodeProgress = this.currentAdventure.NodeProgress != null;
+			// The meter's node is the progress's current node: after a collection the adventure's
+			// NodeProgress still holds the finished node (see ResetAdventureAccumulator).
+			AdventureNodeProgress nodeProgress = this.currentAdventure.AdventureProgress.CurrentNodeProgress;
+			bool validNodeProgress = nodeProgress != null;
 			bool isComplete = this.currentAdventure.IsComplete;
-			this.currentAccumulation = validNodeProgress ? Convert.ToInt32(this.currentAdventure.NodeProgress.GoalAccrued) : 0;
+			this.currentAccumulation = validNodeProgress ? Convert.ToInt32(nodeProgress.GoalAccrued) : 0;
 			this.accumulatedProgress = this.currentAccumulation;
 
-			this.accumulationTotal = validNodeProgress ? Convert.ToInt32(this.currentAdventure.NodeProgress.GoalTarget) : 0;
+			this.accumulationTotal = validNodeProgress ? Convert.ToInt32(nodeProgress.GoalTarget) : 0;
 			this.AccumulationTotal = this.accumulationTotal;
 
 			// The values are forced to 1/1 so the fill ratio stays at 1 and is never divided by
