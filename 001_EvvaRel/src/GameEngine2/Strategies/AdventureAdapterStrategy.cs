@@ -198,11 +198,9 @@ namespace GameEngine2.Strategies
 
 					if (adventure != null)
 					{
-						if (null != adventureCommon)
-						{
-							adventure.UpdateAdventure(adventureCommon);
-						}
-
+						// The spin's AdventureCommon has moved the adventure already (MainView
+						// TriggerMetaEvents, as a GE1 spin's meta events do); applied again, its
+						// collection would be staged a second time, with a second chip claim.
 						// The completion dialog stays pending while credits remain, and is cleared
 						// on the first update after they are collected.
 						if (adventure.CreditsToCollect != null)
