@@ -12,7 +12,7 @@ namespace Dorvero
     {
         public Coroutine downloadAsset<T>(string assetName, string assetBundle, Action<T> assetReturnCallback, bool persistant = false) where T : UnityEngine.Object
         {
-            return AssetBundleManager.GetAssetFromBundle<T>(assetBundle, assetName, asset => assetReturnCallback(asset), false, persistant);
+            return AssetBundleManager.GetAssetFromBundle<T>(assetBundle, assetName, asset => assetReturnCallback(asset), true, persistant);
         }
     }
 }
