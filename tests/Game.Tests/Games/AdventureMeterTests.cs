@@ -57,7 +57,7 @@ namespace Game.Tests.Games
 		/// first ends on its clip's animation event, AdventureCollection.TriggerAlphaLerp), another with its OK. True
 		/// where a node was collected.
 		/// </summary>
-		static bool Take(Program program, dynamic dialog)
+		internal static bool Take(Program program, dynamic dialog)
 		{
 			if (!program.Is(dialog, "AdventureQuestProgressDialog"))
 			{
