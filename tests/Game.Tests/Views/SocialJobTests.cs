@@ -329,11 +329,15 @@ namespace Game.Tests.Views
 					do
 						result = Spin(program, 100L);
 					while (result.Common.GambleTrigger == null);
-					// A level-up on the way shows its dialog (its award lands with its OK): the player takes it first.
+					// A level-up on the way shows its dialog (its award lands with its OK): the player takes it first. At the strip's
+					// level another dialog may come over it before it has animated in; the player then meets that one first.
 					while (program.Dialog != null && program.Is(program.Dialog, "LevelUpDialog"))
 					{
 						dynamic levelUp = program.Dialog;
-						program.Ok(levelUp);
+						Assert.True(program.Until(() => !ReferenceEquals(program.Dialog, levelUp) || !levelUp.isAnimating), "dialog still animating in");
+						if (!ReferenceEquals(program.Dialog, levelUp))
+							break;
+						levelUp.OnOk();
 						Assert.True(program.Until(() => !ReferenceEquals(program.Dialog, levelUp)), "the level-up dialog stays");
 					}
 					var setAnchor = program.T("DorveRo.Meta.Gamble.GambleManager").GetMethod("SetGambleButtonAnchor");
