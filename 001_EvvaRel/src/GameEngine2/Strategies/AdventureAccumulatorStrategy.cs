@@ -234,10 +234,11 @@ namespace GameEngine2.Strategies {
 			// The next node is the progress's current node (the collection's new state). The
 			// adventure's NodeProgress still holds the finished node until the next node's progress
 			// comes, as the completion dialog reads it.
-			currentAccumulation = Convert.ToInt32(this.currentAdventure.AdventureProgress.CurrentNodeProgress.GoalAccrued);
+			AdventureNodeProgress nodeProgress = this.currentAdventure.AdventureProgress.CurrentNodeProgress;
+			currentAccumulation = Convert.ToInt32(nodeProgress.GoalAccrued);
 			this.accumulatedProgress = this.currentAccumulation;
 
-			accumulationTotal = Convert.ToInt32(this.currentAdventure.AdventureProgress.CurrentNodeProgress.GoalTarget);
+			accumulationTotal = Convert.ToInt32(nodeProgress.GoalTarget);
 			AccumulationTotal = accumulationTotal;
 			StartCoroutine(this.SetupAccumulatorForNewNode(true, true));
 
