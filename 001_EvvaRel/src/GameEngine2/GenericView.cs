@@ -261,6 +261,7 @@ namespace GameEngine2
 		public override void DestroyView()
 		{
 			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.DESTROY_DEFAULT_ASSETS, null);
+			GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.ON_DESTROY, null);
 
 			//Unregister all events if a game is active
 			if(!GE2GameManager.isApplicationQuitting)
