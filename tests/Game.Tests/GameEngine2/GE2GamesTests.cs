@@ -71,6 +71,7 @@ namespace Game.Tests.GameEngine2
 				}
 				finally
 				{
+					// What the game's view sends as it is destroyed (GenericView.DestroyView); these tests make no view.
 					GE2GameManager.GetInstance().Events.DispatchEvent(GameEvents.CoreEvents.ON_DESTROY);
 					GE2GameManager.GetInstance().TransitionToGame(GE2TestGame.Name, null, GE2TestGame.Player, new GE2ReflectionHandler(), new TestDownloads());
 					typeof(global::DorveRo.Slots.Bootstrap).GetProperty("Instance").SetValue(null, null);

@@ -120,7 +120,7 @@ namespace Game.Tests.Games
 		}
 
 		/// <summary>Taps MainView's back button once a player can: shown, and taking touches.</summary>
-		static void Back(TimedBonusJobTests.Program program)
+		internal static void Back(TimedBonusJobTests.Program program)
 		{
 			dynamic view = program.Find("MainView"), button = TimedBonusJobTests.Program.Get(view, "backButton");
 			Assert.True(program.Until(() => Answered(program) && !program.Find("MainController").IsTransitioning() && TimedBonusJobTests.Program.Get(view, "backButtonHI").isShown()
