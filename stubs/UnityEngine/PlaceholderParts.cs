@@ -27,7 +27,10 @@ namespace UnityEngine
 		/// Luxor's pyramid, each layer's button part holding its row of tiles (the row named 1 to 4 and the tiles a to
 		/// e, as the pick's index reads them), each a button with its level-up mark as its first child; Piratescove's ring,
 		/// its twenty chests box1 to box20 (one a slice of the ring the server sends), each a sprite with its value text;
-		/// MonsterManiacs' vampires (no path: the part itself), each a sprite with its attack sprite as its first child.
+		/// MonsterManiacs' vampires (no path: the part itself), each a sprite with its attack sprite as its first child;
+		/// the adventure's progress dialog, its first stage card's Nodes (a part by its path, no script: it holds nothing,
+		/// as the prefab leaves it for the code to fill): AdventureQuestUIConfig.BuildNodes walks the card for it and puts
+		/// each node there with its CustomUIObjectController, which the dialog then finds by name (Nodes/Node_n) and counts.
 		/// The part holds those alone: nothing more is made on it on demand (the ring's code counts its children, and a
 		/// sprite asked of the ring itself would add its collection's blank among them).
 		/// </summary>
@@ -42,12 +45,13 @@ namespace UnityEngine
 			"MonsterManiacsPickBonusSubView.Vampires2=|tk2dSprite|Attack",
 			"PiratescoveRingBonusSubView.Ring=" + string.Join(" ", Enumerable.Range(1, 20).Select(i => "box" + i)) + "|tk2dSprite|Value",
 			"ReelAmigosMPF.ReelAmigosPicker=Pick1 Pick2 Pick3|ScalingButton|HighlightBox",
+			"AdventureQuestProgressDialog.Body/Cards/anchor/ui/Stage_0/Nodes=||",
 		};
 		internal static void Hold(Component script)
 		{
 			foreach (var entry in s_Held.Select(e => e.Split('.', '=', '|')).Where(e => e[0] == script.GetType().Name))
 			{
-				foreach (var path in entry[2].Split(' '))
+				foreach (var path in entry[3] == "" ? new string[0] : entry[2].Split(' '))
 					script.transform.Find(string.Join("/", new[] { entry[1], path, entry[4] }.Where(p => p != ""))).parent.gameObject.GetComponent(entry[3]);
 				script.transform.Find(entry[1]).gameObject.m_Placeholder = false;
 			}
