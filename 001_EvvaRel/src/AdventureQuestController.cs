@@ -211,11 +211,18 @@ public class AdventureQuestController : IDisposable
     }
 
     /// <summary>
-    /// Called when the node completion dialog closes; shows the minimum wager message if the current bet is below the node minimum
+    /// Called when the node completion dialog closes; moves the meter on to the server's next node and shows the minimum
+    /// wager message if the current bet is below the node minimum
     /// </summary>
     public void PlayNodeCompleteEffect()
     {
         Trace.TraceInformation( "Completion Dialog closed" );
+
+        // Only a paid spin's accumulation (SlotsSpinController) brings the meter to the finished node's goal and resets
+        // it; a node completed in free spins never reached the meter, which would count the next node against the old one.
+        if ( AdventureAccumulator != null ) {
+            AdventureAccumulator.ResetAdventureAccumulator();
+        }
 
         int minimumNodeBet = CurrentMinimumBet;
         int currentBet = Convert.ToInt32( CurrentBet );

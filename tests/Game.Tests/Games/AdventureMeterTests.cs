@@ -53,6 +53,60 @@ namespace Game.Tests.Games
 		}
 
 		/// <summary>
+		/// Every paid spin lands Maskedballnights' free spins (the server stand-in's settings): the first spin counts 1 of the
+		/// first node's 5 and its free spins, which play on by themselves and move no meter, complete the node. Once the
+		/// completion dialog is closed, the meter counts the next node that the server's collection gave.
+		/// </summary>
+		[Fact]
+		public void After_a_node_is_collected_in_free_spins_the_meter_counts_the_next_node()
+		{
+			string[] settings = { "GAME_SERVER_BONUS_PERCENT", "GAME_SERVER_BONUS_GAME", "GAME_SERVER_BONUS_AIM" };
+			string[] values = { "100", "Maskedballnights", "freespins" };
+			for (int i = 0; i < settings.Length; i++)
+				Environment.SetEnvironmentVariable(settings[i], values[i]);
+			try
+			{
+				Program.FromHome(program =>
+				{
+					dynamic slots = LobbyGamesTests.OpenGame(program, "Maskedballnights");
+					dynamic adventures = program.Instance("SlotsMetaControllers").AdventureController;
+					dynamic button = slots.spinButton.GetComponent(program.T("ScalingButton"));
+					int spinsEnded = 0;
+					var spinComplete = program.T("SlotsEventManager").GetEvent("SpinComplete");
+					spinComplete.AddEventHandler(null, (Delegate)Program.Callback(spinComplete.EventHandlerType, r => spinsEnded++));
+
+					// The spin button tapped whenever it takes input (in free spins it skips the win shown), each tap's spin
+					// to its end, and the dialogs taken as they come, until the node's completion dialog is closed.
+					bool collected = false;
+					while (!collected)
+					{
+						Assert.True(program.Until(() => program.Dialog != null ? !program.Dialog.isAnimating : button.IsAcceptingInput, Limit), "no node collected");
+						if (program.Dialog != null)
+						{
+							collected = Take(program, program.Dialog);
+							continue;
+						}
+						int ended = spinsEnded;
+						Program.Tap(button);
+						program.Until(() => program.Dialog != null || spinsEnded > ended, Limit);
+					}
+					// The close runs the dialog's callback once it has animated out (Dialog.OnAnimateOutComplete), then it is gone.
+					Assert.True(program.Until(() => program.Find("AdventureQuestProgressDialog") == null, Limit), "the adventure's dialog is not gone");
+
+					dynamic node = adventures.CurrentAdventure.AdventureProgress.CurrentNodeProgress, meter = adventures.AdventureAccumulator;
+					Assert.Equal(10L, (long)node.GoalTarget);
+					Assert.Equal(10, (int)meter.AccumulationTotal);
+					Assert.InRange((int)meter.CurrentAccumulation, 0, (int)(long)node.GoalAccrued);
+				});
+			}
+			finally
+			{
+				foreach (string setting in settings)
+					Environment.SetEnvironmentVariable(setting, null);
+			}
+		}
+
+		/// <summary>
 		/// Takes a dialog as a player does: the adventure's with its close button once shown (a node's collection effect
 		/// first ends on its clip's animation event, AdventureCollection.TriggerAlphaLerp), another with its OK. True
 		/// where a node was collected.
