@@ -30,7 +30,7 @@ namespace Game.Tests.GameEngine2
 				program.T("EventManager").GetMethod("OnTransitionToMenu").Invoke(null, new object[] { "Games", false });
 				dynamic card = null;
 				Assert.True(program.Until(() => program.Is(main.GetSubview(), "GamesView") && Program.Get(main.GetSubview(), "m_cardsActive")
-					&& (card = Card(main.GetSubview())) != null && card.IsAcceptingInput, Limit), "no FeatureVille card to tap");
+					&& (card = LobbyGamesTests.Card(main.GetSubview(), "FeatureVille")) != null && card.IsAcceptingInput, Limit), "no FeatureVille card to tap");
 				Program.Tap(card);
 				Assert.True(program.Until(() => Program.Get(card.GetComponent(program.T("SlotsGameCard")), "status").ToString() == "READY" && card.IsAcceptingInput, Limit), "the card did not download");
 				Program.Tap(card);
@@ -57,14 +57,6 @@ namespace Game.Tests.GameEngine2
 				Assert.Equal(10, (int)meter.AccumulationTotal);
 				Assert.Equal(0, (int)Program.Get(meter, "currentAccumulation"));
 			});
-		}
-
-		static dynamic Card(dynamic lobby)
-		{
-			foreach (dynamic button in Program.Get(lobby, "m_cardList"))
-				if (button.Tag != null && button.Tag.GameId == "FeatureVille")
-					return button;
-			return null;
 		}
 	}
 }

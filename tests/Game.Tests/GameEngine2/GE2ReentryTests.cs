@@ -31,7 +31,7 @@ namespace Game.Tests.GameEngine2
 				{
 					dynamic card = null, cardScript = null;
 					Assert.True(program.Until(() => program.Is(main.GetSubview(), "GamesView") && !main.IsTransitioning() && Program.Get(main.GetSubview(), "m_cardsActive")
-						&& (card = Card(main.GetSubview())) != null && card.IsAcceptingInput && (cardScript = card.GetComponent(program.T("SlotsGameCard"))).IsClickable(), Limit), "no FeatureVille card to tap");
+						&& (card = LobbyGamesTests.Card(main.GetSubview(), "FeatureVille")) != null && card.IsAcceptingInput && (cardScript = card.GetComponent(program.T("SlotsGameCard"))).IsClickable(), Limit), "no FeatureVille card to tap");
 					if (Program.Get(cardScript, "status").ToString() != "READY")
 					{
 						Program.Tap(card);
@@ -44,14 +44,6 @@ namespace Game.Tests.GameEngine2
 					LobbyGamesTests.Back(program);
 				}
 			});
-		}
-
-		static dynamic Card(dynamic lobby)
-		{
-			foreach (dynamic button in Program.Get(lobby, "m_cardList"))
-				if (button.Tag != null && button.Tag.GameId == "FeatureVille")
-					return button;
-			return null;
 		}
 	}
 }

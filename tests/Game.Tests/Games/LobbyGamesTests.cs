@@ -171,7 +171,7 @@ namespace Game.Tests.Games
 		}
 
 		/// <summary>The lobby's card for the game.</summary>
-		static dynamic Card(dynamic lobby, string game)
+		internal static dynamic Card(dynamic lobby, string game)
 		{
 			foreach (dynamic button in TimedBonusJobTests.Program.Get(lobby, "m_cardList"))
 				if (button.Tag != null && button.Tag.GameId == game)
