@@ -911,6 +911,12 @@ namespace GameEngine2.Strategies {
 			yield return null;
 		}
 
+		public override IEnumerator Clear() {
+			// SecondaryInit's listener would otherwise outlive the meter that Clear destroys.
+			GE2GameManager.GetInstance().Events.UnRegisterEvent(CoreEvents.CHANGE_WAGER_COMPLETE, this.HandleWagerChange);
+			return base.Clear();
+		}
+
 		private void ToggleColorState(bool value) {
 			var board = this.barObject.GetComponent<tk2dSlicedSprite>();
 			var progressBar = this.barFillObject.GetComponent<tk2dSlicedSprite>();
