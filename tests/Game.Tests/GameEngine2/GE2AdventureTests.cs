@@ -19,23 +19,11 @@ namespace Game.Tests.GameEngine2
 		{
 			Program.FromHome(program =>
 			{
-				dynamic main = program.Find("MainController"), games = program.Instance("GameEngine2.GE2GameManager"), progress = program.Instance("PlayerProgressManager");
+				dynamic games = program.Instance("GameEngine2.GE2GameManager"), progress = program.Instance("PlayerProgressManager");
 				Func<string> state = () => games.getGameController() == null ? "" : games.getGameController().getCurrentState();
 				dynamic dialog = null;
-				while (program.Until(() => (dialog = program.Dialog) != null, 300))
-				{
-					dialog.OnClose(false);
-					Assert.True(program.Until(() => program.Dialog != dialog, Limit), "a pop-up stays up");
-				}
-				program.T("EventManager").GetMethod("OnTransitionToMenu").Invoke(null, new object[] { "Games", false });
-				dynamic card = null;
-				Assert.True(program.Until(() => program.Is(main.GetSubview(), "GamesView") && Program.Get(main.GetSubview(), "m_cardsActive")
-					&& (card = LobbyGamesTests.Card(main.GetSubview(), "FeatureVille")) != null && card.IsAcceptingInput, Limit), "no FeatureVille card to tap");
-				Program.Tap(card);
-				Assert.True(program.Until(() => Program.Get(card.GetComponent(program.T("SlotsGameCard")), "status").ToString() == "READY" && card.IsAcceptingInput, Limit), "the card did not download");
-				Program.Tap(card);
-				// The adventure's introduction, which the game's view brings up as it opens, answered with its OK.
-				Assert.True(program.Until(() => LobbyGamesTests.Answered(program) && program.Is(main.GetSubview(), "GameEngine2.GenericView") && !main.IsTransitioning() && state() == "Idle", Limit), "FeatureVille did not open");
+				LobbyGamesTests.ToLobby(program);
+				GE2ReentryTests.Open(program, "FeatureVille");
 
 				// Spins through the spin button state's press handler: the server's first node asks for 5, the next for 10.
 				int collected = 0;

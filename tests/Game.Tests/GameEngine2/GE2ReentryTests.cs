@@ -22,7 +22,7 @@ namespace Game.Tests.GameEngine2
 		{
 			Program.FromHome(program =>
 			{
-				ToLobby(program);
+				LobbyGamesTests.ToLobby(program);
 				for (int visit = 1; visit <= 2; visit++)
 				{
 					Open(program, "FeatureVille");
@@ -49,7 +49,7 @@ namespace Game.Tests.GameEngine2
 					dynamic games = program.Instance("GameEngine2.GE2GameManager");
 					Func<string> state = () => games.getGameController().getCurrentState();
 					var heard = new List<string>();
-					ToLobby(program);
+					LobbyGamesTests.ToLobby(program);
 					Open(program, "Goose");
 					games.Events.RegisterEvent("CHANGE_STATE", (dynamic)Program.Callback(program.T("GameEngine2.GameEvents+EventDelegate"), e => heard.Add(e as string)));
 					program.Find("GameEngine2.Strategies.SpinButtonSpinState").HandleButtonPress();
@@ -78,20 +78,8 @@ namespace Game.Tests.GameEngine2
 			}
 		}
 
-		/// <summary>From home: the home's pop-ups closed as their close buttons close them, then the lobby.</summary>
-		static void ToLobby(Program program)
-		{
-			dynamic dialog = null;
-			while (program.Until(() => (dialog = program.Dialog) != null, 300))
-			{
-				dialog.OnClose(false);
-				Assert.True(program.Until(() => program.Dialog != dialog, Limit), "a pop-up stays up");
-			}
-			program.T("EventManager").GetMethod("OnTransitionToMenu").Invoke(null, new object[] { "Games", false });
-		}
-
 		/// <summary>In the lobby: the game's card tapped (first to download it, where it is not ready) until its view is up, Idle.</summary>
-		static void Open(Program program, string game)
+		internal static void Open(Program program, string game)
 		{
 			dynamic main = program.Find("MainController"), games = program.Instance("GameEngine2.GE2GameManager");
 			dynamic card = null, cardScript = null;

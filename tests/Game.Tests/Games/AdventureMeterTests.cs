@@ -19,12 +19,7 @@ namespace Game.Tests.Games
 		{
 			Program.FromHome(program =>
 			{
-				dynamic slots = LobbyGamesTests.OpenGame(program, "Maskedballnights");
-				dynamic adventures = program.Instance("SlotsMetaControllers").AdventureController;
-				dynamic button = slots.spinButton.GetComponent(program.T("ScalingButton"));
-				int spinsEnded = 0;
-				var spinComplete = program.T("SlotsEventManager").GetEvent("SpinComplete");
-				spinComplete.AddEventHandler(null, (Delegate)Program.Callback(spinComplete.EventHandlerType, r => spinsEnded++));
+				Func<int> spinsEnded = Open(program, out dynamic adventures, out dynamic button);
 
 				// Spins at the first bet (the node's least line bet, 100): the first node asks for 5, the next for 10.
 				int collected = 0;
@@ -34,9 +29,9 @@ namespace Game.Tests.Games
 					Assert.True(program.Until(() => program.Dialog == null && button.IsAcceptingInput, Limit), "the spin button takes no tap");
 					Program.Tap(button);
 					// The spin to its end; the dialogs it brings up (a level-up, the adventure's) taken as they come.
-					while (spinsEnded < spins || program.Until(() => program.Dialog != null, 120))
+					while (spinsEnded() < spins || program.Until(() => program.Dialog != null, 120))
 					{
-						Assert.True(program.Until(() => program.Dialog != null ? !program.Dialog.isAnimating : spinsEnded == spins, Limit), "spin " + spins + " did not end");
+						Assert.True(program.Until(() => program.Dialog != null ? !program.Dialog.isAnimating : spinsEnded() == spins, Limit), "spin " + spins + " did not end");
 						if (program.Dialog != null && Take(program, program.Dialog))
 							collected = spins;
 					}
@@ -68,12 +63,7 @@ namespace Game.Tests.Games
 			{
 				Program.FromHome(program =>
 				{
-					dynamic slots = LobbyGamesTests.OpenGame(program, "Maskedballnights");
-					dynamic adventures = program.Instance("SlotsMetaControllers").AdventureController;
-					dynamic button = slots.spinButton.GetComponent(program.T("ScalingButton"));
-					int spinsEnded = 0;
-					var spinComplete = program.T("SlotsEventManager").GetEvent("SpinComplete");
-					spinComplete.AddEventHandler(null, (Delegate)Program.Callback(spinComplete.EventHandlerType, r => spinsEnded++));
+					Func<int> spinsEnded = Open(program, out dynamic adventures, out dynamic button);
 
 					// The spin button tapped whenever it takes input (in free spins it skips the win shown), each tap's spin
 					// to its end, and the dialogs taken as they come, until the node's completion dialog is closed.
@@ -86,9 +76,9 @@ namespace Game.Tests.Games
 							collected = Take(program, program.Dialog);
 							continue;
 						}
-						int ended = spinsEnded;
+						int ended = spinsEnded();
 						Program.Tap(button);
-						program.Until(() => program.Dialog != null || spinsEnded > ended, Limit);
+						program.Until(() => program.Dialog != null || spinsEnded() > ended, Limit);
 					}
 					// The close runs the dialog's callback once it has animated out (Dialog.OnAnimateOutComplete), then it is gone.
 					Assert.True(program.Until(() => program.Find("AdventureQuestProgressDialog") == null, Limit), "the adventure's dialog is not gone");
@@ -104,6 +94,21 @@ namespace Game.Tests.Games
 				foreach (string setting in settings)
 					Environment.SetEnvironmentVariable(setting, null);
 			}
+		}
+
+		/// <summary>
+		/// Maskedballnights opened from the lobby: its adventure controller and spin button, and the count of the spins that
+		/// have ended (SlotsEventManager.SpinComplete).
+		/// </summary>
+		static Func<int> Open(Program program, out dynamic adventures, out dynamic button)
+		{
+			dynamic slots = LobbyGamesTests.OpenGame(program, "Maskedballnights");
+			adventures = program.Instance("SlotsMetaControllers").AdventureController;
+			button = slots.spinButton.GetComponent(program.T("ScalingButton"));
+			int spinsEnded = 0;
+			var spinComplete = program.T("SlotsEventManager").GetEvent("SpinComplete");
+			spinComplete.AddEventHandler(null, (Delegate)Program.Callback(spinComplete.EventHandlerType, r => spinsEnded++));
+			return () => spinsEnded;
 		}
 
 		/// <summary>

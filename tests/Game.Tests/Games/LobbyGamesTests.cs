@@ -133,15 +133,8 @@ namespace Game.Tests.Games
 		internal static dynamic OpenGame(TimedBonusJobTests.Program program, string game)
 		{
 			dynamic main = program.Find("MainController");
-			// The pop-ups the home shows after the wheel, closed as their close buttons close them.
-			dynamic dialog = null;
-			while (program.Until(() => (dialog = program.Dialog) != null, 300))
-			{
-				dialog.OnClose(false);
-				Assert.True(program.Until(() => program.Dialog != dialog, Limit), "a pop-up stays up");
-			}
-			// The home's Games card: the lobby; the first tap on a game's card downloads it, the next opens it.
-			program.T("EventManager").GetMethod("OnTransitionToMenu").Invoke(null, new object[] { "Games", false });
+			ToLobby(program);
+			// The first tap on a game's card downloads it, the next opens it.
 			dynamic card = null, cardScript = null;
 			Assert.True(program.Until(() => program.Is(main.GetSubview(), "GamesView") && TimedBonusJobTests.Program.Get(main.GetSubview(), "m_cardsActive")
 				&& (card = Card(main.GetSubview(), game)) != null && card.IsAcceptingInput && (cardScript = card.GetComponent(program.T("SlotsGameCard"))).IsClickable(), Limit),
@@ -159,6 +152,19 @@ namespace Game.Tests.Games
 				"the game's view did not open: " + main.GetSubview() + " transitioning=" + main.IsTransitioning() + " dialog=" + program.Dialog
 				+ " wager=" + (program.Is(slots, "EvvaRel.Framework.SlotsSubView") ? slots.GetPopsicle().GetWagerPerLine().ToString() : "-") + " accepting=" + (button == null ? "-" : button.IsAcceptingInput.ToString()));
 			return slots;
+		}
+
+		/// <summary>From home: the pop-ups the home shows after the wheel, closed as their close buttons close them, then
+		/// the home's Games card: the lobby.</summary>
+		internal static void ToLobby(TimedBonusJobTests.Program program)
+		{
+			dynamic dialog = null;
+			while (program.Until(() => (dialog = program.Dialog) != null, 300))
+			{
+				dialog.OnClose(false);
+				Assert.True(program.Until(() => program.Dialog != dialog, Limit), "a pop-up stays up");
+			}
+			program.T("EventManager").GetMethod("OnTransitionToMenu").Invoke(null, new object[] { "Games", false });
 		}
 
 		/// <summary>Answers a dialog that is up, once it has animated in, with its OK; true when none is up.</summary>
