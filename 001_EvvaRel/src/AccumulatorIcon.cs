@@ -259,7 +259,7 @@ public class AccumulatorIcon : MonoBehaviour {
 		StartCoroutine(fadeIcons(true, .2f));
 
 		// move the bar background back to the right
-		countIconContainer.transform.localPositionTo(transitionTime, new Vector3(countIconContainer.transform.localPosition.x+370, countIconContainer.transform.localPosition.y, countIconContainer.transform.localPosition.z));
+		countIconContainer.transform.localPositionTo(transitionTime, new Vector3(-255f + 370, countIconContainer.transform.localPosition.y, countIconContainer.transform.localPosition.z));
 		
 		// move the meter back into position
 		meter.transform.localPositionTo(transitionTime, openMeterPos);
