@@ -554,6 +554,9 @@ public class AdventureQuest : IDisposable {
 
     int target = Convert.ToInt32(NodeProgress.GoalTarget);
     int accumulation = Convert.ToInt32(target * UIConfig.TriggerAccumulatorBarFrequency);
+    if (accumulation == 0) {
+      accumulation = 1;
+    }
 
     int accrued = Convert.ToInt32(NodeProgress.GoalAccrued);
     // If the shown amount already equals accrued, there is nothing new to display.
