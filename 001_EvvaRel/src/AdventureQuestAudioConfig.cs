@@ -12,10 +12,10 @@ public class AdventureQuestAudioConfig
 
 	public AdventureQuestAudioConfig()
 	{
-		WindowOpen = new AudioClip();
-		WindowClosed = new AudioClip();
-		NodeIdle = new AudioClip();
-		NodeComplete = new AudioClip();
+		WindowOpen = null;
+		WindowClosed = null;
+		NodeIdle = null;
+		NodeComplete = null;
 		// The five slots start empty (null) until assigned.
 		StageAudio = new AudioClip[5];
 	}
