@@ -88,11 +88,11 @@ public class AdventureQuestProgress
 
     public void UpdateAdventureState( AdventureStateDTO state )
     {
-        // Stage state is applied only when someone listens for stage completion; with no listener
-        // the stored indices stay stale.
-        if ( state.PossibleStageState != null && OnStageComplete != null ) 
+        // Stage completion is signalled only when someone listens for it; the stage state is
+        // always applied.
+        if ( state.PossibleStageState != null ) 
         {
-            if ( _stageIndex != state.PossibleStageState.CurrentStageIndex ) 
+            if ( _stageIndex != state.PossibleStageState.CurrentStageIndex && OnStageComplete != null ) 
             {
                 OnStageComplete();
             }
