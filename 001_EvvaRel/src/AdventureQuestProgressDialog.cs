@@ -851,14 +851,16 @@ public class AdventureQuestProgressDialog : SliderDialog {
       // This consumes the staged credits, so it should run only once for each completion.
       long creditsToCollect           = Adventure.ConsumeStagedCredits();
       GameObject completionEffect     = CreateNodeCompleteCollectionEffect(nodeContainer.transform, creditsToCollect);
-      AdventureCollection collectionScript  = completionEffect.GetComponentInChildren<AdventureCollection>();
-      collectionScript.RegisterAction(onAnimationComplete);
-      // If the effect never calls back with true, this coroutine never ends and the buttons stay
-      // hidden.
-      while (!canContinue) {
-        yield return null;
+      if (completionEffect != null) {
+        AdventureCollection collectionScript  = completionEffect.GetComponentInChildren<AdventureCollection>();
+        collectionScript.RegisterAction(onAnimationComplete);
+        // If the effect never calls back with true, this coroutine never ends and the buttons stay
+        // hidden.
+        while (!canContinue) {
+          yield return null;
+        }
+        GameObject.Destroy(completionEffect);
       }
-      GameObject.Destroy(completionEffect);
 
       if (CompletionEffectAction != null) {
         CompletionEffectAction();
