@@ -641,10 +641,10 @@ public class AdventureQuestUIConfig : ScriptableObject
    {
       if (framingContainer != null)
       {
-         var leftFrame = findObjectOrSelf(framingContainer, "leftDecoration");
-         var rightFrame = findObjectOrSelf(framingContainer, "rightDecoration");
-         var topFrame = findObjectOrSelf(framingContainer, "topDecoration");
-         var bottomFrame = findObjectOrSelf(framingContainer, "bottomDecoration");
+         var leftFrame = findObjectOrSelf(framingContainer, "LeftFraming");
+         var rightFrame = findObjectOrSelf(framingContainer, "RightFraming");
+         var topFrame = findObjectOrSelf(framingContainer, "TopFraming");
+         var bottomFrame = findObjectOrSelf(framingContainer, "BottomFraming");
 
          var frameDecorations = new Transform[] { leftFrame, rightFrame, topFrame, bottomFrame };
 
