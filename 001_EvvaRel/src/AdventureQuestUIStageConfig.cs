@@ -230,10 +230,11 @@ public class AdventureQuestUIStageConfig
 			string nodeName = string.Format("Node_{0}", i);
 			Transform currentNode = FindObjectOrSelf(container, nodeName);
 			SpriteRenderer image = currentNode.gameObject.GetComponent<SpriteRenderer>();
-			AdventureQuestUINodeConfig nodeConfig = nodes[i];
-			// A texture name containing "active" in any case picks ActiveNode. Note that
-			// "inactive" also contains "active", so it picks ActiveNode too.
-			ColorlessSprite sprite = image.sprite.texture.name.ToLowerInvariant().Contains("active") ? nodeConfig.ActiveNode: nodeConfig.InactiveNode;
+			AdventureQuestUINodeConfig nodeConfig = nodes[i] ?? (nodes[i] = new AdventureQuestUINodeConfig());
+			// A texture name containing "active" in any case picks ActiveNode. A name containing
+			// "inactive" picks InactiveNode.
+			string textureName = image.sprite.texture.name.ToLowerInvariant();
+			ColorlessSprite sprite = textureName.Contains("active") && !textureName.Contains("inactive") ? nodeConfig.ActiveNode: nodeConfig.InactiveNode;
 			nodeConfig.BuildFromNode(currentNode.gameObject, sprite);
 		}
 	}
