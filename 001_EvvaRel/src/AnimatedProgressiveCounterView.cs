@@ -100,10 +100,13 @@ class AnimatedProgressiveCounterView : ProgressiveCounterView
                     nameCallbackFinished = true;
                     userName = user.Name.FirstNameLastInitial(12).ToUpper();
                 });
+                // A lookup made while logged out never calls back.
+                nameCallbackFinished |= !Singleton<IFacebookManager, FacebookManager>.Instance.IsLoggedIn;
             }
             else
             {
                 Trace.TraceError("Couldn't parse long from facebook id: " + facebookId + " please check that the data is correct");
+                nameCallbackFinished = true;
             }
         }
                 
@@ -113,9 +116,8 @@ class AnimatedProgressiveCounterView : ProgressiveCounterView
     
         bool didLoadImage   = false;
 
-        // Waits each frame until the name callback has run. If the ID parsed but the callback
-        // never fires, this loop never ends. The loop ends as soon as the name arrives, whether or
-        // not the image has loaded.
+        // Waits each frame until the name callback has run. The loop ends as soon as the name
+        // arrives, whether or not the image has loaded.
         if( !String.IsNullOrEmpty( facebookId)){
             bool shouldContinue = false;
     
