@@ -212,6 +212,11 @@ public class AnticipationSparkleModule : MonoBehaviour
 		botRight = effect.transform.Find("BotRight").gameObject;
 		botLeft = effect.transform.Find("BotLeft").gameObject;
 		
+		rends.Clear();
+		shutDownObjs.Clear();
+		winObjs.Clear();
+		loseObjs.Clear();
+
 		//Get individual Sparkles and highlights and add them to rends list for shutlist
 		sparklesTop = top.transform.Find("SparklesTop");
 		rends.Add(sparklesTop.transform.gameObject);
