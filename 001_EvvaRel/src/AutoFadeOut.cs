@@ -31,7 +31,7 @@ public class AutoFadeOut : MonoBehaviour
 		}
 		if (this.DestroyWhenFinished)
 		{
-			UnityEngine.Object.Destroy(base.gameObject, 0.05f);
+			UnityEngine.Object.Destroy(base.gameObject, this.TimeToFade + 0.05f);
 		}
 		yield break;
 	}
