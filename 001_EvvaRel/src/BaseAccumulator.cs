@@ -346,7 +346,7 @@ public class BaseAccumulator : MonoBehaviour {
 			setMeterFill(newFill);
 			yield return null;
 		}
-		currentMeterFill = newFill;
+		setMeterFill(fillAmount);
 	}
 	
 	protected void setMeterFill(float fillAmount)
