@@ -311,13 +311,13 @@ public class BaseQuestAccumulator : BaseAccumulator
 			if (QuestTimeOver.TotalSeconds > (currentQuest.UIConfig.AccumulatorConfig.AccumulatorQuestTimerRemove - 15) && IsTimerBannerVisible())
 			{
 				StartCoroutine(tweenTimerBannerAlpha(0, currentQuest.UIConfig.AccumulatorConfig.AccumulatorQuestTimerFlashLength));
+			}
 
-				// Hiding only happens while the banner still reads as visible, because this check
-				// sits inside the visibility test above.
-				if (QuestTimeOver.TotalSeconds > currentQuest.UIConfig.AccumulatorConfig.AccumulatorQuestTimerRemove)
-				{
-					hudItem.Hide(null, transitionTime);
-				}
+			// Hiding happens once the remove time has passed, whether or not the banner still
+			// reads as visible.
+			if (QuestTimeOver.TotalSeconds > currentQuest.UIConfig.AccumulatorConfig.AccumulatorQuestTimerRemove)
+			{
+				hudItem.Hide(null, transitionTime);
 			}
 		}
 	}
@@ -800,6 +800,7 @@ public class BaseQuestAccumulator : BaseAccumulator
 
 				if (isRepeatable)
 				{
+					milestoneProgress = 0;
 					ResetQuestAccumulator();
 				}
 				else
