@@ -181,12 +181,19 @@ public class BasicMilestoneController : MonoBehaviour
         posMove.easeType = GoEaseType.ExpoOut;
         posMove.pause();                        
         newPos = new Vector3(ScreenUtils.ScreenCenterPosition.x, ScreenUtils.ScreenCenterPosition.y, -250.0f);                
-        GoTween textMove = chipRewardText.transform.positionTo(0.45f, newPos, false);        
-        textMove.easeType = GoEaseType.ExpoOut;        
-        textMove.pause();        
+        GoTween textMove = null;
+        if (chipRewardText != null)
+        {
+            textMove = chipRewardText.transform.positionTo(0.45f, newPos, false);
+            textMove.easeType = GoEaseType.ExpoOut;
+            textMove.pause();
+        }
         while (posMove.totalElapsedTime < posMove.totalDuration)
         {
-            textMove.update(TimeManager.GetInstance().DeltaTime);
+            if (textMove != null)
+            {
+                textMove.update(TimeManager.GetInstance().DeltaTime);
+            }
             posMove.update(TimeManager.GetInstance().DeltaTime);
             yield return null;
         }
@@ -210,13 +217,20 @@ public class BasicMilestoneController : MonoBehaviour
         growStack.easeType = GoEaseType.Linear;
         growStack.pause();                
         newScale = new Vector3(2f, 2f, 2f);         
-        GoTween growText = chipRewardText.transform.scaleTo(0.45f, newScale);        
-        growText.easeType = GoEaseType.Linear;        
-        growText.pause();
+        GoTween growText = null;
+        if (chipRewardText != null)
+        {
+            growText = chipRewardText.transform.scaleTo(0.45f, newScale);
+            growText.easeType = GoEaseType.Linear;
+            growText.pause();
+        }
         while (growStack.totalElapsedTime < growStack.totalDuration)
         {
             growStack.update(TimeManager.GetInstance().DeltaTime);
-            growText.update(TimeManager.GetInstance().DeltaTime);
+            if (growText != null)
+            {
+                growText.update(TimeManager.GetInstance().DeltaTime);
+            }
             yield return null;            
         }    
         if (growStack != null)
