@@ -321,9 +321,9 @@ public class BonusPurchaseDialog : Dialog
 
 			this.totalMVPValueText.gameObject.SetActive(true);
 
-			// Counts up to double the accrued points, for example 50 accrued shows 100, and stores
-			// 100 once the tween completes.
-			Go.to(this, 0.4f, new GoTweenConfig().intProp("TotalMVPValue", Convert.ToInt32(this._mvpAccrued * 2)));
+			// Counts up to the accrued points, for example 50 accrued shows 50, and stores
+			// 50 once the tween completes.
+			Go.to(this, 0.4f, new GoTweenConfig().intProp("TotalMVPValue", Convert.ToInt32(this._mvpAccrued)));
 		}
 		else
 		{
