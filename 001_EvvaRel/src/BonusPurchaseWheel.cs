@@ -111,8 +111,8 @@ public class BonusPurchaseWheel : MonoBehaviour {
 				string path = Application.dataPath + "/Resources/Bundles/main/" + EFFECT_PREFAB_LOCATION_PREFIX + WEDGE_EFFECT_LOCATION_PREFIX;
 
 				// The effect name is only accepted if a file with that base name exists under the
-				// project's Resources folder on disk; when the folder is missing, no override
-				// effect is loaded.
+				// project's Resources folder on disk; when the folder is missing, as in a built
+				// player, the effect is requested from the bundle directly.
 				DirectoryInfo di = new DirectoryInfo(path);
 				if(di.Exists)
 				{
@@ -127,6 +127,10 @@ public class BonusPurchaseWheel : MonoBehaviour {
 							StartCoroutine(LoadWedgeEffect(wheelCore.GetWedge(index).transform, effectName));
 						}
 					}
+				}
+				else
+				{
+					StartCoroutine(LoadWedgeEffect(wheelCore.GetWedge(index).transform, effectName));
 				}
 			}
 		}
@@ -373,6 +377,12 @@ public class BonusPurchaseWheel : MonoBehaviour {
 			EFFECT_PREFAB_LOCATION_PREFIX + WEDGE_EFFECT_LOCATION_PREFIX + effectName,
 			(GameObject prefab) =>
 			{
+				if(prefab == null)
+				{
+					System.Diagnostics.Trace.TraceError("Wedge effect not found: " + effectName);
+					return;
+				}
+
 				// This field holds only the most recently loaded effect; earlier instances stay
 				// parented to their wedges.
 				maxValueWedgeIdleEffect = Instantiate(prefab) as GameObject;
