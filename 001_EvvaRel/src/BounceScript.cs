@@ -9,6 +9,8 @@ public class BounceScript : MonoBehaviour
 {	
 	private float lastTime = 0;
 	private Vector3 originalScale = Vector3.zero;
+	private int activeBounces = 0;
+	private int defaultLayer;
 	public void Bounce(int newLayer, float scale, Vector3 offset, float shownTime)
 	{
 		StartCoroutine(CoBounce(newLayer, scale, offset, shownTime));
@@ -16,16 +18,17 @@ public class BounceScript : MonoBehaviour
 
 	private IEnumerator CoBounce(int newLayer, float scale, Vector3 offset, float shownTime)
 	{
+		// Zero marks "not captured yet". The scale is recorded only on the first call.
+		if (originalScale == Vector3.zero)
+			originalScale = transform.localScale;
+
 		// Calls within 0.5 s of the last accepted bounce skip the animation but still reach the
 		// scale reset below.
 		if (Time.time - lastTime > 0.5)
 		{
-			// Zero marks "not captured yet". The scale is recorded only on the first accepted
-			// bounce.
-			if (originalScale == Vector3.zero)
-				originalScale = transform.localScale;
-			
-			var defaultLayer = gameObject.layer;
+			if (activeBounces == 0)
+				defaultLayer = gameObject.layer;
+			activeBounces++;
 			CameraUtils.SetLayerRecursively(gameObject, newLayer);
 			transform.Translate(offset);
 
@@ -45,6 +48,7 @@ public class BounceScript : MonoBehaviour
 
 			CameraUtils.SetLayerRecursively(gameObject, defaultLayer);
 			transform.Translate(-offset);
+			activeBounces--;
 		}
 		// This runs whether or not the bounce above ran.
 		transform.localScale = originalScale;
