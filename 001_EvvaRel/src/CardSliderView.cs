@@ -265,9 +265,12 @@ public class CardSliderView : SubViewController
                 {
                     // The callback runs while this coroutine waits on the load, before
                     // numCreatedCards is incremented, so the key matches this index.
-                    // Dictionary.Add throws on a duplicate key; it is reached only after a cache
-                    // miss.
-                    m_cachedCardPrefabDict.Add(GetCachedPrefabKeyForIndex(numCreatedCards), obj);
+                    // Missing prefabs, missing keys and keys already cached are not added.
+                    string cacheKey = GetCachedPrefabKeyForIndex(numCreatedCards);
+                    if (cacheKey != null && obj != null && !m_cachedCardPrefabDict.ContainsKey(cacheKey))
+                    {
+                        m_cachedCardPrefabDict.Add(cacheKey, obj);
+                    }
                 }));
                 cachedCardPrefab = TryGetCachedCardPrefabForIndex(numCreatedCards);
             }
@@ -756,6 +759,10 @@ public class CardSliderView : SubViewController
                 {
                     OnSliderPage(0);
                 }
+            }
+            else
+            {
+                ActivateCards();
             }
         }
         else
