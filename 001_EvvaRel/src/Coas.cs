@@ -76,7 +76,7 @@ public class Coas : MonoBehaviour
 		{
 			piggy.AddComponent<BoxCollider>();
 			piggyCollider = piggy.GetComponent<BoxCollider>();
-			piggyCollider.enabled = false;
+			piggyCollider.enabled = true;
 		}
 		else
 		{
@@ -273,6 +273,7 @@ public class Coas : MonoBehaviour
 	public void PushDirection()
 	{
 		StopCoroutine("PiggyChaseTheStick");
+		StopCoroutine("coPushDirection");
 		StopCoroutine("coAdjustDirection");
 		StopCoroutine("PiggyMoveForward");
 		StopCoroutine("PiggyMoveBackward");
