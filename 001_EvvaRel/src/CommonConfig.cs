@@ -168,8 +168,8 @@ public abstract class CommonConfig
     public const int LAYER_MASK_MENU          = 1 << LAYER_INDEX_MENU;
     public const int LAYER_MASK_MENU_TABLES   = 1 << LAYER_INDEX_MENU_TABLES;
     public const int LAYER_MASK_SLIDER        = 1 << LAYER_INDEX_SLIDER;
-    public const int LAYER_MASK_DIALOG        = 1 << LAYER_INDEX_SLIDER;
-    public const int LAYER_MASK_DIALOG_MASK   = 1 << LAYER_INDEX_SLIDER;
+    public const int LAYER_MASK_DIALOG        = 1 << LAYER_INDEX_DIALOG;
+    public const int LAYER_MASK_DIALOG_MASK   = 1 << LAYER_INDEX_DIALOG_MASK;
     public const int LAYER_MASK_STRIP         = 1 << LAYER_INDEX_STRIP;
 
     /// <summary>
@@ -422,7 +422,7 @@ public abstract class CommonConfig
     }    
     public string MissileBonusGameName(string baseGameName)
     {
-        return baseGameName + "MissileBonus";
+        return baseGameName + "_MissileBonus";
     }
 
     public abstract string GetBundleForStore(string storeName);
