@@ -203,10 +203,15 @@ public class DeeplinkManager : Manager
 			int start = url.IndexOf(key);
 			if (start >= 0)
 			{
-				// This returns everything after the first match, including any query string. For
-				// example, "x.example/coupon/AB12?s=1" gives "AB12?s=1". It is empty when the key
+				// This returns everything after the first match, up to any query string. For
+				// example, "x.example/coupon/AB12?s=1" gives "AB12". It is empty when the key
 				// is absent.
 				value = url.Substring(start + key.Length);
+				int query = value.IndexOf('?');
+				if (query >= 0)
+				{
+					value = value.Substring(0, query);
+				}
 			}
 		}
 		return value;
