@@ -51,6 +51,9 @@ public class Dialog : MonoBehaviour {
 	public bool shouldHideAlphaMask = true;
 	public bool closeButtonAvailable = true;
 
+	private Coroutine animateInCoroutine = null;
+	private bool animateInStopped = false;
+
 	protected virtual void Awake()
 	{
 		scaleInterval = ConfigManager.Config.DIALOG_SCALE_INTERVAL;
@@ -167,7 +170,7 @@ public class Dialog : MonoBehaviour {
 				bodyTransform.localScale = Vector3.zero;
 			}
 
-			StartCoroutine(coAnimateIn());
+			animateInCoroutine = StartCoroutine(coAnimateIn());
 		}
 		else
 		{
@@ -254,7 +257,19 @@ public class Dialog : MonoBehaviour {
 			yield return StartCoroutine(tween.waitForCompletion());
 		}
 		
-		OnAnimateInComplete();
+		if(!animateInStopped)
+		{
+			OnAnimateInComplete();
+		}
+	}
+
+	protected void StopAnimateIn()
+	{
+		animateInStopped = true;
+		if(animateInCoroutine != null)
+		{
+			StopCoroutine(animateInCoroutine);
+		}
 	}
 
 	/// <summary>
@@ -593,7 +608,7 @@ public class Dialog : MonoBehaviour {
 		isAnimating = animateOut;
 
 		// Cancel any currently in progress animate in.
-		StopCoroutine("coAnimateIn");
+		StopAnimateIn();
 
 		if(shouldAnimateOut)
 		{
@@ -703,7 +718,7 @@ public class Dialog : MonoBehaviour {
 			// reset time scale back to the value it was set at before the dialog was opened.
 			// Even if all dialogs are popped, they could have modified the time scale, but they
 			// may also not have time scale modifications defined.
-			StopCoroutine("coAnimateIn");
+			StopAnimateIn();
 
 			SoundManager.GetInstance().PlaySoundEffect ("main", SoundList.SFX_message_click_vanish_generic);
 
