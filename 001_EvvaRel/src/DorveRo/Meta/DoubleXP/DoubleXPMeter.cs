@@ -52,6 +52,7 @@ namespace DorveRo.Meta.DoubleXP
         private ScalingButton Button;
 
         bool StartingUp = true;
+        Coroutine hideRoutine;
         Vector3 progressFillPosOrig;
         Vector3 progressFillScaleOrig;
         Vector3 xPTextPosOrig;
@@ -152,12 +153,14 @@ namespace DorveRo.Meta.DoubleXP
 
                     if (shouldPlayAnim)
                     {
-                        StartCoroutine(PlayAnimation(true, () =>
+                        CancelPendingHide();
+                        hideRoutine = StartCoroutine(PlayAnimation(true, () =>
                         {
                             // Bodies are deactivated in the callback, after the shrink, so they
                             // stay visible while it plays.
                             WaitingBodyObject.SetActive(false);
                             RunningBodyObject.SetActive(false);
+                            hideRoutine = null;
                         }));
                     }
                     break;
@@ -165,7 +168,7 @@ namespace DorveRo.Meta.DoubleXP
                 case ActiveStates.WaitingForPurchase:
                     // Animates in only when coming from fully hidden; switching from Running to
                     // Waiting just swaps bodies.
-                    shouldPlayAnim = shouldPlayAnim || !WaitingBodyObject.activeInHierarchy && !RunningBodyObject.activeInHierarchy;
+                    shouldPlayAnim = CancelPendingHide() || shouldPlayAnim || !WaitingBodyObject.activeInHierarchy && !RunningBodyObject.activeInHierarchy;
 
                     gameObject.SetActive(true);
                     WaitingBodyObject.SetActive(true);
@@ -183,7 +186,7 @@ namespace DorveRo.Meta.DoubleXP
                 // controller's remaining time.
                 case ActiveStates.Ended2XPActive:
 
-                    shouldPlayAnim = shouldPlayAnim || !WaitingBodyObject.activeInHierarchy && !RunningBodyObject.activeInHierarchy;
+                    shouldPlayAnim = CancelPendingHide() || shouldPlayAnim || !WaitingBodyObject.activeInHierarchy && !RunningBodyObject.activeInHierarchy;
 
                     gameObject.SetActive(true);
                     WaitingBodyObject.SetActive(false);
@@ -218,6 +221,17 @@ namespace DorveRo.Meta.DoubleXP
         public void OnUpdateDisplay()
         {
             SetActiveState(DoubleXPController.Instance.State);
+        }
+
+        private bool CancelPendingHide()
+        {
+            if (hideRoutine == null)
+            {
+                return false;
+            }
+            StopCoroutine(hideRoutine);
+            hideRoutine = null;
+            return true;
         }
         #endregion
 
