@@ -84,16 +84,20 @@ namespace DorveRo.Meta.Gamble
 		public virtual void ShowGambleButton(string gambleGameBundle, GambleButtonPressedDelegate buttonPressedDelegate, GambleButtonAnchor anchor)
 		{
 			this.gambleGameBundle = gambleGameBundle;
-			// The prefab scale is captured before zeroing. Calling this again after the scale has
-			// been zeroed would capture zero.
-			originalScale = transform.localScale;
+			// The prefab scale is captured before zeroing, only while no show is displayed or
+			// pending, so calling this again keeps the captured scale.
+			if (!isDisplayed && !shouldDisplay) {
+				originalScale = transform.localScale;
+			}
 			transform.parent = anchor.parent;
 			transform.localPosition = anchor.offset;
-			transform.localScale = Vector3.zero;
+			if (!isDisplayed) {
+				transform.localScale = Vector3.zero;
+			}
 			this.buttonPressedDelegate = buttonPressedDelegate;
 
 			// When already displayed, only the parent, position and delegate change. The scale is
-			// left at zero, and no animation runs.
+			// kept, and no animation runs.
 			if (!isDisplayed) {
 				if (gameObject.activeInHierarchy) {
 					SetButtonEnabled(true);
@@ -106,7 +110,8 @@ namespace DorveRo.Meta.Gamble
 
 		public virtual void HideGambleButton()
 		{
-			// Only a displayed button animates out. Hiding before the show finishes is a no-op.
+			// Only a displayed button animates out. Hiding before the show starts cancels the pending show.
+			shouldDisplay = false;
 			if (isDisplayed) {
 				SetButtonEnabled(false);
 				StartCoroutine(coAnimateOut());
