@@ -259,7 +259,10 @@ namespace DorveRo.Meta.Gamble.RedBlackSuit
       // Collect is ignored unless waiting for a choice, so it cannot end the game mid-request or
       // during a reveal.
       if (IsAcceptingInput())
+      {
+        ChangeState(State.EXITING_GAME);
         StartCoroutine(coEndGame());
+      }
     }
 
     private void OnChoiceButtonPressed(BaseButton button)
