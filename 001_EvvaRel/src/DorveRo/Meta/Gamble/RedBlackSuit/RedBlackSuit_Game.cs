@@ -10,7 +10,8 @@ namespace DorveRo.Meta.Gamble.RedBlackSuit
 
 		/// <summary>
 		/// Starts the base start routine without waiting for it, then loads the dialog
-		/// asynchronously. The dialog is set up only once the callback runs.
+		/// asynchronously. The dialog is set up only once the callback runs; a failed load ends
+		/// the game.
 		/// </summary>
 		public override IEnumerator coStartGambleGame(GambleTrigger trigger) 
 		{
@@ -23,12 +24,13 @@ namespace DorveRo.Meta.Gamble.RedBlackSuit
 																	gameDialog = (RedBlackSuit_Dialog)d;
 																	gameDialog.name = "RedBlackSuit_Dialog";
 																	StartCoroutine(gameDialog.coInitWithTrigger((RedBlackSuit_GambleTrigger)trigger));
-															    });
+															    }, DialogManager.DialogTagEnum.None,
+															    d => GambleManager.GetInstance().EndGambleGame());
 		}
 
 		/// <summary>
 		/// The base end routine, which notifies the manager and destroys this object, runs only
-		/// after the dialog is dismissed. If no dialog was created, it never runs.
+		/// after the dialog is dismissed. If no dialog was created, it runs immediately.
 		/// </summary>
 		public override IEnumerator coEndGambleGame()
 		{
@@ -36,6 +38,8 @@ namespace DorveRo.Meta.Gamble.RedBlackSuit
 			if (gameDialog != null) {
 				gameDialog.SetDismissedCallback(() => StartCoroutine(Base_GambleGame_coEndGambleGame()));
 				gameDialog.OnClose(false);
+			} else {
+				StartCoroutine(Base_GambleGame_coEndGambleGame());
 			}
 		}
 
