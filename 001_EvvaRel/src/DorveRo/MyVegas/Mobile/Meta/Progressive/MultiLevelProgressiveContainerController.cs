@@ -15,9 +15,9 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 	{
 		private Coroutine currentCoroutine;
 
-		private MultiLevelProgressiveContainerController.eContainerState nextState;
+		private MultiLevelProgressiveContainerController.eContainerState nextState = MultiLevelProgressiveContainerController.eContainerState.eNone;
 
-		private MultiLevelProgressiveContainerController.eContainerState currentState;
+		private MultiLevelProgressiveContainerController.eContainerState currentState = MultiLevelProgressiveContainerController.eContainerState.eNone;
 
 		[SerializeField]
 		protected Animator ProgressiveStateAnimator;
