@@ -26,9 +26,8 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 			{
 				current.SetActive(false);
 			}
-			// Level n uses entry n - 1; level 0 indexes -1 and throws when the list has any
-			// entries.
-			bool flag = ProgressiveLevel >= 0;
+			// Level n uses entry n - 1; level 0 has no entry and shows no level object.
+			bool flag = ProgressiveLevel > 0;
 			if (flag)
 			{
 				bool flag2 = this.winLevelGameObjects.Count > ProgressiveLevel - 1;
