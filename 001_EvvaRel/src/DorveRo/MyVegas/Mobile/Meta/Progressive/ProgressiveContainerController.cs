@@ -128,7 +128,10 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 				loadLogo = coLoadLogo<ProgressiveSingleJackpotGameData>();
 			}
 
-			yield return StartCoroutine(loadLogo);
+			if (loadLogo != null)
+			{
+				yield return StartCoroutine(loadLogo);
+			}
 			if (ContainerActiveEffect != null)
 			{
 				ContainerActiveEffectInst = UnityEngine.Object.Instantiate(ContainerActiveEffect) as GameObject;
@@ -463,6 +466,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 				// sequence owns the two warning objects.
 				StopCoroutine("showJackpotWarningNonQual");
 				StopCoroutine("fadeAllWarningDialogs");
+				runningFade = false;
 
 				// progressiveCanIncreaseBetLevel selects which of the two bet-level objects is
 				// shown in the Qual warning.
@@ -547,6 +551,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 				// Stop everything!
 				StopCoroutine("showJackpotWarningQual");
 				StopCoroutine("fadeAllWarningDialogs");
+				runningFade = false;
 
 				// 1. Fade out the qual if it's active
 				if (jackpotWarningUIQual != null && jackpotWarningUIQual.gameObject.activeInHierarchy)
@@ -653,7 +658,10 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 			StartCoroutine("transitionTextToInactive");
 			StopCoroutine("transitionBaseToWhite");
 			StartCoroutine("transitionBaseToGrey");
-			ContainerActiveEffectInst.SetActive(false);
+			if (ContainerActiveEffectInst != null)
+			{
+				ContainerActiveEffectInst.SetActive(false);
+			}
 			StartCoroutine(toggleJackpotLetters(false));		
 		}
 
@@ -663,7 +671,10 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 			StartCoroutine("transitionTextToActive");
 			StopCoroutine("transitionBaseToGrey");
 			StartCoroutine("transitionBaseToWhite");
-			ContainerActiveEffectInst.SetActive(true);
+			if (ContainerActiveEffectInst != null)
+			{
+				ContainerActiveEffectInst.SetActive(true);
+			}
 			StartCoroutine(toggleJackpotLetters(true));
 
 			// The activation sound plays only on a transition into qualifying, not when qualifying
@@ -689,7 +700,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 			tk2dSprite LeftObj = null;
 			tk2dSprite RightObj = null;
 
-			if(left != null && right != null)
+			if(left != null && right != null && left.FindChild("L") != null && right.FindChild("R") != null)
 			{
 				// "L" and "R" are the edge sprites that coLoadLogo creates under LeftEdge and
 				// RightEdge.
@@ -753,7 +764,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 			tk2dSprite LeftObj = null;
 			tk2dSprite RightObj = null;
 
-			if(left != null && right != null)
+			if(left != null && right != null && left.FindChild("L") != null && right.FindChild("R") != null)
 			{
 				LeftObj = left.FindChild("L").gameObject.GetComponent<tk2dSprite>();
 				RightObj = right.FindChild("R").gameObject.GetComponent<tk2dSprite>();
@@ -984,10 +995,13 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 						nameCallbackFinished = true; 
 						userName = Util.FirstNameLastInitial(user.Name, 12).ToUpper();
 					} );
+					// A lookup made while logged out never calls back.
+					nameCallbackFinished |= !Singleton<IFacebookManager, FacebookManager>.Instance.IsLoggedIn;
 				}
 				else
 				{
 					Trace.TraceError("Couldn't parse long from facebook id: " + facebookId + " please check that the data is correct");
+					nameCallbackFinished = true;
 				}			
 			}
 
