@@ -23,8 +23,8 @@ namespace DorveRo.MyVegas.Mobile.Meta.Social.Views
 		}
 
 		/// <summary>
-		/// fbUser stays null until the lookup calls back, and the cell reads it as soon as it is
-		/// initialised.
+		/// fbUser stays null until the lookup calls back; a cell initialised before then shows no
+		/// name.
 		/// </summary>
 		public FacebookFriendSliderModel(long playerID, int playerLevel)
 		{
@@ -68,7 +68,14 @@ namespace DorveRo.MyVegas.Mobile.Meta.Social.Views
 					profilePicController.SetPlayerFacebookInfo(fbFriendModel.fbUser, fbFriendModel.FacebookPlayerLevel);
 
 					// Set name
-					tk2dTextMeshUtils.SetText(textMeshPlayerName, processFriendName(fbFriendModel.fbUser.Name));
+					if (fbFriendModel.fbUser != null)
+					{
+						tk2dTextMeshUtils.SetText(textMeshPlayerName, processFriendName(fbFriendModel.fbUser.Name));
+					}
+					else
+					{
+						tk2dTextMeshUtils.SetText(textMeshPlayerName, string.Empty);
+					}
 				}
 			}
 
