@@ -458,7 +458,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.VIPPlatform {
                 return null;
             }
 
-            // The loop runs Key up to but not including Value, so Value is an exclusive end and
+            // The loop runs Key up to and including Value, so Value is an inclusive end and
             // must not exceed Count-1.
             if (visibleRange.Key < 0 || visibleRange.Value > bonusConfigs.Count - 1) {
                 Trace.TraceWarning("INVALID VISIBLE RANGE SET, CHECK PREFAB SERIALIZED VALUES");
@@ -468,7 +468,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.VIPPlatform {
             List<ColumnViewModel> visibleModels = new List<ColumnViewModel>();
 
             // Tiers are looked up by their Tier number, not by list position.
-            for (int x = visibleRange.Key; x < visibleRange.Value; x++) {
+            for (int x = visibleRange.Key; x <= visibleRange.Value; x++) {
                 KeyValuePair<VIPTier, VIPTierBonus> item = GetTierByIndexFromList(tierConfigs, bonusConfigs, x);
 
                 ColumnViewModel newModel = new ColumnViewModel();
