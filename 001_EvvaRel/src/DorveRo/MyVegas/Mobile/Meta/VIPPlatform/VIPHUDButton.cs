@@ -15,7 +15,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.VIPPlatform
     public class VIPHUDButton : MonoBehaviour
     {
         /// <summary>
-        /// Only y and z of this are used when the icon or flag exists; x is then computed from the
+        /// Only y and z of this are used when the icon exists; x is then computed from the
         /// level meter.
         /// </summary>
         private static Vector3 VIP_BUTTON_VISIBLE = new Vector3(-1650, -70, -225);
@@ -61,6 +61,8 @@ namespace DorveRo.MyVegas.Mobile.Meta.VIPPlatform
             // in now.
             if (value)
             {
+                _main.OnHUDShown -= OnShow;
+                _main.OnHUDHidden -= OnHide;
                 _main.OnHUDShown += OnShow;
                 _main.OnHUDHidden += OnHide;
                 System.Diagnostics.Trace.TraceInformation("TOGGLE BUTTON CALLED, MANUALLY CALLING OnShow");
@@ -275,7 +277,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.VIPPlatform
         {
             bool hasFlag = Flag != null;
             bool hasIcon = _currentActiveIcon != null;
-            if (!hasFlag && !hasIcon) return VIP_BUTTON_VISIBLE;
+            if (!hasIcon) return VIP_BUTTON_VISIBLE;
             if (!hasFlag && hasIcon)
             {
                 SpriteRenderer fullRenderer = _currentActiveIcon.GetComponent<SpriteRenderer>();
@@ -288,7 +290,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.VIPPlatform
                 float xValue = meterBounds.x - ((expectedWidthPair.Key + xWidth / 2) * 0.9f);
                 return new Vector3(xValue, VIP_BUTTON_VISIBLE.y, VIP_BUTTON_VISIBLE.z);
             }
-            // Reached with a flag but no icon too, which would use a null _currentActiveIcon.
+            // Reached only with both a flag and an icon.
             SpriteRenderer fullIconRenderer = _currentActiveIcon.GetComponent<SpriteRenderer>();
             KeyValuePair<float, float> fullIconWidthPair = GetSpriteWidthAndHeight(fullIconRenderer);
             SpriteRenderer flagRenderer = Flag.GetComponent<SpriteRenderer>();
