@@ -10,11 +10,15 @@ namespace DorveRo.Network
     {
         /// <summary>
         /// Adds up only the deltas that match both the currency and the reason. With no matches the
-        /// total is 0. Deltas must not be null, and ParseDeltas can return null.
+        /// total is 0, as it is when Deltas is null, which ParseDeltas can return.
         /// </summary>
         public static decimal GetDeltaTotal(this Balances balances, DeltaCurrencyType currencyType, DeltaReason reason)
         {
             var total = new decimal(0);
+            if (balances.Deltas == null)
+            {
+                return total;
+            }
             foreach (var delta in balances.Deltas)
             {
                 if (delta.Reason == reason && delta.CurrencyType == currencyType)
