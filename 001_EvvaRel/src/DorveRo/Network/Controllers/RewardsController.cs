@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using DorveRo.Network.Models;
 using DorveRo.Network.Models.Purchases;
@@ -27,9 +28,9 @@ namespace DorveRo.Network.Controllers
             var relativePath = "available";
             if (location != null)
             {
-                // The coordinates are formatted with the current culture. For example, 36.1 and
+                // The coordinates are formatted with the invariant culture. For example, 36.1 and
                 // -115.2 give "?lat=36.1&lon=-115.2".
-                relativePath += $"?lat={location.Value.x}&lon={location.Value.y}";
+                relativePath += $"?lat={location.Value.x.ToString(CultureInfo.InvariantCulture)}&lon={location.Value.y.ToString(CultureInfo.InvariantCulture)}";
             }
 
             var builder = RequestBuilder.Get(GetPath(relativePath));
@@ -79,7 +80,7 @@ namespace DorveRo.Network.Controllers
             var relativePath = "properties";
             if (location != null)
             {
-                relativePath += $"?lat={location.Value.x}&lon={location.Value.y}";
+                relativePath += $"?lat={location.Value.x.ToString(CultureInfo.InvariantCulture)}&lon={location.Value.y.ToString(CultureInfo.InvariantCulture)}";
             }
             var builder = RequestBuilder.Get(GetPath(relativePath));
             return new Transaction<List<RewardPropertyData>>(builder, Slots.Bootstrap.Instance.StartUp);
