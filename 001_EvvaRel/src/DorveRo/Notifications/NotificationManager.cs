@@ -273,12 +273,12 @@ namespace DorveRo.Notifications
 			string title = NotifConfigDict.ContainsKey(NotifConfigKeys.NOTIF_TITLE) ? NotifConfigDict[NotifConfigKeys.NOTIF_TITLE] : "MyVegas";
 
 			// Hourly Bonus Local Notification
-			if (TimedBonusManager.GetInstance().SecondsToHourlyBonus() > 0f)
+			if (TimedBonusManager.GetInstance().SecondsToHourlyBonus() > 0f && NotifConfigDict.ContainsKey(NotifConfigKeys.NOTIF_HOURLY_BONUS_MESSAGE))
 			{
 				ScheduleLocalNotification(NOTIF_MSG_HOURLY_BONUS_KEY, title, NotifConfigDict[NotifConfigKeys.NOTIF_HOURLY_BONUS_MESSAGE], (int)TimedBonusManager.GetInstance().SecondsToHourlyBonus(), getBannerJson(NotifMetaKeys.hourly_banner));
 			}
 			// Daily Bonus Local Notification
-			if (TimedBonusManager.GetInstance().SecondsToDailyBonus() > 0f)
+			if (TimedBonusManager.GetInstance().SecondsToDailyBonus() > 0f && NotifConfigDict.ContainsKey(NotifConfigKeys.NOTIF_DAILY_BONUS_MESSAGE))
 			{
 				ScheduleLocalNotification(NOTIF_MSG_DAILY_BONUS_KEY, title, NotifConfigDict[NotifConfigKeys.NOTIF_DAILY_BONUS_MESSAGE], (int)TimedBonusManager.GetInstance().SecondsToDailyBonus(), getBannerJson(NotifMetaKeys.daily_banner));
 			}
