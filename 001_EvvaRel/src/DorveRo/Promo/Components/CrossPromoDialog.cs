@@ -106,12 +106,18 @@ namespace DorveRo.Promo.Components
 				_character = temp != null? temp.GetComponent<SpriteRenderer>():null;
 
 				GameObject temp2 = GameObjectUtils.GetChildGameObjectByName(bodyTransform.gameObject, "urlButton");
-				// When "urlButton" is found by name no press handler is attached here; only the
-				// fallback search below attaches one.
+				// When "urlButton" is found by name its press handler is attached here; otherwise
+				// the fallback search below attaches one.
 				if(temp2 != null)
 				{
 					_button = temp2 != null? temp2.GetComponent<SpriteRenderer>():null;
 					_scalingButton = temp2.GetComponent<ScalingButton>();
+					if(_scalingButton != null)
+					{
+						_scalingButton.ButtonPressedEvent += delegate(BaseButton button) {
+							ExecuteButton(button);
+						};
+					}
 				}
 				else
 				{
