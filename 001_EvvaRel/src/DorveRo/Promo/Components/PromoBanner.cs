@@ -253,8 +253,9 @@ namespace DorveRo.Promo.Components
                     EventManager.OnTransitionToMenu("Games");
                     break;
                 case BottomBannerCallToAction.Game_Excalibur:
-                    // SubViewLoaded is not subscribed here, so paging relies on a games view
-                    // captured by an earlier game action, if any.
+                    // SubViewLoaded is subscribed here as well, so paging uses the games view
+                    // captured for this action.
+                    EventManager.SubViewLoaded         += OnSubViewLoaded;
                     EventManager.CardSlideInComplete   += OnCardSlideInComplete;
                     _targetGameName = "Excalibur";
                     EventManager.OnTransitionToMenu("Games");
