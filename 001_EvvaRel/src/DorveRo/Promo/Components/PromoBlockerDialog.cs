@@ -186,7 +186,7 @@ namespace DorveRo.Promo.Components
         public override string Release()
         {
             
-            // OnDestroy is empty here, so Release does no cleanup and leaves the object in place.
+            // OnDestroy only drops the auto-dismiss subscription, so Release leaves the object in place.
             OnDestroy();
             return string.Empty;
         }
@@ -198,6 +198,7 @@ namespace DorveRo.Promo.Components
         
         protected override void OnDestroy()
         {
+            EventManager.AutoDismissDialog -= AutoDismissDialog;
         }
 
         /// <summary>
