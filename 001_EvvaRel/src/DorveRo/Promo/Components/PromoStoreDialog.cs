@@ -82,11 +82,17 @@ namespace DorveRo.Promo.Components
 			base.Start();
 			// When animating in, coAnimateIn waits for products and builds instead; building here
 			// too would create the items twice.
-			if (!shouldAnimateIn && _controller.AreProductsReady)
+			if (!shouldAnimateIn)
 			{
-				BuildDialogContents();
+				StartCoroutine(coBuildWhenProductsReady());
 			}
 
+		}
+
+		private IEnumerator coBuildWhenProductsReady()
+		{
+			while (!_controller.AreProductsReady) { yield return null; }
+			BuildDialogContents();
 		}
 
 		private void BuildDialogContents()
