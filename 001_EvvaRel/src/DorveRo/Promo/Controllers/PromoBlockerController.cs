@@ -380,7 +380,7 @@ namespace DorveRo.Promo.Controllers
 					(hasValidPromo && 
 					 promo.Group.ToLowerInvariant() != "off");
 
-				bool isViewname = (promo.Id.ToLowerInvariant() == lowerPromoName);
+				bool isViewname = (hasValidPromo && promo.Id.ToLowerInvariant() == lowerPromoName);
 				
 				if (isViewname && canShowPromo)
 				{
@@ -579,7 +579,7 @@ namespace DorveRo.Promo.Controllers
 				case EventCallToAction.Journey:
 					// An empty target opens the Journey menu. A named journey opens the strip, or
 					// shows a download dialog when the "strip" bundle is not cached.
-					if (CallToActionText != null && CallToActionText != String.Empty)
+					if (CallToActionText != null && CallToActionText.Trim() != String.Empty)
 					{
 						if (MetaControllers.GetInstance().JourneyController.isActive())
 						{
@@ -626,7 +626,10 @@ namespace DorveRo.Promo.Controllers
 			}
 			
 			if (_dialogView.OnComplete != null)
+			{
 				_dialogView.OnComplete(actionSucceeded);
+				_dialogView.OnComplete = null;
+			}
 		}
 
 		private string GetURL()
