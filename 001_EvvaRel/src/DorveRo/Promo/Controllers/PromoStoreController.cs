@@ -475,14 +475,13 @@ namespace DorveRo.Promo.Controllers
             if (go != null)
             {
                 EventManager.AssetBundleError -= AssetBundleLoadError;
-                // The instance is shown, but placeholders are set on the source prefab go, not on
-                // the instance.
+                // The instance is shown, and placeholders are set on the instance.
                 var dialogDisplay = UnityEngine.Object.Instantiate(go);
                 _dialogView = dialogDisplay.GetComponent<APromoStoreDialog>();
 
                 if (_spriteRefs != null)
                 {
-                    SpriteCollectionRefUtil.InitializePlaceholders(_spriteRefs, go);
+                    SpriteCollectionRefUtil.InitializePlaceholders(_spriteRefs, dialogDisplay);
                 }
 
                 // Clears the loader handles so IsRunningLoadingCoroutines reports idle once the
