@@ -187,12 +187,11 @@ namespace DorveRo.Promo.Parsers
 
             toReturn.PromoID = currentModel.PromoId;
 
-            // May return null when no group matches, and the next line then throws
-            // NullReferenceException.
+            // May return null when no group matches, leaving GroupID and BundleID unset.
             var group = GetSelectedGroup(currentModel.Groups, toReturn.PromoID);
 
-            toReturn.GroupID = group.GroupId;
-            toReturn.BundleID = group.BundleId;
+            toReturn.GroupID = group?.GroupId;
+            toReturn.BundleID = group?.BundleId;
 
             return toReturn;
         }
@@ -203,8 +202,8 @@ namespace DorveRo.Promo.Parsers
             toReturn.PromoID = configModel.PromoId;
             var groupArray = GetGroups(configModel);
             var group = GetSelectedGroup(groupArray, configModel.PromoId);
-            toReturn.GroupID = group.GroupId;
-            toReturn.BundleID = group.BundleId;
+            toReturn.GroupID = group?.GroupId;
+            toReturn.BundleID = group?.BundleId;
             return toReturn;
         }
 
