@@ -34,14 +34,17 @@ namespace DorveRo.Promo.Parsers
             var toReturn = new CrossPromoViewModel();
             toReturn.PromoID = configModel.PromoId;
             toReturn.BundleID = configModel.BundleId;
-            // Uses only the last Info entry; with InfoLength 0 the index is -1.
-            Info info = configModel.GetInfo(configModel.InfoLength - 1);
-            toReturn.AmazonURL = info.AmazonURL;
-            toReturn.AndroidURL = info.AndroidURL;
-            toReturn.iOSUrl = info.IosURL;
-            // Converts Percent to float; for example a stored 25 becomes 25f, with no scaling to a
-            // fraction.
-            toReturn.Percent = Convert.ToSingle(info.Percent);
+            // Uses only the last Info entry, when there is one.
+            if (configModel.InfoLength > 0)
+            {
+                Info info = configModel.GetInfo(configModel.InfoLength - 1);
+                toReturn.AmazonURL = info.AmazonURL;
+                toReturn.AndroidURL = info.AndroidURL;
+                toReturn.iOSUrl = info.IosURL;
+                // Converts Percent to float; for example a stored 25 becomes 25f, with no scaling to a
+                // fraction.
+                toReturn.Percent = Convert.ToSingle(info.Percent);
+            }
             return toReturn;
         }
     }
