@@ -322,8 +322,8 @@ namespace DorveRo.Promo.Parsers
         }
 
         /// <summary>
-        /// Unlike the JSON overload, this one does not guard against a missing group, so a promo
-        /// with no matching group throws on the first field read.
+        /// Like the JSON overload, a promo with no matching group leaves every group-derived field
+        /// empty or zero.
         /// </summary>
         private PromoBlockerViewModel CreateViewModel(EventBlocker configModel)
         {
@@ -336,14 +336,14 @@ namespace DorveRo.Promo.Parsers
 
             // Download links come from the blocker itself rather than its selected group.
             vm.Priority = configModel.Priority;
-            vm.GroupID = selectedEventBlocker.GroupId;
-            vm.BundleID = selectedEventBlocker.BundleId;
-            vm.RecursTimes = Convert.ToDouble(selectedEventBlocker.Recurs);
-            vm.TitleText = selectedEventBlocker.TitleText;
-            vm.SubtitleText = selectedEventBlocker.SubtitleText;
-            vm.CallToActionId = selectedEventBlocker.CallToActionId.ToString();
-            vm.CallToActionText = selectedEventBlocker.CallToActionText;
-            vm.CallToActionString = selectedEventBlocker.CallToActionString;
+            vm.GroupID = selectedEventBlocker == null ? string.Empty : selectedEventBlocker.GroupId;
+            vm.BundleID = selectedEventBlocker == null ? string.Empty : selectedEventBlocker.BundleId;
+            vm.RecursTimes = selectedEventBlocker == null ? 0 : Convert.ToDouble(selectedEventBlocker.Recurs);
+            vm.TitleText = selectedEventBlocker == null ? string.Empty : selectedEventBlocker.TitleText;
+            vm.SubtitleText = selectedEventBlocker == null ? string.Empty : selectedEventBlocker.SubtitleText;
+            vm.CallToActionId = selectedEventBlocker == null ? string.Empty : selectedEventBlocker.CallToActionId.ToString();
+            vm.CallToActionText = selectedEventBlocker == null ? string.Empty : selectedEventBlocker.CallToActionText;
+            vm.CallToActionString = selectedEventBlocker == null ? string.Empty : selectedEventBlocker.CallToActionString;
             vm.DownloadAmazonUrl = configModel.DownloadAmazonUrl;
             vm.DownloadAndroidUrl = configModel.DownloadAndroidUrl;
             vm.DownloadIOSUrl = configModel.DownloadIOSUrl;
