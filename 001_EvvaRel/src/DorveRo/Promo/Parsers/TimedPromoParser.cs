@@ -175,9 +175,9 @@ namespace DorveRo.Promo.Parsers
             PromotionGroup[] promoGroups = GetGroups(configModel);
             PromotionGroup selectedPromoGroup = GetSelectedGroup(promoGroups, configModel.PromoId);
 
-            vm.GroupID = selectedPromoGroup.GroupId;
-            vm.BundleID = selectedPromoGroup.BundleId;
-            vm.SubtitleText = selectedPromoGroup.SubtitleText;      
+            vm.GroupID = selectedPromoGroup == null ? string.Empty : selectedPromoGroup.GroupId;
+            vm.BundleID = selectedPromoGroup == null ? string.Empty : selectedPromoGroup.BundleId;
+            vm.SubtitleText = selectedPromoGroup == null ? string.Empty : selectedPromoGroup.SubtitleText;      
 
             return vm;
         }
