@@ -212,8 +212,12 @@ namespace DorveRo.Social
             {
               if (requestInfo.RequestData.RequestType == FBRequestData.FBAppRequestType.Gift)
               {
-                // Appended, not replacing earlier entries; pruning then drops repeats by sender.
-                this.giftRequests.Add(requestInfo);
+                // Appended unless already held, not replacing earlier entries; pruning then drops
+                // repeats by sender.
+                if (!this.giftRequests.Any(r => r.RequestId.ToString() == requestInfo.RequestId.ToString()))
+                {
+                  this.giftRequests.Add(requestInfo);
+                }
               }
             }
           }
