@@ -127,7 +127,7 @@ namespace DorveRo.Social
             // pause game state must not rely on the callback arriving.
             if (FB.IsLoggedIn)
             {
-                FB.FeedShare(facebookUserInfo.UserId.ToString(), new Uri(shareLink), linkName, linkCaption, description,
+                FB.FeedShare(facebookUserInfo != null ? facebookUserInfo.UserId.ToString() : String.Empty, new Uri(shareLink), linkName, linkCaption, description,
                     new Uri(image_url), String.Empty, result =>
                     {
                         // The callback receives the post id when there is one, otherwise
@@ -232,10 +232,13 @@ namespace DorveRo.Social
                     new Dictionary<string, string> { { "st2", "Clicked" } }, jsonDict
                 );
 
-            // Sound and game time are paused for the share dialog and resumed only in the share
-            // callback, after the caller's callback has run.
-            SoundManager.GetInstance().PauseAllSoundEffects();
-            TimeManager.GetInstance().PauseGameTime(true);
+            // When logged in, sound and game time are paused for the share dialog and resumed only
+            // in the share callback, after the caller's callback has run.
+            if (FB.IsLoggedIn)
+            {
+                SoundManager.GetInstance().PauseAllSoundEffects();
+                TimeManager.GetInstance().PauseGameTime(true);
+            }
             Singleton<IFacebookManager, FacebookManager>.Instance.ShareFeed(caption,
                     linkName, link, description, image, result =>
                     {
@@ -281,8 +284,11 @@ namespace DorveRo.Social
 
             // Same pause and resume pairing as ShareFreeSpin; resume happens only when ShareFeed
             // calls back.
-            SoundManager.GetInstance().PauseAllSoundEffects();
-            TimeManager.GetInstance().PauseGameTime(true);
+            if (FB.IsLoggedIn)
+            {
+                SoundManager.GetInstance().PauseAllSoundEffects();
+                TimeManager.GetInstance().PauseGameTime(true);
+            }
 
             Singleton<IFacebookManager, FacebookManager>.Instance.ShareFeed(caption,
                     linkName, link, description, image, result =>
@@ -372,6 +378,11 @@ namespace DorveRo.Social
                 // This calls FB.LogOut directly, so OnLogout subscribers are not raised and
                 // facebookUserInfo is left unchanged.
                 FB.LogOut();
+                isLoggingIn = false;
+                if (OnLoginCancelled != null)
+                {
+                    this.OnLoginCancelled();
+                }
             }
             else
                 Trace.TraceWarning("-- NOT IN WEIRD STATE --");
