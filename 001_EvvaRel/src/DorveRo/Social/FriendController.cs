@@ -32,9 +32,9 @@ namespace DorveRo.Social
 
 		private void ClearControllerData()
 		{
-			facebookFriends.Clear();
-			FacebookFriendsPlayingApp.Clear();
-			SortedFacebookFriends.Clear();
+			facebookFriends = new Dictionary<long, IFacebookUser>();
+			FacebookFriendsPlayingApp = new List<IFacebookUser>();
+			SortedFacebookFriends = new List<IFacebookUser>();
 		}
 
 		private void ParseFacebookFriends(IDictionary<string, object> facebookData)
@@ -42,13 +42,17 @@ namespace DorveRo.Social
 			//Pull out all the facebook friends and add them to our list of friends playing the game			
 			ThreadManager.RunAsync(() => {
 
+				facebookFriendsReady = false;
+				var friends = new Dictionary<long, IFacebookUser>();
+				var friendsPlaying = new List<IFacebookUser>();
+
 				if(facebookFriends == null)
 					facebookFriends = new Dictionary<long, IFacebookUser>();
 				else
 					ClearControllerData();
 
-				// Without a "data" key the lists stay cleared and facebookFriendsReady is left
-				// unchanged.
+				// Without a "data" key the lists stay cleared and facebookFriendsReady stays
+				// false.
 				if(facebookData.ContainsKey("data"))
 				{	
 					var dataList = facebookData["data"] as List<object>;
@@ -57,17 +61,19 @@ namespace DorveRo.Social
 					{
 						IFacebookUser user = new FacebookUserInfo(data);
 						// Dictionary.Add throws if two entries share a UserId.
-						facebookFriends.Add(user.UserId, user);
-						FacebookFriendsPlayingApp.Add(user);
+						friends.Add(user.UserId, user);
+						friendsPlaying.Add(user);
 					}
 
-					Trace.TraceInformation (string.Format ("{0} Facebook friends found", facebookFriends.Count));
+					Trace.TraceInformation (string.Format ("{0} Facebook friends found", friends.Count));
 
 					Trace.TraceInformation("Populating the ternary tree search with friend names");
 					// Both properties now refer to the same list, so this sort also reorders
 					// FacebookFriendsPlayingApp.
-					SortedFacebookFriends = FacebookFriendsPlayingApp;
-					SortedFacebookFriends.Sort((userA, userB) => {return String.Compare(userA.Name, userB.Name);});
+					friendsPlaying.Sort((userA, userB) => {return String.Compare(userA.Name, userB.Name);});
+					SortedFacebookFriends = friendsPlaying;
+					FacebookFriendsPlayingApp = friendsPlaying;
+					facebookFriends = friends;
 
 					PopulateFriendSearchTree(FacebookFriendsPlayingApp);
 
@@ -82,8 +88,7 @@ namespace DorveRo.Social
 
 		private void PopulateFriendSearchTree(IEnumerable <IFacebookUser> friendList)
 		{
-			if(friendTreeSearch == null)
-				friendTreeSearch = new TernaryTreeSearch<long>();
+			var searchTree = new TernaryTreeSearch<long>();
 
 			string name = String.Empty;
 			long userId = -1;
@@ -105,9 +110,11 @@ namespace DorveRo.Social
 					if (!match.Success)
 						continue;
 
-					friendTreeSearch.Add(match.Value, userId);
+					searchTree.Add(match.Value, userId);
 				}
 			}
+
+			friendTreeSearch = searchTree;
 		}
 
 		/// <summary>
