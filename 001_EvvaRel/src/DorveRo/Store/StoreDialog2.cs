@@ -31,6 +31,8 @@ namespace DorveRo.Store {
 		
 		private List<GameObject> restoreObjects = new List<GameObject>();
 		
+		private HashSet<ScalingButton> wiredBuyButtons = new HashSet<ScalingButton>();
+		
 		/// <summary>
 		/// Only V2a and V2b get a state controller. Any other version leaves it null, and
 		/// StartUpLogic would then throw.
@@ -40,14 +42,14 @@ namespace DorveRo.Store {
 			
 			if (controller.StoreDialogVersion == PromoStoreDialogVersionEnum.V2a) {
 				_stateViewController = new StoreViewStateControllerA();
-			} else if (controller.StoreDialogVersion == PromoStoreDialogVersionEnum.V2b) {
+			} else if (controller.StoreDialogVersion == PromoStoreDialogVersionEnum.V2b && !(_stateViewController is StoreViewStateControllerB)) {
 				_stateViewController = new StoreViewStateControllerB();;
 			}
 		}
 		
 		/// <summary>
 		/// The promo state is applied before base Start runs. When there is no intro animation, the
-		/// contents are built right away, but only if the products are ready.
+		/// contents are built as soon as the products are ready.
 		/// </summary>
 		protected void StartUpLogic() {
 			
@@ -62,11 +64,17 @@ namespace DorveRo.Store {
 			}
 			
 			if (!shouldAnimateIn) {
-				if (_storeController.AreProductsReady) {
-					BuildDialogContents();
-				}
+				StartCoroutine(coBuildWhenProductsReady());
 			}
 			
+		}
+		
+		private IEnumerator coBuildWhenProductsReady() {
+			while (!_storeController.AreProductsReady) {
+				yield return null;
+			}
+			
+			BuildDialogContents();
 		}
 		
 		//Handles Interface Implementation:
@@ -179,7 +187,8 @@ namespace DorveRo.Store {
 		/// <summary>
 		/// Fills one wedge with a product's price, its credit totals and its MVP points, and
 		/// attaches the buy, bonus wheel, double XP and VIP buttons. Handlers are added with +=, so
-		/// applying the same wedge again stacks its callbacks.
+		/// applying the same wedge again stacks its callbacks, except the buy handler, which is
+		/// attached once and reads the product from the button's Tag.
 		/// </summary>
 		public void ApplyItem(StoreItemEntryContainer item, IapProduct product, Action<IapProduct> buyCallback) {
 			var btn = item.gameObject.GetChildGameObjectByName("BuyButton").GetComponent<ScalingButton>();
@@ -190,9 +199,11 @@ namespace DorveRo.Store {
 				ApplyTMPText(priceLabel, product.FormattedPrice);
 				
 				//Attach the buyCallback.
-				btn.ButtonPressedEvent += (button) => {
-					buyCallback(product);
-				};
+				if (wiredBuyButtons.Add(btn)) {
+					btn.ButtonPressedEvent += (button) => {
+						buyCallback((IapProduct)btn.Tag);
+					};
+				}
 				btn.Tag = product;
 			}
 			
@@ -355,6 +366,7 @@ namespace DorveRo.Store {
 		
 		public PromoStoreState PromoState {get; protected set;}
 		
+		private Vector3? promoParentOrigin;
 		
 		public void UpdatePromoState(PromoStoreState state, StoreObjectContainer storeObjects) {
 			
@@ -377,11 +389,14 @@ namespace DorveRo.Store {
 				storeObjects.TitleBar.SetActive(false);
 				storeObjects.PromoBar.SetActive(true);
 				
-				// Moves the parent of the second wedge down by 97 units. The change is relative,
-				// so each call moves it further.
+				// Moves the parent of the second wedge down by 97 units. The offset is applied to
+				// its original position, so repeated calls keep it in the same place.
 				var pos = storeObjects.storeItems[1].transform.parent;
 				
-				pos.localPosition += Vector3.down*97;
+				if (!promoParentOrigin.HasValue) {
+					promoParentOrigin = pos.localPosition;
+				}
+				pos.localPosition = promoParentOrigin.Value + Vector3.down*97;
 				
 				break;
 			}
