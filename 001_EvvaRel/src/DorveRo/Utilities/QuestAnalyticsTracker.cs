@@ -184,28 +184,24 @@ namespace DorveRo.Utilities
         }
 
         /// <summary>
-        /// Compares how many milestones are at goal. It indexes the new list with the old count, so
-        /// a shorter new list throws.
+        /// Compares how many milestones are at goal. Each list is counted over its own length.
         /// </summary>
         private bool HasCompletedSameMilestones(List<PlayerQuestState.PlayerMilestoneState> milestones)
         {
             int completedMilestones = 0;
             int completedMilestones2 = 0;
-            int count = _questState.Milestones.Count;
+            int count = Math.Max(_questState.Milestones.Count, milestones.Count);
 
             for (int i = 0; i < count; i++)
             {
-                PlayerQuestState.PlayerMilestoneState milestone = _questState.Milestones[i];
-                PlayerQuestState.PlayerMilestoneState milestone2 = milestones[i];
-
                 // A milestone counts as complete only when accrued equals target exactly;
                 // overshooting the target does not count.
-                if (milestone.GoalAccrued == milestone.GoalTarget)
+                if (i < _questState.Milestones.Count && _questState.Milestones[i].GoalAccrued == _questState.Milestones[i].GoalTarget)
                 {
                     completedMilestones++;
                 }
 
-                if (milestone2.GoalAccrued == milestone2.GoalTarget)
+                if (i < milestones.Count && milestones[i].GoalAccrued == milestones[i].GoalTarget)
                 {
                     completedMilestones2++;
                 }
