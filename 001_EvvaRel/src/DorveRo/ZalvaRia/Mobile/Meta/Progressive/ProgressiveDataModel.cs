@@ -89,11 +89,11 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
         }
 
         /// <summary>
-        /// These are percentages of Balance for the display clamp: the default is lower 1.0 and
-        /// upper 0.95.
+        /// These are percentages of Balance for the display clamp: the default is lower 0.95 and
+        /// upper 1.0.
         /// </summary>
-        private decimal cachedlowerBoundPercentage = 1M;
-        private decimal cachedupperBoundPercentage = .95M;
+        private decimal cachedlowerBoundPercentage = .95M;
+        private decimal cachedupperBoundPercentage = 1M;
 
         /// <summary>
         /// -1 keeps the cached bound. Calling it with no arguments leaves the bounds unchanged.
@@ -301,7 +301,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
             {
                 // Wrappers are matched to incoming levels by MLPLevel. A level missing from
                 // indecies keeps its old balance.
-                foreach (var jackpotDataWrapper in GetMultiJackpotDataWrappers())
+                foreach (var jackpotDataWrapper in GetMultiJackpotDataWrappers() ?? new List<JackpotDataWrapper>())
                 {
                     foreach (MultiLevelJackpot mlp in multiJackpotModel)
                     {
