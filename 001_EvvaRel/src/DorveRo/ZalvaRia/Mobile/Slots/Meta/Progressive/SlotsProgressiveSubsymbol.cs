@@ -255,8 +255,8 @@ namespace DorveRo.MyVegas.Mobile.Slots.Meta.Progressive
 				if(!ForceOn) {
 					currentAnimation.Play ("On");
 					// newEffectTop and newEffectBot are cleared by hideEffect, so these copies are
-					// made only when a previous copy is still referenced.
-					if(newEffectTop != null) {
+					// made only when no previous copy is still referenced.
+					if(newEffectTop == null) {
 						newEffectTop = (GameObject)GameObject.Instantiate(currentEffectTop);
 						newEffectTop.transform.parent = transform;
 						newEffectTop.transform.localPosition = new Vector3(0,0,0);
@@ -266,7 +266,7 @@ namespace DorveRo.MyVegas.Mobile.Slots.Meta.Progressive
 						newEffectTop.SetActive(true);
 					}
 		
-					if(newEffectBot != null) {
+					if(newEffectBot == null) {
 						newEffectBot = (GameObject)GameObject.Instantiate(currentEffectBot);
 						newEffectBot.transform.parent = transform;
 						newEffectBot.transform.localPosition = new Vector3(0,0,0);
