@@ -18,7 +18,8 @@ public class DownloadJourneyDialog : Dialog {
 
     if (config == null) {
       Debug.LogError("Could not find Journey card: " + challenge);
-      // card stays null here, and Update dereferences it on every frame.
+      // card stays null here, and Update closes the dialog.
+      base.Awake();
       return;
     }
 
@@ -54,6 +55,16 @@ public class DownloadJourneyDialog : Dialog {
   /// once.
   /// </summary>
   protected override void Update() {
+    if (this.card == null) {
+      if (!once) {
+        DialogManager.GetInstance().DismissAllDialogs();
+        once = true;
+      }
+
+      base.Update();
+      return;
+    }
+
     if (this.card.IsReady()) {
       if (!once) {
         DialogManager.GetInstance().DismissAllDialogs();
