@@ -102,8 +102,8 @@ public class EffectsDooberIt : MonoBehaviour {
     public void CheckControl() {
         if (doober != null) {
             if (doober.activeSelf) {
-                // The control node works as a lock: one controller per doober, and nothing shown
-                // ever removes it, so a doober is moved at most once.
+                // The control node works as a lock: one controller per doober, and it is removed
+                // when that controller's flight ends.
                 if (doober.gameObject.GetComponent<EffectsDooberItControlNode>() == null) {
                     controlNode = doober.gameObject.AddComponent<EffectsDooberItControlNode>();
                     controlNode.controller = gameObject.GetComponent<EffectsDooberIt>();
@@ -305,6 +305,11 @@ public class EffectsDooberIt : MonoBehaviour {
         }
         else {
             Debug.Log("Target position and starting position are the same! Doobering request has been rejected.");
+        }
+
+        EffectsDooberItControlNode node = doober.gameObject.GetComponent<EffectsDooberItControlNode>();
+        if (node != null && node.controller == this) {
+            Destroy(node);
         }
 
         yield return null;
