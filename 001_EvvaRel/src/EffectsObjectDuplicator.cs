@@ -26,7 +26,7 @@ public class EffectsObjectDuplicator : MonoBehaviour {
                 GameObject dup = Instantiate(duplicateMe);
                 dup.SetActive(false);
                 dup.transform.parent = item.transform;
-                dup.transform.position = Vector3.zero;
+                dup.transform.localPosition = Vector3.zero;
                 dup.SetActive(true);
                 }
         }
@@ -61,9 +61,8 @@ public class EffectsObjectDuplicator : MonoBehaviour {
                 GameObject dup = Instantiate(duplicateMe);
                 dup.SetActive(false);
                 dup.transform.parent = newElement.transform;
-                // This sets the world position, not the local one, so the copy goes to the world
-                // origin rather than onto its placeholder.
-                dup.transform.position = Vector3.zero;
+                // This sets the local position, so the copy sits onto its placeholder.
+                dup.transform.localPosition = Vector3.zero;
                 dup.SetActive(true);
             } 
 
