@@ -124,7 +124,7 @@ public class EffectsObjectTouchRotation : MonoBehaviour
 
             // Stores the last per-frame change in Euler angles; SlowRotation scales it into the
             // starting speed after release.
-            deltaRot = currentRot.eulerAngles - previousRot.eulerAngles;
+            deltaRot = new Vector3(Mathf.DeltaAngle(previousRot.eulerAngles.x, currentRot.eulerAngles.x), Mathf.DeltaAngle(previousRot.eulerAngles.y, currentRot.eulerAngles.y), Mathf.DeltaAngle(previousRot.eulerAngles.z, currentRot.eulerAngles.z));
 
             previousRot = currentRot;
 
