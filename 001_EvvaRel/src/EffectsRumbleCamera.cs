@@ -26,6 +26,7 @@ public class EffectsRumbleCamera : MonoBehaviour
 
     private Vector3 randAmount;
     private bool rumbling = true;
+    private bool rumbleActive;
     private bool systemSwitch;
     private GameObject mainCam;
     private GameObject dialogCam;
@@ -87,13 +88,15 @@ public class EffectsRumbleCamera : MonoBehaviour
             StopCoroutine("ResetCameraPositions");
             StartCoroutine("RumbleCamera");
             rumbling = true;
+            rumbleActive = true;
         }
-        if (rumbling == true && RUMBLE == false && systemSwitch == true)
+        if (rumbleActive == true && RUMBLE == false && systemSwitch == true)
         {
             StopCoroutine("RumbleCamera");
             StartCoroutine("ResetCameraPositions");
 
             rumbling = false;
+            rumbleActive = false;
         }
     }
 
