@@ -566,7 +566,10 @@ public class EffectsVertControl : MonoBehaviour {
 	void removeObject(GameObject obj){
 		// Reading .mesh gives the filter's own mesh instance. It is destroyed explicitly because
 		// destroying the GameObject does not free it.
-		Destroy (obj.GetComponent<MeshFilter> ().mesh);
+		MeshFilter filter = obj.GetComponent<MeshFilter> ();
+		if (filter != null) {
+			Destroy (filter.mesh);
+		}
 		Destroy (obj);
 	}
 
