@@ -24,6 +24,7 @@ public class EventBlockerDialog : Dialog {
 	/// static path leaves this null.
 	/// </summary>
 	protected override void OnDestroy() {
+		EventManager.AutoDismissDialog -= AutoDismissDialog;
 		if (dynamicPromoImageSprite != null) {
 			DynamicSpriteManager.DestroySprite (dynamicPromoImageSprite);
 		}
@@ -140,8 +141,8 @@ public class EventBlockerDialog : Dialog {
 		case EventCallToAction.Journey:
 			// A named journey sets the "_journeys/" path only when the controller is active. The
 			// strip needs the "strip" bundle cached, otherwise the download dialog is shown
-			// instead. An empty or null name opens the Journey menu.
-			if (CallToActionText != null && CallToActionText != string.Empty ) {
+			// instead. An empty, blank or null name opens the Journey menu.
+			if (CallToActionText != null && CallToActionText.Trim() != string.Empty ) {
 				//then call strip view
 				if(MetaControllers.GetInstance().JourneyController.isActive()) {
 					MetaControllers.GetInstance().JourneyController.setCurrentJourney("_journeys/"+CallToActionText);
