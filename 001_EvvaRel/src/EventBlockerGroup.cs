@@ -87,6 +87,7 @@ public class EventBlockerGroup
 		private set;
 	}
 
+    [JsonProperty]
     public string CallToActionString
     {
         get;
