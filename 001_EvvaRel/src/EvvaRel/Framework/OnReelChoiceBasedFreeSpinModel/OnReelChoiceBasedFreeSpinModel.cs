@@ -56,13 +56,13 @@ namespace EvvaRel.Framework.OnReelChoiceBasedFreeSpinModel
 				// The raw parsed value is re-serialized to JSON so that Json.NET can map it onto
 				// the typed PickGameData list.
 				string pickGameChoices = JsonConvert.SerializeObject(dictionary["PickGameTriggered"]);
-				// A JSON null here gives a null list, which would make the Count check below
-				// throw.
+				// A JSON null here gives a null list, which the check below treats as no pick
+				// games.
 				PickGameInformation = JsonConvert.DeserializeObject<List<PickGameData>>(pickGameChoices);
 
 				// The choice activates only when at least one pick game arrived; an empty list
 				// leaves the flag unchanged.
-				if (PickGameInformation.Count > 0)
+				if (PickGameInformation != null && PickGameInformation.Count > 0)
 				{
 					this.BonusChoiceActivated = true;
 				}
