@@ -382,6 +382,7 @@ namespace EvvaRel.Framework
             if (!SlotsEffectsManager.GetInstance().shouldShowShroud)
             {
                 Trace.TraceInformation("shouldn't show shroud, breaking out");
+                _togglingBlockingPanel = null;
                 yield break;
             }
             Trace.TraceInformation("should show shroud, continuing");
