@@ -17,7 +17,7 @@ namespace EvvaRel.Framework
         private LinkedList<int> StripData = null;
         private List<LinkedListNode<int>> DisplayingSymbolsNodes = null;
         private LinkedListNode<int> StripDataPointer = null;
-        private Random randomGen = new Random();
+        private Random randomGen = new Random(Guid.NewGuid().GetHashCode());
         private List<LinkedListNode<int>> Singles=null;
         /// <summary>
         /// The strip starts at the first node. An empty sequence leaves the pointer null, and
