@@ -618,6 +618,7 @@ namespace EvvaRel.Framework
         protected virtual void BeginAutoSpins(int autospins) {
             if (!IsAutoSpinMode()) {
                 EventManager.OnLockView(true);
+                willExitAutoSpinMode = false;
                 remainingAutoSpinCount = autospins;
                 spinButton.SetButtonEnabledWithColor (true, SpinButton.COLOR_NORMAL);
                 UpdateRemainingAutoSpins(autospins);
