@@ -1565,6 +1565,8 @@ namespace EvvaRel.Framework
 					//calculate celebration level
 					long largestValue = long.MaxValue;
 					int largestValueIndex = -1;
+					decimal topValue = decimal.MinValue;
+					int topIndex = -1;
 					for (int i = 0; i < slotsState.celebrationThreshHolds.Length; i++)
 					{
                         CelebrationThreshHolds thresholdObj = slotsState.celebrationThreshHolds[i];
@@ -1587,9 +1589,14 @@ namespace EvvaRel.Framework
                         // per-line value before the compare. For example, with a threshold of 600
                         // and 30 paylines the compare value is 20.
                         decimal comparisonValue = thresholdValue / numOfPaylines;
+                        if (comparisonValue > topValue)
+                        {
+                            topValue = comparisonValue;
+                            topIndex = i;
+                        }
 						
                         // The chosen level is the threshold with the smallest per-line value still
-                        // above the win. A win at or above every threshold leaves the index at -1.
+                        // above the win. A win at or above every threshold takes the highest level.
                         if (winAmount < comparisonValue)
 						{
 							//if this comparison value is the smallest value so far then save it off 
@@ -1602,6 +1609,11 @@ namespace EvvaRel.Framework
 							    largestValue = (long)Math.Floor(comparisonValue);
                             }
                         }
+					}
+
+					if (largestValueIndex == -1)
+					{
+						largestValueIndex = topIndex;
 					}
 
 					//run appropriate celebration level transition screen
