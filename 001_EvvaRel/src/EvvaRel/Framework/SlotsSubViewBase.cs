@@ -294,7 +294,7 @@ namespace EvvaRel.Framework
 				}            
 			}
 			else {            
-				paddedReels = state.ReelsBySymbolIndex;
+				paddedReels = reelsBySymbolIndex;
 
 				Offset_ReelResultIndex = 1;
 
