@@ -766,7 +766,7 @@ namespace EvvaRel.Framework
 
 		public void CreateAndTranslateFireworks(Vector3 translation)
 		{
-			StartCoroutine(coCreateFireworks());
+			StartCoroutine(coCreateFireworks(translation));
 		}
 	}
 }
