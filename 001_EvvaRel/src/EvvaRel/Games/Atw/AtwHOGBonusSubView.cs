@@ -25,6 +25,7 @@ namespace EvvaRel.Games.Atw
         private bool isReadyToExit;
         private bool ThereCanBeOnlyOne;
         private bool IsGameOver;
+        private Coroutine clockCoroutine;
 
         // private market variables
         private int HiddenObjectsLeft;
@@ -289,7 +290,7 @@ namespace EvvaRel.Games.Atw
             if (!CountDownBegan)
             {
                 CountDownBegan = true;
-                StartCoroutine(coBeginClock());
+                clockCoroutine = StartCoroutine(coBeginClock());
             }
         }
 
@@ -298,10 +299,13 @@ namespace EvvaRel.Games.Atw
             if (CountDownBegan)
             {
                 CountDownBegan = false;
-                // StopCoroutine by name only stops coroutines that were started by name, while
-                // BeginClock passes the enumerator itself; the win path relies on isReadyToExit to
-                // end the loop as well.
-                StopCoroutine("coBeginClock");
+                // The clock coroutine kept by BeginClock is stopped directly; the win path also
+                // relies on isReadyToExit to end the loop.
+                if (clockCoroutine != null)
+                {
+                    StopCoroutine(clockCoroutine);
+                    clockCoroutine = null;
+                }
             }
         }
 
