@@ -232,9 +232,9 @@ namespace EvvaRel.Games.Atw
             // continue screen. It is only shown when no free spins are being recovered.
             if (atwMetaData.RewindAvailable != null || atwMetaData.SlotsState.NonGameOver != null || atwMetaData.GameOver.Count > 0)
             {
-                // FreeSpinState is read without a null check here, unlike in
+                // A missing FreeSpinState counts as no free spins, as in
                 // InitializeSpinControllers.
-                if (atwMetaData.SlotsState.FreeSpinState.Length == 0)
+                if (atwMetaData.SlotsState.FreeSpinState == null || atwMetaData.SlotsState.FreeSpinState.Length == 0)
                     m_willDisplayDialogue = true;
             }
 
