@@ -118,7 +118,7 @@ namespace EvvaRel.Games.Atw
             SpinResultBuilder builder = new SpinResultBuilder(freeReelSpinDto.Common, freeReelSpinDto.ReelIndex,
                 freeReelSpinDto.ReelsBySymbolIndex, freeReelSpinDto.PLW, freeReelSpinDto);
 
-            if (builder.ReelSpinEvents != null)
+            if (freeReelSpinDto.ReelSpinEvents != null)
             {
                 builder.SetReelSpinEvents(freeReelSpinDto.ReelSpinEvents.Select(
                     entry => entry == null ? null :
