@@ -10,10 +10,10 @@ namespace EvvaRel.Games.Beanstalk
     {
         protected GameObject attachedObject = null;
         /// <summary>
-        /// -2 means nothing is attached; it cannot match a row index, since those are counted down
+        /// int.MinValue means nothing is attached; it cannot match a row index, since those are counted down
         /// from IndicesCount - 3, and non-result symbols use -1.
         /// </summary>
-        protected int attachedRowIndex = -2;
+        protected int attachedRowIndex = int.MinValue;
 
         public BeanstalkSlotReel()
         {
@@ -35,7 +35,7 @@ namespace EvvaRel.Games.Beanstalk
                     GameObject.Destroy(attachedObject);
                 }
             }
-            attachedRowIndex = -2;
+            attachedRowIndex = int.MinValue;
         }
         
         /// <summary>
