@@ -443,6 +443,7 @@ namespace EvvaRel.Games.CaddyShaq
 						darken -= 0.4f * Time.deltaTime / 2f;
 						tk2dSprite s = SubView.backGround.GetComponent<tk2dSprite>();
 						s.color = new Color(darken, darken, darken, 1f);
+						yield return null;
 					}
 				}
 				// A round that starts with zero spins goes straight to the ending sequence.
