@@ -112,6 +112,8 @@ namespace EvvaRel.Games.CaddyShaq {
 			characterAnimator.SetBool("doCartRide", false);
 			characterAnimator.SetBool("doButtWiggle", false);
 			characterAnimator.SetBool("doCelebrate", false);
+			characterAnimator.SetBool("doPuttIdle", false);
+			characterAnimator.SetBool("doExitCart", false);
 
 			cartAnimator.SetBool("canDrive", false);
 			cartAnimator.SetBool("doStop", false);
