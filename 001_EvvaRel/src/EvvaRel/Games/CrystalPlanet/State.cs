@@ -28,7 +28,7 @@ namespace EvvaRel.Games.CrystalPlanet
             // spin has none, the previous value is kept. The cast expects this game's SpinResult.
             if ((result as SpinResult).RSE != null)
             {
-                if ((result as SpinResult).RSE.SectorBonusTriggered != null)
+                if ((result as SpinResult).RSE.SectorBonusTriggered != null && (result as SpinResult).RSE.SectorBonusTriggered.Any())
                 {
                     SectorBonus = (result as SpinResult).RSE.SectorBonusTriggered[0];
                 }
