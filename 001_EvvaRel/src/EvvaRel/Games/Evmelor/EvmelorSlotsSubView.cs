@@ -380,6 +380,10 @@ namespace EvvaRel.Games.Evmelor
 			Vector3 offset = subviewToMainOffset + Vector3.left * 10f + Vector3.up * 75;
 			if(isWildCard)
 			{
+				if(symbolObj == null)
+				{
+					return;
+				}
 				GameObject wild = SlotsEffectsManager.GetInstance().CreateWildParticleEffect(symbolObj.transform.position + offset);
 				ParticleSystem parSystem = wild.transform.Find("Boxes").GetComponent<ParticleSystem>();
 				parSystem.GetComponent<Renderer>().material = Resources.Load("Materials/Rectangle_Gradient") as Material;
