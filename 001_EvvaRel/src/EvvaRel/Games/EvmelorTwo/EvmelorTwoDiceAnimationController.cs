@@ -69,13 +69,13 @@ public class EvmelorTwoDiceAnimationController : MonoBehaviour
         var diceGameObjectA = transform.FindChild("Box001/node").gameObject;
         var diceGameObjectB = transform.FindChild("Box002/node").gameObject;
 
-        // Undo the face for the rolled value, then apply the clip's landing face, so the clip ends
+        // Undo the clip's landing face, then apply the face for the rolled value, so the clip ends
         // on the requested value.
-        diceGameObjectA.transform.Rotate(-diceFaces[diceA - 1], Space.Self);
-        diceGameObjectA.transform.Rotate(diceFaces[animationsResuls[animation - 1][0]], Space.Self);
+        diceGameObjectA.transform.Rotate(-diceFaces[animationsResuls[animation - 1][0]], Space.Self);
+        diceGameObjectA.transform.Rotate(diceFaces[diceA - 1], Space.Self);
 
-        diceGameObjectB.transform.Rotate(-diceFaces[diceB - 1], Space.Self);
-        diceGameObjectB.transform.Rotate(diceFaces[animationsResuls[animation - 1][1]], Space.Self);
+        diceGameObjectB.transform.Rotate(-diceFaces[animationsResuls[animation - 1][1]], Space.Self);
+        diceGameObjectB.transform.Rotate(diceFaces[diceB - 1], Space.Self);
 	}
 
 
