@@ -597,9 +597,9 @@ namespace EvvaRel.Games.EvmelorTwo
 		
 		private void SetText(GameObject prefab, string msg, float scale = .45f)
 		{
-			// Every text goes through here, so each label is capped at 20 characters; longer
-			// messages are cut by the text mesh.
-			prefab.GetComponent<tk2dTextMesh>().maxChars = 20;
+			// Every text goes through here, so each label holds at least 20 characters and is
+			// widened to fit longer messages.
+			prefab.GetComponent<tk2dTextMesh>().maxChars = Mathf.Max(20, msg.Length);
 			prefab.GetComponent<tk2dTextMesh>().scale = new Vector3(1, 1, 1) * scale;
 			tk2dTextMeshUtils.SetText(prefab.GetComponent<tk2dTextMesh>(), msg);
 		}
