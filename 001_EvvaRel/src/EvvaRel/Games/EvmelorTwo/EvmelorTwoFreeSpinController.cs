@@ -496,7 +496,7 @@ namespace EvvaRel.Games.EvmelorTwo
             ParticleSystem[] parSysCmpnts = fx.transform.GetComponentsInChildren<ParticleSystem>();
 
             // Ambient emission is paused for 3s while free-spin effects are toggled off, then
-            // turned back on. TurnFreeSpinEffects(false) runs even when the bonus is starting.
+            // turned back on. TurnFreeSpinEffects(false) runs only once free-spin mode has ended.
             for (int i = 0; i < parSysCmpnts.Length; i++)
             {
                 var em = parSysCmpnts[i].emission;
@@ -504,7 +504,10 @@ namespace EvvaRel.Games.EvmelorTwo
             }
 
             yield return new WaitForSeconds(3f);
-            SubView.TurnFreeSpinEffects(false);
+            if (!IsFreeSpinMode())
+            {
+                SubView.TurnFreeSpinEffects(false);
+            }
 
             for (int i = 0; i < parSysCmpnts.Length; i++)
             {
