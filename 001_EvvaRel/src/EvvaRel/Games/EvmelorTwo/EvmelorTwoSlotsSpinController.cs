@@ -20,9 +20,9 @@ namespace EvvaRel.Games.EvmelorTwo
         protected IEnumerator coEnter()
         {
 
-            // Also true when the count is zero, so the normal SPIN label and unlock happen in
-            // every case except a negative count.
-            if (static_RESUME_AUTOSPIN_COUNT >= 0)
+            // True when the count is zero or less, so the normal SPIN label and unlock happen in
+            // every case except a pending auto-spin resume.
+            if (static_RESUME_AUTOSPIN_COUNT <= 0)
             {
                 EventManager.OnUnlockView();
                 popsicle.Unlock();
