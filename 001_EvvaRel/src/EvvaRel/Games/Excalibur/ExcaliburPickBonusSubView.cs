@@ -240,9 +240,9 @@ public class ExcaliburPickBonusSubView : PickBonusSubView {
 		var timeElapsed = 0.0f;
 		var totalWinningsText = winningsNumberInstance.GetComponent<tk2dTextMesh>();
 		while (growingTotal < newTotal) {
-			// Lerp clamps t to 1, so any count-up takes about one second. Example: 1000 to 3000
+			// t is clamped to 1, so any count-up takes about one second. Example: 1000 to 3000
 			// shows 2000 after 0.5 s. If the addition is zero, the loop is skipped.
-			growingTotal = (int)Mathf.Lerp(oldTotal, newTotal, timeElapsed);
+			growingTotal = timeElapsed >= 1f ? newTotal : oldTotal + (long)((newTotal - oldTotal) * (double)timeElapsed);
 			tk2dTextMeshUtils.SetText(totalWinningsText, NumberFormatter.FormatNumber(growingTotal, NumberFormatter.FORMATTING.SHORT, 0));
 			timeElapsed += Time.deltaTime;
 			yield return new WaitForEndOfFrame();
