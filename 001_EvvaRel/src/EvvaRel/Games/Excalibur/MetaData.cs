@@ -97,7 +97,7 @@ namespace EvvaRel.Games.Excalibur
 		public override void SetState(IGameModelsState newState)
 		{
 			// Any other state type is silently ignored, so SlotsState keeps its previous value.
-			if (newState is DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State)
+			if (newState is State)
 			{
 				SlotsState = (State)newState;
 			}
