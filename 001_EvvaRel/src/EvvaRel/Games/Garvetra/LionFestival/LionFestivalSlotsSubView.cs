@@ -524,14 +524,16 @@ namespace EvvaRel.Games.Garvetra.LionFestival
                 {
                     for (int i = 0; i < payLineYValues.Count; i++)
                     {
+                        int yy = i == 2 ? (paylineIndex < 20 ? payLineYValues[i] * 2 : (payLineYValues[i] * 2) + 1) : payLineYValues[i];
+
                         // Symbols are highlighted from reel 0 onward and stop at the first
                         // non-bonus symbol, as in a left-to-right run.
-                        if (!IsBonus(spinResult.ReelsBySymbolIndex[i][payLineYValues[i]]))
+                        if (!IsBonus(spinResult.ReelsBySymbolIndex[i][yy]))
                         {
                             break;
                         }
 
-                        UnityEngine.GameObject symbolObj = SlotReels[i].getSymbolByLocation(payLineYValues[i]).GetComponent<SlotSymbolController>().GetActiveSymbol();
+                        UnityEngine.GameObject symbolObj = SlotReels[i].getSymbolByLocation(yy).GetComponent<SlotSymbolController>().GetActiveSymbol();
                         symbolsFading.Add(symbolObj);
                         coroutainer.StartCoroutine(FadeSymbol(symbolObj));
                         mask--;
@@ -1207,14 +1209,14 @@ namespace EvvaRel.Games.Garvetra.LionFestival
         }
 
         /// <summary>
-        /// The substring match makes GOLDCOIN count as a bonus symbol here, together with the
+        /// The free-spin symbol counts as a bonus symbol here, together with the
         /// wildcard.
         /// </summary>
         public bool IsBonus(int index)
         {
             string temp = symbolsAtIndexPosition[index];
 
-            if (temp.Contains("COIN") || temp.Contains(SYM_WILDCARD))
+            if (temp.Contains(SYM_FREESPIN) || temp.Contains(SYM_WILDCARD))
             {
                 return true;
             }
