@@ -442,7 +442,7 @@ namespace EvvaRel.Games.Luxor
 			}
 			else
 			{
-				if(state.ChipPicksFuture.Length-1 > state.ChipPicksFuture.Length && state.ChipPicksFuture[state.ChipPicksFuture.Length-1].Length > 0)
+				if(state.ChipPicksFuture.Length > 0 && state.ChipPicksFuture[state.ChipPicksFuture.Length-1].Length > 0)
 				{
 					tk2dTextMeshUtils.SetText(topText, NumberFormatter.FormatNumber((long)state.ChipPicksFuture[state.ChipPicksFuture.Length-1][0], NumberFormatter.FORMATTING.SHORT_TWO_ZEROS, 2) + string.Empty);
 					tk2dTextMeshUtils.SetText(topTextPicked, NumberFormatter.FormatNumber((long)state.ChipPicksFuture[state.ChipPicksFuture.Length-1][0], NumberFormatter.FORMATTING.SHORT_TWO_ZEROS, 2) + string.Empty);
