@@ -50,8 +50,8 @@ namespace EvvaRel.Games.MonsterManiacs
 
             CalculateOffset();
 
-            // Holds at most five bonus symbols; a sixth match across the 5 reels would overflow
-            // these arrays, so a grid with more than five matches of one kind throws.
+            // Holds at most five bonus symbols; a sixth wheel or pick match across the 5 reels
+            // would overflow these arrays and throw, while extra card bonus matches are skipped.
             GameObject[] bonusSymbols = new GameObject[5];
 
             int[] xIndex = new int[5] { 0, 0, 0, 0, 0 };
@@ -103,7 +103,7 @@ namespace EvvaRel.Games.MonsterManiacs
                 {
                     for (int j = 0; j < this.getVisibleSymbolsPerReel(); j++)
                     {
-                        if (IsCardBonus(spinResult.ReelsBySymbolIndex[k][j]))
+                        if (count < bonusSymbols.Length && IsCardBonus(spinResult.ReelsBySymbolIndex[k][j]))
                         {
                             bonusSymbols[count] = SlotReels[k].getSymbolByLocation(j);
                             xIndex[count] = k;
