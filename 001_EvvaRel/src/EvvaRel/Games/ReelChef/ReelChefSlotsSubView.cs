@@ -98,7 +98,7 @@ namespace EvvaRel.Games.ReelChef
                 SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("Reelchef"), (SoundList)((int)SoundList.SFX_reelchef_ReelStop1_1 + (a - 1)), 0f);
             }
             SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("Reelchef"), SoundList.SFX_reelchef_anyBonus1, 0f);
-            SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("Reelchef"), SoundList.SFX_reelchef_anybonus2, 1f);
+            SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("Reelchef"), SoundList.SFX_reelchef_anybonus2, 0f);
         }
 
         /// <summary>
