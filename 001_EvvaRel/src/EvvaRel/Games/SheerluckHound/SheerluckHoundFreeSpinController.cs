@@ -137,9 +137,9 @@ namespace EvvaRel.Games.SheerluckHound {
 				recoveringIntoPickGame = true;
 			}
 
-			// This block runs again after the recovery block above when both apply.
-			// OriginalTotalFreeSpins is then appended to freeSpinsGiven twice.
-			if (slotsState.FreeSpinState != null && slotsState.FreeSpinState.Length > 0 && slotsState.FreeSpinState[0].NumRemainingFreeSpins > 0) {
+			// This block runs only when there is no pick game to recover. Otherwise the recovery
+			// block above has already restored the free-spin state.
+			else if (slotsState.FreeSpinState != null && slotsState.FreeSpinState.Length > 0 && slotsState.FreeSpinState[0].NumRemainingFreeSpins > 0) {
 				remainingFreeSpinCount = slotsState.FreeSpinState[0].NumRemainingFreeSpins;
 				requiredFreeSpinWager = slotsState.FreeSpinState[0].RequiredWager;
 				freeSpinsGiven.AddRange(slotsState.FreeSpinState[0].OriginalTotalFreeSpins);
