@@ -382,9 +382,9 @@ namespace EvvaRel.Games.VALRALIN
             AudioSource currentAudio = AudioSong.GetComponent<AudioSource>();
             if (currentAudio.clip != null)
             {
-                // Waits frame by frame until the clip's play position passes its length or the
-                // AudioSource is destroyed; with no clip the round ends at once.
-                while (currentAudio != null && currentAudio.time <= currentAudio.clip.length)
+                // Waits frame by frame until the clip stops playing or the AudioSource is
+                // destroyed; with no clip the round ends at once.
+                while (currentAudio != null && currentAudio.isPlaying)
                 {
                     yield return new WaitForEndOfFrame();
                 }
