@@ -132,12 +132,15 @@ namespace EvvaRel.Games.VALRALIN
                     float theta = (previousVector.x * currentVector.x + previousVector.y * currentVector.y) / ((Mathf.Sqrt((previousVector.x * previousVector.x) + (previousVector.y * previousVector.y)) * Mathf.Sqrt((currentVector.x * currentVector.x) + (currentVector.y * currentVector.y))));
                 
                     // Acos gives radians; this converts to degrees, and the result is unsigned, so
-                    // the turn is always applied in one direction.
+                    // its sign is taken from the turn direction below.
                     theta = (Mathf.Acos(theta) / Mathf.PI) * 180;
                     
                     // Equals is used because NaN never compares equal with ==.
                     if(theta.Equals(float.NaN))
                         theta = 0;
+
+                    if((previousVector.x * currentVector.y - previousVector.y * currentVector.x) < 0)
+                        theta = -theta;
                     
                     targetNote.transform.Rotate(new Vector3(0,-theta,0));
                 }
