@@ -38,6 +38,7 @@ namespace EvvaRel.Games.VALRALIN
         public override void InitParams(Vector3 pos, Vector3 dest, Vector3 offset, GameObject meterBurstPrefab, Popsicle popsicle = null)
         {
             waitForRewind = true;
+            hasCreatedHitEffect = false;
 
             target = dest;
             position = pos;
