@@ -123,8 +123,10 @@ namespace EvvaRel.Games.VALRALIN
                     {
                         SubView.PlayBonusGame((SlotsBonusComponent)component);
                     }
-                    catch
+                    catch (System.Exception e)
                     {
+                        Debug.LogException(e);
+                        willEnterBonusGame = false;
                     }
 				}
             }
