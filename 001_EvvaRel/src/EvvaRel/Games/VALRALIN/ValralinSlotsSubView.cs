@@ -222,7 +222,7 @@ namespace EvvaRel.Games.VALRALIN
 
 			// The game-over dialog is queued only when a finished game is pending and no free
 			// spins are left to resume; PlayOpeningAnimation shows it.
-			if(VALRALINMetaData.GameOver.Count > 0 && VALRALINMetaData.SlotsState.FreeSpinState.Length == 0)
+			if(VALRALINMetaData.GameOver.Count > 0 && (VALRALINMetaData.SlotsState.FreeSpinState == null || VALRALINMetaData.SlotsState.FreeSpinState.Length == 0))
 			{
 				m_willDisplayDialogue = true;
 			}
