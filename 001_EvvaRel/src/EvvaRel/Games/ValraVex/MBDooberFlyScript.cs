@@ -44,7 +44,7 @@ namespace EvvaRel.Games.ValraVex
             int currentSurferNum = 0;
             // With no mid-game entry the surfer number defaults to 0; the value is
             // CurrentOrTargetSurferNumber minus one, so 1 maps to case 0.
-            if (metaData.MidGame.Length > 0)
+            if (metaData != null && metaData.MidGame != null && metaData.MidGame.Length > 0)
             {
                 currentSurferNum = metaData.MidGame.First().CurrentOrTargetSurferNumber - 1;
             }
