@@ -111,10 +111,9 @@ namespace EvvaRel.Games.ValraVex
             }
             else
             {
-                // With MidGame null, DefaultIfEmpty throws, and so do the later lines whenever
-                // this field is null.
-                var midGameState = MidGame.DefaultIfEmpty(new MidGameStateDTO()).First();
-                var spinToSurf = midGameState.SpinningToSurfBonus.DefaultIfEmpty(new SpinningToSurfBonusDTO()).First();
+                // A null MidGame or surf bonus list is treated as empty, so defaults are used.
+                var midGameState = (MidGame ?? Enumerable.Empty<MidGameStateDTO>()).DefaultIfEmpty(new MidGameStateDTO()).First();
+                var spinToSurf = (midGameState.SpinningToSurfBonus ?? Enumerable.Empty<SpinningToSurfBonusDTO>()).DefaultIfEmpty(new SpinningToSurfBonusDTO()).First();
                 BonusSymbolCount = spinToSurf.BonusSymbolCount;
             }
 
