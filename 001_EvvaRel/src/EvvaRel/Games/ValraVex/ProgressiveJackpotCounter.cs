@@ -128,9 +128,10 @@ namespace EvvaRel.Games.ValraVex {
             RollUp.Paused = true;
             yield return StartCoroutine(DisplayText("JACKPOT WON", JackpotWonTextColor, 2.5f));
 
-            // Resets to the placeholder rather than the reported balance. InitializeCounter then
-            // restarts the progress cycle.
+            // Resets to the reported balance. InitializeCounter restarts the progress cycle.
             InitializeCounter();
+            RollUp.ForceJumpToValue(jackpotModel.Balance.Actual * (decimal)UnityEngine.Random.Range(0.85f, 0.91f));
+            RollUp.UpdateRollUpTarget(jackpotModel.Balance.Actual);
         }
 
         IEnumerator BeginJackpotWonByPlayerDisplay(JackpotState jackpotModel)
