@@ -9,7 +9,7 @@ namespace EvvaRel.Games.ValraVex
         {
            
             // Z orders symbols by row: row 3 gets z 0.03, and row -1 gets 0.05.
-            base.SetSymbol(symbolIndex, yPosition, reelIndex, false);
+            base.SetSymbol(symbolIndex, yPosition, reelIndex, fake);
 
             if (yPosition == -1)
             {
