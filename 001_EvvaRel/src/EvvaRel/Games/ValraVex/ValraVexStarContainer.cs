@@ -93,8 +93,9 @@ namespace EvvaRel.Games.ValraVex{
 		IEnumerator coDooberToContainer (ValraVexWedges wedge, GameObject wedgeGO, int starNumber, float dooberScaleStart, float dooberScaleEnd, float delaySpawnTime = 0.0f, float delayFlightTime = 0.0f, bool isWipeout = false)
 		{
 			
-			// timeIncrement is a field shared by every running flight and keeps the overshoot past
+			// timeIncrement is local to each running flight and keeps the overshoot past
 			// each delay. With delaySpawnTime 0.5 and a 0.6 total, 0.1 carries into the next wait.
+			float timeIncrement = 0.0f;
 			while (true) {
 				timeIncrement += TimeManager.GetInstance ().DeltaTime;
 				if (timeIncrement >= delaySpawnTime) {
