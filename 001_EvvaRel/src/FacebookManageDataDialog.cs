@@ -61,12 +61,12 @@ public class FacebookManageDataDialog : Dialog {
 		NetworkManager.Instance.LinkAccount_AssociateFacebook(DorveRo.Social.FacebookManager.Instance.AccessToken, 
 		                                                        CredentialsRequest.MigrationStrategy_.Destructive,
 		                                                        (CredentialsResponse cr) => {
-																	// This lambda is the failure callback; it re-enables
-																	// only global input, so the individual buttons stay
-																	// disabled.
+																	// This lambda is the success callback; it re-enables
+																	// input too. On failure OnLinkDataRequestFailed re-enables
+																	// the buttons so the dialog can be retried or closed.
 																	OnLinkDataRequestFailed();
 																},
-																null);
+																OnLinkDataRequestFailed);
 	}
 	
 	void KeepFacebookAccountDataPressed(BaseButton button)
@@ -110,7 +110,7 @@ public class FacebookManageDataDialog : Dialog {
 
 	private void OnLinkDataRequestFailed()
 	{
-		GuiWidgetManager.GetInstance().EnableInput(true);
+		SetAllButtonsEnabled(true);
 	}
 
 }
