@@ -450,8 +450,7 @@ namespace GameEngine2
         }
 
         /// <summary>
-        /// "any" matches a non-empty array or any string. For numbers "any" fails TryParse, so it
-        /// never matches an integer or float.
+        /// "any" matches a non-empty array, any string, and any integer or float.
         /// </summary>
         public bool evaluateTriggerValue(Newtonsoft.Json.Linq.JToken token, string triggerValue)
         {
@@ -481,6 +480,10 @@ namespace GameEngine2
             else if (token.Type == Newtonsoft.Json.Linq.JTokenType.Integer)
             {
                 int triggerValueInt = -1;
+                if (triggerValue.ToLower() == "any")
+                {
+                    return true;
+                }
                 if (Int32.TryParse(triggerValue, out triggerValueInt))
                 {
                     Newtonsoft.Json.Linq.JValue j = (Newtonsoft.Json.Linq.JValue)token;
@@ -497,6 +500,10 @@ namespace GameEngine2
             else if (token.Type == Newtonsoft.Json.Linq.JTokenType.Float)
             {
                 float triggerValueFloat = -1f;
+                if (triggerValue.ToLower() == "any")
+                {
+                    return true;
+                }
                 if (float.TryParse(triggerValue, out triggerValueFloat))
                 {
                     Newtonsoft.Json.Linq.JValue j = (Newtonsoft.Json.Linq.JValue)token;
