@@ -84,12 +84,15 @@ namespace GameEngine2
 							if(externalLoadedConfig != null)
 							{
 								// Copy all models to the original configuration
-								if(externalLoadedConfig.Models != null)
+								if(externalLoadedConfig.Models != null && loadedConfig.Models == null)
+								{
+									loadedConfig.Models = externalLoadedConfig.Models;
+								}
+								else if(externalLoadedConfig.Models != null)
 								{
 									if(externalLoadedConfig.Models.ModelStrategies != null)
 									{
-										// Models of the base config must be non-null for this
-										// merge; lists are appended in load order.
+										// Lists are appended in load order.
 										if(loadedConfig.Models.ModelStrategies != null)
 										{
 											loadedConfig.Models.ModelStrategies.AddRange(externalLoadedConfig.Models.ModelStrategies);
