@@ -88,9 +88,8 @@ namespace GameEngine2.ModelStrategies
                             if (pick.PickValues != null)
                             {
                                 // Compares the pick's free-spin count value with the table id;
-                                // this requires WildMultiplierTableId to be set and every pick
-                                // with values to have a non-null Value.
-                                if (pick.PickValues[0].Value.Value == WildMultiplierTableId.Value)
+                                // a missing table id or a pick with a null Value never matches.
+                                if (WildMultiplierTableId.HasValue && pick.PickValues[0].Value == WildMultiplierTableId)
                                 {
                                     GE2GameManager.GetInstance().GameModel.writableModel.SetTypedElement("MultiplierPlaqueValues", pick.PickValues[0].Alternate);
                                     break;
