@@ -67,8 +67,8 @@ namespace GameEngine2.ModelStrategies
 	{
 		public static AModelStrategy Translate(GoosePickGameModelStrategy gooseModel)
 		{
-			// Only the case where both pick arrays are null is rejected; a single null array still
-			// fails when its Length is read.
+			// Only the case where both pick arrays are null is rejected; a single null array is
+			// treated as having no picks.
 			if ((gooseModel == null) ||
 			    ((gooseModel.PostStopPicks == null) && (gooseModel.PlayerPicks == null)))
 			{
@@ -85,8 +85,8 @@ namespace GameEngine2.ModelStrategies
 			int numberOfPicks = 0;
 			// Player picks take the first indices and post-stop picks follow, so pick index equals
 			// history order.
-			numberOfPicks = gooseModel.PostStopPicks.Length;
-			numberOfPicks += gooseModel.PlayerPicks.Length;
+			numberOfPicks = (gooseModel.PostStopPicks != null) ? gooseModel.PostStopPicks.Length : 0;
+			numberOfPicks += (gooseModel.PlayerPicks != null) ? gooseModel.PlayerPicks.Length : 0;
 			pickModel.PickGameInfo.PickCounters = new PickLimitInfo(numberOfPicks, 0);
 			pickModel.PickGameInfo.RoundCounters = new PickLimitInfo(1, 0);
 			pickModel.PickGameInfo.CollectCounters = new PickLimitInfo(1, 0);
@@ -107,7 +107,7 @@ namespace GameEngine2.ModelStrategies
 			pickModel.PickRounds[0].DisplayPositions = null;
 			pickModel.PickRounds[0].PickHistory = null;
 			int currentIndex = 0;
-			for (int i=0; i<gooseModel.PlayerPicks.Length; i++)
+			for (int i=0; (gooseModel.PlayerPicks != null) && (i<gooseModel.PlayerPicks.Length); i++)
 			{
 				pickModel.PickRounds[0].Picks[currentIndex] = new PickDefinition();
 				pickModel.PickRounds[0].Picks[currentIndex].PickValues = new PickValue[1];
@@ -135,7 +135,7 @@ namespace GameEngine2.ModelStrategies
 				currentIndex++;
 			}
 			
-			for (int i=0; i<gooseModel.PostStopPicks.Length; i++)
+			for (int i=0; (gooseModel.PostStopPicks != null) && (i<gooseModel.PostStopPicks.Length); i++)
 			{
 				pickModel.PickRounds[0].Picks[currentIndex] = new PickDefinition();
 				pickModel.PickRounds[0].Picks[currentIndex].PickValues = new PickValue[1];
