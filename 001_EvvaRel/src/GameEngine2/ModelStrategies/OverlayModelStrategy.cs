@@ -64,9 +64,8 @@ namespace GameEngine2.ModelStrategies
 				}
 			}
 
-			// The sticky lock is added only when perReel is also present, so lock rows arriving
-			// alone are dropped.
-			if (perReel != null && LockRows != null && LockRows.Length > 0)
+			// The sticky lock is added whenever lock rows are present, with or without perReel.
+			if (LockRows != null && LockRows.Length > 0)
 			{
 				//this is for center reel sticky symbol
 				StickySymbolOverlay.Add(new ReelLock(CENTER_REEL, LockRows));
