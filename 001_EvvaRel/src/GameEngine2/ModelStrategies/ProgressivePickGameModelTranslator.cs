@@ -37,8 +37,8 @@ namespace GameEngine2.ModelStrategies
 
       // Player and post-stop picks share one array, e.g. 3 player picks and 9 post-stop picks give
       // 12 slots in Picks and PickOrder.
-      totalPicks = incomingModel.PostStopPicks.Length;
-      totalPicks += incomingModel.PlayerPicks.Length;
+      totalPicks = (incomingModel.PostStopPicks != null) ? incomingModel.PostStopPicks.Length : 0;
+      totalPicks += (incomingModel.PlayerPicks != null) ? incomingModel.PlayerPicks.Length : 0;
 
       model.PickGameInfo.PickCounters = new PickLimitInfo(totalPicks, 0);
       // One round with one match set required.
@@ -141,7 +141,7 @@ namespace GameEngine2.ModelStrategies
           L4.MatchValue = 0;
         }
 
-        L4.MatchCount = incomingModel.LevelToPerLevel.L4.PickCount;
+        L4.MatchCount = incomingModel.LevelToPerLevel.L4.PickCount ?? L4.MatchCount;
       }
 
       levels.Add(L4.MatchCategory,L4);
@@ -152,7 +152,7 @@ namespace GameEngine2.ModelStrategies
       int currentPick = 0;
 
       //first, get our collection of level inforamtion.
-      for (int i = 0; i < incomingModel.PlayerPicks.Length; i++)
+      for (int i = 0; incomingModel.PlayerPicks != null && i < incomingModel.PlayerPicks.Length; i++)
       {
         model.PickRounds[0].Picks[currentPick] = new PickDefinition ();
         model.PickRounds[0].Picks[currentPick].PickValues = new PickValue[1];
@@ -179,7 +179,7 @@ namespace GameEngine2.ModelStrategies
       }
 
       // Post-stop picks are appended, so their indices start at PlayerPicks.Length.
-      for (int i = 0; i < incomingModel.PostStopPicks.Length; i++)
+      for (int i = 0; incomingModel.PostStopPicks != null && i < incomingModel.PostStopPicks.Length; i++)
       {
         model.PickRounds[0].Picks[currentPick] = new PickDefinition ();
         model.PickRounds[0].Picks[currentPick].PickValues = new PickValue[1];
@@ -249,7 +249,7 @@ namespace GameEngine2.ModelStrategies
         PickMatch currentMatch = new PickMatch ();
         currentMatch.Matches = currentMatches.ToArray ();
         // A copy is taken so that changes made here leave the shared levels entry untouched.
-        currentMatch.MatchInfo = levels [match].Copy ();
+        currentMatch.MatchInfo = levels.ContainsKey (match) ? levels [match].Copy () : new MatchValues { MatchCategory = match };
 
         // A set is complete once reveals reach the required count, e.g. three L2 picks against a
         // count of 3. Both the round and game counters advance.
