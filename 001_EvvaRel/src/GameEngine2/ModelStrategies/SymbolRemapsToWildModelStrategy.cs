@@ -57,30 +57,30 @@ namespace GameEngine2.ModelStrategies
 				//In a scenario where ther has been a previous remap in this sprint, we just update the old remap to point to the new location
 				if(SymbolIDAsWild != null && wildIndex != -1)
 				{
-					// When the key already exists its value is updated, and the method returns at
-					// once, so the list remap below and the final store are skipped.
+					// When the key already exists its value is updated and the search stops; the
+					// list remap below and the final store still run.
 					foreach(KeyValuePair<int, int> thisPair in symbolRemap)
 					{
 						if(thisPair.Key == (int)SymbolIDAsWild)
 						{
 							// Assigning to the dictionary while enumerating it is followed
-							// straight away by the return, so enumeration does not continue after
+							// straight away by the break, so enumeration does not continue after
 							// the change.
 							symbolRemap[thisPair.Key] = wildIndex;
-							return;
+							break;
 						}
 					}
 					
 					//Otherwise its a new key value pair
-					symbolRemap.Add((int)SymbolIDAsWild, wildIndex);
+					symbolRemap[(int)SymbolIDAsWild] = wildIndex;
 				}
 				
 				//Process the mulitple symbols as wild,
 				//We want to do a similar proccess here, where we check for a remap, and if it exists, we just update the location
 				if(CurrentSymbolsAsWild != null)
 				{
-					// Each symbol is handled in array order; the first one already present ends
-					// the whole method.
+					// Each symbol is handled in array order; one already present is updated and
+					// the remaining symbols are still processed.
 					foreach(int symbol in CurrentSymbolsAsWild)
 					{
 						if(wildIndex != -1)
@@ -90,12 +90,12 @@ namespace GameEngine2.ModelStrategies
 								if(thisPair.Key == symbol)
 								{
 									symbolRemap[thisPair.Key] = wildIndex;
-									return;
+									break;
 								}
 							}
 							
 							//Otherwise its a new key value pair
-							symbolRemap.Add(symbol, wildIndex);
+							symbolRemap[symbol] = wildIndex;
 						}
 					}
 				}
