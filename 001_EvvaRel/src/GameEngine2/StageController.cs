@@ -156,7 +156,8 @@ namespace GameEngine2
 		public void parseSingleStageRunCommands(StageConfig stage, Dictionary<string, StageConfig> parsedConfigs)
 		{
 			// The in-progress marker stops a run cycle between stages from recursing forever.
-			if(stage != null && stage.parsingStage != StageConfig.ParsingStage.eParsingRunCommands)
+			if(stage != null && stage.parsingStage != StageConfig.ParsingStage.eParsingRunCommands
+				&& stage.parsingStage != StageConfig.ParsingStage.eParsingComplete)
 			{
 				stage.parsingStage = StageConfig.ParsingStage.eParsingRunCommands;
 				
