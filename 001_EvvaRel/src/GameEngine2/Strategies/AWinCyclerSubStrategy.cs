@@ -85,7 +85,7 @@ namespace GameEngine2.Strategies
             // Null or empty input leaves WaitTime unchanged; float.Parse throws on malformed text.
             if (parameters != null && parameters.Length > 0)
             {
-                WaitTime = float.Parse(parameters[0]);
+                WaitTime = float.Parse(parameters[0], System.Globalization.CultureInfo.InvariantCulture);
             }
         }
 
