@@ -1002,11 +1002,11 @@ namespace GameEngine2.Strategies {
 				// greys the meter out.
 				if (this.currentBet != adventureController.CurrentBet) {
 					this.currentBet = adventureController.CurrentBet;
-					// Convert.ToInt32 throws OverflowException for a bet above int.MaxValue.
-					int currentBet = Convert.ToInt32(this.currentBet);
+					// The bet is compared as a long, so bets above int.MaxValue are handled.
+					long currentBet = this.currentBet;
 					ToggleColorState(currentBet >= minimumBet);
 				} else {
-					int currentBet = Convert.ToInt32(this.currentBet);
+					long currentBet = this.currentBet;
 					if (minimumBet != -1 ) {
 						ToggleColorState(currentBet >= minimumBet);
 					} else {
