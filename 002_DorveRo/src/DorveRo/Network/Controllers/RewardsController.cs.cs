@@ -2,6 +2,7 @@ using DorveRo.Network.Models;
 using DorveRo.Network.Models.Purchases;
 using DorveRo.Rewards;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 namespace DorveRo.Network.Controllers
@@ -33,7 +34,7 @@ namespace DorveRo.Network.Controllers
             // parameters. When a location is given, x is sent as lat and y as lon.
             string urlQuery = "available";
             if (location.HasValue)
-                urlQuery += string.Format("?lat={0}&lon={1}", location.Value.x, location.Value.y);
+                urlQuery += string.Format(CultureInfo.InvariantCulture, "?lat={0}&lon={1}", location.Value.x, location.Value.y);
 
             RequestBuilder request = RequestBuilder.Get(GetPath(urlQuery));
             return new Transaction<List<AvailableReward>>(request, Singleton<INetworkManager, NetworkManager>.Instance.StartUp);
@@ -85,7 +86,7 @@ namespace DorveRo.Network.Controllers
             // location sends no parameters.
             string url = "properties";
             if (location.HasValue)
-                url += string.Format("?lat={0}&lon={1}", location.Value.x, location.Value.y);
+                url += string.Format(CultureInfo.InvariantCulture, "?lat={0}&lon={1}", location.Value.x, location.Value.y);
 
             RequestBuilder request = RequestBuilder.Get(GetPath(url));
             return new Transaction<List<RewardPropertyData>>(request, Singleton<INetworkManager, NetworkManager>.Instance.StartUp);
