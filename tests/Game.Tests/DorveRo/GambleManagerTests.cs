@@ -42,5 +42,34 @@ namespace Game.Tests.DorveRo
 				gamble.HideGambleButton();
 			}
 		}
+
+		/// <summary>
+		/// Two offers checked while the win anchor is inactive: once the anchor shows, the button
+		/// scales in to its prefab's size.
+		/// </summary>
+		[Fact]
+		public void AButtonShownTwiceUnderAnInactiveAnchorScalesInToItsSizeOnceTheAnchorShows()
+		{
+			GambleManager gamble = GambleManager.GetInstance();
+			GameObject anchor = new GameObject("WinAnchor");
+			anchor.SetActive(false);
+			gamble.SetGambleButtonAnchor(anchor.transform, new Vector3(0, -50, 0), 16);
+			Vector3 size = Resources.Load<GameObject>("Prefabs/RedBlackSuit_GambleButton").transform.localScale;
+			try
+			{
+				for (int offer = 0; offer < 2; offer++)
+				{
+					gamble.SetGambleTrigger(new RedBlackSuit_GambleTrigger { GambleGameName = "RedBlackSuit" });
+					Assert.True(gamble.CheckGambleTrigger("Mirage"));
+				}
+				anchor.SetActive(true);
+				Transform button = gamble.gambleButton.transform;
+				Assert.True(EngineLoop.RunUntil(() => button.localScale == size, 120), "the button's scale is " + button.localScale);
+			}
+			finally
+			{
+				gamble.HideGambleButton();
+			}
+		}
 	}
 }
