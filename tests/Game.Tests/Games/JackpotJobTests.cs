@@ -66,6 +66,28 @@ namespace Game.Tests.Games
 			}
 		}
 
+		/// <summary>
+		/// Another player's jackpot, won while playing through Facebook, reaches a player who is not logged in to
+		/// Facebook: its announcement plays at the end of a spin and ends, so the next one can play.
+		/// </summary>
+		[Fact]
+		public void Another_players_jackpot_is_announced_to_a_player_not_on_Facebook_and_the_announcement_ends()
+		{
+			Program.FromHome(program =>
+			{
+				dynamic jackpots = program.Instance("SlotsMetaControllers").SlotsProgressiveController;
+				LobbyGamesTests.OpenGame(program, "Luxor");
+				dynamic container = jackpots.getProgressiveContainer();
+				// As a new winner in the jackpot's data reaches the game (SlotsProgressiveController.OnNewJackpotWinner).
+				jackpots.queueRemoteWinEvent("100000000000002", 1000000L);
+				Spin(program);
+				// Played on till the game takes a spin again: the spin's end has started the announcement.
+				Ready(program);
+				Assert.Equal(0, (int)Program.Get(jackpots, "RemoteWinEvents").Count);
+				Assert.True(program.Until(() => !(bool)Program.Get(container, "playingAnim"), 1800), "the announcement does not end");
+			});
+		}
+
 		/// <summary>A spin through the view's spin button once the game takes one (see Ready).</summary>
 		static void Spin(Program program, string refused = "the spin button takes no tap")
 		{
