@@ -207,7 +207,8 @@ namespace DorveRo.Promo.Components
 		
 		public override string Release ()
 		{
-			// OnDestroy is empty here, so releasing leaves the GameObject in place.
+			// OnDestroy only drops the auto-dismiss subscription, so releasing leaves the
+			// GameObject in place.
 			OnDestroy();
 			return string.Empty;
 		}
@@ -221,7 +222,10 @@ namespace DorveRo.Promo.Components
 			return (IPromoController)_controller;
 		}
 
-		protected override void OnDestroy(){}
+		protected override void OnDestroy()
+		{
+			EventManager.AutoDismissDialog -= AutoDismissDialog;
+		}
 
 #endregion
 	}
