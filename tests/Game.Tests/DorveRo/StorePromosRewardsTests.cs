@@ -251,6 +251,16 @@ namespace Game.Tests.DorveRo
 		}
 
 		[Fact]
+		public void A_sale_and_a_banner_not_yet_given_a_group_leave_the_others_picked()
+		{
+			IPromoModelFactory models = PromoKernel(new Promo { Id = "SalePricing", Group = "sale1" }, new Promo { Id = "SaleBanner", Group = "sale_a" }).Get<IPromoModelFactory>();
+			models.Init(Promos(withUngrouped: true));
+
+			Assert.Equal("SalePricing", models.GetActiveModel((int)PromoType.STORE).PromoID);
+			Assert.Equal("SaleBanner", models.GetActiveModel((int)PromoType.BANNER).PromoID);
+		}
+
+		[Fact]
 		public void The_starter_pack_is_built_again_from_the_promos_and_products_each_time_the_products_arrive()
 		{
 			PlayerProgressManager player = PlayerProgressManager.GetInstance();
@@ -376,8 +386,11 @@ namespace Game.Tests.DorveRo
 				global::DorveRo.Analytics.Singleton<global::DorveRo.Analytics.UniversalAnalyticsManager>.Instance, player));
 		}
 
-		/// <summary>A PromosConfig with a sale, its bottom banner and a low-funds pricing group, built with LiteConfig's Create methods.</summary>
-		static PromosConfig Promos()
+		/// <summary>
+		/// A PromosConfig with a sale, its bottom banner and a low-funds pricing group, built with LiteConfig's Create methods;
+		/// withUngrouped, also a sale and a banner that have no group yet.
+		/// </summary>
+		static PromosConfig Promos(bool withUngrouped = false)
 		{
 			var b = new FlatBufferBuilder(256);
 			var saleGroup = PromotionGroup.CreatePromotionGroup(b, b.CreateString("sale1"), b.CreateString(""), b.CreateString("WEEKEND SALE"));
@@ -386,8 +399,15 @@ namespace Game.Tests.DorveRo
 			var banner = BottomBanner.CreateBottomBanner(b, b.CreateString("SaleBanner"), BottomBanner.CreateGroupsVector(b, new[] { bannerGroup }));
 			var lowFundsGroup = LowFundsBundleGroup.CreateLowFundsBundleGroup(b, b.CreateString("b"), 2, 3);
 			var lowFunds = LowFundsBundle.CreateLowFundsBundle(b, b.CreateString("LowFundsPricingTest1"), LowFundsBundle.CreateGroupsVector(b, new[] { lowFundsGroup }));
-			var promos = PromosConfig.CreatePromosConfig(b, PromosConfig.CreateTimedPromotionsVector(b, new[] { sale }),
-				PromosConfig.CreateBottomBannersVector(b, new[] { banner }), LowFundsBundlesOffset: PromosConfig.CreateLowFundsBundlesVector(b, new[] { lowFunds }));
+			var sales = new List<Offset<TimedPromotion>> { sale };
+			var banners = new List<Offset<BottomBanner>> { banner };
+			if (withUngrouped)
+			{
+				sales.Add(TimedPromotion.CreateTimedPromotion(b, b.CreateString("SpringPricing"), TimedPromotion.CreateGroupsVector(b, new Offset<PromotionGroup>[0])));
+				banners.Add(BottomBanner.CreateBottomBanner(b, b.CreateString("SpringBanner"), BottomBanner.CreateGroupsVector(b, new Offset<BottomBannerGroup>[0])));
+			}
+			var promos = PromosConfig.CreatePromosConfig(b, PromosConfig.CreateTimedPromotionsVector(b, sales.ToArray()),
+				PromosConfig.CreateBottomBannersVector(b, banners.ToArray()), LowFundsBundlesOffset: PromosConfig.CreateLowFundsBundlesVector(b, new[] { lowFunds }));
 			SlotsDataModel.FinishSlotsDataModelBuffer(b, SlotsDataModel.CreateSlotsDataModel(b, PromosConfigOffset: promos));
 			return SlotsDataModel.GetRootAsSlotsDataModel(new ByteBuffer(b.SizedByteArray())).PromosConfig;
 		}
