@@ -312,5 +312,18 @@ namespace Game.Tests.Views
 			Assert.Equal("Gems_MysteryBox2", quest.justRecievedReward.Id);
 			Assert.Equal(1, quest.mysteryBoxes["Gems_MysteryBox2"].TimesCollected);
 		}
+
+		[Fact]
+		public void The_quest_tracking_takes_a_next_quest_with_fewer_milestones()
+		{
+			Func<string, int[], PlayerQuestState> state = (id, done) => new PlayerQuestState
+			{
+				QuestId = id, QuestType = PlayerQuestType.Repeatable, EndTime = DateTime.UtcNow.AddDays(7),
+				Milestones = done.Select((accrued, i) => new PlayerQuestState.PlayerMilestoneState { MilestoneId = "M" + i, GoalAccrued = accrued, GoalTarget = 5 * (i + 1) }).ToList(),
+			};
+			var tracker = new global::DorveRo.Utilities.QuestAnalyticsTracker(state("Gems_1", new[] { 5, 10, 3 }), null);
+
+			Assert.Null(Record.Exception(() => tracker.UpdateState(state("Stars_1", new[] { 0, 0 }))));
+		}
 	}
 }
