@@ -89,12 +89,14 @@ namespace GameEngine2
                                 }
                             }
 
-                            if (externalLoadedConfig.Models != null)
+                            if (externalLoadedConfig.Models != null && loadedConfig.Models == null)
+                            {
+                                loadedConfig.Models = externalLoadedConfig.Models;
+                            }
+                            else if (externalLoadedConfig.Models != null)
                             {
                                 if (externalLoadedConfig.Models.ModelStrategies != null)
                                 {
-                                    // Assumes loadedConfig.Models is set whenever an external file
-                                    // has Models.
                                     if (loadedConfig.Models.ModelStrategies != null)
                                     {
                                         loadedConfig.Models.ModelStrategies.AddRange(externalLoadedConfig.Models.ModelStrategies);
