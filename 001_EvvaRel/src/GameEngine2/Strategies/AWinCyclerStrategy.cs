@@ -66,7 +66,7 @@ namespace GameEngine2.Strategies
             {
                 // float.Parse throws on malformed text, in which case neither this value nor any
                 // sub-strategy is updated.
-                WaitTime = float.Parse(parameters[0]);
+                WaitTime = float.Parse(parameters[0], System.Globalization.CultureInfo.InvariantCulture);
                 // Each sub-strategy gets the same wait time so their timing stays in step with the
                 // cycler; a null SubStrategies list throws here.
                 foreach (AWinCyclerSubStrategy subStrategy in SubStrategies)
