@@ -25,7 +25,7 @@ namespace GameEngine2.Strategies
 		{
 			if ((parameters != null) && (parameters.Length > 0))
 			{
-				WaitTime = float.Parse(parameters[0]);
+				WaitTime = float.Parse(parameters[0], System.Globalization.CultureInfo.InvariantCulture);
 
 				foreach (AWinCyclerSubStrategy subStrategy in SubStrategies)
 				{
