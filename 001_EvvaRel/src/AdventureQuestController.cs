@@ -225,7 +225,7 @@ public class AdventureQuestController : IDisposable
         }
 
         int minimumNodeBet = CurrentMinimumBet;
-        int currentBet = Convert.ToInt32( CurrentBet );
+        long currentBet = CurrentBet;
         bool isJackpotGoal = CurrentAdventure.IsJackpotGoal;
 
         // Jackpot goals need minimumNodeBet > -1, so a jackpot goal on a game with no progressive
@@ -277,7 +277,7 @@ public class AdventureQuestController : IDisposable
             // Game has a progressive (normal adventure jackpot goal)
             if ( hasProgressive ) {
                 var progressiveMinBetValue = _progressives.getCurrentProgressiveMinBet();
-                isBetBelowMin = ( Convert.ToInt32( CurrentBet ) < progressiveMinBetValue );
+                isBetBelowMin = ( CurrentBet < progressiveMinBetValue );
             } else {
                 // "fake jp", no progressive on the game, DISREGARD the min wager value of the node (activate a popup)
                 isBetBelowMin = true;
@@ -285,7 +285,7 @@ public class AdventureQuestController : IDisposable
         }
         else
         {
-            isBetBelowMin = ( Convert.ToInt32( CurrentBet ) < CurrentMinimumBet );
+            isBetBelowMin = ( CurrentBet < CurrentMinimumBet );
         }
 
         if ( isBetBelowMin )
