@@ -156,8 +156,7 @@ public class AdventureQuestAccumulator : BaseAccumulator
                     // minimum, even when that minimum is -1.
                     if (!currentAdventure.IsJackpotGoal || adventureQuestController.CurrentMinimumBet > -1)
                     {
-                        // Convert.ToInt32 throws OverflowException if the bet exceeds int range.
-                        this.ToggleColorState(System.Convert.ToInt32(adventureQuestController.CurrentBet) >= adventureQuestController.CurrentMinimumBet);
+                        this.ToggleColorState(adventureQuestController.CurrentBet >= adventureQuestController.CurrentMinimumBet);
                     }
                     else
                     {
