@@ -177,6 +177,22 @@ namespace Game.Tests.GameEngine2
 			}
 		}
 
+		// A game config with no models of its own takes those of the external config it lists, and
+		// its load completes.
+		[Fact]
+		public void AConfigWithoutModelsTakesTheModelsOfItsExternalConfig()
+		{
+			GE2TestGame.Start();
+			var downloads = new TestDownloads();
+			downloads.Texts["base.json"] = "{\"ExternalConfiguration\":[\"external\"]}";
+			downloads.Texts["external.json"] = "{\"Models\":{\"ModelStrategies\":[\"SpinModelStrategy\"]}}";
+			GE2GameManager.GetInstance().TransitionToGame(GE2TestGame.Name, null, GE2TestGame.Player, new GE2ReflectionHandler(), downloads);
+			GameConfiguration loaded = null;
+			GE2ConfigManager.GetInstance().LoadConfigJSON("base", config => loaded = config);
+			Assert.True(EngineLoop.RunUntil(() => loaded != null, 60), "the config did not load");
+			Assert.Equal(new[] { "SpinModelStrategy" }, loaded.Models.ModelStrategies);
+		}
+
 		private readonly List<string> events = new List<string>();
 
 		/// <summary>
