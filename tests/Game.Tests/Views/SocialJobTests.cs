@@ -194,6 +194,22 @@ namespace Game.Tests.Views
 			}));
 		}
 
+		// An overwrite on the manage-data dialog whose link the server refuses gives the dialog its
+		// buttons back, so the player can choose again or leave.
+		[Fact]
+		public void A_refused_overwrite_gives_the_manage_data_dialog_its_buttons_back()
+		{
+			FromHome(program =>
+			{
+				program.Instance("DialogManager").ShowDialogInAssetBundle("main", "prefabs/Dialogs/FacebookManageDataDialog");
+				Assert.True(program.Until(() => program.Is(program.Dialog, "FacebookManageDataDialog") && !program.Dialog.isAnimating), "no manage data dialog");
+				dynamic dialog = program.Dialog, overwrite = Program.Get(dialog, "m_overwriteProgressButton");
+				Program.Tap(overwrite);
+				Assert.False((bool)overwrite.IsEnabled);
+				Assert.True(program.Until(() => overwrite.IsEnabled && Program.Get(dialog, "m_mergeProgressButton").IsEnabled && Program.Get(dialog, "backButtonComp").IsEnabled, 1800), "the buttons stayed disabled");
+			});
+		}
+
 		[Fact]
 		public void The_app_requests_load_and_a_gift_goes_out_through_Facebook()
 		{
