@@ -805,9 +805,9 @@ namespace EvvaRel.Games.CaddyShaq
 
 		protected IEnumerator coEnter()
 		{
-			// Zero or more restores the normal button text; the count is never negative in the
-			// shown code, so this always runs.
-			if (static_RESUME_AUTOSPIN_COUNT >= 0)
+			// Zero or less restores the normal button text; a pending auto-spin resume keeps the
+			// view locked.
+			if (static_RESUME_AUTOSPIN_COUNT <= 0)
 			{
 				EventManager.OnUnlockView();
 				popsicle.Unlock();
