@@ -18,9 +18,9 @@ namespace EvvaRel.Games.Garvetra.ChinaMystery
     	
 		protected IEnumerator coEnter()
 	    {
-	    	// Any value of zero or more resets the button to a normal spin with the current cost
+	    	// Any value of zero or less resets the button to a normal spin with the current cost
 	    	// before the intro plays.
-	    	if(static_RESUME_AUTOSPIN_COUNT >= 0)
+	    	if(static_RESUME_AUTOSPIN_COUNT <= 0)
 			{
 				EventManager.OnUnlockView();
 		        popsicle.Unlock();
