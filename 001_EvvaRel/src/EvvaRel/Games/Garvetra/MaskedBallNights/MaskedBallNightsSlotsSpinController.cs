@@ -25,9 +25,9 @@ namespace EvvaRel.Games.Garvetra.MaskedBallNights
 		
 		protected IEnumerator coEnter()
 		{
-			// The spin button is reset only when the resume count is zero or more; a negative
-			// count skips the reset.
-			if(static_RESUME_AUTOSPIN_COUNT >= 0)
+			// The spin button is reset only when the resume count is zero or less; a pending
+			// auto-spin resume skips the reset.
+			if(static_RESUME_AUTOSPIN_COUNT <= 0)
 			{
 				EventManager.OnUnlockView();
 				this.popsicle.Unlock();
