@@ -17,9 +17,9 @@ namespace EvvaRel.Games.Glee
 
 		protected IEnumerator coEnter()
 		{
-			// Resets the view and spin button unless the resume count is negative; zero also
+			// Resets the view and spin button unless an auto-spin resume is pending; zero also
 			// resets.
-			if (static_RESUME_AUTOSPIN_COUNT >= 0)
+			if (static_RESUME_AUTOSPIN_COUNT <= 0)
 			{
 				EventManager.OnUnlockView();
 				popsicle.Unlock();
