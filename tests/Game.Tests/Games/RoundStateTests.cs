@@ -10,6 +10,7 @@ using CrystalPlanetState = DorveRo.Network.Models.Games.CrystalPlanet.GameStateD
 
 namespace Game.Tests.Games
 {
+	[Collection("EngineLoop")]
 	public class RoundStateTests
 	{
 		static IDictionary<string, object> Read(object dto)
@@ -55,6 +56,22 @@ namespace Game.Tests.Games
 			Assert.Equal(3, state.OnPlanetChosenData.PlanetID);
 			Assert.Equal(1500, state.OnPlanetChosenData.DigBonusInProgress[0].MoneyLeft);
 			Assert.Equal(3, state.OnPlanetChosenData.DigBonusInProgress[0].Futures[0].Cry[0].FS);
+		}
+
+		[Fact]
+		public void AFreeSpinWithNoSectorBonusKeepsTheOneBefore()
+		{
+			ConfigManager.Get<SlotsConfig>();
+			// The scene's managers, which a spin's result reports its jackpot part to.
+			(UnityEngine.GameObject.Find("/Managers") ?? new UnityEngine.GameObject("Managers")).AddComponent<SlotsMetaControllers>();
+			UnityEngine.EngineLoop.RunFrames(1);
+			var before = new SectorBonusDTO { SectorMultiplier = 2 };
+			var state = new EvvaRel.Games.CrystalPlanet.State(new CrystalPlanetState { MidGame = new MidGameStateDTO[0] });
+			state.SectorBonus = before;
+
+			state.ApplySpinResult(new EvvaRel.Games.CrystalPlanet.SpinResult(new ReelSpinDTO<ReelSpinEventDTO_Free> { PLW = new long[0], ReelSpinEvents = new[] { new ReelSpinEventDTO_Free { SectorBonusTriggered = new SectorBonusDTO[0] } } }));
+
+			Assert.Same(before, state.SectorBonus);
 		}
 	}
 }
