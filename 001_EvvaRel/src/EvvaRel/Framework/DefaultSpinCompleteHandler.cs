@@ -146,7 +146,11 @@ namespace EvvaRel.Framework
                         {
                             SubView.PlayBonusGame((SlotsBonusComponent)bonusComponent);
                         }
-                        catch { }
+                        catch (System.Exception e)
+                        {
+                            Debug.LogException(e);
+                            willEnterBonusGame = false;
+                        }
                     }
                 }
             }
