@@ -142,12 +142,14 @@ namespace EvvaRel.Games.Atw
 					yield return new WaitForSeconds(1.2f); //Give time for last spin to settle & animations to complete.		
 					try
 					{
-						// Any exception thrown while starting the bonus game is swallowed.
-						// willEnterBonusGame has already been set.
+						// Any exception thrown while starting the bonus game is logged, and
+						// willEnterBonusGame, already set, is cleared again.
 						SubView.PlayBonusGame((SlotsBonusComponent)component);
 					}
-					catch
+					catch (System.Exception e)
 					{
+						Debug.LogException(e);
+						willEnterBonusGame = false;
 					}
 				}
 			}
