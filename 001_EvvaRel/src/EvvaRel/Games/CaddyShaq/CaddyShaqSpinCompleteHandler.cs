@@ -189,14 +189,16 @@ namespace EvvaRel.Games.CaddyShaq
 					//most games will want a delay here to play win animations a little
 					yield return new WaitForSeconds(1.2f);
 
-					// Any exception from launching the bonus game is swallowed, so the spin
-					// sequence still completes.
+					// Any exception from launching the bonus game is logged and the bonus entry
+					// cleared, so the spin sequence still completes.
 					try
 					{
 						SubView.PlayBonusGame(bonusComponent as SlotsBonusComponent);
 					}
-					catch
+					catch (System.Exception e)
 					{
+						UnityEngine.Debug.LogException(e);
+						willEnterBonusGame = false;
 					}
 				}
 			}
