@@ -120,8 +120,11 @@ namespace EvvaRel.Games.EvmelorTwo
           {
             this.SubView.PlayBonusGame((DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents.SlotsBonusComponent)component);
           }
-          catch
-          {}
+          catch (System.Exception e)
+          {
+            UnityEngine.Debug.LogException(e);
+            this.willEnterBonusGame = false;
+          }
         }
       }
     }
