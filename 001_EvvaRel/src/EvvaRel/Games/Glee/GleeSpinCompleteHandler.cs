@@ -132,11 +132,15 @@ namespace EvvaRel.Games.Glee
                     yield return new WaitForSeconds(1.2f);
                     try
                     {
-                        // Any exception while opening the bonus game is swallowed, so the
-                        // coroutine goes on to the remaining components.
+                        // Any exception while opening the bonus game is logged and the bonus
+                        // entry cleared, so the coroutine goes on to the remaining components.
                         SubView.PlayBonusGame((SlotsBonusComponent)component);
                     }
-                    catch{}
+                    catch (System.Exception e)
+                    {
+                        Debug.LogException(e);
+                        willEnterBonusGame = false;
+                    }
                 }
             }
         }
