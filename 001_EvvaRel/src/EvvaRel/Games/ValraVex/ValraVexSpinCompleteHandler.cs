@@ -120,13 +120,14 @@ namespace EvvaRel.Games.ValraVex
                     yield return new WaitForSeconds(1.2f);
                     try
                     {
-                        // Any exception from launching the bonus game is swallowed, so the loop
-                        // goes on to the remaining components.
+                        // Any exception from launching the bonus game is logged and the bonus
+                        // entry cleared, so the loop goes on to the remaining components.
                         SubView.PlayBonusGame(((SlotsBonusComponent)component));
                     }
-                    catch
+                    catch (System.Exception e)
                     {
-                        //ignore
+                        Debug.LogException(e);
+                        willEnterBonusGame = false;
                     }
                 }
             }           
