@@ -40,10 +40,9 @@ namespace EvvaRel.Games.ValraVex
             }
 
             int Level = 1;
-            // This casts without a null check and reads MidGame directly, so null metadata,
-            // metadata of another type, or a null MidGame array throws here. An empty array keeps
-            // level 1.
-            if  (((MetaData)GameManager.GetInstance().GetMetaData()).MidGame.Length > 0)
+            // This casts without a null check, so null metadata or metadata of another type
+            // throws here. A null or empty MidGame array keeps level 1.
+            if  (((MetaData)GameManager.GetInstance().GetMetaData()).MidGame != null && ((MetaData)GameManager.GetInstance().GetMetaData()).MidGame.Length > 0)
             {
                 Level = ((MetaData)GameManager.GetInstance().GetMetaData()).MidGame.First().CurrentOrTargetSurferNumber;
             }
@@ -146,7 +145,7 @@ namespace EvvaRel.Games.ValraVex
         protected override void SetDialogBubbleGameText()
         {
             int Level = 1;
-            if (((MetaData)GameManager.GetInstance().GetMetaData()).MidGame.Length > 0)
+            if (((MetaData)GameManager.GetInstance().GetMetaData()).MidGame != null && ((MetaData)GameManager.GetInstance().GetMetaData()).MidGame.Length > 0)
             {
                 Level = ((MetaData)GameManager.GetInstance().GetMetaData()).MidGame.First().CurrentOrTargetSurferNumber;
             }
