@@ -44,8 +44,8 @@ namespace EvvaRel.Framework
 			}
 			else if (dictionary.ContainsKey("MidGame"))
 			{
-				// An empty "MidGame" list returns early, because First() would throw on it.
-				if (dictionary.GetEnumerable("MidGame").Count() > 0)
+				// An empty or null "MidGame" list returns early, because First() would throw on it.
+				if (dictionary.GetEnumerable("MidGame") != null && dictionary.GetEnumerable("MidGame").Count() > 0)
 				{
 					// Only the first MidGame entry is read, and its "WheelGameInPlay" list
 					// supplies the states.
