@@ -29,5 +29,20 @@ namespace Game.Tests.Games
 
 			Assert.Equal(global::GameEngine2.GameEngineCommonConfig.GameEngineVersion.GE1_5, games.getVersionByGameName(ConfigManager.Config.GetBaseGameName(round)));
 		}
+
+		[Fact]
+		public void A_state_with_no_surf_round_in_play_reads_with_no_bonus_symbols()
+		{
+			ConfigManager.Get<SlotsConfig>();
+			// The scene's managers, which the game's model registers with.
+			var managers = UnityEngine.GameObject.Find("/Managers") ?? new UnityEngine.GameObject("Managers");
+			if (managers.GetComponent<GameManager>() == null) managers.AddComponent<GameManager>();
+			if (managers.GetComponent<SlotsMetaControllers>() == null) managers.AddComponent<SlotsMetaControllers>();
+			UnityEngine.EngineLoop.RunFrames(1);
+			// A state the server sends with neither a mid-game nor an end-game list, which the wheel's state (MidGame == null) allows.
+			var metaData = new EvvaRel.Games.ValraVex.MetaData(new GameStateDTO { Common = new global::DorveRo.Network.Models.Common(), SymbolsAtIndexPosition = new string[0], ReelsBySymbolIndex = new int[0][] });
+
+			Assert.Equal(0, metaData.BonusSymbolCount);
+		}
 	}
 }
