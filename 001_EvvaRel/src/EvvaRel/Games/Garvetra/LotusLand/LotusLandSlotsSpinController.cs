@@ -23,9 +23,9 @@ namespace EvvaRel.Games.Garvetra.LotusLand
 
 		protected IEnumerator coEnter()
 		{
-			// This is always true, since the static count starts at zero and is never set below it
-			// in this code, so the button is always reset to normal spin here.
-			if (static_RESUME_AUTOSPIN_COUNT >= 0)
+			// Zero or less resets the button to normal spin; a pending auto-spin resume keeps the
+			// view locked.
+			if (static_RESUME_AUTOSPIN_COUNT <= 0)
 			{
 				EventManager.OnUnlockView();
 				popsicle.Unlock();
