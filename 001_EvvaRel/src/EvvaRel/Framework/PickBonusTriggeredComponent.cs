@@ -42,7 +42,7 @@ namespace EvvaRel.Framework
 			// no bonus starts.
 			if (dictionary.ContainsKey("PickGameTriggered"))
 			{
-				states = dictionary.GetEnumerable("PickGameTriggered").ToArray();
+				states = (dictionary.GetEnumerable("PickGameTriggered") ?? new object[0]).ToArray();
 			}
 			else if (dictionary.ContainsKey("PickBonusTriggered"))
 			{
