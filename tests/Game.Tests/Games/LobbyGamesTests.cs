@@ -119,6 +119,64 @@ namespace Game.Tests.Games
 			});
 		}
 
+		/// <summary>
+		/// A manual spin's win brings the gamble offer (Atw hosts it from level 1), whose button ends any autospin; an
+		/// autospin the player then starts from the popsicle is still on as its first spin ends. (A level-up's unlock
+		/// tutorial ends autospins itself just after its spin, so the offer's spin is one that does not level up.)
+		/// </summary>
+		[Fact]
+		public void An_autospin_started_after_a_manual_spins_gamble_offer_plays_on()
+		{
+			TimedBonusJobTests.Program.FromHome(program =>
+			{
+				dynamic slots = OpenGame(program, "Atw");
+				dynamic button = slots.spinButton.GetComponent(program.T("ScalingButton"));
+				dynamic controller = slots.CurrentSpinController;
+				int offers = 0, ended = 0;
+				bool leveledUp = false, autospinOn = false;
+				Action offered = () => offers++;
+				System.Reflection.EventInfo shown = program.T("DorveRo.Meta.Gamble.GambleManager").GetEvent("GambleButtonShown");
+				System.Reflection.EventInfo spinComplete = program.T("SlotsEventManager").GetEvent("SpinComplete");
+				Delegate spinEnded = (Delegate)TimedBonusJobTests.Program.Callback(spinComplete.EventHandlerType, r => { ended++; leveledUp = ((dynamic)r).Common.LevelUpEvent != null; autospinOn = controller.IsAutoSpinMode(); });
+				shown.AddEventHandler(null, offered);
+				spinComplete.AddEventHandler(null, spinEnded);
+				try
+				{
+					// Manual spins until a win brings the offer on a spin that does not level up.
+					for (int spins = 0, offersBefore = 0; offersBefore == offers || leveledUp; spins++)
+					{
+						Assert.True(spins < 30, "no win brought the gamble offer in 30 spins");
+						Assert.True(program.Until(() => Answered(program) && button.IsAcceptingInput && !controller.IsSpinning(), Limit), "the spin button takes no tap");
+						int before = ended;
+						offersBefore = offers;
+						TimedBonusJobTests.Program.Tap(button);
+						Assert.True(program.Until(() => Answered(program) && ended > before, Limit), "the spin did not end");
+					}
+
+					// The popsicle opened as its button opens it, then its first autospin button that the level has unlocked.
+					dynamic popsicle = slots.GetPopsicle();
+					if (!popsicle.IsOpen())
+						popsicle.OnPopPopsicle();
+					Assert.True(program.Until(() => popsicle.IsOpen(), Limit), "the popsicle did not open");
+					dynamic autospin = null;
+					foreach (dynamic b in popsicle.buttons)
+						if (autospin == null && !b.locked)
+							autospin = b;
+					Assert.NotNull(autospin);
+					int first = ended;
+					autospin.OnAutoSpin((string)autospin.GetComponent(program.T("ScalingButton")).messageString);
+					Assert.True(program.Until(() => controller.IsAutoSpinMode(), Limit), "the autospin did not start");
+					Assert.True(program.Until(() => Answered(program) && ended > first, Limit), "the autospin's first spin did not end");
+					Assert.True(autospinOn, "the autospin ended with its first spin");
+				}
+				finally
+				{
+					shown.RemoveEventHandler(null, offered);
+					spinComplete.RemoveEventHandler(null, spinEnded);
+				}
+			});
+		}
+
 		/// <summary>Taps MainView's back button once a player can: shown, and taking touches.</summary>
 		internal static void Back(TimedBonusJobTests.Program program)
 		{
