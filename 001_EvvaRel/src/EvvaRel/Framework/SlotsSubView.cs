@@ -823,7 +823,7 @@ namespace EvvaRel.Framework
 					if(hasAdvAccumulator)
 					{
 						int minBet = adventureController.CurrentMinimumBet;
-						int wagerPerLine = Convert.ToInt32(adventureController.CurrentBet);
+						long wagerPerLine = adventureController.CurrentBet;
 
 						bool isJackpotAdventure = adventureController.CurrentAdventure.IsJackpotGoal;
 						// A jackpot adventure warns only when the minimum bet is set, meaning
