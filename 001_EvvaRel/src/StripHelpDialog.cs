@@ -20,7 +20,7 @@ public class StripHelpDialog : SliderDialog
 		// Closes only while input is enabled, unless the caller forces it.
 		if (forceIfInputDisabled || GuiWidgetManager.GetInstance().IsInputEnabled())
 		{
-			StopCoroutine("coAnimateIn");
+			StopAnimateIn();
 			SoundManager.GetInstance().PlaySoundEffect("main", SoundList.SFX_message_click_vanish_generic);
 			if (cancelCallback != null)
 			{
