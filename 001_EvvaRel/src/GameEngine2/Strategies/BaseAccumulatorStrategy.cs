@@ -330,9 +330,7 @@ namespace GameEngine2.Strategies
 				SetMeterFillAmount( newFill );
 				yield return null;
 			}
-			// The last frame is set at a lerp below 1, so the meter can stop just short of the
-			// exact target.
-			currentMeterFill = newFill;
+			SetMeterFillAmount( fillAmount );
 		}
 		
 		protected void SetColor(Color barColor, Color wedgeColor)
