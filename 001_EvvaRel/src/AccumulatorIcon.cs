@@ -364,9 +364,7 @@ public class AccumulatorIcon : MonoBehaviour {
 			setMeterFill(newFill);
 			yield return null;
 		}
-		// Keeps the last value actually drawn, which can stop short of fillAmount because
-		// currentLerp passes 1 before the final frame is set.
-		currentMeterFill = newFill;
+		setMeterFill(fillAmount);
 	}
 	
 	void setMeterFill(float fillAmount)
