@@ -159,7 +159,11 @@ public abstract class GameObjectSliderArea : MonoBehaviour
 				yield return StartCoroutine(GetCardPrefabForIndex(i, 
                     delegate(GameObject loadedObj)
 					{
-						m_cachedCardPrefabDict.Add(GetCachedPrefabKeyForIndex(i), loadedObj);
+						string cacheKey = GetCachedPrefabKeyForIndex(i);
+						if (null != cacheKey && null != loadedObj && !m_cachedCardPrefabDict.ContainsKey(cacheKey))
+						{
+							m_cachedCardPrefabDict.Add(cacheKey, loadedObj);
+						}
 					}));
 				
 				objPrefab = TryGetCachedCardPrefabForIndex(i);
