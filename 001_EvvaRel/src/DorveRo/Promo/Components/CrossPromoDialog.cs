@@ -106,12 +106,18 @@ namespace DorveRo.Promo.Components
 				_character = temp != null? temp.GetComponent<SpriteRenderer>():null;
 
 				GameObject temp2 = GameObjectUtils.GetChildGameObjectByName(bodyTransform.gameObject, "urlButton");
-				// When "urlButton" is found by name no press handler is attached here; only the
-				// fallback search below attaches one.
+				// When "urlButton" is found by name its press handler is attached here; otherwise
+				// the fallback search below attaches one.
 				if(temp2 != null)
 				{
 					_button = temp2 != null? temp2.GetComponent<SpriteRenderer>():null;
 					_scalingButton = temp2.GetComponent<ScalingButton>();
+					if(_scalingButton != null)
+					{
+						_scalingButton.ButtonPressedEvent += delegate(BaseButton button) {
+							ExecuteButton(button);
+						};
+					}
 				}
 				else
 				{
@@ -201,7 +207,8 @@ namespace DorveRo.Promo.Components
 		
 		public override string Release ()
 		{
-			// OnDestroy is empty here, so releasing leaves the GameObject in place.
+			// OnDestroy only drops the auto-dismiss subscription, so releasing leaves the
+			// GameObject in place.
 			OnDestroy();
 			return string.Empty;
 		}
@@ -215,7 +222,10 @@ namespace DorveRo.Promo.Components
 			return (IPromoController)_controller;
 		}
 
-		protected override void OnDestroy(){}
+		protected override void OnDestroy()
+		{
+			EventManager.AutoDismissDialog -= AutoDismissDialog;
+		}
 
 #endregion
 	}
