@@ -52,23 +52,15 @@ public class DownloadJourneyDialog : Dialog {
 
   /// <summary>
   /// Once the card is ready, dialogs close and the strip transition fires only once, guarded by
-  /// once.
+  /// once. Without a card, dialogs close once and no transition fires.
   /// </summary>
   protected override void Update() {
-    if (this.card == null) {
+    if (this.card == null || this.card.IsReady()) {
       if (!once) {
         DialogManager.GetInstance().DismissAllDialogs();
-        once = true;
-      }
-
-      base.Update();
-      return;
-    }
-
-    if (this.card.IsReady()) {
-      if (!once) {
-        DialogManager.GetInstance().DismissAllDialogs();
-        EventManager.OnTransitionToStrip();
+        if (this.card != null) {
+          EventManager.OnTransitionToStrip();
+        }
         once = true;
       }
     }

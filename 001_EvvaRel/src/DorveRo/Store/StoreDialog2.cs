@@ -141,11 +141,7 @@ namespace DorveRo.Store {
 		/// </summary>
 		protected override IEnumerator coAnimateIn() {
 			//Hook into the Animation:
-			while (!_storeController.AreProductsReady) {
-				yield return null;
-			}
-			
-			BuildDialogContents();
+			yield return coBuildWhenProductsReady();
 			
 			yield return StartCoroutine(Base_Dialog_coAnimateIn());
 		}

@@ -254,8 +254,7 @@ namespace DorveRo.Promo.Components
 		{
 			// Polls once per frame until products are ready; the animation never starts before
 			// then.
-			while (!_controller.AreProductsReady) { yield return null; }
-			BuildDialogContents();
+			yield return coBuildWhenProductsReady();
 			yield return StartCoroutine(Base_Dialog_coAnimateIn());
 		}
 
