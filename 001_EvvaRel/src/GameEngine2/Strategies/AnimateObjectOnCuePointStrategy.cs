@@ -64,7 +64,7 @@ namespace GameEngine2.Strategies
             // the map is still null.
             foreach (var animator in animators)
             {
-                animator.Value.Play(IdleAnimationName);
+                if (animator.Value != null) animator.Value.Play(IdleAnimationName);
             }
         }
         
