@@ -74,9 +74,9 @@ namespace GameEngine2.Strategies
             {
                 Animator animator = null;
 
-                // A null AnimatorPath is not equal to string.Empty, so it reaches Find. Leave the
+                // A null or empty AnimatorPath does not reach Find. Leave the
                 // path empty to use the symbol object's own Animator.
-                if (AnimatorPath != string.Empty)
+                if (!string.IsNullOrEmpty(AnimatorPath))
                 {
                     UnityEngine.Transform grandchild = SlotSymbol.SymbolDictionary[symbol].transform.Find(AnimatorPath);
                     if (grandchild == null)
