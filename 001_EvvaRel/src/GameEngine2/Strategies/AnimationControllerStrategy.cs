@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
 using System.Diagnostics;
+using System.Globalization;
 
 namespace GameEngine2.Strategies {
     /// <summary>
@@ -140,6 +141,7 @@ namespace GameEngine2.Strategies {
 
             // When the state is already playing, returns without restarting and without waiting.
             // The handler added above stays subscribed.
+            animator.enabled = true;
             if (animator.GetCurrentAnimatorStateInfo(0).IsName(animationName)) {
                 yield break;
             } else {
@@ -189,6 +191,13 @@ namespace GameEngine2.Strategies {
                 if (animator == null) {
                     animator = obj.GetComponentInChildren<Animator>();
                 }
+                AnimationEvents objectEvents = obj.GetComponent<AnimationEvents>();
+                if (objectEvents == null) {
+                    objectEvents = obj.GetComponentInChildren<AnimationEvents>();
+                }
+                if (objectEvents != null) {
+                    animationEvents = objectEvents;
+                }
                 yield return StartCoroutine(Play(parameters));
 
             }
@@ -204,7 +213,7 @@ namespace GameEngine2.Strategies {
             }
             float transitionDuration = 0f;
             if (parameters.Length > 1) {
-                transitionDuration = float.Parse(parameters [1]);
+                transitionDuration = float.Parse(parameters [1], CultureInfo.InvariantCulture);
             }
 
             if (animator == null) {
@@ -221,6 +230,7 @@ namespace GameEngine2.Strategies {
                 animationEvents.StringEventListener += HandleStringEventListener;
             }
 
+            animator.enabled = true;
             // A repeat of the same name restarts the state from time 0, since cross-fading into
             // the current state would not replay it.
             if (CheckIfAnimationReplay()) {
@@ -241,7 +251,7 @@ namespace GameEngine2.Strategies {
             }
             float transitionDuration = 0f;
             if (parameters.Length > 1) {
-                transitionDuration = float.Parse(parameters [1]);
+                transitionDuration = float.Parse(parameters [1], CultureInfo.InvariantCulture);
             }
 
             if (AnimationObjectList == null) {
@@ -286,7 +296,7 @@ namespace GameEngine2.Strategies {
                 Trace.TraceError("[Stop] Animator has no reference.");
                 yield break;
             }
-            // Disabling freezes the animator; nothing here enables it again.
+            // Disabling freezes the animator until the next Play or CrossFade enables it again.
             animator.enabled = false;
             yield return null;
         }
