@@ -22,6 +22,7 @@ namespace GameEngine2.Strategies
         protected List<List<float>> symbolZOrders = new List<List<float>>();
         protected List<GameObject> slotSymbolObjects = new List<GameObject>();
         protected Coroutine coroutine = null;
+        protected int[][] tracingReelRows = null;
         /// <summary>
         /// Only one depth is kept for restoring a whole highlighted group, so every symbol in it
         /// goes back to the z of the last one added.
@@ -260,6 +261,15 @@ namespace GameEngine2.Strategies
             // restored below.
             if (null != coroutine)
                 StopCoroutine(coroutine);
+            if (null != tracingReelRows)
+            {
+                foreach (int[] reelRow in tracingReelRows)
+                {
+                    GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.GAMESKIN_END_TRACERSFROMCENTERTOSYMBOL_ONE, new List<int>() { reelRow[0], reelRow[1] });
+                }
+                tracingReelRows = null;
+                slotSymbolObjects = new List<GameObject>();
+            }
             // Throws if Init has not finished loading the panel.
             blockingPanelInstance.SetActive(false);
 
@@ -374,6 +384,7 @@ namespace GameEngine2.Strategies
             blockingPanelInstance.SetActive(true);
             preZPos = 0;
             slotSymbolObjects = new List<GameObject>();
+            tracingReelRows = reelRowsContributing;
             foreach (int[] reelRow in reelRowsContributing)
             {
                 // Each entry must be {reel, row}; shorter arrays throw.
@@ -390,6 +401,7 @@ namespace GameEngine2.Strategies
             {
                 GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.GAMESKIN_END_TRACERSFROMCENTERTOSYMBOL_ONE, new List<int>() { reelRow[0], reelRow[1] });
             }
+            tracingReelRows = null;
             StopHighlightingSymbols();
         }
 
