@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 
 using UnityEngine;
 
@@ -305,9 +306,7 @@ namespace GameEngine2.Strategies
 			// Setup parameters
 			if (parameters.Length > 0)
 			{
-				// float.Parse follows the current culture, so the decimal separator depends on
-				// locale.
-				alpha = (float.Parse(parameters[0]));
+				alpha = (float.Parse(parameters[0], CultureInfo.InvariantCulture));
 			}
 			
 			var particleSystem = effectObject.transform.GetComponent<ParticleSystem>() as ParticleSystem;
@@ -339,15 +338,15 @@ namespace GameEngine2.Strategies
 			// Setup parameters
 			if (parameters.Length > 0)
 			{
-				duration = float.Parse(parameters[0]);
+				duration = float.Parse(parameters[0], CultureInfo.InvariantCulture);
 			}
 			if (parameters.Length > 1)
 			{
-				startingAlpha = float.Parse(parameters[1]);
+				startingAlpha = float.Parse(parameters[1], CultureInfo.InvariantCulture);
 			}
 			if (parameters.Length > 2)
 			{
-				endingAlpha = float.Parse(parameters[2]);
+				endingAlpha = float.Parse(parameters[2], CultureInfo.InvariantCulture);
 			}
 			
 			var particleSystem = effectObject.transform.GetComponent<ParticleSystem>() as ParticleSystem;
