@@ -92,7 +92,7 @@ namespace GameEngine2.Strategies
 				// from float.Parse.
 				if (AnimationParam.Length > 1)
 				{
-					float dur = float.Parse(AnimationParam[1]);
+					float dur = float.Parse(AnimationParam[1], System.Globalization.CultureInfo.InvariantCulture);
 					yield return new WaitForSeconds(dur);
 				}
 			}
@@ -118,7 +118,7 @@ namespace GameEngine2.Strategies
 
 						if (symbolStrategies != null && this.ChildrenName != null)
 						{
-							if (elem.reel != null && this.ChildrenName.Count >= (int)elem.reel)
+							if (elem.mulitplier != null && this.ChildrenName.Count >= (int)elem.mulitplier)
 							{
 								foreach (ASlotSymbolStrategy strategy in symbolStrategies)
 								{
@@ -126,7 +126,7 @@ namespace GameEngine2.Strategies
 
 									// The multiplier picks the child by one-based position, so a
 									// multiplier of 2 activates ChildrenName[1]; the guard above
-									// checks the list against the reel, not the multiplier.
+									// checks the list against the multiplier.
 									this.ActivateChildren(go, this.ChildrenName[(int)elem.mulitplier - 1]);
 
 									//look for animator
