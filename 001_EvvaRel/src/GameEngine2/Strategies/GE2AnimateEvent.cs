@@ -81,13 +81,13 @@ namespace GameEngine2.Strategies
                 }
                 else if (currentEvent > GameEngine2.GameEvents.ArtEvent.SYMBOL_EVENTS_STARTING_MARKER && currentEvent <= GameEngine2.GameEvents.ArtEvent.SYMBOL_CUSTOM)
                 {
-                    if (currentEvent == GameEngine2.GameEvents.ArtEvent.REEL_CUSTOM)
+                    if (currentEvent == GameEngine2.GameEvents.ArtEvent.SYMBOL_CUSTOM)
                     {
                         GE2GameManager.GetInstance().Events.RegisterEvent(customEventName, HandleSymbolEvent);
                     }
                     else
                     {
-                        // Symbol values after SYMBOL_ALL up to and including SYMBOL_CUSTOM
+                        // Symbol values after SYMBOL_ALL and before SYMBOL_CUSTOM
                         // register by enum value here.
                         GE2GameManager.GetInstance().Events.RegisterEvent(currentEvent, HandleSymbolEvent);
                     }
@@ -168,7 +168,7 @@ namespace GameEngine2.Strategies
 		public void HandleWinCelebrationEvent (object data) {
 			string winData = (string)data;
 
-			if (winData != winEventLevel.ToString() || winEventLevel == WinLevels.ALL)
+			if (winData == winEventLevel.ToString() || winEventLevel == WinLevels.ALL)
 			{
 				HandleEvent(data);
 			}
