@@ -353,15 +353,15 @@ namespace GameEngine2.Strategies
 		}
 
 		/// <summary>
-		/// Symbols are walked in PickSymbols order, not history order, while pickIndex walks the
-		/// history in order. Values line up only when both orders agree.
+		/// Symbols are walked in PickSymbols order, and each takes the value of the history entry
+		/// with its own display position.
 		/// </summary>
 		protected virtual IEnumerator RevealAllSelected(bool isRecovery, PickDefinition[] pickDefinitions, PickIndexPair[] pickHistory, float waitBeforeReveal, float waitAfterReveal)
 		{
 			if (pickDefinitions == null || pickDefinitions.Length <= 0)
 			{
 				Trace.TraceError("GE2PickSymbolManager.RevealAllSelected, Invalid pickDefinitions received.");
-				yield return null;
+				yield break;
 			}
 
 			if (pickHistory != null && pickHistory.Length > 0 && PickSymbols != null && PickSymbols.Count > 0)
@@ -371,7 +371,6 @@ namespace GameEngine2.Strategies
 				List<AGE2PickSymbol> symbolList= PickSymbols.Where(s => historyList.Contains(s.DisplayPosition)).ToList<AGE2PickSymbol>();
 
 				// Show all symbols in pick history - set to selected symbols
-				int pickIndex = 0;
 				foreach (AGE2PickSymbol pickSymbol in symbolList)
 				{
 					if (DebugOutput)
@@ -379,14 +378,13 @@ namespace GameEngine2.Strategies
 						Trace.TraceInformation("GE2PickSymbolManager.RevealAllSelected (" + pickSymbol.DisplayPosition + ")");
 					}
 
-					// The bound is checked against pickDefinitions, yet the index used is the
-					// history entry's PickIndex, so the check does not cover that lookup.
-					if (pickIndex < pickDefinitions.Length)
+					// The history entry's PickIndex is checked against pickDefinitions before use.
+					PickIndexPair pickAndIndex = pickHistory.First(h => (int)h.DisplayPosition == pickSymbol.DisplayPosition);
+					if (pickAndIndex.PickIndex < pickDefinitions.Length)
 					{
-						(pickSymbol as IGE2PickSymbol).SetValue(pickDefinitions[(int)pickHistory[pickIndex].PickIndex].PickValues);
+						(pickSymbol as IGE2PickSymbol).SetValue(pickDefinitions[(int)pickAndIndex.PickIndex].PickValues);
 						(pickSymbol as IGE2PickSymbol).ShowValue(true);
 					}
-					pickIndex++;
 
 					// Wait for specified time before revealing
 					yield return new WaitForSeconds(waitBeforeReveal);
@@ -428,14 +426,18 @@ namespace GameEngine2.Strategies
 			if (pickDefinitions == null || pickDefinitions.Length <= 0)
 			{
 				Trace.TraceError("GE2PickSymbolManager.RevealAllNotSelected, Invalid pickDefinitions received.");
-				yield return null;
+				yield break;
 			}
 
 			if (pickHistory == null || pickHistory.Length <= 0 || PickSymbols == null || PickSymbols.Count <= 0)
 			{
-				// As above, this yield does not stop the coroutine, so the code below still runs
-				// with the same inputs.
+				// For an empty history or symbol list this yield does not stop the coroutine, so
+				// the code below still runs with the same inputs.
 				yield return null;
+				if (pickHistory == null || PickSymbols == null)
+				{
+					yield break;
+				}
 			}
 
 			// Find the symbols that were not selected that contain the next picks that were not selected
