@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using DorveRo.Meta.Gamble;
 using DorveRo.Network;
 using DorveRo.Network.Models;
 using GameEngine2;
@@ -191,6 +192,35 @@ namespace Game.Tests.GameEngine2
 			GE2ConfigManager.GetInstance().LoadConfigJSON("base", config => loaded = config);
 			Assert.True(EngineLoop.RunUntil(() => loaded != null, 60), "the config did not load");
 			Assert.Equal(new[] { "SpinModelStrategy" }, loaded.Models.ModelStrategies);
+		}
+
+		// The gamble adapter of a GE2 game that was left no longer handles the gamble: a gamble
+		// that ends later reaches the next game's view, and the left game unlocks nothing.
+		[Fact]
+		public void AGambleAfterTheGameIsLeftIsNotHandledByItsGambleAdapter()
+		{
+			var gambleAdapter = new GameObject("Gamble").AddComponent<GambleAdapterStrategy>();
+			gambleAdapter.SidebarCollectionStrategy = gambleAdapter.gameObject.AddComponent<SidebarCollectionStrategy>();
+			gambleAdapter.Init();
+			UnityEngine.Object.Destroy(gambleAdapter.gameObject);
+			EngineLoop.RunFrames(1);
+			int unlocks = 0, nextViewHeard = 0;
+			EventManager.UnlockViewHandler unlocked = () => unlocks++;
+			Action nextView = () => nextViewHeard++;
+			EventManager.UnlockView += unlocked;
+			GambleManager.GambleGameEnd += nextView;
+			try
+			{
+				Exception thrown = Record.Exception(() => GambleManager.OnGambleGameEnd());
+				Assert.Equal(0, unlocks);
+				Assert.Null(thrown);
+				Assert.Equal(1, nextViewHeard);
+			}
+			finally
+			{
+				EventManager.UnlockView -= unlocked;
+				GambleManager.GambleGameEnd -= nextView;
+			}
 		}
 
 		private readonly List<string> events = new List<string>();

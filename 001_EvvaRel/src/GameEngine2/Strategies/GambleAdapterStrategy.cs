@@ -64,14 +64,24 @@ namespace GameEngine2.Strategies
 		
 		public override void Init()
 		{
-			// These static events are subscribed here and never unsubscribed, so calling Init
-			// twice runs every handler twice.
+			// These static events are removed before being added again, so calling Init
+			// twice does not run a handler twice. They are removed again in OnDestroy.
+			GambleManager.GambleGameStart			-= OnGambleGameStart;
+			GambleManager.GambleGameResults			-= OnGambleGameResults;
+			GambleManager.GambleGameEnd				-= OnGambleGameEnd;
 			GambleManager.GambleGameStart			+= OnGambleGameStart;
 			GambleManager.GambleGameResults			+= OnGambleGameResults;
 			GambleManager.GambleGameEnd				+= OnGambleGameEnd;
 		}
 
 		#endregion
+
+		protected void OnDestroy()
+		{
+			GambleManager.GambleGameStart			-= OnGambleGameStart;
+			GambleManager.GambleGameResults			-= OnGambleGameResults;
+			GambleManager.GambleGameEnd				-= OnGambleGameEnd;
+		}
 		
 		
 		
