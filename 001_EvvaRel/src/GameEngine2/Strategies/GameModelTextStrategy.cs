@@ -48,8 +48,8 @@ namespace GameEngine2.Strategies
             // get a reference to the model
             Type modelType = Type.GetType("GameEngine2.ModelStrategies." + GameModelName);
             // GameModelName must name a type in GameEngine2.ModelStrategies; if it does not,
-            // Type.GetType returns null and reading modelType.Name throws.
-            AModelStrategy modelStrategy = GE2GameManager.GetInstance().GameModel.ComponentModel.getModel<AModelStrategy>(modelType.Name, string.Empty, true);
+            // Type.GetType returns null and the base value is used.
+            AModelStrategy modelStrategy = modelType == null ? null : GE2GameManager.GetInstance().GameModel.ComponentModel.getModel<AModelStrategy>(modelType.Name, string.Empty, true);
 
             if (modelStrategy == null)
             {
