@@ -210,6 +210,7 @@ namespace GameEngine2.Strategies
             // coroutines are started on it.
             coroutineRunner.StopAllCoroutines();
             isPlaying = false;
+            isInPrecycle = false;
             isCountingUp = false;
 
             if (nOfAKindStrategy != null)
