@@ -27,16 +27,18 @@ namespace GameEngine2.Strategies
         {
             float currentTime = 0f;
             float internalEndingSpinTime = ConfigurationData.EndingSpinTime;
+            bool subStrategiesStarted = false;
 
             while (currentTime < internalEndingSpinTime)
             {
                 // Sub-Strategy spin-ending
-                if (SubStrategies != null)
+                if (!subStrategiesStarted && SubStrategies != null)
                 {
+                    subStrategiesStarted = true;
                     foreach (AReelSpinSubStrategy substrategy in SubStrategies)
                     {
-                        // The sub-strategy ending coroutines are started again on every frame of
-                        // the loop, not once.
+                        // The sub-strategy ending coroutines are started once, on the first frame
+                        // of the loop.
                         StartCoroutine(substrategy.DoSpinEnding(this));
                     }
                 }
