@@ -297,7 +297,7 @@ namespace GameEngine2.Strategies {
         public IEnumerator PlayAnimationAtOutcomePosition(string[] param)
         {
             RevealOutcomesModelStrategy outcome = GE2GameManager.GetInstance().GameModel.ComponentModel.getModel<RevealOutcomesModelStrategy>(string.Empty, string.Empty, true);
-            if (outcome == null) {
+            if (outcome == null || outcome.PossibleWildFeature == null || outcome.PossibleWildFeature.Length == 0 || outcome.PossibleWildFeature[0] == null) {
                 yield break;
             }
             string outcomeResult = param[1];
@@ -363,6 +363,9 @@ namespace GameEngine2.Strategies {
         public IEnumerator RunMysteryOutcome(string[] param) {
             ChangeReelStripsForRevealOutcome(param[0]);
             int[][] outcome = RevealOutcomeResult();
+            if (outcome == null) {
+                yield break;
+            }
             for (int reel = 0; reel < outcome.Length; reel++) {
                 if (outcome[reel].Length < 3) {
                     continue;
