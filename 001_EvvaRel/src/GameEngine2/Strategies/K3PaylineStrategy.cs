@@ -244,7 +244,7 @@ namespace GameEngine2.Strategies
 			{
 				// Tweens over 0.25s. Newly created boxes were already placed at their point, so
 				// only reused boxes visibly move.
-				paylineSquares[paylineIterator].transform.localPositionTo(0.25f, payline.payLineControlPoints[paylineIterator]);
+				paylineSquares[paylineIterator].transform.localPositionTo(0.25f, paylineSquares[paylineIterator].transform.parent.InverseTransformPoint(payline.payLineControlPoints[paylineIterator]));
 
 				// Bit N of the mask lights the box on reel N. For example, mask 5 (binary 101)
 				// lights reels 0 and 2 and darkens reel 1.
