@@ -82,6 +82,10 @@ namespace GameEngine2.Strategies
                 obj.GetComponent<Animator>().Play(animationName);
             }
             
+            if(objsAnimating.Count == 0)
+            {
+                yield break;
+            }
             // Uses the override below, which waits until every object has reported completion.
             yield return StartCoroutine(WaitForAnimationComplete() );
         }
