@@ -67,7 +67,7 @@ namespace GameEngine2.Strategies
                         else if (succeedingReelIndex < lockedReels.Length)
                         {
                             int[] succeedingLockedReelArray = lockedReels[succeedingReelIndex];
-                            if (succeedingLockedReelArray.Length > 0)
+                            if (succeedingLockedReelArray != null && succeedingLockedReelArray.Length > 0)
                             {
                                 succeedingReelIndices.Add(succeedingReelIndex);
                                 reelLockIndexToSymbolID[succeedingReelIndex] = succeedingLockedReelArray[0];
