@@ -58,11 +58,10 @@ namespace GameEngine2.Strategies
             {
                 return reelStopSoundName;
             }
-			// Each match advances both the counter and the step. Step n is therefore reached only
-			// after n matches within the same reel set.
-			if (slotReel.SymbolCount(SymbolName) >= 1 && symbolCounter >= soundConfig.MinimumSymbolCount)
+			// Each match advances the counter. The step advances once the counter reaches the
+			// configuration's minimum within the same reel set.
+			if (slotReel.SymbolCount(SymbolName) >= 1 && ++symbolCounter >= soundConfig.MinimumSymbolCount)
 			{
-                symbolCounter++;
                 CurrentSoundConfigurationsIndex++;
                 reelStopSoundName = soundConfig.SoundName;
 			}
