@@ -33,7 +33,7 @@ namespace GameEngine2.Strategies
 				yield break;
 			}	
 		
-			// Outer index is the reel column and the inner length gives the row count. Row indices
+			// Outer index is the reel column and the inner entries are the marked row indices. Row indices
 			// are relative to the outcome rows through GetSlotSymbol.
 			int[][] outcomeResult = theOutcome.PerReelRowIndicesForOverlay;
 			
@@ -47,7 +47,7 @@ namespace GameEngine2.Strategies
                     {
                         // GetSlotSymbol returns null for out-of-range rows, and that null is not
                         // checked before SubStrategies is read.
-                        ASlotSymbolStrategy symbol = reel.GetSlotSymbol(r);
+                        ASlotSymbolStrategy symbol = reel.GetSlotSymbol(outcomeResult[c][r]);
                         foreach (ASlotSymbolSubStrategy subStrat in symbol.SubStrategies)
                         {
                             subStrat.HideSymbolOverlay(symbol);
