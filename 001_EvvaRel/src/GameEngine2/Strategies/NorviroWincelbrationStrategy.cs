@@ -235,6 +235,7 @@ namespace GameEngine2.Strategies
 						// sound gives 0, so the countdown loop exits at once.
 						UpdateChipDisplayDuration = GetSoundLength( soundName ) / 1000f;
 						
+						isWinPlaying = true;
 						StartCoroutine(coShowWinRollUp(totalWinnings));
 					} else {
 						Trace.TraceError( "Index out of bound! largestValueIndex = " + largestValueIndex + " (limit=" + SpinMetaData.WinCelebrationThresholds.Entries.Length + ")" );	
