@@ -73,11 +73,11 @@ namespace GameEngine2.Strategies
 		public bool CheckStateInternal()
 		{
 			OverlayModelStrategy overlayModel = GE2GameManager.GetInstance ().GameModel.ComponentModel.getModel<OverlayModelStrategy> (string.Empty, string.Empty, true) as OverlayModelStrategy;
-			if (overlayModel != null)
+			if (overlayModel != null && overlayModel.processedOverlay != null)
 			{
 				if (AuxObject == "ExpandingSymbolOverlay")
 				{
-					// processedOverlay is not null-checked here, unlike in EvaluateInternal.
+					// processedOverlay is null-checked above, as in EvaluateInternal.
 					return (overlayModel.processedOverlay.ExpandingSymbolOverlay != null);
 				} else if (AuxObject == "StickySymbolOverlay")
 				{
