@@ -26,8 +26,8 @@ namespace GameEngine2.Strategies
 
       if (MatchIncrementSymbols != null) 
       {
-        if (((pickDefinitions != null) || (pickDefinitions.Length > 0)) && 
-          ((pickHistory != null) || (pickHistory.Length > 0)))
+        if (((pickDefinitions != null) && (pickDefinitions.Length > 0)) && 
+          ((pickHistory != null) && (pickHistory.Length > 0)))
         {
           int pickCount = 0;
 
