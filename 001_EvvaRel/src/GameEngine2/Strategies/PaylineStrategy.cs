@@ -231,11 +231,12 @@ namespace GameEngine2.Strategies
             payline.renderedLine.SetLineWidth(15f);
             int totalPaylines = parsedPaylines.Count; // Number of all paylines
             // Offsets lines sharing a row so they don't overlap. The payline count is split into
-            // groups of totalPaylines / maximumNumReels (integer division), and a line's position
+            // groups of totalPaylines / maximumNumReels (integer division, at least 1), and a line's position
             // within its group picks the offset. Example: 20 paylines, 5 reels, spread 1 gives
             // groups of 4. Payline 6 is then at 6 % 4 = 2, so y = 2 * (100 / 4) - 50 = 0. Offsets
             // run from -50 upward in steps of 25.
-            float y = paylineId % (totalPaylines / maximumNumReels) * (PaylineSpreadFactor * 100 / (totalPaylines / maximumNumReels)) - PaylineSpreadFactor * 50; // Set a certain range for y cordinate of the payline 
+            int paylineGroupSize = Math.Max(1, totalPaylines / maximumNumReels);
+            float y = paylineId % paylineGroupSize * (PaylineSpreadFactor * 100 / paylineGroupSize) - PaylineSpreadFactor * 50; // Set a certain range for y cordinate of the payline 
             payline.payLineControlPoints = new List<Vector3>();
             if (parsedPaylines != null && parsedPaylines.Count >= paylineId)
 			{
