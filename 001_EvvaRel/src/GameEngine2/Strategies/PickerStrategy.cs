@@ -362,13 +362,16 @@ namespace GameEngine2.Strategies
 		}
 		
 		/// <summary>
-		/// Shroud must exist here, as it is not null-checked. Each unpicked value goes to the first
+		/// The shroud is shown only if it exists. Each unpicked value goes to the first
 		/// button whose symbol is still blank; showing it makes that button Picked, so the next
 		/// value moves to the next one. Extra values with no free button are dropped.
 		/// </summary>
 		public override IEnumerator RevealUnpickedValues()
 		{
-			this.Shroud.SetActive(true);
+			if (this.Shroud != null)
+			{
+				this.Shroud.SetActive(true);
+			}
 			
 			List<string> unpickedValues = GetUnpickedValues();
 			
