@@ -27,9 +27,8 @@ namespace GameEngine2.Strategies
             	Trace.TraceError("Not a valid cuepoint for this condition.");
                 return false;
             }
-            // int.Parse throws when that character is not a digit and never returns -1, so the
-            // check below cannot catch it.
-            int indexVal = int.Parse(cuepoint.Substring (index + 4, 1));
+            // A missing or non-digit character gives -1, which the check below rejects.
+            int indexVal = (index + 4 < cuepoint.Length && cuepoint[index + 4] >= '0' && cuepoint[index + 4] <= '9') ? cuepoint[index + 4] - '0' : -1;
             if(indexVal == -1)
             {
             	Trace.TraceError("Reel index not found in string: [" + cuepoint + "]");
