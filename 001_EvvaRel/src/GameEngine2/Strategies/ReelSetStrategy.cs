@@ -83,10 +83,9 @@ namespace GameEngine2.Strategies
 				reelsBySymbolIndex = spinModel.ReelsBySymbolIndex;
 			}
 
-			// These read the spin model directly and would fail if it is null, even though the
-			// null check below runs after them.
-			int[][] spinResultPaddingBefore = GetSpinResultPaddingBefore(activeReelStrip);
-			int[][] spinResultPaddingAfter = GetSpinResultPaddingAfter(activeReelStrip);
+			// These read the spin model directly, so they are only read once reel data is present.
+			int[][] spinResultPaddingBefore = reelsBySymbolIndex != null ? GetSpinResultPaddingBefore(activeReelStrip) : null;
+			int[][] spinResultPaddingAfter = reelsBySymbolIndex != null ? GetSpinResultPaddingAfter(activeReelStrip) : null;
 
 			// Determine reel strip as symbol indices to allow smooth switch over between regular reel strips and feature reel strips
 			List<List<string>> reelStrips = GE2GameManager.GetInstance().getCurrentStage().MetaData.ReelStrips.GetStrip(activeReelStrip);
