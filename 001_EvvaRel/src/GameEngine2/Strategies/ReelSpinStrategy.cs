@@ -766,18 +766,19 @@ namespace GameEngine2.Strategies
 			// lockstep.
 			float internalEndingSpinTime = this.ConfigurationData.EndingSpinTime * Random.Range(0.8f, 1.3f);
 			
+			// Start any substrategies first:
+			if (this.SubStrategies != null)
+			{
+				// This runs before the loop, so every substrategy's DoSpinEnding is started
+				// once per stop.
+				foreach (AReelSpinSubStrategy substrategy in this.SubStrategies)
+				{
+					StartCoroutine(substrategy.DoSpinEnding(this));
+				}
+			}
+
 			while (currentTime < internalEndingSpinTime)
 			{
-				// Start any substrategies first:
-				if (this.SubStrategies != null)
-				{
-					// This runs inside the loop, so every substrategy's DoSpinEnding is started
-					// again on each frame.
-					foreach (AReelSpinSubStrategy substrategy in this.SubStrategies)
-					{
-						StartCoroutine(substrategy.DoSpinEnding(this));
-					}
-				}
 
 				easeSlotSymbols(currentTime, this.spinningStartYPositions, 
 				                -this.SymbolPositionDelta, 
@@ -992,7 +993,7 @@ namespace GameEngine2.Strategies
 				while (nudgeRemaining > 0)
 				{
 					// Reads the before padding entry just outside the part that was removed at
-					// spin start. RemoveAt then takes the last entry; it throws when the list is
+					// spin start. RemoveAt then takes the last entry when the list is not
 					// empty.
 					paddingIndex = this.reelPaddingBeforeList.Count - ReelSpinConfiguration.SpinResultPaddingBeforeCount - 1;
 					symbolIndex = paddingIndex >= 0 ? this.reelPaddingBeforeList[paddingIndex] : -1;
@@ -1005,7 +1006,10 @@ namespace GameEngine2.Strategies
 					
 					--nudgeRemaining;
 					
-					reelPaddingBeforeList.RemoveAt(reelPaddingBeforeList.Count - 1);
+					if (reelPaddingBeforeList.Count > 0)
+					{
+						reelPaddingBeforeList.RemoveAt(reelPaddingBeforeList.Count - 1);
+					}
 				}
 			}
 			else if (nudgeAmount < 0)
