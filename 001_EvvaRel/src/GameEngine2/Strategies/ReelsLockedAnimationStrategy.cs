@@ -443,9 +443,12 @@ namespace GameEngine2.Strategies
             Vector3 initialPosition = tweenObject.transform.position;
             Vector3 toPosition = initialPosition;
             tweenObject.SetActive(true);
-            // Requires MultiSlotsReelSetUtilityStrategy to be set; the check above only guards the
-            // last-game skip.
-            PlayAudioCueBasedOnIndex(this.MultiSlotsReelSetUtilityStrategy.GetPlayfieldIndexFromReelIndex(reelIndex));
+            // Audio cues need MultiSlotsReelSetUtilityStrategy for the playfield index; without it
+            // no cue plays.
+            if (this.MultiSlotsReelSetUtilityStrategy != null)
+            {
+                PlayAudioCueBasedOnIndex(this.MultiSlotsReelSetUtilityStrategy.GetPlayfieldIndexFromReelIndex(reelIndex));
+            }
             yield return new WaitForSeconds(InitialTweenDelay);
 
             // Each carried reel costs TweenObjectDuration + StaticOverlayDisplayDelay +
@@ -455,7 +458,10 @@ namespace GameEngine2.Strategies
             {
                 toPosition = GetSlotReelTweenToPosition(index);
                 yield return StartCoroutine(tweenObject.transform.positionTo(TweenObjectDuration, toPosition).waitForCompletion());
-                PlayAudioCueBasedOnIndex(this.MultiSlotsReelSetUtilityStrategy.GetPlayfieldIndexFromReelIndex(index));
+                if (this.MultiSlotsReelSetUtilityStrategy != null)
+                {
+                    PlayAudioCueBasedOnIndex(this.MultiSlotsReelSetUtilityStrategy.GetPlayfieldIndexFromReelIndex(index));
+                }
                 yield return new WaitForSeconds(StaticOverlayDisplayDelay); // Wait
                 yield return StartCoroutine(CreateStaticReelOverlay(index, sprite));
                 yield return new WaitForSeconds(BeginTweenDelay);
