@@ -36,9 +36,11 @@ namespace GameEngine2.Strategies
 		        GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, eventData);
 			}
 			// Built asynchronously; highlightObject is set only if creation succeeds.
+			GameObject createdObject = null;
 			yield return GameObjectUtilities.BuildGameObject(HighlightBundleName, HighlightPathName, delegate(GameObject returnValue) {
 					if (returnValue != null) 
 					{
+						createdObject = returnValue;
 						highlightObject = returnValue;
 					}}, 
 					null, 
@@ -46,12 +48,15 @@ namespace GameEngine2.Strategies
 					GameObjectUtilities.LAYER.noChange);
 			
             // The effect lives for this many seconds and is then destroyed. A second highlight
-            // started before that overwrites the field, so only the later object is destroyed.
+            // started before that overwrites the field; each run destroys the object it created.
             yield return new WaitForSeconds(this.HighlightDisplayDelay);
-            if (highlightObject != null)
+            if (createdObject != null)
             {
-                GameObject.Destroy(highlightObject);
-                highlightObject = null;
+                GameObject.Destroy(createdObject);
+                if (highlightObject == createdObject)
+                {
+                    highlightObject = null;
+                }
             }
         }
 
