@@ -226,10 +226,9 @@ namespace GameEngine2.Strategies
 		{		
 			List<ASlotSymbolStrategy> visibleSymbols = new List<ASlotSymbolStrategy>();
 			
-			// Begins one slot above the first outcome row and ends one above the last, so it
-			// includes the last padding slot before the outcome and leaves out the final outcome
-			// row. GetSlotSymbol adds the padding count again to these indices.
-			for (int i = BeforeOutcomeSymbolsCount - 1; i < BeforeOutcomeSymbolsCount + OutcomeSymbolsCount - 1; i++)
+			// Covers exactly the outcome rows; GetSlotSymbol adds the padding count to these
+			// indices, so index 0 is the first outcome row.
+			for (int i = 0; i < OutcomeSymbolsCount; i++)
 	        {
 	            ASlotSymbolStrategy slotSymbolStrategy = GetSlotSymbol(i);
 	            visibleSymbols.Add(slotSymbolStrategy);
