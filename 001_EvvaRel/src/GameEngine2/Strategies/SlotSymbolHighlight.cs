@@ -32,6 +32,11 @@ namespace GameEngine2.Strategies
         /// </summary>
         protected List<ASlotSymbolStrategy> highlightingSlotSymbols = new List<ASlotSymbolStrategy>();
 
+        /// <summary>
+        /// Reel and row pairs whose payline activation events are still active
+        /// </summary>
+        protected List<List<int>> activePaylineCells = new List<List<int>>();
+
         #endregion
 
         #region Inherited Methods
@@ -53,7 +58,7 @@ namespace GameEngine2.Strategies
         {
             List<int> symbolIndecies = parsedPaylines[paylineIndex];
             float accumulatedResolveTime = 0f;
-            List<List<int>> cachedPaylineList = new List<List<int>>();
+            List<List<int>> cachedPaylineList = activePaylineCells = new List<List<int>>();
             
             for (int reelIndex = 0; reelIndex < symbolIndecies.Count; reelIndex++)
             {
@@ -80,6 +85,7 @@ namespace GameEngine2.Strategies
             {
                 GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.PaylineSpinDeactivation, value);
             }
+            cachedPaylineList.Clear();
             StopHighlightingSymbols();
         }
         /// <summary>
@@ -147,11 +153,16 @@ namespace GameEngine2.Strategies
         public override IEnumerator EndCycleOutcomes()
         {
             // Stopping the coroutine skips its deactivation events and StopHighlightingSymbols.
-            // Every symbol is therefore unhighlighted directly instead.
+            // Pending deactivation events are therefore sent and every symbol is unhighlighted directly instead.
             if (coSymbolHighlight != null)
             {
                 StopCoroutine(coSymbolHighlight);
             }
+            foreach (List<int> value in activePaylineCells)
+            {
+                GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.PaylineSpinDeactivation, value);
+            }
+            activePaylineCells.Clear();
             foreach (ASlotReelStrategy reel in SlotReelStrategies)
             {
                 foreach (ASlotSymbolStrategy symbol in reel.SlotSymbolStrategies)
@@ -205,7 +216,7 @@ namespace GameEngine2.Strategies
                         if (BonusTriggerReelIndexOrder != null && BonusTriggerReelIndexOrder.Count > 0)
                         {
                             // Continue if the symbol index is wrong for animating bonus symbols
-                            if (BonusTriggerReelIndexOrder[symbolIndex] != i)
+                            if (symbolIndex >= BonusTriggerReelIndexOrder.Count || BonusTriggerReelIndexOrder[symbolIndex] != i)
                             {
                                 continue;
                             }
