@@ -485,7 +485,7 @@ namespace GameEngine2.Strategies
                 if (endingAlpha == 0.0f)
                 {
                     GameObjectUtilities.SetAlpha(symbolObject, 1f);
-                    SetSymbolVisibility(CurrentSymbolName, false);
+                    symbolObject.SetActive(false);
                 }
             }
         }
