@@ -422,6 +422,10 @@ namespace GameEngine2.Strategies
 				List<string> list = soundList[aliasName];
 				SoundManager.GetInstance().SwitchMusic(list[0], list[1] + list[2], volume, delay, fadeIn, false);
 				GE2GameManager.GetInstance().GameModel.writableModel.SetTypedElement<float>("MusicVolume", volume);
+				currentMusicLoopName = string.Empty;
+				loopingMusicSyncTime = 0;
+				loopingMusicStartTime = -1;
+				loopingMusicPauseTime = 0;
 			}
 			else
 			{
