@@ -30,8 +30,7 @@ namespace GameEngine2.Strategies
 				cameraObject.SetActive(false);
 			}
 
-			// ShowHighlight reads SymbolNames[0], so the list must exist and hold at least one
-			// entry or that read throws.
+			// ShowHighlight reads SymbolNames, so the list must exist or that read throws.
 			if(SymbolNames == null){
 				SymbolNames = new List<string>();
 			}
@@ -87,7 +86,7 @@ namespace GameEngine2.Strategies
 			GameObject symbol = slotSymbol.SymbolDictionary[slotSymbol.CurrentSymbolName];
 			// Matches on the names list, the all-symbols marker in the first slot, or the single
 			// SymbolName.
-			if (SymbolNames.Contains(slotSymbol.CurrentSymbolName) || SymbolNames[0] == AllSymbolsName || SymbolName == slotSymbol.CurrentSymbolName)
+			if (SymbolNames.Contains(slotSymbol.CurrentSymbolName) || (SymbolNames.Count > 0 && SymbolNames[0] == AllSymbolsName) || SymbolName == slotSymbol.CurrentSymbolName)
 			{
 				if (symbol.activeInHierarchy)
 				{
@@ -144,7 +143,7 @@ namespace GameEngine2.Strategies
 				yield break;
 
 			GameObject symbol = slotSymbol.SymbolDictionary[slotSymbol.CurrentSymbolName];
-			if (SymbolNames.Contains(slotSymbol.CurrentSymbolName) || SymbolNames[0] == AllSymbolsName  || SymbolName == slotSymbol.CurrentSymbolName)
+			if (SymbolNames.Contains(slotSymbol.CurrentSymbolName) || (SymbolNames.Count > 0 && SymbolNames[0] == AllSymbolsName)  || SymbolName == slotSymbol.CurrentSymbolName)
 			{
 				if (symbol.activeInHierarchy)
 				{
