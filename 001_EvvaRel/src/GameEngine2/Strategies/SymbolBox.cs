@@ -19,6 +19,7 @@ namespace GameEngine2.Strategies
         protected GameObject baseBoxObject = null;
         protected bool isBoxLoaded = false;
         protected bool isBoxLoading = false;
+        protected bool isBoxLoadDone = false;
         protected Color paylineBoxColor;
 
     // Serialized variables
@@ -61,6 +62,16 @@ namespace GameEngine2.Strategies
                 null, //This is the parent behavior to attached to if any
                 new Vector3(), //Position of the GameObject
                 GameObjectUtilities.LAYER.UI);
+
+                isBoxLoadDone = true;
+            }
+            else
+            {
+                // Another call may still be loading the base; wait for it to finish.
+                while (baseBoxObject == null && !isBoxLoadDone)
+                {
+                    yield return null;
+                }
             }
 
             if (baseBoxObject != null)
