@@ -60,15 +60,21 @@ namespace GameEngine2.Strategies
         public AReelAndSymbolIndicesGetter reelAndSymbolIndicesGetter;
         public AReelAndSymbolIndicesGetter ReelAndSymbolIndicesGetter
         {
-            get { return reelAndSymbolIndicesGetter; }
+            get
+            {
+                if (reelAndSymbolIndicesGetter == null)
+                {
+                    reelAndSymbolIndicesGetter = this.gameObject.AddComponent<DefaultReelAndSymbolIndicesGetter>() as DefaultReelAndSymbolIndicesGetter;
+                }
+                return reelAndSymbolIndicesGetter;
+            }
             set { reelAndSymbolIndicesGetter = value; }
         }
 
         public TweenAssetToSymbolPositionStrategy()
         {
-            // Every instance starts with the default getter component on its own GameObject;
+            // The default getter component is added to this GameObject on first use;
             // assign the property to replace it.
-            this.ReelAndSymbolIndicesGetter = this.gameObject.AddComponent<DefaultReelAndSymbolIndicesGetter>() as DefaultReelAndSymbolIndicesGetter;
         }
 
         /// <summary>
@@ -184,11 +190,11 @@ namespace GameEngine2.Strategies
             Vector3 toPosition = Vector3.zero;
             if (useColumnOnly || useRowOnly)
             {
-                // Row mode keeps x and column mode keeps y from TweenObject, not from the
-                // tweenObject argument; z always stays the moving object's own.
+                // Row mode keeps x and column mode keeps y from the tweenObject argument;
+                // z always stays the moving object's own.
                 toPosition = new Vector3(
-                    useRowOnly ? TweenObject.transform.localPosition.x : symbol.SlotSymbolObject.transform.localPosition.x,
-                    useColumnOnly ? TweenObject.transform.localPosition.y : symbol.SlotSymbolObject.transform.localPosition.y,
+                    useRowOnly ? tweenObject.transform.localPosition.x : symbol.SlotSymbolObject.transform.localPosition.x,
+                    useColumnOnly ? tweenObject.transform.localPosition.y : symbol.SlotSymbolObject.transform.localPosition.y,
                     tweenObject.transform.localPosition.z);
             }
             else
@@ -342,6 +348,10 @@ namespace GameEngine2.Strategies
 			}
 
 			ASlotSymbolStrategy symbol = SlotReelSymbolAtPosition(reelIndex, symbolNameStr);
+			if (null == symbol) {
+				System.Diagnostics.Trace.TraceError ("[TweenToSymbolPosition] Symbol is not visible on the reel.");
+				yield break;
+			}
 			yield return StartCoroutine(TweenToSymbol(TweenObject, symbol, rowColPositionOnly, hasCuePoints));
         }
  
@@ -491,7 +501,10 @@ namespace GameEngine2.Strategies
 		protected IEnumerator TweenObjectFromSymbolPositionToRevealOutcomeHelper(ASlotSymbolStrategy symbol, List<Vector2> symbolIndicies, string rowColPositionOnly, bool hasCuePoints)
 		{
 			// Stage 1 (Mask Off): Set the single object to the starting position and activate it.
-			this.TweenObject.transform.localPosition = symbol.LocalPosition;
+			if (symbol != null)
+			{
+				this.TweenObject.transform.localPosition = symbol.LocalPosition;
+			}
 			this.TweenObject.SetActive(true);
 
 			// Stage 2 (Mask On): Start sequential tweens of the object. 
