@@ -26,9 +26,9 @@ namespace GameEngine2.Strategies
 		{
 			if(ButtonComponent == null)
 			{
-				// A ScalingButton is added only when no button exists. If only a BaseButton
-				// exists, GetComponent returns null and the events below are subscribed on null.
-				if(UIElement.GetComponent<ScalingButton>() == null && UIElement.GetComponent<BaseButton>() == null)
+				// A ScalingButton is added when the element has none, so the events below
+				// always have a component to subscribe on.
+				if(UIElement.GetComponent<ScalingButton>() == null)
 				{
 					ButtonComponent = UIElement.AddComponent<ScalingButton>();
 				}
