@@ -33,6 +33,7 @@ namespace GameEngine2.Strategies
 		protected void Handle_UNLOCK_UI_CONTROLS(object eventData)
 		{
 			isLocked = false;
+			StartCoroutine(UnLock());
 		}
 
 		protected void Handle_LOCK_UI_CONTROLS(object eventData)
