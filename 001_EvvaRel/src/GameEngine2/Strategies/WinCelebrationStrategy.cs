@@ -844,9 +844,7 @@ namespace GameEngine2.Strategies
 			
 			if (this.ChipDoobersStrategy != null)
 			{
-				StartCoroutine(this.ChipDoobersStrategy.DooberChips(positionList, MediumChipsToDoober));
-				
-				yield return new WaitForSeconds(HideTextDelay);
+				yield return new WaitForSeconds(UpdateChipsDelay);
 			}
 			
 			EventManager.OnUpdateChipDisplay(true, true);
