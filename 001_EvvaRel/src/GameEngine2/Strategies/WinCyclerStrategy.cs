@@ -511,6 +511,7 @@ namespace GameEngine2.Strategies
 			// The flag is cleared before the coroutine is stopped, so any nested cycle still
 			// running also exits at its next check.
 			isCyclingOutcomes = false;
+			nextEventActive = false;
 			
 			if ( LastStartedCoroutine != null )
 			{
