@@ -129,11 +129,11 @@ namespace GameEngine2
 					string key = pair.Key;
 					List<string> tags;
 
-					if(pair.Value.GetType() == typeof(JArray))
+					if(pair.Value != null && pair.Value.GetType() == typeof(JArray))
 					{
 						tags = (pair.Value as JArray).ToObject<List<string>>();
 					}
-					else if(pair.Value.GetType() == typeof(string))
+					else if(pair.Value != null && pair.Value.GetType() == typeof(string))
 					{
 						string tag = (pair.Value as string);
 						tags = new List<string>();
@@ -285,15 +285,15 @@ namespace GameEngine2
 
 										if(split.Length > 0)
 										{
-											r = float.Parse(split[0]);
+											r = float.Parse(split[0], System.Globalization.CultureInfo.InvariantCulture);
 										}
 										if(split.Length > 1)
 										{
-											g = float.Parse(split[1]);
+											g = float.Parse(split[1], System.Globalization.CultureInfo.InvariantCulture);
 										}
 										if(split.Length > 2)
 										{
-											b = float.Parse(split[2]);
+											b = float.Parse(split[2], System.Globalization.CultureInfo.InvariantCulture);
 										}
 
 										Vector3 vector3Value = new Vector3(r, g, b);
@@ -313,15 +313,15 @@ namespace GameEngine2
 
 										if(split.Length > 0)
 										{
-											r = float.Parse(split[0]);
+											r = float.Parse(split[0], System.Globalization.CultureInfo.InvariantCulture);
 										}
 										if(split.Length > 1)
 										{
-											g = float.Parse(split[1]);
+											g = float.Parse(split[1], System.Globalization.CultureInfo.InvariantCulture);
 										}
 										if(split.Length > 2)
 										{
-											b = float.Parse(split[2]);
+											b = float.Parse(split[2], System.Globalization.CultureInfo.InvariantCulture);
 										}
 
 										// Color parts are read on a 0-255 scale and divided by
@@ -378,15 +378,15 @@ namespace GameEngine2
 
 										if(split.Length > 0)
 										{
-											r = float.Parse(split[0]);
+											r = float.Parse(split[0], System.Globalization.CultureInfo.InvariantCulture);
 										}
 										if(split.Length > 1)
 										{
-											g = float.Parse(split[1]);
+											g = float.Parse(split[1], System.Globalization.CultureInfo.InvariantCulture);
 										}
 										if(split.Length > 2)
 										{
-											b = float.Parse(split[2]);
+											b = float.Parse(split[2], System.Globalization.CultureInfo.InvariantCulture);
 										}
 
 										Vector3 vector3Value = new Vector3(r, g, b);
@@ -406,15 +406,15 @@ namespace GameEngine2
 
 										if(split.Length > 0)
 										{
-											r = float.Parse(split[0]);
+											r = float.Parse(split[0], System.Globalization.CultureInfo.InvariantCulture);
 										}
 										if(split.Length > 1)
 										{
-											g = float.Parse(split[1]);
+											g = float.Parse(split[1], System.Globalization.CultureInfo.InvariantCulture);
 										}
 										if(split.Length > 2)
 										{
-											b = float.Parse(split[2]);
+											b = float.Parse(split[2], System.Globalization.CultureInfo.InvariantCulture);
 										}
 
 										Color colorValue = new Color(r/255f, g/255f, b/255f);
