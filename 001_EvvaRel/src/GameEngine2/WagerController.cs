@@ -138,8 +138,12 @@ namespace GameEngine2
 			if(spinMetaDataModelStrategy != null && spinMetaDataModelStrategy.ValidPaylineWagers != null)
 			{
 
-				// Negative indexes are treated as 0; indexes past the list end are not clamped
-				// here.
+				// Negative indexes are treated as 0; indexes past the list end are clamped to
+				// the last entry.
+				if (index >= lineBets.Values.Count)
+				{
+					index = lineBets.Values.Count - 1;
+				}
 				if (index < 0)
 				{
 					index = 0;
