@@ -171,9 +171,22 @@ public class GameManager : GameManagerBase
 					t = (int)state.celebrationThreshHolds[k].threshHold;
 				}
 			}
-			return state.celebrationThreshHolds[g].level;
+			if (g < 0)
+			{
+				for (int k = 0; k < state.celebrationThreshHolds.Length; k++)
+				{
+					if (g < 0 || state.celebrationThreshHolds[k].threshHold > state.celebrationThreshHolds[g].threshHold)
+					{
+						g = k;
+					}
+				}
+			}
+			if (g >= 0)
+			{
+				return state.celebrationThreshHolds[g].level;
+			}
 		}
-		// Used when there is no SlotsState metadata.
+		// Used when there is no SlotsState metadata or no thresholds.
 		return "Win_01";
     }
 
