@@ -172,6 +172,7 @@ public class GameSidebarController : MonoBehaviour
 		hudItem.hidingPosition = hudItem.showingPosition;
 		hudItem.visiblePosition = new Vector3(SIDEITEM_VISIBLE_X, sideItemYPos, SIDEITEM_VISIBLE_Z);
 		subView.AddSubViewHUDItem(hudItem);
+		sideItemYPos -= SIDE_ITEM_Y_SPACING;
 		
 		ScalingButton button = sideItem.GetComponent<ScalingButton>();
 		
