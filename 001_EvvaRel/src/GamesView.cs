@@ -386,10 +386,10 @@ public class GamesView : GamesViewBase
             if (match != null)
             {
                 string playerGroup = match.Group;
-                // The card's group is lowercased before comparing, but the player's group is
-                // compared as stored, so a player group with capital letters never matches.
+                // The card's group is lowercased before comparing, and the player's group is
+                // compared to it ignoring case.
                 groupToMatch = cardConfig.GroupId.ToLower();
-                if (playerGroup == groupToMatch)
+                if (String.Equals(playerGroup, groupToMatch, StringComparison.OrdinalIgnoreCase))
                 {
                     return true; //if the group (player's) matches the promo group (game's), return true
                 }
@@ -492,8 +492,9 @@ public class GamesView : GamesViewBase
             yield return new WaitForSeconds(0.03f);
 
             // Each card after the first waits until the previous card reports prepared, so card
-            // setup runs one at a time. gameCard is set on iteration 0, so it is not null here.
-            if (currentCardIndex == 0 || gameCard.prepared)
+            // setup runs one at a time. Until a card has been set up, gameCard is null and the
+            // next card proceeds.
+            if (currentCardIndex == 0 || gameCard == null || gameCard.prepared)
             {
                 if(sortedCardList.ElementAt(currentCardIndex) != null){
                     GameObject go = sortedCardList.ElementAt(currentCardIndex).go;
