@@ -515,7 +515,7 @@ public class GiftBox : MonoBehaviour {
 			yield return null;
 		}
 		
-		Box.transform.rotation = Quaternion.Euler(currentRot + distance);
+		Box.transform.localRotation = Quaternion.Euler(currentRot + distance);
 	}
 	
 	#endregion
@@ -634,14 +634,26 @@ public class GiftBox : MonoBehaviour {
 		
 		// Rumble
 		if(ShakeBeforeOpening && !isReveal) {
-			// With rumbleIndefinitely true the shake never ends; readyToOpen is set from inside it
-			// once a full round has played.
-			yield return StartCoroutine(coOpeningShake(true));
+			// With rumbleIndefinitely true the shake never ends, so it goes on while the box opens;
+			// readyToOpen is set from inside it once a full round has played.
+			if(rumbleIndefinitely) {
+				StartCoroutine(coOpeningShake(true));
+				while(!readyToOpen) {
+					yield return null;
+				}
+			}
+			else {
+				yield return StartCoroutine(coOpeningShake(false));
+				readyToOpen = true;
+			}
 		}
 		else {
 			readyToOpen = true;
 		}
 
+		if(finishedCallback != null) {
+			finishedCallback();
+		}
 	}
 	
 	public System.Collections.IEnumerator coFinishRevealingBox(int index, Action finishedCallback = null) {
