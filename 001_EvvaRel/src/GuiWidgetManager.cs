@@ -25,9 +25,9 @@ public class GuiWidgetManager : Manager
 	{
 		GetInstance();
 
-        // The listener list is created in Start, so RegisterListener does nothing when called
-        // before Start has run.
-        _onInputToggledListeners = new List<System.Action<bool>>();
+        // The listener list is created with the manager, so listeners registered before Start
+        // has run are kept.
+        _onInputToggledListeners = _onInputToggledListeners ?? new List<System.Action<bool>>();
 
         EnableInput(true);
 	}
@@ -243,7 +243,7 @@ public class GuiWidgetManager : Manager
         }
     }
 
-    private List<System.Action<bool>> _onInputToggledListeners;
+    private List<System.Action<bool>> _onInputToggledListeners = new List<System.Action<bool>>();
 
     private List<GuiWidgetBase>       m_widgetList        = new List<GuiWidgetBase>();
 
