@@ -53,9 +53,14 @@ public class HUDItem : MonoBehaviour
 		{
 			if (interval == 0)
 			{
-				// With zero interval the item snaps to showingPosition, stays active and the
-				// callback is not called.
-				this.transform.localPosition = showingPosition;
+				// With zero interval the item snaps to hidingPosition, is deactivated and the
+				// callback is called.
+				this.transform.localPosition = hidingPosition;
+				this.gameObject.SetActive(false);
+				if (callback != null)
+				{
+					callback();
+				}
 			}
 			else
 			{
