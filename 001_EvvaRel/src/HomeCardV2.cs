@@ -78,7 +78,7 @@ public class HomeCardV2 : MenuCardV2
         
         if (title != null)
         {
-            t.SetActive(title);
+            title.gameObject.SetActive(false);
         }
 
         if (locks != null)
