@@ -107,9 +107,6 @@ public class InputTextfield : GuiWidgetBase
 			TextfieldGainFocusEvent(this);
 		}
 
-        // Okay to check and open mobile keyboard here
-        CheckAndOpenKeyboard(this.actualText);
-
 		// Clear out the text mesh if we're supposed to
 		if(textMesh != null && isTextClearedOnFocus || containsDefaultText)
 		{
@@ -117,6 +114,9 @@ public class InputTextfield : GuiWidgetBase
 			tk2dTextMeshUtils.SetText(textMesh, string.Empty);
 			containsDefaultText = false;
 		}
+
+        // Okay to check and open mobile keyboard here
+        CheckAndOpenKeyboard(this.actualText);
 		if (HasCaret)
 		{
 			PositionCaret();
@@ -246,8 +246,7 @@ public class InputTextfield : GuiWidgetBase
 		{
 			// Setup our ray
 			Vector3 touchPos = Vector3.zero;
-			// With multitouch off this branch does nothing, so fingerDown stays true and a press
-			// never gives focus.
+			// With multitouch off the mouse button and position stand in for the touch.
 			bool fingerDown = true;
 			if(Input.multiTouchEnabled)
 			{
@@ -277,6 +276,8 @@ public class InputTextfield : GuiWidgetBase
 			}
 			else
 			{
+				touchPos = Input.mousePosition;
+				fingerDown = Input.GetMouseButton(0);
 			}
 			
 			// Raycast our hit then see if we have a collider
