@@ -268,8 +268,8 @@ public class InsufficientFundsDialog : Dialog
 				{
 					if (i == 0)
 					{
-						firstProduct = creditProducts[0];
-						secondProduct = creditProducts[1];
+						firstProduct = creditProducts.Length > 1 ? creditProducts[0] : null;
+						secondProduct = creditProducts.Length > 1 ? creditProducts[1] : creditProducts[0];
 					}
 					else
 					{
