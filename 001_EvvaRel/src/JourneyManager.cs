@@ -238,10 +238,10 @@ public class JourneyManager : Manager
 				{
 					if(journey.Name != null && currentJourney.ToLower() == journey.Name.ToLower())
 					{						
-						// This is local UTC shifted by the server delta, minus the lock date. It
-						// is positive once the lock date has passed; for example, 2 hours before
-						// the lock date it gives -2:00:00.
-						return DateTime.UtcNow - ServerTimeDelta - journey.LockDate;
+						// This is the lock date minus the server time (local UTC plus the server
+						// delta). It is positive before the lock date; for example, 2 hours before
+						// the lock date it gives 2:00:00.
+						return journey.LockDate - (DateTime.UtcNow + ServerTimeDelta);
 					}
 				}
 				Trace.TraceError("Journey: "+ currentJourney +" not found in journeys list");
@@ -328,8 +328,8 @@ public class JourneyManager : Manager
 			{
 				foreach(JourneyProgress progess in JourneySummary.JourneyProgress)
 				{
-					// Unlike the percent version this does not skip a null journey name.
-					if(progess.Journey.ToLower() == currentJourney.ToLower())
+					// Like the percent version this skips a null journey name.
+					if(progess.Journey != null && progess.Journey.ToLower() == currentJourney.ToLower())
 					{
 						ret[0] = progess.BronzeStars.Current;
 						ret[1] = progess.SilverStars.Current;
