@@ -151,7 +151,7 @@ public class JsonConfigManager : Manager
     public Type GetTypeByName(string definitionName)
     {
         Dictionary<string, object> entry = JsonConfigManager.GetInstance().GetDefinition(definitionName);
-        if (entry.ContainsKey("@class"))
+        if (entry != null && entry.ContainsKey("@class"))
         {
             string type = entry["@class"] as string;
 
