@@ -22,6 +22,7 @@ public class LegacyPinwheel : MonoBehaviour
     
     private Vector3 entryStartScale;
     private Vector3 entryTargetScale;
+    private bool entryScaleReady;
     
     private GameObject[] starBursts;
     
@@ -81,6 +82,7 @@ public class LegacyPinwheel : MonoBehaviour
                 entryTargetScale = transform.localScale;
                 entryStartScale = new Vector3(0f, 0f, entryTargetScale.z);
                 transform.localScale = entryStartScale;
+                entryScaleReady = true;
             },
             false, false, false, true);
     }
@@ -116,7 +118,7 @@ public class LegacyPinwheel : MonoBehaviour
         velocity += differential * Time.deltaTime;
 
         //friction on velocity
-        velocity *= 1.0f - drag * Time.deltaTime;
+        velocity *= Mathf.Exp(-drag * Time.deltaTime);
 
         speed = Mathf.Clamp(speed, minSpeed, maxSpeed);
         
@@ -141,6 +143,10 @@ public class LegacyPinwheel : MonoBehaviour
     {
         // Waits 0.25 s before the grow-in starts.
         yield return new WaitForSeconds(0.25f);
+        while (!entryScaleReady)
+        {
+            yield return null;
+        }
         
     	float timeAccum = 0f;
     	Vector3 targetScale = transform.localScale;
