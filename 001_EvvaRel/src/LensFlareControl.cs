@@ -65,6 +65,13 @@ public class LensFlareControl : MonoBehaviour
 		// release the object to be scaled
 		objectToBeScaled = null;
 		
+		// put the children back as captured, so the next enable captures the same values
+		for (int i=0; i<numberOfChildren && i<children.Count; i++)
+		{
+			if (enableSizeScaling) children[i].transform.localScale = initialChildSize[i];
+			if (enableLengthScaling) children[i].transform.localPosition = initialChildLocation[i];
+		}
+		
 		// release the number of children
 		numberOfChildren = 0;
 		
@@ -139,6 +146,9 @@ public class LensFlareControl : MonoBehaviour
 	{
 		// cache all the inital properties of all the children
 		children.Clear();
+		initialChildLocation.Clear();
+		initialChildSize.Clear();
+		initialChildMaterial.Clear();
 		for (int i=0; i<numberOfChildren; i++)
 		{
 			children.Add(objectToBeScaled.transform.GetChild(i).gameObject);
