@@ -104,6 +104,7 @@ public class LoyaltyChipsFly : MonoBehaviour
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main", "prefabs/widgets/LoyaltyMeterEffect", (go) => {
 			meterEffectPrefab = go;
 		}, false, false, false, true);
+		startTime = TimeManager.GetInstance ().RealTime;
 
 		while (TimeManager.GetInstance().RealTime - startTime < lifeTime) {
 			if (hasStartedEmitting) {
