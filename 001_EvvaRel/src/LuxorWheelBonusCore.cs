@@ -159,10 +159,13 @@ public class LuxorWheelBonusCore : WheelBonusCore {
 					wedges[i].GetComponentInChildren<tk2dBaseSprite>().color = new Color ( Util.col(63f), Util.col(5f), Util.col(106f) );
 				} else {
 					// Before the first spin an empty slice shows the average of its neighbours,
-					// for example 400 and 600 give 500. The first or last slice being empty would
-					// read outside the array.
-					int value = (System.Convert.ToInt32(values[i-1])+System.Convert.ToInt32(values[i+1]))/2 ;
-					wheelTexts[i].SetText(NumberFormatter.FormatNumber( value, NumberFormatter.FORMATTING.SHORT_TWO_ZEROS, 2 ));
+					// for example 400 and 600 give 500. The wheel wraps round, and a slice without
+					// two numeric neighbours stays blank.
+					int prevValue, nextValue;
+					if (int.TryParse(values[(i + values.Length - 1) % values.Length], out prevValue) && int.TryParse(values[(i + 1) % values.Length], out nextValue)) {
+						int value = (prevValue+nextValue)/2 ;
+						wheelTexts[i].SetText(NumberFormatter.FormatNumber( value, NumberFormatter.FORMATTING.SHORT_TWO_ZEROS, 2 ));
+					}
 				}
 			}
 
