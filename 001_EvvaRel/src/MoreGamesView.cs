@@ -237,7 +237,7 @@ public class MoreGamesView : CardSliderView
         PromoManager promoManager = PromoManager.GetInstance();
         IPromoElementFactory factory = promoManager != null ? promoManager.PromoFactory : null;
         // Can end up null when the promo manager or its factory is missing; ShowCrossPromo
-        // dereferences it without a check.
+        // then does nothing.
         _crossPromoController = factory != null ? factory.GetElement<CrossPromoController>() : null;
         
         base.OnViewWillAppear();
@@ -307,7 +307,7 @@ public class MoreGamesView : CardSliderView
         
         if(go != null)
         {
-            if(go.GetComponent<tk2dTextMesh>() != null)
+            if(go.GetComponent<tk2dTextMesh>() != null && _crossPromoController != null)
             {
                 // The promo id is read back from the card title text, which is the uppercase
                 // promo, and lowercased here.
