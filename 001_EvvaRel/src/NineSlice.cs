@@ -54,7 +54,7 @@ public class NineSlice : MonoBehaviour {
             rend = this.GetComponent<Renderer>();
 
         // Destroy the old meshes
-        if(meshF.sharedMesh) DestroyImmediate(meshF.sharedMesh);
+        if(meshF.sharedMesh && meshF.sharedMesh == mesh) meshF.sharedMesh = null;
         if(mesh) DestroyImmediate(mesh);
 
         // Don't do anything if no sprite is selected then return
