@@ -533,7 +533,7 @@ public class NotificationManager : Manager
         }
         catch (Exception ex)
         {
-            Debug.LogError(ex.ToString());
+            UnityEngine.Debug.LogError(ex.ToString());
 
             // bad push notification!
             ClearRemoteNotifications();
