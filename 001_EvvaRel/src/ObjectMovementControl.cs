@@ -93,6 +93,7 @@ public class ObjectMovementControl : MonoBehaviour
 	private void OnDisable()
 	{
 		disabled = true;
+		StopAllCoroutines();
 		accumilatedTime = 0f;
 		deltaTime = 0f;
 		timeRatio = 0f;
