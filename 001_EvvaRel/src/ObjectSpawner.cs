@@ -82,6 +82,8 @@ public class ObjectSpawner : MonoBehaviour
 
 	private GameObject objHolder;
 
+	private bool particlesAdded;
+
 	private void OnEnable()
 	{
 		timeIncrement = 0f;
@@ -90,9 +92,12 @@ public class ObjectSpawner : MonoBehaviour
 		objHolder = new GameObject();
 		objHolder.name = "ObjectHolder";
 		objHolder.transform.localPosition = Vector3.zero;
-		// Runs on every enable, so each enable attaches one more copy of every particle system to
-		// the templates.
-		addParticles();
+		// Runs on the first enable only, so the templates carry one copy of every particle system.
+		if (!particlesAdded)
+		{
+			addParticles();
+			particlesAdded = true;
+		}
 		if (disabled)
 		{
 			StartCoroutine(spawnTimer());
@@ -388,8 +393,7 @@ public class ObjectSpawner : MonoBehaviour
 	}
 
 	/// <summary>
-	/// This coroutine never ends; after Destroy, the timer drops by t and the check can fire again
-	/// on a destroyed object.
+	/// Destroys the object half a second after t, then ends.
 	/// </summary>
 	public IEnumerator removeObject(GameObject obj, float t)
 	{
@@ -400,7 +404,7 @@ public class ObjectSpawner : MonoBehaviour
 			if (timer >= t + 0.5f)
 			{
 				Object.Destroy(obj);
-				timer -= t;
+				yield break;
 			}
 			yield return null;
 		}
