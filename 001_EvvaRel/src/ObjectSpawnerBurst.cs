@@ -62,23 +62,32 @@ public class ObjectSpawnerBurst : MonoBehaviour
     // Disable
 
     private bool disabled = true;
+    private bool particlesAdded = false;
+    private Coroutine spawnRoutine;
 
     // Generic object spawner
 
     void OnEnable () {
 
-        addParticles ();
+        if(!particlesAdded) {
+            addParticles ();
+            particlesAdded = true;
+        }
 
         // The timer starts only on an enable that follows a disable, including the first one,
         // because disabled starts true.
         if(disabled) {
-            StartCoroutine (spawnTimer ());
+            spawnRoutine = StartCoroutine (spawnTimer ());
         }
 
         disabled = false;
     }
 
     void OnDisable() {
+        if(spawnRoutine != null) {
+            StopCoroutine (spawnRoutine);
+            spawnRoutine = null;
+        }
         disabled = true;
     }
 
@@ -103,8 +112,8 @@ public class ObjectSpawnerBurst : MonoBehaviour
 
                 if(systemDuration > 0) {
 
-                    // Burst slots are read in order from 1 up to burstCounter.
-                    for(int i=1;i<=burstCounter;i++) {
+                    // Burst slots are read in order from 1 up to 5; a slot with zero amount spawns nothing.
+                    for(int i=1;i<=5;i++) {
 
                         switch(i) {
 
@@ -150,7 +159,7 @@ public class ObjectSpawnerBurst : MonoBehaviour
 
             if (systemDuration > 0) {
 
-                for(int i=1;i<=burstCounter;i++) {
+                for(int i=1;i<=5;i++) {
 
                     switch(i) {
 
