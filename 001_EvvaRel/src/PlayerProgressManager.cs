@@ -918,6 +918,7 @@ public class PlayerProgressManager : Manager, IPlayerProgressManager
         if (!PromoExists(attributionPromoId))
         {
           Trace.TraceInformation("[No attribution promo]: Attribution A/B Test promo id[{0}] does not exist", attributionPromoId);
+          return null;
         }
         else if (!IsInPromoGroup(attributionPromoId, attributionPromoId))
         {
