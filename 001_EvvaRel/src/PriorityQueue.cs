@@ -217,7 +217,7 @@ public class PriorityQueue<TValue, TPriority> where TValue : class where TPriori
             {
                 offset += queueCount;
             }
-            else if (offset + queueCount > position)
+            else if (position >= 0 && offset + queueCount > position)
             {
                 int index = position - offset;
                 List<TValue> items = pair.Value.ToList();
