@@ -54,13 +54,13 @@ public class ProgressiveCounterView : MonoBehaviour
             return;
         }
         // Subtracting the interval keeps the leftover time, so slow frames are not lost. For
-        // example, 0.25 s becomes 0.15 s, and that leftover is the time passed to the balance
+        // example, 0.25 s becomes 0.15 s, and each refresh passes one full interval to the balance
         // update.
         timeSinceUpdated -= MIN_TIME_TO_UPDATE;
 
         if (progressiveData != null)
         {
-            cachedProgressiveValue = progressiveData.UpdateDisplayBalance(timeSinceUpdated, counterChangeRate);
+            cachedProgressiveValue = progressiveData.UpdateDisplayBalance(MIN_TIME_TO_UPDATE, counterChangeRate);
         }
 
         Vector3 pos = Camera.main.WorldToScreenPoint(this.transform.position);

@@ -133,6 +133,37 @@ namespace Game.Tests.Games
 				&& view.spinButton.GetComponent(program.T("HUDItem")).isShown() && Button(program, view).IsAcceptingInput;
 		}
 
+		[Fact]
+		public void The_meter_counts_up_at_its_rate_for_the_time_that_passes()
+		{
+			var jackpot = new global::DorveRo.MyVegas.Mobile.Meta.Progressive.JackpotDataWrapper();
+			jackpot.SetBalance(100000000000m, 200m, 0.96m);
+			var meter = new UnityEngine.GameObject("ProgressiveCounter");
+			var camera = UnityEngine.Camera.main == null ? new UnityEngine.GameObject("Camera") { tag = "MainCamera" } : null;
+			try
+			{
+				if (camera != null)
+					camera.AddComponent<UnityEngine.Camera>();
+				meter.AddComponent<UnityEngine.MeshRenderer>();
+				var counter = meter.AddComponent<ProgressiveCounterView>();
+				counter.Initialize(jackpot);
+				counter.SetJackpotInfoData(1m, 0.95m, 0.01m);
+				UnityEngine.EngineLoop.RunFrames(30);
+
+				long shown = jackpot.DisplayedBalance;
+				float from = UnityEngine.Time.unscaledTime;
+				UnityEngine.EngineLoop.RunFrames(60);
+				decimal atRate = 0.01m * (jackpot.Balance - shown) * (decimal)(UnityEngine.Time.unscaledTime - from);
+				Assert.True(jackpot.DisplayedBalance - shown > atRate / 2, "the meter rose " + (jackpot.DisplayedBalance - shown) + " where its rate gives " + atRate);
+			}
+			finally
+			{
+				UnityEngine.Object.Destroy(meter);
+				if (camera != null)
+					UnityEngine.Object.Destroy(camera);
+			}
+		}
+
 		static dynamic Button(Program program, dynamic slots)
 		{
 			return slots.spinButton.GetComponent(program.T("ScalingButton"));
