@@ -71,10 +71,17 @@ public class PromoTimer : MonoBehaviour
         EventManager.LockView += OnLockView;
         EventManager.UnlockView += OnUnlockView;
         // Subscribing in Start means a show request raised before this object starts is never seen
-        // by it; there is no matching unsubscribe, so the static events keep a reference after
-        // destruction.
+        // by it; OnDestroy removes these subscriptions.
         ProcessShowElement += Show;
         ProcessHideElement += Hide;
+    }
+
+    public void OnDestroy()
+    {
+        EventManager.LockView -= OnLockView;
+        EventManager.UnlockView -= OnUnlockView;
+        ProcessShowElement -= Show;
+        ProcessHideElement -= Hide;
     }
 
     /// <summary>
