@@ -8,10 +8,9 @@ using DorveRo.Utilities;
 public abstract class Quest 
 {
 	/// <summary>
-	/// Shared by every Quest instance, so one quest reporting its assets ready marks all quests
-	/// ready for view.
+	/// Held per Quest instance, so each quest reports only its own assets ready for view.
 	/// </summary>
-	private static bool _assetsAreReadyForView = false;
+	private bool _assetsAreReadyForView = false;
 
     public string QuestId { get; protected set; }
     public decimal NumericId { get; protected set; }
@@ -24,14 +23,15 @@ public abstract class Quest
 	public QuestProgress QuestProgress { get; protected set; }
     public QuestUIConfig UIConfig { get; protected set; }
 	/// <summary>
-	/// Subclasses call this when their view assets finish loading; it writes the shared static
-	/// flag, not a per-instance one.
+	/// Subclasses call this when their view assets finish loading; it writes this instance's
+	/// flag.
 	/// </summary>
-	protected Action<bool> onAssetsPrepared = value => _assetsAreReadyForView = value;
+	protected Action<bool> onAssetsPrepared;
 
     public Quest()
         : base()
     {
+        onAssetsPrepared = value => _assetsAreReadyForView = value;
     }
     
     public Quest(PlayerQuestState state)
@@ -65,7 +65,7 @@ public abstract class Quest
     {
         get
         {
-            // Ready only when the bundle is cached, loaded into memory and the shared view flag is
+            // Ready only when the bundle is cached, loaded into memory and the view flag is
             // set; any one missing means not prepared.
             if (this.Downloaded && AssetBundleManager.IsBundleLoaded(this.GetAssetBundleName()) && this.AssetsReadyForView)
                 return true;
