@@ -30,16 +30,15 @@ public class QuestAccumulatorConfig
     }
 
     /// <summary>
-    /// Copy constructor: colours are copied from the source, but timer values are reset to defaults
-    /// instead of copied.
+    /// Copy constructor: colours and timer values are copied from the source.
     /// </summary>
     public QuestAccumulatorConfig(QuestAccumulatorConfig config)
     {
-        AccumulatorQuestTimerFlashFrequency = 3600;
-        AccumulatorQuestTimerFlashLength = 5;
-        AccumulatorQuestTimerShowThreshold = 900;
-        AccumulatorQuestTimerShowAfterOver = 180;
-        AccumulatorQuestTimerRemove = 600;
+        AccumulatorQuestTimerFlashFrequency = config.AccumulatorQuestTimerFlashFrequency;
+        AccumulatorQuestTimerFlashLength = config.AccumulatorQuestTimerFlashLength;
+        AccumulatorQuestTimerShowThreshold = config.AccumulatorQuestTimerShowThreshold;
+        AccumulatorQuestTimerShowAfterOver = config.AccumulatorQuestTimerShowAfterOver;
+        AccumulatorQuestTimerRemove = config.AccumulatorQuestTimerRemove;
 
         // Each colour is wrapped in a new CustomUIColor so the copy does not share the source's
         // instance.
