@@ -75,8 +75,8 @@ public class QuestSymbolOnReelController : MonoBehaviour {
 		
 		// Play the "shooting sound" before effects take flight to destination
 		Quest quest = QuestController.GetCurrentQuest (string.Empty);
-		// The milestone index is not range-checked here, unlike the guarded play below.
-		if (quest.UIConfig.MilestoneConfig [QuestController.QuestAccumulator.GetCurrentAccumulatorMilestome ()].SymbolCollectedSound != null) {
+		// The milestone index is range-checked before the milestone's sound is read.
+		if (QuestController.QuestAccumulator.GetCurrentAccumulatorMilestome () < quest.UIConfig.MilestoneConfig.Length && quest.UIConfig.MilestoneConfig [QuestController.QuestAccumulator.GetCurrentAccumulatorMilestome ()].SymbolCollectedSound != null) {
 			// Have to create an Audio Source to play the milestone's sound
 			AudioSource audioSource = gameObject.AddComponent<AudioSource>();
 			audioSource.playOnAwake = false;
@@ -332,7 +332,7 @@ public class QuestSymbolOnReelController : MonoBehaviour {
 		doober.transform.Translate( new Vector3(0,0,-20) );
 				
 		Transform symbolObj = doober.transform.FindChild ("IconSprite/symbol");
-		if(symbolObj != null)
+		if(symbolObj != null && QuestController.QuestAccumulator.GetCurrentAccumulatorMilestome() < QuestController.GetCurrentQuest (string.Empty).UIConfig.MilestoneConfig.Length)
 		{
 			CustomUIObjectController symbolObjCntr = symbolObj.gameObject.GetComponent<CustomUIObjectController>();
 			int currMilestone = QuestController.QuestAccumulator.GetCurrentAccumulatorMilestome();
