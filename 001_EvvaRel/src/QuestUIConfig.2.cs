@@ -68,21 +68,26 @@ public class QuestUIConfig :ScriptableObject
                 name = "milestonempf";
                 if(sprite.name.Contains(name) || sprite.name.ToLower().Contains("mpf_icon"))
                 {
-                    // Unlike the accumulator branch, the slots are not constructed here, so they
-                    // stay null until filled some other way.
+                    // As in the accumulator branch, the slots are constructed when the array is
+                    // sized here.
                     if(MilestoneConfig.Length == 0)
                     {
                         MilestoneConfig = new QuestMilestoneConfig[numberMilestones];
+                        for(int i = 0; i < MilestoneConfig.Length; ++i)
+                        {
+                            MilestoneConfig[i] = new QuestMilestoneConfig();
+                        }
                     }
 
-                    if(sprite.name.Contains("_"))
+                    int suffix;
+                    if(sprite.name.Contains("_") && int.TryParse(sprite.name.Substring(sprite.name.LastIndexOf("_") + 1), out suffix))
                     {
                         // The text after the last underscore is read as a 1-based milestone
-                        // number, so "x_mpf_icon_3" targets index 2. A non-numeric suffix makes
-                        // Convert.ToInt32 throw, and a suffix of 0 gives -1, which passes the
+                        // number, so "x_mpf_icon_3" targets index 2. A non-numeric suffix is
+                        // handled as unnumbered, and a suffix of 0 gives -1, which fails the
                         // bounds check below.
-                        int val = Convert.ToInt32(sprite.name.Substring(sprite.name.LastIndexOf("_") + 1)) - 1;
-                        if(val < MilestoneConfig.Length)
+                        int val = suffix - 1;
+                        if(val >= 0 && val < MilestoneConfig.Length)
                         {
                             MilestoneConfig[val].MPFSymbol.Image.Image = sprite;
                             MilestoneConfig[val].MPFSymbol.Visibility.Show = true;
