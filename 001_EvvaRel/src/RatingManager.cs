@@ -501,19 +501,19 @@ public class RatingManager : Manager
 		else
 			showFrequency = ShowFrequency.None;
 
-		// Versions are compared as text by culture string order, not by their numeric parts. An
+		// Versions are compared part by part, numerically where both parts are numbers. An
 		// empty stored version sorts before any version.
-		if (LastRatedVersion.CompareTo(CurrentVersion) < 0)
+		if (CompareVersions(LastRatedVersion, CurrentVersion) < 0)
 		{	// not need to reset repeat stop, if play button directly
 			switch (showFrequency)
 			{
 				case ShowFrequency.OncePerInstall://only once for each version
 					// Asking once in this version disables the prompt even if the player never
 					// answered.
-					RatingSessionEnable = string.Compare(PlayerPrefs.GetString("Last_Asked_Version"), CurrentVersion) < 0;	// eat up for rest of session
+					RatingSessionEnable = CompareVersions(PlayerPrefs.GetString("Last_Asked_Version"), CurrentVersion) < 0;	// eat up for rest of session
 					break;
 				case ShowFrequency.OncePerSession: //only once in each session,No once only for each version
-					RatingSessionEnable = string.Compare(PlayerPrefs.GetString("Last_Asked_Version"), CurrentVersion) < 0;
+					RatingSessionEnable = CompareVersions(PlayerPrefs.GetString("Last_Asked_Version"), CurrentVersion) < 0;
 					if (!RatingSessionEnable)
 						RatingSessionEnable = (RatingStepCount > 0); //no step count, keep show.
 					break;
@@ -545,6 +545,22 @@ public class RatingManager : Manager
 		} else {
 			MyHourlyPressed = HourlyPressed;
 		}
+	}
+
+	private static int CompareVersions(string a, string b)
+	{
+		string[] pa = (a ?? string.Empty).Split('.');
+		string[] pb = (b ?? string.Empty).Split('.');
+		for (int i = 0; i < Math.Max(pa.Length, pb.Length); i++)
+		{
+			string sa = i < pa.Length ? pa[i] : string.Empty;
+			string sb = i < pb.Length ? pb[i] : string.Empty;
+			int na, nb;
+			int c = (int.TryParse(sa, out na) && int.TryParse(sb, out nb)) ? na.CompareTo(nb) : string.CompareOrdinal(sa, sb);
+			if (c != 0)
+				return c;
+		}
+		return 0;
 	}
 
 	// golden ratio
