@@ -107,7 +107,7 @@ public class RemoteLoadManager : Manager
                 {
                     // Keeps the last match, so only one earlier record is removed even when there
                     // are several.
-                    if (this.loadedFiles[infoIdx].assetPath == assetLocation)
+                    if (this.loadedFiles[infoIdx].assetId == assetLocation)
                         loadedIndex = infoIdx;
                 }
 
@@ -157,9 +157,10 @@ public class RemoteLoadManager : Manager
         }
         else
         {
-            // An id missing from Configs stays in loadQueue with stage eLoading, so anything
-            // waiting on it keeps waiting.
+            // An id missing from Configs is marked as failed and leaves loadQueue.
             Trace.TraceError("Could not load file: " + info.assetId);
+            info.stage = RemoteLoadManager.eLoadStage.eFailure;
+            this.loadQueue.Remove(info);
             yield break;
         }
 

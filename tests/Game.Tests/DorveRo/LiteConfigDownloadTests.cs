@@ -87,6 +87,26 @@ namespace Game.Tests.DorveRo
 			}
 		}
 
+		[Fact]
+		public void AConfigMissingFromTheAssetManifestEndsItsWaitWithNoValue()
+		{
+			var manager = RemoteLoadManager.GetInstance();
+			manager.UpdateAssetManifestFromCdn("http://127.0.0.1:9/cdn/", new AssetManifest { Configs = new Dictionary<string, AssetManifest.Config>() });
+			manager.LoadAsset("NotInTheManifest", "txt");
+			var co = manager.getLoadedAsset<string>("NotInTheManifest");
+			bool ended = false;
+			manager.StartCoroutine(WaitFor(co.coroutine, () => ended = true));
+
+			Assert.True(EngineLoop.RunUntil(() => ended, 120), "the wait for a config missing from the manifest never ended");
+			Assert.Null(co.Value);
+		}
+
+		static System.Collections.IEnumerator WaitFor(Coroutine coroutine, Action ended)
+		{
+			yield return coroutine;
+			ended();
+		}
+
 		static byte[] BuildConfig(short couponErrorMax)
 		{
 			var builder = new FlatBufferBuilder(64);
