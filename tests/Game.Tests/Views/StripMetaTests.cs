@@ -314,6 +314,24 @@ namespace Game.Tests.Views
 		}
 
 		[Fact]
+		public void A_later_box_list_with_a_box_not_seen_before_takes_that_box_as_the_reward()
+		{
+			var state = new PlayerQuestState
+			{
+				QuestId = "Gems_1", QuestType = PlayerQuestType.Repeatable, EndTime = DateTime.UtcNow.AddDays(7),
+				Milestones = new[] { 5, 3 }.Select((done, i) => new PlayerQuestState.PlayerMilestoneState { MilestoneId = "M" + i, GoalAccrued = done, GoalTarget = 5 * (i + 1) }).ToList(),
+			};
+			Func<int, int, MysteryBoxNode> box = (n, collected) => new MysteryBoxNode { Id = "Gems_MysteryBox" + n, Name = "MysteryBox" + n, TimesCollected = collected };
+			var quest = new RepeatableSymbolQuest(state);
+
+			quest.SetupMysteryBoxes(new List<MysteryBoxNode> { box(1, 1) });
+			quest.SetupMysteryBoxes(new List<MysteryBoxNode> { box(1, 1), box(2, 1) });
+
+			Assert.Equal("Gems_MysteryBox2", quest.justRecievedReward.Id);
+			Assert.Equal(2, quest.mysteryBoxes.Count);
+		}
+
+		[Fact]
 		public void The_quest_tracking_takes_a_next_quest_with_fewer_milestones()
 		{
 			Func<string, int[], PlayerQuestState> state = (id, done) => new PlayerQuestState
