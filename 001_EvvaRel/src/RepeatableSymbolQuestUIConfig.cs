@@ -33,7 +33,7 @@ public class RepeatableSymbolQuestUIConfig : QuestUIConfig
 	
 	/// <summary>
 	/// Copies every field from the given config. config.Rewards must be non-null, and
-	/// MysteryBoxStages is read by the loop below even when it is null.
+	/// MysteryBoxStages is copied only when it is non-null.
 	/// </summary>
 	public void Init(RepeatableSymbolQuestUIConfig config)
 	{
@@ -56,13 +56,12 @@ public class RepeatableSymbolQuestUIConfig : QuestUIConfig
 		{
 			MysteryBoxStages = new MysteryBoxStagesConfig[config.MysteryBoxStages.Length];
 
-		}
-
 	//MysteryBox Stages Array Loop
 		
-		for (int i = 0; i < config.MysteryBoxStages.Length; i++)
-		{
-			MysteryBoxStages[i] = new MysteryBoxStagesConfig(config.MysteryBoxStages[i]);
+			for (int i = 0; i < config.MysteryBoxStages.Length; i++)
+			{
+				MysteryBoxStages[i] = new MysteryBoxStagesConfig(config.MysteryBoxStages[i]);
+			}
 		}
 		
 		// Each reward is deep-copied through its copy constructor.
@@ -132,6 +131,14 @@ public class RepeatableSymbolQuestUIConfig : QuestUIConfig
 				else if (ac.name.Contains("Eggsplosion"))
 				{
 					//Explosion for a box with multiple stages
+					if (MysteryBoxStages.Length == 0)
+					{ //If we don't have multiple stage eggs then just make so we do
+						MysteryBoxStages = new MysteryBoxStagesConfig[4];
+						for(int i = 0; i < (MysteryBoxStages.Length); i++)
+						{
+							MysteryBoxStages[i] = new MysteryBoxStagesConfig();
+						}
+					}
 					if (MysteryBoxStages[MysteryBoxStages.Length-1].TransitionEffect.effectSound == null)
 					{
 						MysteryBoxStages[MysteryBoxStages.Length-1].TransitionEffect.effectSound = ac;
