@@ -65,6 +65,7 @@ public class ResourceFlyOffManager : Manager
 
                     ResourceFlyOffAnimation flyOffAnimation = flyOff.AddComponent<ResourceFlyOffAnimation>();
                     flyOffAnimation.targetPosition = targetPosition;
+                    flyOffAnimation.flyOffType = resourceType;
             }
         };
         
