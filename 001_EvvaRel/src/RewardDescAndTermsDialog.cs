@@ -343,6 +343,7 @@ public class RewardDescAndTermsDialog : Dialog
 	{
 		SetMoreInfoText(moreInfoText);
 		SetMoreInfoHyperLink(linkLabel, urlLink);
+		if (null == m_moreInfoText || null == m_moreInfoLink) return;
 
 		m_moreInfoText.gameObject.SetActive(true);
 		m_moreInfoLink.gameObject.SetActive(true);
@@ -496,8 +497,8 @@ public class RewardDescAndTermsDialog : Dialog
 		if(isUnlockedForPlayer)
 		{
 			m_levelLockInfoObj.SetActive(false);
-			// Unlocking enables the next button at once, before the terms box is ticked.
-			m_nextButton.SetButtonEnabled(true);
+			// Unlocking enables the next button only when the terms box is ticked.
+			ValidateDataInput();
 			m_acceptTermsObj.SetActive(true);
 		}
 		else
