@@ -73,11 +73,12 @@ public class RewardDescAndTermsOverviewContent : MonoBehaviour
 	 
 	public void CenterContent()
 	{
+		m_centeredContent.transform.localPosition = m_centeredContent_Pos;
 		Bounds contentBounds = GameObjectUtils.GetGameObjectBounds(m_centeredContent);
 	
-		// Moves the content by twice its bounds centre, measured from the position saved in Awake,
+		// Moves the content by its bounds centre, measured from the position saved in Awake,
 		// so repeated calls do not add up.
-		m_centeredContent.transform.localPosition = m_centeredContent_Pos - new Vector3(0, contentBounds.center.y * 2f, 0);		
+		m_centeredContent.transform.localPosition = m_centeredContent_Pos - new Vector3(0, contentBounds.center.y, 0);		
 	}
 	
 	public void UpdateSlideAreaLayout(bool isVisible)
