@@ -117,8 +117,8 @@ public class RewardPropertyCard : MenuCardDynamic
 	
 	protected override IEnumerator coMonitorCardDownload()
 	{
-		// Both flags are set only by the success callbacks, so if either picture fails this loop
-		// keeps polling and the card is never marked prepared.
+		// Both flags are set only by the success callbacks; if either picture fails, the failure
+		// callback stops this loop, marks the card's download as failed and the card prepared.
 		while(bgLoaded == false || logoLoaded == false)
 		{
 			yield return new WaitForSeconds(0.25f);
@@ -271,6 +271,15 @@ public class RewardPropertyCard : MenuCardDynamic
 	{
 		Trace.TraceInformation("OnRewardPropertyImageFailed: this[" + this + "]");
 		Trace.TraceError("OnRewardPropertyImageFailed: Error loading property reward image[" + imageUrl + "]: " + error);
+
+		if (this == null)
+		{
+			return;
+		}
+
+		StopCoroutine("coMonitorCardDownload");
+		ConfigureCardDownloadFailed();
+		prepared = true;
 	}
 	
 	public override void Init(string partnerName)
