@@ -66,9 +66,9 @@ public class ScalingButton : BaseButton
     private void ScaleButtonUp()
     {
         // The start is the current size as a fraction of the default, so a release mid-press
-        // resumes from wherever the shrink reached; Abs keeps a mirrored button (negative x scale)
-        // from animating from a negative factor.
-        m_startScale = Math.Abs(transform.localScale.x) / m_defaultScale.x;
+        // resumes from wherever the shrink reached; dividing the signed values keeps a mirrored button
+        // (negative x scale) from animating from a negative factor.
+        m_startScale = transform.localScale.x / m_defaultScale.x;
         m_endScale = 1.0f;
         if (gameObject.activeInHierarchy)
         {

@@ -125,6 +125,8 @@ public class ScalingToggleButton : ScalingButton
         // A disabled button keeps its grey tint instead of being recolored by state.
         if (IsEnabled)
         {
+            // Clears the grey flag as well, so the next disable greys the button again.
+            ColorButtonDeactivated(false);
             UpdateToggleButtonVisual();
         }
     }

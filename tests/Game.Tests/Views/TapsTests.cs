@@ -63,6 +63,28 @@ namespace Game.Tests.Views
 		}
 
 		[Fact]
+		public void A_toggle_disabled_again_after_it_was_enabled_is_greyed_again()
+		{
+			MakeScene();
+			// The settings dialog disables and enables its facebook toggle (SettingsDialog.cs:274, 346); the toggle's
+			// fill is its Base/Fill gradient, greyed on disable and set to the state's colours on enable.
+			GameObject go = new GameObject("Toggle");
+			GameObject fillBase = new GameObject("Base");
+			fillBase.transform.parent = go.transform;
+			GameObject fillGo = new GameObject("Fill");
+			fillGo.transform.parent = fillBase.transform;
+			GradientController fill = fillGo.AddComponent<GradientController>();
+			ScalingToggleButton toggle = go.AddComponent<ScalingToggleButton>();
+
+			toggle.SetButtonEnabled(false);
+			toggle.SetButtonEnabled(true);
+			Assert.Equal(Color.white, fill.startColor);
+			toggle.SetButtonEnabled(false);
+
+			Assert.Equal(ColorUtils.ColorFromIntRgb(118, 118, 118), fill.startColor);
+		}
+
+		[Fact]
 		public void The_level_up_dialog_from_the_main_bundle_is_the_slots_one_and_main_stays_loaded()
 		{
 			DialogManagerTests.MakeViewport();
