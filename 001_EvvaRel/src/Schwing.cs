@@ -202,13 +202,14 @@ public class Schwing : MonoBehaviour
         {
             if (transform.localScale.y > 0)
             {
+                float maxSide = Mathf.Max(mainTexWidth, mainTexHeight);
                 for (int i = 0; i < verts.Length; i++)
                 {
-                    // The plane is stretched by the main texture's pixel size, so a 512x256
+                    // The plane (lying in x/z) is stretched by the main texture's aspect ratio, so a 512x256
                     // texture makes the plane twice as wide as it is tall. The verts array is
                     // scaled in place each time this coroutine runs.
-                    verts[i].x *= mainTexWidth;
-                    verts[i].y *= mainTexHeight;
+                    verts[i].x *= mainTexWidth / maxSide;
+                    verts[i].z *= mainTexHeight / maxSide;
                 }
             }
         }
