@@ -182,7 +182,7 @@ public class SequencingActivation : MonoBehaviour {
                     nextObjectNumTwo = Random.Range (0, numberOfObjects);
                 
                     //This ensures that a single object (or both) doesn't get pulled over and over
-                    if (nextObjectNumOne != currentObjectNumOne && nextObjectNumOne != currentObjectNumTwo && nextObjectNumTwo != currentObjectNumOne && nextObjectNumTwo != currentObjectNumTwo) {
+                    if ((patternNum == 7 && numberOfObjects < 3) || (nextObjectNumOne != currentObjectNumOne && nextObjectNumOne != currentObjectNumTwo && nextObjectNumTwo != currentObjectNumOne && nextObjectNumTwo != currentObjectNumTwo)) {
                         SequenceObjects ();
                     }
                     else {
@@ -369,7 +369,7 @@ public class SequencingActivation : MonoBehaviour {
                         nextObjectNumOne = numberOfObjects - 1;
                         nextObjectNumThree = numberOfObjects - 2;
                         nextObjectNumTwo = numHolderTwo;
-                        nextObjectNumFour = numHolderTwo - 1;
+                        nextObjectNumFour = (numHolderTwo - 1 + numberOfObjects) % numberOfObjects;
                     
                         firstInSequence = false;
                         SequenceObjects ();
@@ -440,7 +440,7 @@ public class SequencingActivation : MonoBehaviour {
                             nextObjectNumOne = 0;
                             nextObjectNumThree = 1;
                             nextObjectNumTwo = numHolderTwo;
-                            nextObjectNumFour = numHolderTwo - 1;
+                            nextObjectNumFour = (numHolderTwo - 1 + numberOfObjects) % numberOfObjects;
                         }
                     
                         firstInSequence = false;
@@ -487,17 +487,18 @@ public class SequencingActivation : MonoBehaviour {
                         nextObjectNumThree = Random.Range (0, numberOfObjects);
                         nextObjectNumFour = Random.Range (0, numberOfObjects);
 
-                        // Accept only two off objects (One, Two) and two on objects (Three, Four).
-                        // SequenceObjects then turns One (and Two) on and Three (and Four) off.
-                        if (!sequenceTheseObjects [nextObjectNumOne].activeSelf && !sequenceTheseObjects [nextObjectNumTwo].activeSelf && 
-                            sequenceTheseObjects [nextObjectNumThree].activeSelf && sequenceTheseObjects [nextObjectNumFour].activeSelf) {
+                        // For patterns 18 and 19, accept only two off objects (One, Two) and two on
+                        // objects (Three, Four). SequenceObjects then turns One (and Two) on and
+                        // Three (and Four) off. Pattern 20 does not use these indices.
+                        if (patternNum == 20 || (!sequenceTheseObjects [nextObjectNumOne].activeSelf && !sequenceTheseObjects [nextObjectNumTwo].activeSelf && 
+                            sequenceTheseObjects [nextObjectNumThree].activeSelf && sequenceTheseObjects [nextObjectNumFour].activeSelf)) {
                             SequenceObjects ();
                         }
                         else {
                             // Same retry as the random patterns: the interval stays owed and new
                             // indices are drawn until One and Two are inactive and Three and Four
-                            // are active.
-                            continue;
+                            // are active. With no objects turned off, the step is skipped.
+                            if (numHolderTwo > 0) continue;
                         }
                     }
                 }
