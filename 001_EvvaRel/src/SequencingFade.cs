@@ -207,10 +207,9 @@ public class SequencingFade : MonoBehaviour
 
 	private void ReverseLinearSetup()
 	{
-		// With a non-zero offset this starting index lies past the last element; the update wraps
-		// only at zero.
-		nextObjectNumOne = numberOfObjects -1 + startingObjectOffset;
-		nextObjectNumTwo = numberOfObjects -2 + startingObjectOffset;
+		// The starting index is wrapped by the offset here; the update wraps only at zero.
+		nextObjectNumOne = (numberOfObjects -1 + startingObjectOffset) % numberOfObjects;
+		nextObjectNumTwo = (numberOfObjects -2 + startingObjectOffset) % numberOfObjects;
 
 		SequenceObjects();
 	}
@@ -233,7 +232,7 @@ public class SequencingFade : MonoBehaviour
 		nextObjectNumOne = 0 + startingObjectOffset;
 		// Starts the second index half the array ahead, so 8 objects give indices 0 and 4 chasing
 		// each other.
-		nextObjectNumTwo = Mathf.RoundToInt(numberOfObjects / 2) + startingObjectOffset;
+		nextObjectNumTwo = (Mathf.RoundToInt(numberOfObjects / 2) + startingObjectOffset) % numberOfObjects;
 
 		SequenceObjects();
 	}
@@ -251,8 +250,8 @@ public class SequencingFade : MonoBehaviour
 
 	public void ReversePursuitSetup()
 	{
-		nextObjectNumOne = numberOfObjects -1 + startingObjectOffset;
-		nextObjectNumTwo = Mathf.RoundToInt(numberOfObjects / 2) + startingObjectOffset;
+		nextObjectNumOne = (numberOfObjects -1 + startingObjectOffset) % numberOfObjects;
+		nextObjectNumTwo = (Mathf.RoundToInt(numberOfObjects / 2) + startingObjectOffset) % numberOfObjects;
 
 		SequenceObjects();
 	}
@@ -273,7 +272,7 @@ public class SequencingFade : MonoBehaviour
 	private void CrissCrossSetup()
 	{
 		nextObjectNumOne = 0 + startingObjectOffset;
-		nextObjectNumTwo = numHolderTwo + startingObjectOffset;
+		nextObjectNumTwo = (numHolderTwo + startingObjectOffset) % numberOfObjects;
 
 		SequenceObjects();
 	}
@@ -364,7 +363,7 @@ public class SequencingFade : MonoBehaviour
 	private IEnumerator sequencingTimer()
 	{
 		// Warnings
-		if(startingObjectOffset > numberOfObjects)
+		if(startingObjectOffset >= numberOfObjects)
 		{
 			startingObjectOffset = 0;
 		}
