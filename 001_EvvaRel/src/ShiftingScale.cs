@@ -100,9 +100,10 @@ public class ShiftingScale : MonoBehaviour {
 	}
 	
 	void OnDisable(){
-		// Stopping by name reaches only runIt; legs started from it with an IEnumerator argument
-		// keep running until they finish.
+		// Stopping by name reaches only runIt; the legs started from it are ended as well, so
+		// none of them can overwrite the restored scale.
 		StopCoroutine ("runIt");
+		StopAllCoroutines ();
 		alteringAll = false;
 		alteringX = false;
 		alteringY = false;
@@ -199,9 +200,9 @@ public class ShiftingScale : MonoBehaviour {
 				randTempZ = Random.Range (-zAmpVariationCache, zAmpVariationCache);
 				switcherAll = false;		
 			} else {
-				// randTempAll is left at the cached variation here, so when any variation is above
-				// zero the uniform target on a "return" leg is offset by that full amount.
+				// Every offset is cleared here, so a "return" leg targets originalScale.
 				tempRangeAll = 0;
+				randTempAll = 0f;
 				tempRangeX = 0;
 				tempRangeY = 0;
 				tempRangeZ = 0;
