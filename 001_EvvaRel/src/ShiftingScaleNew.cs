@@ -110,6 +110,7 @@ public class ShiftingScaleNew : MonoBehaviour
 	
 	void OnDisable()
 	{
+		StopAllCoroutines();
 		adjusting = true;
 		pingpongFlipper = true; // should start at boundary one
 		Destroy(offsetScaleObj);
