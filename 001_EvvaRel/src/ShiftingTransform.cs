@@ -130,9 +130,9 @@ public class ShiftingTransform : MonoBehaviour {
 		
 		Vector3 copyPos = originalPos;
 		
-		copyPos.x = copyPos.x + randTempX;
-		copyPos.y = copyPos.y + randTempY;
-		copyPos.z = copyPos.z + randTempZ;
+		copyPos.x = copyPos.x + tempRangeX;
+		copyPos.y = copyPos.y + tempRangeY;
+		copyPos.z = copyPos.z + tempRangeZ;
 
 		float toX = copyPos.x;
 		float toY = copyPos.y;
