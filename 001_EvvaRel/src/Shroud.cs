@@ -147,7 +147,7 @@ public class Shroud : MonoBehaviour
 		{
 			this.completionCallback();
 			// Cleared after the call so a later hide cannot fire the same callback twice.
-			SetCompletionCallback(null);
+			SetCompletionCallbackInternal(null);
 		}
 	}
 	
