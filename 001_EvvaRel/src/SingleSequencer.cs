@@ -79,7 +79,7 @@ public class SingleSequencer
             suppressSequencing = false;
             suppressionLevel = maxReleaseLevel;
         }
-        else if (maxReleaseLevel < suppressionLevel)
+        else if (maxReleaseLevel <= suppressionLevel)
         {
             // Example: releasing at 5 sets the level to 4, so priority 5 and above can run again.
             suppressionLevel = maxReleaseLevel - 1; //-1 to account for the priority_lowest value of 0.
@@ -100,6 +100,7 @@ public class SingleSequencer
         // others during the wait.
         suppressSequencing = prevSuppression;
         suppressionLevel = previousSuppressionLevel;
+        checkForNewSequenceToRun();
 
         if(releaseAllWhenDone)
         {
@@ -122,6 +123,7 @@ public class SingleSequencer
 
         suppressSequencing = prevSuppression;
         suppressionLevel = previousSuppressionLevel;
+        checkForNewSequenceToRun();
 
         if(releaseAllWhenDone)
         {
@@ -191,7 +193,7 @@ public class SingleSequencer
         int priority = suppressionLevel;
         if(includingSuppressed)
         {
-            priority = PRIORITY_SUPPRESS_ALL;
+            priority = PRIORITY_RELEASE_ALL;
         }
 
         retval = masterQueue.ItemsExistWithHigherPriority(priority);
