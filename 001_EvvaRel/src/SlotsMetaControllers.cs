@@ -35,8 +35,8 @@ public class SlotsMetaControllers : MetaControllers
     }
     set
     {
-      // Because a value is ignored while one is held, assigning null in DisposeVIPController does
-      // not clear an existing controller.
+      // Because a value is ignored while one is held, DisposeVIPController clears the field
+      // directly rather than assigning null here.
       if (_vipController == null)
       {
         _vipController = value;
@@ -129,7 +129,7 @@ public class SlotsMetaControllers : MetaControllers
   public void DisposeVIPController()
   {
     //For cases where testing requires user switch.  Need to be able to reinstantiate controller with ninject app loading.
-    VIP = null;
+    _vipController = null;
   }
 
   void Start()
