@@ -128,11 +128,13 @@ public class SlotsNetworkConfig : CommonNetworkConfig
             }
             else if (LocalNetworkConfig.FORCE_STAGE)
             {
+                usingProduction = false;
                 usingStage = true;
                 baseUrl = STAGE_ENDPOINT;
             }
             else if (LocalNetworkConfig.FORCE_QA)
             {
+                usingProduction = false;
                 usingQA = true;
                 baseUrl = QA_ENDPOINT;
             }
@@ -141,6 +143,7 @@ public class SlotsNetworkConfig : CommonNetworkConfig
             {
                 // Mobile devices follow FORCE_DEVICE_LOCAL and other platforms follow FORCE_LOCAL,
                 // so each can target localhost independently.
+                usingProduction = false;
                 usingLocal = true;
                 baseUrl = LOCAL_ENDPOINT;
             }
