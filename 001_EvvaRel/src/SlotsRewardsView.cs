@@ -8,8 +8,8 @@ using EvvaRel.Framework;
 public class SlotsRewardsView : RewardsView
 {
     /// <summary>
-    /// Static, so the blackjack cards are added at most once per process, even though
-    /// AllMenuCardAdvertising is rebuilt on each PrepareView.
+    /// Reset whenever AllMenuCardAdvertising is rebuilt on PrepareView, so the blackjack
+    /// cards are added at most once per advertising config.
     /// </summary>
     private static bool blackjackDialogCheck = false;
 
@@ -22,6 +22,7 @@ public class SlotsRewardsView : RewardsView
         SoundManager.GetInstance().PlaySoundEffect("main", SoundList.SFX_rewards_card_click);
 
         AllMenuCardAdvertising = new MenuCardAdvertising();
+        blackjackDialogCheck = false;
 
         if (!blackjackDialogCheck)
         {
