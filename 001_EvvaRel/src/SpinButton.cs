@@ -158,7 +158,7 @@ public class SpinButton : SpinButtonBase
                     }
                     for (float lerpVal = (float)0.0; lerpVal < (float)1.0; lerpVal += Time.deltaTime / 0.2f)
                     {
-                        this.buttonFillSprite.color = Color.Lerp(this.buttonFillSprite.color, COLOR_NORMAL, lerpVal);
+                        this.buttonFillSprite.color = Color.Lerp(this.buttonFillSprite.color, currentColor, lerpVal);
                         yield return new WaitForEndOfFrame();
                     }
                     
