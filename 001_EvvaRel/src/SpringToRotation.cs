@@ -9,7 +9,7 @@ public class SpringToRotation : SpringTo
 	
 	protected override void SetCurrentValue(Vector3 v)
 	{
-        // Treats the value as an angular rate per second rather than setting an absolute rotation.
-        transform.Rotate(v * Time.deltaTime);
+        // Sets the value as an absolute local rotation in Euler angles.
+        transform.localRotation = Quaternion.Euler(v);
 	}
 }
