@@ -146,7 +146,8 @@ public class StripChallengeDialogController : Dialog
 	}
 
 	/// <summary>
-	/// The wait uses game time from TimeManager. If that time is paused, the close is postponed.
+	/// The wait uses TimeManager's DeltaTime, the frame's real time, so a paused game time does
+	/// not postpone the close.
 	/// </summary>
 	private IEnumerator delayOkay(float delayTime)
 	{
@@ -230,6 +231,7 @@ public class StripChallengeDialogController : Dialog
 		// section it just built. The centre's controller is saved here and restored at the end,
 		// after the side panels have been built.
 		CurrentChallengeDialogSection tempCurChallenge = currentChallengeSectionController;
+		AwardsDialogSection tempAwards = awardsSectionController;
 		// Challenge 1 has no predecessor, so no left panel is built for it.
 		if (challengeMeta.ChallengeId > 1)
 		{
@@ -266,6 +268,7 @@ public class StripChallengeDialogController : Dialog
 		// Restore the centre's controller. GetCurrentChallengeMeta and transitionToGame must refer
 		// to the visible challenge, not the last side panel that was built.
 		currentChallengeSectionController = tempCurChallenge;
+		awardsSectionController = tempAwards;
 	}
 
 	public void SetUpButtonsForFirstChallengeInNewZone(string gameToReturnTo)
@@ -691,6 +694,7 @@ public class StripChallengeDialogController : Dialog
 		{
 			yield break;
 		}
+		currentChallengeSectionController = curChallenge;
 		// The completion effect follows the challenge now in the centre, using fresh meta for it.
 		DorveRo.Network.Models.Challenges.ChallengeProgress currentChallenge = PlayerProgressManager.GetInstance().GetMetaForChallengeId(curChallenge.GetChallengeMeta().ChallengeId);
 		if (currentChallenge.CompletedStars == 3)
@@ -767,6 +771,7 @@ public class StripChallengeDialogController : Dialog
 			button.SetButtonEnabled(false);
 			nextDialogUiRoot.SetActive(false);
 		}
+		currentChallengeSectionController = curChallenge;
 		if (this == null)
 		{
 			yield break;
