@@ -46,9 +46,14 @@ public class StripEventHandler : MonoBehaviour
 	protected virtual void Start ()
 	{
 		globalEventManager = GlobalEventManager.GetInstance();
-		// The handler is subscribed here and never removed in the shown code, so the event source
-		// keeps a reference to this component.
+		// The handler is subscribed here and removed in OnDestroy, so the event source does not
+		// keep a reference to a destroyed component.
 		EventManager.ChallengeCompleted += ShowChallengeCompletedDialog;
+	}
+
+	protected virtual void OnDestroy()
+	{
+		EventManager.ChallengeCompleted -= ShowChallengeCompletedDialog;
 	}
 
 	/// <summary>
