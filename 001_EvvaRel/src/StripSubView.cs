@@ -1105,6 +1105,8 @@ public class StripSubView : SubViewController {
 					ChallengeDotController cont = dot.GetComponent<ChallengeDotController>();
 					if(cont != null) 
 					{
+						dot.gameObject.SetActive(true);
+
 						if(cont.isLocked) 
 						{
 							cont.SetLocked();
