@@ -367,9 +367,9 @@ public class TimedBonusManager : Manager, IVIPEventController
     public void SetBuffTime( BuffTypes buff, string date )
     {
         DateTime dt = new DateTime();
-        if( DateTime.TryParse( date, out dt ) )
+        if( DateTime.TryParse( date, null, System.Globalization.DateTimeStyles.AssumeUniversal | System.Globalization.DateTimeStyles.AdjustToUniversal, out dt ) )
         {
-            // TryParse yields local or unspecified kind; ToUniversalTime makes it comparable with
+            // A string without an offset is read as UTC, so the result is comparable with
             // the UTC targets. An unparsable string leaves the buff unchanged.
             dt = dt.ToUniversalTime();
             // treat incoming string buffer time as UTC
