@@ -27,7 +27,7 @@ public class TimedPromoController : MonoBehaviour
         // At most one promotion comes back, so only the first active promotion is timed and its
         // end date drives the countdown.
         var promos = GetActiveTimedPromotion();
-        if (promos.Count() > 0)
+        if (promos.Count() > 0 && promos.First().EndDate != DateTime.MinValue)
         {
             var promo = promos.First();
             // The timer's expiry callback destroys this timer and re-runs the check, so the next
