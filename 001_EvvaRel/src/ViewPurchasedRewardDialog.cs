@@ -225,6 +225,7 @@ public class ViewPurchasedRewardDialog : Dialog
 		//
 		if (reward.IsRefunded)
 		{
+			if (null != urlInfoBlock) urlInfoBlock.SetActive(false);
 			textBlock = new TextBlock(m_refundedBlock);
 			scrollableText.AddBlock(textBlock);
 
@@ -242,6 +243,7 @@ public class ViewPurchasedRewardDialog : Dialog
 		}
 		else if (reward.IsCanceled)
 		{
+			if (null != urlInfoBlock) urlInfoBlock.SetActive(false);
 			textBlock = new TextBlock(m_canceledBlock);
 			scrollableText.AddBlock(textBlock);
 
@@ -259,6 +261,7 @@ public class ViewPurchasedRewardDialog : Dialog
 		}
 		else if (reward.IsExpired)
 		{
+			if (null != urlInfoBlock) urlInfoBlock.SetActive(false);
 			textBlock = new TextBlock(m_expiredBlock);
 			scrollableText.AddBlock(textBlock);
 
@@ -276,6 +279,7 @@ public class ViewPurchasedRewardDialog : Dialog
 		}
 		else if (reward.IsRedeemed)
 		{
+			if (null != urlInfoBlock) urlInfoBlock.SetActive(false);
 			textBlock = new TextBlock(m_redeemedBlock);
 			scrollableText.AddBlock(textBlock);
 
