@@ -69,7 +69,7 @@ public class WheelBonusFlipper : MonoBehaviour {
 	{
 		// Converts the current flipper tilt back into wheel degrees. A tilt of -16 with the
 		// defaults gives (-16 / -32) * -9 - 0.01 = -4.51.
-		return (transform.localEulerAngles.z / flippeMaxAngle) * -degreesBetweenNotches - 0.01f;
+		return (Mathf.DeltaAngle(0f, transform.localEulerAngles.z) / flippeMaxAngle) * -degreesBetweenNotches - 0.01f;
 	}
 
 	protected virtual void UpdateFlipper()
