@@ -94,7 +94,12 @@ public class WheelWedge : tk2dBaseSprite
         
         // The previous mesh is destroyed so each rebuild does not leave an orphaned mesh behind.
         if (mesh)
-            Destroy(mesh);
+        {
+            if (Application.isPlaying)
+                Destroy(mesh);
+            else
+                DestroyImmediate(mesh);
+        }
         mesh = null;
         mesh = new Mesh();
         mesh.hideFlags = HideFlags.DontSave;
