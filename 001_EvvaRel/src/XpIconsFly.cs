@@ -18,10 +18,10 @@ public class XpIconsFly : MonoBehaviour
     private float lifeTime = 4.5f;
     private float flyTime = 1.65f;
     /// <summary>
-    /// Stays at long.MinValue unless setClaimId runs. The hit check compares against
-    /// Int32.MinValue, so an unset id goes to OnClaimXp.
+    /// Stays at Int32.MinValue unless setClaimId runs. The hit check compares against
+    /// Int32.MinValue, so an unset id goes to OnUpdateVipDisplay.
     /// </summary>
-    private long claimId = -9223372036854775808;
+    private long claimId = Int32.MinValue;
 
     List<Vector3> cp = null;
 
