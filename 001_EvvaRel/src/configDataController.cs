@@ -102,9 +102,12 @@ public class ConfigDataController : ICachedDataController {
 			const string COUPON_ERROR_MAX = "CouponErrorMax";
 			if (tempLocation.ContainsKey(COUPON_ERROR_MAX))
 			{
-				// Null unless the parsed value is boxed as an int.
-				couponerrormax = tempLocation[COUPON_ERROR_MAX] as int?;
+				// Null unless the parsed value is boxed as an int or a long.
+				object couponValue = tempLocation[COUPON_ERROR_MAX];
+				couponerrormax = couponValue is long ? (int?)(long)couponValue : couponValue as int?;
 			}
+		} else if (failureCallback != null) {
+			failureCallback();
 		}
 
 		yield return null;
