@@ -83,7 +83,7 @@ public class tk2dSpriteColorControlGroup : MonoBehaviour
 		
 		if (ignorePause)
 		  {
-			// The delta is captured once and reused for every frame of the change.
+			// The delta is read here and again on every frame of the change.
 			deltaTime = TimeManager.GetInstance ().DeltaTime;
 		  }
 		else
@@ -97,6 +97,7 @@ public class tk2dSpriteColorControlGroup : MonoBehaviour
 			timeRatio = accumulatedTime / colorChangeDuration;
 			tempColor = colorOverTime.Evaluate (timeRatio);
 			sprite.color = tempColor;
+			deltaTime = ignorePause ? TimeManager.GetInstance ().DeltaTime : Time.deltaTime;
 			accumulatedTime += deltaTime;
 			yield return null;
 			
@@ -129,6 +130,7 @@ public class tk2dSpriteColorControlGroup : MonoBehaviour
 			timeRatio = accumulatedTime / colorChangeDuration;
 			tempColor = colorOverTime.Evaluate(timeRatio);
 			sprite.color = tempColor;
+			deltaTime = ignorePause ? TimeManager.GetInstance().DeltaTime : Time.deltaTime;
 			accumulatedTime += deltaTime;
 			yield return null;
 
