@@ -101,7 +101,7 @@ public class tk2dSpriteMovementControl : MonoBehaviour
 
 		if (this.ignorePause)
 		{
-			// One delta per move. Duration is counted in frames times the first frame's delta.
+			// Delta source for the move; it is sampled again every frame.
 			this.deltaTime = TimeManager.GetInstance().DeltaTime;
 		}
 		else
@@ -114,6 +114,7 @@ public class tk2dSpriteMovementControl : MonoBehaviour
 		{
 			this.timeRatio = this.accumilatedTime / animDuration;
 			tk2dTransform.localPosition = Vector3.Lerp(startPosition, targetPosition, this.timeRatio);
+			this.deltaTime = this.ignorePause ? TimeManager.GetInstance().DeltaTime : Time.deltaTime;
 			this.accumilatedTime += this.deltaTime;
 
 			yield return null;
