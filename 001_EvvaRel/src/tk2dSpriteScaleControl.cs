@@ -100,8 +100,7 @@ public class tk2dSpriteScaleControl : MonoBehaviour
 
 		if (this.ignorePause)
 		{
-			// The delta is sampled once, so frame-rate changes during the scale do not alter the
-			// step size.
+			// The delta is sampled again on every frame of the scale loop below.
 			this.deltaTime = TimeManager.GetInstance().DeltaTime;
 		}
 		else
@@ -115,6 +114,7 @@ public class tk2dSpriteScaleControl : MonoBehaviour
 		{
 			this.timeRatio = this.accumilatedTime / animDuration;
 			sprite.scale = Vector3.Lerp(startScale, targetScale, this.timeRatio);
+			this.deltaTime = this.ignorePause ? TimeManager.GetInstance().DeltaTime : Time.deltaTime;
 			this.accumilatedTime += this.deltaTime;
 
 			yield return null;
