@@ -98,21 +98,21 @@ public class tk2dTextMeshColorControl : MonoBehaviour
 	{
 		this.timeIncrement = 0f;
 
-		if (this.ignorePause)
-		{
-			this.deltaTime = TimeManager.GetInstance().DeltaTime;
-		}
-		else
-		{
-			this.deltaTime = Time.deltaTime;
-		}
-
 		this.accumilatedTime = 0f;
 
-		// Runs at least once. The loop ends on accumulated fixed-step time and then snaps to the
+		// Runs at least once. The loop ends on accumulated frame time and then snaps to the
 		// target.
 		do
 		{
+			if (this.ignorePause)
+			{
+				this.deltaTime = TimeManager.GetInstance().DeltaTime;
+			}
+			else
+			{
+				this.deltaTime = Time.deltaTime;
+			}
+
 			this.timeRatio = this.accumilatedTime / animDuration;
 			mesh.color = Color.Lerp(startColor, targetColor, this.timeRatio);
 			this.accumilatedTime += this.deltaTime;
