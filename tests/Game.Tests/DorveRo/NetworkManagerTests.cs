@@ -98,6 +98,67 @@ namespace Game.Tests.DorveRo
 			}
 		}
 
+		// Connect resets the network while a request is still out: the request made after it gets
+		// its answer even when that comes back first, and the abandoned one runs no callback.
+		[Fact]
+		public void ARequestMadeAfterAResetIsAnsweredBeforeTheAbandonedOneComesBack()
+		{
+			Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", Path.Combine(Path.GetTempPath(), "dorvero-network-" + Guid.NewGuid() + ".txt"));
+			var slowMayAnswer = new ManualResetEventSlim();
+			int port = FreePort();
+			var listener = new HttpListener();
+			listener.Prefixes.Add("http://127.0.0.1:" + port + "/api/");
+			listener.Start();
+			new Thread(() =>
+			{
+				try
+				{
+					while (true)
+					{
+						HttpListenerContext context = listener.GetContext();
+						ThreadPool.QueueUserWorkItem(_ =>
+						{
+							if (context.Request.Url.AbsolutePath.EndsWith("/slow"))
+								slowMayAnswer.Wait(5000);
+							byte[] body = Encoding.UTF8.GetBytes("{}");
+							context.Response.ContentType = "application/json";
+							context.Response.OutputStream.Write(body, 0, body.Length);
+							context.Response.Close();
+						});
+					}
+				}
+				catch (HttpListenerException)
+				{
+				}
+				catch (ObjectDisposedException)
+				{
+				}
+			}) { IsBackground = true }.Start();
+
+			try
+			{
+				var network = (NetworkManager)Singleton<INetworkManager, NetworkManager>.Instance;
+				network.ClientVersion = "1.0.0";
+				network.RootUrl = new Uri("http://127.0.0.1:" + port + "/api/");
+				var outcome = new List<string>();
+				Func<string, Func<Transaction>> get = path => () => new Transaction(RequestBuilder.Get(new Uri(path, UriKind.Relative)), null, false);
+
+				network.StartCoroutine(network.PerformRequest(get("slow"), t => outcome.Add("slow ok"), t => { outcome.Add("slow failed"); return true; }));
+				EngineLoop.RunFrames(5);
+				network.Reset();
+				network.StartCoroutine(network.PerformRequest(get("fast"), t => outcome.Add("fast ok"), t => { outcome.Add("fast failed"); return true; }));
+				Assert.True(EngineLoop.RunUntil(() => outcome.Count == 1, 3000), string.Join(",", outcome));
+				slowMayAnswer.Set();
+				EngineLoop.RunFrames(60);
+				Assert.Equal(new[] { "fast ok" }, outcome);
+			}
+			finally
+			{
+				slowMayAnswer.Set();
+				listener.Close();
+			}
+		}
+
 		static int FreePort()
 		{
 			var probe = new TcpListener(IPAddress.Loopback, 0);

@@ -26,7 +26,8 @@ namespace DorveRo.Network
 
         private Queue<Transaction> RequestQueue { get; set; }
         private bool connected = false;
-        private bool isRequestCancelled = false;
+        private HashSet<Transaction> cancelledTransactions = new HashSet<Transaction>();
+        private Transaction activeTransaction;
         private WWW ActiveRequest { get; set; }
         private IAuthenticationProvider AuthenticationProvider { get; set; }
         private HeartbeatManager HeartbeatManager;
@@ -276,7 +277,8 @@ namespace DorveRo.Network
                     return true;
                 }
                 
-                if (onFail != null)
+                // An offline failure that can be retried leaves onFail to the outcome of the retry.
+                if (onFail != null && (transaction.ErrorCode.HasValue || OnNetworkError == null))
                 {
                     onFail();
                 }
@@ -458,7 +460,8 @@ namespace DorveRo.Network
                 },
                 (Transaction transaction) =>
                 {
-                    failureCallback();
+                    if (transaction.ErrorCode.HasValue || OnNetworkError == null)
+                        failureCallback();
                     return false;
                 },
                 allowRecovery: false ));
@@ -497,7 +500,8 @@ namespace DorveRo.Network
                 },
                 (Transaction transaction) =>
                 {
-                    failureCallback();
+                    if (transaction.ErrorCode.HasValue || OnNetworkError == null)
+                        failureCallback();
                     return false;
                 },
                 allowRecovery: false ));
@@ -526,11 +530,10 @@ namespace DorveRo.Network
             
             yield return StartCoroutine(transaction.Await());
             
-            // The flag set by CancelActiveRequest is consumed by the next transaction that
-            // finishes. No callbacks run for it, and the flag is reset for later requests.
-            if (isRequestCancelled)
+            // A transaction abandoned by CancelActiveRequest is dropped when it finishes. No
+            // callbacks run for it, and other requests are unaffected.
+            if (cancelledTransactions.Remove(transaction))
             {
-                isRequestCancelled = false;
                 Trace.Write(authenticationType + " transaction[" + transaction.RequestBuilder.Uri + "] was cancelled by user", "remotelog/error");
             }
             else if (transaction.Success)
@@ -771,8 +774,8 @@ namespace DorveRo.Network
             // for the abandoned one to finish.
             if (ActiveRequest != null && !ActiveRequest.isDone)
             {
+                cancelledTransactions.Add(activeTransaction);
                 ActiveRequest = null;
-                isRequestCancelled = true;
             }
         }
 
@@ -873,6 +876,7 @@ namespace DorveRo.Network
                 nextTransaction.IsAuthenticationRequired ? (transaction.AuthenticationProviderOverride ?? AuthenticationProvider) : null);
 
             ActiveRequest = new WWW(Uri.EscapeUriString(url.ToString()), request.PostData, headers);
+            activeTransaction = transaction;
 
             request.OnInitiated(ActiveRequest);
         }
