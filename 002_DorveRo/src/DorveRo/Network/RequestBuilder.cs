@@ -138,8 +138,8 @@ namespace DorveRo.Network
 		}
 		
 		/// <summary>
-		/// Dictionary.Add throws if a caller header repeats Content-Type or Accept-Type, unlike the
-		/// Post overload, which merges.
+		/// A caller header that repeats Content-Type or Accept-Type replaces the JSON default, as
+		/// in the Post overload.
 		/// </summary>
 		public static RequestBuilder Put<TBody>(Uri path, TBody body, IDictionary<string, string> headers = null)
 		{
@@ -148,7 +148,7 @@ namespace DorveRo.Network
 			{
 				foreach (var kvp in headers)
 				{
-					requestHeaders.Add(kvp.Key, kvp.Value);
+					requestHeaders[kvp.Key] = kvp.Value;
 				}
 			}
 
