@@ -190,6 +190,11 @@ namespace GameEngine2
             int ret = -1;
             var LineBetList = GetLineBetUnlocks();
 
+            if (LineBetList == null)
+            {
+                return ret;
+            }
+
             if (index == -1)
             {
                 if (LineBetList.Count > 0)
