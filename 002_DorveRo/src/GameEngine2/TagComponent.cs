@@ -54,7 +54,7 @@ namespace GameEngine2{
 		
 		public void OnDestroy()
 		{
-			if (Tag != null && TagDictionary.ContainsKey(Tag))
+			if (Tag != null && TagDictionary.ContainsKey(Tag) && TagDictionary[Tag] == gameObject)
   				TagDictionary.Remove(Tag);
   		}
 	}
