@@ -204,7 +204,7 @@ namespace GameEngine2
             long[] validPaylineWagers = GE2GameManager.GetInstance().GameModel.writableModel.GetTypedElement<long[]>("ValidPaylineWagers");
             if (validPaylineWagers != null)
             {
-                if (index < 0)
+                if (index < 0 || index >= possibleLineBets.Count)
                 { 
                     index = 0;
                 }
@@ -213,8 +213,7 @@ namespace GameEngine2
 
                 // Gets the wager per line the model index points to
                 var j = 0;
-                // An index past the end of the list leaves currentWagerPerLine at 0, which then
-                // clamps up to the first valid wager.
+                // An index past the end of the list has already been reset to 0 above.
                 foreach (var item in possibleLineBets)
                 {
                     if (j == index)
@@ -327,7 +326,7 @@ namespace GameEngine2
         {
             var BetUnlocks = GE2GameManager.GetInstance().GetLineBetUnlocks();
 
-            int newWagerPerLineIndex = 0;
+            int newWagerPerLineIndex = -1;
 
             int maximumWager = GetHighestAchievedValidIndex();
             int totalLines = GE2GameManager.GetInstance().GameModel.GameConfiguration.GameData.NumberOfPaylines;
@@ -341,8 +340,7 @@ namespace GameEngine2
                     break;
                 }
 
-                // The result is a count, one past the last affordable index, so it is capped by
-                // the level maximum below.
+                // The result is the last affordable index, capped by the level maximum below.
                 newWagerPerLineIndex++;
             }
 
@@ -351,7 +349,7 @@ namespace GameEngine2
                 return maximumWager;
             }
 
-            // If nothing is affordable the count is 0, which is then validated as the lowest bet.
+            // If nothing is affordable the index is -1, which is then validated as the lowest bet.
             newWagerPerLineIndex = ValidateWagerPerLineIndex(newWagerPerLineIndex);
             return newWagerPerLineIndex;
         }
