@@ -18,7 +18,8 @@ public class LocalizationLoadController
         MemoryStream stream = new MemoryStream(languageXmlBytes);
         var reader = XmlReader.Create(stream);
 
-        while (reader.Read())
+        reader.Read();
+        while (!reader.EOF)
         {
             if (reader.NodeType == XmlNodeType.Element && reader.Name == "entry")
             {
@@ -33,8 +34,10 @@ public class LocalizationLoadController
                         // overwrites an earlier one.
                         Language.currentEntrySheets[MainSheetTitle][name] = value.Trim().UnescapeXML();
                     }
+                    continue;
                 }
             }
+            reader.Read();
         }
     }
 }
