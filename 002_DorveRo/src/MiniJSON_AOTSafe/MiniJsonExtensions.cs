@@ -41,7 +41,8 @@ namespace MiniJSON_AOTSafe
 
         public static System.Collections.Hashtable hashtableFromJson( this string json )
         {
-            return (System.Collections.Hashtable)Json.Deserialize( json );
+            var dict = (Dictionary<string,object>)Json.Deserialize( json );
+            return dict == null ? null : new System.Collections.Hashtable( dict );
         }
     }
 }
