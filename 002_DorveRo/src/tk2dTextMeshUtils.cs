@@ -70,6 +70,7 @@ public class tk2dTextMeshUtils
 			SetText(textMesh, fittedText);
 			collider = textMesh.gameObject.AddComponent<BoxCollider2D>();
 		}
+		Object.DestroyImmediate(collider);
 
 		// When anything was cut, two more characters are replaced by "...".
 		if (truncated)
