@@ -14,7 +14,7 @@ namespace DorveRo.UnityTraceListener {
 		/// capturing the severity and the text after it. Singleline lets the text span newlines.
 		/// </summary>
 		private static readonly Regex priorityParser = new Regex(@"(Information|Warning|Error) : 0 : (.+)", RegexOptions.Singleline);
-		private static readonly Regex categoryParser = new Regex(@"^(^[^:]+): (.*)");
+		private static readonly Regex categoryParser = new Regex(@"^(^[^:]+): (.*)", RegexOptions.Singleline);
 
 		public Action<string> OnTraceInformation { get; set; }
 		public Action<string> OnTraceWarning { get; set; }
@@ -30,8 +30,8 @@ namespace DorveRo.UnityTraceListener {
 			OnTraceError = (message) => Debug.LogError(message);
 			OnTraceFail = (message, detailMessage) => Debug.LogErrorFormat("{0}\n{1}", message, detailMessage);
 			OnTraceCategory = (category, message) => Debug.LogFormat("<b>{0}</b>:{1}", category, message);
-			// Throws when obj is null.
-			OnTraceObject = (category, obj) => Debug.LogFormat ("<b>{0}</b>:{1}", category, obj.ToString ());
+			// A null obj is logged as empty text.
+			OnTraceObject = (category, obj) => Debug.LogFormat ("<b>{0}</b>:{1}", category, obj);
 		}
 
 		public override void Fail(string message) {
