@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Collections;
+using System.Globalization;
 using UnityEngine;
 using static GameEngine2.GameEvents;
 using GameEngine2.ModelStrategies;
@@ -46,7 +47,7 @@ namespace GameEngine2.Strategies
             // is not a number.
             if ((parameters != null) && (parameters.Length > 0))
             {
-                SymbolEffectDuration = float.Parse(parameters[0]);
+                SymbolEffectDuration = float.Parse(parameters[0], CultureInfo.InvariantCulture);
             }
         }
     }
