@@ -3,6 +3,7 @@ using System.Collections;
 using DorveRo.Social;
 using System;
 using System.Diagnostics;
+using System.Globalization;
 
 namespace GameEngine2.Strategies
 {
@@ -121,7 +122,7 @@ namespace GameEngine2.Strategies
 				{
                     try
                     {
-                        waitTime = float.Parse(parameters[0]);
+                        waitTime = float.Parse(parameters[0], CultureInfo.InvariantCulture);
                     }
                     catch (Exception e)
                     {
