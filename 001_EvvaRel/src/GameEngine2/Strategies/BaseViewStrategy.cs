@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Globalization;
 using UnityEngine;
 
 namespace GameEngine2.Strategies
@@ -31,7 +32,7 @@ namespace GameEngine2.Strategies
 			// The wait defaults to 0.1 seconds; a value that is not a number makes float.Parse
 			// throw.
 			if(stringParams.Length > 0)
-				waitParam = float.Parse(stringParams[0]);
+				waitParam = float.Parse(stringParams[0], CultureInfo.InvariantCulture);
 					
 			yield return new WaitForSeconds (waitParam);
 		}
