@@ -3,6 +3,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 using GameEngine2.ModelStrategies;
 using static GameEngine2.GameEvents;
@@ -55,7 +56,7 @@ namespace GameEngine2.Strategies
 
             if (stringParams.Length > 0)
             {
-                ScaleTo = float.Parse(stringParams[0]);
+                ScaleTo = float.Parse(stringParams[0], CultureInfo.InvariantCulture);
             }
 
             foreach (GameObject scaleAsset in ScaleAssets)
@@ -78,17 +79,17 @@ namespace GameEngine2.Strategies
             //The first entry is the amount of time the animation should run for
             if (stringParams.Length > 0)
             {
-                duration = float.Parse(stringParams[0]);
+                duration = float.Parse(stringParams[0], CultureInfo.InvariantCulture);
             }
             //The second is the amount the scale should to scale to, for 2x it should just be 2.0f
             if (stringParams.Length > 1)
             {
-                scaleTo = float.Parse(stringParams[1]);
+                scaleTo = float.Parse(stringParams[1], CultureInfo.InvariantCulture);
             }
             //The third is the amount the scale should be scaled from.  For 2x it should just be 2.0f
             if (stringParams.Length > 2)
             {
-                scaleFrom = float.Parse(stringParams[2]);
+                scaleFrom = float.Parse(stringParams[2], CultureInfo.InvariantCulture);
             }
             if (stringParams.Length > 3)
             {
