@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 using GameEngine2.ModelStrategies;
 using static GameEngine2.GameEvents;
@@ -69,7 +70,7 @@ namespace GameEngine2.Strategies
             //The first entry is the amount of time the animation should run for
             if (stringParams.Length > 0)
             {
-                duration = float.Parse(stringParams[0]);
+                duration = float.Parse(stringParams[0], CultureInfo.InvariantCulture);
             }
 
             //The second is the locationIndex that the animation needs to move the object to
