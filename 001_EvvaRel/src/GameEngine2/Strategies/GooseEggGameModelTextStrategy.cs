@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 
 using UnityEngine;
 
@@ -118,11 +119,11 @@ namespace GameEngine2.Strategies
 			delayTime = 0.0f;
 			if ((rollupParameters != null) && (rollupParameters.Length > 0))
 			{
-				rollupTime = Convert.ToSingle(rollupParameters[0]);
+				rollupTime = Convert.ToSingle(rollupParameters[0], CultureInfo.InvariantCulture);
 			}
 			if ((rollupParameters != null) && (rollupParameters.Length > 1))
 			{
-				delayTime = Convert.ToSingle(rollupParameters[1]);
+				delayTime = Convert.ToSingle(rollupParameters[1], CultureInfo.InvariantCulture);
 			}
 		}
 
