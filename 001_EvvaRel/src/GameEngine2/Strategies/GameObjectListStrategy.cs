@@ -2,6 +2,7 @@ using System.Diagnostics;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace GameEngine2.Strategies {
     /// <summary>
@@ -27,14 +28,14 @@ namespace GameEngine2.Strategies {
             string[] args;
             args = valueToParse.Split(',');
             if (args.Length > 0) {
-                retValue.x = float.Parse(args[0]);
-                retValue.y = float.Parse(args[0]);
+                retValue.x = float.Parse(args[0], CultureInfo.InvariantCulture);
+                retValue.y = float.Parse(args[0], CultureInfo.InvariantCulture);
             }//if (args.Length > 0)
             if (args.Length > 1) {
-                retValue.y = float.Parse(args[1]);
+                retValue.y = float.Parse(args[1], CultureInfo.InvariantCulture);
             }//if (args.Length > 1)
             if (args.Length > 2) {
-                retValue.z = float.Parse(args[2]);
+                retValue.z = float.Parse(args[2], CultureInfo.InvariantCulture);
             }//if (args.Length > 2)
             
             return retValue;
@@ -50,13 +51,13 @@ namespace GameEngine2.Strategies {
             string[] args;
             args = valueToParse.Split(',');
             if (args.Length > 0) {
-                retValue.x = float.Parse(args[0]);
+                retValue.x = float.Parse(args[0], CultureInfo.InvariantCulture);
             }//if (args.Length > 0)
             if (args.Length > 1) {
-                retValue.y = float.Parse(args[1]);
+                retValue.y = float.Parse(args[1], CultureInfo.InvariantCulture);
             }//if (args.Length > 1)
             if (args.Length > 2) {
-                retValue.z = float.Parse(args[2]);
+                retValue.z = float.Parse(args[2], CultureInfo.InvariantCulture);
             }//if (args.Length > 2)
 
             return retValue;
@@ -173,7 +174,7 @@ namespace GameEngine2.Strategies {
 			
             float alpha = 0f;
 			if(parameters.Length > 0) {
-                alpha = float.Parse(parameters[0]);
+                alpha = float.Parse(parameters[0], CultureInfo.InvariantCulture);
 			}//if(parmeters.Length > 0)
 			
             StartingIndex = 0;
@@ -223,17 +224,17 @@ namespace GameEngine2.Strategies {
 
             float duration = 0f;
             if(parameters.Length > 0) {
-                duration = float.Parse(parameters[0]);
+                duration = float.Parse(parameters[0], CultureInfo.InvariantCulture);
             }//if(parmeters.Length > 0)
 
             float startingAlpha = 0f;
             if(parameters.Length > 1) {
-                startingAlpha = float.Parse(parameters[1]);
+                startingAlpha = float.Parse(parameters[1], CultureInfo.InvariantCulture);
             }//if(parmeters.Length > 1)
 
             float endingAlpha = 1f;
             if (parameters.Length > 2) {
-                endingAlpha = float.Parse(parameters[2]);
+                endingAlpha = float.Parse(parameters[2], CultureInfo.InvariantCulture);
             }//if(parmeters.Length > 2)
 
             StartingIndex = 0;
@@ -325,7 +326,7 @@ namespace GameEngine2.Strategies {
 
             float duration = 0f;
             if(parameters.Length >0 ) {
-                duration = float.Parse(parameters[0]);
+                duration = float.Parse(parameters[0], CultureInfo.InvariantCulture);
             }//if(parmeters.Length > 0)
 
             // Default target collapses x and y to zero but keeps z at 1, so objects shrink to
@@ -434,7 +435,7 @@ namespace GameEngine2.Strategies {
             
             float duration = 0f;
             if(parameters.Length >0 ) {
-                duration = float.Parse(parameters[0]);
+                duration = float.Parse(parameters[0], CultureInfo.InvariantCulture);
             }//if(parmeters.Length > 0)
             
             Vector3 toPosition = new Vector3(0f,0f,0f);
@@ -505,17 +506,17 @@ namespace GameEngine2.Strategies {
 
             float delayBeforeStart = 0f;
             if(parameters.Length > 1) {
-                delayBeforeStart = float.Parse(parameters[1]);
+                delayBeforeStart = float.Parse(parameters[1], CultureInfo.InvariantCulture);
             }//if(parmeters.Length > 1)
 
             float flashOnTime = 0f;
             if(parameters.Length > 2) {
-                flashOnTime = float.Parse(parameters[2]);
+                flashOnTime = float.Parse(parameters[2], CultureInfo.InvariantCulture);
             }//if(parmeters.Length > 2)
 
             float flashOffTime = 0f;
             if(parameters.Length > 3) {
-                flashOffTime = float.Parse(parameters[3]);
+                flashOffTime = float.Parse(parameters[3], CultureInfo.InvariantCulture);
             }//if(parmeters.Length > 3)
 
             // Default of uint.MaxValue makes the flash run until StopFlash or the next Flash call.
@@ -644,7 +645,7 @@ namespace GameEngine2.Strategies {
             
             float duration = 0f;
             if(parameters.Length >0 ) {
-                duration = float.Parse(parameters[0]);
+                duration = float.Parse(parameters[0], CultureInfo.InvariantCulture);
             }//if(parmeters.Length > 0)
             
             // This value is the tween's end point. The object's current localPosition is passed as
