@@ -14,6 +14,7 @@ namespace GameEngine2.Strategies
     {
         protected string symbolName = string.Empty;
         protected bool swapOnHide = true;
+        protected bool hasRun = false;
 
         public ReelOverlaySymbolSwapSubStrategy()
         {
@@ -22,6 +23,14 @@ namespace GameEngine2.Strategies
 
         public override IEnumerator Init(ReelColumnLockModelStrategy model)
         {
+            // The owner calls Init again before each Resolve; once Run has swapped this spin,
+            // swapping again would re-randomise the symbols after the reels stopped, so only the
+            // model is kept.
+            if (hasRun)
+            {
+                PreviousReelLockModel = model;
+                yield break;
+            }
             yield return StartCoroutine(Run(model));
         }
 
@@ -63,6 +72,7 @@ namespace GameEngine2.Strategies
         public override IEnumerator Run(ReelColumnLockModelStrategy model)
         {
             PreviousReelLockModel = model;
+            hasRun = true;
 
             // In hide mode, Run only remembers the model; the swap waits for Hide.
             if (SwapOnHide)
@@ -89,6 +99,7 @@ namespace GameEngine2.Strategies
 
         public override IEnumerator Hide()
         {
+            hasRun = false;
             // Hide swaps only in hide mode and only once references exist, so an early Hide is
             // ignored.
             if (!SwapOnHide ||
