@@ -471,7 +471,7 @@ namespace GameEngine2.Strategies
 				// syncing is switched off.
 				if(list.Count >= 6)
 				{
-					loopingMusicSyncTime = float.Parse(list[5]);
+					loopingMusicSyncTime = float.Parse(list[5], System.Globalization.CultureInfo.InvariantCulture);
 					loopingMusicStartTime = Time.time;
 				}
 				else
