@@ -84,6 +84,8 @@ public class ObjectSpawner : MonoBehaviour
 
 	private bool particlesAdded;
 
+	private Coroutine spawnRoutine;
+
 	private void OnEnable()
 	{
 		timeIncrement = 0f;
@@ -100,7 +102,7 @@ public class ObjectSpawner : MonoBehaviour
 		}
 		if (disabled)
 		{
-			StartCoroutine(spawnTimer());
+			spawnRoutine = StartCoroutine(spawnTimer());
 		}
 		disabled = false;
 	}
@@ -108,6 +110,11 @@ public class ObjectSpawner : MonoBehaviour
 	private void OnDisable()
 	{
 		Object.Destroy(objHolder);
+		if (spawnRoutine != null)
+		{
+			StopCoroutine(spawnRoutine);
+			spawnRoutine = null;
+		}
 		disabled = true;
 	}
 
