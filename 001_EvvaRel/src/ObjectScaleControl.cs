@@ -91,6 +91,7 @@ public class ObjectScaleControl : MonoBehaviour
 	private void OnDisable()
 	{
 		disabled = true;
+		StopAllCoroutines();
 		accumilatedTime = 0f;
 		deltaTime = 0f;
 		timeRatio = 0f;
