@@ -31,6 +31,11 @@ public class ShiftingActivation : MonoBehaviour
 		StartCoroutine(spawnTimer());
 	}
 
+	void OnDisable()
+	{
+		StopAllCoroutines();
+	}
+
 	private IEnumerator spawnTimer()
 	{	
 		// Objects are hidden one per frame, so deactivation is staggered across frames.
