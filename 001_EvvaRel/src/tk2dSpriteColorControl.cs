@@ -121,8 +121,7 @@ public class tk2dSpriteColorControl : MonoBehaviour
 
 		if (this.ignorePause)
 		{
-			// The delta is sampled once per lerp and reused for every frame. A slow first frame
-			// changes the total duration.
+			// The delta is sampled again on every frame of the lerp below.
 			this.deltaTime = TimeManager.GetInstance().DeltaTime;
 		}
 		else
@@ -136,6 +135,7 @@ public class tk2dSpriteColorControl : MonoBehaviour
 		{
 			this.timeRatio = this.accumilatedTime / animDuration;
 			this.SetColor(Color.Lerp(startColor, targetColor, this.timeRatio));
+			this.deltaTime = this.ignorePause ? TimeManager.GetInstance().DeltaTime : Time.deltaTime;
 			this.accumilatedTime += this.deltaTime;
 
 			yield return null;
