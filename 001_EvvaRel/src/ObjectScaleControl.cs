@@ -139,8 +139,7 @@ public class ObjectScaleControl : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Uses one delta sampled at the start for every frame. A zero duration divides by zero in the
-	/// ratio.
+	/// Samples the delta again on every frame. A zero duration divides by zero in the ratio.
 	/// </summary>
 	private IEnumerator scaleObj(float scalingDuration, GameObject obj, Vector3 startScale, Vector3 targetScale)
 	{
@@ -151,6 +150,7 @@ public class ObjectScaleControl : MonoBehaviour
 		{
 			timeRatio = accumilatedTime / scalingDuration;
 			obj.transform.localScale = Vector3.Lerp(startScale, targetScale, timeRatio);
+			deltaTime = ((!ignorePause) ? Time.deltaTime : TimeManager.GetInstance().DeltaTime);
 			accumilatedTime += deltaTime;
 			yield return null;
 		}
