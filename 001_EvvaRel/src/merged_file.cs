@@ -124,6 +124,7 @@ public class tk2dTextMeshUtils
 					SetText(textMesh, resultText);
 					coll = textMesh.gameObject.AddComponent<BoxCollider2D>();
 				}
+				UnityEngine.Object.DestroyImmediate(coll);
 				
 				if(truncated)
 				{
@@ -132,7 +133,6 @@ public class tk2dTextMeshUtils
 					resultText = resultText.Substring(0, resultText.Length - 2) + "...";
 				}
 				
-				// The collider from the last measurement is left on the object.
 				SetText(textMesh, resultText);
 			}
 			else
