@@ -510,7 +510,7 @@ public abstract class GameObjectSliderArea : MonoBehaviour
 	{
 		LinkedListNode<GameObject> node = m_objectList.First;
 		GameObject obj = null;
-		for(int i = m_lowestRecycleDataIndex; i <= m_highestRecycleDataIndex; i++)
+		for(int i = m_lowestRecycleDataIndex; i <= m_highestRecycleDataIndex && null != node; i++)
 		{
 			obj = node.Value;
 			if (i >= 0 && i < m_numObjectDataEntries)
