@@ -37,6 +37,7 @@ public class tk2dSpriteColorControlGroup : MonoBehaviour
 	void OnDisable ()
 	{
 		this.disabled = true;
+		base.StopAllCoroutines();
 		this.timeIncrement = 0f;
 	}
 	
