@@ -63,6 +63,7 @@ public class tk2dTextMeshColorControl : MonoBehaviour
 	void OnDisable()
 	{
 		this.disabled = true;
+		base.StopAllCoroutines();
 		this.accumilatedTime = 0f;
 		this.deltaTime = 0f;
 		this.timeRatio = 0f;
