@@ -148,9 +148,7 @@ public class ObjectMovementControl : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The delta is sampled once and reused every frame, so the speed follows the frame time at the
-	/// start of the step. With duration 1 and delta 0.02 the ratio runs 0, 0.02, … up to 1.0 across
-	/// 51 frames. A duration of zero makes the ratio NaN or infinite.
+	/// Samples the delta again on every frame. A duration of zero makes the ratio NaN or infinite.
 	/// </summary>
 	private IEnumerator moveObj(float movementDuration, GameObject obj, Vector3 startLoc, Vector3 targetLoc)
 	{
@@ -162,6 +160,7 @@ public class ObjectMovementControl : MonoBehaviour
 		{
 			timeRatio = accumilatedTime / movementDuration;
 			obj.transform.localPosition = Vector3.Lerp(startLoc, targetLoc, timeRatio);
+			deltaTime = ((!ignorePause) ? Time.deltaTime : TimeManager.GetInstance().DeltaTime);
 			accumilatedTime += deltaTime;
 			yield return null;
 		}
