@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 namespace GameEngine2.Strategies
@@ -502,7 +503,7 @@ namespace GameEngine2.Strategies
 			
 			if (parameters.Length > 0)
 			{
-				duration = float.Parse(parameters[0]);
+				duration = float.Parse(parameters[0], CultureInfo.InvariantCulture);
 			}
 
 			foreach (APickButtonStrategy pickButton in this.PickButtons)
