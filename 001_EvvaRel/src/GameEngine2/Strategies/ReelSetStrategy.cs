@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.Linq;
 using System.Collections;
 using UnityEngine;
@@ -590,8 +591,8 @@ namespace GameEngine2.Strategies
 
 			if (parameters.Length > 0)
 			{
-				// float.Parse throws on bad input and follows the current culture's number format.
-				duration = float.Parse(parameters[0]);
+				// float.Parse throws on bad input.
+				duration = float.Parse(parameters[0], CultureInfo.InvariantCulture);
 			}
 			
 			foreach (ASlotReelStrategy slotReel in this.slotReelStrategies)
