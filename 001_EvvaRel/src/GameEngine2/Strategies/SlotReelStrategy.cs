@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace GameEngine2.Strategies
 {
@@ -384,7 +385,7 @@ namespace GameEngine2.Strategies
 
 			if (parameters.Length > 0)
 			{
-				duration = float.Parse(parameters[0]);
+				duration = float.Parse(parameters[0], CultureInfo.InvariantCulture);
 			}
 
 			foreach (ASlotSymbolStrategy slotSymbol in this.slotSymbolStrategies)
