@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.Linq;
 using System.Collections.Generic;
 
@@ -446,17 +447,17 @@ namespace GameEngine2.Strategies
             float duration = 0f;
             if (parameters.Length > 0)
             {
-                duration = float.Parse(parameters[0]);
+                duration = float.Parse(parameters[0], CultureInfo.InvariantCulture);
             }
             float startingAlpha = 0f;
             if (parameters.Length > 1)
             {
-                startingAlpha = float.Parse(parameters[1]);
+                startingAlpha = float.Parse(parameters[1], CultureInfo.InvariantCulture);
             }
             float endingAlpha = 1f;
             if (parameters.Length > 2)
             {
-                endingAlpha = float.Parse(parameters[2]);
+                endingAlpha = float.Parse(parameters[2], CultureInfo.InvariantCulture);
             }
 
             GameObject symbolObject = null;
