@@ -165,8 +165,7 @@ namespace GameEngine2.Strategies
 		{
 			ModelStrategies.OverlayModelStrategy om = GameEngine2.GE2GameManager.GetInstance().GameModel.ComponentModel.getModel<ModelStrategies.OverlayModelStrategy>(string.Empty, string.Empty, true);
 
-			// Unlike the other methods, the overlay model is not null-checked here.
-			if (om.processedOverlay.ExpandingSymbolOverlay != null && om.processedOverlay.ExpandingSymbolOverlay.Count > 0)
+			if (om != null && om.processedOverlay.ExpandingSymbolOverlay != null && om.processedOverlay.ExpandingSymbolOverlay.Count > 0)
 			{
 				foreach (ReelMultiplier elem in om.processedOverlay.ExpandingSymbolOverlay)
 				{
