@@ -100,7 +100,7 @@ namespace GameServer
 
 	public static class BonusGames
 	{
-		public const int BonusRedraws = 200;
+		public const int BonusRedraws = 2000;
 
 		/// <summary>
 		/// The trigger lists of the games' reel-spin event DTOs, which every event carries (empty unless filled), also
