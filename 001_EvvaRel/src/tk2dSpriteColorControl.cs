@@ -81,6 +81,7 @@ public class tk2dSpriteColorControl : MonoBehaviour
 	void OnDisable()
 	{
 		this.disabled = true;
+		base.StopAllCoroutines();
 		this.accumilatedTime = 0f;
 		this.deltaTime = 0f;
 		this.timeRatio = 0f;
@@ -120,8 +121,7 @@ public class tk2dSpriteColorControl : MonoBehaviour
 
 		if (this.ignorePause)
 		{
-			// The delta is sampled once per lerp and reused for every frame. A slow first frame
-			// changes the total duration.
+			// The delta is sampled again on every frame of the lerp below.
 			this.deltaTime = TimeManager.GetInstance().DeltaTime;
 		}
 		else
@@ -135,6 +135,7 @@ public class tk2dSpriteColorControl : MonoBehaviour
 		{
 			this.timeRatio = this.accumilatedTime / animDuration;
 			this.SetColor(Color.Lerp(startColor, targetColor, this.timeRatio));
+			this.deltaTime = this.ignorePause ? TimeManager.GetInstance().DeltaTime : Time.deltaTime;
 			this.accumilatedTime += this.deltaTime;
 
 			yield return null;

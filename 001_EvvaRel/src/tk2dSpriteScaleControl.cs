@@ -62,6 +62,7 @@ public class tk2dSpriteScaleControl : MonoBehaviour
 	void OnDisable()
 	{
 		this.disabled = true;
+		base.StopAllCoroutines();
 		this.accumilatedTime = 0f;
 		this.deltaTime = 0f;
 		this.timeRatio = 0f;
@@ -100,8 +101,7 @@ public class tk2dSpriteScaleControl : MonoBehaviour
 
 		if (this.ignorePause)
 		{
-			// The delta is sampled once, so frame-rate changes during the scale do not alter the
-			// step size.
+			// The delta is sampled again on every frame of the scale loop below.
 			this.deltaTime = TimeManager.GetInstance().DeltaTime;
 		}
 		else
@@ -115,6 +115,7 @@ public class tk2dSpriteScaleControl : MonoBehaviour
 		{
 			this.timeRatio = this.accumilatedTime / animDuration;
 			sprite.scale = Vector3.Lerp(startScale, targetScale, this.timeRatio);
+			this.deltaTime = this.ignorePause ? TimeManager.GetInstance().DeltaTime : Time.deltaTime;
 			this.accumilatedTime += this.deltaTime;
 
 			yield return null;

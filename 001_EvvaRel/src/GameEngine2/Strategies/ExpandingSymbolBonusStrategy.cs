@@ -92,7 +92,7 @@ namespace GameEngine2.Strategies
 				// from float.Parse.
 				if (AnimationParam.Length > 1)
 				{
-					float dur = float.Parse(AnimationParam[1]);
+					float dur = float.Parse(AnimationParam[1], System.Globalization.CultureInfo.InvariantCulture);
 					yield return new WaitForSeconds(dur);
 				}
 			}
@@ -118,7 +118,7 @@ namespace GameEngine2.Strategies
 
 						if (symbolStrategies != null && this.ChildrenName != null)
 						{
-							if (elem.reel != null && this.ChildrenName.Count >= (int)elem.reel)
+							if (elem.mulitplier != null && this.ChildrenName.Count >= (int)elem.mulitplier)
 							{
 								foreach (ASlotSymbolStrategy strategy in symbolStrategies)
 								{
@@ -126,7 +126,7 @@ namespace GameEngine2.Strategies
 
 									// The multiplier picks the child by one-based position, so a
 									// multiplier of 2 activates ChildrenName[1]; the guard above
-									// checks the list against the reel, not the multiplier.
+									// checks the list against the multiplier.
 									this.ActivateChildren(go, this.ChildrenName[(int)elem.mulitplier - 1]);
 
 									//look for animator
@@ -165,8 +165,7 @@ namespace GameEngine2.Strategies
 		{
 			ModelStrategies.OverlayModelStrategy om = GameEngine2.GE2GameManager.GetInstance().GameModel.ComponentModel.getModel<ModelStrategies.OverlayModelStrategy>(string.Empty, string.Empty, true);
 
-			// Unlike the other methods, the overlay model is not null-checked here.
-			if (om.processedOverlay.ExpandingSymbolOverlay != null && om.processedOverlay.ExpandingSymbolOverlay.Count > 0)
+			if (om != null && om.processedOverlay.ExpandingSymbolOverlay != null && om.processedOverlay.ExpandingSymbolOverlay.Count > 0)
 			{
 				foreach (ReelMultiplier elem in om.processedOverlay.ExpandingSymbolOverlay)
 				{

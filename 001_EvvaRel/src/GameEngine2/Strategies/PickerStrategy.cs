@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 namespace GameEngine2.Strategies
@@ -362,13 +363,16 @@ namespace GameEngine2.Strategies
 		}
 		
 		/// <summary>
-		/// Shroud must exist here, as it is not null-checked. Each unpicked value goes to the first
+		/// The shroud is shown only if it exists. Each unpicked value goes to the first
 		/// button whose symbol is still blank; showing it makes that button Picked, so the next
 		/// value moves to the next one. Extra values with no free button are dropped.
 		/// </summary>
 		public override IEnumerator RevealUnpickedValues()
 		{
-			this.Shroud.SetActive(true);
+			if (this.Shroud != null)
+			{
+				this.Shroud.SetActive(true);
+			}
 			
 			List<string> unpickedValues = GetUnpickedValues();
 			
@@ -499,7 +503,7 @@ namespace GameEngine2.Strategies
 			
 			if (parameters.Length > 0)
 			{
-				duration = float.Parse(parameters[0]);
+				duration = float.Parse(parameters[0], CultureInfo.InvariantCulture);
 			}
 
 			foreach (APickButtonStrategy pickButton in this.PickButtons)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.Linq;
 using System.Collections;
 using UnityEngine;
@@ -83,10 +84,9 @@ namespace GameEngine2.Strategies
 				reelsBySymbolIndex = spinModel.ReelsBySymbolIndex;
 			}
 
-			// These read the spin model directly and would fail if it is null, even though the
-			// null check below runs after them.
-			int[][] spinResultPaddingBefore = GetSpinResultPaddingBefore(activeReelStrip);
-			int[][] spinResultPaddingAfter = GetSpinResultPaddingAfter(activeReelStrip);
+			// These read the spin model directly, so they are only read once reel data is present.
+			int[][] spinResultPaddingBefore = reelsBySymbolIndex != null ? GetSpinResultPaddingBefore(activeReelStrip) : null;
+			int[][] spinResultPaddingAfter = reelsBySymbolIndex != null ? GetSpinResultPaddingAfter(activeReelStrip) : null;
 
 			// Determine reel strip as symbol indices to allow smooth switch over between regular reel strips and feature reel strips
 			List<List<string>> reelStrips = GE2GameManager.GetInstance().getCurrentStage().MetaData.ReelStrips.GetStrip(activeReelStrip);
@@ -591,8 +591,8 @@ namespace GameEngine2.Strategies
 
 			if (parameters.Length > 0)
 			{
-				// float.Parse throws on bad input and follows the current culture's number format.
-				duration = float.Parse(parameters[0]);
+				// float.Parse throws on bad input.
+				duration = float.Parse(parameters[0], CultureInfo.InvariantCulture);
 			}
 			
 			foreach (ASlotReelStrategy slotReel in this.slotReelStrategies)

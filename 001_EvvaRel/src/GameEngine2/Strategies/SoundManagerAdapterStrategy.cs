@@ -422,6 +422,10 @@ namespace GameEngine2.Strategies
 				List<string> list = soundList[aliasName];
 				SoundManager.GetInstance().SwitchMusic(list[0], list[1] + list[2], volume, delay, fadeIn, false);
 				GE2GameManager.GetInstance().GameModel.writableModel.SetTypedElement<float>("MusicVolume", volume);
+				currentMusicLoopName = string.Empty;
+				loopingMusicSyncTime = 0;
+				loopingMusicStartTime = -1;
+				loopingMusicPauseTime = 0;
 			}
 			else
 			{
@@ -467,7 +471,7 @@ namespace GameEngine2.Strategies
 				// syncing is switched off.
 				if(list.Count >= 6)
 				{
-					loopingMusicSyncTime = float.Parse(list[5]);
+					loopingMusicSyncTime = float.Parse(list[5], System.Globalization.CultureInfo.InvariantCulture);
 					loopingMusicStartTime = Time.time;
 				}
 				else
