@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
-using System.Threading;
 using DorveRo.LiteConfig;
 using FlatBuffers;
 using UnityEngine;
@@ -23,35 +21,16 @@ namespace Game.Tests.DorveRo
 			string version = "3";
 			short couponErrorMax = 4;
 			var served = new List<string>();
-			var probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
-			var listener = new HttpListener();
-			listener.Prefixes.Add("http://127.0.0.1:" + port + "/cdn/");
-			listener.Start();
-			new Thread(() =>
+			int port = NetworkManagerTests.FreePort();
+			HttpListener listener = NetworkManagerTests.Serve(port, "/cdn/", context =>
 			{
-				try
-				{
-					while (true)
-					{
-						HttpListenerContext context = listener.GetContext();
-						string path = context.Request.Url.AbsolutePath;
-						lock (served)
-							served.Add(path);
-						byte[] body = path.EndsWith("version.txt") ? Encoding.UTF8.GetBytes(version) : BuildConfig(couponErrorMax);
-						context.Response.OutputStream.Write(body, 0, body.Length);
-						context.Response.Close();
-					}
-				}
-				catch (HttpListenerException)
-				{
-				}
-				catch (ObjectDisposedException)
-				{
-				}
-			}) { IsBackground = true }.Start();
+				string path = context.Request.Url.AbsolutePath;
+				lock (served)
+					served.Add(path);
+				byte[] body = path.EndsWith("version.txt") ? Encoding.UTF8.GetBytes(version) : BuildConfig(couponErrorMax);
+				context.Response.OutputStream.Write(body, 0, body.Length);
+				context.Response.Close();
+			});
 
 			try
 			{

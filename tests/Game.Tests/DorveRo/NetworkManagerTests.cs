@@ -24,33 +24,12 @@ namespace Game.Tests.DorveRo
 			Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", Path.Combine(Path.GetTempPath(), "dorvero-network-" + Guid.NewGuid() + ".txt"));
 			var served = new List<string>();
 			int port = FreePort();
-			var listener = new HttpListener();
-			listener.Prefixes.Add("http://127.0.0.1:" + port + "/api/");
-			listener.Start();
-			var serving = new Thread(() =>
+			HttpListener listener = Serve(port, "/api/", context =>
 			{
-				try
-				{
-					while (true)
-					{
-						HttpListenerContext context = listener.GetContext();
-						lock (served)
-							served.Add(context.Request.Url.AbsolutePath);
-						context.Response.StatusCode = context.Request.Url.AbsolutePath.EndsWith("/refused") ? 500 : 200;
-						byte[] body = Encoding.UTF8.GetBytes("{}");
-						context.Response.ContentType = "application/json";
-						context.Response.OutputStream.Write(body, 0, body.Length);
-						context.Response.Close();
-					}
-				}
-				catch (HttpListenerException)
-				{
-				}
-				catch (ObjectDisposedException)
-				{
-				}
-			}) { IsBackground = true };
-			serving.Start();
+				lock (served)
+					served.Add(context.Request.Url.AbsolutePath);
+				Answer(context, context.Request.Url.AbsolutePath.EndsWith("/refused") ? 500 : 200);
+			});
 
 			try
 			{
@@ -106,34 +85,12 @@ namespace Game.Tests.DorveRo
 			Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", Path.Combine(Path.GetTempPath(), "dorvero-network-" + Guid.NewGuid() + ".txt"));
 			var slowMayAnswer = new ManualResetEventSlim();
 			int port = FreePort();
-			var listener = new HttpListener();
-			listener.Prefixes.Add("http://127.0.0.1:" + port + "/api/");
-			listener.Start();
-			new Thread(() =>
+			HttpListener listener = Serve(port, "/api/", context => ThreadPool.QueueUserWorkItem(_ =>
 			{
-				try
-				{
-					while (true)
-					{
-						HttpListenerContext context = listener.GetContext();
-						ThreadPool.QueueUserWorkItem(_ =>
-						{
-							if (context.Request.Url.AbsolutePath.EndsWith("/slow"))
-								slowMayAnswer.Wait(5000);
-							byte[] body = Encoding.UTF8.GetBytes("{}");
-							context.Response.ContentType = "application/json";
-							context.Response.OutputStream.Write(body, 0, body.Length);
-							context.Response.Close();
-						});
-					}
-				}
-				catch (HttpListenerException)
-				{
-				}
-				catch (ObjectDisposedException)
-				{
-				}
-			}) { IsBackground = true }.Start();
+				if (context.Request.Url.AbsolutePath.EndsWith("/slow"))
+					slowMayAnswer.Wait(5000);
+				Answer(context, 200);
+			}));
 
 			try
 			{
@@ -159,7 +116,43 @@ namespace Game.Tests.DorveRo
 			}
 		}
 
-		static int FreePort()
+		/// <summary>
+		/// Serves http://127.0.0.1:port{path} on a thread of its own: each request is handed to answer, until the
+		/// listener is closed.
+		/// </summary>
+		internal static HttpListener Serve(int port, string path, Action<HttpListenerContext> answer)
+		{
+			var listener = new HttpListener();
+			listener.Prefixes.Add("http://127.0.0.1:" + port + path);
+			listener.Start();
+			new Thread(() =>
+			{
+				try
+				{
+					while (true)
+						answer(listener.GetContext());
+				}
+				catch (HttpListenerException)
+				{
+				}
+				catch (ObjectDisposedException)
+				{
+				}
+			}) { IsBackground = true }.Start();
+			return listener;
+		}
+
+		/// <summary>Answers the request with the given status and an empty JSON object.</summary>
+		static void Answer(HttpListenerContext context, int status)
+		{
+			context.Response.StatusCode = status;
+			byte[] body = Encoding.UTF8.GetBytes("{}");
+			context.Response.ContentType = "application/json";
+			context.Response.OutputStream.Write(body, 0, body.Length);
+			context.Response.Close();
+		}
+
+		internal static int FreePort()
 		{
 			var probe = new TcpListener(IPAddress.Loopback, 0);
 			probe.Start();
