@@ -148,18 +148,17 @@ public class ObjectMovementControl : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Samples the delta again on every frame. A duration of zero makes the ratio NaN or infinite.
+	/// Samples the delta on every frame. A duration of zero makes the ratio NaN or infinite.
 	/// </summary>
 	private IEnumerator moveObj(float movementDuration, GameObject obj, Vector3 startLoc, Vector3 targetLoc)
 	{
 		timeIncrement = 0f;
-		// ignorePause chooses TimeManager's delta, which keeps running while the game is paused.
-		deltaTime = ((!ignorePause) ? Time.deltaTime : TimeManager.GetInstance().DeltaTime);
 		accumilatedTime = 0f;
 		do
 		{
 			timeRatio = accumilatedTime / movementDuration;
 			obj.transform.localPosition = Vector3.Lerp(startLoc, targetLoc, timeRatio);
+			// ignorePause chooses TimeManager's delta, which keeps running while the game is paused.
 			deltaTime = ((!ignorePause) ? Time.deltaTime : TimeManager.GetInstance().DeltaTime);
 			accumilatedTime += deltaTime;
 			yield return null;

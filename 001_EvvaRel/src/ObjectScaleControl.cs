@@ -139,12 +139,11 @@ public class ObjectScaleControl : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Samples the delta again on every frame. A zero duration divides by zero in the ratio.
+	/// Samples the delta on every frame. A zero duration divides by zero in the ratio.
 	/// </summary>
 	private IEnumerator scaleObj(float scalingDuration, GameObject obj, Vector3 startScale, Vector3 targetScale)
 	{
 		timeIncrement = 0f;
-		deltaTime = ((!ignorePause) ? Time.deltaTime : TimeManager.GetInstance().DeltaTime);
 		accumilatedTime = 0f;
 		do
 		{

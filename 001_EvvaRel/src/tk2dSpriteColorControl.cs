@@ -119,16 +119,6 @@ public class tk2dSpriteColorControl : MonoBehaviour
 	{
 		this.timeIncrement = 0f;
 
-		if (this.ignorePause)
-		{
-			// The delta is sampled again on every frame of the lerp below.
-			this.deltaTime = TimeManager.GetInstance().DeltaTime;
-		}
-		else
-		{
-			this.deltaTime = Time.deltaTime;
-		}
-
 		this.accumilatedTime = 0f;
 
 		do

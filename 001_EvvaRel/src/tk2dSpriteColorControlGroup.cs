@@ -82,16 +82,6 @@ public class tk2dSpriteColorControlGroup : MonoBehaviour
 		float accumulatedTime = 0f;
 		float deltaTime = 0f;
 		
-		if (ignorePause)
-		  {
-			// The delta is read here and again on every frame of the change.
-			deltaTime = TimeManager.GetInstance ().DeltaTime;
-		  }
-		else
-		  {
-			deltaTime = Time.deltaTime;
-		  }
-		
 		do {
 			// The ratio can pass 1 on the final frame. Gradient.Evaluate clamps it, and the end
 			// colour is set afterwards anyway.
@@ -116,15 +106,6 @@ public class tk2dSpriteColorControlGroup : MonoBehaviour
 		float timeRatio = 0f;
 		float accumulatedTime = 0f;
 		float deltaTime = 0f;
-
-		if (ignorePause)
-		{
-			deltaTime = TimeManager.GetInstance().DeltaTime;
-		}
-		else
-		{
-			deltaTime = Time.deltaTime;
-		}
 
 		do
 		{

@@ -100,15 +100,6 @@ public class tk2dSpriteMovementControl : MonoBehaviour
 	{
 		this.timeIncrement = 0f;
 
-		if (this.ignorePause)
-		{
-			// Delta source for the move; it is sampled again every frame.
-			this.deltaTime = TimeManager.GetInstance().DeltaTime;
-		}
-		else
-		{
-			this.deltaTime = Time.deltaTime;
-		}
 		this.accumilatedTime = 0f;
 
 		do

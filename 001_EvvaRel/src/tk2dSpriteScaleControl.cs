@@ -99,16 +99,6 @@ public class tk2dSpriteScaleControl : MonoBehaviour
 	{
 		this.timeIncrement = 0f;
 
-		if (this.ignorePause)
-		{
-			// The delta is sampled again on every frame of the scale loop below.
-			this.deltaTime = TimeManager.GetInstance().DeltaTime;
-		}
-		else
-		{
-			this.deltaTime = Time.deltaTime;
-		}
-
 		this.accumilatedTime = 0f;
 
 		do
