@@ -75,14 +75,13 @@ public class QuestSymbolOnReelController : MonoBehaviour {
 		
 		// Play the "shooting sound" before effects take flight to destination
 		Quest quest = QuestController.GetCurrentQuest (string.Empty);
+		int currentMilestone = QuestController.QuestAccumulator.GetCurrentAccumulatorMilestome ();
 		// The milestone index is range-checked before the milestone's sound is read.
-		if (QuestController.QuestAccumulator.GetCurrentAccumulatorMilestome () < quest.UIConfig.MilestoneConfig.Length && quest.UIConfig.MilestoneConfig [QuestController.QuestAccumulator.GetCurrentAccumulatorMilestome ()].SymbolCollectedSound != null) {
+		if (currentMilestone < quest.UIConfig.MilestoneConfig.Length && quest.UIConfig.MilestoneConfig [currentMilestone].SymbolCollectedSound != null) {
 			// Have to create an Audio Source to play the milestone's sound
 			AudioSource audioSource = gameObject.AddComponent<AudioSource>();
 			audioSource.playOnAwake = false;
-			int currentMilestone = QuestController.QuestAccumulator.GetCurrentAccumulatorMilestome();
-			if( currentMilestone < quest.UIConfig.MilestoneConfig.Length )
-				audioSource.PlayOneShot(quest.UIConfig.MilestoneConfig[QuestController.QuestAccumulator.GetCurrentAccumulatorMilestome()].SymbolCollectedSound);
+			audioSource.PlayOneShot(quest.UIConfig.MilestoneConfig[currentMilestone].SymbolCollectedSound);
         } else {
 			SoundManager.GetInstance().PlaySoundEffect("main", SoundList.SFX_ui_intro_sparkle, .5f);
 		}
@@ -332,12 +331,15 @@ public class QuestSymbolOnReelController : MonoBehaviour {
 		doober.transform.Translate( new Vector3(0,0,-20) );
 				
 		Transform symbolObj = doober.transform.FindChild ("IconSprite/symbol");
-		if(symbolObj != null && QuestController.QuestAccumulator.GetCurrentAccumulatorMilestome() < QuestController.GetCurrentQuest (string.Empty).UIConfig.MilestoneConfig.Length)
+		if(symbolObj != null)
 		{
-			CustomUIObjectController symbolObjCntr = symbolObj.gameObject.GetComponent<CustomUIObjectController>();
 			int currMilestone = QuestController.QuestAccumulator.GetCurrentAccumulatorMilestome();
-			CustomUIBase baseMPF = QuestController.GetCurrentQuest (string.Empty).UIConfig.MilestoneConfig[currMilestone].MPFSymbol;
-			symbolObjCntr.SetupController(baseMPF, "main", string.Empty);
+			if(currMilestone < QuestController.GetCurrentQuest (string.Empty).UIConfig.MilestoneConfig.Length)
+			{
+				CustomUIObjectController symbolObjCntr = symbolObj.gameObject.GetComponent<CustomUIObjectController>();
+				CustomUIBase baseMPF = QuestController.GetCurrentQuest (string.Empty).UIConfig.MilestoneConfig[currMilestone].MPFSymbol;
+				symbolObjCntr.SetupController(baseMPF, "main", string.Empty);
+			}
 		}
 		
 		ReelSymbolEffectFlyScript flyScript = doober.GetComponent<ReelSymbolEffectFlyScript>();
