@@ -278,7 +278,7 @@ namespace DorveRo.Network
                 }
                 
                 // An offline failure that can be retried leaves onFail to the outcome of the retry.
-                if (onFail != null && (transaction.ErrorCode.HasValue || OnNetworkError == null))
+                if (onFail != null && IsNotRetriedThroughNetworkError(transaction))
                 {
                     onFail();
                 }
@@ -460,7 +460,7 @@ namespace DorveRo.Network
                 },
                 (Transaction transaction) =>
                 {
-                    if (transaction.ErrorCode.HasValue || OnNetworkError == null)
+                    if (IsNotRetriedThroughNetworkError(transaction))
                         failureCallback();
                     return false;
                 },
@@ -500,7 +500,7 @@ namespace DorveRo.Network
                 },
                 (Transaction transaction) =>
                 {
-                    if (transaction.ErrorCode.HasValue || OnNetworkError == null)
+                    if (IsNotRetriedThroughNetworkError(transaction))
                         failureCallback();
                     return false;
                 },
@@ -785,6 +785,15 @@ namespace DorveRo.Network
             RequestQueue.Clear();
             
             CancelActiveRequest();
+        }
+
+        /// <summary>
+        /// True when PerformRequest will not retry this failure through OnNetworkError: the server
+        /// answered with an error code, or nobody listens to OnNetworkError.
+        /// </summary>
+        private bool IsNotRetriedThroughNetworkError(Transaction transaction)
+        {
+            return transaction.ErrorCode.HasValue || OnNetworkError == null;
         }
 
         private bool IsQueueEmpty()
