@@ -100,9 +100,8 @@ public class ShiftingScale : MonoBehaviour {
 	}
 	
 	void OnDisable(){
-		// Stopping by name reaches only runIt; the legs started from it are ended as well, so
-		// none of them can overwrite the restored scale.
-		StopCoroutine ("runIt");
+		// Ends runIt and the legs started from it, so none of them can overwrite the restored
+		// scale.
 		StopAllCoroutines ();
 		alteringAll = false;
 		alteringX = false;
