@@ -369,9 +369,9 @@ public class TimedBonusManager : Manager, IVIPEventController
         DateTime dt = new DateTime();
         if( DateTime.TryParse( date, null, System.Globalization.DateTimeStyles.AssumeUniversal | System.Globalization.DateTimeStyles.AdjustToUniversal, out dt ) )
         {
-            // A string without an offset is read as UTC, so the result is comparable with
-            // the UTC targets. An unparsable string leaves the buff unchanged.
-            dt = dt.ToUniversalTime();
+            // A string without an offset is read as UTC and one with an offset is converted, so
+            // dt is already of Utc kind and comparable with the UTC targets. An unparsable string
+            // leaves the buff unchanged.
             // treat incoming string buffer time as UTC
             SetBuffTime( buff, dt );
         }
