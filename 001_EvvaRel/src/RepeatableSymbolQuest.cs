@@ -194,7 +194,8 @@ public class RepeatableSymbolQuest : SymbolQuest
             if(reverseBoxes.Count > 1)
             {
                 //check to see if we have multiple "lastrewards" since we dont know which is which
-                var changedBoxes = reverseBoxes.Where(box => !this.mysteryBoxes.Any(bx => bx.Value.Id == box.Id) || box.TimesCollected != this.mysteryBoxes.Where(bx => bx.Value.Id == box.Id).Single().Value.TimesCollected).Count();
+                Func<MysteryBoxNode, bool> changed = box => !this.mysteryBoxes.Any(bx => bx.Value.Id == box.Id) || box.TimesCollected != this.mysteryBoxes.Where(bx => bx.Value.Id == box.Id).Single().Value.TimesCollected;
+                var changedBoxes = reverseBoxes.Where(changed).Count();
                 // Exactly one changed box identifies the reward. Otherwise the first box in the
                 // list is taken as the reward.
                 if(changedBoxes == 1)
@@ -203,7 +204,7 @@ public class RepeatableSymbolQuest : SymbolQuest
                     {
                         LastReceivedReward = justRecievedReward;
                     }
-                    justRecievedReward = reverseBoxes.Where(box => !this.mysteryBoxes.Any(bx => bx.Value.Id == box.Id) || box.TimesCollected != this.mysteryBoxes.Where(bx => bx.Value.Id == box.Id).Single().Value.TimesCollected).SingleOrDefault();
+                    justRecievedReward = reverseBoxes.Where(changed).SingleOrDefault();
                 }
                 else
                 {
