@@ -57,21 +57,7 @@ namespace GameEngine2.ModelStrategies
 				//In a scenario where ther has been a previous remap in this sprint, we just update the old remap to point to the new location
 				if(SymbolIDAsWild != null && wildIndex != -1)
 				{
-					// When the key already exists its value is updated and the search stops; the
-					// list remap below and the final store still run.
-					foreach(KeyValuePair<int, int> thisPair in symbolRemap)
-					{
-						if(thisPair.Key == (int)SymbolIDAsWild)
-						{
-							// Assigning to the dictionary while enumerating it is followed
-							// straight away by the break, so enumeration does not continue after
-							// the change.
-							symbolRemap[thisPair.Key] = wildIndex;
-							break;
-						}
-					}
-					
-					//Otherwise its a new key value pair
+					//Updates an existing key or adds a new key value pair
 					symbolRemap[(int)SymbolIDAsWild] = wildIndex;
 				}
 				
@@ -85,16 +71,7 @@ namespace GameEngine2.ModelStrategies
 					{
 						if(wildIndex != -1)
 		        		{
-							foreach(KeyValuePair<int, int> thisPair in symbolRemap)
-							{
-								if(thisPair.Key == symbol)
-								{
-									symbolRemap[thisPair.Key] = wildIndex;
-									break;
-								}
-							}
-							
-							//Otherwise its a new key value pair
+							//Updates an existing key or adds a new key value pair
 							symbolRemap[symbol] = wildIndex;
 						}
 					}
