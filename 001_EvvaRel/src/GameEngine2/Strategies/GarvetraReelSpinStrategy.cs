@@ -27,22 +27,20 @@ namespace GameEngine2.Strategies
         {
             float currentTime = 0f;
             float internalEndingSpinTime = ConfigurationData.EndingSpinTime;
-            bool subStrategiesStarted = false;
+
+            // Sub-Strategy spin-ending
+            if (currentTime < internalEndingSpinTime && SubStrategies != null)
+            {
+                foreach (AReelSpinSubStrategy substrategy in SubStrategies)
+                {
+                    // The sub-strategy ending coroutines are started once, in the frame of the
+                    // loop's first pass, and not when the loop does not run.
+                    StartCoroutine(substrategy.DoSpinEnding(this));
+                }
+            }
 
             while (currentTime < internalEndingSpinTime)
             {
-                // Sub-Strategy spin-ending
-                if (!subStrategiesStarted && SubStrategies != null)
-                {
-                    subStrategiesStarted = true;
-                    foreach (AReelSpinSubStrategy substrategy in SubStrategies)
-                    {
-                        // The sub-strategy ending coroutines are started once, on the first frame
-                        // of the loop.
-                        StartCoroutine(substrategy.DoSpinEnding(this));
-                    }
-                }
-
                 easeSlotSymbols(
                     currentTime,
                     spinningStartYPositions,
