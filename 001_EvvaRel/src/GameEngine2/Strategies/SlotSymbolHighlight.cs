@@ -81,12 +81,20 @@ namespace GameEngine2.Strategies
 
             yield return new WaitForSeconds(WaitTime + ResolveSpeed - accumulatedResolveTime);
 
-            foreach (List<int> value in cachedPaylineList)
+            DeactivatePaylineCells(cachedPaylineList);
+            StopHighlightingSymbols();
+        }
+
+        /// <summary>
+        /// Sends the payline deactivation event for each reel and row pair, then empties the list
+        /// </summary>
+        private void DeactivatePaylineCells(List<List<int>> paylineCells)
+        {
+            foreach (List<int> value in paylineCells)
             {
                 GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.PaylineSpinDeactivation, value);
             }
-            cachedPaylineList.Clear();
-            StopHighlightingSymbols();
+            paylineCells.Clear();
         }
         /// <summary>
         /// Evaluation Type that will be used on the current stage
@@ -158,11 +166,7 @@ namespace GameEngine2.Strategies
             {
                 StopCoroutine(coSymbolHighlight);
             }
-            foreach (List<int> value in activePaylineCells)
-            {
-                GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.PaylineSpinDeactivation, value);
-            }
-            activePaylineCells.Clear();
+            DeactivatePaylineCells(activePaylineCells);
             foreach (ASlotReelStrategy reel in SlotReelStrategies)
             {
                 foreach (ASlotSymbolStrategy symbol in reel.SlotSymbolStrategies)
