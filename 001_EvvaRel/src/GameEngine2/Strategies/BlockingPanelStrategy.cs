@@ -263,10 +263,7 @@ namespace GameEngine2.Strategies
                 StopCoroutine(coroutine);
             if (null != tracingReelRows)
             {
-                foreach (int[] reelRow in tracingReelRows)
-                {
-                    GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.GAMESKIN_END_TRACERSFROMCENTERTOSYMBOL_ONE, new List<int>() { reelRow[0], reelRow[1] });
-                }
+                EndTracers(tracingReelRows);
                 tracingReelRows = null;
                 slotSymbolObjects = new List<GameObject>();
             }
@@ -397,12 +394,20 @@ namespace GameEngine2.Strategies
 
             yield return new WaitForSeconds(WaitTime + ResolveSpeed);
 
-            foreach (int[] reelRow in reelRowsContributing)
+            EndTracers(reelRowsContributing);
+            tracingReelRows = null;
+            StopHighlightingSymbols();
+        }
+
+        /// <summary>
+        /// Sends the end-tracer event for each {reel, row} cell.
+        /// </summary>
+        private void EndTracers(int[][] reelRows)
+        {
+            foreach (int[] reelRow in reelRows)
             {
                 GE2GameManager.GetInstance().Events.DispatchEvent(ArtEvent.GAMESKIN_END_TRACERSFROMCENTERTOSYMBOL_ONE, new List<int>() { reelRow[0], reelRow[1] });
             }
-            tracingReelRows = null;
-            StopHighlightingSymbols();
         }
 
         public void StopHighlightingSymbols()
