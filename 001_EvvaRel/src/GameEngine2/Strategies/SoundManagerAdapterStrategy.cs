@@ -423,9 +423,7 @@ namespace GameEngine2.Strategies
 				SoundManager.GetInstance().SwitchMusic(list[0], list[1] + list[2], volume, delay, fadeIn, false);
 				GE2GameManager.GetInstance().GameModel.writableModel.SetTypedElement<float>("MusicVolume", volume);
 				currentMusicLoopName = string.Empty;
-				loopingMusicSyncTime = 0;
-				loopingMusicStartTime = -1;
-				loopingMusicPauseTime = 0;
+				ResetLoopingMusicSync();
 			}
 			else
 			{
@@ -524,6 +522,14 @@ namespace GameEngine2.Strategies
 			currentMusicLoopName = string.Empty;
 			SoundManager.GetInstance().StopMusic();
 
+			ResetLoopingMusicSync();
+		}
+
+		/// <summary>
+		/// Clears the looping-music sync tracking, as when no synced loop is playing.
+		/// </summary>
+		private void ResetLoopingMusicSync()
+		{
 			loopingMusicSyncTime = 0;
 			loopingMusicStartTime = -1;
 			loopingMusicPauseTime = 0;
