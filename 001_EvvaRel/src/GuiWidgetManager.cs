@@ -25,10 +25,6 @@ public class GuiWidgetManager : Manager
 	{
 		GetInstance();
 
-        // The listener list is created with the manager, so listeners registered before Start
-        // has run are kept.
-        _onInputToggledListeners = _onInputToggledListeners ?? new List<System.Action<bool>>();
-
         EnableInput(true);
 	}
 

@@ -62,6 +62,8 @@ namespace GameEngine2.Strategies
         {
             get
             {
+                // The default getter component is added to this GameObject on first use;
+                // assign the property to replace it.
                 if (reelAndSymbolIndicesGetter == null)
                 {
                     reelAndSymbolIndicesGetter = this.gameObject.AddComponent<DefaultReelAndSymbolIndicesGetter>() as DefaultReelAndSymbolIndicesGetter;
@@ -69,12 +71,6 @@ namespace GameEngine2.Strategies
                 return reelAndSymbolIndicesGetter;
             }
             set { reelAndSymbolIndicesGetter = value; }
-        }
-
-        public TweenAssetToSymbolPositionStrategy()
-        {
-            // The default getter component is added to this GameObject on first use;
-            // assign the property to replace it.
         }
 
         /// <summary>

@@ -31,8 +31,6 @@ namespace EvvaRel.Games.ValraVex{
 		tk2dSprite fillLeftSprite;
 		tk2dSprite fillRightSprite;
 
-		private float timeIncrement = 0.0f;
-
 		public void Initialization (string surferName = "", int lvl = 1)
 		{
 			StartCoroutine (coInitialization (surferName, lvl));
