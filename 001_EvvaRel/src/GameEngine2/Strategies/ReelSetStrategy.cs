@@ -84,15 +84,15 @@ namespace GameEngine2.Strategies
 				reelsBySymbolIndex = spinModel.ReelsBySymbolIndex;
 			}
 
-			// These read the spin model directly, so they are only read once reel data is present.
-			int[][] spinResultPaddingBefore = reelsBySymbolIndex != null ? GetSpinResultPaddingBefore(activeReelStrip) : null;
-			int[][] spinResultPaddingAfter = reelsBySymbolIndex != null ? GetSpinResultPaddingAfter(activeReelStrip) : null;
-
 			// Determine reel strip as symbol indices to allow smooth switch over between regular reel strips and feature reel strips
 			List<List<string>> reelStrips = GE2GameManager.GetInstance().getCurrentStage().MetaData.ReelStrips.GetStrip(activeReelStrip);
 
 			if (reelsBySymbolIndex != null)
 			{
+				// These read the spin model directly, so they are only read once reel data is present.
+				int[][] spinResultPaddingBefore = GetSpinResultPaddingBefore(activeReelStrip);
+				int[][] spinResultPaddingAfter = GetSpinResultPaddingAfter(activeReelStrip);
+
 				for (int i = 0; i < reelsBySymbolIndex.Length; ++i)
 				{
 					int[] reelBySymbolIndex = reelsBySymbolIndex[i];
