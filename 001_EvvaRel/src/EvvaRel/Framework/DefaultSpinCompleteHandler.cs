@@ -142,15 +142,7 @@ namespace EvvaRel.Framework
                         willEnterBonusGame = true;
                         yield return StartCoroutine(SubView.coHandleBonusHighlights(spinResult));
                         yield return new WaitForSeconds(1.2f);
-                        try
-                        {
-                            SubView.PlayBonusGame((SlotsBonusComponent)bonusComponent);
-                        }
-                        catch (System.Exception e)
-                        {
-                            Debug.LogException(e);
-                            willEnterBonusGame = false;
-                        }
+                        TryPlayBonusGame((SlotsBonusComponent)bonusComponent);
                     }
                 }
             }

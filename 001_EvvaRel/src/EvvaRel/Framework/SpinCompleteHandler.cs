@@ -55,6 +55,23 @@ namespace EvvaRel.Framework
         /// controllers here stops the autospin continuation in the caller.
         /// </summary>
         public abstract IEnumerator HandleBonusEvents(ISpinResult spinResult);
+
+        /// <summary>
+        /// Starts the bonus game; any exception is logged and willEnterBonusGame cleared, so the
+        /// caller goes on with the remaining components.
+        /// </summary>
+        protected void TryPlayBonusGame(DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents.SlotsBonusComponent bonusGame)
+        {
+            try
+            {
+                SubView.PlayBonusGame(bonusGame);
+            }
+            catch (System.Exception e)
+            {
+                Debug.LogException(e);
+                willEnterBonusGame = false;
+            }
+        }
     
     }
 

@@ -140,17 +140,9 @@ namespace EvvaRel.Games.Atw
 					willEnterBonusGame = true;
 					yield return StartCoroutine(SubView.coHandleBonusHighlights(spinResult));
 					yield return new WaitForSeconds(1.2f); //Give time for last spin to settle & animations to complete.		
-					try
-					{
-						// Any exception thrown while starting the bonus game is logged, and
-						// willEnterBonusGame, already set, is cleared again.
-						SubView.PlayBonusGame((SlotsBonusComponent)component);
-					}
-					catch (System.Exception e)
-					{
-						Debug.LogException(e);
-						willEnterBonusGame = false;
-					}
+					// Any exception thrown while starting the bonus game is logged, and
+					// willEnterBonusGame, already set, is cleared again.
+					TryPlayBonusGame((SlotsBonusComponent)component);
 				}
 			}
 		}

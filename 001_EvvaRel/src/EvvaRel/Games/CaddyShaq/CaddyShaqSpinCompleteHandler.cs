@@ -191,15 +191,7 @@ namespace EvvaRel.Games.CaddyShaq
 
 					// Any exception from launching the bonus game is logged and the bonus entry
 					// cleared, so the spin sequence still completes.
-					try
-					{
-						SubView.PlayBonusGame(bonusComponent as SlotsBonusComponent);
-					}
-					catch (System.Exception e)
-					{
-						UnityEngine.Debug.LogException(e);
-						willEnterBonusGame = false;
-					}
+					TryPlayBonusGame(bonusComponent as SlotsBonusComponent);
 				}
 			}
 		}

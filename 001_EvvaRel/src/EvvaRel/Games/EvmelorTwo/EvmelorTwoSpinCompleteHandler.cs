@@ -116,15 +116,7 @@ namespace EvvaRel.Games.EvmelorTwo
           // A 1.2 second pause after the highlights before the bonus game opens.
           yield return new UnityEngine.WaitForSeconds(1.2f);
 
-          try
-          {
-            this.SubView.PlayBonusGame((DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents.SlotsBonusComponent)component);
-          }
-          catch (System.Exception e)
-          {
-            UnityEngine.Debug.LogException(e);
-            this.willEnterBonusGame = false;
-          }
+          this.TryPlayBonusGame((DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents.SlotsBonusComponent)component);
         }
       }
     }

@@ -130,17 +130,9 @@ namespace EvvaRel.Games.Glee
                     yield return StartCoroutine(SubView.coHandleBonusHighlights(spinResult));
                     // Holds the highlights on screen for 1.2 seconds before the bonus game opens.
                     yield return new WaitForSeconds(1.2f);
-                    try
-                    {
-                        // Any exception while opening the bonus game is logged and the bonus
-                        // entry cleared, so the coroutine goes on to the remaining components.
-                        SubView.PlayBonusGame((SlotsBonusComponent)component);
-                    }
-                    catch (System.Exception e)
-                    {
-                        Debug.LogException(e);
-                        willEnterBonusGame = false;
-                    }
+                    // Any exception while opening the bonus game is logged and the bonus
+                    // entry cleared, so the coroutine goes on to the remaining components.
+                    TryPlayBonusGame((SlotsBonusComponent)component);
                 }
             }
         }

@@ -119,15 +119,7 @@ namespace EvvaRel.Games.VALRALIN
                     // Leaves the bonus highlights on screen briefly before the bonus game is
                     // launched.
                     yield return new WaitForSeconds(1.2f);
-                    try
-                    {
-                        SubView.PlayBonusGame((SlotsBonusComponent)component);
-                    }
-                    catch (System.Exception e)
-                    {
-                        Debug.LogException(e);
-                        willEnterBonusGame = false;
-                    }
+                    TryPlayBonusGame((SlotsBonusComponent)component);
 				}
             }
 		}

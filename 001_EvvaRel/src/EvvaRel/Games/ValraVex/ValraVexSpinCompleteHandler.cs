@@ -118,17 +118,9 @@ namespace EvvaRel.Games.ValraVex
                     willEnterBonusGame = true;
 
                     yield return new WaitForSeconds(1.2f);
-                    try
-                    {
-                        // Any exception from launching the bonus game is logged and the bonus
-                        // entry cleared, so the loop goes on to the remaining components.
-                        SubView.PlayBonusGame(((SlotsBonusComponent)component));
-                    }
-                    catch (System.Exception e)
-                    {
-                        Debug.LogException(e);
-                        willEnterBonusGame = false;
-                    }
+                    // Any exception from launching the bonus game is logged and the bonus
+                    // entry cleared, so the loop goes on to the remaining components.
+                    TryPlayBonusGame(((SlotsBonusComponent)component));
                 }
             }           
         }
