@@ -298,7 +298,6 @@ namespace EvvaRel.Games.CaddyShaq
             {
                 long claimId = ViewManager.GetInstance().GetMainView().AddChipClaim(gameController.GetWinnings());
                 yield return StartCoroutine(SlotsEffectsManager.GetInstance().coCreateSlotsWinCelebrationTransitionTemp(this.gameController.GetWinnings() + this.gameController.courseCompleteBonus, 0f, string.Empty, false, claimId));
-                this.isReadyToExit = false;
                 yield return new WaitForSeconds(7f);
             }
 
