@@ -42,9 +42,10 @@ namespace EvvaRel.Games.ValraVex
             int Level = 1;
             // This casts without a null check, so null metadata or metadata of another type
             // throws here. A null or empty MidGame array keeps level 1.
-            if  (((MetaData)GameManager.GetInstance().GetMetaData()).MidGame != null && ((MetaData)GameManager.GetInstance().GetMetaData()).MidGame.Length > 0)
+            MetaData metaData = (MetaData)GameManager.GetInstance().GetMetaData();
+            if  (metaData.MidGame != null && metaData.MidGame.Length > 0)
             {
-                Level = ((MetaData)GameManager.GetInstance().GetMetaData()).MidGame.First().CurrentOrTargetSurferNumber;
+                Level = metaData.MidGame.First().CurrentOrTargetSurferNumber;
             }
 
             for (int i = 0; i < backgroundItems.transform.childCount; i++)
@@ -145,9 +146,10 @@ namespace EvvaRel.Games.ValraVex
         protected override void SetDialogBubbleGameText()
         {
             int Level = 1;
-            if (((MetaData)GameManager.GetInstance().GetMetaData()).MidGame != null && ((MetaData)GameManager.GetInstance().GetMetaData()).MidGame.Length > 0)
+            MetaData metaData = (MetaData)GameManager.GetInstance().GetMetaData();
+            if (metaData.MidGame != null && metaData.MidGame.Length > 0)
             {
-                Level = ((MetaData)GameManager.GetInstance().GetMetaData()).MidGame.First().CurrentOrTargetSurferNumber;
+                Level = metaData.MidGame.First().CurrentOrTargetSurferNumber;
             }
             string gbs = string.Empty;
             switch (TransitionType)
