@@ -44,13 +44,7 @@ namespace EvvaRel.Games.Garvetra.LionFestival
 				{
 					for (int reel = 0; reel < payline.Count; reel++)
 					{
-						int row = payline[reel];
-						if (reel == 2)
-						{
-							// The middle reel has twice the rows: lines 0-19 use even rows and
-							// lines 20-39 odd rows, so row 1 maps to 2 or 3.
-							row = paylineIndex < 20 ? payline[reel] * 2 : payline[reel] * 2 + 1;
-						}
+						int row = LionFestivalSlotsSubView.ReelRow(reel, payline[reel], paylineIndex);
 						int symbol = m_mostRecentResult.ReelsBySymbolIndex[reel][row];
 						// A mismatch drops the whole line and the remaining reels are not checked.
 						if (symbol != firstSymbol && m_symbolsAtIndexPosition[symbol] != m_wildSymbol)

@@ -488,6 +488,16 @@ namespace EvvaRel.Games.Garvetra.LionFestival
 
 
         /// <summary>
+        /// The symbol row on reel `reel` for payline row `row`. Reel 2 has twice as many rows:
+        /// paylines 0 to 19 use the even row and 20 to 39 the odd row. For example, row 1 maps to row
+        /// 2 on payline 5 and to row 3 on payline 25.
+        /// </summary>
+        public static int ReelRow(int reel, int row, int paylineIndex)
+        {
+            return reel == 2 ? (paylineIndex < 20 ? row * 2 : (row * 2) + 1) : row;
+        }
+
+        /// <summary>
         /// Shows each free-spin trigger in turn. Each entry of PayLineIndexToNumFreeSpins is read
         /// as [payline index, spins awarded]. When there are no bonus components, nothing happens.
         /// </summary>
@@ -524,7 +534,7 @@ namespace EvvaRel.Games.Garvetra.LionFestival
                 {
                     for (int i = 0; i < payLineYValues.Count; i++)
                     {
-                        int yy = i == 2 ? (paylineIndex < 20 ? payLineYValues[i] * 2 : (payLineYValues[i] * 2) + 1) : payLineYValues[i];
+                        int yy = ReelRow(i, payLineYValues[i], paylineIndex);
 
                         // Symbols are highlighted from reel 0 onward and stop at the first
                         // non-bonus symbol, as in a left-to-right run.
@@ -636,15 +646,7 @@ namespace EvvaRel.Games.Garvetra.LionFestival
                         // bits for later reels.
                         if (mask % 2 == 1)
                         {
-                            int yy = payLineYValues[i];
-
-                            // Reel 2 has twice as many rows. Paylines 0 to 19 use the even row and
-                            // 20 to 39 the odd row. For example, row 1 maps to row 2 on payline 5
-                            // and to row 3 on payline 25.
-                            if (i == 2)
-                            {
-                                yy = paylineIndex < 20 ? payLineYValues[i] * 2 : (payLineYValues[i] * 2) + 1;
-                            }
+                            int yy = ReelRow(i, payLineYValues[i], paylineIndex);
 
                             UnityEngine.GameObject symbolObj = SlotReels[i].getSymbolByLocation(yy).GetComponent<SlotSymbolController>().GetActiveSymbol();
 
@@ -737,13 +739,7 @@ namespace EvvaRel.Games.Garvetra.LionFestival
                         {
                             if (mask % 2 == 1)
                             {
-                                int yy = payLineYValues[i];
-                                if (i == 2)
-                                {
-                                    // Same reel-2 row mapping as ShowAllPaylineWin: row*2 for
-                                    // paylines below 20, row*2+1 for the rest.
-                                    yy = paylineIndex < 20 ? payLineYValues[i] * 2 : (payLineYValues[i] * 2) + 1;
-                                }
+                                int yy = ReelRow(i, payLineYValues[i], paylineIndex);
 
                                 UnityEngine.GameObject symbolObj = SlotReels[i].getSymbolByLocation(yy).GetComponent<SlotSymbolController>().GetActiveSymbol();
                                 symbolsFading.Add(symbolObj);
