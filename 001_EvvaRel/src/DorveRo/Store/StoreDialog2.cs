@@ -31,8 +31,6 @@ namespace DorveRo.Store {
 		
 		private List<GameObject> restoreObjects = new List<GameObject>();
 		
-		private HashSet<ScalingButton> wiredBuyButtons = new HashSet<ScalingButton>();
-		
 		/// <summary>
 		/// Only V2a and V2b get a state controller. Any other version leaves it null, and
 		/// StartUpLogic would then throw.
@@ -183,8 +181,8 @@ namespace DorveRo.Store {
 		/// <summary>
 		/// Fills one wedge with a product's price, its credit totals and its MVP points, and
 		/// attaches the buy, bonus wheel, double XP and VIP buttons. Handlers are added with +=, so
-		/// applying the same wedge again stacks its callbacks, except the buy handler, which is
-		/// attached once and reads the product from the button's Tag.
+		/// applying the same wedge again stacks its callbacks, except the buy handler, which
+		/// replaces the earlier one.
 		/// </summary>
 		public void ApplyItem(StoreItemEntryContainer item, IapProduct product, Action<IapProduct> buyCallback) {
 			var btn = item.gameObject.GetChildGameObjectByName("BuyButton").GetComponent<ScalingButton>();
@@ -195,11 +193,10 @@ namespace DorveRo.Store {
 				ApplyTMPText(priceLabel, product.FormattedPrice);
 				
 				//Attach the buyCallback.
-				if (wiredBuyButtons.Add(btn)) {
-					btn.ButtonPressedEvent += (button) => {
-						buyCallback((IapProduct)btn.Tag);
-					};
-				}
+				btn.ClearButtonPressedEvent();
+				btn.ButtonPressedEvent += (button) => {
+					buyCallback(product);
+				};
 				btn.Tag = product;
 			}
 			
