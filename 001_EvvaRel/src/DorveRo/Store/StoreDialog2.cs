@@ -62,17 +62,9 @@ namespace DorveRo.Store {
 			}
 			
 			if (!shouldAnimateIn) {
-				StartCoroutine(coBuildWhenProductsReady());
+				StartCoroutine(coBuildWhenProductsReady(BuildDialogContents));
 			}
 			
-		}
-		
-		private IEnumerator coBuildWhenProductsReady() {
-			while (!_storeController.AreProductsReady) {
-				yield return null;
-			}
-			
-			BuildDialogContents();
 		}
 		
 		//Handles Interface Implementation:
@@ -139,7 +131,7 @@ namespace DorveRo.Store {
 		/// </summary>
 		protected override IEnumerator coAnimateIn() {
 			//Hook into the Animation:
-			yield return coBuildWhenProductsReady();
+			yield return coBuildWhenProductsReady(BuildDialogContents);
 			
 			yield return StartCoroutine(Base_Dialog_coAnimateIn());
 		}

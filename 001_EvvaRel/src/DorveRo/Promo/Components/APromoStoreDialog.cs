@@ -1,3 +1,5 @@
+using System;
+using System.Collections;
 using UnityEngine;
 using DorveRo.Promo.ObjectAdapters;
 using DorveRo.Promo.Controllers;
@@ -10,5 +12,14 @@ namespace DorveRo.Promo.Components
 	public abstract class APromoStoreDialog: PromoDialogObject<PromoStoreController>
 	{
 		protected APromoStoreDialog(){}
+
+		/// <summary>
+		/// Polls once per frame until the controller's products are ready, then runs build.
+		/// </summary>
+		protected IEnumerator coBuildWhenProductsReady(Action build)
+		{
+			while (!((PromoStoreController)GetController()).AreProductsReady) { yield return null; }
+			build();
+		}
 	}
 }

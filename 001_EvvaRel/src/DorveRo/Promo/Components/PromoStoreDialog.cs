@@ -84,15 +84,9 @@ namespace DorveRo.Promo.Components
 			// too would create the items twice.
 			if (!shouldAnimateIn)
 			{
-				StartCoroutine(coBuildWhenProductsReady());
+				StartCoroutine(coBuildWhenProductsReady(BuildDialogContents));
 			}
 
-		}
-
-		private IEnumerator coBuildWhenProductsReady()
-		{
-			while (!_controller.AreProductsReady) { yield return null; }
-			BuildDialogContents();
 		}
 
 		private void BuildDialogContents()
@@ -254,7 +248,7 @@ namespace DorveRo.Promo.Components
 		{
 			// Polls once per frame until products are ready; the animation never starts before
 			// then.
-			yield return coBuildWhenProductsReady();
+			yield return coBuildWhenProductsReady(BuildDialogContents);
 			yield return StartCoroutine(Base_Dialog_coAnimateIn());
 		}
 
