@@ -700,12 +700,14 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 			tk2dSprite LeftObj = null;
 			tk2dSprite RightObj = null;
 
-			if(left != null && right != null && left.FindChild("L") != null && right.FindChild("R") != null)
+			Transform leftL = (left != null && right != null) ? left.FindChild("L") : null;
+			Transform rightR = leftL != null ? right.FindChild("R") : null;
+			if(leftL != null && rightR != null)
 			{
 				// "L" and "R" are the edge sprites that coLoadLogo creates under LeftEdge and
 				// RightEdge.
-				LeftObj = left.FindChild("L").gameObject.GetComponent<tk2dSprite>();
-				RightObj = right.FindChild("R").gameObject.GetComponent<tk2dSprite>();
+				LeftObj = leftL.gameObject.GetComponent<tk2dSprite>();
+				RightObj = rightR.gameObject.GetComponent<tk2dSprite>();
 			}
 
 
@@ -764,10 +766,12 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 			tk2dSprite LeftObj = null;
 			tk2dSprite RightObj = null;
 
-			if(left != null && right != null && left.FindChild("L") != null && right.FindChild("R") != null)
+			Transform leftL = (left != null && right != null) ? left.FindChild("L") : null;
+			Transform rightR = leftL != null ? right.FindChild("R") : null;
+			if(leftL != null && rightR != null)
 			{
-				LeftObj = left.FindChild("L").gameObject.GetComponent<tk2dSprite>();
-				RightObj = right.FindChild("R").gameObject.GetComponent<tk2dSprite>();
+				LeftObj = leftL.gameObject.GetComponent<tk2dSprite>();
+				RightObj = rightR.gameObject.GetComponent<tk2dSprite>();
 			}
 
 			while (true)
