@@ -46,10 +46,7 @@ namespace DorveRo.Social
 				var friends = new Dictionary<long, IFacebookUser>();
 				var friendsPlaying = new List<IFacebookUser>();
 
-				if(facebookFriends == null)
-					facebookFriends = new Dictionary<long, IFacebookUser>();
-				else
-					ClearControllerData();
+				ClearControllerData();
 
 				// Without a "data" key the lists stay cleared and facebookFriendsReady stays
 				// false.
