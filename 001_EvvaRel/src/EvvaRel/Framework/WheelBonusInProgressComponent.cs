@@ -45,11 +45,12 @@ namespace EvvaRel.Framework
 			else if (dictionary.ContainsKey("MidGame"))
 			{
 				// An empty or null "MidGame" list returns early, because First() would throw on it.
-				if (dictionary.GetEnumerable("MidGame") != null && dictionary.GetEnumerable("MidGame").Count() > 0)
+				var midGame = dictionary.GetEnumerable("MidGame");
+				if (midGame != null && midGame.Count() > 0)
 				{
 					// Only the first MidGame entry is read, and its "WheelGameInPlay" list
 					// supplies the states.
-					states = dictionary.GetEnumerable("MidGame").First().AsObjectDictionary().GetEnumerable("WheelGameInPlay").ToArray();
+					states = midGame.First().AsObjectDictionary().GetEnumerable("WheelGameInPlay").ToArray();
 				}
 				else
 				{
