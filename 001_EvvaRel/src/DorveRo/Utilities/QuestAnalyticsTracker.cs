@@ -188,26 +188,24 @@ namespace DorveRo.Utilities
         /// </summary>
         private bool HasCompletedSameMilestones(List<PlayerQuestState.PlayerMilestoneState> milestones)
         {
-            int completedMilestones = 0;
-            int completedMilestones2 = 0;
-            int count = Math.Max(_questState.Milestones.Count, milestones.Count);
+            return CountCompletedMilestones(_questState.Milestones) == CountCompletedMilestones(milestones);
+        }
 
-            for (int i = 0; i < count; i++)
+        private static int CountCompletedMilestones(List<PlayerQuestState.PlayerMilestoneState> milestones)
+        {
+            int completed = 0;
+
+            foreach (PlayerQuestState.PlayerMilestoneState milestone in milestones)
             {
                 // A milestone counts as complete only when accrued equals target exactly;
                 // overshooting the target does not count.
-                if (i < _questState.Milestones.Count && _questState.Milestones[i].GoalAccrued == _questState.Milestones[i].GoalTarget)
+                if (milestone.GoalAccrued == milestone.GoalTarget)
                 {
-                    completedMilestones++;
-                }
-
-                if (i < milestones.Count && milestones[i].GoalAccrued == milestones[i].GoalTarget)
-                {
-                    completedMilestones2++;
+                    completed++;
                 }
             }
 
-            return completedMilestones == completedMilestones2;
+            return completed;
         }
 
         private bool HasCompletedQuest(List<PlayerQuestState.PlayerMilestoneState> milestones)
