@@ -740,35 +740,28 @@ public class CardSliderView : SubViewController
     {
         atPageMinOrMax = false;
 
-        if (m_paginateCards)
+        if (m_paginateCards && m_numCardPages > 1)
         {
-            if (m_numCardPages > 1)
+            // A leftward drag (negative x) past the threshold goes to the next page, and a
+            // rightward drag goes back. Anything shorter snaps back to the current page
+            // through OnSliderPage(0).
+            if (!m_pageIndicator.AtMaxPage() && dragOffset.x < 0 && Mathf.Abs(dragOffset.x) >= m_pageDragThreshold)
             {
-                // A leftward drag (negative x) past the threshold goes to the next page, and a
-                // rightward drag goes back. Anything shorter snaps back to the current page
-                // through OnSliderPage(0).
-                if (!m_pageIndicator.AtMaxPage() && dragOffset.x < 0 && Mathf.Abs(dragOffset.x) >= m_pageDragThreshold)
-                {
-                    OnSliderPage(1);
-                }
-                else if (!m_pageIndicator.AtMinPage() && dragOffset.x > 0 && Mathf.Abs(dragOffset.x) >= m_pageDragThreshold)
-                {
-                    OnSliderPage(-1);
-                }
-                else
-                {
-                    OnSliderPage(0);
-                }
+                OnSliderPage(1);
+            }
+            else if (!m_pageIndicator.AtMinPage() && dragOffset.x > 0 && Mathf.Abs(dragOffset.x) >= m_pageDragThreshold)
+            {
+                OnSliderPage(-1);
             }
             else
             {
-                ActivateCards();
+                OnSliderPage(0);
             }
         }
         else
         {
-            // Without pagination, releasing the drag just re-enables the cards that were
-            // deactivated while dragging.
+            // Without pagination, or with a single page, releasing the drag just re-enables
+            // the cards that were deactivated while dragging.
             ActivateCards();
         }
     }
