@@ -214,7 +214,7 @@ namespace DorveRo.Social
               {
                 // Appended unless already held, not replacing earlier entries; pruning then drops
                 // repeats by sender.
-                if (!this.giftRequests.Any(r => r.RequestId.ToString() == requestInfo.RequestId.ToString()))
+                if (!this.giftRequests.Any(r => r.RequestId == requestInfo.RequestId))
                 {
                   this.giftRequests.Add(requestInfo);
                 }
