@@ -278,7 +278,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.VIPPlatform
             bool hasFlag = Flag != null;
             bool hasIcon = _currentActiveIcon != null;
             if (!hasIcon) return VIP_BUTTON_VISIBLE;
-            if (!hasFlag && hasIcon)
+            if (!hasFlag)
             {
                 SpriteRenderer fullRenderer = _currentActiveIcon.GetComponent<SpriteRenderer>();
                 KeyValuePair<float, float> expectedWidthPair = GetSpriteWidthAndHeight(fullRenderer);
