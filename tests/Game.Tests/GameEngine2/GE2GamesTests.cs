@@ -47,7 +47,7 @@ namespace Game.Tests.GameEngine2
 				network.RootUrl = new Uri(url);
 				StartUpInfo startup = null;
 				network.Connect<StartUpInfo>(index => { }, info => startup = info, ConnectionType.Initial);
-				Assert.True(EngineLoop.RunUntil(() => startup != null, 3600), "no StartUpInfo\n" + serverLog);
+				Assert.True(EngineLoop.RunUntil(() => startup != null, 3600), "no StartUpInfo\n" + global::Game.Tests.Start.StartTests.Text(serverLog));
 
 				var downloads = new TestDownloads();
 				foreach (string file in Directory.GetFiles(Definitions, "*.json"))
@@ -67,8 +67,8 @@ namespace Game.Tests.GameEngine2
 				try
 				{
 					GE2GameManager.GetInstance().TransitionToGame(game, null, GE2TestGame.Player, new GE2ReflectionHandler(), downloads);
-					Assert.True(EngineLoop.RunUntil(() => GE2GameManager.GetInstance().GameModel.isInitilized, 3600), "no model\n" + serverLog);
-					body(serverLog.ToString());
+					Assert.True(EngineLoop.RunUntil(() => GE2GameManager.GetInstance().GameModel.isInitilized, 3600), "no model\n" + global::Game.Tests.Start.StartTests.Text(serverLog));
+					body(global::Game.Tests.Start.StartTests.Text(serverLog));
 				}
 				finally
 				{

@@ -34,7 +34,7 @@ namespace Game.Tests.Games
 				global::DorveRo.Network.Models.Index index = null;
 				StartUpInfo startup = null;
 				network.Connect<StartUpInfo>(i => index = i, s => startup = s, ConnectionType.Initial);
-				Assert.True(Until(() => startup != null), "no StartUpInfo\n" + serverLog);
+				Assert.True(Until(() => startup != null), "no StartUpInfo\n" + StartTests.Text(serverLog));
 				// What the scene holds: the managers the games' models register with and report to, and Bootstrap, the
 				// state requests' recovery target (this test has made the connection itself). Managers is the scene's one
 				// root of that name (Manager.GetInstance finds the first): an earlier test's managers may have made it.
@@ -60,7 +60,7 @@ namespace Game.Tests.Games
 					Assert.Contains(100L, ((State)metaData.GetState("SlotsState")).ValidPaylineWagers);
 					SpinResult spin = null;
 					server.Slots_Spin(game, 100, 0, s => spin = s, () => { });
-					Assert.True(Until(() => spin != null), game + ": no spin answer\n" + serverLog);
+					Assert.True(Until(() => spin != null), game + ": no spin answer\n" + StartTests.Text(serverLog));
 					var deltas = spin.Common.Balances.Deltas.Where(d => d.CurrencyType == DeltaCurrencyType.Credits).ToList();
 					// The Garvetra games' spins wager a side bet beside the paylines (SW: ten line bets, their SIDEBET).
 					long side = new[] { "Chinamystery", "LionFestival", "Maskedballnights" }.Contains(game) ? 100L * global::EvvaRel.Games.Garvetra.MaskedBallNights.MaskedBallNightsSlotsSubView.SIDEBET : 0L;
@@ -259,7 +259,7 @@ namespace Game.Tests.Games
 			IGameModelsMetaData metaData = null;
 			bool refused = false;
 			server.Game_GetMetaData(game, m => metaData = m, () => refused = true, false);
-			Assert.True(Until(() => metaData != null || refused), game + ": no state answer\n" + serverLog);
+			Assert.True(Until(() => metaData != null || refused), game + ": no state answer\n" + StartTests.Text(serverLog));
 			return metaData;
 		}
 	}

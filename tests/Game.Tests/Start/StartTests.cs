@@ -43,7 +43,7 @@ namespace Game.Tests.Start
                 network.Connect<StartUpInfo>(i => index = i, s => startup = s, ConnectionType.Initial);
 
                 // Frames last at least 1/60 s: 3600 frames give the connection a minute, room for a busy machine.
-                Assert.True(EngineLoop.RunUntil(() => startup != null, 3600), "no StartUpInfo\n" + serverLog);
+                Assert.True(EngineLoop.RunUntil(() => startup != null, 3600), "no StartUpInfo\n" + Text(serverLog));
                 Assert.NotNull(index.GetPath("Startup"));
                 Assert.False(string.IsNullOrEmpty(startup.AccountId));
                 Assert.NotNull(startup.Common.Balances);
@@ -67,16 +67,14 @@ namespace Game.Tests.Start
                     psi.Environment["UNITY_DATA_PATH"] = Path.Combine(Root, "001_EvvaRel");
                 }))
                 {
-                    Assert.True(player.WaitForExit(300000), "Player did not exit\n" + playerLog);
+                    Assert.True(player.WaitForExit(300000), "Player did not exit\n" + Text(playerLog));
                     player.WaitForExit();
-                    string served;
-                    lock (serverLog)
-                        served = serverLog.ToString();
-                    Assert.True(player.ExitCode == 0, "player:\n" + playerLog + "\nserver:\n" + served);
+                    string served = Text(serverLog);
+                    Assert.True(player.ExitCode == 0, "player:\n" + Text(playerLog) + "\nserver:\n" + served);
                     Assert.Contains("GET /mobile/api/startup -> 200", served);
-                    Assert.Contains("main view is up", playerLog.ToString());
+                    Assert.Contains("main view is up", Text(playerLog));
                     // ViewManager's own log once the main view has appeared.
-                    Assert.Contains("eventId[Load_InitialView]", playerLog.ToString());
+                    Assert.Contains("eventId[Load_InitialView]", Text(playerLog));
                 }
             });
             File.Delete(prefs);
@@ -143,6 +141,13 @@ namespace Game.Tests.Start
                 }
             }
             throw new TimeoutException("server stand-in did not answer on " + port);
+        }
+
+        /// <summary>A launched process's log as it stands; its output handlers append under the same lock.</summary>
+        internal static string Text(StringBuilder log)
+        {
+            lock (log)
+                return log.ToString();
         }
 
         internal static Process Launch(string dll, string argument, StringBuilder log, Action<ProcessStartInfo> setup)

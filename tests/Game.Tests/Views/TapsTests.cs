@@ -195,7 +195,7 @@ namespace Game.Tests.Views
 					{
 						StartTests.WaitForPort(port);
 						System.Threading.Thread.Sleep(500);
-						Assert.False(server.HasExited, "the server died as it started:\n" + log);
+						Assert.False(server.HasExited, "the server died as it started:\n" + StartTests.Text(log));
 					}
 					finally
 					{
