@@ -342,12 +342,18 @@ namespace Game.Tests.Views
 				for (int offer = 0; offer < 20 && !collected; offer++)
 				{
 					dynamic result;
+					bool levelledUp = false;
 					do
+					{
 						result = Spin(program, 100L);
+						levelledUp |= result.Common.LevelUpEvent != null;
+					}
 					while (result.Common.GambleTrigger == null);
-					// A level-up on the way shows its dialog (its award lands with its OK): the player takes it first. At the strip's
-					// level another dialog may come over it before it has animated in; the player then meets that one first.
-					while (program.Dialog != null && program.Is(program.Dialog, "LevelUpDialog"))
+					// A level-up on the way shows its dialog (its award lands with its OK): the player takes it first. It comes up
+					// some frames after the spin, loaded from its bundle (none at level 2), and so may what its OK lets through; a
+					// dialog that came up over the gamble's while it is being dealt would stop the deal. At the strip's level another
+					// dialog may come over it before it has animated in; the player then meets that one first.
+					while (program.Until(() => program.Dialog != null, levelledUp ? 300 : 0) && program.Is(program.Dialog, "LevelUpDialog"))
 					{
 						dynamic levelUp = program.Dialog;
 						Assert.True(program.Until(() => !ReferenceEquals(program.Dialog, levelUp) || !levelUp.isAnimating), "dialog still animating in");
