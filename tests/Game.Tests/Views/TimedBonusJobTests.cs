@@ -374,8 +374,7 @@ namespace Game.Tests.Views
 
 				Assert.Equal(credits + total, progress.creditsBalance);
 				Assert.Null(next.Instance("TimedBonusManager").dailyBonusState);
-				lock (serverLog)
-					Assert.Single(System.Text.RegularExpressions.Regex.Matches(serverLog.ToString(), "POST /mobile/api/dailybonus/spin"));
+				Assert.Single(System.Text.RegularExpressions.Regex.Matches(StartTests.Text(serverLog), "POST /mobile/api/dailybonus/spin"));
 			});
 		}
 	}
