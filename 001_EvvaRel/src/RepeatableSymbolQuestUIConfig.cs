@@ -96,6 +96,20 @@ public class RepeatableSymbolQuestUIConfig : QuestUIConfig
 	}
 
 
+	// If we don't have multiple stage eggs then just make so we do: with no stages configured,
+	// four empty stages are created so the sounds and effects have slots to fill.
+	private void EnsureMysteryBoxStages()
+	{
+		if (MysteryBoxStages.Length == 0)
+		{
+			MysteryBoxStages = new MysteryBoxStagesConfig[4];
+			for(int i = 0; i < (MysteryBoxStages.Length); i++)
+			{
+				MysteryBoxStages[i] = new MysteryBoxStagesConfig();
+			}
+		}
+	}
+
 	//Used to set our sounds
 	public bool setSounds (List<AudioClip> sounds)
 	{
@@ -108,16 +122,7 @@ public class RepeatableSymbolQuestUIConfig : QuestUIConfig
 				{
 					// With no stages configured, four empty stages are created so the crack sound
 					// has slots to fill.
-					if (MysteryBoxStages.Length == 0)
-					{ //If we don't have multiple stage eggs then just make so we do
-						
-						MysteryBoxStages = new MysteryBoxStagesConfig[4];
-						
-						for(int i = 0; i < (MysteryBoxStages.Length); i++)
-						{
-							MysteryBoxStages[i] = new MysteryBoxStagesConfig();
-						}
-					}
+					EnsureMysteryBoxStages();
 					// The crack sound goes to every stage except the last; the last stage gets its
 					// transition sound from the explosion clip below.
 					for (int i = 0; i < MysteryBoxStages.Length - 1; i++)
@@ -131,14 +136,7 @@ public class RepeatableSymbolQuestUIConfig : QuestUIConfig
 				else if (ac.name.Contains("Eggsplosion"))
 				{
 					//Explosion for a box with multiple stages
-					if (MysteryBoxStages.Length == 0)
-					{ //If we don't have multiple stage eggs then just make so we do
-						MysteryBoxStages = new MysteryBoxStagesConfig[4];
-						for(int i = 0; i < (MysteryBoxStages.Length); i++)
-						{
-							MysteryBoxStages[i] = new MysteryBoxStagesConfig();
-						}
-					}
+					EnsureMysteryBoxStages();
 					if (MysteryBoxStages[MysteryBoxStages.Length-1].TransitionEffect.effectSound == null)
 					{
 						MysteryBoxStages[MysteryBoxStages.Length-1].TransitionEffect.effectSound = ac;
@@ -173,16 +171,7 @@ public class RepeatableSymbolQuestUIConfig : QuestUIConfig
 				//Silly formatting
 				int eggNum = Convert.ToInt32(go.name.Substring(go.name.IndexOf("0")+1))-1; //Find the array index we need to put our game object into by taking the prefab name a subbing off Idle so we can convert it to an int
 					
-					if (MysteryBoxStages.Length == 0) //If we don't have multiple stage eggs then just make so we do
-					{			
-
-						MysteryBoxStages = new MysteryBoxStagesConfig[4];
-					
-						for(int i = 0; i < (MysteryBoxStages.Length); i++)
-						{
-							MysteryBoxStages[i] = new MysteryBoxStagesConfig();
-						}
-					}
+					EnsureMysteryBoxStages();
 
 					// Out-of-range numbers are ignored. A zero wait time falls back to 1.5
 					// seconds.
@@ -203,15 +192,7 @@ public class RepeatableSymbolQuestUIConfig : QuestUIConfig
 				int eggNum = Convert.ToInt32(go.name.Substring(go.name.IndexOf("0")+1)); //Find the array index we need to put our game object into by taking the prefab name a subbing off Idle so we can convert it to an int
 
 				
-					if (MysteryBoxStages.Length == 0) //If we don't have multiple stage eggs then just make so we do
-					{
-						MysteryBoxStages = new MysteryBoxStagesConfig[4];
-						for(int i = 0; i < (MysteryBoxStages.Length); i++)
-						{
-							MysteryBoxStages[i] = new MysteryBoxStagesConfig();
-						}
-
-					}
+					EnsureMysteryBoxStages();
 
 
 					if (eggNum < MysteryBoxStages.Length && MysteryBoxStages[eggNum].IdleEffect.effectRoot.Gameobject == null) //If we found our item in the array and its not null then go into our idle egg data
