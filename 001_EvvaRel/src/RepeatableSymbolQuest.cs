@@ -194,7 +194,9 @@ public class RepeatableSymbolQuest : SymbolQuest
             if(reverseBoxes.Count > 1)
             {
                 //check to see if we have multiple "lastrewards" since we dont know which is which
-                Func<MysteryBoxNode, bool> changed = box => !this.mysteryBoxes.Any(bx => bx.Value.Id == box.Id) || box.TimesCollected != this.mysteryBoxes.Where(bx => bx.Value.Id == box.Id).Single().Value.TimesCollected;
+                // mysteryBoxes is keyed by each box's Id, so it is looked up by key; a box with a null
+                // Id is never in it (a null key cannot be added) and counts as changed.
+                Func<MysteryBoxNode, bool> changed = box => box.Id == null || !this.mysteryBoxes.TryGetValue(box.Id, out var known) || box.TimesCollected != known.TimesCollected;
                 var changedBoxes = reverseBoxes.Where(changed).Count();
                 // Exactly one changed box identifies the reward. Otherwise the first box in the
                 // list is taken as the reward.
