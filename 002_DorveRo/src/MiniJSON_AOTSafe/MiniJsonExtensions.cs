@@ -41,7 +41,7 @@ namespace MiniJSON_AOTSafe
 
         public static System.Collections.Hashtable hashtableFromJson( this string json )
         {
-            var dict = (Dictionary<string,object>)Json.Deserialize( json );
+            var dict = json.dictionaryFromJson();
             return dict == null ? null : new System.Collections.Hashtable( dict );
         }
     }
