@@ -12,6 +12,19 @@ public class QuestUIConfig :ScriptableObject
     public QuestCelebrationFactory.CelebrationType MilestoneCelebrationType = QuestCelebrationFactory.CelebrationType.ChipWaterfallSmall;
     public QuestCelebrationFactory.CelebrationType QuestCompleteCelebrationType = QuestCelebrationFactory.CelebrationType.ChipWaterfallBig;
 
+    // An empty MilestoneConfig is sized to numberMilestones, and each slot gets a new config.
+    private void EnsureMilestoneConfig(int numberMilestones)
+    {
+        if(MilestoneConfig.Length == 0)
+        {
+            MilestoneConfig = new QuestMilestoneConfig[numberMilestones];
+            for(int i = 0; i < MilestoneConfig.Length; ++i)
+            {
+                MilestoneConfig[i] = new QuestMilestoneConfig();
+            }
+        }
+    }
+
     /// <summary>
     /// Sprites whose name contains "hostaccumulator" or "accumulator_host" go to every milestone's
     /// accumulator icon, and ones with "milestonempf" or "mpf_icon" go to the MPF icons. A zero
@@ -31,15 +44,7 @@ public class QuestUIConfig :ScriptableObject
 
                     // The array is sized and filled here only when empty, so a non-zero
                     // numberMilestones is needed for the loop below to run.
-                    if(MilestoneConfig.Length == 0)
-                    {
-                        MilestoneConfig = new QuestMilestoneConfig[numberMilestones];
-                        for(int i = 0; i < MilestoneConfig.Length; ++i)
-                        {
-                            MilestoneConfig[i] = new QuestMilestoneConfig();
-                        }
-
-                    }
+                    EnsureMilestoneConfig(numberMilestones);
                     if(MilestoneConfig.Length > 0)
                     {
                         foreach(QuestMilestoneConfig milestoneConfig in MilestoneConfig)
@@ -70,14 +75,7 @@ public class QuestUIConfig :ScriptableObject
                 {
                     // As in the accumulator branch, the slots are constructed when the array is
                     // sized here.
-                    if(MilestoneConfig.Length == 0)
-                    {
-                        MilestoneConfig = new QuestMilestoneConfig[numberMilestones];
-                        for(int i = 0; i < MilestoneConfig.Length; ++i)
-                        {
-                            MilestoneConfig[i] = new QuestMilestoneConfig();
-                        }
-                    }
+                    EnsureMilestoneConfig(numberMilestones);
 
                     int suffix;
                     if(sprite.name.Contains("_") && int.TryParse(sprite.name.Substring(sprite.name.LastIndexOf("_") + 1), out suffix))
