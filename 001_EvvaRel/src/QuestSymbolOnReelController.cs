@@ -334,10 +334,11 @@ public class QuestSymbolOnReelController : MonoBehaviour {
 		if(symbolObj != null)
 		{
 			int currMilestone = QuestController.QuestAccumulator.GetCurrentAccumulatorMilestome();
-			if(currMilestone < QuestController.GetCurrentQuest (string.Empty).UIConfig.MilestoneConfig.Length)
+			QuestMilestoneConfig[] milestoneConfig = QuestController.GetCurrentQuest (string.Empty).UIConfig.MilestoneConfig;
+			if(currMilestone < milestoneConfig.Length)
 			{
 				CustomUIObjectController symbolObjCntr = symbolObj.gameObject.GetComponent<CustomUIObjectController>();
-				CustomUIBase baseMPF = QuestController.GetCurrentQuest (string.Empty).UIConfig.MilestoneConfig[currMilestone].MPFSymbol;
+				CustomUIBase baseMPF = milestoneConfig[currMilestone].MPFSymbol;
 				symbolObjCntr.SetupController(baseMPF, "main", string.Empty);
 			}
 		}
