@@ -293,19 +293,28 @@ namespace Game.Tests.Views
 			Assert.Equal(new[] { 0m, 0m }, manager.currentStripState.Challenges[1].CurrentGoals.Select(g => g.PercentComplete));
 		}
 
+		// A repeatable quest's state whose milestone i has accrued done[i] of a goal of 5 * (i + 1).
+		static PlayerQuestState RepeatableQuestState(string id, params int[] done)
+		{
+			return new PlayerQuestState
+			{
+				QuestId = id, QuestType = PlayerQuestType.Repeatable, EndTime = DateTime.UtcNow.AddDays(7),
+				Milestones = done.Select((accrued, i) => new PlayerQuestState.PlayerMilestoneState { MilestoneId = "M" + i, GoalAccrued = accrued, GoalTarget = 5 * (i + 1) }).ToList(),
+			};
+		}
+
+		static MysteryBoxNode MysteryBox(int n, int collected)
+		{
+			return new MysteryBoxNode { Id = "Gems_MysteryBox" + n, Name = "MysteryBox" + n, TimesCollected = collected };
+		}
+
 		[Fact]
 		public void A_quests_current_milestone_is_the_first_short_of_its_target_and_the_box_opened_since_is_its_reward()
 		{
-			var state = new PlayerQuestState
-			{
-				QuestId = "Gems_1", QuestType = PlayerQuestType.Repeatable, EndTime = DateTime.UtcNow.AddDays(7),
-				Milestones = new[] { 5, 3, 0 }.Select((done, i) => new PlayerQuestState.PlayerMilestoneState { MilestoneId = "M" + i, GoalAccrued = done, GoalTarget = 5 * (i + 1) }).ToList(),
-			};
-			Func<int, int, MysteryBoxNode> box = (n, collected) => new MysteryBoxNode { Id = "Gems_MysteryBox" + n, Name = "MysteryBox" + n, TimesCollected = collected };
-			var quest = new RepeatableSymbolQuest(state);
+			var quest = new RepeatableSymbolQuest(RepeatableQuestState("Gems_1", 5, 3, 0));
 
-			quest.SetupMysteryBoxes(new List<MysteryBoxNode> { box(1, 0), box(2, 0), box(3, 0) });
-			quest.SetupMysteryBoxes(new List<MysteryBoxNode> { box(2, 1) });
+			quest.SetupMysteryBoxes(new List<MysteryBoxNode> { MysteryBox(1, 0), MysteryBox(2, 0), MysteryBox(3, 0) });
+			quest.SetupMysteryBoxes(new List<MysteryBoxNode> { MysteryBox(2, 1) });
 
 			Assert.Equal(1, quest.QuestProgress.CurrentMilestone());
 			Assert.False(quest.IsQuestComplete());
@@ -316,16 +325,10 @@ namespace Game.Tests.Views
 		[Fact]
 		public void A_later_box_list_with_a_box_not_seen_before_takes_that_box_as_the_reward()
 		{
-			var state = new PlayerQuestState
-			{
-				QuestId = "Gems_1", QuestType = PlayerQuestType.Repeatable, EndTime = DateTime.UtcNow.AddDays(7),
-				Milestones = new[] { 5, 3 }.Select((done, i) => new PlayerQuestState.PlayerMilestoneState { MilestoneId = "M" + i, GoalAccrued = done, GoalTarget = 5 * (i + 1) }).ToList(),
-			};
-			Func<int, int, MysteryBoxNode> box = (n, collected) => new MysteryBoxNode { Id = "Gems_MysteryBox" + n, Name = "MysteryBox" + n, TimesCollected = collected };
-			var quest = new RepeatableSymbolQuest(state);
+			var quest = new RepeatableSymbolQuest(RepeatableQuestState("Gems_1", 5, 3));
 
-			quest.SetupMysteryBoxes(new List<MysteryBoxNode> { box(1, 1) });
-			quest.SetupMysteryBoxes(new List<MysteryBoxNode> { box(1, 1), box(2, 1) });
+			quest.SetupMysteryBoxes(new List<MysteryBoxNode> { MysteryBox(1, 1) });
+			quest.SetupMysteryBoxes(new List<MysteryBoxNode> { MysteryBox(1, 1), MysteryBox(2, 1) });
 
 			Assert.Equal("Gems_MysteryBox2", quest.justRecievedReward.Id);
 			Assert.Equal(2, quest.mysteryBoxes.Count);
@@ -334,14 +337,9 @@ namespace Game.Tests.Views
 		[Fact]
 		public void The_quest_tracking_takes_a_next_quest_with_fewer_milestones()
 		{
-			Func<string, int[], PlayerQuestState> state = (id, done) => new PlayerQuestState
-			{
-				QuestId = id, QuestType = PlayerQuestType.Repeatable, EndTime = DateTime.UtcNow.AddDays(7),
-				Milestones = done.Select((accrued, i) => new PlayerQuestState.PlayerMilestoneState { MilestoneId = "M" + i, GoalAccrued = accrued, GoalTarget = 5 * (i + 1) }).ToList(),
-			};
-			var tracker = new global::DorveRo.Utilities.QuestAnalyticsTracker(state("Gems_1", new[] { 5, 10, 3 }), null);
+			var tracker = new global::DorveRo.Utilities.QuestAnalyticsTracker(RepeatableQuestState("Gems_1", 5, 10, 3), null);
 
-			Assert.Null(Record.Exception(() => tracker.UpdateState(state("Stars_1", new[] { 0, 0 }))));
+			Assert.Null(Record.Exception(() => tracker.UpdateState(RepeatableQuestState("Stars_1", 0, 0))));
 		}
 	}
 }
