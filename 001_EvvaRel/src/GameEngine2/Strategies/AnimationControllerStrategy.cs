@@ -43,15 +43,18 @@ namespace GameEngine2.Strategies {
             }
             // Looks for the Animator and AnimationEvents on the object first, then on its
             // children.
-            animator = AnimationObject.GetComponent<Animator>();
-            if (animator == null) {
-                animator = AnimationObject.GetComponentInChildren<Animator>();
-            }
-            animationEvents = AnimationObject.GetComponent<AnimationEvents>();
-            if (animationEvents == null) {
-                animationEvents = AnimationObject.GetComponentInChildren<AnimationEvents>();
-            }
+            animator = FindOnObjectOrChildren<Animator>(AnimationObject);
+            animationEvents = FindOnObjectOrChildren<AnimationEvents>(AnimationObject);
 
+        }
+
+        // The component on the object itself, else the first one found on its children.
+        static T FindOnObjectOrChildren<T>(GameObject o) where T : Component {
+            T found = o.GetComponent<T>();
+            if (found == null) {
+                found = o.GetComponentInChildren<T>();
+            }
+            return found;
         }
         #endregion
 
@@ -187,14 +190,8 @@ namespace GameEngine2.Strategies {
                 GameObject obj = AnimationObjectList [iter];
                 // Overwrites the shared animator, so after the loop Play, CrossFade and Stop act
                 // on the last object in the group.
-                animator = obj.GetComponent<Animator>();
-                if (animator == null) {
-                    animator = obj.GetComponentInChildren<Animator>();
-                }
-                AnimationEvents objectEvents = obj.GetComponent<AnimationEvents>();
-                if (objectEvents == null) {
-                    objectEvents = obj.GetComponentInChildren<AnimationEvents>();
-                }
+                animator = FindOnObjectOrChildren<Animator>(obj);
+                AnimationEvents objectEvents = FindOnObjectOrChildren<AnimationEvents>(obj);
                 if (objectEvents != null) {
                     animationEvents = objectEvents;
                 }
