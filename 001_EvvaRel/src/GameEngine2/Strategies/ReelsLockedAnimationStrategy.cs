@@ -242,6 +242,18 @@ namespace GameEngine2.Strategies
             }
         }
 
+        /// <summary>
+        /// Audio cues need MultiSlotsReelSetUtilityStrategy for the playfield index; without it
+        /// no cue plays.
+        /// </summary>
+        private void PlayAudioCueForReel(int reelIndex)
+        {
+            if (this.MultiSlotsReelSetUtilityStrategy != null)
+            {
+                PlayAudioCueBasedOnIndex(this.MultiSlotsReelSetUtilityStrategy.GetPlayfieldIndexFromReelIndex(reelIndex));
+            }
+        }
+
         public AGameObjectListStrategy ReelLockOverlayList
         {
             get
@@ -443,12 +455,7 @@ namespace GameEngine2.Strategies
             Vector3 initialPosition = tweenObject.transform.position;
             Vector3 toPosition = initialPosition;
             tweenObject.SetActive(true);
-            // Audio cues need MultiSlotsReelSetUtilityStrategy for the playfield index; without it
-            // no cue plays.
-            if (this.MultiSlotsReelSetUtilityStrategy != null)
-            {
-                PlayAudioCueBasedOnIndex(this.MultiSlotsReelSetUtilityStrategy.GetPlayfieldIndexFromReelIndex(reelIndex));
-            }
+            PlayAudioCueForReel(reelIndex);
             yield return new WaitForSeconds(InitialTweenDelay);
 
             // Each carried reel costs TweenObjectDuration + StaticOverlayDisplayDelay +
@@ -458,10 +465,7 @@ namespace GameEngine2.Strategies
             {
                 toPosition = GetSlotReelTweenToPosition(index);
                 yield return StartCoroutine(tweenObject.transform.positionTo(TweenObjectDuration, toPosition).waitForCompletion());
-                if (this.MultiSlotsReelSetUtilityStrategy != null)
-                {
-                    PlayAudioCueBasedOnIndex(this.MultiSlotsReelSetUtilityStrategy.GetPlayfieldIndexFromReelIndex(index));
-                }
+                PlayAudioCueForReel(index);
                 yield return new WaitForSeconds(StaticOverlayDisplayDelay); // Wait
                 yield return StartCoroutine(CreateStaticReelOverlay(index, sprite));
                 yield return new WaitForSeconds(BeginTweenDelay);
