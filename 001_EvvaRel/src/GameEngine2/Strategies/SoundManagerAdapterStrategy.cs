@@ -359,9 +359,7 @@ namespace GameEngine2.Strategies
 			SoundManager.GetInstance().StopAllSoundEffects();
 			// Resets sync tracking as well, so later "sync" effects get no delay until a synced
 			// loop is started again.
-			loopingMusicSyncTime = 0;
-			loopingMusicStartTime = -1;
-			loopingMusicPauseTime = 0;
+			ResetLoopingMusicSync();
 		}
 
 		public override void StopSoundEffect(string[] soundName)
