@@ -139,17 +139,23 @@ namespace GameEngine2.Strategies {
         /// <returns>The reveal outcome.</returns>
         protected int[][] RevealOutcomeResult() {
             RevealOutcomesModelStrategy outcome = GE2GameManager.GetInstance().GameModel.ComponentModel.getModel<RevealOutcomesModelStrategy>(string.Empty, string.Empty, true);
-            // Only the first possible wild feature is used; any later entries are ignored.
-            if (outcome == null || outcome.PossibleWildFeature == null || outcome.PossibleWildFeature.Length == 0) {
-                return null;
-            }
-
-            RevealOutcome reelOutcome = outcome.PossibleWildFeature[0];
+            RevealOutcome reelOutcome = FirstRevealOutcome(outcome);
             if (reelOutcome == null) {
                 return null;
             }
 
             return reelOutcome.PerReelRowIndicesForOverlay;
+        }
+
+        /// <summary>
+        /// The first possible wild feature of the model, or null when the model, its list or that
+        /// entry is missing. Only the first entry is used; any later entries are ignored.
+        /// </summary>
+        static RevealOutcome FirstRevealOutcome(RevealOutcomesModelStrategy outcome) {
+            if (outcome == null || outcome.PossibleWildFeature == null || outcome.PossibleWildFeature.Length == 0) {
+                return null;
+            }
+            return outcome.PossibleWildFeature[0];
         }
 
         protected string CheckLeftRightAnimation(bool left, bool right) {
@@ -297,7 +303,7 @@ namespace GameEngine2.Strategies {
         public IEnumerator PlayAnimationAtOutcomePosition(string[] param)
         {
             RevealOutcomesModelStrategy outcome = GE2GameManager.GetInstance().GameModel.ComponentModel.getModel<RevealOutcomesModelStrategy>(string.Empty, string.Empty, true);
-            if (outcome == null || outcome.PossibleWildFeature == null || outcome.PossibleWildFeature.Length == 0 || outcome.PossibleWildFeature[0] == null) {
+            if (FirstRevealOutcome(outcome) == null) {
                 yield break;
             }
             string outcomeResult = param[1];
