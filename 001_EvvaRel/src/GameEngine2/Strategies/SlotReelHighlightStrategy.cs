@@ -11,7 +11,6 @@ namespace GameEngine2.Strategies
 	/// </summary>
 	public class SlotReelHighlightStrategy : ASlotReelHighlightStrategy
 	{
-		protected GameObject highlightObject;
 		protected string highlightSoundName = null;
 		
 		/// <summary>
@@ -35,28 +34,23 @@ namespace GameEngine2.Strategies
 		        eventData.SoundName = HighlightSoundName;
 		        GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.SOUND_EVENT, eventData);
 			}
-			// Built asynchronously; highlightObject is set only if creation succeeds.
+			// Built asynchronously; createdObject is set only if creation succeeds.
 			GameObject createdObject = null;
 			yield return GameObjectUtilities.BuildGameObject(HighlightBundleName, HighlightPathName, delegate(GameObject returnValue) {
 					if (returnValue != null) 
 					{
 						createdObject = returnValue;
-						highlightObject = returnValue;
 					}}, 
 					null, 
 					slotReel.CenterPosition, 
 					GameObjectUtilities.LAYER.noChange);
 			
-            // The effect lives for this many seconds and is then destroyed. A second highlight
-            // started before that overwrites the field; each run destroys the object it created.
+            // The effect lives for this many seconds and is then destroyed; each run destroys the
+            // object it created, also when a second highlight started before that.
             yield return new WaitForSeconds(this.HighlightDisplayDelay);
             if (createdObject != null)
             {
                 GameObject.Destroy(createdObject);
-                if (highlightObject == createdObject)
-                {
-                    highlightObject = null;
-                }
             }
         }
 
