@@ -81,12 +81,17 @@ namespace GameEngine2.Strategies
 			set { ignoreHideHighlight = value; }
 		}
 		
+		// Matches on the names list, the all-symbols marker in the first slot, or the single
+		// SymbolName.
+		private bool MatchesSymbol(ASlotSymbolStrategy slotSymbol)
+		{
+			return SymbolNames.Contains(slotSymbol.CurrentSymbolName) || (SymbolNames.Count > 0 && SymbolNames[0] == AllSymbolsName) || SymbolName == slotSymbol.CurrentSymbolName;
+		}
+
 		public override IEnumerator ShowHighlight(ASlotSymbolStrategy slotSymbol)
 		{
 			GameObject symbol = slotSymbol.SymbolDictionary[slotSymbol.CurrentSymbolName];
-			// Matches on the names list, the all-symbols marker in the first slot, or the single
-			// SymbolName.
-			if (SymbolNames.Contains(slotSymbol.CurrentSymbolName) || (SymbolNames.Count > 0 && SymbolNames[0] == AllSymbolsName) || SymbolName == slotSymbol.CurrentSymbolName)
+			if (MatchesSymbol(slotSymbol))
 			{
 				if (symbol.activeInHierarchy)
 				{
@@ -143,7 +148,7 @@ namespace GameEngine2.Strategies
 				yield break;
 
 			GameObject symbol = slotSymbol.SymbolDictionary[slotSymbol.CurrentSymbolName];
-			if (SymbolNames.Contains(slotSymbol.CurrentSymbolName) || (SymbolNames.Count > 0 && SymbolNames[0] == AllSymbolsName)  || SymbolName == slotSymbol.CurrentSymbolName)
+			if (MatchesSymbol(slotSymbol))
 			{
 				if (symbol.activeInHierarchy)
 				{
