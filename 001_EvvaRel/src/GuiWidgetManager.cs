@@ -175,15 +175,12 @@ public class GuiWidgetManager : Manager
     {
         inputEnabled = enable;
       
-        if (_onInputToggledListeners != null)
+        // Listeners are called synchronously, in the order they were registered.
+        foreach (var inputToggledDelegate in _onInputToggledListeners)
         {
-            // Listeners are called synchronously, in the order they were registered.
-            foreach (var inputToggledDelegate in _onInputToggledListeners)
+            if (inputToggledDelegate != null)
             {
-                if (inputToggledDelegate != null)
-                {
-                    inputToggledDelegate(enable);
-                }
+                inputToggledDelegate(enable);
             }
         }
     }
@@ -191,7 +188,7 @@ public class GuiWidgetManager : Manager
     public void RegisterListener(System.Action<bool> listenerDelegate)
     {
         // Adding the same delegate twice has no effect.
-        if (_onInputToggledListeners != null && !_onInputToggledListeners.Contains(listenerDelegate))
+        if (!_onInputToggledListeners.Contains(listenerDelegate))
         {
             _onInputToggledListeners.Add(listenerDelegate);
         }
@@ -199,7 +196,7 @@ public class GuiWidgetManager : Manager
 
     public void UnsubscribeListener(System.Action<bool> listenerDelegate)
     {
-        if (_onInputToggledListeners != null && _onInputToggledListeners.Contains(listenerDelegate))
+        if (_onInputToggledListeners.Contains(listenerDelegate))
         {
             _onInputToggledListeners.Remove(listenerDelegate);
         }
@@ -239,7 +236,7 @@ public class GuiWidgetManager : Manager
         }
     }
 
-    private List<System.Action<bool>> _onInputToggledListeners = new List<System.Action<bool>>();
+    private readonly List<System.Action<bool>> _onInputToggledListeners = new List<System.Action<bool>>();
 
     private List<GuiWidgetBase>       m_widgetList        = new List<GuiWidgetBase>();
 
