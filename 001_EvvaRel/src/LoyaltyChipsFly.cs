@@ -9,7 +9,6 @@ public class LoyaltyChipsFly : MonoBehaviour
 {
 	private bool hasStartedEmitting = false;
 	private bool hasCreatedHitEffect = false;
-	private float startTime = 0.0f;
 	/// <summary>
 	/// lifeTime is how long the whole object lives; flyTime is how long one particle takes from its
 	/// birth to the meter.
@@ -32,7 +31,6 @@ public class LoyaltyChipsFly : MonoBehaviour
 
 	void Start ()
 	{
-		startTime = TimeManager.GetInstance ().RealTime;
 		InitParams ();
 	}
 
@@ -104,7 +102,7 @@ public class LoyaltyChipsFly : MonoBehaviour
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main", "prefabs/widgets/LoyaltyMeterEffect", (go) => {
 			meterEffectPrefab = go;
 		}, false, false, false, true);
-		startTime = TimeManager.GetInstance ().RealTime;
+		float startTime = TimeManager.GetInstance ().RealTime;
 
 		while (TimeManager.GetInstance().RealTime - startTime < lifeTime) {
 			if (hasStartedEmitting) {
