@@ -209,20 +209,10 @@ namespace GameEngine2
                     index = 0;
                 }
 
-                long currentWagerPerLine = 0;
-
                 // Gets the wager per line the model index points to
-                var j = 0;
-                // An index past the end of the list has already been reset to 0 above.
-                foreach (var item in possibleLineBets)
-                {
-                    if (j == index)
-                    {
-                        currentWagerPerLine = item.value;
-                        break;
-                    }
-                    j++;
-                }
+                // An index past the end of the list has already been reset to 0 above; an empty
+                // list gives 0.
+                long currentWagerPerLine = possibleLineBets.Count > 0 ? possibleLineBets[index].value : 0;
 
                 int curWagerIndex = Array.IndexOf(validPaylineWagers, currentWagerPerLine);
                 if (curWagerIndex == -1)
@@ -255,7 +245,6 @@ namespace GameEngine2
                         didFindWager = true;
                         break;
                     }
-                    j++;
                 }
 
                 if (!didFindWager)
