@@ -163,8 +163,14 @@ public class GameManager : GameManagerBase
 		{
 			long t = long.MaxValue;
 			int g = -1;
+			// The first threshold holding the largest value, taken when no threshold is above the multiple.
+			int topIndex = -1;
 			for (int k = 0; k < state.celebrationThreshHolds.Length; k++) 
 			{
+				if (topIndex < 0 || state.celebrationThreshHolds[k].threshHold > state.celebrationThreshHolds[topIndex].threshHold)
+				{
+					topIndex = k;
+				}
                 if ((multi < state.celebrationThreshHolds[k].threshHold) && (state.celebrationThreshHolds[k].threshHold < t)) 
 				{
 					g = k;
@@ -173,13 +179,7 @@ public class GameManager : GameManagerBase
 			}
 			if (g < 0)
 			{
-				for (int k = 0; k < state.celebrationThreshHolds.Length; k++)
-				{
-					if (g < 0 || state.celebrationThreshHolds[k].threshHold > state.celebrationThreshHolds[g].threshHold)
-					{
-						g = k;
-					}
-				}
+				g = topIndex;
 			}
 			if (g >= 0)
 			{
