@@ -494,7 +494,7 @@ public class GamesView : GamesViewBase
             // Each card after the first waits until the previous card reports prepared, so card
             // setup runs one at a time. Until a card has been set up, gameCard is null and the
             // next card proceeds.
-            if (currentCardIndex == 0 || gameCard == null || gameCard.prepared)
+            if (gameCard == null || gameCard.prepared)
             {
                 if(sortedCardList.ElementAt(currentCardIndex) != null){
                     GameObject go = sortedCardList.ElementAt(currentCardIndex).go;
