@@ -685,20 +685,14 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 			}
 		}
 
-		// transition the main backing to a grey
-		protected IEnumerator transitionBaseToGrey()
+		// The edge sprites beside the main backing, both null unless LeftEdge and RightEdge each
+		// have theirs.
+		private void findEdgeSprites(out tk2dSprite LeftObj, out tk2dSprite RightObj)
 		{
-			float t = 0.0f;
-			float time = 0.25f;
-
-			Color startColor = BodySprite.color;
-			// 100/255 ≈ 0.39 per channel gives the grey tint used for the non-qualifying state.
-			Color endColor = new Color(100.0f / 255.0f, 100.0f / 255.0f, 100.0f / 255.0f);
-
 			Transform left = BodySprite.transform.parent.FindChild("LeftEdge");
 			Transform right = BodySprite.transform.parent.FindChild("RightEdge");
-			tk2dSprite LeftObj = null;
-			tk2dSprite RightObj = null;
+			LeftObj = null;
+			RightObj = null;
 
 			Transform leftL = (left != null && right != null) ? left.FindChild("L") : null;
 			Transform rightR = leftL != null ? right.FindChild("R") : null;
@@ -709,6 +703,21 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 				LeftObj = leftL.gameObject.GetComponent<tk2dSprite>();
 				RightObj = rightR.gameObject.GetComponent<tk2dSprite>();
 			}
+		}
+
+		// transition the main backing to a grey
+		protected IEnumerator transitionBaseToGrey()
+		{
+			float t = 0.0f;
+			float time = 0.25f;
+
+			Color startColor = BodySprite.color;
+			// 100/255 ≈ 0.39 per channel gives the grey tint used for the non-qualifying state.
+			Color endColor = new Color(100.0f / 255.0f, 100.0f / 255.0f, 100.0f / 255.0f);
+
+			tk2dSprite LeftObj;
+			tk2dSprite RightObj;
+			findEdgeSprites(out LeftObj, out RightObj);
 
 
 			while (true)
@@ -761,18 +770,9 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 			Color startColor = BodySprite.color;
 			Color endColor = new Color(1.0f, 1.0f, 1.0f);
 
-			Transform left = BodySprite.transform.parent.FindChild("LeftEdge");
-			Transform right = BodySprite.transform.parent.FindChild("RightEdge");
-			tk2dSprite LeftObj = null;
-			tk2dSprite RightObj = null;
-
-			Transform leftL = (left != null && right != null) ? left.FindChild("L") : null;
-			Transform rightR = leftL != null ? right.FindChild("R") : null;
-			if(leftL != null && rightR != null)
-			{
-				LeftObj = leftL.gameObject.GetComponent<tk2dSprite>();
-				RightObj = rightR.gameObject.GetComponent<tk2dSprite>();
-			}
+			tk2dSprite LeftObj;
+			tk2dSprite RightObj;
+			findEdgeSprites(out LeftObj, out RightObj);
 
 			while (true)
 			{
