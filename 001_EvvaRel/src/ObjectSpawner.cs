@@ -78,8 +78,6 @@ public class ObjectSpawner : MonoBehaviour
 
 	private float systemTimer;
 
-	private bool disabled = true;
-
 	private GameObject objHolder;
 
 	private bool particlesAdded;
@@ -100,11 +98,10 @@ public class ObjectSpawner : MonoBehaviour
 			addParticles();
 			particlesAdded = true;
 		}
-		if (disabled)
+		if (spawnRoutine == null)
 		{
 			spawnRoutine = StartCoroutine(spawnTimer());
 		}
-		disabled = false;
 	}
 
 	private void OnDisable()
@@ -115,7 +112,6 @@ public class ObjectSpawner : MonoBehaviour
 			StopCoroutine(spawnRoutine);
 			spawnRoutine = null;
 		}
-		disabled = true;
 	}
 
 	private IEnumerator spawnTimer()

@@ -61,7 +61,6 @@ public class ObjectSpawnerBurst : MonoBehaviour
 
     // Disable
 
-    private bool disabled = true;
     private bool particlesAdded = false;
     private Coroutine spawnRoutine;
 
@@ -75,12 +74,10 @@ public class ObjectSpawnerBurst : MonoBehaviour
         }
 
         // The timer starts only on an enable that follows a disable, including the first one,
-        // because disabled starts true.
-        if(disabled) {
+        // because spawnRoutine starts null.
+        if(spawnRoutine == null) {
             spawnRoutine = StartCoroutine (spawnTimer ());
         }
-
-        disabled = false;
     }
 
     void OnDisable() {
@@ -88,7 +85,6 @@ public class ObjectSpawnerBurst : MonoBehaviour
             StopCoroutine (spawnRoutine);
             spawnRoutine = null;
         }
-        disabled = true;
     }
 
     IEnumerator spawnTimer () {
