@@ -26,7 +26,11 @@ namespace Game.Tests.Games
 				dynamic node = null;
 				for (int spins = 1; spins <= 7; spins++)
 				{
-					Assert.True(program.Until(() => program.Dialog == null && button.IsAcceptingInput, Limit), "the spin button takes no tap");
+					// A dialog that came up after the last spin's were taken (later than their wait) is taken first, as a player would.
+					while (program.Until(() => program.Dialog != null ? !program.Dialog.isAnimating : button.IsAcceptingInput, Limit) && program.Dialog != null)
+						if (Take(program, program.Dialog))
+							collected = spins - 1;
+					Assert.True(program.Dialog == null && button.IsAcceptingInput, "the spin button takes no tap");
 					Program.Tap(button);
 					// The spin to its end; the dialogs it brings up (a level-up, the adventure's) taken as they come.
 					while (spinsEnded() < spins || program.Until(() => program.Dialog != null, 120))
