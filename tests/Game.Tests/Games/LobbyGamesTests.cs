@@ -129,7 +129,7 @@ namespace Game.Tests.Games
 		{
 			TimedBonusJobTests.Program.FromHome(program =>
 			{
-				dynamic slots = OpenGame(program, "Atw");
+				dynamic slots = OpenGame(program, "Atw"), main = program.Find("MainController");
 				dynamic button = slots.spinButton.GetComponent(program.T("ScalingButton"));
 				dynamic controller = slots.CurrentSpinController;
 				int offers = 0, ended = 0;
@@ -146,11 +146,14 @@ namespace Game.Tests.Games
 					for (int spins = 0, offersBefore = 0; offersBefore == offers || leveledUp; spins++)
 					{
 						Assert.True(spins < 30, "no win brought the gamble offer in 30 spins");
-						Assert.True(program.Until(() => Answered(program) && button.IsAcceptingInput && !controller.IsSpinning(), Limit), "the spin button takes no tap");
+						// A spin's bonus round leaves the game for its own view, and the game's view is built anew after it.
+						Assert.True(program.Until(() => Hunted(program) && Answered(program) && program.Is(slots = main.GetSubview(), "EvvaRel.Games.Atw.AtwSlotsSubView")
+							&& program.Is(controller = slots.CurrentSpinController, "EvvaRel.Games.Atw.AtwSlotsSpinController") && !controller.IsSpinning()
+							&& (button = slots.spinButton.GetComponent(program.T("ScalingButton"))).IsAcceptingInput, Limit), "the spin button takes no tap");
 						int before = ended;
 						offersBefore = offers;
 						TimedBonusJobTests.Program.Tap(button);
-						Assert.True(program.Until(() => Answered(program) && ended > before, Limit), "the spin did not end");
+						Assert.True(program.Until(() => Hunted(program) && Answered(program) && ended > before, Limit), "the spin did not end");
 					}
 
 					// The popsicle opened as its button opens it, then its first autospin button that the level has unlocked.
@@ -166,7 +169,7 @@ namespace Game.Tests.Games
 					int first = ended;
 					autospin.OnAutoSpin((string)autospin.GetComponent(program.T("ScalingButton")).messageString);
 					Assert.True(program.Until(() => controller.IsAutoSpinMode(), Limit), "the autospin did not start");
-					Assert.True(program.Until(() => Answered(program) && ended > first, Limit), "the autospin's first spin did not end");
+					Assert.True(program.Until(() => Hunted(program) && Answered(program) && ended > first, Limit), "the autospin's first spin did not end");
 					Assert.True(autospinOn, "the autospin ended with its first spin");
 				}
 				finally
@@ -232,6 +235,49 @@ namespace Game.Tests.Games
 			if (dialog != null && !dialog.isAnimating)
 				dialog.OnOk();
 			return program.Dialog == null;
+		}
+
+		/// <summary>
+		/// Atw's bonus, which a spin's bonus symbols start, played as a player plays it: in the hidden-object round, the
+		/// objects it lists, one by one, and its dialogs' buttons, which send their message to the round's view; after its
+		/// free spins, the journey dialog's carry-on button, which sends its message to the dialog. True when neither is up.
+		/// </summary>
+		internal static bool Hunted(TimedBonusJobTests.Program program)
+		{
+			dynamic main = program.Find("MainController"), view = main.GetSubview(), dialog = program.Dialog;
+			if (program.Is(dialog, "EvvaRel.Games.Atw.ContinuePopUp"))
+			{
+				if (!dialog.isAnimating)
+					((object)dialog).GetType().GetMethod((string)dialog.transform.Find("Body/NP-CONTINUE").GetComponent(program.T("ScalingButton")).messageName).Invoke(dialog, null);
+				return false;
+			}
+			if (!program.Is(view, "EvvaRel.Games.Atw.AtwHogBonusSubView"))
+				return true;
+			if (dialog != null)
+			{
+				dynamic button = dialog.cancelButton == null ? null : dialog.cancelButton.GetComponent(program.T("ScalingButton"));
+				if (dialog.isAnimating)
+					return false;
+				if (button != null && button.targetObject != null)
+					TimedBonusJobTests.Program.Tap(button);
+				else
+					dialog.OnOk();
+				return false;
+			}
+			if (main.IsTransitioning() || TimedBonusJobTests.Program.Get(view, "isReadyToExit"))
+				return false;
+			dynamic hidden = TimedBonusJobTests.Program.Get(view, "hiddenObjects");
+			if (hidden != null && hidden.ActiveHiddenObjects != null)
+				foreach (dynamic item in hidden.ActiveHiddenObjects)
+				{
+					dynamic found = item.gameObject == null ? null : item.gameObject.GetComponent(program.T("BaseButton"));
+					if (found != null && item.gameObject.GetComponent(program.T("Collider")).enabled && found.IsAcceptingInput)
+					{
+						TimedBonusJobTests.Program.Tap(found);
+						break;
+					}
+				}
+			return false;
 		}
 
 		/// <summary>The lobby's card for the game.</summary>
