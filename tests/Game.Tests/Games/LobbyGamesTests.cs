@@ -133,11 +133,19 @@ namespace Game.Tests.Games
 				dynamic button = slots.spinButton.GetComponent(program.T("ScalingButton"));
 				dynamic controller = slots.CurrentSpinController;
 				int offers = 0, ended = 0;
-				bool leveledUp = false, autospinOn = false;
+				bool leveledUp = false, autospinOn = false, roundStarted = false;
 				Action offered = () => offers++;
 				System.Reflection.EventInfo shown = program.T("DorveRo.Meta.Gamble.GambleManager").GetEvent("GambleButtonShown");
 				System.Reflection.EventInfo spinComplete = program.T("SlotsEventManager").GetEvent("SpinComplete");
-				Delegate spinEnded = (Delegate)TimedBonusJobTests.Program.Callback(spinComplete.EventHandlerType, r => { ended++; leveledUp = ((dynamic)r).Common.LevelUpEvent != null; autospinOn = controller.IsAutoSpinMode(); });
+				Delegate spinEnded = (Delegate)TimedBonusJobTests.Program.Callback(spinComplete.EventHandlerType, r =>
+				{
+					ended++;
+					leveledUp = ((dynamic)r).Common.LevelUpEvent != null;
+					autospinOn = controller.IsAutoSpinMode();
+					roundStarted = false;
+					foreach (dynamic component in ((dynamic)r).BonusComponents)
+						roundStarted |= program.Is(component, "EvvaRel.Games.Atw.HogBonusTriggeredComponent") && component.HasTriggered();
+				});
 				shown.AddEventHandler(null, offered);
 				spinComplete.AddEventHandler(null, spinEnded);
 				try
@@ -170,7 +178,8 @@ namespace Game.Tests.Games
 					autospin.OnAutoSpin((string)autospin.GetComponent(program.T("ScalingButton")).messageString);
 					Assert.True(program.Until(() => controller.IsAutoSpinMode(), Limit), "the autospin did not start");
 					Assert.True(program.Until(() => Hunted(program) && Answered(program) && ended > first, Limit), "the autospin's first spin did not end");
-					Assert.True(autospinOn, "the autospin ended with its first spin");
+					// Unless that spin's bonus symbols start Atw's round, which ends autospins (PlayBonusGame).
+					Assert.True(autospinOn || roundStarted, "the autospin ended with its first spin");
 				}
 				finally
 				{
