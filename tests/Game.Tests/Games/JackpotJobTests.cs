@@ -77,12 +77,14 @@ namespace Game.Tests.Games
 			{
 				dynamic jackpots = program.Instance("SlotsMetaControllers").SlotsProgressiveController;
 				LobbyGamesTests.OpenGame(program, "Luxor");
-				dynamic container = jackpots.getProgressiveContainer();
 				// As a new winner in the jackpot's data reaches the game (SlotsProgressiveController.OnNewJackpotWinner).
 				jackpots.queueRemoteWinEvent("100000000000002", 1000000L);
 				Spin(program);
-				// Played on till the game takes a spin again: the spin's end has started the announcement.
+				// Played on till the game takes a spin again: the spin's end has started the announcement. The meter is the one
+				// in view then: where the spin's bonus symbols started a round, the round's end built the game's view anew, with
+				// a new meter, and the one that played the announcement went with the old view.
 				Ready(program);
+				dynamic container = jackpots.getProgressiveContainer();
 				Assert.Equal(0, (int)Program.Get(jackpots, "RemoteWinEvents").Count);
 				Assert.True(program.Until(() => !(bool)Program.Get(container, "playingAnim"), 1800), "the announcement does not end");
 			});
