@@ -27,15 +27,34 @@ namespace Game.Tests.Games
 				for (int spins = 1; spins <= 7; spins++)
 				{
 					// A dialog that came up after the last spin's were taken (later than their wait) is taken first, as a player would.
-					while (program.Until(() => program.Dialog != null ? !program.Dialog.isAnimating : button.IsAcceptingInput, Limit) && program.Dialog != null)
-						if (Take(program, program.Dialog))
-							collected = spins - 1;
-					Assert.True(program.Dialog == null && button.IsAcceptingInput, "the spin button takes no tap");
-					Program.Tap(button);
-					// The spin to its end; the dialogs it brings up (a level-up, the adventure's) taken as they come.
-					while (spinsEnded() < spins || program.Until(() => program.Dialog != null, 120))
+					// Free spins that a spin's scatters land play on by themselves, the button reading SKIP (CMSkipButtonPressed)
+					// while a win shows: a skip there stops the free spin before its SpinComplete, which opens the adventure's
+					// dialog. Outside them SKIP stays on a trigger's win (its lines cycle until a tap starts the free spins), and
+					// is tapped there, as a player would. The button spins once it reads SPIN again (SpinButtonPressed).
+					for (int waits = 0; ; waits++)
 					{
-						Assert.True(program.Until(() => program.Dialog != null ? !program.Dialog.isAnimating : spinsEnded() == spins, Limit), "spin " + spins + " did not end");
+						Assert.True(waits < 2 * Limit / 600, "the spin button takes no tap");
+						bool ready = program.Until(() => program.Dialog != null ? !program.Dialog.isAnimating
+							: button.IsAcceptingInput && (string)button.messageName == "SpinButtonPressed", 600);
+						if (program.Dialog != null)
+						{
+							if (Take(program, program.Dialog))
+								collected = spins - 1;
+						}
+						else if (ready)
+							break;
+						else if (button.IsAcceptingInput && !program.Find("MainController").GetSubview().CurrentSpinController.IsFreeSpinMode())
+						{
+							Program.Tap(button);
+							program.Until(() => !button.IsAcceptingInput, Limit);
+						}
+					}
+					int before = spinsEnded();
+					Program.Tap(button);
+					// The spin to its end (free spins end theirs too); the dialogs it brings up (a level-up, the adventure's) taken as they come.
+					while (spinsEnded() == before || program.Until(() => program.Dialog != null, 120))
+					{
+						Assert.True(program.Until(() => program.Dialog != null ? !program.Dialog.isAnimating : spinsEnded() > before, Limit), "spin " + spins + " did not end");
 						if (program.Dialog != null && Take(program, program.Dialog))
 							collected = spins;
 					}
