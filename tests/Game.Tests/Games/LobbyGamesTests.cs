@@ -177,9 +177,13 @@ namespace Game.Tests.Games
 					int first = ended;
 					autospin.OnAutoSpin((string)autospin.GetComponent(program.T("ScalingButton")).messageString);
 					Assert.True(program.Until(() => controller.IsAutoSpinMode(), Limit), "the autospin did not start");
-					Assert.True(program.Until(() => Hunted(program) && Answered(program) && ended > first, Limit), "the autospin's first spin did not end");
-					// Unless that spin's bonus symbols start Atw's round, which ends autospins (PlayBonusGame).
-					Assert.True(autospinOn || roundStarted, "the autospin ended with its first spin");
+					// Unless that spin completes the challenge that opens the strip, whose flow takes the game there before the spin
+					// ends (StripEventHandler.showStripUnlockFlow), or its bonus symbols start Atw's round, which ends autospins
+					// (PlayBonusGame).
+					bool strip = false;
+					Assert.True(program.Until(() => (strip = program.Is(main.GetSubview(), "StripSubView")) || Hunted(program) && Answered(program) && ended > first, Limit),
+						"the autospin's first spin did not end");
+					Assert.True(autospinOn || roundStarted || strip, "the autospin ended with its first spin");
 				}
 				finally
 				{
