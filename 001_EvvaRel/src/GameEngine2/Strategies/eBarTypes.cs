@@ -11,7 +11,4 @@ namespace GameEngine2.Strategies
 		eRightBar,
 		eBottomBar
 	}
-
-	public delegate void PaytableDialogStrategyAction(string name, bool opened);
-
 }

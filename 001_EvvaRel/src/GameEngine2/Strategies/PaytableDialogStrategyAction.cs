@@ -1,0 +1,4 @@
+namespace GameEngine2.Strategies
+{
+	public delegate void PaytableDialogStrategyAction(string name, bool opened);
+}
