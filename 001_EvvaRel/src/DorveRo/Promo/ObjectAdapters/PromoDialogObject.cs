@@ -1,32 +1,24 @@
+using System;
+using DorveRo;
 using DorveRo.Promo.Controllers;
+using UnityEngine;
 
 namespace DorveRo.Promo.ObjectAdapters
 {
     /// <summary>
-    /// Base for promo views hosted in a Dialog rather than a MonoBehaviour; T fixes the controller
-    /// type Init accepts.
+    /// Base for promo dialogs; each lifecycle step returns a string, and subclasses supply the
+    /// controller that backs the dialog.
     /// </summary>
-    public abstract class PromoDialogObject<T> : Dialog, IPromoObject where T : IPromoController
+    public abstract class PromoDialogObject : Dialog, IPromoObject
     {
-        public IPromoObject View;
-
-        /// <summary>
-        /// Takes the typed controller, while GetController exposes it as the base interface.
-        /// </summary>
-        public abstract void Init(T Controller);
+        public IPromoObject View;//The View Script that handles the state of this visual object.
 
         public abstract bool TestableObject();
-
-        public abstract string Build();
-
-        public abstract string Refresh();
-
-        public abstract string Show();
-
-        public abstract string Hide();
-
-        public abstract string Release();
-
         protected abstract IPromoController GetController();
-    }
-}
+        public abstract String Build();
+        public abstract String Refresh();
+        public abstract String Show();
+        public abstract String Hide();
+        public abstract String Release();
+    } //END CLASS
+} //END NAMESPACE
