@@ -6,7 +6,7 @@ using Program = Game.Tests.Views.TimedBonusJobTests.Program;
 namespace Game.Tests.GameEngine2
 {
 	/// <summary>
-	/// The adventure in a GE2 game (issue 40): FeatureVille's spins move it as the server counts it, and the
+	/// The adventure in a GE2 game: FeatureVille's spins move it as the server counts it, and the
 	/// definition's adventure strategies show its meter and its node's completion.
 	/// </summary>
 	[Collection("EngineLoop")]
