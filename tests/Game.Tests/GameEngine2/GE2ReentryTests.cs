@@ -9,8 +9,8 @@ using Program = Game.Tests.Views.TimedBonusJobTests.Program;
 namespace Game.Tests.GameEngine2
 {
 	/// <summary>
-	/// A GE2 game opened again (issue 43): the game left with the back button is gone, and the next visit
-	/// builds its stage once. A Goose egg hunt's return to the Entry stage (issue 46) builds it once too.
+	/// A GE2 game opened again: the game left with the back button is gone, and the next visit
+	/// builds its stage once. A Goose egg hunt's return to the Entry stage builds it once too.
 	/// </summary>
 	[Collection("EngineLoop")]
 	public class GE2ReentryTests
