@@ -5,7 +5,7 @@ using Program = Game.Tests.Views.TimedBonusJobTests.Program;
 namespace Game.Tests.Games
 {
 	/// <summary>
-	/// The adventure's meter in a game view (issue 36): spun through the view's spin button, the meter counts the
+	/// The adventure's meter in a game view: spun through the view's spin button, the meter counts the
 	/// node the server counts, and once a node is collected, the next one.
 	/// </summary>
 	[Collection("EngineLoop")]
