@@ -10,7 +10,7 @@ using Program = Game.Tests.Views.TimedBonusJobTests.Program;
 namespace Game.Tests.Views
 {
 	/// <summary>
-	/// The strip and its meta features as a new player reaches them from home (issue 19): the locked strip card's
+	/// The strip and its meta features as a new player reaches them from home: the locked strip card's
 	/// tooltip, the strip's unlock at level 5 onto the server's journey, a challenge's goal and completion, the
 	/// quest, the adventure and the treasure hunt; then the rules of the strip state they rest on.
 	/// </summary>
@@ -236,7 +236,7 @@ namespace Game.Tests.Views
 				Assert.True(quest.QuestProgress.SymbolCount > before);
 
 				// A game view opened now builds the quest's meter at the server's progress: the symbols collected
-				// with no meter in view are shown, none left to fly in on its next spin (issue 33).
+				// with no meter in view are shown, none left to fly in on its next spin.
 				Games.LobbyGamesTests.OpenGame(program, "Atw");
 				Assert.True(program.Until(() => quests.QuestAccumulator != null, 1200), "no quest meter");
 				Assert.Equal(0, (int)quest.SymbolAccumulator.SymbolsCollectedThisSpin);
