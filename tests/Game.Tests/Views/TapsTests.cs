@@ -11,7 +11,7 @@ using Xunit;
 namespace Game.Tests.Views
 {
 	/// <summary>
-	/// Taps, prefabs and dialogs reach the game's own scripts (issue 13): a tap on a button runs its handler; a
+	/// Taps, prefabs and dialogs reach the game's own scripts: a tap on a button runs its handler; a
 	/// dialog loaded from the shipped "main" bundle is its prefab's own class (the load-game dialog with the lobby's
 	/// game card) and the bundle stays loaded when the views unload the unused ones; the start reports its data
 	/// controllers done once; an alert that follows a waiting alert shows; the server stand-in starts while a client
