@@ -110,8 +110,7 @@ namespace DorveRo.Network
 			}
 
 			var postData = Encoding.UTF8.GetBytes(json);
-			var requestBuilder = new RequestBuilder(path, JsonTypeHeaders, HttpMethod.Post, postData);
-			return requestBuilder;
+			return new RequestBuilder(path, JsonTypeHeaders, HttpMethod.Post, postData);
 		}
 
 		public static RequestBuilder Post<TBody>(Uri path, TBody body, IDictionary<string, string> headers)
@@ -164,8 +163,7 @@ namespace DorveRo.Network
 			}
 			
 			var postData = Encoding.UTF8.GetBytes(json);
-			var requestBuilder = new RequestBuilder(path, requestHeaders, HttpMethod.Put, postData);
-			return requestBuilder;
+			return new RequestBuilder(path, requestHeaders, HttpMethod.Put, postData);
 		}
 
 
