@@ -221,8 +221,7 @@ namespace DorveRo.Network
 		protected byte[] GetResponseBody()
 		{
 
-			var result = Complete ? Request.bytes : null;
-			return result;
+			return Complete ? Request.bytes : null;
 		}
 
 		private void OnRequestStart(WWW request)
