@@ -73,12 +73,12 @@ namespace GameEngine2
                     sideWager = GE2GameManager.GetInstance().GameModel.GameConfiguration.GameData.SideWager;
                     // The incoming value is the TOTAL amount for the total number of bets
                     // Check if valid and then overwrite
-                    int tempVal = GetIndexForValue(incomingValue);
+                    int betIndex = GetIndexForValue(incomingValue);
                     // An unmatched total leaves "LastBet" untouched, and wagerPerLineIndex is not
                     // changed here; a later eBetRefresh picks up the stored value.
-                    if (tempVal != -1)
+                    if (betIndex != -1)
                     {
-                        UnityEngine.PlayerPrefs.SetInt("LastBet", tempVal);
+                        UnityEngine.PlayerPrefs.SetInt("LastBet", betIndex);
                     }
                     break;
                 case WagerController.eWagerType.eBetRefresh:
@@ -305,9 +305,7 @@ namespace GameEngine2
         // Returns the lowest wager index unlock 
         public static int GetLowestValidIndex()
         {
-            int minWagerperLine = 0;
-            minWagerperLine = ValidateWagerPerLineIndex(minWagerperLine);
-            return minWagerperLine;
+            return ValidateWagerPerLineIndex(0);
         }
 
         // Given current player coins and wager per line, get the highest wager index
