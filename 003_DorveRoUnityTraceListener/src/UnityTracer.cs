@@ -72,10 +72,10 @@ namespace DorveRo.UnityTraceListener {
 			// other event id.
 			Match match = priorityParser.Match(message);
 			if (match.Success) {
-				string category = match.Groups[1].Value;				
+				string severity = match.Groups[1].Value;				
 				string data = match.Groups[2].Value;
 
-				switch (category) {
+				switch (severity) {
 					case "Information":
 						OnTraceInformation(data);
 						break;
