@@ -166,8 +166,8 @@ namespace DorveRo.Analytics
 				{ "json", mergedJson },
 				{ "vendors", vendors }
 			};
-			string text = serializer != null ? serializer(payload) : tEvent.eventName;
-			Trace.TraceInformation("Analytics event {0}", text);
+			string eventText = serializer != null ? serializer(payload) : tEvent.eventName;
+			Trace.TraceInformation("Analytics event {0}", eventText);
 		}
 
 		private static void Merge(Dictionary<string, string> into, Dictionary<string, string> from)
