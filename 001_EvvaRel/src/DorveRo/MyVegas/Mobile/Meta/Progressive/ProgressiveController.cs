@@ -267,13 +267,13 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 		{
 			if (isEnabled && parsedProgressiveData != null && parsedProgressiveData.GameJackpots != null)
 			{
-				int num = 0;
+				int maxBalance = 0;
 				string result = string.Empty;
 				foreach (KeyValuePair<string, ProgressiveDataElement> gameJackpot in parsedProgressiveData.GameJackpots)
 				{
-					if (gameJackpot.Value.GetSingleJackpotDataWrapper().Balance > (long)num)
+					if (gameJackpot.Value.GetSingleJackpotDataWrapper().Balance > (long)maxBalance)
 					{
-						num = gameJackpot.Value.GetSingleJackpotDataWrapper().Balance.AsInt();
+						maxBalance = gameJackpot.Value.GetSingleJackpotDataWrapper().Balance.AsInt();
 						result = gameJackpot.Key;
 					}
 				}
@@ -396,8 +396,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 			}
 			if (isEnabled && parsedProgressiveData != null && parsedProgressiveData.GameJackpots != null)
 			{
-				bool result = parsedProgressiveData.GameJackpots.ContainsKey(GameId);
-				return result;
+				return parsedProgressiveData.GameJackpots.ContainsKey(GameId);
 			}
 			return false;
 		}
@@ -448,9 +447,9 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 		/// <summary>
 		/// The parameter means "disable": passing true turns the feature off.
 		/// </summary>
-		public void shouldDisableFeature(bool enable)
+		public void shouldDisableFeature(bool disable)
 		{
-			isEnabled = !enable;
+			isEnabled = !disable;
 		}
 
 		/// <summary>
@@ -498,7 +497,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 		/// </summary>
 		public int progressiveQualifyingLevel(string GameId)
 		{
-			int num = 0;
+			int qualifyingLevels = 0;
 			shouldShowProgressiveSymbols = false;
 			if (betLevels.Count > currentBetLevel)
 			{
@@ -511,14 +510,14 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 						int current = enumerator.Current;
 						if (currentBetAmount >= current)
 						{
-							num++;
+							qualifyingLevels++;
 							shouldShowProgressiveSymbols = true;
 						}
 					}
-					return num;
+					return qualifyingLevels;
 				}
 			}
-			return num;
+			return qualifyingLevels;
 		}
 
 		/// <summary>
@@ -553,8 +552,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 		{
 			if (isEnabled && currentGameId != string.Empty)
 			{
-				int num = MetaControllers.GetInstance().ProgressiveController.progressiveQualifyingLevel(currentGameId);
-				if (num >= 1)
+				if (MetaControllers.GetInstance().ProgressiveController.progressiveQualifyingLevel(currentGameId) >= 1)
 				{
 					return true;
 				}
@@ -683,18 +681,18 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 			// level 3.
 			if (WinEventValues.Count > 0)
 			{
-				long num = 0L;
-				int num2 = -1;
+				long totalAmount = 0L;
+				int highestLevel = -1;
 				foreach (InternalWinData winEventValue in WinEventValues)
 				{
-					num += winEventValue.Amount;
-					if (winEventValue.Level > num2)
+					totalAmount += winEventValue.Amount;
+					if (winEventValue.Level > highestLevel)
 					{
-						num2 = winEventValue.Level;
+						highestLevel = winEventValue.Level;
 					}
 				}
 				WinEventValues.Clear();
-				handleWinEvent(num, num2);
+				handleWinEvent(totalAmount, highestLevel);
 			}
 			// Only the first queued remote win is animated, and only if its amount is positive;
 			// the rest of the list is dropped.
