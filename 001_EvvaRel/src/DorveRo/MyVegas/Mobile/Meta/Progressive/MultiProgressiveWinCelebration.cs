@@ -12,8 +12,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 		public override void initilize()
 		{
 			base.initilize();
-			bool flag = this.winLevelGameObjects == null;
-			if (flag)
+			if (this.winLevelGameObjects == null)
 			{
 				this.winLevelGameObjects = new List<GameObject>();
 			}
@@ -27,16 +26,13 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 				current.SetActive(false);
 			}
 			// Level n uses entry n - 1; level 0 has no entry and shows no level object.
-			bool flag = ProgressiveLevel > 0;
-			if (flag)
+			if (ProgressiveLevel > 0)
 			{
-				bool flag2 = this.winLevelGameObjects.Count > ProgressiveLevel - 1;
-				if (flag2)
+				if (this.winLevelGameObjects.Count > ProgressiveLevel - 1)
 				{
 					this.winLevelGameObjects[ProgressiveLevel - 1].SetActive(true);
 				}
-				bool flag3 = this.winLevelTextColor.Count > ProgressiveLevel - 1;
-				if (flag3)
+				if (this.winLevelTextColor.Count > ProgressiveLevel - 1)
 				{
 					tk2dTextMeshUtils.SetColor(this.numberText, this.winLevelTextColor[ProgressiveLevel - 1]);
 				}
