@@ -105,10 +105,10 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 				// twice per press.
 				this.helpDialogButton.ButtonPressedEvent += new BaseButton.ButtonHandlerDelegate(this.showHelpDialog);
 			}
-			GameEngine2.SidebarCollectionOverrideComponent component = base.gameObject.GetComponent<GameEngine2.SidebarCollectionOverrideComponent>();
-			if (component != null)
+			GameEngine2.SidebarCollectionOverrideComponent sidebarOverride = base.gameObject.GetComponent<GameEngine2.SidebarCollectionOverrideComponent>();
+			if (sidebarOverride != null)
 			{
-				component.initilize(new GameEngine2.SidebarCollectionOverrideComponent.showDelegate(this.showContainer), new GameEngine2.SidebarCollectionOverrideComponent.hideDelegate(this.hideContainer));
+				sidebarOverride.initilize(new GameEngine2.SidebarCollectionOverrideComponent.showDelegate(this.showContainer), new GameEngine2.SidebarCollectionOverrideComponent.hideDelegate(this.hideContainer));
 			}
 			// Runs after the counters are set up, so the lock overlay is instantiated after them.
 			this.CheckDisplayProgressiveLock();
@@ -120,28 +120,28 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 		{
 			if (this.ProgressiveLevelNames != null && this.ProgressiveLevelNames.Count > 0)
 			{
-				int num = MetaControllers.GetInstance().ProgressiveController.progressiveQualifyingLevel(this.gameId);
+				int qualifyingLevel = MetaControllers.GetInstance().ProgressiveController.progressiveQualifyingLevel(this.gameId);
 				// Before the first intro has finished, the animator level, sound and previousLevel
 				// are left unchanged.
 				if (!this.firstEntry)
 				{
 					// A level of zero or below falls back to the first level name; a level past
 					// the list end leaves the animator unchanged.
-					if (num <= 0)
+					if (qualifyingLevel <= 0)
 					{
 						this.setProgressiveAnimatorLevel(this.ProgressiveLevelNames[0]);
 					}
-					else if (this.ProgressiveLevelNames.Count > num)
+					else if (this.ProgressiveLevelNames.Count > qualifyingLevel)
 					{
-						this.setProgressiveAnimatorLevel(this.ProgressiveLevelNames[num]);
+						this.setProgressiveAnimatorLevel(this.ProgressiveLevelNames[qualifyingLevel]);
 					}
 					// A level sound plays only on a real change to a level above zero, never on
 					// the first evaluation; level n uses audio entry n - 1.
-					if (this.previousLevel != -1 && num > 0 && num != this.previousLevel && this.ProgressiveAudioNames.Count > num - 1)
+					if (this.previousLevel != -1 && qualifyingLevel > 0 && qualifyingLevel != this.previousLevel && this.ProgressiveAudioNames.Count > qualifyingLevel - 1)
 					{
-						SoundManager.GetInstance().PlaySoundEffect("main", "Audio/" + this.ProgressiveAudioNames[num - 1], 1f, 0f, false, true, null, null);
+						SoundManager.GetInstance().PlaySoundEffect("main", "Audio/" + this.ProgressiveAudioNames[qualifyingLevel - 1], 1f, 0f, false, true, null, null);
 					}
-					this.previousLevel = num;
+					this.previousLevel = qualifyingLevel;
 				}
 				if (this.currentState == MultiLevelProgressiveContainerController.eContainerState.eShow)
 				{
@@ -152,22 +152,22 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 						{
 							foreach (ProgressiveFlyout progressiveFlyout in this.flyoutConfiguration)
 							{
-								progressiveFlyout.EvaluateShow(num, this.ProgressiveUnlockLevel, isBetMaxEnabled);
+								progressiveFlyout.EvaluateShow(qualifyingLevel, this.ProgressiveUnlockLevel, isBetMaxEnabled);
 							}
 						}
 					}
-					if (num > 0)
+					if (qualifyingLevel > 0)
 					{
-						if (this.ProgressiveLevelColors.Count > num - 1)
+						if (this.ProgressiveLevelColors.Count > qualifyingLevel - 1)
 						{
 							// Level n uses colour entry n - 1 and n + 2 reels, e.g. level 2 gives
 							// 4 reels.
-							MultiLevelProgressiveContainerController.OnProgressiveEffectActivated(num, num + 2, this.ProgressiveLevelColors[num - 1], true);
+							MultiLevelProgressiveContainerController.OnProgressiveEffectActivated(qualifyingLevel, qualifyingLevel + 2, this.ProgressiveLevelColors[qualifyingLevel - 1], true);
 						}
 					}
 					else
 					{
-						MultiLevelProgressiveContainerController.OnProgressiveEffectActivated(num, 0, Color.white, false);
+						MultiLevelProgressiveContainerController.OnProgressiveEffectActivated(qualifyingLevel, 0, Color.white, false);
 					}
 				}
 			}
