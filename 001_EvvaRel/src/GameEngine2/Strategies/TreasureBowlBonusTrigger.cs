@@ -288,11 +288,11 @@ namespace GameEngine2.Strategies
         {
             // t is normalised to 0..1 over d. The five coefficients sum to 1.0, so the result at t
             // = d is exactly b + c.
-            float num = t / d;
-            t = num;
-            float num2 = num * t;
-            float num3 = num2 * t;
-            return b + c * (this.one * num3 * num2 + this.two * num2 * num2 + this.three * num3 + this.four * num2 + this.five * t);
+            float normalizedTime = t / d;
+            t = normalizedTime;
+            float timeSquared = normalizedTime * t;
+            float timeCubed = timeSquared * t;
+            return b + c * (this.one * timeCubed * timeSquared + this.two * timeSquared * timeSquared + this.three * timeCubed + this.four * timeSquared + this.five * t);
         }
         
         /// <summary>
