@@ -103,14 +103,14 @@ namespace DorveRo.MyVegas.Mobile.Meta.PostPurchaseFlow.BonusSpin
 		{
 			yield return AssetBundleManager.GetAssetFromBundle<GameObject>("dailybonus", "Prefabs/Flipper", delegate(GameObject prefab)
 			{
-				GameObject gameObject2 = UnityEngine.Object.Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
+				GameObject flipper = UnityEngine.Object.Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
 				// The flipper is parented beside the wheel, not under it, so it does not spin with
 				// the wheel.
-				gameObject2.transform.parent = base.transform.parent;
-				gameObject2.transform.localPosition = new Vector3(0f, 273f, -360f);
-				gameObject2.GetComponent<WheelBonusFlipper>().setTargetWheel(this);
+				flipper.transform.parent = base.transform.parent;
+				flipper.transform.localPosition = new Vector3(0f, 273f, -360f);
+				flipper.GetComponent<WheelBonusFlipper>().setTargetWheel(this);
 				// The flipper starts inactive.
-				gameObject2.SetActive(false);
+				flipper.SetActive(false);
 			}, false, false, false, true);
 			yield break;
 		}
