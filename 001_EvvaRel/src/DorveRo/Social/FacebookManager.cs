@@ -741,11 +741,11 @@ namespace DorveRo.Social
                     List<object> list = JSONWrapper.Deserialize(response, JSONWrapper.JSONLibrary.MiniJSON) as List<object>;
                     foreach (object l in list)
                     {
-                        Dictionary<string, object> list1 = l as Dictionary<string, object>;
+                        Dictionary<string, object> batchItem = l as Dictionary<string, object>;
                         // Each batch item carries its own response as a JSON string in body, which
                         // is decoded separately. Values that are not strings, such as a nested
                         // picture object, become null in the result.
-                        Dictionary<string, object> resultDict = JSONWrapper.Deserialize(list1["body"] as string, JSONWrapper.JSONLibrary.MiniJSON) as Dictionary<string, object>;
+                        Dictionary<string, object> resultDict = JSONWrapper.Deserialize(batchItem["body"] as string, JSONWrapper.JSONLibrary.MiniJSON) as Dictionary<string, object>;
                         Dictionary<string, string> tmpDict = new Dictionary<string, string>();
                         foreach (var d in resultDict)
                         {
