@@ -60,11 +60,11 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 				this.progrLevelLockInstance = UnityEngine.Object.Instantiate<GameObject>(this.progressiveLevelLockUI);
 				if (this.progrLevelLockInstance != null)
 				{
-					ProgressiveLockView component = this.progrLevelLockInstance.GetComponent<ProgressiveLockView>();
-					if (component != null)
+					ProgressiveLockView lockView = this.progrLevelLockInstance.GetComponent<ProgressiveLockView>();
+					if (lockView != null)
 					{
 						// The lock view is placed at levelLockPos with a -50 Z offset.
-						component.Initialize(this.ProgressiveUnlockLevel, this.levelLockPos, new Vector3(0f, 0f, -50f));
+						lockView.Initialize(this.ProgressiveUnlockLevel, this.levelLockPos, new Vector3(0f, 0f, -50f));
 					}
 					this.ShowLevelLock(true);
 				}
