@@ -507,8 +507,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 				{
 					while (enumerator.MoveNext())
 					{
-						int current = enumerator.Current;
-						if (currentBetAmount >= current)
+						if (currentBetAmount >= enumerator.Current)
 						{
 							qualifyingLevels++;
 							shouldShowProgressiveSymbols = true;
