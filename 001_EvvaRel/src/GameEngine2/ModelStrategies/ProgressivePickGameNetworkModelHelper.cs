@@ -35,10 +35,10 @@ namespace GameEngine2.ModelStrategies
       }
 
       // Now add the request pick
-      GameEngine2.ModelStrategies.PickIndexPair picksMade2 = WritableModelHelper.GetPickRequest();
-      if (picksMade2 != null)
+      GameEngine2.ModelStrategies.PickIndexPair pendingPick = WritableModelHelper.GetPickRequest();
+      if (pendingPick != null)
       {
-        requestModel.Picks[maxPicks - 1] = picksMade2.DisplayPosition.Value;
+        requestModel.Picks[maxPicks - 1] = pendingPick.DisplayPosition.Value;
       }
       else
       {
