@@ -215,9 +215,7 @@ namespace DorveRo.Utilities
         public bool HasCompletedQuest()
         {
             // True only after a completion reset, when the display total is back at 0.
-            bool result = _currentTotalSymbols == 0 && _questProgress.IsQuestComplete();
-            
-            return result;
+            return _currentTotalSymbols == 0 && _questProgress.IsQuestComplete();
         }
         
         ///Private
@@ -231,16 +229,12 @@ namespace DorveRo.Utilities
 
         private int GetSymbolsToLastMilestoneLevel(int progress)
         {
-            int value = _currentTotalSymbols - progress;
-
-            return value;
+            return _currentTotalSymbols - progress;
         }
         
         private bool HasRestarted()
         {
-            bool result = _questProgress.IsQuestComplete();
-            
-            return result;
+            return _questProgress.IsQuestComplete();
         }
     }
 }
