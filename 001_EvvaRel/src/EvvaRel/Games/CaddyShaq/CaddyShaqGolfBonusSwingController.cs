@@ -64,8 +64,8 @@ namespace EvvaRel.Games.CaddyShaq
             this.swingController         = base.GetComponent<CaddyShaqGolfBonusSwingController>();
             this.bonusSubview            = base.GetComponent<CaddyShaqGolfBonusSubView>();
             this.swingMeter              = this.transform.Find("MeterGroup").gameObject;
-            // Matches kArrowZeroDegs. Here it is only written into trace output.
-            this.swingMeterBestDegrees   = 55f;
+            // Here it is only written into trace output.
+            this.swingMeterBestDegrees   = kArrowZeroDegs;
             
             this.meterGroup.transform.eulerAngles = new Vector3(0f, 0f, 0f);
 
@@ -179,8 +179,7 @@ namespace EvvaRel.Games.CaddyShaq
 
         public void SetCourseNumSwings(int swings)
         {
-            tk2dTextMesh component = this.courseNumSwings.GetComponent<tk2dTextMesh>();
-            component.text = swings.ToString();
+            this.courseNumSwings.GetComponent<tk2dTextMesh>().text = swings.ToString();
         }
 
         public void Reset()
@@ -230,7 +229,7 @@ namespace EvvaRel.Games.CaddyShaq
         public float GetSwingDistance_DEPRECATED()
         {
             // 1 at 55 degrees, falling by 1/145 per degree. The floor of 0.61 below caps the loss.
-            float num = 1f - Mathf.Abs(this.swingMeterSwingDegrees - 55f) / 145f;
+            float swingDistance = 1f - Mathf.Abs(this.swingMeterSwingDegrees - kArrowZeroDegs) / kArrowDegs;
             Trace.TraceInformation(string.Concat(new object[]
             {
                 "Swing Distance Best Degs = ",
@@ -238,10 +237,9 @@ namespace EvvaRel.Games.CaddyShaq
                 " Swing Degs = ",
                 this.swingMeterSwingDegrees,
                 " Delta Degs = ",
-                num
+                swingDistance
             }));
-            num = Mathf.Max(0.61f, num);
-            return num;
+            return Mathf.Max(0.61f, swingDistance);
         }
 
         /// <summary>
@@ -254,7 +252,7 @@ namespace EvvaRel.Games.CaddyShaq
             {
                 return 0;
             }
-            int num = 3;
+            int swingFactor = 3;
             float delta = (this.swingMeterSwingDegrees - kArrowZeroDegs) / kWedgeDegrees;
             Trace.TraceInformation(string.Concat(new object[]
             {
@@ -268,22 +266,22 @@ namespace EvvaRel.Games.CaddyShaq
 
             if ( Mathf.Abs(delta) < 1.0f)
             {
-                num = 1;
+                swingFactor = 1;
             }
             else if (Mathf.Abs(delta) < 3.0f)
             {
-                num = 2;
+                swingFactor = 2;
             }
 
             // When only one position remains before the end of the course, the factor is forced to
             // 3 whatever the accuracy.
             if (courseController.GetCourseNumPositions() - courseController.GetCourseCurrPosition() == 1)
             {
-                num = 3;
+                swingFactor = 3;
             }
 
-            this.lastSwingFactor = num;
-            return num;
+            this.lastSwingFactor = swingFactor;
+            return swingFactor;
         }
 
         public int GetLastSwingFactor()
