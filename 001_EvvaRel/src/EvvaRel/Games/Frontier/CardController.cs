@@ -148,16 +148,15 @@ namespace EvvaRel.Games.Frontier
             if (animating)
             {
                 var suit = suits.RandomSuit();
-                int num = UnityEngine.Random.Range(1, 14);
-                setFront(num, suit);
+                int randomValue = UnityEngine.Random.Range(1, 14);
+                setFront(randomValue, suit);
             }
             
             // -1 means no value yet, so only random faces are shown.
             if (_cardValue >= 0)
             {
                 var suit = suitsByIndexAndValue[cardIndex][_cardValue - 1];
-                var num = _cardValue;
-                setFront(num, suit);
+                setFront(_cardValue, suit);
             }
         }
         /// <summary>
