@@ -31,9 +31,9 @@ namespace EvvaRel.Games.SheerluckHound
 
     public override List<string> GetBundleDependencies()
     {
-      List<string> list = base.GetBundleDependencies();
-      list.AddRange((IEnumerable<string>) new List<string>() { "main", ConfigManager.Config.GetBundleForGame("SheerluckHound") });
-      return list;
+      List<string> bundles = base.GetBundleDependencies();
+      bundles.AddRange((IEnumerable<string>) new List<string>() { "main", ConfigManager.Config.GetBundleForGame("SheerluckHound") });
+      return bundles;
     }
 
     protected override void SetupAvailableSymbolsPerReel()
@@ -125,7 +125,7 @@ namespace EvvaRel.Games.SheerluckHound
 
     protected override int NumReels()
     {
-      return 5;
+      return NUMBER_OF_REELS;
     }
 
     public override float SymbolHeight()
@@ -143,17 +143,17 @@ namespace EvvaRel.Games.SheerluckHound
       // Both controllers are added on every call, so the free-spin controller can be looked up
       // later even when play starts in normal mode.
       this.SpinControllers = new List<ISpinController>();
-      SheerluckHoundSlotsSpinController controller1 = this.AddSpinController<SheerluckHoundSlotsSpinController>(slotsState);
-      SheerluckHoundFreeSpinController controller2 = this.AddSpinController<SheerluckHoundFreeSpinController>(slotsState);
-      this.CurrentSpinController = (ISpinController) controller1;
+      SheerluckHoundSlotsSpinController slotsSpinController = this.AddSpinController<SheerluckHoundSlotsSpinController>(slotsState);
+      SheerluckHoundFreeSpinController freeSpinController = this.AddSpinController<SheerluckHoundFreeSpinController>(slotsState);
+      this.CurrentSpinController = (ISpinController) slotsSpinController;
       // Free-spin mode is picked when the saved state has remaining free spins or the free-spin
       // controller is recovering into the pick game; otherwise the regular controller set on the
       // line above stays current.
-      if (slotsState.FreeSpinState != null && slotsState.FreeSpinState.Length > 0 && slotsState.FreeSpinState[0].NumRemainingFreeSpins > 0 || controller2.recoveringIntoPickGame)
-        this.CurrentSpinController = (ISpinController) controller2;
-      SheerluckHoundSpinCompleteHandler component = this.gameObject.AddComponent<SheerluckHoundSpinCompleteHandler>();
-      component.Initialize((SlotsSubView) this);
-      this.SpinCompleteHandler = (SpinCompleteHandler) component;
+      if (slotsState.FreeSpinState != null && slotsState.FreeSpinState.Length > 0 && slotsState.FreeSpinState[0].NumRemainingFreeSpins > 0 || freeSpinController.recoveringIntoPickGame)
+        this.CurrentSpinController = (ISpinController) freeSpinController;
+      SheerluckHoundSpinCompleteHandler spinCompleteHandler = this.gameObject.AddComponent<SheerluckHoundSpinCompleteHandler>();
+      spinCompleteHandler.Initialize((SlotsSubView) this);
+      this.SpinCompleteHandler = (SpinCompleteHandler) spinCompleteHandler;
     }
 
     public override void OnSpinStart()
@@ -282,9 +282,9 @@ namespace EvvaRel.Games.SheerluckHound
     {
       DialogManager.GetInstance().ShowDialogInAssetBundle(ConfigManager.Config.GetBundleForGame("SheerluckHound"), "prefabs/Paytable/PaytableDialogSheerluckHound", (Action<Dialog>) (d =>
       {
-        PaytableDialog component = d.GetComponent<PaytableDialog>();
-        component.SetSpriteCollection("SheerluckHound", (SlotsSubView) this);
-        component.gameName = "SheerluckHound";
+        PaytableDialog paytableDialog = d.GetComponent<PaytableDialog>();
+        paytableDialog.SetSpriteCollection("SheerluckHound", (SlotsSubView) this);
+        paytableDialog.gameName = "SheerluckHound";
       }), DialogManager.DialogTagEnum.None);
     }
 
@@ -292,8 +292,7 @@ namespace EvvaRel.Games.SheerluckHound
     {
       // The index is an entry in symbolsAtIndexPosition, not a reel position. Contains also
       // matches any symbol name that includes BONUS.
-      string symbolAtIndexPosition = this.symbolsAtIndexPosition[index];
-      if (symbolAtIndexPosition.Contains("BONUS"))
+      if (this.symbolsAtIndexPosition[index].Contains("BONUS"))
       {
         return true;
       }
@@ -311,14 +310,14 @@ namespace EvvaRel.Games.SheerluckHound
       this.ReminderText.GetComponent<SheerluckHoundReminderText>().BeginAnimation();
       this.CalculateOffset();
       this.CurrentSpinController = (ISpinController) this.GetSpinController<SheerluckHoundFreeSpinController>();
-      List<GameObject> objectList = new List<GameObject>();
-      for (int index1 = 0; index1 < this.slotReels.Length; ++index1)
+      List<GameObject> bonusObjects = new List<GameObject>();
+      for (int reelIndex = 0; reelIndex < this.slotReels.Length; ++reelIndex)
       {
-        for (int index2 = 0; index2 < this.getVisibleSymbolsPerReel(); ++index2)
+        for (int rowIndex = 0; rowIndex < this.getVisibleSymbolsPerReel(); ++rowIndex)
         {
-          if (this.IsCardBonus(spinData[index1][index2]))
+          if (this.IsCardBonus(spinData[reelIndex][rowIndex]))
           {
-            GameObject symbolByLocation = this.slotReels[index1].getSymbolByLocation(index2);
+            GameObject symbolByLocation = this.slotReels[reelIndex].getSymbolByLocation(rowIndex);
             if ((UnityEngine.Object) symbolByLocation != (UnityEngine.Object) null)
             {
               // Only visible rows are checked, and bonus symbols whose reel cell returns null are
@@ -329,9 +328,9 @@ namespace EvvaRel.Games.SheerluckHound
               // reset no matter which controller finishes the round.
               this.GetSpinController<SheerluckHoundFreeSpinController>().SymbolsToReset.Add(symbolByLocation.transform.Find("BONUS").gameObject);
               this.GetSpinController<SheerluckHoundSlotsSpinController>().SymbolsToReset.Add(symbolByLocation.transform.Find("BONUS").gameObject);
-              this.StartCoroutine(SlotsEffectsManager.GetInstance().coHighLightSymbolWithoutBox(symbolByLocation, index1, index2, this.GameID, -200f, string.Empty));
+              this.StartCoroutine(SlotsEffectsManager.GetInstance().coHighLightSymbolWithoutBox(symbolByLocation, reelIndex, rowIndex, this.GameID, -200f, string.Empty));
               this.popsicle.SetMessage("Pick a Mystery Bonus");
-              objectList.Add(symbolByLocation.transform.Find("BONUS").gameObject);
+              bonusObjects.Add(symbolByLocation.transform.Find("BONUS").gameObject);
             }
           }
         }
@@ -347,8 +346,8 @@ namespace EvvaRel.Games.SheerluckHound
       }
       // Buttons are set up only after the loop, so each one gets the complete list of pickable
       // bonus objects.
-      for (int index = 0; index < objectList.Count; ++index)
-        objectList[index].GetComponent<SheerluckHoundButton>().InitializeButton(data, objectList, spinController, this.ReminderText, this.viewAnchors);
+      for (int index = 0; index < bonusObjects.Count; ++index)
+        bonusObjects[index].GetComponent<SheerluckHoundButton>().InitializeButton(data, bonusObjects, spinController, this.ReminderText, this.viewAnchors);
     }
 
     protected override IEnumerator BuildSlotReels(int numberOfReels, float xOffset, float yOffset, DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState, string slotSymbolPrefab = "prefabs/Slots/Reels/SlotSymbol", int[][] recoveredReelsBySymbolIndex = null)
@@ -359,11 +358,10 @@ namespace EvvaRel.Games.SheerluckHound
       int reelIndex = 0;
       while (reelIndex < numberOfReels)
       {
-        string name = "SlotReel-" + reelIndex;
-        GameObject go1 = new GameObject(name);
-        go1.transform.parent = this.viewAnchors.middleCenter.transform;
-        go1.transform.localPosition = new Vector3(xOffset + (float) reelIndex * this.reelSpacing, yOffset, 0.0f);
-        SheerluckHoundSlotReel sheerluckHoundSlotReel = go1.AddComponent<SheerluckHoundSlotReel>();
+        GameObject reelObject = new GameObject("SlotReel-" + reelIndex);
+        reelObject.transform.parent = this.viewAnchors.middleCenter.transform;
+        reelObject.transform.localPosition = new Vector3(xOffset + (float) reelIndex * this.reelSpacing, yOffset, 0.0f);
+        SheerluckHoundSlotReel sheerluckHoundSlotReel = reelObject.AddComponent<SheerluckHoundSlotReel>();
         // Recovered reel indices take priority over the indices in slotsState, so an interrupted
         // spin is shown as it was left.
         if (recoveredReelsBySymbolIndex != null)
@@ -371,7 +369,7 @@ namespace EvvaRel.Games.SheerluckHound
         else
           sheerluckHoundSlotReel.CreateReel((SlotsSubView) this, symbolPrefab, (List<string>) this.symbolsAtIndexPosition, this.getVisibleSymbolsPerReel(), reelIndex, this.SymbolHeight(), this.AvailableSymbolsPerReel[reelIndex], slotsState.ReelsBySymbolIndex[reelIndex], (ReelStrip) null);
         this.slotReels[reelIndex] = (SlotReel) sheerluckHoundSlotReel;
-        this.viewObjects.Add(go1);
+        this.viewObjects.Add(reelObject);
         ++reelIndex;
       }
       // Waits one second before signaling that the reels are built, which keeps PrepareView
