@@ -38,36 +38,36 @@ namespace EvvaRel.Games.SheerluckHound
 
     protected override void SetDialogBubbleGameText()
     {
-      string text = string.Empty;
+      string bubbleText = string.Empty;
       switch (this.TransitionType)
       {
         case ViewTransition.Type.BONUSGAME_IN:
-          text = this.numberOfFreeSpins + " FREE SPINS!";
+          bubbleText = this.numberOfFreeSpins + " FREE SPINS!";
           break;
         case ViewTransition.Type.BONUSGAME_OUT:
-          text = "BONUS\nCOMPLETE!";
+          bubbleText = "BONUS\nCOMPLETE!";
           break;
       }
       // This text goes into dialogBubbleMessageText, not dialogBubbleGameText, so
       // SetDialogBubbleMessageText later overwrites it.
-      tk2dTextMeshUtils.SetText(this.dialogBubbleMessageText, text);
+      tk2dTextMeshUtils.SetText(this.dialogBubbleMessageText, bubbleText);
       this.dialogBubbleMessageText.Commit();
     }
 
     protected override void SetDialogBubbleMessageText()
     {
-      string text = string.Empty;
+      string bubbleText = string.Empty;
       switch (this.TransitionType)
       {
         case ViewTransition.Type.BONUSGAME_IN:
-          text = this.numberOfFreeSpins + " FREE SPINS!";
+          bubbleText = this.numberOfFreeSpins + " FREE SPINS!";
           break;
         case ViewTransition.Type.BONUSGAME_OUT:
           // Shows the total free-spin win in short format with 2 decimals.
-          text = "YOU WIN\n" + NumberFormatter.FormatNumber(this.freeSpinWinTotal, NumberFormatter.FORMATTING.SHORT, 2);
+          bubbleText = "YOU WIN\n" + NumberFormatter.FormatNumber(this.freeSpinWinTotal, NumberFormatter.FORMATTING.SHORT, 2);
           break;
       }
-      tk2dTextMeshUtils.SetText(this.dialogBubbleMessageText, text);
+      tk2dTextMeshUtils.SetText(this.dialogBubbleMessageText, bubbleText);
     }
 
     protected override void SetCharacterPose()
