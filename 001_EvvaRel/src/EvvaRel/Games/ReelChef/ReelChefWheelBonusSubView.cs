@@ -71,11 +71,11 @@ namespace EvvaRel.Games.ReelChef
 
         protected string GetChipWheelSliceAtIndex(int i)
         {
-                int num = (int)wheelBonusState.IndexedPrimarySlices[i];
+                int sliceValue = (int)wheelBonusState.IndexedPrimarySlices[i];
                 // Slice type 1 loads the pizza wedge art; any other value loads the burnt art. The
                 // label format <value>_<type> is what the wheel uses to pick assets.
                 string ext = (wheelBonusState.WheelSlicesType[i] == 1) ? "_pizza" : "_burnt";
-                return string.Empty + num.ToString() + ext;
+                return string.Empty + sliceValue.ToString() + ext;
         }
 
         protected int GetChipWheelStopIndex(int i)
@@ -88,12 +88,12 @@ namespace EvvaRel.Games.ReelChef
             // The rival's wedge sits three slices after the player's and wraps at 10, so this
             // assumes a ten-slice wheel. Example: player index 8 gives 11, which wraps to 1;
             // player index 2 gives 5.
-            int num = wheelBonusState.SpinEntries[i].PlayerSpunIndex + 3;
-            if (num >= 10)
+            int chefIndex = wheelBonusState.SpinEntries[i].PlayerSpunIndex + 3;
+            if (chefIndex >= 10)
             {
-                num -= 10;
+                chefIndex -= 10;
             }
-            return num;
+            return chefIndex;
         }
 
         protected bool GetHasBeenShownAtIndex(int i)
@@ -164,8 +164,8 @@ namespace EvvaRel.Games.ReelChef
             string[] displayValues = new string[numberOfSlices];
             for (int i = 0; i < numberOfSlices; i++)
             {
-                string num = GetChipWheelSliceAtIndex(i);       //format of wheel label <value>_<type> for reelchef wheel to load assets correctly
-                displayValues[i] = string.Empty + num;
+                string sliceLabel = GetChipWheelSliceAtIndex(i);       //format of wheel label <value>_<type> for reelchef wheel to load assets correctly
+                displayValues[i] = string.Empty + sliceLabel;
             }
 
             StartCoroutine(wheelCore.updateDisplayValues(displayValues, shouldShowEffects));
@@ -485,9 +485,9 @@ namespace EvvaRel.Games.ReelChef
                 bounceObject(chefScoreText);
             }
             Vector3 chefScoreScale = chefScoreText.transform.localScale;
-            GoTween tween2 = chefScoreText.transform.scaleTo(0.25f, new Vector3(chefScoreScale.x, chefScoreScale.y, chefScoreScale.z), false);
-            tween2.easeType = GoEaseType.BounceEaseInOut;
-            tween2.play();
+            GoTween scaleTween = chefScoreText.transform.scaleTo(0.25f, new Vector3(chefScoreScale.x, chefScoreScale.y, chefScoreScale.z), false);
+            scaleTween.easeType = GoEaseType.BounceEaseInOut;
+            scaleTween.play();
             yield return new WaitForSeconds(1.1f);
             // The wheel only switches back to its labels when a further spin is allowed. On the
             // last spin isReadyToSpin stays false, so the result wedges remain visible.
