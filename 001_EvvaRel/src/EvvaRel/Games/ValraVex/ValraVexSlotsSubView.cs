@@ -35,13 +35,13 @@ namespace EvvaRel.Games.ValraVex {
         public bool resetToLevelOne;
         private bool BonusSymbolHit;
         public override List<string> GetBundleDependencies() {
-            List<string> b;
-            b = base.GetBundleDependencies();
-            b.AddRange(new List<string>{
+            List<string> dependencies;
+            dependencies = base.GetBundleDependencies();
+            dependencies.AddRange(new List<string>{
                 "main",
                 ConfigManager.Config.GetBundleForGame("Valravex")
             });
-            return b;
+            return dependencies;
         }
         public override float STOP_SPIN_PAUSE_TIME {
             get {
@@ -178,7 +178,7 @@ namespace EvvaRel.Games.ValraVex {
             return "Valravex";
         }
         protected override int NumReels() {
-            return 5;
+            return NUMBER_OF_REELS;
         }
         public override float SymbolHeight() {
             return 250f;
@@ -214,14 +214,14 @@ namespace EvvaRel.Games.ValraVex {
             SoundManager.GetInstance().CacheSoundEffect(ConfigManager.Config.GetBundleForGame("Valravex"), SoundList.ValraVex_bonusSymbol3);
         }
         public override void OnIndexedReelStopped(int index, List<string> symbols) {
-            // Range with int arguments excludes the upper bound, so num is 0, 1 or 2 and selects
+            // Range with int arguments excludes the upper bound, so stopSoundVariant is 0, 1 or 2 and selects
             // one of the three stop sounds cached for each reel, such as ReelIndex11 to
             // ReelIndex13.
-            int num = UnityEngine.Random.Range(0, 3);
+            int stopSoundVariant = UnityEngine.Random.Range(0, 3);
             if (index == 0) {
                 SoundManager.GetInstance().PlaySoundEffect(
                     ConfigManager.Config.GetBundleForGame("Valravex"),
-                    SoundList.ValraVex_ReelIndex11 + num,
+                    SoundList.ValraVex_ReelIndex11 + stopSoundVariant,
                     1f,
                     0f,
                     false,
@@ -230,7 +230,7 @@ namespace EvvaRel.Games.ValraVex {
             } else if (index == 1) {
                 SoundManager.GetInstance().PlaySoundEffect(
                     ConfigManager.Config.GetBundleForGame("Valravex"),
-                    SoundList.ValraVex_ReelIndex21 + num,
+                    SoundList.ValraVex_ReelIndex21 + stopSoundVariant,
                     1f,
                     0f,
                     false,
@@ -239,7 +239,7 @@ namespace EvvaRel.Games.ValraVex {
             } else if (index == 2) {
                 SoundManager.GetInstance().PlaySoundEffect(
                     ConfigManager.Config.GetBundleForGame("Valravex"),
-                    SoundList.ValraVex_ReelIndex31 + num,
+                    SoundList.ValraVex_ReelIndex31 + stopSoundVariant,
                     1,
                     0,
                     false,
@@ -248,7 +248,7 @@ namespace EvvaRel.Games.ValraVex {
             } else if (index == 3) {
                 SoundManager.GetInstance().PlaySoundEffect(
                     ConfigManager.Config.GetBundleForGame("Valravex"),
-                    SoundList.ValraVex_ReelIndex41 + num,
+                    SoundList.ValraVex_ReelIndex41 + stopSoundVariant,
                     1,
                     0,
                     false,
@@ -257,7 +257,7 @@ namespace EvvaRel.Games.ValraVex {
             } else {
                 SoundManager.GetInstance().PlaySoundEffect(
                     ConfigManager.Config.GetBundleForGame("Valravex"),
-                    SoundList.ValraVex_ReelIndex51 + num,
+                    SoundList.ValraVex_ReelIndex51 + stopSoundVariant,
                     1,
                     0,
                     false,
@@ -323,8 +323,7 @@ namespace EvvaRel.Games.ValraVex {
 
         }
         protected bool isFreeSpinSymbolInReel(int index) {
-            string symbol = this.symbolsAtIndexPosition[index];
-            return symbol == this.FREE_SPIN_BONUS_SYMBOL;
+            return this.symbolsAtIndexPosition[index] == this.FREE_SPIN_BONUS_SYMBOL;
         }
         public override void handleFreeSpinAccumulatedSound() {
         }
@@ -607,8 +606,7 @@ namespace EvvaRel.Games.ValraVex {
             });
         }
         public override bool IsCardBonus(int index) {
-            string symbol = this.symbolsAtIndexPosition[index];
-            if (symbol.Contains(this.FREE_SPIN_BONUS_SYMBOL)) {
+            if (this.symbolsAtIndexPosition[index].Contains(this.FREE_SPIN_BONUS_SYMBOL)) {
                 return true;
             }
             return false;
@@ -711,7 +709,7 @@ namespace EvvaRel.Games.ValraVex {
                         SlotsSubView.subviewToMainOffset = anchor.transform.position - symbol.transform.position;
                     }
                 }
-                for (int i = 0; i < 5; i++) {
+                for (int i = 0; i < NUMBER_OF_REELS; i++) {
                     for (int j = 0; j < getVisibleSymbolsPerReel(); j++) {
                         string currentSymbol = symbolsAtIndexPosition[result.ReelsBySymbolIndex[i][j]];
                         if (currentSymbol == "SurfBonus") {
@@ -726,7 +724,7 @@ namespace EvvaRel.Games.ValraVex {
         public override IEnumerator coHandleBonusHighlights(ISpinResult spinResult) {
             yield return null;
             CalculateOffset();
-            for (int i = 0; i < 5; i++) {
+            for (int i = 0; i < NUMBER_OF_REELS; i++) {
                 for (int j = 0; j < getVisibleSymbolsPerReel(); j++) {
                     if (IsCardBonus(spinResult.ReelsBySymbolIndex[i][j])) {
                         GameObject symbolObj = SlotReels[i].getSymbolByLocation(j);
