@@ -107,7 +107,7 @@ namespace EvvaRel.Games.VALRALIN
 
             aNote.OnRail = line;
 
-            bool flag = true;
+            bool awaitingTappable = true;
 
             // get the initial rotation vectors
             previousVector = new Vector3((float)GoSplines[line].getPointOnPath(aNote.RailValue + 0.005f).x - (float)GoSplines[line].getPointOnPath(aNote.RailValue).x ,
@@ -146,9 +146,9 @@ namespace EvvaRel.Games.VALRALIN
                 }
 
                 // sets ready-to-be-tapped flag
-                if(aNote.RailValue >= 0.794 && flag)
+                if(aNote.RailValue >= 0.794 && awaitingTappable)
                 {
-                    flag = false;
+                    awaitingTappable = false;
                     aNote.CanBeTapped = true;
                 }
 
@@ -179,12 +179,12 @@ namespace EvvaRel.Games.VALRALIN
         public float RemoveNote(int Line)
         {               
             float newEnergy = 0f;
-            Queue<GameObject> temp = Rails[Line];
+            Queue<GameObject> rail = Rails[Line];
   
-            if(temp.Count > 0)
+            if(rail.Count > 0)
             {
-                int count = temp.Count;
-                GameObject noteToRemove = temp.Peek();
+                int count = rail.Count;
+                GameObject noteToRemove = rail.Peek();
                 ANote anote = noteToRemove.GetComponent<ANote>();
   
                 if(count > 0 && anote.CanBeTapped == true)
