@@ -284,8 +284,8 @@ namespace EvvaRel.Games.Melribex
         {
             // Assumes the last spin result carries an AccumulatedFreeSpinsSpinResult; a non-null
             // trigger means the accumulation completed and free spins started.
-            State metaData = (State)this.metaData.GetState("SlotsState");
-            AccumulatedFreeSpinsSpinResult res = metaData.LastSpinResult.getComponent<AccumulatedFreeSpinsSpinResult>();
+            State slotsState = (State)this.metaData.GetState("SlotsState");
+            AccumulatedFreeSpinsSpinResult res = slotsState.LastSpinResult.getComponent<AccumulatedFreeSpinsSpinResult>();
 
             if (res.FreeSpinsTriggerFromAccumulated != null)
             {
@@ -321,8 +321,7 @@ namespace EvvaRel.Games.Melribex
 
             yield return AssetBundleManager.GetAssetFromBundle<Material>(ConfigManager.Config.GetBundleForGame("Melribex"), "Materials/MELRIBEXPayLineMaterial", delegate (Material plMaterial)
             {
-                MelribexSlotsSubView paylineMaterial = (MelribexSlotsSubView)this;
-                paylineMaterial.paylineMaterial = plMaterial;
+                ((MelribexSlotsSubView)this).paylineMaterial = plMaterial;
             }, false, false, false, true);
             // Fetched before the accumulator is built so its starting count reflects symbols
             // already gathered.
