@@ -154,14 +154,13 @@ namespace EvvaRel.Games.Melribex
     /// </summary>
     private bool HandleRecovery()
     {
-      PickResult[] array = this.BuildResults(this.state.Past).ToArray<PickResult>();
-      foreach (PickResult pickResult in array)
+      PickResult[] pastResults = this.BuildResults(this.state.Past).ToArray<PickResult>();
+      foreach (PickResult result in pastResults)
       {
-        PickResult result = pickResult;
         this.showHint();
-        GameObject gameObject = this.cards.First<GameObject>((Func<GameObject, bool>) (c => c.GetComponent<MelribexFlipBonusCard>().CardIndex == result.pastIndex));
-        gameObject.GetComponent<MelribexFlipBonusCard>().SetResult(this.getResultSymbol(result), result.numChips);
-        gameObject.GetComponent<MelribexFlipBonusCard>().SetCardRevealed();
+        GameObject card = this.cards.First<GameObject>((Func<GameObject, bool>) (c => c.GetComponent<MelribexFlipBonusCard>().CardIndex == result.pastIndex));
+        card.GetComponent<MelribexFlipBonusCard>().SetResult(this.getResultSymbol(result), result.numChips);
+        card.GetComponent<MelribexFlipBonusCard>().SetCardRevealed();
         this.AddToWinningsText((long) result.numChips);
         if (result.isBust)
           ++this.numBusts;
@@ -226,10 +225,10 @@ namespace EvvaRel.Games.Melribex
     private int getResultSymbol(PickResult result)
     {
       if (result.isBust)
-        return 0;
+        return MelribexPickBonusValues.Loss;
       if (result.isSimpleCollect)
-        return 1;
-      return result.isSuperCollect ? 2 : -1;
+        return MelribexPickBonusValues.Win;
+      return result.isSuperCollect ? MelribexPickBonusValues.BigWin : -1;
     }
 
     protected override void OnCardSelected(GameObject cardObject)
@@ -240,9 +239,9 @@ namespace EvvaRel.Games.Melribex
       // picks outnumber results.
       PickResult result = this.results.Dequeue();
       this.AddToWinningsText((long) result.numChips);
-      MelribexFlipBonusCard component = cardObject.GetComponent<MelribexFlipBonusCard>();
+      MelribexFlipBonusCard card = cardObject.GetComponent<MelribexFlipBonusCard>();
       int resultSymbol = this.getResultSymbol(result);
-      if (resultSymbol == 0)
+      if (resultSymbol == MelribexPickBonusValues.Loss)
       {
         ++this.numBusts;
         // A third bust plays the super collect sound as the round-ending cue.
@@ -251,22 +250,22 @@ namespace EvvaRel.Games.Melribex
         else
           SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("Melribex"), SoundList.SFX_ny_bonusmatch_cardflip_no, 0.5f, 0.0f, false, true, (AudioSource) null, (Action) null);
       }
-      else if (resultSymbol == 2)
+      else if (resultSymbol == MelribexPickBonusValues.BigWin)
         SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("Melribex"), SoundList.SFX_melribex_supercollect, 0.5f, 0.0f, false, true, (AudioSource) null, (Action) null);
       else if (this.isGameOver())
         SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("Melribex"), SoundList.SFX_melribex_supercollect, 0.5f, 0.0f, false, true, (AudioSource) null, (Action) null);
       else
         SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("Melribex"), SoundList.SFX_ny_bonusmatch_cardflip_yes, 0.5f, 0.0f, false, true, (AudioSource) null, (Action) null);
-      component.SetResult(resultSymbol, result.numChips);
+      card.SetResult(resultSymbol, result.numChips);
       // Only the final pick is flagged lastRound and carries MoneyLeft; earlier picks send zero.
       bool lastRound = false;
-      Decimal num = new Decimal(0);
+      Decimal moneyLeft = new Decimal(0);
       if (this.isGameOver() || result.isSuperCollect)
       {
         lastRound = true;
-        num = this.state.MoneyLeft;
+        moneyLeft = this.state.MoneyLeft;
       }
-      DotNetMobileServer.GetInstance().MELRIBEX_PickBonus_Pick(new int[1]{ component.CardIndex }, lastRound, num, (Action<BonusGameResultDTO>) (pickResult => TriggerCommonDtoEvents.TriggerAllEvents(pickResult.Common)), (Action) (() => {}));
+      DotNetMobileServer.GetInstance().MELRIBEX_PickBonus_Pick(new int[1]{ card.CardIndex }, lastRound, moneyLeft, (Action<BonusGameResultDTO>) (pickResult => TriggerCommonDtoEvents.TriggerAllEvents(pickResult.Common)), (Action) (() => {}));
       // Checked after the bust count has been updated by this pick.
       if (this.isGameOver() || result.isSuperCollect)
         this.StartCoroutine(this.endGame());
@@ -305,7 +304,7 @@ namespace EvvaRel.Games.Melribex
             int cardWinnings = winningsValues.Length > 0 ? winningsValues[0] : 0;
             if (cardWinnings > 0)
             {
-              cardComponent.SetResult(1, cardWinnings);
+              cardComponent.SetResult(MelribexPickBonusValues.Win, cardWinnings);
               cardComponent.ForceShowEffects = true;
               cardComponent.Deactivate();
               this.AddToWinningsText((long) cardWinnings);
@@ -313,7 +312,7 @@ namespace EvvaRel.Games.Melribex
             }
             else
             {
-              cardComponent.SetResult(0, 0);
+              cardComponent.SetResult(MelribexPickBonusValues.Loss, 0);
               // Busted leftovers fade only after every winning card has been shown.
               leftoverBusted.Add(card);
             }
@@ -340,7 +339,7 @@ namespace EvvaRel.Games.Melribex
             int unpickedWinnings = unpickValues.Length > 0 ? unpickValues[0] : 0;
             // Here a positive value shows symbol 1 and zero shows symbol 2, unlike the super
             // collect pass.
-            cardComponent.SetResult(unpickedWinnings > 0 ? 1 : 2, unpickedWinnings);
+            cardComponent.SetResult(unpickedWinnings > 0 ? MelribexPickBonusValues.Win : MelribexPickBonusValues.BigWin, unpickedWinnings);
           }
           else
             cardComponent.SetResult(UnityEngine.Random.Range(0, 2), 0);
@@ -420,13 +419,13 @@ namespace EvvaRel.Games.Melribex
 
     public override List<string> GetBundleDependencies()
     {
-      List<string> stringList = base.GetBundleDependencies();
-      stringList.AddRange((IEnumerable<string>) new List<string>()
+      List<string> bundles = base.GetBundleDependencies();
+      bundles.AddRange((IEnumerable<string>) new List<string>()
       {
         "main",
         ConfigManager.Config.GetBundleForGame(this.GameName())
       });
-      return stringList;
+      return bundles;
     }
 
     public override string GameName()
