@@ -133,7 +133,7 @@ namespace EvvaRel.Games.Melribex
 
       for (var i = 0; i < wheelSliceLength; ++i)
       {
-        // Eyecatcher-128: Move over to 4 wheels from "New" system
+        // Move over to 4 wheels from "New" system
         var wheelSliceValue = GetChipWheelSliceAtIndex(i, timesSpinned);
 
         // A zero slice is shown as COLLECT rather than "0".
