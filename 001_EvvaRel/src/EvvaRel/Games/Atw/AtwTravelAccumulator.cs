@@ -191,7 +191,7 @@ namespace EvvaRel.Games.Atw
         // A game-over list with entries, a non-game-over state or a stored location name starts
         // the bar empty; otherwise it resumes from the saved bonus symbol count.
         if (((MetaData)TheMetaData).GameOver != null && ((MetaData)TheMetaData).GameOver.Count > 0 ||
-          TheMetaData.NonGameOver != null || // added to fix bug UGC-1037
+          TheMetaData.NonGameOver != null || // added to fix a bug
           TheMetaData.HogBonusState.LocationName != null)
         {
           ResetAccumulation();
