@@ -231,40 +231,40 @@ namespace EvvaRel.Games.Luxor
 
 		private void displayChipsText(GameObject sourceObj)
 		{
-			GameObject gameObject;
+			GameObject chipText;
 			if(initialized == true)
 			{
 				// After initialization the level-up flag sits at index 1 of a future pick; in the
 				// history it is at index 2.
 				if(state.ChipPicksFuture[PickIndex][1] == 0)
-					gameObject = Instantiate(loadedText);
+					chipText = Instantiate(loadedText);
 				else
-					gameObject = Instantiate(loadedTextLV);
+					chipText = Instantiate(loadedTextLV);
 			}
 			else
 			{
 				if(state.ChipPicksWinHistory[PickIndex][2] == 0)
-					gameObject = Instantiate(loadedText);
+					chipText = Instantiate(loadedText);
 				else
-					gameObject = Instantiate(loadedTextLV);
+					chipText = Instantiate(loadedTextLV);
 			}
-			gameObject.transform.position = sourceObj.transform.position;
-			gameObject.transform.parent = transform;
-			gameObject.transform.Translate(Vector3.right * (PickedRoot.position - gameObject.transform.position).x * 0.05f);
-			gameObject.transform.Translate(Vector3.back * 5f);
-			var component = gameObject.GetComponent<tk2dTextMesh>();
+			chipText.transform.position = sourceObj.transform.position;
+			chipText.transform.parent = transform;
+			chipText.transform.Translate(Vector3.right * (PickedRoot.position - chipText.transform.position).x * 0.05f);
+			chipText.transform.Translate(Vector3.back * 5f);
+			var chipTextMesh = chipText.GetComponent<tk2dTextMesh>();
 			if(initialized == true)
 			{
 				if(state.ChipPicksFuture[PickIndex][1] == 0)
 				{
-					tk2dTextMeshUtils.SetText(component, NumberFormatter.FormatNumber((long)state.ChipPicksFuture[PickIndex][0], NumberFormatter.FORMATTING.SHORT_TWO_ZEROS, 2) + string.Empty);
+					tk2dTextMeshUtils.SetText(chipTextMesh, NumberFormatter.FormatNumber((long)state.ChipPicksFuture[PickIndex][0], NumberFormatter.FORMATTING.SHORT_TWO_ZEROS, 2) + string.Empty);
 					numPicksLeft--;
 				}
 				else
 				{
 					// A level-up tile shows "+1 PICK" rather than a chip amount, and the next
 					// layer opens.
-					StartCoroutine(showLevelUpEffect(sourceObj, gameObject));
+					StartCoroutine(showLevelUpEffect(sourceObj, chipText));
 					LayerIndex++;
 					refreshButtons();
 				}
@@ -275,12 +275,12 @@ namespace EvvaRel.Games.Luxor
 			{
 				if(state.ChipPicksWinHistory[PickIndex][2] == 0)
 				{
-					tk2dTextMeshUtils.SetText(component, NumberFormatter.FormatNumber((long)state.ChipPicksWinHistory[PickIndex][1], NumberFormatter.FORMATTING.SHORT_TWO_ZEROS, 2) + string.Empty);
+					tk2dTextMeshUtils.SetText(chipTextMesh, NumberFormatter.FormatNumber((long)state.ChipPicksWinHistory[PickIndex][1], NumberFormatter.FORMATTING.SHORT_TWO_ZEROS, 2) + string.Empty);
 					numPicksLeft--;
 				}
 				else
 				{
-					StartCoroutine(showLevelUpEffect(sourceObj, gameObject));
+					StartCoroutine(showLevelUpEffect(sourceObj, chipText));
 					LayerIndex++;
 					refreshButtons();
 				}
@@ -305,13 +305,13 @@ namespace EvvaRel.Games.Luxor
 				}
 				lastPickTime = Time.time;
 			}
-			var gameObject = source as GameObject;
-			gameObject.GetComponent<tk2dSprite>().color = Color.white;
-			displayChipsText(gameObject);
+			var tile = source as GameObject;
+			tile.GetComponent<tk2dSprite>().color = Color.white;
+			displayChipsText(tile);
 			// Must come after displayChipsText, which reads the pick at the current PickIndex.
 			PickIndex++;
-			gameObject.transform.localScale = Vector3.one;
-			Destroy(gameObject.GetComponent<ScalingButton>());
+			tile.transform.localScale = Vector3.one;
+			Destroy(tile.GetComponent<ScalingButton>());
 			if(initialized == true)
 			{
 				// The last pick or reaching layer 4 finishes the bonus: the remaining tiles are
@@ -329,7 +329,7 @@ namespace EvvaRel.Games.Luxor
 					StartCoroutine(transitionOut());
 				}
 				else
-					DotNetMobileServer.GetInstance().Generic_PickBonus_Pick("Luxor", new int[] { getIndex(gameObject) }, false, 0, delegate (IPickResult pickResult)
+					DotNetMobileServer.GetInstance().Generic_PickBonus_Pick("Luxor", new int[] { getIndex(tile) }, false, 0, delegate (IPickResult pickResult)
 					{
 						TriggerCommonDtoEvents.TriggerAllEvents(pickResult.CommonValue);
 					}, delegate
@@ -341,8 +341,8 @@ namespace EvvaRel.Games.Luxor
 				SoundManager.GetInstance().StopLoopingSoundEffect(SoundList.SFX_generic_chip_count_loop);
 				SoundManager.GetInstance().PlaySoundEffect("main", SoundList.SFX_generic_chip_count_loop , 0.5f, .1f, true);
 			}
-			gameObject.transform.localScale = Vector3.one;
-			gameObject.transform.parent = PickedRoot;
+			tile.transform.localScale = Vector3.one;
+			tile.transform.parent = PickedRoot;
 			// Uses singular wording for 1 or fewer picks.
 			if(numPicksLeft > 1)
 				tk2dTextMeshUtils.SetText(PicksLeft, numPicksLeft.ToString() + " PICKS!");
@@ -357,21 +357,21 @@ namespace EvvaRel.Games.Luxor
 		private IEnumerator showLevelUpEffect(GameObject button, GameObject text)
 		{
 			StartCoroutine(showUnpicked(LayerIndex));
-			var component = button.transform.GetChild(0).GetComponent<tk2dSprite>();
-			component.color = Color.white;
-			text.transform.position = component.transform.position + Vector3.back * 3f;
+			var buttonSprite = button.transform.GetChild(0).GetComponent<tk2dSprite>();
+			buttonSprite.color = Color.white;
+			text.transform.position = buttonSprite.transform.position + Vector3.back * 3f;
 			text.transform.parent = transform;
-			var component2 = text.GetComponent<tk2dTextMesh>();
-			tk2dTextMeshUtils.SetText(component2, "+1\nPICK");
-			component2.transform.Translate(Vector3.back * 5f);
+			var textMesh = text.GetComponent<tk2dTextMesh>();
+			tk2dTextMeshUtils.SetText(textMesh, "+1\nPICK");
+			textMesh.transform.Translate(Vector3.back * 5f);
 			if(initialized == true)
 			{
 				text.transform.localScale = Vector3.zero;
-				var goTween = text.transform.scaleTo(.5f, Vector3.one);
-				goTween.easeType = GoEaseType.BackInOut;
+				var scaleInTween = text.transform.scaleTo(.5f, Vector3.one);
+				scaleInTween.easeType = GoEaseType.BackInOut;
 				yield return new WaitForSeconds(1.5f);
-				var goTween2 = text.transform.scaleTo(.5f, Vector3.zero);
-				goTween2.easeType = GoEaseType.BackOut;
+				var scaleOutTween = text.transform.scaleTo(.5f, Vector3.zero);
+				scaleOutTween.easeType = GoEaseType.BackOut;
 			}
 			else
 				text.transform.localScale = Vector3.zero;
@@ -393,17 +393,17 @@ namespace EvvaRel.Games.Luxor
 				text.transform.position = sourceObj.transform.position;
 				text.transform.parent = transform;
 				text.transform.Translate(Vector3.right * (PickedRoot.position - text.transform.position).x * 0.05f);
-				var component = text.GetComponent<tk2dTextMesh>();
+				var textMesh = text.GetComponent<tk2dTextMesh>();
 				if(state.BottomUpUnpicked.Count() > layer && state.BottomUpUnpicked[layer].Count() > i)
 				{
 					if(state.BottomUpUnpicked[layer][i][1] == 0)
 					{
-						tk2dTextMeshUtils.SetText(component, NumberFormatter.FormatNumber((long)state.BottomUpUnpicked[layer][i][0], NumberFormatter.FORMATTING.SHORT_TWO_ZEROS, 2));
+						tk2dTextMeshUtils.SetText(textMesh, NumberFormatter.FormatNumber((long)state.BottomUpUnpicked[layer][i][0], NumberFormatter.FORMATTING.SHORT_TWO_ZEROS, 2));
 					}
 					else
 					{
-						var component2 = sourceObj.transform.GetChild(0).GetComponent<tk2dSprite>();
-						component2.color = Color.white;
+						var buttonSprite = sourceObj.transform.GetChild(0).GetComponent<tk2dSprite>();
+						buttonSprite.color = Color.white;
 					}
 				}
 				Destroy(buttons[i]);
