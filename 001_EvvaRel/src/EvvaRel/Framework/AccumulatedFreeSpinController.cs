@@ -240,8 +240,7 @@ namespace EvvaRel.Framework
 			// resultIndex counts spin starts; nothing in this class reads it.
 			resultIndex++;
 			yield return StartCoroutine(SubView.coKillPaylineCycle());
-			SlotReel[] array = slotReels;
-			foreach (SlotReel sr in array)
+			foreach (SlotReel sr in slotReels)
 			{
 				sr.PrimeReel();
 			}
@@ -255,10 +254,9 @@ namespace EvvaRel.Framework
 				dtime = Time.deltaTime;
 				elapsedTime += dtime;
 			}
-			SlotReel[] array2 = slotReels;
-			foreach (SlotReel sr2 in array2)
+			foreach (SlotReel sr in slotReels)
 			{
-				sr2.Spin();
+				sr.Spin();
 			}
 		}
 
@@ -356,17 +354,17 @@ namespace EvvaRel.Framework
 
 		public void SendFreeSpinRequest()
 		{
-			string text = SubView.GameName();
+			string gameId = SubView.GameName();
 			// A sub-view named "Generic" is shared by several games, so the game manager's current
 			// GameID is sent to the server instead.
-			if (text == "Generic")
+			if (gameId == "Generic")
 			{
-				text = GameManager.GetInstance().GameID;
+				gameId = GameManager.GetInstance().GameID;
 			}
 			
 			// The server receives the count and given list as they were before the decrement
 			// below, because the arguments are evaluated before the count changes.
-			DotNetMobileServer.GetInstance().Slots_FreeSpin(text, requiredFreeSpinWager, remainingFreeSpinCount, freeSpinsGiven.ToArray(), delegate (ISpinResult spinResult)
+			DotNetMobileServer.GetInstance().Slots_FreeSpin(gameId, requiredFreeSpinWager, remainingFreeSpinCount, freeSpinsGiven.ToArray(), delegate (ISpinResult spinResult)
 				{
 					if (spinResult.ShouldTriggerCommonEvents)
 					{
@@ -382,13 +380,13 @@ namespace EvvaRel.Framework
 				}, delegate
 				{
 				}, SubView.GameID);
-			int num;
+			int spinsLeft;
 			// The count is decremented right after the request is sent, so when the result arrives
 			// HandleFreeSpinResult already sees the spins left after this one; with 1 remaining,
 			// the request goes out and the count drops to 0, which ends the session after that
 			// result.
-			remainingFreeSpinCount = (num = remainingFreeSpinCount - 1);
-			UpdateRemainingFreeSpins(num);
+			remainingFreeSpinCount = (spinsLeft = remainingFreeSpinCount - 1);
+			UpdateRemainingFreeSpins(spinsLeft);
 			Spin();
 			Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.GetAnalytics<SlotsAnalyticsConfig>().GetSlotsTrackingEvent(TrackingSlots.Slots_FreeSpin), new Dictionary<string, string>
 			{
