@@ -212,13 +212,13 @@ namespace EvvaRel.Games.CaddyShaq
 			// This is incremented once for each spin started.
 			resultIndex++;
 			yield return StartCoroutine(SubView.coKillPaylineCycle());
-			SlotReel[] array = slotReels;
-			for (int i = 0; i < array.Length; i++)
+			SlotReel[] reels = slotReels;
+			for (int i = 0; i < reels.Length; i++)
 			{
-				SlotReel sr2 = array[i];
-				if (sr2.gameObject.activeSelf)
+				SlotReel sr = reels[i];
+				if (sr.gameObject.activeSelf)
 				{
-					sr2.PrimeReel();
+					sr.PrimeReel();
 				}
 			}
 			// Reels are primed first and then given 0.5 seconds before they start spinning.
@@ -230,8 +230,8 @@ namespace EvvaRel.Games.CaddyShaq
 				dtime = Time.deltaTime;
 				elapsedTime += dtime;
 			}
-			array = slotReels;
-			foreach (SlotReel sr in array)
+			reels = slotReels;
+			foreach (SlotReel sr in reels)
 			{
 				if (sr.gameObject.activeSelf)
 				{
@@ -353,7 +353,7 @@ namespace EvvaRel.Games.CaddyShaq
 
 		public void SendFreeSpinRequest()
 		{
-			int num;
+			int spinsLeft;
 			if (IsFreeSpinMode())
 			{
 				StartCoroutine(updateTextBeforeFreeSpin());
@@ -368,10 +368,10 @@ namespace EvvaRel.Games.CaddyShaq
 					TriggerCommonDtoEvents.TriggerAllEvents(spinResult.Common);
 				}
 				SubView.mostRecentResult = spinResult;
-				State state2 = (State)SubView.metaData.GetState("SlotsState");
-				if (state2 != null)
+				State state = (State)SubView.metaData.GetState("SlotsState");
+				if (state != null)
 				{
-					state2.ApplySpinResult(spinResult);
+					state.ApplySpinResult(spinResult);
 				}
 				StartCoroutine(HandleFreeSpinResult(spinResult));
 			}, delegate
@@ -379,8 +379,8 @@ namespace EvvaRel.Games.CaddyShaq
 			}, SubView.GameID);
 			// The request above already carries the count from before this decrement. The button
 			// then shows the new count, so the player sees how many spins are left after this one.
-			remainingFreeSpinCount = (num = remainingFreeSpinCount - 1);
-			UpdateRemainingFreeSpins(num);
+			remainingFreeSpinCount = (spinsLeft = remainingFreeSpinCount - 1);
+			UpdateRemainingFreeSpins(spinsLeft);
 			Spin();
 			Singleton<UniversalAnalyticsManager>.Instance.LogEventWithParameters(ConfigManager.GetAnalytics<SlotsAnalyticsConfig>().GetSlotsTrackingEvent(TrackingSlots.Slots_FreeSpin), new Dictionary<string, string>
 			{
