@@ -109,21 +109,21 @@ namespace EvvaRel.Framework
 
 		protected void AddProgressiveContainerToView()
 		{
-			GameObject gameObject = SlotsMetaControllers.GetInstance().SlotsProgressiveController.getProgressiveContainerGameObject();
+			GameObject progressiveContainer = SlotsMetaControllers.GetInstance().SlotsProgressiveController.getProgressiveContainerGameObject();
 
 			// No progressive container means the sidebar gets no top item and no coroutine starts.
-			if (gameObject == null)
+			if (progressiveContainer == null)
 				return;
 
 
-			this.metaSideBarController.AddTopItem(gameObject, "progressiveContainer", null, false, default(Vector3));
+			this.metaSideBarController.AddTopItem(progressiveContainer, "progressiveContainer", null, false, default(Vector3));
 
 
 			// The container may lack the controller component; only then are the popsicle, spin
 			// button and plus-bet button handed over.
-			if (gameObject.GetComponent<SlotsProgressiveContainerController>() != null)
+			if (progressiveContainer.GetComponent<SlotsProgressiveContainerController>() != null)
 			{
-				base.StartCoroutine(gameObject.GetComponent<SlotsProgressiveContainerController>().setGameAssets(this.popsicle, this.spinButton, this.popsicle.plusBetButton.gameObject));
+				base.StartCoroutine(progressiveContainer.GetComponent<SlotsProgressiveContainerController>().setGameAssets(this.popsicle, this.spinButton, this.popsicle.plusBetButton.gameObject));
 			}
 		}
 
