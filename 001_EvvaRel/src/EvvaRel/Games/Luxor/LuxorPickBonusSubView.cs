@@ -156,9 +156,9 @@ namespace EvvaRel.Games.Luxor
 		{
 			yield return AssetBundleManager.GetAssetFromBundle(ConfigManager.Config.GetBundleForGame("Luxor"), "prefabs/SubViews/LuxBonusAmbient", delegate (GameObject prefab)
 			{
-				GameObject gameObject = Instantiate(prefab);
-				gameObject.transform.parent = LowerCenterAnchor.transform;
-				gameObject.transform.localPosition = new Vector3(0f, 1100f, 70f);
+				GameObject ambientEffect = Instantiate(prefab);
+				ambientEffect.transform.parent = LowerCenterAnchor.transform;
+				ambientEffect.transform.localPosition = new Vector3(0f, 1100f, 70f);
 			});
 		 	GameObject particleObj = null;
 			yield return AssetBundleManager.GetAssetFromBundle(ConfigManager.Config.GetBundleForGame("Luxor"), "prefabs/SubViews/LuxorUFO", delegate (GameObject prefab)
