@@ -71,13 +71,13 @@ namespace EvvaRel.Games.Garvetra.LionFestival
 			symbolControllers = new SlotSymbolController[totalVisibleSymbols + 2];
 			for (int k = 0; k < totalVisibleSymbols + 2; k++)
 			{
-				GameObject gameObject = parentSubView.InstantiateAndAnchorPrefab(symbolPrefab, NinePointAnchor.Location.MiddleCenter, Vector3.zero);
-				if (gameObject != null)
+				GameObject symbolObject = parentSubView.InstantiateAndAnchorPrefab(symbolPrefab, NinePointAnchor.Location.MiddleCenter, Vector3.zero);
+				if (symbolObject != null)
 				{
-					gameObject.transform.parent = base.transform;
-					gameObject.transform.localPosition = new Vector3(0f, (float)k * symbolHeight, 0f);
-					gameObject.name = "symbol-" + (totalVisibleSymbols + 2 - k);
-					symbolControllers[k] = gameObject.GetComponent<SlotSymbolController>();
+					symbolObject.transform.parent = base.transform;
+					symbolObject.transform.localPosition = new Vector3(0f, (float)k * symbolHeight, 0f);
+					symbolObject.name = "symbol-" + (totalVisibleSymbols + 2 - k);
+					symbolControllers[k] = symbolObject.GetComponent<SlotSymbolController>();
 					if (symbolControllers[k] != null)
 					{
 						symbolControllers[k].Initialize(indexedSymbols, totalVisibleSymbols);
