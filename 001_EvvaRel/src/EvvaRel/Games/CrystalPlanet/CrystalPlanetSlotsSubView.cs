@@ -98,10 +98,10 @@ namespace EvvaRel.Games.CrystalPlanet
 
         public override void OnIndexedReelStopped(int index, List<string> symbols)
         {
-            // Random.Range with int arguments excludes the upper bound, so num is 0 to 7 and the
+            // Random.Range with int arguments excludes the upper bound, so reelSound is 0 to 7 and the
             // cast stays inside the eight entries cached in preloadSoundFiles.
-            var num = UnityEngine.Random.Range(0, 8);
-            SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("CrystalPlanet"), (SoundList) (848 + num));
+            var reelSound = UnityEngine.Random.Range(0, 8);
+            SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("CrystalPlanet"), (SoundList) (848 + reelSound));
 
             // Only one match is needed per reel, so a reel showing DIGBONUS in several visible
             // rows still adds just one to DigBonusSymbols.
