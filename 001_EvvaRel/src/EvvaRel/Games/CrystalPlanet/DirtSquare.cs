@@ -63,18 +63,18 @@ namespace EvvaRel.Games.CrystalPlanet
         }
 
         /// <summary>
-        /// Every child looked up here must exist under this transform, including "tmp/&lt;num&gt;".
+        /// Every child looked up here must exist under this transform, including "tmp/&lt;planetId&gt;".
         /// A missing child makes .gameObject throw. The collider starts disabled, so the tile
         /// ignores taps until ActivateButton enables it.
         /// </summary>
-        public void Initialize(Action<DirtSquare> onClicked, Color color, int num)
+        public void Initialize(Action<DirtSquare> onClicked, Color color, int planetId)
         {
             buttonRef = this.gameObject.AddComponent<BaseButton>();
             // Uses += so the handler is added, not replaced; calling Initialize twice would make
             // one tap invoke the handler twice.
             OnClicked += onClicked;
             PlanetColor = color;
-            PlanetID = num;
+            PlanetID = planetId;
             Center = transform.Find("Center").gameObject;
             TopRight = transform.Find("TopRight").gameObject;
             TopCenter = transform.Find("TopCenter").gameObject;
