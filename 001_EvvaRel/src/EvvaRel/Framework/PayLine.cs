@@ -137,7 +137,7 @@ namespace EvvaRel.Framework
             // becomes 2. The flip is undone again below before symbol lookup.
             payLineYValues = payLineYValues.Select(x => totalVisibleSymbols - 1 - x).ToList();
 
-            int tmp = paylineMask;
+            int remainingMask = paylineMask;
             // The first and last control points are off-reel overflow anchors, so only Count-2
             // entries map to reels.
             for (int i = 0; i < payLineControlPoints.Count - 1; i++)
@@ -145,12 +145,12 @@ namespace EvvaRel.Framework
                 if (showParticles && i < payLineControlPoints.Count - 2)
                 {
                     bool shouldShowHighlight = false;
-                    if (tmp % 2 == 1)
+                    if (remainingMask % 2 == 1)
                     {
                         shouldShowHighlight = true;
-                        tmp--;
+                        remainingMask--;
                     }
-                    tmp /= 2;
+                    remainingMask /= 2;
                     if (shouldShowHighlight)
                     {
                         int yVal = totalVisibleSymbols - 1 - payLineYValues[i];
