@@ -1102,8 +1102,8 @@ namespace EvvaRel.Games.Garvetra.LionFestival
 
         public override bool IsCardBonus(int index)
         {
-            string temp = symbolsAtIndexPosition[index];
-            return temp.Contains(SYM_WILDCARD) || temp.Contains(SYM_FREESPIN);
+            string symbol = symbolsAtIndexPosition[index];
+            return symbol.Contains(SYM_WILDCARD) || symbol.Contains(SYM_FREESPIN);
         }
 
         public override IEnumerator coHandleBonusHighlights(DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.ISpinResult spinResult)
@@ -1210,9 +1210,9 @@ namespace EvvaRel.Games.Garvetra.LionFestival
         /// </summary>
         public bool IsBonus(int index)
         {
-            string temp = symbolsAtIndexPosition[index];
+            string symbol = symbolsAtIndexPosition[index];
 
-            if (temp.Contains(SYM_FREESPIN) || temp.Contains(SYM_WILDCARD))
+            if (symbol.Contains(SYM_FREESPIN) || symbol.Contains(SYM_WILDCARD))
             {
                 return true;
             }
