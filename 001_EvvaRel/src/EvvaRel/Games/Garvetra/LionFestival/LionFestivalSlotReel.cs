@@ -133,8 +133,7 @@ namespace EvvaRel.Games.Garvetra.LionFestival
 			{
 				dTime = Time.deltaTime;
 				dTime = ((dTime > minimumTimestep) ? minimumTimestep : dTime);
-				SlotSymbolController[] array = symbolControllers;
-				foreach (SlotSymbolController slotSymbolController in array)
+				foreach (SlotSymbolController slotSymbolController in symbolControllers)
 				{
 					float newY = slotSymbolController.transform.localPosition.y - dTime * ReelSpeed;
 					if (newY < 0f - symbolHeight)
@@ -200,8 +199,7 @@ namespace EvvaRel.Games.Garvetra.LionFestival
 			{
 				dTime = Time.deltaTime;
 				dTime = ((dTime > minimumTimestep) ? minimumTimestep : dTime);
-				SlotSymbolController[] array = symbolControllers;
-				foreach (SlotSymbolController slotSymbolController in array)
+				foreach (SlotSymbolController slotSymbolController in symbolControllers)
 				{
 					float newY = slotSymbolController.transform.localPosition.y - dTime * spinSpeed;
 					// Wraps a symbol that falls one height below the bottom to the top, with a new
