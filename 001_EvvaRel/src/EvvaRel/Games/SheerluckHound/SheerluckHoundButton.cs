@@ -89,9 +89,9 @@ namespace EvvaRel.Games.SheerluckHound
             {
                 textGO.transform.Find("Number").GetComponent<tk2dTextMesh>().text = NumberFormatter.FormatNumber(award, NumberFormatter.FORMATTING.SHORT, 2);
                 GetComponent<Animator>().CrossFade("NotSelected", 0.05f);
-                GoTween text = textGO.transform.scaleTo(4, new Vector3(0.25f, 0.25f, 1f));
-                text.easeType = GoEaseType.BackOut;
-                EffectsManager.GetInstance().ForceTweenPlay(text);
+                GoTween textTween = textGO.transform.scaleTo(4, new Vector3(0.25f, 0.25f, 1f));
+                textTween.easeType = GoEaseType.BackOut;
+                EffectsManager.GetInstance().ForceTweenPlay(textTween);
                 textGO.transform.Find("Number").GetComponent<tk2dTextMesh>().color = Color.black;
                 textGO.transform.Find("Type").GetComponent<tk2dTextMesh>().color = Color.black;
 
@@ -102,16 +102,16 @@ namespace EvvaRel.Games.SheerluckHound
                 textGO.transform.FindChild("GodRays").gameObject.SetActive(true);
                 textGO.transform.Find("Number").GetComponent<RollUpTextField>().SetRollUpTarget(award, false);
                 GetComponent<Animator>().CrossFade("Selected", 0.05f);
-                GoTween text = textGO.transform.scaleTo(4, new Vector3(0.8f, 0.8f, 1f));
+                GoTween textTween = textGO.transform.scaleTo(4, new Vector3(0.8f, 0.8f, 1f));
                 // The z of -120 keeps the chosen reward in front of the other symbols while it
                 // moves.
                 this.transform.Find("Text").localPosition = new Vector3(0, 0, -120);
 
                 textGO.transform.positionTo(2, new Vector3(Anchor.middleCenter.transform.position.x, Anchor.middleCenter.transform.position.y, -120));
 
-                text.easeType = GoEaseType.BackOut;
+                textTween.easeType = GoEaseType.BackOut;
 
-                EffectsManager.GetInstance().ForceTweenPlay(text);
+                EffectsManager.GetInstance().ForceTweenPlay(textTween);
             }
             textGO.transform.Find("Type").GetComponent<tk2dTextMesh>().text = typeOfAward;
         }
