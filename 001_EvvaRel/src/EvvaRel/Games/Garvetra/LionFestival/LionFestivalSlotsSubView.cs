@@ -86,7 +86,7 @@ namespace EvvaRel.Games.Garvetra.LionFestival
 
         protected override int NumReels()
         {
-            return 5;
+            return NUMBER_OF_REELS;
         }
 
         public override float SymbolWidth()
@@ -96,7 +96,7 @@ namespace EvvaRel.Games.Garvetra.LionFestival
 
         public override float SymbolHeight()
         {
-            return 328f;
+            return SYMBOL_HEIGHT;
         }
 
         public override void OnSpinStart()
@@ -1114,7 +1114,7 @@ namespace EvvaRel.Games.Garvetra.LionFestival
             CalculateOffset();
             IEnumerable<UnityEngine.GameObject> PLsymbols = Enumerable.Select(symbolsFading, x => x.transform.parent.gameObject);
 
-            for (int reelIndex = 0; reelIndex < 5; reelIndex++)
+            for (int reelIndex = 0; reelIndex < NUMBER_OF_REELS; reelIndex++)
             {
                 for (int symIndex = 0; symIndex < Enumerable.Count(spinResult.ReelsBySymbolIndex[reelIndex]); symIndex++)
                 {
