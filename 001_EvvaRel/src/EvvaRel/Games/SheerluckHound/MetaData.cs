@@ -17,7 +17,7 @@ namespace EvvaRel.Games.SheerluckHound
 		public const int NUM_PAYLINES = 40;
 
         // Payline configs.
-        private static readonly PaylineDisplayConfig paylinesConfig = new PaylineDisplayConfig(3, 5, 30, NUM_PAYLINES);
+        private static readonly PaylineDisplayConfig paylinesConfig = new PaylineDisplayConfig(ROWS, COLUMNS, PAYLINE_PER_PAGE, NUM_PAYLINES);
 
         // Adding paylines because these pre-X001 models don't get the local "Paylines" asset populated.
         private static readonly List<List<int>> PAYLINES =
