@@ -23,7 +23,7 @@ namespace EvvaRel.Games.Beanstalk
 		/// Arguments follow the constant order: rows, columns, paylines per page and total
 		/// paylines. With 30 per page, the 40 lines take two pages.
 		/// </summary>
-		static PaylineDisplayConfig paylinesConfig = new PaylineDisplayConfig(3, 5, 30, 40);
+		static PaylineDisplayConfig paylinesConfig = new PaylineDisplayConfig(ROWS, COLUMNS, PAYLINE_PER_PAGE, NUM_PAYLINES);
 
 		public MetaData (GameStateDTO gameStateDto)
 		{
