@@ -24,7 +24,7 @@ namespace EvvaRel.Games.Atw
         /// Arguments mirror ROWS, COLUMNS, PAYLINE_PER_PAGE and NUM_PAYLINES; keep them in step
         /// with the constants.
         /// </summary>
-        private static PaylineDisplayConfig paylinesConfig = new PaylineDisplayConfig(3, 5, 30, 30);
+        private static PaylineDisplayConfig paylinesConfig = new PaylineDisplayConfig(ROWS, COLUMNS, PAYLINE_PER_PAGE, NUM_PAYLINES);
         /// <summary>
         /// Each row gives, per reel left to right, the row index 0 top to 2 bottom; there must be
         /// NUM_PAYLINES rows of COLUMNS entries each.
