@@ -140,7 +140,7 @@ namespace EvvaRel.Games.VALRALIN
         public const int PAYLINE_PER_PAGE = 30;
         public const int NUM_PAYLINES = 40;
 
-        private static PaylineDisplayConfig paylinesConfig = new PaylineDisplayConfig(3, 5, 30, 40);
+        private static PaylineDisplayConfig paylinesConfig = new PaylineDisplayConfig(ROWS, COLUMNS, PAYLINE_PER_PAGE, NUM_PAYLINES);
 
         /// <summary>
         /// Each entry gives the row (0 top to 2 bottom) the line crosses on each of the 5 reels, in
