@@ -106,11 +106,11 @@ namespace EvvaRel.Framework
 
 		protected Material paylineMaterial;
 
-		protected float reelSpacing = 328f;
+		protected float reelSpacing = REEL_SPACING;
 
-		protected float reelsXOffset = -657f;
+		protected float reelsXOffset = REELS_X_OFFSET;
 
-		protected float reelsYOffset = 626f;
+		protected float reelsYOffset = REELS_Y_OFFSET;
 
 		protected int resultIndex;
 
