@@ -108,11 +108,11 @@ namespace EvvaRel.Games.CaddyShaq
 
 		protected bool suppressionQueueDrained;
 
-		protected float reelSpacing = 328f;
+		protected float reelSpacing = REEL_SPACING;
 
-		protected float reelsXOffset = -657f;
+		protected float reelsXOffset = REELS_X_OFFSET;
 
-		protected float reelsYOffset = 626f;
+		protected float reelsYOffset = REELS_Y_OFFSET;
 
 		protected int wrongGameSpinCounter;
 
