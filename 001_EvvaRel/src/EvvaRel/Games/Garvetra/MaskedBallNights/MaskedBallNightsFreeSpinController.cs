@@ -69,9 +69,9 @@ namespace EvvaRel.Games.Garvetra.MaskedBallNights
 		protected int resultIndex;
 		protected int NUMBER_OF_PAYLINES = 30;
 		protected List<int> freeSpinsGiven = new List<int>();
-		protected float reelSpacing = 328;
-		protected float reelsXOffset = -657;
-		protected float reelsYOffset = 626;
+		protected float reelSpacing = REEL_SPACING;
+		protected float reelsXOffset = REELS_X_OFFSET;
+		protected float reelsYOffset = REELS_Y_OFFSET;
 
 		protected static int static_RESUME_AUTOSPIN_COUNT = 0;
 
