@@ -71,7 +71,7 @@ namespace EvvaRel.Games.Panda
     {
       // Plays each reel-stop sound at zero volume so it is loaded before the first spin. The range
       // 1..8 must match the offsets used in OnIndexedReelStopped.
-      for (int i = 1; i <= 8; i++)
+      for (int i = 1; i <= reelIndexCount; i++)
       {
         SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("Panda"), (SoundList)439 + i, 0.0f, 0.0f, false, true, null, null);
       }
@@ -84,7 +84,7 @@ namespace EvvaRel.Games.Panda
     {
       // Random.Range with ints excludes the upper bound, so this picks 1..7 and the eighth
       // preloaded sound is never chosen here.
-      int reelStopNoise = UnityEngine.Random.Range(1, 8);
+      int reelStopNoise = UnityEngine.Random.Range(1, reelIndexCount);
       SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("Panda"), (SoundList)439 + reelStopNoise, 0.5f, 0, false, true, null, null);
 
       // Reel 0 stopping marks a new spin, so the bonus flags from the previous spin are cleared
