@@ -323,9 +323,9 @@ namespace EvvaRel.Games.SheerluckHound {
 					TriggerCommonDtoEvents.TriggerAllEvents(spinResult.Common);
 				}
 				SubView.mostRecentResult = spinResult;
-				State slotsState2 = (State)SubView.metaData.GetState("SlotsState");
-				if(slotsState2 != null){
-					slotsState2.ApplySpinResult(spinResult);
+				State slotsState = (State)SubView.metaData.GetState("SlotsState");
+				if(slotsState != null){
+					slotsState.ApplySpinResult(spinResult);
 				}
 			
 				// The result handler runs the next request or ends the round. Each spin waits for
