@@ -364,8 +364,7 @@ namespace EvvaRel.Games.PiratesCove
             Dictionary<string, string> dictionary = new Dictionary<string, string>();
             dictionary.Add("st2", this.GameName());
             dictionary.Add("st3", ConfigManager.Config.GetGameName(this.GameName(), CommonConfig.CommonGameTypes.RingBonus));
-            Dictionary<string, string> dictionary2 = dictionary;
-            dictionary2.Add("v", this.state.MoneyLeft.ToString());
+            dictionary.Add("v", this.state.MoneyLeft.ToString());
             instance.LogEventWithParameters(commonTrackingEvent, dictionary, null);
 
             DorveRo.Segmentation.Singleton<DorveRo.Segmentation.LeanplumManager>.Instance.Track(
