@@ -424,9 +424,7 @@ namespace EvvaRel.Games.PiratesCove
             Dictionary<string, string> dictionary = new Dictionary<string, string>();
             dictionary.Add("st2", this.GameName());
             dictionary.Add("st3", ConfigManager.Config.GetGameName(this.GameName(), CommonConfig.CommonGameTypes.PickBonus));
-            Dictionary<string, string> dictionary2 = dictionary;
-            // "v" is added through the alias, so it lands in the same dictionary as st2 and st3.
-            dictionary2.Add("v", this.state.MoneyLeft.ToString());
+            dictionary.Add("v", this.state.MoneyLeft.ToString());
             instance.LogEventWithParameters(commonTrackingEvent, dictionary, null);
 
             DorveRo.Segmentation.Singleton<DorveRo.Segmentation.LeanplumManager>.Instance.Track(
