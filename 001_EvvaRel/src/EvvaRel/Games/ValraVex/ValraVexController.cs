@@ -83,19 +83,17 @@ namespace EvvaRel.Games.ValraVex
 
         public Transaction<WheelGameAdvanceResponseDTO> WheelBonusSpin(bool acknowledgeGameEndingSpin,int advanceWheel,bool claim ,bool clear)
         {
-            WheelGameAdvanceRequestDTO ugh = new WheelGameAdvanceRequestDTO { AcknowledgeGameEndingSpin = acknowledgeGameEndingSpin,AdvanceWheel = advanceWheel,ClaimMoney = claim,Clear = clear};
-            RequestBuilder request = RequestBuilder.Post(GetPath("WheelAdvance"), ugh);
+            WheelGameAdvanceRequestDTO advanceRequest = new WheelGameAdvanceRequestDTO { AcknowledgeGameEndingSpin = acknowledgeGameEndingSpin,AdvanceWheel = advanceWheel,ClaimMoney = claim,Clear = clear};
+            RequestBuilder request = RequestBuilder.Post(GetPath("WheelAdvance"), advanceRequest);
             // Only builds the transaction; the caller sends it. Failures use the same slot-game
             // recovery as spins.
-            Transaction<WheelGameAdvanceResponseDTO> efuck = new Transaction<WheelGameAdvanceResponseDTO>(request, DotNetMobileServer.GetInstance().RecoverForSlotGameAction, true);
-            return efuck;
+            return new Transaction<WheelGameAdvanceResponseDTO>(request, DotNetMobileServer.GetInstance().RecoverForSlotGameAction, true);
         }
 
         public Transaction<AckEndGameResponseDTO> GameOverTransaction()
         {
             RequestBuilder request = RequestBuilder.Post(GetPath("AckEndGame"));
-            Transaction<AckEndGameResponseDTO> efuck = new Transaction<AckEndGameResponseDTO>(request, DotNetMobileServer.GetInstance().RecoverForSlotGameAction, true);
-            return efuck;
+            return new Transaction<AckEndGameResponseDTO>(request, DotNetMobileServer.GetInstance().RecoverForSlotGameAction, true);
         }
     }
 }
