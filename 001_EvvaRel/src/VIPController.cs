@@ -354,12 +354,12 @@ public class VIPController : IDisposable, IVIPController
     // If Home is not the current view, the status fetch waits for the menu to load. On Home, it is
     // stored as an action for TriggerReinitializationCompletion, and that action skips the
     // connection check.
-    bool flag = (UnityEngine.Object) (this._views.GetMainController().GetSubview() as HomeView) == (UnityEngine.Object) null;
+    bool isNotHomeView = (UnityEngine.Object) (this._views.GetMainController().GetSubview() as HomeView) == (UnityEngine.Object) null;
     Trace.TraceInformation("IS NOT HOME VIEW ?? {0}", new object[1]
     {
-      (object) flag
+      (object) isNotHomeView
     });
-    if(flag)
+    if(isNotHomeView)
       this._views.OnMenuLoaded += new EventHandler(this.MenuLoaded);
     else
     {
@@ -463,8 +463,7 @@ public class VIPController : IDisposable, IVIPController
   {
     // When ignoreConnect is true the connection check is skipped entirely and the request is
     // always sent; otherwise it is sent only while connected.
-    bool flag = !ignoreConnect ? this._network.IsConnected : ignoreConnect;
-    if(flag)
+    if(!ignoreConnect ? this._network.IsConnected : ignoreConnect)
     {
       Func<Transaction> transactionDel = this.CreateTransactionDelegate(type);
       Action<Transaction> transactionSuccessCallback = this.CreateTransactionSuccessCallback<T>(onComplete);
@@ -481,7 +480,7 @@ public class VIPController : IDisposable, IVIPController
 
   private Func<Transaction> CreateTransactionDelegate(VIPController.NETWORK_CALL type)
   {
-    Func<Transaction> transactionDel = (Func<Transaction>) (() =>
+    return (Func<Transaction>) (() =>
     {
       Trace.TraceInformation("{0} - Activated -> Triggering appropriate action", (object) type);
       switch(type)
@@ -498,12 +497,11 @@ public class VIPController : IDisposable, IVIPController
           return this._networkController.GetStatus();
       }
     });
-    return transactionDel;
   }
 
   private Action<Transaction> CreateTransactionSuccessCallback<T>(Action<T> onComplete) where T : new()
   {
-    Action<Transaction> transactionSuccessCBack = (Action<Transaction>) (transaction =>
+    return (Action<Transaction>) (transaction =>
     {
       Trace.TraceInformation("Transaction Completed Successfully\n{0}", (object) transaction);
       if (onComplete == null)
@@ -513,7 +511,6 @@ public class VIPController : IDisposable, IVIPController
       // GetCurrentStatus.
       onComplete(((Transaction<T>) transaction).Response);
     });
-    return transactionSuccessCBack;
   }
 
   private void UpdateTierBonusConfigs(VIPBonuses tierBonuses)
@@ -533,17 +530,17 @@ public class VIPController : IDisposable, IVIPController
     if(args == null || !(args is VIPEventArgs))
       return;
     VIPEventArgs vipEventArgs = args as VIPEventArgs;
-    Decimal num = vipEventArgs.Bonus != null ? vipEventArgs.Bonus.BonusValue : new Decimal(0);
+    Decimal bonusValue = vipEventArgs.Bonus != null ? vipEventArgs.Bonus.BonusValue : new Decimal(0);
     if(sender == null)
-      this._analyticsTracker.ExecuteAnalyticsCall(VIP_TRACKING_EVENT.COLLECT_PURCHASE, new Decimal?(num));
+      this._analyticsTracker.ExecuteAnalyticsCall(VIP_TRACKING_EVENT.COLLECT_PURCHASE, new Decimal?(bonusValue));
     else if(sender != null)
     {
       if((UnityEngine.Object) (sender as TimedBonusManager) != (UnityEngine.Object) null || (UnityEngine.Object) (sender as HourlyBonusTickerController) != (UnityEngine.Object) null)
       {
         if((UnityEngine.Object) (sender as TimedBonusManager) != (UnityEngine.Object) null)
-          this._analyticsTracker.ExecuteAnalyticsCall(VIP_TRACKING_EVENT.COLLECT_DAILY, new Decimal?(num));
+          this._analyticsTracker.ExecuteAnalyticsCall(VIP_TRACKING_EVENT.COLLECT_DAILY, new Decimal?(bonusValue));
         else
-          this._analyticsTracker.ExecuteAnalyticsCall(VIP_TRACKING_EVENT.COLLECT_HOURLY, new Decimal?(num));
+          this._analyticsTracker.ExecuteAnalyticsCall(VIP_TRACKING_EVENT.COLLECT_HOURLY, new Decimal?(bonusValue));
       }
     }
     this.UpdateEventAndStatus(vipEventArgs.Event);
@@ -563,7 +560,7 @@ public class VIPController : IDisposable, IVIPController
     // VIP_EVENT_KEY is the same value passed to SetNextState, so Init can restore it after a
     // restart.
     VIPEventType vipEventType = new VIPEventType(eventStatus.EventType);
-    bool flag = false;
+    bool isButtonReady = false;
     switch(vipEventType.EventType)
     {
       case VIPEventEnum.Down:
@@ -571,7 +568,7 @@ public class VIPController : IDisposable, IVIPController
         break;
       case VIPEventEnum.RetainEndOfStatus:
         Trace.TraceInformation("STATUS RETAINED AND CURRENT TIME PERIOD FINISHED");
-        flag = true;
+        isButtonReady = true;
         // The retain events do not overwrite a pending level-up, so a level-up that has not been
         // shown yet is never replaced by a maintain dialog.
         if(this.NextDialogStateValidToUpdate())
@@ -583,7 +580,7 @@ public class VIPController : IDisposable, IVIPController
         break;
       case VIPEventEnum.RetainThreshold:
         Trace.TraceInformation("STATUS THRESHHOLD REACHED");
-        flag = true;
+        isButtonReady = true;
         if(this.NextDialogStateValidToUpdate())
         {
           this._dialogState.SetNextState(6);
@@ -593,7 +590,7 @@ public class VIPController : IDisposable, IVIPController
         break;
       case VIPEventEnum.Up:
         Trace.TraceInformation("STATUS GONE UP");
-        flag = true;
+        isButtonReady = true;
         // A level-up always overwrites any pending state. Value 4 is what Init and CanOpenVIP read
         // as a cached level-up.
         this._dialogState.SetNextState(4);
@@ -606,7 +603,7 @@ public class VIPController : IDisposable, IVIPController
         break;
     }
     this._eventType = vipEventType;
-    if(flag && (bool) (UnityEngine.Object) this._hudObject)
+    if(isButtonReady && (bool) (UnityEngine.Object) this._hudObject)
       this._hudObject.UpdateButtonState(VIP_BUTTON_STATE.READY);
     // Status is updated after the event whatever kind of event arrived, so the tier stays current
     // even when nothing changed.
@@ -676,10 +673,10 @@ public class VIPController : IDisposable, IVIPController
     // value is true only for error codes 401 and above; with no error code it is false.
     this.IsInitialized = false;
     this.IsActive = false;
-    bool flag = false;
+    bool isHandled = false;
     if(transaction.ErrorCode.HasValue)
-      flag = transaction.ErrorCode.Value >= 401;
-    return flag;
+      isHandled = transaction.ErrorCode.Value >= 401;
+    return isHandled;
   }
 
   /// <summary>
@@ -726,11 +723,11 @@ public class VIPController : IDisposable, IVIPController
   /// </summary>
   private void PrefabLoaded(GameObject prefab)
   {
-    string lowerInvariant = prefab.name.ToLowerInvariant();
+    string prefabName = prefab.name.ToLowerInvariant();
     for(int key = 0; key < VIPController.PREFABS.Count; ++key)
     {
-      string str = VIPController.PREFABS[key].ToLowerInvariant();
-      if(str.Contains(lowerInvariant) && !this._orderedPrefabs.ContainsKey(key))
+      string prefabPath = VIPController.PREFABS[key].ToLowerInvariant();
+      if(prefabPath.Contains(prefabName) && !this._orderedPrefabs.ContainsKey(key))
         this._orderedPrefabs[key] = prefab;
     }
     if(this._orderedPrefabs.Count != VIPController.PREFABS.Count)
@@ -875,11 +872,11 @@ public class VIPController : IDisposable, IVIPController
   private void OnGE2SpecialSpinExit(object eventData)
   {
     GE2GameManager instance = GE2GameManager.GetInstance();
-    int typedElement1 = instance.GameModel.writableModel.GetTypedElement<int>("AutoSpinsRemaining", 0);
-    int typedElement2 = instance.GameModel.writableModel.GetTypedElement<int>("FreeSpinsRemaining", 0);
+    int autoSpinsRemaining = instance.GameModel.writableModel.GetTypedElement<int>("AutoSpinsRemaining", 0);
+    int freeSpinsRemaining = instance.GameModel.writableModel.GetTypedElement<int>("FreeSpinsRemaining", 0);
     // Spinning is cleared only when both the auto and free spin counters reach zero; the counters
     // default to 0 when missing.
-    if(typedElement1 != 0 || typedElement2 != 0)
+    if(autoSpinsRemaining != 0 || freeSpinsRemaining != 0)
       return;
     this._isSpinning = false;
   }
@@ -943,9 +940,9 @@ public class VIPController : IDisposable, IVIPController
 
   private void LeftGE1Machine(string gameName)
   {
-    bool flag = this._views.GetTopViewName() == gameName;
+    bool isTopView = this._views.GetTopViewName() == gameName;
     // Leaving a GE1 machine into its bonus game keeps the registrations and the data.
-    if(!flag || this._transitionGameData == null || this._transitionGameData.FromBonusGame)
+    if(!isTopView || this._transitionGameData == null || this._transitionGameData.FromBonusGame)
       return;
     this.RegisterGE1Events(false);
     this._transitionGameData = (TransitionToGameData) null;
@@ -978,15 +975,15 @@ public class VIPController : IDisposable, IVIPController
         this._activeCurtains = UnityEngine.Object.Instantiate<GameObject>(this._prefabs[1]);
         this._activeCurtains.transform.SetParent(dialogAnchor.transform);
         this._activeCurtains.transform.localPosition = Vector3.zero;
-        Animator component = this._activeCurtains.GetComponent<Animator>();
-        if((bool) (UnityEngine.Object) component)
-          component.Play("Intro");
+        Animator animator = this._activeCurtains.GetComponent<Animator>();
+        if((bool) (UnityEngine.Object) animator)
+          animator.Play("Intro");
         SubViewController subview = this._views.GetMainController().GetSubview();
         if((bool) (UnityEngine.Object) subview)
           subview.StartCoroutine(subview.HideSubViewHUDItems());
-        MainView component1 = this._views.GetMainView().GetComponent<MainView>();
-        if((bool) (UnityEngine.Object) component1)
-          component1.StartCoroutine(component1.ToggleMainViewHudItemsOfType(MainViewHUDItem.Type.MAINMENU));
+        MainView mainView = this._views.GetMainView().GetComponent<MainView>();
+        if((bool) (UnityEngine.Object) mainView)
+          mainView.StartCoroutine(mainView.ToggleMainViewHudItemsOfType(MainViewHUDItem.Type.MAINMENU));
         ProgressiveController slotsProgressiveController = SlotsMetaControllers.GetInstance().SlotsProgressiveController;
         if((bool) (UnityEngine.Object) slotsProgressiveController && slotsProgressiveController.getProgressiveActiveOnGame())
           slotsProgressiveController.hideProgressiveContainer();
@@ -998,9 +995,9 @@ public class VIPController : IDisposable, IVIPController
         return;
       // Cleanup runs only from the animation event. Without an AnimatorEventTrigger the curtains
       // are never destroyed, and the HUD items are never shown again.
-      AnimatorEventTrigger component1 = this._activeCurtains.GetComponent<AnimatorEventTrigger>();
-      if((bool) (UnityEngine.Object) component1)
-        component1.OnAnimationComplete = (Action) (() =>
+      AnimatorEventTrigger eventTrigger = this._activeCurtains.GetComponent<AnimatorEventTrigger>();
+      if((bool) (UnityEngine.Object) eventTrigger)
+        eventTrigger.OnAnimationComplete = (Action) (() =>
         {
           this._activeCurtains.transform.SetParent((Transform) null);
           UnityEngine.Object.Destroy((UnityEngine.Object) this._activeCurtains);
@@ -1016,10 +1013,10 @@ public class VIPController : IDisposable, IVIPController
             return;
           slotsProgressiveController.showProgressiveContainer();
         });
-      Animator component2 = this._activeCurtains.GetComponent<Animator>();
-      if(!(bool) (UnityEngine.Object) component2)
+      Animator animator = this._activeCurtains.GetComponent<Animator>();
+      if(!(bool) (UnityEngine.Object) animator)
         return;
-      component2.Play("Outro");
+      animator.Play("Outro");
     }
   }
 
@@ -1049,23 +1046,21 @@ public class VIPController : IDisposable, IVIPController
   private bool CanOpenVIP()
   {
     // A tier-0 player may open VIP only when a level-up (state 4) is pending.
-    bool flag1 = this._currentStatus.Tier > 0 || this._currentStatus.Tier == 0 && this._dialogState.GetNextState() == 4;
-    bool flag2 = !(bool) (UnityEngine.Object) this._activeCurtains;
+    bool canTierOpen = this._currentStatus.Tier > 0 || this._currentStatus.Tier == 0 && this._dialogState.GetNextState() == 4;
+    bool noCurtainsOpen = !(bool) (UnityEngine.Object) this._activeCurtains;
     // Off Home, whitelisted top views ignore the input lock and spin state. Other views, such as
     // game machines, also need input enabled and no spin in progress. On Home, opening waits for
     // Home startup to finish.
-    bool flag3 = !((UnityEngine.Object) (this._views.GetMainController().GetSubview() as HomeView) != (UnityEngine.Object) null);
-    if(flag3)
+    if(!((UnityEngine.Object) (this._views.GetMainController().GetSubview() as HomeView) != (UnityEngine.Object) null))
     {
       string topViewName = this._views.GetTopViewName();
-      bool flag4 = VIPController._topViewWhiteList.Contains(topViewName);
-      if(flag4)
-        return flag1 && flag2;
-      bool flag5 = this._inputEnabled && !this._isSpinning;
-      return flag1 && flag2 && flag5;
+      if(VIPController._topViewWhiteList.Contains(topViewName))
+        return canTierOpen && noCurtainsOpen;
+      bool isIdle = this._inputEnabled && !this._isSpinning;
+      return canTierOpen && noCurtainsOpen && isIdle;
     }
     bool homeViewStartupFinished = ((HomeView) this._views.GetMainController().GetSubview()).HomeViewStartupFinished;
-    return flag1 && flag2 && homeViewStartupFinished;
+    return canTierOpen && noCurtainsOpen && homeViewStartupFinished;
   }
 
   /// <summary>
@@ -1076,11 +1071,11 @@ public class VIPController : IDisposable, IVIPController
   {
     GameListController controller = Singleton<CachedDataManager, CachedDataManager>.Instance.GetController<GameListController>();
     GameManager instance = GameManager.GetInstance();
-    bool flag = false;
+    bool isGE1 = false;
     // A missing game name or no GameManager counts as not GE1.
     if((bool) (UnityEngine.Object) instance && (bool) (UnityEngine.Object) instance && (!string.IsNullOrEmpty(instance.GetGameName()) && (controller.getVersionByGameName(instance.GetGameName()) == GameEngineCommonConfig.GameEngineVersion.GE1 || controller.getVersionByGameName(instance.GetGameName()) == GameEngineCommonConfig.GameEngineVersion.GE1_5)))
-      flag = true;
-    return flag;
+      isGE1 = true;
+    return isGE1;
   }
 
   /// <summary>
@@ -1122,18 +1117,18 @@ public class VIPController : IDisposable, IVIPController
   /// </summary>
   private void LoadDialog(VIPController.PREFAB_TYPE prefabType)
   {
-    bool flag1 = this.ArePrefabsLoadedProperlyForType(prefabType);
-    bool flag2 = !(bool) (UnityEngine.Object) this._activeDialog;
-    if(flag1)
+    bool prefabsLoaded = this.ArePrefabsLoadedProperlyForType(prefabType);
+    bool noDialogOpen = !(bool) (UnityEngine.Object) this._activeDialog;
+    if(prefabsLoaded)
     {
       Action createPopUp = (Action) (() =>
       {
-        GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this._prefabs[(int) prefabType]);
-        VIPInfoDialog component = gameObject.GetComponent<VIPInfoDialog>();
-        component.Init(this);
-        component.OnTargetPressed += new VIPInfoDialog.TargetButtonPressedCallback(this.HandleDialogButtonPress);
-        this._dialogs.AddDialog(gameObject, DialogManager.DialogTagEnum.None);
-        this._activeDialog = component.gameObject;
+        GameObject dialogObject = UnityEngine.Object.Instantiate<GameObject>(this._prefabs[(int) prefabType]);
+        VIPInfoDialog infoDialog = dialogObject.GetComponent<VIPInfoDialog>();
+        infoDialog.Init(this);
+        infoDialog.OnTargetPressed += new VIPInfoDialog.TargetButtonPressedCallback(this.HandleDialogButtonPress);
+        this._dialogs.AddDialog(dialogObject, DialogManager.DialogTagEnum.None);
+        this._activeDialog = infoDialog.gameObject;
         // The analytics target is the state set just before LoadDialog ran, so it matches the
         // dialog now showing.
         this.ExecuteShowCall((VIPDialogTargets) this._dialogState.State);
@@ -1142,7 +1137,7 @@ public class VIPController : IDisposable, IVIPController
       // has been shown. With a dialog open, the old one closes first and the new one is created
       // from its close action. Its target handler is removed first so that presses during the
       // close are ignored.
-      if(flag2)
+      if(noDialogOpen)
       {
         if((bool) (UnityEngine.Object) this._hudObject)
           this._hudObject.UpdateButtonState(VIP_BUTTON_STATE.NORMAL);
@@ -1155,11 +1150,11 @@ public class VIPController : IDisposable, IVIPController
       }
       else
       {
-        VIPInfoDialog component = this._activeDialog.GetComponent<VIPInfoDialog>();
-        string name = component.gameObject.name;
-        component.OnTargetPressed -= new VIPInfoDialog.TargetButtonPressedCallback(this.HandleDialogButtonPress);
-        component.RegisterCloseAction(createPopUp);
-        component.CloseDialog();
+        VIPInfoDialog infoDialog = this._activeDialog.GetComponent<VIPInfoDialog>();
+        string name = infoDialog.gameObject.name;
+        infoDialog.OnTargetPressed -= new VIPInfoDialog.TargetButtonPressedCallback(this.HandleDialogButtonPress);
+        infoDialog.RegisterCloseAction(createPopUp);
+        infoDialog.CloseDialog();
       }
     }
     else
