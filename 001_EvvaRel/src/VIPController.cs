@@ -200,7 +200,7 @@ public class VIPController : IDisposable, IVIPController
     this._prefsAdapter = prefs;
     this._prefabs = new List<GameObject>(VIPController.PREFABS.Count);
     this._orderedPrefabs = new Dictionary<int, GameObject>(VIPController.PREFABS.Count);
-    this._dialogState = new NoDialogState(0);
+    this._dialogState = new NoDialogState((int) VIPDialogTargets.CLOSED);
     this._activeCurtains = null;
     this._analyticsTracker = new VIPAnalyticsTracker(this);
   }
@@ -221,7 +221,7 @@ public class VIPController : IDisposable, IVIPController
        {
          // State 4 is the level-up value written in UpdateEventAndStatus. It lets a tier-0 player
          // still open VIP, as CanOpenVIP allows.
-         this.HasLevelUpCached = this._prefsAdapter.GetInt("VIP_EVENT_KEY") == 4; 
+         this.HasLevelUpCached = this._prefsAdapter.GetInt("VIP_EVENT_KEY") == (int) VIPDialogTargets.LEVEL_UP; 
          this.HasCachedEvent = true;
          this._dialogState.SetNextState(this._prefsAdapter.GetInt("VIP_EVENT_KEY"));
        }
@@ -298,13 +298,13 @@ public class VIPController : IDisposable, IVIPController
       this._forceCloseCompleteCallback = onComplete;
     // The callback runs at once only when no dialog or curtains state is open. Otherwise a close
     // press is simulated, and CloseVIP runs the callback later.
-    if(this._forceCloseCompleteCallback != null && !(bool) (UnityEngine.Object) this._activeDialog && this._dialogState.State == 0)
+    if(this._forceCloseCompleteCallback != null && !(bool) (UnityEngine.Object) this._activeDialog && this._dialogState.State == (int) VIPDialogTargets.CLOSED)
     {
       this._forceCloseCompleteCallback();
       this._forceCloseCompleteCallback = (Action) null;
     }
     else
-      this.HandleDialogButtonPress(0);
+      this.HandleDialogButtonPress((int) DialogButtonPresses.CLOSE);
   }
 
   public void TriggerReinitializationCompletion()
@@ -573,8 +573,8 @@ public class VIPController : IDisposable, IVIPController
         // shown yet is never replaced by a maintain dialog.
         if(this.NextDialogStateValidToUpdate())
         {
-          this._dialogState.SetNextState(5);
-          this._prefsAdapter.SetInt("VIP_EVENT_KEY", 5);
+          this._dialogState.SetNextState((int) VIPDialogTargets.MAINTAIN);
+          this._prefsAdapter.SetInt("VIP_EVENT_KEY", (int) VIPDialogTargets.MAINTAIN);
           this.HasCachedEvent = true;
         }
         break;
@@ -583,8 +583,8 @@ public class VIPController : IDisposable, IVIPController
         isButtonReady = true;
         if(this.NextDialogStateValidToUpdate())
         {
-          this._dialogState.SetNextState(6);
-          this._prefsAdapter.SetInt("VIP_EVENT_KEY", 6);
+          this._dialogState.SetNextState((int) VIPDialogTargets.MILESTONE);
+          this._prefsAdapter.SetInt("VIP_EVENT_KEY", (int) VIPDialogTargets.MILESTONE);
           this.HasCachedEvent = true;
         }
         break;
@@ -593,8 +593,8 @@ public class VIPController : IDisposable, IVIPController
         isButtonReady = true;
         // A level-up always overwrites any pending state. Value 4 is what Init and CanOpenVIP read
         // as a cached level-up.
-        this._dialogState.SetNextState(4);
-        this._prefsAdapter.SetInt("VIP_EVENT_KEY", 4);
+        this._dialogState.SetNextState((int) VIPDialogTargets.LEVEL_UP);
+        this._prefsAdapter.SetInt("VIP_EVENT_KEY", (int) VIPDialogTargets.LEVEL_UP);
         this.HasCachedEvent = true;
         break;
       case VIPEventEnum.NoChange:
@@ -972,7 +972,7 @@ public class VIPController : IDisposable, IVIPController
       {
         // Index 1 is the second PREFABS entry, the curtain transition, which also matches
         // PREFAB_TYPE.Curtains.
-        this._activeCurtains = UnityEngine.Object.Instantiate<GameObject>(this._prefabs[1]);
+        this._activeCurtains = UnityEngine.Object.Instantiate<GameObject>(this._prefabs[(int) VIPController.PREFAB_TYPE.Curtains]);
         this._activeCurtains.transform.SetParent(dialogAnchor.transform);
         this._activeCurtains.transform.localPosition = Vector3.zero;
         Animator animator = this._activeCurtains.GetComponent<Animator>();
@@ -1046,7 +1046,7 @@ public class VIPController : IDisposable, IVIPController
   private bool CanOpenVIP()
   {
     // A tier-0 player may open VIP only when a level-up (state 4) is pending.
-    bool canTierOpen = this._currentStatus.Tier > 0 || this._currentStatus.Tier == 0 && this._dialogState.GetNextState() == 4;
+    bool canTierOpen = this._currentStatus.Tier > 0 || this._currentStatus.Tier == 0 && this._dialogState.GetNextState() == (int) VIPDialogTargets.LEVEL_UP;
     bool noCurtainsOpen = !(bool) (UnityEngine.Object) this._activeCurtains;
     // Off Home, whitelisted top views ignore the input lock and spin state. Other views, such as
     // game machines, also need input enabled and no spin in progress. On Home, opening waits for
@@ -1088,7 +1088,7 @@ public class VIPController : IDisposable, IVIPController
       return;
     // 2 is passed as a button-press kind, not a dialog state; HandleDialogButtonPress decides the
     // actual target from _dialogState.
-    int targetState = 2;
+    int targetState = (int) DialogButtonPresses.TARGET;
     Action action = (Action) (() =>
     {
       this.HandleDialogButtonPress(targetState);
@@ -1263,7 +1263,7 @@ public class VIPController : IDisposable, IVIPController
     {
       case DialogButtonPresses.TARGET:
         nextState = this._dialogState.GetNextState();
-        if(this._dialogState.State != 0)
+        if(this._dialogState.State != (int) VIPDialogTargets.CLOSED)
         {
           this.ExecuteButtonClickCall((VIPDialogTargets) this._dialogState.State);
           break;
@@ -1272,7 +1272,7 @@ public class VIPController : IDisposable, IVIPController
       case DialogButtonPresses.BACK:
         nextState = this._dialogState.GetPreviousState();
         // Status dialogs (state 1) log their back button as the how-to click.
-        if(this._dialogState.State == 1)
+        if(this._dialogState.State == (int) VIPDialogTargets.STATUS)
         {
           this.ExecuteAlternateButtonClickCall((VIPDialogTargets) this._dialogState.State);
           break;
@@ -1288,14 +1288,14 @@ public class VIPController : IDisposable, IVIPController
     }
     // Zero and -1 both count as closing. Any other state must be in _dialogMapping or the press is
     // ignored, and the state is not changed.
-    if(nextState > -1 && nextState != 0)
+    if(nextState > -1 && nextState != (int) VIPDialogTargets.CLOSED)
     {
       VIPDialogTargets key = (VIPDialogTargets) nextState;
       if(!VIPController._dialogMapping.ContainsKey(key))
         return;
       // Curtains open only when moving from the closed state, so a dialog-to-dialog move reuses
       // them.
-      if(this._dialogState.State == 0)
+      if(this._dialogState.State == (int) VIPDialogTargets.CLOSED)
         this.SetCurtainsDisplay(true);
       PREFAB_TYPE type = VIPController._dialogMapping[key];
       this._dialogState = this._dialogState.GoToState(nextState);
@@ -1304,7 +1304,7 @@ public class VIPController : IDisposable, IVIPController
     else
     {
       this._dialogState = this._dialogState.GoToState(nextState);
-      if(this._dialogState.State != 0)
+      if(this._dialogState.State != (int) VIPDialogTargets.CLOSED)
         return;
       this.CloseVIP();
     }
