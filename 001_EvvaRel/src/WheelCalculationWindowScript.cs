@@ -86,42 +86,42 @@ public class WheelCalculationWindowScript : MonoBehaviour
 	/// </summary>
 	private long tryConvertFormattedNumber(string numberText)
 	{
-		double num = 0.0;
+		double parsedValue = 0.0;
 		if (numberText.Contains("M"))
 		{
 			numberText = numberText.Replace("M", string.Empty);
 			try
 			{
-				num = Convert.ToDouble(numberText);
+				parsedValue = Convert.ToDouble(numberText);
 			}
 			catch
 			{
 			}
-			num *= 1000000.0;
+			parsedValue *= 1000000.0;
 		}
 		else if (numberText.Contains("K"))
 		{
 			numberText = numberText.Replace("K", string.Empty);
 			try
 			{
-				num = Convert.ToDouble(numberText);
+				parsedValue = Convert.ToDouble(numberText);
 			}
 			catch
 			{
 			}
-			num *= 1000.0;
+			parsedValue *= 1000.0;
 		}
 		else
 		{
 			try
 			{
-				num = Convert.ToDouble(numberText);
+				parsedValue = Convert.ToDouble(numberText);
 			}
 			catch
 			{
 			}
 		}
-		return (long)num;
+		return (long)parsedValue;
 	}
 
 	public System.Collections.IEnumerator coTryAddToTotal(GameObject root)
