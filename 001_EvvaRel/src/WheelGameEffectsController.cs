@@ -89,8 +89,8 @@ public class WheelGameEffectsController : EffectsControllerBase
 		if (this.window != null && this.window.MovingRoot != null)
 		{
 			CameraUtils.SetLayerRecursively(this.window.MovingRoot, 8);
-			GoTween move = this.window.MovingRoot.transform.positionTo(this.windowMovingTime, Vector3.up * this.windowMovingOffset, true);
-			move.easeType = GoEaseType.BounceInOut;
+			GoTween raiseTween = this.window.MovingRoot.transform.positionTo(this.windowMovingTime, Vector3.up * this.windowMovingOffset, true);
+			raiseTween.easeType = GoEaseType.BounceInOut;
 			yield return new WaitForSeconds(this.windowWaitingTime);
 			// Re-checks everything after the wait because clearing can destroy these objects
 			// meanwhile; tween errors are swallowed.
@@ -98,8 +98,8 @@ public class WheelGameEffectsController : EffectsControllerBase
 			{
 				try
 				{
-					GoTween move2 = this.window.MovingRoot.transform.positionTo(this.windowMovingTime * 0.5f, Vector3.down * this.windowMovingOffset, true);
-					move2.easeType = GoEaseType.BackIn;
+					GoTween lowerTween = this.window.MovingRoot.transform.positionTo(this.windowMovingTime * 0.5f, Vector3.down * this.windowMovingOffset, true);
+					lowerTween.easeType = GoEaseType.BackIn;
 				}
 				catch
 				{
@@ -119,8 +119,8 @@ public class WheelGameEffectsController : EffectsControllerBase
 				try
 				{
 					// This moves the whole window, not the MovingRoot, down.
-					GoTween move2 = this.window.transform.positionTo(this.windowMovingTime * 0.5f, Vector3.down * this.windowMovingOffset, true);
-					move2.easeType = GoEaseType.BackIn;
+					GoTween lowerTween = this.window.transform.positionTo(this.windowMovingTime * 0.5f, Vector3.down * this.windowMovingOffset, true);
+					lowerTween.easeType = GoEaseType.BackIn;
 				}
 				catch
 				{
@@ -209,8 +209,8 @@ public class WheelGameEffectsController : EffectsControllerBase
 		this.window.CutOffRollUp();
         this.window.ReAttachTotalText();
         // Offsets by half the text width so the number ends centred on the screen.
-        float num = this.window.NumberText.GetEstimatedMeshBoundsForString(this.window.NumberText.text).size.x;
-        this.move = this.textObj.transform.positionTo(0.4f, new Vector3(ScreenUtils.ScreenCenterPosition.x - num / 2f, ScreenUtils.ScreenCenterPosition.y, this.textObj.transform.localPosition.z), false);
+        float textWidth = this.window.NumberText.GetEstimatedMeshBoundsForString(this.window.NumberText.text).size.x;
+        this.move = this.textObj.transform.positionTo(0.4f, new Vector3(ScreenUtils.ScreenCenterPosition.x - textWidth / 2f, ScreenUtils.ScreenCenterPosition.y, this.textObj.transform.localPosition.z), false);
 		this.move.easeType = GoEaseType.Linear;
 	}
 
@@ -222,21 +222,21 @@ public class WheelGameEffectsController : EffectsControllerBase
 		{
 			yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main", "Prefabs/WheelBonus/HintText", delegate(GameObject prefab)
 			{
-				GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(prefab);
-				this.hintScript = gameObject.GetComponent<tk2dTextMesh>();
+				GameObject hintObject = (GameObject)UnityEngine.Object.Instantiate(prefab);
+				this.hintScript = hintObject.GetComponent<tk2dTextMesh>();
 				tk2dTextMeshUtils.SetText(this.hintScript, s);
 				this.hintScript.formatting = true;
 				this.hintScript.wordWrapWidth = textSize;
 				this.hintScript.Commit();
 				GameObject dialogAnchor = ViewManager.GetInstance().GetDialogAnchor();
-				this.originalHintPosY = gameObject.transform.position.y;
-				gameObject.transform.position = new Vector3(dialogAnchor.transform.position.x, gameObject.transform.position.y + (float)offset, gameObject.transform.position.z);
-				HintTextScript animationController = gameObject.GetComponent<HintTextScript>();
+				this.originalHintPosY = hintObject.transform.position.y;
+				hintObject.transform.position = new Vector3(dialogAnchor.transform.position.x, hintObject.transform.position.y + (float)offset, hintObject.transform.position.z);
+				HintTextScript animationController = hintObject.GetComponent<HintTextScript>();
 				if (animationController != null)
 				{
 					animationController.StartAnimation(goAway);
 				}
-				this.AddObjToClearList(gameObject);
+				this.AddObjToClearList(hintObject);
 			}, false, false, false, true);
 		}
 		else
@@ -246,12 +246,12 @@ public class WheelGameEffectsController : EffectsControllerBase
 			this.hintScript.formatting = true;
 			this.hintScript.wordWrapWidth = textSize;
 			this.hintScript.Commit();
-			GameObject dialogAnchor2 = ViewManager.GetInstance().GetDialogAnchor();
-			hintText.transform.position = new Vector3(dialogAnchor2.transform.position.x, this.originalHintPosY + (float)offset, hintText.transform.position.z);
-			HintTextScript animationController2 = hintText.GetComponent<HintTextScript>();
-			if (animationController2 != null)
+			GameObject dialogAnchor = ViewManager.GetInstance().GetDialogAnchor();
+			hintText.transform.position = new Vector3(dialogAnchor.transform.position.x, this.originalHintPosY + (float)offset, hintText.transform.position.z);
+			HintTextScript animationController = hintText.GetComponent<HintTextScript>();
+			if (animationController != null)
 			{
-				animationController2.StartAnimation(goAway);
+				animationController.StartAnimation(goAway);
 			}
 		}
 		yield break;
@@ -262,12 +262,12 @@ public class WheelGameEffectsController : EffectsControllerBase
 	/// </summary>
 	public void SpawnPassedEffectOnPassedWedge(GameObject targetObject, GameObject effectPrefab)
 	{
-		GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(effectPrefab);
-		gameObject.transform.parent = ScreenUtils.GetSubview();
-        Vector3 vector = targetObject.transform.position;
-        vector.z = vector.z - 10;
-		gameObject.transform.position = vector;
-		gameObject.transform.rotation = targetObject.transform.rotation;
+		GameObject effect = (GameObject)UnityEngine.Object.Instantiate(effectPrefab);
+		effect.transform.parent = ScreenUtils.GetSubview();
+        Vector3 effectPosition = targetObject.transform.position;
+        effectPosition.z = effectPosition.z - 10;
+		effect.transform.position = effectPosition;
+		effect.transform.rotation = targetObject.transform.rotation;
 	}
 
 	public void ClearWheelEffects()
