@@ -78,9 +78,9 @@ public abstract class WheelBonusSliceMultiplier : WheelBonusSubView
         string[] CashValues = new string[10];
         for (int i = 0; i < GetChipWheelSlicesLength(); i++)
         {
-            int num = GetChipWheelSliceAtIndex(i);
+            int sliceValue = GetChipWheelSliceAtIndex(i);
             // A value of 0 marks the multiplier slice, drawn as for example "3X".
-            if (num == 0)
+            if (sliceValue == 0)
             {
                 if (GetHasMultiplier())
                 {
