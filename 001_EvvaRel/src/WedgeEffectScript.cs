@@ -114,17 +114,17 @@ public class WedgeEffectScript : MonoBehaviour
 	{
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main", "prefabs/wheelbonus/effects/WedgeEffects/Winning_Wedge_01", delegate(GameObject prefab)
 		{
-			GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(prefab);
-			gameObject.transform.position = base.transform.position;
-			gameObject.transform.rotation = base.transform.rotation;
-			EffectsManager.GetInstance().WheelGameEffectsCtrller.AddObjToClearList(gameObject);
+			GameObject highlight = (GameObject)UnityEngine.Object.Instantiate(prefab);
+			highlight.transform.position = base.transform.position;
+			highlight.transform.rotation = base.transform.rotation;
+			EffectsManager.GetInstance().WheelGameEffectsCtrller.AddObjToClearList(highlight);
 		}, false, false, false, true);
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main", "prefabs/wheelbonus/effects/WedgeEffects/WedgeEffect", delegate(GameObject prefab)
 		{
-			GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(prefab);
-			gameObject.transform.position = base.transform.position;
-			gameObject.transform.rotation = base.transform.rotation;
-			EffectsManager.GetInstance().WheelGameEffectsCtrller.AddObjToClearList(gameObject);
+			GameObject highlight = (GameObject)UnityEngine.Object.Instantiate(prefab);
+			highlight.transform.position = base.transform.position;
+			highlight.transform.rotation = base.transform.rotation;
+			EffectsManager.GetInstance().WheelGameEffectsCtrller.AddObjToClearList(highlight);
 		}, false, false, false, true);
 		yield break;
 	}
@@ -153,8 +153,8 @@ public class WedgeEffectScript : MonoBehaviour
 		{
 			// Normalised flight progress from 0 to 1; wedgeFlyTime is set by WedgeFlyAnimation
 			// before updatePostion turns on.
-			float num = (Time.time - this.startTime) / this.wedgeFlyTime;
-			if (num > 1f)
+			float progress = (Time.time - this.startTime) / this.wedgeFlyTime;
+			if (progress > 1f)
 			{
 				// Once progress passes 1 the wedge snaps exactly onto the slot, 10 units toward
 				// the camera, and position updates stop.
@@ -163,12 +163,12 @@ public class WedgeEffectScript : MonoBehaviour
 			}
 			else
 			{
-				Vector3 vector = this.destinationWedge.transform.position - this.startPos;
-				float increasedX = vector.x * num;
+				Vector3 flightDistance = this.destinationWedge.transform.position - this.startPos;
+				float increasedX = flightDistance.x * progress;
 				// Y rises by startingYoffset linearly and then the remainder follows t^4, giving
 				// an arc above the straight path. Example: at t = 0.5 with a slot 100 below the
 				// start, 375 + (-100 - 750) * 0.0625 = 321.9; at t = 1 it is exactly -100.
-				float increasedY = this.startingYoffset * num + (vector.y - this.startingYoffset) * num * num * num * num;
+				float increasedY = this.startingYoffset * progress + (flightDistance.y - this.startingYoffset) * progress * progress * progress * progress;
 				base.transform.position = this.startPos + new Vector3(increasedX, increasedY, 0f);
 			}
 		}
@@ -189,13 +189,13 @@ public class WedgeEffectScript : MonoBehaviour
 	{
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main", "Prefabs/WheelBonus/Effects/WinningTrailEffect", delegate(GameObject prefab)
 		{
-			GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(prefab);
+			GameObject trail = (GameObject)UnityEngine.Object.Instantiate(prefab);
 			// The trail is parented to the wedge so it moves with it during the flight.
-			gameObject.transform.parent = base.transform;
-            Vector3 vector = base.transform.position + Vector3.up*50f;
-            vector.z = vector.z - 10;
-			gameObject.transform.position = vector;
-			gameObject.transform.rotation = base.transform.rotation;
+			trail.transform.parent = base.transform;
+            Vector3 trailPosition = base.transform.position + Vector3.up*50f;
+            trailPosition.z = trailPosition.z - 10;
+			trail.transform.position = trailPosition;
+			trail.transform.rotation = base.transform.rotation;
 		}, false, false, false, true);
 		yield break;
 	}
@@ -208,12 +208,12 @@ public class WedgeEffectScript : MonoBehaviour
 		{
 			yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main", "Prefabs/WheelBonus/Effects/WinningBurstEffect", delegate(GameObject prefab)
 			{
-				GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(prefab);
-				gameObject.transform.parent = ScreenUtils.GetSubview();
-                Vector3 vector = base.transform.position + Vector3.up * 50f;
-                vector.z = vector.z - 10;
-				gameObject.transform.position = vector;
-				gameObject.transform.rotation = base.transform.rotation;
+				GameObject burst = (GameObject)UnityEngine.Object.Instantiate(prefab);
+				burst.transform.parent = ScreenUtils.GetSubview();
+                Vector3 burstPosition = base.transform.position + Vector3.up * 50f;
+                burstPosition.z = burstPosition.z - 10;
+				burst.transform.position = burstPosition;
+				burst.transform.rotation = base.transform.rotation;
 			}, false, false, false, true);
 		}
 		yield break;
@@ -259,8 +259,8 @@ public class WedgeEffectScript : MonoBehaviour
 		// Reparenting before the rotate and scale tweens means the target scale is relative to the
 		// slot.
 		base.transform.parent = this.destinationWedge.transform;
-		GoTween move = base.transform.eularAnglesTo(this.wedgeFlyTime, base.transform.rotation.eulerAngles + Vector3.forward * zRotation);
-		move.easeType = GoEaseType.Linear;
+		GoTween turn = base.transform.eularAnglesTo(this.wedgeFlyTime, base.transform.rotation.eulerAngles + Vector3.forward * zRotation);
+		turn.easeType = GoEaseType.Linear;
 		float scaleMultiplier = 1f;
 		tk2dSprite wedgeSprite = base.GetComponentInChildren<tk2dSprite>();
 		if (wedgeSprite != null)
@@ -315,8 +315,8 @@ public class WedgeEffectScript : MonoBehaviour
 					tScale = -3.7f;
 				}
 			}
-			GoTween textScale2 = ((Component)this.textMesh).gameObject.transform.scaleTo(textAnimateTime * 0.5f, tScale, true);
-			textScale2.easeType = GoEaseType.Linear;
+			GoTween textShrink = ((Component)this.textMesh).gameObject.transform.scaleTo(textAnimateTime * 0.5f, tScale, true);
+			textShrink.easeType = GoEaseType.Linear;
 		}
 		yield break;
 	}
