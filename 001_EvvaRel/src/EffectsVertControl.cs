@@ -177,22 +177,22 @@ public class EffectsVertControl : MonoBehaviour {
 					
 					//====================================================================// CALCULATE UV COORDS
 					
-					int bigHold = -1;
-					int holder = -1;
+					int rowStart = -1;
+					int vertIndex = -1;
 					float holderX = -1;
 					float holderY = -1;
 					// Indexing below assumes the child count is (quadDimension+1)^2.
 					Vector2[] uvs = new Vector2[childCount];
 				
 					for (int count = 0; count < quadDimension + 1; count++) {
-						bigHold = count * (quadDimension + 1);
-						for (int i2 = 0; i2 < quadDimension + 1; i2++) {
-							holder = i2 + bigHold;
-							holderX = i2 * ((1f) / (quadDimension));
+						rowStart = count * (quadDimension + 1);
+						for (int col = 0; col < quadDimension + 1; col++) {
+							vertIndex = col + rowStart;
+							holderX = col * ((1f) / (quadDimension));
 							// Row 0 is the top edge at v=1 and V falls row by row; with
 							// quadDimension 2, row 1 gets v=0.5.
 							holderY = (quadDimension - count) * ((1f) / (quadDimension));
-							uvs [holder].Set (holderX, holderY);
+							uvs [vertIndex].Set (holderX, holderY);
 						}
 					}
 				
@@ -382,21 +382,21 @@ public class EffectsVertControl : MonoBehaviour {
 		vertCount = (quadDimension + 1) * (quadDimension + 1);
 		verts = new Vector3[vertCount];
 
-		int numHolder = -1;
-		int num = -1;
+		int rowStart = -1;
+		int index = -1;
 		float vertX = -1;
 		float vertY = -1; 
 
 		// Vertices are row-major from the top row: index = row*(quadDimension+1)+col.
 		for(int square = 0 ; square < quadDimension + 1 ; square++){
-			numHolder = square * (quadDimension + 1);
-			for(int num2 = 0 ; num2 < quadDimension + 1 ; num2++){
-				num = num2 + numHolder;
+			rowStart = square * (quadDimension + 1);
+			for(int col = 0 ; col < quadDimension + 1 ; col++){
+				index = col + rowStart;
 				// Centres the grid on the origin. With quadDimension 4 and half-cell 25, columns
 				// 0, 2 and 4 sit at -100, 0 and 100.
-				vertX = -(halfSegmentAmountX * (quadDimension - num2 - num2)); 
+				vertX = -(halfSegmentAmountX * (quadDimension - col - col)); 
 				vertY = halfSegmentAmountY * (quadDimension - square - square);
-				verts[num].Set(vertX, vertY, 0f);
+				verts[index].Set(vertX, vertY, 0f);
 			}
 		}
 		
@@ -413,18 +413,18 @@ public class EffectsVertControl : MonoBehaviour {
 		triCount = quadDimension * quadDimension * 2 * 3;
 		tris = new int[triCount];
 		
-		// num+y is the top-left vertex of the cell. Each cell is TL,TR,BL then BL,TR,BR; with
+		// index+y is the top-left vertex of the cell. Each cell is TL,TR,BL then BL,TR,BR; with
 		// quadDimension 2 the first cell is 0,1,3,3,1,4.
 		for(int y = 0 ; y < quadDimension ; y++){
-			numHolder = y * quadDimension;
+			rowStart = y * quadDimension;
 			for(int x = 0 ; x < quadDimension ; x++){
-				num = x + numHolder;
-				tris[playThrough] = num + y;
-                tris[playThrough + 1] = num + y + 1;
-                tris[playThrough + 2] = num + y + 1 + quadDimension;
-                tris[playThrough + 3] = num + y + 1 + quadDimension;
-                tris[playThrough + 4] = num + y + 1;
-				tris[playThrough + 5] = num + y + 1 + quadDimension + 1;
+				index = x + rowStart;
+				tris[playThrough] = index + y;
+                tris[playThrough + 1] = index + y + 1;
+                tris[playThrough + 2] = index + y + 1 + quadDimension;
+                tris[playThrough + 3] = index + y + 1 + quadDimension;
+                tris[playThrough + 4] = index + y + 1;
+				tris[playThrough + 5] = index + y + 1 + quadDimension + 1;
 				playThrough += 6;
 			}
 		}
@@ -463,12 +463,12 @@ public class EffectsVertControl : MonoBehaviour {
 		Vector2[] uvs = new Vector2[vertCount];
 
 		for(int pSquare = 0 ; pSquare < quadDimension + 1 ; pSquare++){
-			numHolder = pSquare * (quadDimension + 1);
+			rowStart = pSquare * (quadDimension + 1);
 			for(int pNum = 0 ; pNum < quadDimension + 1 ; pNum++){
-				num = pNum + numHolder;
+				index = pNum + rowStart;
 				vertX = pNum * ((1f) / (quadDimension));
 				vertY = (quadDimension - pSquare) * ((1f) / (quadDimension));
-				uvs[num].Set(vertX, vertY);
+				uvs[index].Set(vertX, vertY);
 			}
 		}
 		
