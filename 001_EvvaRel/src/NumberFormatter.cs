@@ -62,12 +62,12 @@ public class NumberFormatter
 			return "NA";
 		}
 		int length = num.ToString().Length;
-		int num2 = 0;
+		int notationIndex = 0;
 		if (options.HasFlag(FORMATTING.SHORT_TWO_ZEROS))
 		{
 			// One group per three digits, rounded up: 1,500 has 4 digits, giving index 2 and
 			// "1.5K".
-			num2 = (int)Mathf.Ceil((float)length / 3f);
+			notationIndex = (int)Mathf.Ceil((float)length / 3f);
 		}
 		else
 		{
@@ -77,10 +77,10 @@ public class NumberFormatter
 			{
 				return num.ToString("#,##0");
 			}
-			num2 = length / 3;
+			notationIndex = length / 3;
 		}
 		// Clamped so anything beyond T still uses T, e.g. "1,500T".
-		num2 = Mathf.Min(num2, Notation.Length - 1);
+		notationIndex = Mathf.Min(notationIndex, Notation.Length - 1);
 		string text = string.Empty;
 		// The format string is cached in a static field and rebuilt only when the decimals count
 		// changes.
@@ -89,11 +89,11 @@ public class NumberFormatter
 			previousDecimals = decimals;
 			format = "#,##0." + new string('#', decimals);
 		}
-		text = Math.Round((decimal)num / Notation[num2], decimals).ToString(format);
+		text = Math.Round((decimal)num / Notation[notationIndex], decimals).ToString(format);
 		if (options.HasFlag(FORMATTING.SPACE_IN_BETWEEN))
 		{
 			text += " ";
 		}
-		return text + Symbol[num2];
+		return text + Symbol[notationIndex];
 	}
 }
