@@ -250,7 +250,7 @@ public class RepeatableSymbolQuestProgressDialog : SliderDialog
 			// The chip icon is placed 40 units past the right edge of the rendered text, since
 			// bounds.extents.x is half the text width. Text has to be set before this line so the
 			// bounds reflect the new number.
-			rewardChip.transform.localPosition = new Vector3(rewardText.transform.localPosition.x + rewardText.GetComponent<Renderer>().bounds.extents.x + 40f, rewardText.transform.localPosition.y, rewardChip.transform.localPosition.z);
+			rewardChip.transform.localPosition = new Vector3(rewardText.transform.localPosition.x + rewardText.GetComponent<Renderer>().bounds.extents.x + CHIP_OFFSET, rewardText.transform.localPosition.y, rewardChip.transform.localPosition.z);
 		}
 		SetupSlider();
 		GameObject checkMark = GameObjectUtils.GetChildGameObjectByName(repeatableProgressDialog, "InnerContentArea/QuestProgress/Milestones/Milestone0/CheckMark");
@@ -260,14 +260,14 @@ public class RepeatableSymbolQuestProgressDialog : SliderDialog
 		// plus 40. The check mark sits where the chips are, using the Prize parent's offset, so it
 		// stays lined up with the milestone's own coordinates. Only Milestone0 and Milestone1 are
 		// adjusted here.
-		chips.transform.localPosition = new Vector3(prizeText.transform.localPosition.x + prizeText.bounds.extents.x + 40f, chips.transform.localPosition.y, chips.transform.localPosition.z);
+		chips.transform.localPosition = new Vector3(prizeText.transform.localPosition.x + prizeText.bounds.extents.x + CHIP_OFFSET, chips.transform.localPosition.y, chips.transform.localPosition.z);
 		if (checkMark.activeSelf)
 		{
 			checkMark.transform.localPosition = chips.transform.localPosition + chips.transform.parent.localPosition;
 		}
 		chips = GameObjectUtils.GetChildGameObjectByName(repeatableProgressDialog, "InnerContentArea/QuestProgress/Milestones/Milestone1/Prize/Chips");
 		prizeText = GameObjectUtils.GetChildGameObjectByName(repeatableProgressDialog, "InnerContentArea/QuestProgress/Milestones/Milestone1/Prize/PrizeText").GetComponent<MeshRenderer>();
-		chips.transform.localPosition = new Vector3(prizeText.transform.localPosition.x + prizeText.bounds.extents.x + 40f, chips.transform.localPosition.y, chips.transform.localPosition.z);
+		chips.transform.localPosition = new Vector3(prizeText.transform.localPosition.x + prizeText.bounds.extents.x + CHIP_OFFSET, chips.transform.localPosition.y, chips.transform.localPosition.z);
 		checkMark = GameObjectUtils.GetChildGameObjectByName(repeatableProgressDialog, "InnerContentArea/QuestProgress/Milestones/Milestone1/CheckMark");
 		if (checkMark.activeSelf)
 		{
@@ -658,7 +658,7 @@ public class RepeatableSymbolQuestProgressDialog : SliderDialog
 					// The final milestone's prize amount is overwritten with the random award so
 					// later reads of it show what was actually won.
 					QuestInfo.QuestMilestones[QuestInfo.QuestMilestones.Count - 1].SetPrizeAmount((int)QuestInfo.justRecievedReward.Award);
-					rewardChip.transform.localPosition = new Vector3(chipRewardText.transform.localPosition.x + chipRewardText.GetComponent<Renderer>().bounds.extents.x + 100f, rewardChip.transform.localPosition.y, rewardChip.transform.localPosition.z);
+					rewardChip.transform.localPosition = new Vector3(chipRewardText.transform.localPosition.x + chipRewardText.GetComponent<Renderer>().bounds.extents.x + CHIP_REWARD_OFFSET, rewardChip.transform.localPosition.y, rewardChip.transform.localPosition.z);
 				}
 				messagetext.gameObject.SetActive(value: true);
 			}
