@@ -13,9 +13,9 @@ public class JSonPrettyPrinter
 		// stays in the output next to the inserted line breaks.
 		text = text.Replace(Environment.NewLine, string.Empty);
 		text = text.Replace("\t", string.Empty);
-		int num = 0;
+		int indentLevel = 0;
 		StringBuilder stringBuilder = new StringBuilder();
-		Action<StringBuilder, int> action = delegate(StringBuilder sb, int pos)
+		Action<StringBuilder, int> appendIndent = delegate(StringBuilder sb, int pos)
 		{
 			for (int j = 0; j < pos; j++)
 			{
@@ -24,43 +24,43 @@ public class JSonPrettyPrinter
 		};
 		// Looks backward from just before index i, skipping spaces, for the nearest earlier
 		// non-space character; null if none.
-		Func<string, int, char?> func = delegate(string s, int i)
+		Func<string, int, char?> previousNonSpace = delegate(string s, int i)
 		{
 			if (string.IsNullOrEmpty(s) || i <= 0)
 			{
 				return null;
 			}
-			char? result3 = null;
-			while (i > 0 && !result3.HasValue)
+			char? found = null;
+			while (i > 0 && !found.HasValue)
 			{
-				result3 = s[i - 1];
-				if (result3.ToString() == " ")
+				found = s[i - 1];
+				if (found.ToString() == " ")
 				{
-					result3 = null;
+					found = null;
 				}
 				i--;
 			}
-			return result3;
+			return found;
 		};
 		// Looks forward from just after index i for the next non-space character, but never
 		// inspects the final character of the string.
-		Func<string, int, char?> func2 = delegate(string s, int i)
+		Func<string, int, char?> nextNonSpace = delegate(string s, int i)
 		{
 			if (string.IsNullOrEmpty(s) || i >= s.Length - 1)
 			{
 				return null;
 			}
-			char? result = null;
+			char? found = null;
 			i++;
-			while (i < s.Length - 1 && !result.HasValue)
+			while (i < s.Length - 1 && !found.HasValue)
 			{
-				result = s[i++];
-				if (result.ToString() == " ")
+				found = s[i++];
+				if (found.ToString() == " ")
 				{
-					result = null;
+					found = null;
 				}
 			}
-			return result;
+			return found;
 		};
 		// Quotes are not tracked, so braces, brackets and commas inside string values are also
 		// broken onto new lines.
@@ -69,44 +69,44 @@ public class JSonPrettyPrinter
 			char c = text[i];
 			if (c.ToString() == "{")
 			{
-				num++;
+				indentLevel++;
 				stringBuilder.Append(c);
 				stringBuilder.Append("\n");
-				action(stringBuilder, num);
+				appendIndent(stringBuilder, indentLevel);
 			}
 			else if (c.ToString() == "}")
 			{
-				num--;
+				indentLevel--;
 				stringBuilder.Append("\n");
-				action(stringBuilder, num);
+				appendIndent(stringBuilder, indentLevel);
 				stringBuilder.Append(c);
 			}
 			else if (c.ToString() == ",")
 			{
 				stringBuilder.Append(c);
 				stringBuilder.Append("\n");
-				action(stringBuilder, num);
+				appendIndent(stringBuilder, indentLevel);
 			}
 			else if (c.ToString() == "[")
 			{
 				stringBuilder.Append(c);
 				// An empty array "[]" stays on one line and does not change the indent level.
-				char? result = func2(text, i);
-				if (result.HasValue && result.ToString() != "]")
+				char? nextChar = nextNonSpace(text, i);
+				if (nextChar.HasValue && nextChar.ToString() != "]")
 				{
-					num++;
+					indentLevel++;
 					stringBuilder.Append("\n");
-					action(stringBuilder, num);
+					appendIndent(stringBuilder, indentLevel);
 				}
 			}
 			else if (c.ToString() == "]")
 			{
-				char? result2 = func(text, i);
-				if (result2.HasValue && result2.ToString() != "[")
+				char? previousChar = previousNonSpace(text, i);
+				if (previousChar.HasValue && previousChar.ToString() != "[")
 				{
-					num--;
+					indentLevel--;
 					stringBuilder.Append("\n");
-					action(stringBuilder, num);
+					appendIndent(stringBuilder, indentLevel);
 				}
 				stringBuilder.Append(c);
 			}
