@@ -126,20 +126,20 @@ public class ViewManager : Manager, IViewManager
     /// </summary>
     protected override void Initialize()
     {
-        GameObject gameObject = GameObject.Find("/Viewport/Views");
-        GameObject gameObject2 = Instantiate(Resources.Load("Prefabs/Views/MainView") as GameObject) as GameObject;
-        if(gameObject2 == null)
+        GameObject viewsRoot = GameObject.Find("/Viewport/Views");
+        GameObject mainViewObject = Instantiate(Resources.Load("Prefabs/Views/MainView") as GameObject) as GameObject;
+        if(mainViewObject == null)
         {
             PSLog.LogError(this, "Prefab for view[Prefabs/Views/MainView] does not exist", true, false);
         }
         else
         {
-            gameObject2.transform.parent = gameObject.transform;
-            gameObject2.transform.localPosition = Vector3.zero;
-            gameObject2.SetActive(false);
-            this.views["Main"] = gameObject2;
-            this.mainView = gameObject2.GetComponent<MainViewBase>();
-            this.mainController = gameObject2.GetComponent<TieredController>();
+            mainViewObject.transform.parent = viewsRoot.transform;
+            mainViewObject.transform.localPosition = Vector3.zero;
+            mainViewObject.SetActive(false);
+            this.views["Main"] = mainViewObject;
+            this.mainView = mainViewObject.GetComponent<MainViewBase>();
+            this.mainController = mainViewObject.GetComponent<TieredController>();
         }
         // Restores the system sleep timeout at startup.
         this.SetScreenSleepMode(false);
