@@ -447,10 +447,10 @@ public class GamesView : GamesViewBase
         if (tempPageIndex < 0)
             tempPageIndex = 0;
 
-        var list1 = cardList.Take(tempPageIndex * 3);
-        var list2 = cardList.Skip(tempPageIndex * 3).Take(9);
-        var list3 = cardList.Skip(tempPageIndex * 3 + 9);
-        var sortedCardList = list2.Concat(list1).Concat(list3).ToList();
+        var cardsBeforePage = cardList.Take(tempPageIndex * 3);
+        var cardsFromPage = cardList.Skip(tempPageIndex * 3).Take(9);
+        var cardsAfterPages = cardList.Skip(tempPageIndex * 3 + 9);
+        var sortedCardList = cardsFromPage.Concat(cardsBeforePage).Concat(cardsAfterPages).ToList();
 
 
         bool cardAdded = false;
