@@ -244,14 +244,14 @@ class PuzzleQuestProgressDialog : Dialog
             else if (quest.IsQuestComplete())
             {
                 okButtonComp.SetButtonText("OK");
-                GameObject go = GameObjectUtils.GetChildGameObjectByName(this.gameObject, "Body/Base/InnerContentArea/PostcardFrame");
-                go.SetActive(false);
-                GameObject go2 = GameObjectUtils.GetChildGameObjectByName(this.gameObject, "Body/SubHeader");
-                go2.SetActive(false);
-                GameObject go3 = GameObjectUtils.GetChildGameObjectByName(this.gameObject, "Body/Base/InnerContentArea/TimerAlertBanner");
-                go3.SetActive(false);
-                GameObject go4 = GameObjectUtils.GetChildGameObjectByName(this.gameObject, "Body/Base/InnerContentArea/CompletedText");
-                go4.SetActive(true);
+                GameObject postcardFrame = GameObjectUtils.GetChildGameObjectByName(this.gameObject, "Body/Base/InnerContentArea/PostcardFrame");
+                postcardFrame.SetActive(false);
+                GameObject subHeader = GameObjectUtils.GetChildGameObjectByName(this.gameObject, "Body/SubHeader");
+                subHeader.SetActive(false);
+                GameObject timerAlertBanner = GameObjectUtils.GetChildGameObjectByName(this.gameObject, "Body/Base/InnerContentArea/TimerAlertBanner");
+                timerAlertBanner.SetActive(false);
+                GameObject completedText = GameObjectUtils.GetChildGameObjectByName(this.gameObject, "Body/Base/InnerContentArea/CompletedText");
+                completedText.SetActive(true);
             }
         }
     }
