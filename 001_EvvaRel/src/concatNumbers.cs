@@ -21,12 +21,12 @@ public class ConcatNumbers
 
     public static string formatNumberShortHelper(long num, long minK, long minM, bool punctuation = false, bool spaceInBetween = false)
     {
-        long flag = 0; // 0, 1 -> K, 2-> M
+        long unitIndex = 0; // 0, 1 -> K, 2-> M
         long remain = 0;
         // Millions are tested first, so when both thresholds are met the M suffix wins.
         if (num >= minM)
         {
-            flag = 2;
+            unitIndex = 2;
             // Keeps the first digit after the point, truncated: 1,250,000 with minM 1,000,000
             // gives num 1 and remain 2, shown as "1.2M".
             remain = (num % 1000000) / 100000;
@@ -34,7 +34,7 @@ public class ConcatNumbers
         }
         else if (num >= minK)
         {
-            flag = 1;
+            unitIndex = 1;
             remain = (num % 1000) / 100;
             num = num / 1000;
         }
@@ -49,14 +49,14 @@ public class ConcatNumbers
         else
             str = string.Format("{0:#,###0}", num);
 
-        if (flag == 1)
+        if (unitIndex == 1)
         {
             if (spaceInBetween)
                 str += " K";
             else
                 str += "K";
         }
-        else if (flag == 2)
+        else if (unitIndex == 2)
         {
             if (spaceInBetween)
                 str += " M";
