@@ -570,8 +570,8 @@ public class StripChallengeDialogController : Dialog
 						// fetched meta. This requires that CurrentGoals has at least two entries.
 						int index = Convert.ToInt32(1);
 						DorveRo.Network.Models.Challenges.ChallengeProgress metaForChallengeId = progressManager.GetMetaForChallengeId(challengeMeta.ChallengeId);
-						string text = metaForChallengeId.CurrentGoals[index].ActionId;
-						EventManager.OnChangeActiveChallengeMultiChoice(challengeMeta.ChallengeId, text);
+						string actionId = metaForChallengeId.CurrentGoals[index].ActionId;
+						EventManager.OnChangeActiveChallengeMultiChoice(challengeMeta.ChallengeId, actionId);
 					};
 				}
 			}
