@@ -340,7 +340,7 @@ public class SlotsGameCard : ProgressCard
             // Animate the foreground and background textures in if needed
             if (playAnimation && Time.timeScale >= 0.25)
             {
-                //hide the textures until they are on their way in. TD-170481
+                //hide the textures until they are on their way in.
                 if (BackgroundGo != null)
                 {
                     BackgroundGo.SetActive(false);
@@ -499,7 +499,7 @@ public class SlotsGameCard : ProgressCard
         EffectsManager.GetInstance().ForceTweenPlay(tweenIn);
         yield return new WaitForSeconds(showEffectDelay);
     }
-	/// <summary>TD-149364 - In Some cases, the open textures can be destroyed.</summary>
+	/// <summary>In Some cases, the open textures can be destroyed.</summary>
 	protected override void CreateCardDownloadSprites() 
 	{
         // The flag is set before the async load so a second call cannot start another. The

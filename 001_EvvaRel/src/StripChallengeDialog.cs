@@ -115,7 +115,7 @@ public class StripChallengeDialog : Dialog {
 			// started, with a null product, so the dialog always opens.
 			foreach(IapProduct product in productList)
 			{
-				// NOTE : need this check as we are getting few null entries in the product list (metro-130469)
+				// NOTE : need this check as we are getting few null entries in the product list
 				if(product == null || challengeMeta == null)
 				{
 					Trace.TraceError("StripChallengeDialog tried to iterate over a NULL product; skipping.");

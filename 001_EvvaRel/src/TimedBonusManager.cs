@@ -236,7 +236,7 @@ public class TimedBonusManager : Manager, IVIPEventController
 	{
 		// Cleared first so a second TryShowDaily does not open another recovery dialog.
 		hasUnclaimedDailyBonusResult = false;
-		DialogManager.GetInstance().DismissAllDialogs(); //#71175 - Lets make sure other modals are not on top
+		DialogManager.GetInstance().DismissAllDialogs(); //Lets make sure other modals are not on top
 		DialogManager.GetInstance().ShowDialogInAssetBundle("main", "prefabs/Dialogs/GenericError", (d) =>
 			{
 				d.SetTitle(false, Language.Get("DIALOG_DAILY_BONUS_RECOVERY_TITLE").ToUpper());

@@ -205,7 +205,7 @@ public class WinCelebrationEffectsController : EffectsControllerBase
 
 		coinsScript.SetEmissionRate(rate);
 
-		//Jira IOS-1254 record the ID of the claim just in case the user tries to logout while the effect is still happening.
+		//record the ID of the claim just in case the user tries to logout while the effect is still happening.
 		//Normal/Big win
 		if (rate < 50f)
 		{
