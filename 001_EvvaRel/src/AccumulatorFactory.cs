@@ -42,7 +42,7 @@ public class AccumulatorFactory : MonoBehaviour
         }
         // Puts the whole item on layer 0 so it renders with the sidebar regardless of the layers
         // set in the prefab.
-        Util.SetLayerRecursively(sideItem, 0);
+        Util.SetLayerRecursively(sideItem, CommonConfig.LAYER_INDEX_DEFAULT);
         accumCallback(sideItem);
         yield break;
     }

@@ -12,7 +12,7 @@ public class ChallengeConnector : MonoBehaviour
         // connector.
         this.renderedLine = line.AddComponent<MeshLineRenderer>();
         this.renderedLine.transform.parent = transform;
-        this.renderedLine.gameObject.layer = 18;
+        this.renderedLine.gameObject.layer = CommonConfig.LAYER_INDEX_STRIP;
         this.renderedLine.facingCamera = CameraManager.GetInstance().GetSubViewCamera();
         this.renderedLine.SetMaterial(mat);
         this.renderedLine.SetLineWidth(45.0f);

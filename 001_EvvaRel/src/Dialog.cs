@@ -202,15 +202,15 @@ public class Dialog : MonoBehaviour {
 		{
 			// useUILayer wins over useMask; every object in the tree goes to layer 16 and no layer
 			// is kept.
-			CameraUtils.SetLayerRecursively(objectToSet, 16);
+			CameraUtils.SetLayerRecursively(objectToSet, CommonConfig.LAYER_INDEX_TOPUI);
 		}
 		else if(useMask)
 		{
 			// Objects already on layer 14 or 8 keep their layer; everything else goes to 13, and
 			// the walk still goes on into their children.
-			if(objectToSet.layer != 14 && objectToSet.layer != 8)
+			if(objectToSet.layer != CommonConfig.LAYER_INDEX_DIALOG_MASK && objectToSet.layer != CommonConfig.LAYER_INDEX_MAIN)
 			{
-				objectToSet.layer = 13;
+				objectToSet.layer = CommonConfig.LAYER_INDEX_DIALOG;
 			}
 			for(int i=0;i<objectToSet.transform.childCount;i++) {
 				SetLayerForDialogItems(objectToSet.transform.GetChild(i).gameObject);

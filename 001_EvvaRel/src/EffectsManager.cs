@@ -73,7 +73,7 @@ public abstract class EffectsManager : Manager
 							ParticleSystem.EmissionModule em = spinBtn.sparkles.emission;
 							em.enabled = false;
 						}
-						CameraUtils.SetLayerRecursively(obj.gameObject, 1);
+						CameraUtils.SetLayerRecursively(obj.gameObject, CommonConfig.LAYER_INDEX_TRANSPARENT);
 					}
 
 				}

@@ -393,7 +393,7 @@ public class MultiSymbolV1QuestProgressDialog : SliderDialog
 			chipRewardEffect = effect;
 
 			// Layer 14 puts the effect on the same camera layer as the reward hierarchy.
-			CameraUtils.SetLayerRecursively(chipRewardEffect, 14);
+			CameraUtils.SetLayerRecursively(chipRewardEffect, CommonConfig.LAYER_INDEX_DIALOG_MASK);
 		});
 
 

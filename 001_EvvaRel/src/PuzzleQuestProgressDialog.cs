@@ -320,10 +320,10 @@ class PuzzleQuestProgressDialog : Dialog
                       // Layer 13 and reparenting to MetaControllers let the chip stack outlive
                       // this dialog so the celebration factory can carry the reward on;
                       // OnAnimateOutComplete destroys it only when the factory does not keep it.
-                      CameraUtils.SetLayerRecursively(this.chipRewardEffect, 13);
+                      CameraUtils.SetLayerRecursively(this.chipRewardEffect, CommonConfig.LAYER_INDEX_DIALOG);
                       this.rewardToDestroy = this.ChipStacks.gameObject;
                       this.rewardToDestroy.transform.parent = MetaControllers.GetInstance().gameObject.transform;
-                      CameraUtils.SetLayerRecursively(this.rewardToDestroy, 13);
+                      CameraUtils.SetLayerRecursively(this.rewardToDestroy, CommonConfig.LAYER_INDEX_DIALOG);
                       
 ChipPileController chipPileController = this.ChipStacks.GetComponent<ChipPileController>();
                       foreach (ChipStackController stackObject in chipPileController.Stacks)

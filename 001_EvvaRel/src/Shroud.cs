@@ -127,7 +127,7 @@ public class Shroud : MonoBehaviour
 		circleGO = GameObjectUtils.GetChildGameObjectByName(gameObject, "circle");
 		
 		// Ensure layer.
-		Util.SetLayerRecursively(gameObject, 16);
+		Util.SetLayerRecursively(gameObject, CommonConfig.LAYER_INDEX_TOPUI);
 		
 		// Started as its own coroutine so the wait loop below runs while the fade-in is still
 		// going.

@@ -259,7 +259,7 @@ public class SingleSymbolQuestProgressDialog : Dialog
 		EffectsManager.GetInstance().CreateAndAttachEffects("main", "Prefabs/Widgets/ChipPurchaseEffect", Milestones[justCompletedMilestone].ChipStacks, new Vector3(0f, 0f, 0f), (GameObject go) => 
 			{
 				chipRewardEffect = go;
-				CameraUtils.SetLayerRecursively(chipRewardEffect, 14);
+				CameraUtils.SetLayerRecursively(chipRewardEffect, CommonConfig.LAYER_INDEX_DIALOG_MASK);
 				Milestones[justCompletedMilestone].ChipStacks.transform.parent = MetaControllers.GetInstance().QuestController.transform;
 				RewardChipStacks = Milestones[justCompletedMilestone].ChipStacks;
 				if(MetaControllers.GetInstance().QuestController.CelebrationFactory.ShouldKeepAlphaForCelebration())

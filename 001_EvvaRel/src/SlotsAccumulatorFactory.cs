@@ -60,7 +60,7 @@ public class SlotsAccumulatorFactory : AccumulatorFactory
 		}
 		
 		// The whole side item hierarchy is put on layer 0.
-		Util.SetLayerRecursively(sideItem, 0);
+		Util.SetLayerRecursively(sideItem, CommonConfig.LAYER_INDEX_DEFAULT);
 		
 		// This runs even when the game prefabs were not found.
 		accumCallback(sideItem);

@@ -29,7 +29,7 @@ public class SlotsChallengeOptionController : ChallengeOptionController
 		}
 		
 		// Layer 16 is applied to the root and its children so the logo matches a single layer.
-		gameLogo.layer = 16;
+		gameLogo.layer = CommonConfig.LAYER_INDEX_TOPUI;
 		gameLogo.transform.parent = optionPic.transform.parent;
 		foreach(Transform t in gameLogo.GetComponentInChildren<Transform>())
 		{

@@ -54,7 +54,7 @@ public class SlotsGameTransition : GameTransition
 			}, true, true, false, true);
 
 		// Put on layer 14 so the logo renders only on the cameras that include that layer.
-		CameraUtils.SetLayerRecursively(gameLogo, 14);
+		CameraUtils.SetLayerRecursively(gameLogo, CommonConfig.LAYER_INDEX_DIALOG_MASK);
 		callback(gameLogo);
 	}
 

@@ -138,7 +138,7 @@ public class SlotsProgressiveHelpDialog : SliderDialog
 
                     // Moves each card onto layer 14, the same layer used for the tap effect in the
                     // tutorial.
-                    Util.SetLayerRecursively(o, 14);
+                    Util.SetLayerRecursively(o, CommonConfig.LAYER_INDEX_DIALOG_MASK);
                 }
             }
         });

@@ -104,7 +104,7 @@ class SlotsStripTransition : StripTransition
 			}, true, true, false, true);
 
 		// Layer 16, unlike the game logo, which uses 14.
-		CameraUtils.SetLayerRecursively(gameLogo, 16);
+		CameraUtils.SetLayerRecursively(gameLogo, CommonConfig.LAYER_INDEX_TOPUI);
 
 		callback(gameLogo);
 	}

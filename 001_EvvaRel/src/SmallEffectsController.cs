@@ -157,7 +157,7 @@ public class SmallEffectsController : EffectsControllerBase
 	/// <summary>
 	/// Layer 16 matches TopUI in the layer list used by SquareHighlightSparkleModule.
 	/// </summary>
-	private IEnumerator coInstantiateTouchEffect(Vector3 pos, int layer = 16)
+	private IEnumerator coInstantiateTouchEffect(Vector3 pos, int layer = CommonConfig.LAYER_INDEX_TOPUI)
 	{
 		GameObject particle = null;
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main", "prefabs/widgets/Under_Finger_Sparkle_01", (prefab) =>

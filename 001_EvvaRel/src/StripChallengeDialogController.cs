@@ -263,7 +263,7 @@ public class StripChallengeDialogController : Dialog
 			rightButton.SetActive(challengeMeta.ChallengeId + 1 <= numberOfChallenges - 1);
 			button.SetButtonEnabled(false);
 			rightButton.transform.localPosition = new Vector3(rightButton.transform.localPosition.x, rightButton.transform.localPosition.y, 2f);
-			rightButton.transform.FindChild("Base/Background").gameObject.layer = 8;
+			rightButton.transform.FindChild("Base/Background").gameObject.layer = CommonConfig.LAYER_INDEX_MAIN;
 		}
 		// Restore the centre's controller. GetCurrentChallengeMeta and transitionToGame must refer
 		// to the visible challenge, not the last side panel that was built.
@@ -634,7 +634,7 @@ public class StripChallengeDialogController : Dialog
 		}
 		SoundManager.GetInstance().PlaySoundEffect("main", SoundList.SFX_card_click_generic);
 		rightButton.SetActive(true);
-		rightButton.transform.FindChild("Base/Background").gameObject.layer = 16;
+		rightButton.transform.FindChild("Base/Background").gameObject.layer = CommonConfig.LAYER_INDEX_TOPUI;
 		ScalingButton button = rightButton.GetComponent<ScalingButton>();
 		button.SetButtonEnabled(true);
 		rightButton.transform.localPosition = new Vector3(rightButton.transform.localPosition.x, rightButton.transform.localPosition.y, 1f);
@@ -725,12 +725,12 @@ public class StripChallengeDialogController : Dialog
 		rightButton.SetActive(curChallenge.GetChallengeMeta().ChallengeId + 1 <= numberOfChallenges);
 		if (challenge != null)
 		{
-			rightButton.transform.FindChild("Base/Background").gameObject.layer = 16;
+			rightButton.transform.FindChild("Base/Background").gameObject.layer = CommonConfig.LAYER_INDEX_TOPUI;
 			rightButton.transform.localPosition = new Vector3(rightButton.transform.localPosition.x, rightButton.transform.localPosition.y, 1f);
 		}
 		else
 		{
-			rightButton.transform.FindChild("Base/Background").gameObject.layer = 8;
+			rightButton.transform.FindChild("Base/Background").gameObject.layer = CommonConfig.LAYER_INDEX_MAIN;
 			rightButton.transform.localPosition = new Vector3(rightButton.transform.localPosition.x, rightButton.transform.localPosition.y, 2f);
 		}
 		moving = true;

@@ -203,7 +203,7 @@ public class TreasureSymbolOnReelController : MonoBehaviour
       // leaves.
       flySymbol.transform.localPosition = new Vector3( currentSymbolInsertSymbol.transform.localPosition.x, currentSymbolInsertSymbol.transform.localPosition.y, currentSymbolInsertSymbol.transform.localPosition.z - 160);
       flySymbol.transform.localScale = currentSymbolInsertSymbol.transform.localScale;
-      CameraUtils.SetLayerRecursively(flySymbol, 15);
+      CameraUtils.SetLayerRecursively(flySymbol, CommonConfig.LAYER_INDEX_EFFECTS);
       ObjectsToBeCleared.Add(flySymbol);
       FireballDooberFlyScript flyScript = flySymbol.AddComponent<FireballDooberFlyScript>();
       Transform prePlaceGameObject = currentSymbolInsertSymbol.transform.FindChild("prePlacedGameObject");
@@ -240,7 +240,7 @@ public class TreasureSymbolOnReelController : MonoBehaviour
     if (rText != null)
     {
       rText.transform.position = new Vector3(symbolDestination.x, symbolDestination.y, 0);
-      GameObjectUtils.SetLayerRecursively(rText.gameObject, 16); //hack for UI rendering on top of titlebar
+      GameObjectUtils.SetLayerRecursively(rText.gameObject, CommonConfig.LAYER_INDEX_TOPUI); //hack for UI rendering on top of titlebar
       
       rText.SetRollUpTarget((decimal)totalWin, shortVersion);
       rText.SetLerpTargetTime((decimal)TextRollingTime);

@@ -204,7 +204,7 @@ public class WedgeEffectScript : MonoBehaviour
 	{
 		// The burst is spawned only while the wedge is still on layer 8; after clearing it is on
 		// layer 1 and gets no burst.
-		if (base.gameObject.layer == 8)
+		if (base.gameObject.layer == CommonConfig.LAYER_INDEX_MAIN)
 		{
 			yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main", "Prefabs/WheelBonus/Effects/WinningBurstEffect", delegate(GameObject prefab)
 			{
@@ -236,11 +236,11 @@ public class WedgeEffectScript : MonoBehaviour
 		}
 		// Layer 1 during the wait, then layer 8 unless clearing happened in the meantime, so a
 		// cleared wedge is not switched back.
-		CameraUtils.SetLayerRecursively(base.gameObject, 1);
+		CameraUtils.SetLayerRecursively(base.gameObject, CommonConfig.LAYER_INDEX_TRANSPARENT);
 		yield return new WaitForSeconds(this.wedgeWaitTime);
 		if (!this.HasBeenCleared)
 		{
-			CameraUtils.SetLayerRecursively(base.gameObject, 8);
+			CameraUtils.SetLayerRecursively(base.gameObject, CommonConfig.LAYER_INDEX_MAIN);
 		}
 		this.updatePostion = true;
 		this.startTime = Time.time;

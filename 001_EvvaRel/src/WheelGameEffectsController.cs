@@ -88,7 +88,7 @@ public class WheelGameEffectsController : EffectsControllerBase
 	{
 		if (this.window != null && this.window.MovingRoot != null)
 		{
-			CameraUtils.SetLayerRecursively(this.window.MovingRoot, 8);
+			CameraUtils.SetLayerRecursively(this.window.MovingRoot, CommonConfig.LAYER_INDEX_MAIN);
 			GoTween raiseTween = this.window.MovingRoot.transform.positionTo(this.windowMovingTime, Vector3.up * this.windowMovingOffset, true);
 			raiseTween.easeType = GoEaseType.BounceInOut;
 			yield return new WaitForSeconds(this.windowWaitingTime);
@@ -155,7 +155,7 @@ public class WheelGameEffectsController : EffectsControllerBase
 			this.flyingWedge = (GameObject)UnityEngine.Object.Instantiate(wedgeObj);
 			this.flyingWedge.transform.position = wedgeObj.transform.position + Vector3.back * 10f;
 			this.flyingWedge.transform.rotation = wedgeObj.transform.rotation;
-			CameraUtils.SetLayerRecursively(this.flyingWedge, 1);
+			CameraUtils.SetLayerRecursively(this.flyingWedge, CommonConfig.LAYER_INDEX_TRANSPARENT);
 			// Waits for the window to exist before the wedge script needs it; only "Melribex" uses
 			// its game-specific bundle.
 			yield return base.StartCoroutine(this.coTryCreateWindow((gameName != "Melribex") ? "main" : ConfigManager.Config.GetBundleForGame("Melribex"), "Prefabs/WheelBonus/WheelCalculationWindow"));
@@ -203,7 +203,7 @@ public class WheelGameEffectsController : EffectsControllerBase
 		}
 		// Puts the total on layer 15 and registers it for clearing before it flies to screen
 		// centre.
-		CameraUtils.SetLayerRecursively(this.textObj, 15);
+		CameraUtils.SetLayerRecursively(this.textObj, CommonConfig.LAYER_INDEX_EFFECTS);
 		AddObjToClearList(this.textObj);
 		this.textObj.transform.localPosition = new Vector3(this.textObj.transform.localPosition.x, this.textObj.transform.localPosition.y, 325f);
 		this.window.CutOffRollUp();
@@ -280,7 +280,7 @@ public class WheelGameEffectsController : EffectsControllerBase
 		if (this.flyingWedge != null)
 		{
 			// Sets HasBeenCleared so a wedge still waiting does not move back to layer 8.
-			CameraUtils.SetLayerRecursively(this.flyingWedge.gameObject, 1);
+			CameraUtils.SetLayerRecursively(this.flyingWedge.gameObject, CommonConfig.LAYER_INDEX_TRANSPARENT);
 			if (this.flyingWedge.GetComponent<WedgeEffectScript>() != null)
 			{
 				this.flyingWedge.GetComponent<WedgeEffectScript>().HasBeenCleared = true;
@@ -288,7 +288,7 @@ public class WheelGameEffectsController : EffectsControllerBase
 		}
 		if (this.window != null && this.window.MovingRoot != null)
 		{
-			CameraUtils.SetLayerRecursively(this.window.MovingRoot, 1);
+			CameraUtils.SetLayerRecursively(this.window.MovingRoot, CommonConfig.LAYER_INDEX_TRANSPARENT);
 			// ShowTotal followed by CutOffRollUp makes the next Update show the final total and
 			// stop the roll.
 			this.window.ShowTotal();
