@@ -75,7 +75,7 @@ public class StripUnlockDialog : Dialog
 			closeButton.SetActive(true);
 		}
 
-		GoTween stripScaleTween = stripUnlockAwardObject.transform.scaleTo(1.5f, STRIP_CARD_SCALE, false);
+		GoTween stripScaleTween = stripUnlockAwardObject.transform.scaleTo(STRIP_CARD_SCALE_SPEED, STRIP_CARD_SCALE, false);
 		stripScaleTween.easeType = GoEaseType.ElasticOut;
 		// Paused, then handed to EffectsManager to be started.
 		stripScaleTween.pause();
