@@ -257,7 +257,7 @@ public class GameTransition : ViewTransition
                     this.gameLogo = gameLogo;
                     this.gameLogo.transform.parent = transform;
                     // Starts below the view and bounces up to the target position.
-                    this.gameLogo.transform.localPosition = new Vector3(0.0f, LOGO_TWEEN_IN_START_Y, -13.0f);
+                    this.gameLogo.transform.localPosition = new Vector3(LOGO_TWEEN_IN_START_X, LOGO_TWEEN_IN_START_Y, LOGO_TWEEN_IN_START_Z);
                     this.gameLogo.transform.localScale = new Vector3(GetLogoTweenInStartScale(), GetLogoTweenInStartScale(), 1);
 
                     StartCoroutine("coUpdateLoadingText");
