@@ -127,7 +127,7 @@ public abstract class WheelBonusSubView : SubViewController
 	/// <summary>
 	/// The default offsets equal OFFSET_X and OFFSET_Y. The button starts disabled.
 	/// </summary>
-	protected GameObject CreateSpinButton(GameObject prefab, NinePointAnchor.Location location = NinePointAnchor.Location.LowerCenter, float xOffset=-140.0f, float yOffset=110)
+	protected GameObject CreateSpinButton(GameObject prefab, NinePointAnchor.Location location = NinePointAnchor.Location.LowerCenter, float xOffset=OFFSET_X, float yOffset=OFFSET_Y)
 	{
 		GameObject spinBtn = InstantiateAndAnchorPrefab(prefab, location, new Vector3(xOffset, yOffset, -150f));
 		spinButton = spinBtn.GetComponent<SpinButtonBase>();
