@@ -36,15 +36,14 @@ public class LevelUpEducationDialog : Dialog
 	{
 		base.Awake();
 		// lvUpCheckBox stays null when this object is not found.
-		GameObject gameObject = GameObject.Find("Body/Never");
-		if (gameObject != null)
+		GameObject neverObject = GameObject.Find("Body/Never");
+		if (neverObject != null)
 		{
-			this.lvUpCheckBox = gameObject.GetComponent<CheckboxBase>();
+			this.lvUpCheckBox = neverObject.GetComponent<CheckboxBase>();
 			this.lvUpCheckBox.OnCheckboxModifiedEvent += new CheckboxBase.CheckboxModifiedDelegate(this.OnLevelUpCheckboxModified);
 			if (PlayerPrefs.HasKey("PlayerPrefs_LevelUpDialogOn"))
 			{
-				int @int = PlayerPrefs.GetInt("PlayerPrefs_LevelUpDialogOn");
-				if (Convert.ToBoolean(@int))
+				if (Convert.ToBoolean(PlayerPrefs.GetInt("PlayerPrefs_LevelUpDialogOn")))
 				{
 					this.lvUpCheckBox.IsChecked = true;
 				}
@@ -89,8 +88,7 @@ public class LevelUpEducationDialog : Dialog
 		// so the first change writes 0.
 		if (PlayerPrefs.HasKey("PlayerPrefs_LevelUpDialogOn"))
 		{
-			int @int = PlayerPrefs.GetInt("PlayerPrefs_LevelUpDialogOn");
-			if (Convert.ToBoolean(@int))
+			if (Convert.ToBoolean(PlayerPrefs.GetInt("PlayerPrefs_LevelUpDialogOn")))
 			{
 				PlayerPrefs.SetInt("PlayerPrefs_LevelUpDialogOn", 0);
 			}
@@ -143,11 +141,10 @@ public class LevelUpEducationDialog : Dialog
 
 	public virtual void SetExperienceToNextLevel(long xpToNextLevel)
 	{
-		Dictionary<string, string> dictionary = new Dictionary<string, string>();
+		Dictionary<string, string> localizationParams = new Dictionary<string, string>();
 		// The value is shown as a percentage; 25 becomes "25%".
-		dictionary.Add("{0}", (xpToNextLevel * 1.0).ToString() + "%");
-		string text = Language.Get("DIALOG_VIP_LEVEL_EDU_XP_TO_NEXT_LVL", dictionary);
-		tk2dTextMeshUtils.SetText(this.xpToLevelText, text);
+		localizationParams.Add("{0}", (xpToNextLevel * 1.0).ToString() + "%");
+		tk2dTextMeshUtils.SetText(this.xpToLevelText, Language.Get("DIALOG_VIP_LEVEL_EDU_XP_TO_NEXT_LVL", localizationParams));
 	}
 
 	public void SetLoyaltyAwardVisible(bool isVisible)
@@ -162,10 +159,9 @@ public class LevelUpEducationDialog : Dialog
 
 	public void SetLoyaltyAwardAmountText(long loyaltyAmount)
 	{
-		Dictionary<string, string> dictionary = new Dictionary<string, string>();
-		dictionary.Add("{0}", Language.FormatNumberWithSperators((decimal)loyaltyAmount));
-		string text = Language.Get("DIALOG_VIP_LEVEL_EDU_LOYALTY_AMNT", dictionary);
-		tk2dTextMeshUtils.SetText(this.loyaltyAmountText, text);
+		Dictionary<string, string> localizationParams = new Dictionary<string, string>();
+		localizationParams.Add("{0}", Language.FormatNumberWithSperators((decimal)loyaltyAmount));
+		tk2dTextMeshUtils.SetText(this.loyaltyAmountText, Language.Get("DIALOG_VIP_LEVEL_EDU_LOYALTY_AMNT", localizationParams));
 		// This flag is only ever set here, never cleared.
 		if (loyaltyAmount == 0L)
 		{
@@ -183,10 +179,9 @@ public class LevelUpEducationDialog : Dialog
 
 	public virtual void SetChipAwardAmountText(long chipAmount)
 	{
-		Dictionary<string, string> dictionary = new Dictionary<string, string>();
-		dictionary.Add("{0}", Language.FormatNumberWithSperators((decimal)chipAmount));
-		string text = Language.Get("DIALOG_VIP_LEVEL_EDU_CHIP_AMNT", dictionary);
-		tk2dTextMeshUtils.SetText(this.chipAmountText, text);
+		Dictionary<string, string> localizationParams = new Dictionary<string, string>();
+		localizationParams.Add("{0}", Language.FormatNumberWithSperators((decimal)chipAmount));
+		tk2dTextMeshUtils.SetText(this.chipAmountText, Language.Get("DIALOG_VIP_LEVEL_EDU_CHIP_AMNT", localizationParams));
 		if (chipAmount == 0L)
 		{
 			this.chipsZero = true;
