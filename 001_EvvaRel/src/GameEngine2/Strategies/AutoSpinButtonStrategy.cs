@@ -41,7 +41,7 @@ namespace GameEngine2.Strategies
         {
             foreach (UIElementButtonStrategy autoSpinButton in AutoSpinButtons)
             {
-                // Need to StartCoroutine the UIElementButtonStrategy.Init() so that it runs serially with other UIElementButtonStrategy.Init() coroutines (this fixes autospin undefined behavior, TTP#50033705)
+                // Need to StartCoroutine the UIElementButtonStrategy.Init() so that it runs serially with other UIElementButtonStrategy.Init() coroutines (this fixes autospin undefined behavior)
                 yield return StartCoroutine(autoSpinButton.Init());
                 autoSpinButton.setButtonPressedEvent(HandlePressedEvent);
                 autoSpinButton.setLockedButtonPressedEvent(HandleLockedButtonPressedEvent);
