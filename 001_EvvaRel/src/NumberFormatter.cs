@@ -29,7 +29,7 @@ public class NumberFormatter
 		new decimal(1000),
 		new decimal(1000000),
 		new decimal(1000000000),
-		new decimal(-727379968, 232, 0, false, 0)
+		new decimal(1000000000000)
 	};
 
 	private static string format = "#,##0.##";

@@ -74,11 +74,11 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 		/// These are decimal(lo, mid, hi, negative, scale) constructors. Example: (8, …, scale 1)
 		/// is 0.8, 105 at scale 2 is 1.05, and 27 at scale 3 is 0.027.
 		/// </summary>
-		protected decimal BoundLowerPercentage = new decimal(8, 0, 0, false, 1);
+		protected decimal BoundLowerPercentage = 0.8m;
 
-		protected decimal BoundHigherPercentage = new decimal(105, 0, 0, false, 2);
+		protected decimal BoundHigherPercentage = 1.05m;
 
-		protected decimal CounterChangeRate = new decimal(27, 0, 0, false, 3);
+		protected decimal CounterChangeRate = 0.027m;
 
 		public bool claimNextWin;
 
