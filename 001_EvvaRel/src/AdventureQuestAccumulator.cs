@@ -596,7 +596,7 @@ public class AdventureQuestAccumulator : BaseAccumulator
             int progress = Convert.ToInt32(currentAdventure.NodeProgress.GoalAccrued);
             int target = Convert.ToInt32(currentAdventure.NodeProgress.GoalTarget);
             // A GoalTarget of 0 gives Infinity or NaN here rather than an exception.
-            float percent = ((float)progress / (float)target);
+            float percent = (progress / (float)target);
             if (currentMeterFill != percent && canAccumulate)
             {
                 yield return StartCoroutine(this.AccumulateBananaMeter(percent));

@@ -290,7 +290,7 @@ public class AdventureQuestProgressDialog : SliderDialog {
       if (stageContainer != null && config.StageEffectPrefab.go != null) {
         // This name is what ClearEffectsInStage searches for when it removes the stage effect.
         string effectContainerName        = string.Format("{0}_Effects", stageContainer.name);
-        GameObject stageEffectPrefab      = GameObject.Instantiate(config.StageEffectPrefab.go) as GameObject;
+        GameObject stageEffectPrefab      = GameObject.Instantiate(config.StageEffectPrefab.go);
         stageEffectPrefab.transform.SetParent(stageContainer.transform, false);
         stageEffectPrefab.name            = effectContainerName;
       }
@@ -458,7 +458,7 @@ public class AdventureQuestProgressDialog : SliderDialog {
     AdventureNodeProgress nodeProgress = progress.CurrentNodeProgress;
     // A GoalTarget of zero gives a floating division with an infinite or NaN result, not an
     // exception.
-    double progressPercentage          = progress.IsInCompleteState ? 1.0f : (double)nodeProgress.GoalAccrued/(double)nodeProgress.GoalTarget;
+    double progressPercentage          = progress.IsInCompleteState ? 1.0f : nodeProgress.GoalAccrued/(double)nodeProgress.GoalTarget;
 
     _progressBar.SetProgressMeter((float)progressPercentage);
   }

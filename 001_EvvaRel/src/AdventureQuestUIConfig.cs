@@ -438,7 +438,7 @@ public class AdventureQuestUIConfig : ScriptableObject
             var newPosition = new Vector3(stagePrototype.transform.position.x + (offset * i),
                stagePrototype.transform.position.y, stagePrototype.transform.position.z);
 
-            var clone = UnityEngine.Object.Instantiate(stagePrototype, newPosition, stagePrototype.transform.rotation) as GameObject;
+            var clone = UnityEngine.Object.Instantiate(stagePrototype, newPosition, stagePrototype.transform.rotation);
 
             // Attached it to the container
             clone.transform.SetParent(stageParent.transform);

@@ -47,7 +47,7 @@ public class AdventureQuestUINodeConfig
       sprite.Scale.Scale = component.transform.localScale;
 
       // Active config
-      var config = (object)ActiveNode == (object)sprite ? ActiveNode : InactiveNode;
+      var config = ActiveNode == sprite ? ActiveNode : InactiveNode;
       config.Position.Offset = component.transform.localPosition;
       config.Rotation.Rotation = component.transform.localRotation.eulerAngles;
       config.Scale.Scale = component.transform.localScale;

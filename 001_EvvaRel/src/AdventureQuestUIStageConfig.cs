@@ -308,7 +308,7 @@ public class AdventureQuestUIStageConfig
 
 		for(int j = 1; j < count; j++)
 		{
-			GameObject aLayer = UnityEngine.Object.Instantiate(prototype.gameObject, prototype.transform.position, prototype.transform.rotation) as GameObject;
+			GameObject aLayer = UnityEngine.Object.Instantiate(prototype.gameObject, prototype.transform.position, prototype.transform.rotation);
 			aLayer.transform.SetParent(parent);
 			aLayer.name = name.Substring(0, i) + string.Format("_{0}", j);
 			layers.SetValue(aLayer.transform, j);

@@ -173,7 +173,7 @@ public class AnticipationSparkleModule : MonoBehaviour
 	{	
 		// The rest of init reads effect, so it relies on this callback having run by the end of
 		// the frame.
-		AssetBundleManager.GetAssetFromBundle<GameObject>("slot_lib", "SizzleEffects/SizzleEffectsPrefab", prefab => { effect = Instantiate(prefab) as GameObject; });
+		AssetBundleManager.GetAssetFromBundle<GameObject>("slot_lib", "SizzleEffects/SizzleEffectsPrefab", prefab => { effect = Instantiate(prefab); });
 		yield return new WaitForEndOfFrame();
 		
 		//Set sizes from inspector

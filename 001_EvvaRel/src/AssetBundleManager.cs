@@ -719,7 +719,7 @@ public class AssetBundleManager : Manager {
         manifestDate = manifestFromCdn.Meta._Date;
 
         Dictionary< string , object > manifestBundles = manifest[ MANIFEST_BUNDLES_KEY ] as Dictionary< String , object >;
-        foreach( KeyValuePair < string , AssetManifest.Bundle > b in ( manifestFromCdn as AssetManifest ).Bundles ) {
+        foreach( KeyValuePair < string , AssetManifest.Bundle > b in manifestFromCdn.Bundles ) {
             AssetManifest.Bundle bundle = b.Value;
             Dictionary< string , object > data = new Dictionary< string , object >() {
                 { BUNDLE_ROOT_URL_KEY, rootUrl },

@@ -309,7 +309,7 @@ public class BonusPurchaseWheel : MonoBehaviour {
 			"Prefabs/CenterButton",
 			(GameObject prefab) =>
 			{
-				spinButton = Instantiate(prefab) as GameObject;
+				spinButton = Instantiate(prefab);
 				ViewManager.ChangeLayersRecursively(spinButton, "Dialog");
 				spinButton.transform.parent = root.transform;
 				spinButton.transform.localPosition = new Vector3(77, -174, -50);
@@ -324,7 +324,7 @@ public class BonusPurchaseWheel : MonoBehaviour {
 			EFFECT_PREFAB_LOCATION_PREFIX + WHEEL_EFFECT_LOCATION_PREFIX + "MultiplierWheelEffect",
 			(GameObject prefab) =>
 			{
-				ambientWheelEffect = Instantiate(prefab) as GameObject;
+				ambientWheelEffect = Instantiate(prefab);
 				ambientWheelEffect.transform.parent = root.transform;
 				ambientWheelEffect.transform.localPosition = wheelCore.transform.localPosition;
 				ambientWheelEffect.AddComponent<UnpausableEffect>().AppendToChildren();
@@ -335,7 +335,7 @@ public class BonusPurchaseWheel : MonoBehaviour {
 			"prefabs/WheelRing",
 			(GameObject prefab) =>
 			{
-				wheelRing = Instantiate(prefab) as GameObject;
+				wheelRing = Instantiate(prefab);
 				ViewManager.ChangeLayersRecursively(wheelRing, "Dialog");
 				wheelRing.transform.parent = root.transform;
 				wheelRing.transform.localPosition = new Vector3(77, -174, -50);
@@ -385,7 +385,7 @@ public class BonusPurchaseWheel : MonoBehaviour {
 
 				// This field holds only the most recently loaded effect; earlier instances stay
 				// parented to their wedges.
-				maxValueWedgeIdleEffect = Instantiate(prefab) as GameObject;
+				maxValueWedgeIdleEffect = Instantiate(prefab);
 				maxValueWedgeIdleEffect.transform.parent = applyToMe;
 				
 				// Adjust the position so that the effect will not intersect the wheel text
@@ -540,7 +540,7 @@ public class BonusPurchaseWheel : MonoBehaviour {
 		{
 			// For recovery the wheel is turned by whole wedges, e.g. index 3 of ten gives 108
 			// degrees.
-			float rot = setIndex * (360f/(float)values.Length);
+			float rot = setIndex * (360f/values.Length);
 			wheelCore.transform.eulerAngles = new Vector3(wheelCore.transform.eulerAngles.x, wheelCore.transform.eulerAngles.y, wheelCore.transform.eulerAngles.z + rot);
 		}
 	}

@@ -162,7 +162,7 @@ public class BonusPurchaseWheelCore : WheelBonusCore {
 
         }
 
-        GameObject textGo = Instantiate(wheelTextPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject textGo = Instantiate(wheelTextPrefab, Vector3.zero, Quaternion.identity);
         textGo.name = "WheelText_" + index;
 
         textGo.transform.parent = wedgeGO.transform;
@@ -171,7 +171,7 @@ public class BonusPurchaseWheelCore : WheelBonusCore {
 
 		// Text rotation counters the wedge angle, e.g. index 2 of ten, horizontal: -90 + 72 = -18,
 		// applied as 18.
-		float rot = ((this.horizontalDisplay) ? -90 : 0) + (360f / ((float)wheelSections) * index);
+		float rot = ((this.horizontalDisplay) ? -90 : 0) + (360f / wheelSections * index);
         textGo.transform.eulerAngles = new Vector3(0, 0, -rot);
 
         tk2dTextMesh mesh = textGo.GetComponent<tk2dTextMesh>();
@@ -189,7 +189,7 @@ public class BonusPurchaseWheelCore : WheelBonusCore {
             "Prefabs/Dialogs/PB_Flipper",
             (GameObject prefab) =>
             {
-                GameObject flipper = Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
+                GameObject flipper = Instantiate(prefab, Vector3.zero, Quaternion.identity);
                 flipper.layer = LayerMask.NameToLayer("Dialog");
                 flipper.transform.parent = transform.parent;
                 flipper.GetComponent<WheelBonusFlipper>().setTargetWheel(this);
@@ -272,7 +272,7 @@ public class BonusPurchaseWheelCore : WheelBonusCore {
 
 		// A random pad of up to a third of a wedge on either side, e.g. up to 12 degrees for ten
 		// wedges, so the wheel does not always land in the wedge's centre.
-		float randPadOnOneSide = UnityEngine.Random.Range(0.0f,(360f / wheelSections) / (float)3) * ((UnityEngine.Random.Range(0,10) % 2 == 0) ? 1 : -1);
+		float randPadOnOneSide = UnityEngine.Random.Range(0.0f,(360f / wheelSections) / 3) * ((UnityEngine.Random.Range(0,10) % 2 == 0) ? 1 : -1);
 
 		this.targetAngle = index * (360f / wheelSections) + randPadOnOneSide + this.DefaultAngle;
 		// Slowdown starts wheelStopAnglePad degrees before the target, so with a pad of 720 the

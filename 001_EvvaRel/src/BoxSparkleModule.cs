@@ -108,7 +108,7 @@ public class BoxSparkleModule : MonoBehaviour {
 		// values must match prefab names.
 		Coroutine<GameObject> prefab = AssetBundleManager.GetAssetFromBundle<GameObject>("main", "prefabs/effects/BoxSparkleEffects/BoxSparkle" + selectionNum, false);
 		yield return prefab.coroutine;
-		effect = (GameObject)Instantiate(prefab.Value);
+		effect = Instantiate(prefab.Value);
 		Vector3 newScale = new Vector3(width, height, 1f);
 		// Kept inactive until shaders, seed and box are set up, so it never shows half-configured.
 		effect.SetActive(false);

@@ -108,7 +108,7 @@ public class CameraManager : Manager
 		{
 			if (colorPrefab != null)
 			{
-				fadeColor = Instantiate(colorPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+				fadeColor = Instantiate(colorPrefab, Vector3.zero, Quaternion.identity);
 				// Needs the main or sub-view camera active. If neither is, ActiveCamera returns
 				// null and this line throws.
 				fadeColor.transform.parent = ActiveCamera().transform;

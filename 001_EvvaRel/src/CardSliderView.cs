@@ -180,7 +180,7 @@ public class CardSliderView : SubViewController
         // Rounds up so a partial page still counts. For example, 13 entries at 6 per page gives 3
         // pages. This relies on SetupLayoutConfig having set rows and columns first, because the
         // defaults leave m_numColumnsPerPage at -1.
-        m_numCardPages = (int)Mathf.Ceil((float)m_numCardDataEntries / (float)m_cardsPerPage);
+        m_numCardPages = (int)Mathf.Ceil(m_numCardDataEntries / (float)m_cardsPerPage);
 
         float containerHeight = m_numRows * m_rowHeight;
         float containerWidth;
@@ -277,7 +277,7 @@ public class CardSliderView : SubViewController
 
             if (null != cachedCardPrefab)
             {
-                GameObject newCard = (GameObject)Instantiate(cachedCardPrefab);
+                GameObject newCard = Instantiate(cachedCardPrefab);
                 newCard.transform.parent = m_slider.GetUITransform();
 
                 CalculateCardPosition(newCard, numCreatedCards);

@@ -368,7 +368,7 @@ public class ChallengeAccumulator : MonoBehaviour
 		}
 		if(challenge.GoalRelationship == "AND")
 		{
-			totalProgress /= (decimal)numGoals;
+			totalProgress /= numGoals;
 		}
 		return totalProgress;
 	}

@@ -95,7 +95,7 @@ public class ChallengeOptionController : MonoBehaviour
                     // Unity's overloaded null check catches that.
                     if (this != null && go != null)
                     {
-                        var prog = Instantiate(go, Vector3.zero, Quaternion.identity) as GameObject;
+                        var prog = Instantiate(go, Vector3.zero, Quaternion.identity);
                         prog.transform.parent = this.transform;
                         prog.transform.localPosition = new Vector3(510f, -20f, -1f);
                         prog.transform.localScale = Vector3.one;

@@ -116,7 +116,7 @@ public class ChallengeProgressController : MonoBehaviour
             {
                 formattedPercentage = 100;
             }
-            progressBar.SetProgressMeter(((float)formattedPercentage) / 100f);
+            progressBar.SetProgressMeter(formattedPercentage / 100f);
         }
     }
 }

@@ -176,7 +176,7 @@ public class CheckboxBase : GuiWidgetBase
             RaycastHit hitInfo;
             // The hit test uses the last known position, so a release off the checkbox does not
             // toggle it.
-            bool isColliderHit = ColliderHit((Vector2)startPoint, out hitInfo);
+            bool isColliderHit = ColliderHit(startPoint, out hitInfo);
 
             // If input is still down
             if(isStillActive)

@@ -60,7 +60,7 @@ public class ChinaMysteryDooberFlyScript : MonoBehaviour
         
         // The burst is parented to the target at its origin so it follows the target; CleanUp
         // destroys it.
-        MeterBurstPrefabInstant = Instantiate(meterBurstPrefab) as GameObject;
+        MeterBurstPrefabInstant = Instantiate(meterBurstPrefab);
         MeterBurstPrefabInstant.transform.parent = target.transform;
         MeterBurstPrefabInstant.transform.localPosition = Vector3.zero;
 

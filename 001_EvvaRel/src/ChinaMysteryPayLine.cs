@@ -83,7 +83,7 @@ public class ChinaMysteryPayLine : MonoBehaviour, EvvaRel.Framework.IPayLine
 			// overflows.
 			int dif = (int)y2-(int)y1;
 			float heightOffset = 0.5f*dif;
-			GameObject segment = (GameObject)GameObject.Instantiate(linePrefab);
+			GameObject segment = GameObject.Instantiate(linePrefab);
 			segment.transform.parent = slotsSubView.viewAnchors.middleCenter.transform;
 			segments.Add(segment);
 			tk2dSprite lineSeg=segment.GetComponent<tk2dSprite>();

@@ -50,7 +50,7 @@ public class ChipStack : MonoBehaviour
 				
 				if(chipPrefab != null)
 				{
-					GameObject chip = (GameObject)Instantiate(chipPrefab, new Vector3(0f, 0f, 0f), Quaternion.identity);
+					GameObject chip = Instantiate(chipPrefab, new Vector3(0f, 0f, 0f), Quaternion.identity);
 
 					Util.SetLayerRecursively(chip, gameObject.layer);
 				

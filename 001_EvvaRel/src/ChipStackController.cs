@@ -47,7 +47,7 @@ public class ChipStackController : MonoBehaviour
                 // -1 per index puts higher chips in front.
                 for (int i = ChipCount - 1; i >= 0; --i)
                 {
-                    GameObject newChip = Instantiate(chipPrefab, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
+                    GameObject newChip = Instantiate(chipPrefab, new Vector3(0, 0, 0), Quaternion.identity);
                     newChip.transform.parent = transform;
                     newChip.transform.localPosition = Vector3.zero;
                     newChip.GetComponent<tk2dSprite>().scale = new Vector3(ChipScale, ChipScale, ChipScale);

@@ -77,7 +77,7 @@ public class ChipStackFly : MonoBehaviour {
 			Destroy(gameObject);
 			
 			//Doober
-			GameObject dooberHit = (GameObject)Instantiate(dooberHitPrefab);
+			GameObject dooberHit = Instantiate(dooberHitPrefab);
 			dooberHit.transform.position = ScreenUtils.GetResoPos(ResourceFlyOffManager.ResourceFlyOffType.Chip);
 			
 			ParticleEmitControllerScript pe = dooberHit.GetComponent<ParticleEmitControllerScript>();
@@ -94,7 +94,7 @@ public class ChipStackFly : MonoBehaviour {
 		if(Time.time-lastMeterEffectTime>meterEffectCooldown)  //Limit Chip Meter effects
 		{
 			//Chip Meter Effect 
-			GameObject meterEffect = (GameObject)Instantiate(meterEffectPrefab);
+			GameObject meterEffect = Instantiate(meterEffectPrefab);
 			meterEffect.transform.position = ScreenUtils.GetResoPos(ResourceFlyOffManager.ResourceFlyOffType.Chip);
 			EffectsManager.GetInstance().WinCelebrationEffectsCtrller.AddObjToClearList(meterEffect);
 			lastMeterEffectTime = Time.time;			

@@ -21,7 +21,7 @@ public class CompUIGameObject : CompUIBase
     public override void Apply (GameObject go)
     {
         if (Gameobject != null) {
-            ReturnGameObject = Object.Instantiate (Gameobject, Vector3.zero, Quaternion.identity) as GameObject;
+            ReturnGameObject = Object.Instantiate (Gameobject, Vector3.zero, Quaternion.identity);
         }
 
         if (ReturnGameObject != null) {

@@ -76,7 +76,7 @@ public class CurrentChallengeDialogSection : StripChallengeDialogSection {
             continue;
           }
 
-          GameObject option = Instantiate(go, Vector3.zero, Quaternion.identity) as GameObject;
+          GameObject option = Instantiate(go, Vector3.zero, Quaternion.identity);
           option.transform.parent = transform;
           option.transform.localPosition = new Vector3(0, (((ROW_HEIGHT * i) + (ROW_HEIGHT / 2)) * -1), -1f); // position them next to each other in the dialog
           option.transform.localScale = Vector3.one;

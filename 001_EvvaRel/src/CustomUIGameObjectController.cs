@@ -12,7 +12,7 @@ public class CustomUIGameObjectController : CustomUIBaseController
             {
                 // The prefab is placed at the world origin first; the parent, scale and position
                 // below then put it at this object's local origin at unit scale.
-                instantiatedGO = Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
+                instantiatedGO = Instantiate(prefab, Vector3.zero, Quaternion.identity);
                 if (instantiatedGO != null)
                 {
                     instantiatedGO.transform.parent = this.gameObject.transform;

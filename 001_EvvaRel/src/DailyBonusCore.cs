@@ -97,7 +97,7 @@ public class DailyBonusCore : WheelBonusCore
         }
 
         // If the text prefab failed to load, it is still null here and instantiating it fails.
-        GameObject textGo = GameObject.Instantiate(wheelTextPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject textGo = GameObject.Instantiate(wheelTextPrefab, Vector3.zero, Quaternion.identity);
         textGo.transform.parent = wedgeGO.transform;
         textGo.transform.localPosition = new Vector3(0.0f, 350f, -10f);
         // Each label is rotated against its wedge. For example, with 10 sections, index 3 is
@@ -118,7 +118,7 @@ public class DailyBonusCore : WheelBonusCore
             "Prefabs/Flipper",
 			(prefab) =>
 			{
-				GameObject flipperGO = GameObject.Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
+				GameObject flipperGO = GameObject.Instantiate(prefab, Vector3.zero, Quaternion.identity);
 				flipperGO.transform.parent = transform.parent;
 				flipperGO.transform.localPosition = new Vector3(0f, 273f, -360f);
 				

@@ -9,7 +9,7 @@ public class DailyBonusFlipper : WheelBonusFlipper
         base.setTargetWheel(newWheel);
         // The highlight is replaced with a copy of itself that is parented to the wheel. This is
         // meant to run once; calling it again copies the copy.
-        segmentHighlightSprite = UnityEngine.Object.Instantiate(segmentHighlightSprite) as GameObject;
+        segmentHighlightSprite = UnityEngine.Object.Instantiate(segmentHighlightSprite);
         segmentHighlightSprite.transform.parent = targetWheel;
         segmentHighlightSprite.transform.localPosition = Vector3.zero;
         segmentHighlightSprite.transform.localRotation = Quaternion.identity;

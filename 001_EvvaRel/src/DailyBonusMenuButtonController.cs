@@ -13,7 +13,7 @@ public class DailyBonusMenuButtonController : MonoBehaviour {
 	private Tooltip tooltip;
 
 	void Awake(){
-		scalingButton = GetComponent<ScalingButton>() as ScalingButton;
+		scalingButton = GetComponent<ScalingButton>();
 		if(scalingButton == null){
 			// Try child as well
 			scalingButton = GetComponentInChildren<ScalingButton>();

@@ -420,7 +420,7 @@ public class Dialog : MonoBehaviour {
 			// The shadow is a copy of the title made as its first child; later calls reuse child
 			// 0, so any other child the title already has would be taken as the shadow.
 			if(titleText.transform.childCount == 0) {
-				titleTextShadow = (GameObject)Instantiate(titleText);
+				titleTextShadow = Instantiate(titleText);
 				titleTextShadow.transform.parent = titleText.transform;
 				// The offset of 3 right, 5 down and 1 back puts the shadow behind the title and
 				// below it to the right.

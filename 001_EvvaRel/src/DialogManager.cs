@@ -44,7 +44,7 @@ public class DialogManager : Manager, IDialogManager {
 		GameObject goDialog = null;
 		
 		if (beforeAwake == null) {
-			goDialog = GameObject.Instantiate(dialogPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+			goDialog = GameObject.Instantiate(dialogPrefab, Vector3.zero, Quaternion.identity);
 		} else {
 			goDialog = dialogPrefab.BeforeAwakeInstantiate<GameObject>(beforeAwake);
 		}
@@ -247,7 +247,7 @@ public class DialogManager : Manager, IDialogManager {
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>(bundleName,
 			prefabPath,
 			delegate(GameObject prefab){
-				GameObject go = (GameObject)GameObject.Instantiate (prefab);
+				GameObject go = GameObject.Instantiate (prefab);
 				if (parent != null)
 				{
 					go.transform.localScale = parent.transform.localScale;

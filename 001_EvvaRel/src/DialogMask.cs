@@ -46,7 +46,7 @@ public class DialogMask : MonoBehaviour
 			"Prefabs/Dialogs/DialogMask",
 			delegate(GameObject maskPrefab){
 				
-				maskGO = (GameObject)GameObject.Instantiate(maskPrefab);
+				maskGO = GameObject.Instantiate(maskPrefab);
 				Transform maskTransform = maskGO.transform;
 				
 				// GAMEOBJECT parents to the dialog anchor first so the layout runs in anchor

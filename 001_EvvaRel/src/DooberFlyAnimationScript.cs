@@ -231,7 +231,7 @@ public class DooberFlyAnimationScript : DooberFlyAnimationScriptBase {
 			
 			if (dooberHitPrefab != null)
 			{
-				dooberHit = Instantiate(dooberHitPrefab) as GameObject;
+				dooberHit = Instantiate(dooberHitPrefab);
 				dooberHit.transform.position = ScreenUtils.GetResoPos(ResourceFlyOffManager.ResourceFlyOffType.Chip);
 				EffectsManager.GetInstance().WinCelebrationEffectsCtrller.AddObjToClearList(dooberHit);
 			}
@@ -244,7 +244,7 @@ public class DooberFlyAnimationScript : DooberFlyAnimationScriptBase {
 			
 			if (TimeManager.GetInstance().RealTime - lastMeterEffectTime > meterEffectCooldown && meterEffectPrefab != null)
 			{
-				meterEffect = Instantiate(meterEffectPrefab) as GameObject;
+				meterEffect = Instantiate(meterEffectPrefab);
 				meterEffect.transform.position = ScreenUtils.GetResoPos(ResourceFlyOffManager.ResourceFlyOffType.Chip) + Vector3.back * 30;
 				EffectsManager.GetInstance().WinCelebrationEffectsCtrller.AddObjToClearList(meterEffect);
 

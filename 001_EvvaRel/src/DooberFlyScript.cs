@@ -84,7 +84,7 @@ public class DooberFlyScript : MonoBehaviour
 
 		if (meterBurstPrefab != null)
 		{
-			GameObject prefab = Instantiate(meterBurstPrefab) as GameObject;
+			GameObject prefab = Instantiate(meterBurstPrefab);
 			prefab.transform.position = target.transform.position;
 		}
 

@@ -444,7 +444,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer, DorveRo.Rewards.IRewa
 		{
 			return Rewards.PurchaseReward(rewardId, firstName, lastName, email);
 		}, transaction => {
-			successCallback((transaction as DorveRo.Network.Transaction<DorveRo.Network.Models.Purchases.PurchasedReward>).Response as DorveRo.Rewards.IPurchasedReward);
+			successCallback((transaction as DorveRo.Network.Transaction<DorveRo.Network.Models.Purchases.PurchasedReward>).Response);
         }, transaction => { 
 			// The default is an empty error response, so failureCallback always receives an
 			// object, even when the body is not JSON.
@@ -915,7 +915,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer, DorveRo.Rewards.IRewa
 					switch (gameName)
 					{
 					case "Beanstalk": return Games.BeanstalkController.ReSpin();
-					default: PSLog.LogError((UnityEngine.MonoBehaviour)this, "Attempt to call Slots_ReSpin with unknown gameName[" + gameName + "]", true, false); return null;
+					default: PSLog.LogError(this, "Attempt to call Slots_ReSpin with unknown gameName[" + gameName + "]", true, false); return null;
 					}
 				}, (transaction) =>
 				{
@@ -938,7 +938,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer, DorveRo.Rewards.IRewa
 					switch (gameName)
 					{
 					case "Velnonex": return Games.VelnonexController.SpinTilWinSpin();
-					default: PSLog.LogError((UnityEngine.MonoBehaviour)this, "Attempt to call Slots_SpinTilWinSpin with unknown gameName[" + gameName + "]", true, false); return null;
+					default: PSLog.LogError(this, "Attempt to call Slots_SpinTilWinSpin with unknown gameName[" + gameName + "]", true, false); return null;
 					}
 				}, (transaction) =>
 				{
@@ -961,7 +961,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer, DorveRo.Rewards.IRewa
 					{
 					case "CaddyShaq":
 						return Games.CaddyShaqController.ShaqSpin(); default:
-						PSLog.LogError((UnityEngine.MonoBehaviour)this, "Attempt to call Slots_ShaqSpin with unknown gameName[" + gameName + "]", true, false);
+						PSLog.LogError(this, "Attempt to call Slots_ShaqSpin with unknown gameName[" + gameName + "]", true, false);
 						return null;
 					}
 				}, (transaction) =>
@@ -1244,7 +1244,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer, DorveRo.Rewards.IRewa
 
 			default:
 				{
-					PSLog.LogError((UnityEngine.MonoBehaviour)this, "Attempt to call Generic_WheelBonus_Spin with unknown command[" + command + "]", true, false);
+					PSLog.LogError(this, "Attempt to call Generic_WheelBonus_Spin with unknown command[" + command + "]", true, false);
 					return null;
 				}
 			}

@@ -144,7 +144,7 @@ public class EffectsDooberIt : MonoBehaviour {
                     Debug.Log("Attached Effect already exists");
                 }
                 else {
-                    attachEffect = Instantiate(attachedEffect) as GameObject;
+                    attachEffect = Instantiate(attachedEffect);
                     attachEffect.SetActive(false);
                     attachEffect.name = "AttachEffect";
                     attachEffect.transform.parent = doober.transform;
@@ -176,7 +176,7 @@ public class EffectsDooberIt : MonoBehaviour {
             // If a starting effect is assigned, instantiate it and paster it at the 
             // position of the doobering object.
             if (startingEffect != null) {
-                startEffect = Instantiate(startingEffect) as GameObject;
+                startEffect = Instantiate(startingEffect);
                 startEffect.SetActive(false);
                 startEffect.name = "StartEffect";
                 startEffect.transform.position = doober.transform.position;
@@ -189,7 +189,7 @@ public class EffectsDooberIt : MonoBehaviour {
             // If an ending effect is assigned, instantiate it and paster it at the 
             // position of the target.
             if (endingEffect != null) {
-                endEffect = Instantiate(endingEffect) as GameObject;
+                endEffect = Instantiate(endingEffect);
                 endEffect.SetActive(false);
                 endEffect.name = "EndEffect";
                 endEffect.transform.position = endPosition;

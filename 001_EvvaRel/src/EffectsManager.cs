@@ -56,7 +56,7 @@ public abstract class EffectsManager : Manager
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>(
 			bundle, path,  (GameObject prefab) => {
 				if (objToAdd != null) {
-					GameObject obj = GameObject.Instantiate(prefab) as GameObject;
+					GameObject obj = GameObject.Instantiate(prefab);
 					obj.transform.parent = objToAdd.transform;
 					obj.transform.localPosition = new Vector3(-10, 4f, -15);
 					BtnIdleObj = obj;

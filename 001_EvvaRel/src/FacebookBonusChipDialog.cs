@@ -103,7 +103,7 @@ public class FacebookBonusChipDialog : Dialog {
 	{
 		// Example: 5000 might be shown in short form with up to 2 decimals, followed by the
 		// uppercased currency name and "!".
-		tk2dTextMeshUtils.SetText(m_chipAmountText, NumberFormatter.FormatNumber((long)numChips, NumberFormatter.FORMATTING.SHORT, 2) + " " + ConfigManager.Config.CURRENCY_NAME.ToUpper() + "!");
+		tk2dTextMeshUtils.SetText(m_chipAmountText, NumberFormatter.FormatNumber(numChips, NumberFormatter.FORMATTING.SHORT, 2) + " " + ConfigManager.Config.CURRENCY_NAME.ToUpper() + "!");
 	}
 
 	public override void OnOk()

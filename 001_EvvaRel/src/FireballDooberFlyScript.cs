@@ -72,7 +72,7 @@ public class FireballDooberFlyScript : DooberFlyScript
 		// create burst effect
 		if (meterBurstPrefab != null) 
 		{
-			this.burstEffect = GameObject.Instantiate(meterBurstPrefab) as GameObject;
+			this.burstEffect = GameObject.Instantiate(meterBurstPrefab);
 			if (shortVersion) 
 			{
 				burstEffect.GetComponent<Animator>().Play("Short");

@@ -171,7 +171,7 @@ public abstract class GameObjectSliderArea : MonoBehaviour
 
 			if (null != objPrefab)
 			{
-				GameObject obj = (GameObject)Instantiate(objPrefab);		
+				GameObject obj = Instantiate(objPrefab);		
 			  	obj.transform.parent = m_slider.GetUITransform();
 	
 				// Set position based on index

@@ -25,7 +25,7 @@ public static class GameObjectUtils
     }
     public static GameObject AddNewChild(GameObject parent, GameObject prefab, Vector3? offset = null, Vector3? scale = null)
     {
-		GameObject go = MonoBehaviour.Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
+		GameObject go = MonoBehaviour.Instantiate(prefab, Vector3.zero, Quaternion.identity);
         return AddExistingChild(parent, go, offset, scale);
     }
     /// <summary>
@@ -41,7 +41,7 @@ public static class GameObjectUtils
         Vector3 scale = prefab.transform.localScale;
 
         //Create the game object.
-        GameObject go = MonoBehaviour.Instantiate(prefab) as GameObject;
+        GameObject go = MonoBehaviour.Instantiate(prefab);
 
         //Not all game objects will have a RectTransform
         RectTransform rt = go.GetComponent<RectTransform>();
@@ -89,7 +89,7 @@ public static class GameObjectUtils
         }
         else
         {
-            result = MonoBehaviour.Instantiate(go) as GameObject;
+            result = MonoBehaviour.Instantiate(go);
             if (result == null)
             {
                 Trace.TraceError("[GameObjectUtils] InstantiateFromResourceBundle: Unable to instantiate prefab[" + assetPath + "]");
@@ -133,7 +133,7 @@ public static class GameObjectUtils
             }
             else
             {
-                result = MonoBehaviour.Instantiate(prefab) as GameObject;
+                result = MonoBehaviour.Instantiate(prefab);
                 if (result == null)
                 {
                     Trace.TraceError("[GameObjectUtils] InstantiateFromBundle: Unable to instantiate prefab[" + assetPath + "] in " + (bundleName == null ? "resourceBundle[main]" : "bundle[" + bundleName + "]"));
@@ -400,7 +400,7 @@ public static class GameObjectUtils
     
     public static void AddBoxCollider(GameObject objectToAddTo)
     {	
-        BoxCollider collider = (BoxCollider) objectToAddTo.AddComponent<BoxCollider>();
+        BoxCollider collider = objectToAddTo.AddComponent<BoxCollider>();
         // GetGameObjectBounds returns local-space values, which matches what BoxCollider.center
         // and size expect.
         Bounds colliderBounds = GameObjectUtils.GetGameObjectBounds(objectToAddTo);
@@ -679,7 +679,7 @@ public static class GameObjectUtils
 			return null;
 		}
 		
-		GameObject go = MonoBehaviour.Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
+		GameObject go = MonoBehaviour.Instantiate(prefab, Vector3.zero, Quaternion.identity);
 		go.transform.parent = target.gameObject.transform;
 		go.transform.localPosition = offset;
 
@@ -890,7 +890,7 @@ public static class GameObjectUtils
             asGameObjectActive = asGameObject.activeSelf;
             asGameObject.SetActive(false);
         }
-        T result = MonoBehaviour.Instantiate(unityObject) as T;
+        T result = MonoBehaviour.Instantiate(unityObject);
         
         if (result == null)
         {

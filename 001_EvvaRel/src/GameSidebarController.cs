@@ -33,7 +33,7 @@ public class GameSidebarController : MonoBehaviour
 	/// <returns></returns>
 	private GameObject AddAndPosition(GameObject prefab)
 	{
-		GameObject item = Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
+		GameObject item = Instantiate(prefab, Vector3.zero, Quaternion.identity);
 		item.transform.parent = this.gameObject.transform;
 		item.transform.position = this.gameObject.transform.position;
 		return item;
@@ -236,7 +236,7 @@ public class GameSidebarController : MonoBehaviour
 		IEnumerable<T> cs =
 			from it in sideItems
 			where it.gameObject.GetComponent<T>() != null
-			select (it.gameObject.GetComponent<T>() as T);
+			select it.gameObject.GetComponent<T>();
 		T c = cs.FirstOrDefault();
 		
 		return c;

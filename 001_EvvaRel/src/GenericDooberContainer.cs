@@ -23,7 +23,7 @@ public class GenericDooberContainer : MonoBehaviour
     /// </summary>
     protected virtual IEnumerator coDooberReward(Action DooberFinished = null, Action DooberStarted = null)
     {
-        GameObject instantiantedPath = UnityEngine.Object.Instantiate(DooberCatMullRomPath) as GameObject;
+        GameObject instantiantedPath = UnityEngine.Object.Instantiate(DooberCatMullRomPath);
         instantiantedPath.SetActive(false);
         instantiantedPath.transform.parent = EndPathTarget.transform;
         instantiantedPath.transform.localPosition = Vector3.zero;

@@ -60,7 +60,7 @@ public class LegacyPinwheel : MonoBehaviour
                     {
                         // Example: 8 starbursts are placed 45 degrees apart. The division is
                         // integer, so counts that do not divide 360 leave a gap.
-                        GameObject starBurst = Instantiate(starburstPrefab, Vector3.zero, Quaternion.Euler(0f, 0f, i * (360 / numStarbursts))) as GameObject;
+                        GameObject starBurst = Instantiate(starburstPrefab, Vector3.zero, Quaternion.Euler(0f, 0f, i * (360 / numStarbursts)));
                         starBurst.transform.parent = transform;
                         starBurst.transform.localPosition = new Vector3(0f, 0f, 0f);
                         starBurst.transform.localScale = new Vector3(starBurstSize.x, starBurstSize.y, 1.0f);

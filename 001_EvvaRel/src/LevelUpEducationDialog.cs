@@ -160,7 +160,7 @@ public class LevelUpEducationDialog : Dialog
 	public void SetLoyaltyAwardAmountText(long loyaltyAmount)
 	{
 		Dictionary<string, string> localizationParams = new Dictionary<string, string>();
-		localizationParams.Add("{0}", Language.FormatNumberWithSperators((decimal)loyaltyAmount));
+		localizationParams.Add("{0}", Language.FormatNumberWithSperators(loyaltyAmount));
 		tk2dTextMeshUtils.SetText(this.loyaltyAmountText, Language.Get("DIALOG_VIP_LEVEL_EDU_LOYALTY_AMNT", localizationParams));
 		// This flag is only ever set here, never cleared.
 		if (loyaltyAmount == 0L)
@@ -180,7 +180,7 @@ public class LevelUpEducationDialog : Dialog
 	public virtual void SetChipAwardAmountText(long chipAmount)
 	{
 		Dictionary<string, string> localizationParams = new Dictionary<string, string>();
-		localizationParams.Add("{0}", Language.FormatNumberWithSperators((decimal)chipAmount));
+		localizationParams.Add("{0}", Language.FormatNumberWithSperators(chipAmount));
 		tk2dTextMeshUtils.SetText(this.chipAmountText, Language.Get("DIALOG_VIP_LEVEL_EDU_CHIP_AMNT", localizationParams));
 		if (chipAmount == 0L)
 		{

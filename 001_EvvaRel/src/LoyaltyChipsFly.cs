@@ -91,7 +91,7 @@ public class LoyaltyChipsFly : MonoBehaviour
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main", "prefabs/widgets/Loyalty_Doober_Starting_Burst", (go) => {
 			GetComponent<ParticleEmitter>().emit = true;
 			hasStartedEmitting = true;
-			GameObject prefab = Instantiate(go) as GameObject;
+			GameObject prefab = Instantiate(go);
 			prefab.transform.position = this.transform.position;
 			prefab.transform.parent = ScreenUtils.GetSubview();
 			Destroy(prefab, 5);
@@ -146,13 +146,13 @@ public class LoyaltyChipsFly : MonoBehaviour
 						}
 
 						// create a doober
-						GameObject prefab = Instantiate(loyaltyDooberPrefab) as GameObject;
+						GameObject prefab = Instantiate(loyaltyDooberPrefab);
 						prefab.transform.position = ScreenUtils.GetResoPos (ResourceFlyOffManager.ResourceFlyOffType.Loyalty);
 						prefab.transform.parent = ScreenUtils.GetSubview();
 						Destroy (prefab, 5);
 
 						// create meter effect
-						GameObject meterEffect = Instantiate(meterEffectPrefab) as GameObject;
+						GameObject meterEffect = Instantiate(meterEffectPrefab);
 						meterEffect.transform.position = ScreenUtils.GetResoPos (ResourceFlyOffManager.ResourceFlyOffType.Loyalty);
 						meterEffect.transform.parent = ScreenUtils.GetSubview();
 						Destroy (meterEffect, 5);

@@ -84,7 +84,7 @@ public class LuxorWheelBonusCore : WheelBonusCore {
 			);
 		}
 
-		GameObject textGo = Instantiate( wheelTextPrefab , Vector3.zero, Quaternion.identity ) as GameObject;
+		GameObject textGo = Instantiate( wheelTextPrefab , Vector3.zero, Quaternion.identity );
 		textGo.transform.parent = wedgeGO.transform;
 		textGo.transform.localPosition = new Vector3( 0, 360, -2 );
 		// Labels sit at the centre of each slice: with ten sections, index 3 is turned to -108
@@ -105,7 +105,7 @@ public class LuxorWheelBonusCore : WheelBonusCore {
 				}
 			);
 		}
-		GameObject spokeGO = Instantiate( wheelSpokePrefab , Vector3.zero, Quaternion.identity ) as GameObject;
+		GameObject spokeGO = Instantiate( wheelSpokePrefab , Vector3.zero, Quaternion.identity );
 		spokeGO.transform.parent = this.transform;
 		spokeGO.transform.localPosition = new Vector3( 0, 0, -1 );
 		// Spokes are offset by half a slice so they fall on slice borders: index 3 with ten
@@ -247,7 +247,7 @@ public class LuxorWheelBonusCore : WheelBonusCore {
 			"Prefabs/WheelBonus/Flipper",
 			delegate(GameObject prefab) {
 
-				GameObject flipper = Instantiate( prefab, Vector3.zero, Quaternion.identity ) as GameObject;
+				GameObject flipper = Instantiate( prefab, Vector3.zero, Quaternion.identity );
 				// Parented beside the wheel, not under it, so the flipper does not rotate with the
 				// spin.
 				flipper.transform.parent = this.transform.parent;

@@ -108,7 +108,7 @@ public class MainMenu : PopSlideItem
 
 		
 		// xOffset is added once here. Changing it after Awake has no effect on visibleOffset.
-		visibleOffset.x += (float)xOffset;
+		visibleOffset.x += xOffset;
 		Transform container;
 		ScalingButton button;
 		
@@ -365,7 +365,7 @@ public class MainMenu : PopSlideItem
 	public override void Lock()
 	{			
 		base.Lock ();
-		((tk2dBaseSprite)gripSprite).SetSprite("Menu_Grip_Disabled");
+		gripSprite.SetSprite("Menu_Grip_Disabled");
 		// This requires that Awake found the Facebook container, otherwise facebookLoginButton is
 		// unassigned.
 		facebookLoginButton.SetButtonEnabled(false);
@@ -379,7 +379,7 @@ public class MainMenu : PopSlideItem
 	public override void Unlock ()
 	{			
 		base.Unlock ();
-		((tk2dBaseSprite)gripSprite).SetSprite("Menu_Grip");
+		gripSprite.SetSprite("Menu_Grip");
 		facebookLoginButton.SetButtonEnabled(true);
 	}	
 	

@@ -222,7 +222,7 @@ public class MetaSidebarController : MonoBehaviour
 		IEnumerable<T> cs =
 			from it in sideItems
 			where it.gameObject.GetComponent<T>() != null
-			select (it.gameObject.GetComponent<T>() as T);
+			select it.gameObject.GetComponent<T>();
 		T c = cs.FirstOrDefault();
 		
 		return c;

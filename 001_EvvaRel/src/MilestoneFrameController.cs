@@ -110,7 +110,7 @@ public class MilestoneFrameController : MonoBehaviour
 
         // Progress as a fraction, e.g. 3 of 4 gives 0.75. A GoalTarget of zero makes this a
         // division by zero in float, giving NaN or infinity.
-        float progress = (float)milestone.GoalAccrued/(float)milestone.GoalTarget;
+        float progress = milestone.GoalAccrued/(float)milestone.GoalTarget;
 
         progressBar.SetProgressMeter(progress);
 

@@ -86,7 +86,7 @@ public class MirageWheelBonusCore : WheelBonusCore
                 wheelTextPrefab = prefab;
             }, false, false);
         }
-        GameObject textGo = Instantiate(wheelTextPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject textGo = Instantiate(wheelTextPrefab, Vector3.zero, Quaternion.identity);
         textGo.transform.parent = wedgeGO.transform;
         textGo.transform.localPosition = new Vector3(0, 400, -2);
 
@@ -108,7 +108,7 @@ public class MirageWheelBonusCore : WheelBonusCore
             }, false, false);
         }
         
-        GameObject spokeGO = Instantiate(wheelSpokePrefab, Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject spokeGO = Instantiate(wheelSpokePrefab, Vector3.zero, Quaternion.identity);
         // Spokes are parented to the wheel core, not the wedge. The extra half step puts each one
         // on the boundary between wedges: with ten sections, index 0 gives 18°.
         spokeGO.transform.parent = this.transform;
@@ -138,7 +138,7 @@ public class MirageWheelBonusCore : WheelBonusCore
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("Mirage")
 			, "prefabs/WheelBonus/Flipper", (prefab) =>
 		{
-			GameObject flipper = Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
+			GameObject flipper = Instantiate(prefab, Vector3.zero, Quaternion.identity);
 			// The flipper is a sibling of the wheel, not a child, so it does not turn with it.
 			flipper.transform.parent = this.transform.parent;
             flipper.transform.localPosition = new Vector3(0, -20, -2);

@@ -90,7 +90,7 @@ public class MonsterManiacsWheelBonusCore : WheelBonusCore
 
         // Depends on the load above finishing within this coroutine; if the bundle lookup fails,
         // wheelTextPrefab stays null here.
-        GameObject textGo = Instantiate(wheelTextPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject textGo = Instantiate(wheelTextPrefab, Vector3.zero, Quaternion.identity);
         textGo.transform.parent = wedgeGO.transform;
         textGo.transform.localPosition = new Vector3(0f, 360f, -6f);
         // Counter-rotates the label by the wedge angle; with 10 sections wedge 3 sits at 108
@@ -112,7 +112,7 @@ public class MonsterManiacsWheelBonusCore : WheelBonusCore
             });
         }
 
-        GameObject spokeGO = Instantiate(wheelSpokePrefab, Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject spokeGO = Instantiate(wheelSpokePrefab, Vector3.zero, Quaternion.identity);
         // Spokes are parented to the wheel itself, not the wedge, so they keep the absolute
         // rotation set next.
         spokeGO.transform.parent = transform;
@@ -260,7 +260,7 @@ public class MonsterManiacsWheelBonusCore : WheelBonusCore
     {
         yield return AssetBundleManager.GetAssetFromBundle(ConfigManager.Config.GetBundleForGame("MonsterManiacs"), "Prefabs/WheelBonus/Flipper", (GameObject prefab) =>
         {
-            GameObject flipperGO = Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
+            GameObject flipperGO = Instantiate(prefab, Vector3.zero, Quaternion.identity);
             // The flipper is parented beside the wheel rather than under it, so it does not spin
             // with the wheel.
             flipperGO.transform.parent = transform.parent;

@@ -24,7 +24,7 @@ public class NestedPrefabLoader : MonoBehaviour
 		{
 			if (prefab != null && this != null)
 			{
-				InstantiatedObject = (GameObject)Instantiate(prefab);
+				InstantiatedObject = Instantiate(prefab);
 				InstantiatedObject.name = ClonedGameObjectName;
 				InstantiatedObject.transform.parent = transform;
 				InstantiatedObject.transform.localPosition = Vector3.zero;

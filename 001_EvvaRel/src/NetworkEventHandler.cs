@@ -626,7 +626,7 @@ public class NetworkEventHandler : MonoBehaviour
         {
             case 1: // Store
             case 3: // Offer
-                PlayerProgressManager.GetInstance().UpdateBalances(creditsPurchased, loyaltyPurchased, (decimal) 0);
+                PlayerProgressManager.GetInstance().UpdateBalances(creditsPurchased, loyaltyPurchased, 0);
                 EventManager.OnUpdateChipDisplay(true, true);
                 break;
             case 2: // Sale

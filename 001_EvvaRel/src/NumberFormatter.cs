@@ -67,7 +67,7 @@ public class NumberFormatter
 		{
 			// One group per three digits, rounded up: 1,500 has 4 digits, giving index 2 and
 			// "1.5K".
-			notationIndex = (int)Mathf.Ceil((float)length / 3f);
+			notationIndex = (int)Mathf.Ceil(length / 3f);
 		}
 		else
 		{
@@ -89,7 +89,7 @@ public class NumberFormatter
 			previousDecimals = decimals;
 			format = "#,##0." + new string('#', decimals);
 		}
-		text = Math.Round((decimal)num / Notation[notationIndex], decimals).ToString(format);
+		text = Math.Round(num / Notation[notationIndex], decimals).ToString(format);
 		if (options.HasFlag(FORMATTING.SPACE_IN_BETWEEN))
 		{
 			text += " ";

@@ -44,7 +44,7 @@ public class OnTapPlayEffect : MonoBehaviour
 		{
 			// A new instance is made on every allowed tap, and nothing here destroys it. It stays
 			// inactive until the delay in PlayEffects has passed.
-			GameObject gameObjectInstance = GameObject.Instantiate( particleEffectToPlay ) as GameObject;
+			GameObject gameObjectInstance = GameObject.Instantiate( particleEffectToPlay );
 			gameObjectInstance.SetActive( false );
 			gameObjectInstance.transform.parent = transform;                            // set the particle effect into this parent's transform
 			// The world position is reset before the offset is applied, so the offset is relative

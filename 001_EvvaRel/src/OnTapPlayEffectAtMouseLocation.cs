@@ -41,7 +41,7 @@ public class OnTapPlayEffectAtMouseLocation : MonoBehaviour
 	{
 		if( mouseOver && unTapped && Input.GetMouseButtonUp( 0 ) )
 		{
-			GameObject gameObjectInstance = GameObject.Instantiate( particleEffectToPlay ) as GameObject;
+			GameObject gameObjectInstance = GameObject.Instantiate( particleEffectToPlay );
 			gameObjectInstance.SetActive( false );
 			// ScreenToWorldPoint keeps the camera-space depth of Input.mousePosition, which is
 			// usually 0, so the point lies on the camera's near side. The z is fixed further down.

@@ -30,7 +30,7 @@ public class PaytablePaylineDisplay : MonoBehaviour {
 		// duplicate RowN children.
 		for(int i=1; i<rowsInPaylines; i++)
 		{
-			GameObject payline = GameObject.Instantiate(Rows.transform.Find("Row0").gameObject) as GameObject;
+			GameObject payline = GameObject.Instantiate(Rows.transform.Find("Row0").gameObject);
 			payline.name = "Row" + i;
 			payline.transform.parent = Rows.transform;
 			payline.transform.localScale = Vector3.one;

@@ -47,7 +47,7 @@ public class PaytablePaylines : MonoBehaviour {
 					Vector3 pos = Vector3.right*((float)(i/6)-3) *PAYLINE_SPACING_X-
 								  Vector3.up   *(float)((i%6)-1.5f)*PAYLINE_SPACING_Y+
 								  Vector3.forward*(-1);
-					paylines[i] = ((GameObject)Instantiate(prefab)).GetComponent<PaytablePaylineDisplay>();
+					paylines[i] = Instantiate(prefab).GetComponent<PaytablePaylineDisplay>();
 					paylines[i].rowsInPaylines = config.rows;
 					paylines[i].columnsInPaylines = config.columns;
 					paylines[i].transform.parent = transform;

@@ -53,7 +53,7 @@ public class Pinwheel : MonoBehaviour
         {
             if (starburstPrefab != null) 
             {
-                GameObject prefab = Instantiate(starburstPrefab, new Vector3(0, 0, -1), Quaternion.Euler(90, 0, 0)) as GameObject;
+                GameObject prefab = Instantiate(starburstPrefab, new Vector3(0, 0, -1), Quaternion.Euler(90, 0, 0));
                 prefab.transform.parent = transform;
             }
             // Keeps depth but snaps x and y to the parent origin.

@@ -324,7 +324,7 @@ public class QuestSymbolOnReelController : MonoBehaviour {
 		// Delays instantiation by one frame.
 		yield return null;
 		
-		GameObject doober = GameObject.Instantiate( dooberPrefab, Vector3.zero, Quaternion.identity ) as GameObject;
+		GameObject doober = GameObject.Instantiate( dooberPrefab, Vector3.zero, Quaternion.identity );
 				
 		doober.transform.position = origin + offset;
 		// Pulls the effect toward the camera so it draws above the reels.

@@ -105,7 +105,7 @@ public class ReelSymbolEffectFlyScript : DooberFlyScript
         }
         // Each doober adds exactly one to the accumulator, and only after it lands.
         MetaControllers.GetInstance().QuestController.QuestAccumulator.StartCoroutine(MetaControllers.GetInstance().QuestController.QuestAccumulator.Accumulate(1));
-		GameObject meterBurst = GameObject.Instantiate(meterBurstPrefab) as GameObject;
+		GameObject meterBurst = GameObject.Instantiate(meterBurstPrefab);
         meterBurst.transform.position = target.transform.position;
 
         if (SpriteObj != null)

@@ -213,7 +213,7 @@ public class RepeatableSymbolQuestProgressDialog : SliderDialog
 			{
 				rewardImage.SetupController(UIConfig.Rewards[rewardIndex].Image, "main", string.Empty);
 				shroudGlow.transform.parent.gameObject.SetActive(false);
-				if ((UnityEngine.Object)UIConfig.Rewards[rewardIndex].ImageObject.go != (UnityEngine.Object)null)
+				if (UIConfig.Rewards[rewardIndex].ImageObject.go != null)
 				{
 					GameObject rewardObject = GameObjectUtils.AddAndPosition(UIConfig.Rewards[rewardIndex].ImageObject.go, rewardImage.gameObject);
 					if (rewardObject != null)
@@ -228,8 +228,8 @@ public class RepeatableSymbolQuestProgressDialog : SliderDialog
 			}
 			else
 			{
-				float textureWidth = ((Texture)UIConfig.Rewards[rewardIndex].ImageShroud.Image.texture).width;
-				float textureHeight = ((Texture)UIConfig.Rewards[rewardIndex].ImageShroud.Image.texture).height;
+				float textureWidth = UIConfig.Rewards[rewardIndex].ImageShroud.Image.texture.width;
+				float textureHeight = UIConfig.Rewards[rewardIndex].ImageShroud.Image.texture.height;
 				float rectWidth = UIConfig.Rewards[rewardIndex].ImageShroud.Image.textureRect.width;
 				float rectHeight = UIConfig.Rewards[rewardIndex].ImageShroud.Image.textureRect.height;
 				// This offset is a quarter of the gap between the full texture and the sprite
@@ -286,10 +286,10 @@ public class RepeatableSymbolQuestProgressDialog : SliderDialog
 	{
 		progressDialogSubHeader.SetupController(UIConfig.SubHeaderText, "main", string.Empty);
 		GameObject textBacker = GameObjectUtils.GetChildGameObjectByName(progressDialogSubHeader.gameObject, "TextBacker");
-		if ((UnityEngine.Object)textBacker != (UnityEngine.Object)null)
+		if (textBacker != null)
 		{
 			tk2dSlicedSprite slicedSprite = textBacker.GetComponent<tk2dSlicedSprite>();
-			if ((UnityEngine.Object)slicedSprite != (UnityEngine.Object)null)
+			if (slicedSprite != null)
 			{
 				slicedSprite.dimensions = new Vector2(progressDialogSubHeader.gameObject.GetComponent<Renderer>().bounds.size.x + 60f, slicedSprite.dimensions.y);
 			}
@@ -634,7 +634,7 @@ public class RepeatableSymbolQuestProgressDialog : SliderDialog
 					// Index stays -1 if the reward id is not in mysteryBoxes, and
 					// NewDragonInHatchery then skips the burst effect.
 					index = Convert.ToInt32(new string(QuestInfo.justRecievedReward.Name.ToCharArray().Where((char c) => char.IsDigit(c)).ToArray())) - 1;
-					if ((UnityEngine.Object)UIConfig.Rewards[index].ImageObject.go != (UnityEngine.Object)null)
+					if (UIConfig.Rewards[index].ImageObject.go != null)
 					{
 						GameObject rewardObject = GameObjectUtils.AddAndPosition(UIConfig.Rewards[index].ImageObject.go, progressDialogMysteryBox.gameObject);
 						if (rewardObject != null)

@@ -55,7 +55,7 @@ public class ResourceFlyOffManager : Manager
         {
             if (flyOffPrefab != null)
             {
-		            GameObject flyOff = Instantiate(flyOffPrefab, startingTransform.position, Quaternion.identity) as GameObject;
+		            GameObject flyOff = Instantiate(flyOffPrefab, startingTransform.position, Quaternion.identity);
 
                     flyOff.transform.parent = parentTransform;
 

@@ -620,7 +620,7 @@ public class RewardsView : CardSliderView
 			{
 				GameObject go = cardList[currentCardIndex].go;
 				RewardPropertyData cardConfig = cardList[currentCardIndex].config;
-				if ((UnityEngine.Object)go != (UnityEngine.Object)null)
+				if (go != null)
 				{
 					card = go.GetComponent<ProgressCard>();
 					card.Init(cardConfig.Id.ToString());

@@ -108,21 +108,21 @@ public class SingleSymbolQuestProgress : QuestProgress, IQuestSymbolProgress
 	{
 		int totalMilestones = Quest.QuestProgress.MilestoneProgress.Count;
 		// With no milestones this is 0/0, which gives NaN.
-		return (float) CompletedMilestones / (float) totalMilestones;
+		return CompletedMilestones / (float) totalMilestones;
 	}
 	
 	public override float OverallProgress()
 	{		
 		float overallSymbolProgress = 0;
 		// Sums across all milestones: 5 of 10 plus 10 of 20 gives 15/30 = 0.5.
-		overallSymbolProgress = (float) SymbolCount / (float) SymbolGoal;
+		overallSymbolProgress = SymbolCount / (float) SymbolGoal;
 		
 		return overallSymbolProgress;
 	}
 	
 	public override float CurrentMilestoneProgress() 
 	{
-		return (float) CurrentMilestoneSymbolProgress() / (float) CurrentMilestoneSymbolTotal();
+		return CurrentMilestoneSymbolProgress() / (float) CurrentMilestoneSymbolTotal();
 	}
 	
 	public override void UpdateQuestProgress(PlayerQuestState progress)

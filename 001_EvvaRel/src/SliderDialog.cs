@@ -135,7 +135,7 @@ public class SliderDialog : Dialog
 		var leftButtonCor = AssetBundleManager.GetAssetFromBundle<GameObject>("main", "prefabs/widgets/NP-leftButton"); 
 		yield return leftButtonCor.coroutine;
 		
-		GameObject btnLeft = (GameObject)Instantiate(leftButtonCor.Value);		
+		GameObject btnLeft = Instantiate(leftButtonCor.Value);		
 		leftButton = btnLeft.GetComponentInChildren<ScalingButton>();
 		if (leftButton)
 		{
@@ -149,7 +149,7 @@ public class SliderDialog : Dialog
 				
 		var rightButtonCor = AssetBundleManager.GetAssetFromBundle<GameObject>("main", "prefabs/widgets/NP-rightButton"); 
 		yield return rightButtonCor.coroutine;
-		GameObject btnRight = (GameObject)Instantiate(rightButtonCor.Value);		
+		GameObject btnRight = Instantiate(rightButtonCor.Value);		
 		rightButton = btnRight.GetComponentInChildren<ScalingButton>();
 		if (rightButton)
 		{
@@ -225,7 +225,7 @@ public class SliderDialog : Dialog
 				if (pageIndicator != null)
 					pageIndicator.ChangePage(-1);
 			}
-			else if ( dragOffset.x < 0.0f && cardIndex < (int)(cards.Count-1))
+			else if ( dragOffset.x < 0.0f && cardIndex < (cards.Count-1))
 			{
 				cardIndex++;
 				NewPageActive(cardIndex);

@@ -38,7 +38,7 @@ public class SlotsAnalyticsConfig : AnalyticsConfig
 		{
 			// Returns a copy of the first entry with this id, so callers can change it without
 			// touching the shared table.
-			return this.events.Find(x => x.eventId == eventId ? true : false).CreateCopy() as SlotsTrackingEvent;
+			return this.events.Find(x => x.eventId == eventId ? true : false).CreateCopy();
 		}
 		else
 		{

@@ -136,7 +136,7 @@ public class SlotsMultiLevelProgressiveHelpDialog : SliderDialog
 								// twenty-first win.
 								if (count < 20)
 								{
-									GameObject winnerGo = GameObject.Instantiate(prefab) as GameObject;
+									GameObject winnerGo = GameObject.Instantiate(prefab);
 									winnerGo.transform.parent = WinnerSlider.transform;
 									MultiProgressiveWinner winner = winnerGo.GetComponent<MultiProgressiveWinner>();
 									Winners.Add(winner);		

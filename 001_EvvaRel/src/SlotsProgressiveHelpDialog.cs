@@ -122,7 +122,7 @@ public class SlotsProgressiveHelpDialog : SliderDialog
                 // entries in the same order.
                 if (winEvent.AmountWon > 0)
                 {
-                    GameObject o = (GameObject)Object.Instantiate(prefab);
+                    GameObject o = Object.Instantiate(prefab);
                     o.transform.parent = winnerSlider.transform;
 
                     ProgressiveWinner winner = o.GetComponent<ProgressiveWinner>();

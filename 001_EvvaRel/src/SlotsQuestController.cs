@@ -150,7 +150,7 @@ public class SlotsQuestController : QuestController
         SlotsQuestController c = null;
         if (gob != null)
         {
-            c = gob.GetComponent<SlotsQuestController>() as SlotsQuestController;
+            c = gob.GetComponent<SlotsQuestController>();
             if (c == null)
             {
                 c = GameObjectUtils.CreateChildObjectWithComponent<SlotsQuestController>(parent, "SlotsQuestController");

@@ -12,7 +12,7 @@ public class SlotsTreasureHuntController : TreasureHuntController
         SlotsTreasureHuntController ctrl = null;
         if (gob != null)
         {
-            ctrl = gob.GetComponent<SlotsTreasureHuntController>() as SlotsTreasureHuntController;
+            ctrl = gob.GetComponent<SlotsTreasureHuntController>();
             // A child with this name but no controller gets a second child with the same name.
             if (ctrl == null)
             {

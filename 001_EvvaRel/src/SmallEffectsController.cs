@@ -16,7 +16,7 @@ public class SmallEffectsController : EffectsControllerBase
 		float startTime = TimeManager.GetInstance().RealTime;
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main", "prefabs/widgets/Loyalty_Return", (prefab) =>
 		{
-			GameObject loyaltyChipObj = GameObject.Instantiate(prefab) as GameObject;
+			GameObject loyaltyChipObj = GameObject.Instantiate(prefab);
 			LoyaltyChipsFly chipsFly = loyaltyChipObj.GetComponent<LoyaltyChipsFly>();
 			chipsFly.setClaimId(claimId);
 			loyaltyChipObj.transform.parent = ScreenUtils.GetSubview();
@@ -43,7 +43,7 @@ public class SmallEffectsController : EffectsControllerBase
 		float startTime = TimeManager.GetInstance().RealTime;
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main", "prefabs/widgets/Xp_Return", (prefab) =>
 		{
-			GameObject xpObj = GameObject.Instantiate(prefab) as GameObject;
+			GameObject xpObj = GameObject.Instantiate(prefab);
 			XpIconsFly xpFly = xpObj.GetComponent<XpIconsFly>();
 			xpFly.setClaimId(claimId);
 			xpObj.transform.parent = ScreenUtils.GetSubview();
@@ -122,7 +122,7 @@ public class SmallEffectsController : EffectsControllerBase
 			// destroy below.
 			if (vipIcon != null)
 			{
-				levelUpEffect = GameObject.Instantiate(go) as GameObject;
+				levelUpEffect = GameObject.Instantiate(go);
 				levelUpEffect.transform.parent = vipIcon.transform.parent;
 				levelUpEffect.transform.localPosition = vipIcon.transform.localPosition;
 			}
@@ -162,7 +162,7 @@ public class SmallEffectsController : EffectsControllerBase
 		GameObject particle = null;
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main", "prefabs/widgets/Under_Finger_Sparkle_01", (prefab) =>
 		{
-			particle = UnityEngine.Object.Instantiate(prefab) as GameObject;
+			particle = UnityEngine.Object.Instantiate(prefab);
 			particle.transform.position = pos;
 			particle.transform.parent = ScreenUtils.GetSubview();
 		});

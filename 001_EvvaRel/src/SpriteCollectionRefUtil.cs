@@ -64,7 +64,7 @@ public static class SpriteCollectionRefUtil
 
     public static GameObject InstantiateWithPlaceholders(GameObject prefab, SpriteDataReferences refs)
     {
-        GameObject instance = (GameObject)Object.Instantiate(prefab);
+        GameObject instance = Object.Instantiate(prefab);
         InitializePlaceholders(refs, instance);
         return instance;
     }

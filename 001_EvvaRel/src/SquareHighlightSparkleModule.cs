@@ -181,7 +181,7 @@ public class SquareHighlightSparkleModule : MonoBehaviour
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main", "Prefabs/effects/SquareHighlightSparkleEffects/SquareHighlightSparkle", (prefab) =>
 	{
 		// Init the effect
-		effect = Instantiate(prefab) as GameObject;
+		effect = Instantiate(prefab);
 		// The effect stays hidden until every side and shader is set up, so a half-configured
 		// frame is never drawn.
 		effect.SetActive(false);

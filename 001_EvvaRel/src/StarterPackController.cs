@@ -48,7 +48,7 @@ public class StarterPackController : MonoBehaviour
 	{
 		get
 		{
-			return IAPProduct == null ? (float)0:IAPProduct.CreditsTotal; 
+			return IAPProduct == null ? 0:IAPProduct.CreditsTotal; 
 		}
 	}
 

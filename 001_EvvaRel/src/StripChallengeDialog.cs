@@ -214,7 +214,7 @@ public class StripChallengeDialog : Dialog {
 		GameObject topSection = null;
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main", "prefabs/Dialogs/Challenges/ChallengeDialogSections/CurrentChallengeDialogSection"
 		, (go) => {
-		 topSection = (GameObject) UnityEngine.Object.Instantiate( go, Vector3.zero, Quaternion.identity);
+		 topSection = UnityEngine.Object.Instantiate( go, Vector3.zero, Quaternion.identity);
 		 topSection.transform.parent = sectionsUiRoot.transform;
 		 topSection.transform.localScale = Vector3.one;
 		}, 
@@ -224,7 +224,7 @@ public class StripChallengeDialog : Dialog {
 
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main", "prefabs/Dialogs/Challenges/ChallengeDialogSections/AwardsChallengeDialogSection"
 		, (go) => {
-		bottomSection = (GameObject) UnityEngine.Object.Instantiate( go, Vector3.zero, Quaternion.identity);
+		bottomSection = UnityEngine.Object.Instantiate( go, Vector3.zero, Quaternion.identity);
 		bottomSection.transform.parent = sectionsUiRoot.transform;
 		bottomSection.transform.localScale = Vector3.one;
 		}, 

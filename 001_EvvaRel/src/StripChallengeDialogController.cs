@@ -361,7 +361,7 @@ public class StripChallengeDialogController : Dialog
 		GameObject topSection = null;
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main", "prefabs/Dialogs/Challenges/ChallengeDialogSections/CurrentChallengeDialogSection", delegate(GameObject go)
 		{
-			topSection = (UnityEngine.Object.Instantiate(go, Vector3.zero, Quaternion.identity) as GameObject);
+			topSection = UnityEngine.Object.Instantiate(go, Vector3.zero, Quaternion.identity);
 			topSection.transform.parent = parentUI.transform;
 			topSection.transform.localScale = Vector3.one;
 		}, false, false, false, true);
@@ -378,7 +378,7 @@ public class StripChallengeDialogController : Dialog
 		GameObject bottomSection = null;
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main", "prefabs/Dialogs/Challenges/ChallengeDialogSections/AwardsChallengeDialogSection", delegate(GameObject go)
 		{
-			bottomSection = (UnityEngine.Object.Instantiate(go, Vector3.zero, Quaternion.identity) as GameObject);
+			bottomSection = UnityEngine.Object.Instantiate(go, Vector3.zero, Quaternion.identity);
 			bottomSection.transform.parent = parentUI.transform;
 			bottomSection.transform.localScale = Vector3.one;
 		}, false, false, false, true);

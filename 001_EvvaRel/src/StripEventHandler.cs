@@ -264,8 +264,8 @@ public class StripEventHandler : MonoBehaviour
 			globalEventManager.AddToSuppresionQueue(delegate {
 				DialogManager.GetInstance().ShowDialogInAssetBundle("main", "prefabs/Dialogs/PreStripTransitionDialog", delegate (Dialog d) {
 					MetaControllers.GetInstance().JourneyController.setCurrentJourney("_journeys/mystrip"); // set journey to Strip here
-					d.SetTitle(false, Language.Get("STRIP_UNLOCKED_HEADER", (Dictionary<string, string>)null).ToUpper());
-					d.SetMessage(false, Language.Get("STRIP_UNLOCKED_BODY", (Dictionary<string, string>)null), null);
+					d.SetTitle(false, Language.Get("STRIP_UNLOCKED_HEADER", null).ToUpper());
+					d.SetMessage(false, Language.Get("STRIP_UNLOCKED_BODY", null), null);
 					d.SetDismissedCallback(delegate() {
 						globalEventManager.CheckSupressQueue();
 					});

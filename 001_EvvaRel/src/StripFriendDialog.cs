@@ -52,7 +52,7 @@ public class StripFriendDialog : Dialog
 		friendPinRef = pin;
 		// The dialog shows a clone of the pin, so the original stays in place and is restored
 		// through friendPinRef once the dialog is closed.
-		friendPinClone = UnityEngine.Object.Instantiate(pin.gameObject) as GameObject;
+		friendPinClone = UnityEngine.Object.Instantiate(pin.gameObject);
 		friendPinClone.transform.parent = GameObjectUtils.GetChildGameObjectByName(gameObject, "Body").transform;
 		friendPin = friendPinClone.GetComponent<FriendPinController>();
 		// Initialize runs before the null check below, so a clone without a FriendPinController

@@ -145,7 +145,7 @@ public class StripSubView : SubViewController {
 		#region SpawnMePin
 		// Spawn the me pin
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>("strip", "Prefabs/Sprites/mePin", (prefab) => {
-			mePin = Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
+			mePin = Instantiate(prefab, Vector3.zero, Quaternion.identity);
 			mePin.SetActive(false);
 		});
 		
@@ -366,7 +366,7 @@ public class StripSubView : SubViewController {
 	{
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>("strip", "Prefabs/sprites/friendPin", delegate(GameObject prefab) {
 			foreach(IStripFriend stripfriend in stripFriends) {
-				GameObject go = Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
+				GameObject go = Instantiate(prefab, Vector3.zero, Quaternion.identity);
 				FriendPinController cont = go.GetComponent<FriendPinController>();
 				if (cont != null)
 				{
@@ -838,7 +838,7 @@ public class StripSubView : SubViewController {
 						challengeGameObjectLookupByGroup[dotGroup] = new List<GameObject>();
 					}
 					// Spawn the dot
-					GameObject spriteGO = Instantiate(dotPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+					GameObject spriteGO = Instantiate(dotPrefab, Vector3.zero, Quaternion.identity);
 
 					spriteGO.name = objectType + "-" + objectName;
 					spriteGO.transform.parent = groupGO.transform;
@@ -998,7 +998,7 @@ public class StripSubView : SubViewController {
 			AssetBundleManager.GetAssetFromBundle<GameObject>(MetaControllers.GetInstance().JourneyController.getCurrentJourney(), "Prefabs/Effects/" + effectName, delegate(GameObject efxprefab)
 	           {
 				if(efxprefab != null) {
-			GameObject efxGO = Instantiate(efxprefab, Vector3.zero, efxprefab.transform.rotation) as GameObject;
+			GameObject efxGO = Instantiate(efxprefab, Vector3.zero, efxprefab.transform.rotation);
 			efxGO.name = efxprefab.name;
 			
 			efxGO.transform.parent = parent.transform;
@@ -1019,7 +1019,7 @@ public class StripSubView : SubViewController {
 		{
 		AssetBundleManager.GetAssetFromBundle<GameObject>("strip", "Prefabs/Effects/" + effectName, delegate(GameObject efxprefab)
 		                                                 {
-		GameObject efxGO = Instantiate(efxprefab, Vector3.zero, efxprefab.transform.rotation) as GameObject;
+		GameObject efxGO = Instantiate(efxprefab, Vector3.zero, efxprefab.transform.rotation);
 		efxGO.name = efxprefab.name;
 		
 		efxGO.transform.parent = parent.transform;
@@ -1237,7 +1237,7 @@ public class StripSubView : SubViewController {
 				
 				SoundManager.GetInstance().PlaySoundEffect("main", SoundList.SFX_ui_clickping_05, .5f, 0f, false, true, null, null);
 				
-				GameObject efx = GameObject.Instantiate(unlockPrefab) as GameObject;
+				GameObject efx = GameObject.Instantiate(unlockPrefab);
 				efx.transform.parent = dotController.transform;
 				efx.transform.localPosition = new Vector3(0,0, -10);					
 				// A delay of 0 destroys the unlock effect at the end of this frame, so with no
@@ -1317,7 +1317,7 @@ public class StripSubView : SubViewController {
 				
 				SoundManager.GetInstance().PlaySoundEffect("main", SoundList.SFX_ui_clickping_05, .5f, 0f, false, true, null, null);
 
-				GameObject efx = GameObject.Instantiate(unlockPrefab) as GameObject;
+				GameObject efx = GameObject.Instantiate(unlockPrefab);
 				efx.transform.parent = dotController.transform;
 				efx.transform.localPosition = new Vector3(0,0, -10);					
 				Destroy  (efx, efxLifetime);
@@ -1412,7 +1412,7 @@ public class StripSubView : SubViewController {
 		// TryGetValue already fills challengeDot; the lookup just below repeats it.
 		if ( challengeGameObjectLookup.TryGetValue("c" + PlayerProgressManager.GetInstance().currentChallengeId, out challengeDot) )
 		{
-			challengeDot = (GameObject)challengeGameObjectLookup["c" + PlayerProgressManager.GetInstance().currentChallengeId];
+			challengeDot = challengeGameObjectLookup["c" + PlayerProgressManager.GetInstance().currentChallengeId];
 		
 			Transform uiTransform = stripMovementController.GetUITransform();
 			Vector3 tweenToPoint = challengeDot.transform.position;
@@ -1520,7 +1520,7 @@ public class StripSubView : SubViewController {
 		if(dot != null)
 		{
 			AssetBundleManager.GetAssetFromBundle<GameObject>("strip", "Prefabs/Effects/DotPressEffect", (prefab) => {
-				GameObject go = Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
+				GameObject go = Instantiate(prefab, Vector3.zero, Quaternion.identity);
 				go.transform.parent = dot.transform;
 				go.transform.localPosition = Vector3.zero;
 				Destroy(go, 3);
@@ -1712,7 +1712,7 @@ public class StripSubView : SubViewController {
 			
 			foreach(GameObject prefab in selectedChallengeEffectsPrefabs) 
 			{
-				GameObject go = Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
+				GameObject go = Instantiate(prefab, Vector3.zero, Quaternion.identity);
 				go.transform.parent = currentlySelectedDotEffects.transform;
 				go.transform.localPosition = Vector3.zero;
 			}

@@ -26,7 +26,7 @@ public class StripTilePool
             GameObject tileGO = null;
             if( tileGO == null )
             {
-                tileGO = GameObject.Instantiate(tilePrefab, Vector3.zero, Quaternion.identity) as GameObject;
+                tileGO = GameObject.Instantiate(tilePrefab, Vector3.zero, Quaternion.identity);
             }
 
             tileGO.SetActive(true);

@@ -28,7 +28,7 @@ class StripWelcomeDialog : Dialog
 					// image.
 					if (data.hostSprite.Sprite.Image != null)
 					{
-						CompUIImageController comp = GameObjectUtils.GetChildGameObjectByName(this.gameObject, "Body/ReplaceSprite/[ReplaceSprite]").GetComponent<CompUIImageController>() as CompUIImageController;
+						CompUIImageController comp = GameObjectUtils.GetChildGameObjectByName(this.gameObject, "Body/ReplaceSprite/[ReplaceSprite]").GetComponent<CompUIImageController>();
 						comp.Data = data.hostSprite;
 						comp.Create();
 						comp.Apply();

@@ -251,7 +251,7 @@ public class SymbolOnReelController : MonoBehaviour
 	{
 		// Waits one frame before spawning the doober.
 		yield return null;
-		GameObject doober = (UnityEngine.Object.Instantiate(dooberPrefab, Vector3.zero, Quaternion.identity)) as GameObject;
+		GameObject doober = (UnityEngine.Object.Instantiate(dooberPrefab, Vector3.zero, Quaternion.identity));
 		doober.transform.position = origin + offset;
 		doober.transform.Translate(new Vector3(0f, 0f, -20f));
 		Transform symbolObj = doober.transform.FindChild("IconSprite/symbol");

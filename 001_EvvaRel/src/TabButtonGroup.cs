@@ -102,7 +102,7 @@ public class TabButtonGroup : MonoBehaviour
 			//untoggle all the children
 			for (int i = 0; i < m_buttons.Count; ++i)
 			{
-				if (button != m_buttons[i] as ToggleButton)
+				if (button != m_buttons[i])
 				{
 					m_buttons[i].SetButtonActive(false, false);
 				}

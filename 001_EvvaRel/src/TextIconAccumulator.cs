@@ -140,7 +140,7 @@ public class TextIconAccumulator : BaseAccumulator
 		yield return new WaitForSeconds(0.4f);
 		
 		// The meter fill is a fraction of five, e.g. 3 filled gives 0.6.
-		yield return StartCoroutine( meterFillTo((float)CurrentAccumulation / (float)AccumulationTotal) );
+		yield return StartCoroutine( meterFillTo(CurrentAccumulation / (float)AccumulationTotal) );
 		
 		if (!barInTransition)
 			yield return StartCoroutine(waitThenCloseBar(0.2f));

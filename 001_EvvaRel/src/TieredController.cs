@@ -48,7 +48,7 @@ public abstract  class TieredController : MonoBehaviour
             yield break;
         }
 
-        GameObject viewGO = GameObject.Instantiate(viewPrefab,Vector3.zero,Quaternion.identity) as GameObject;
+        GameObject viewGO = GameObject.Instantiate(viewPrefab,Vector3.zero,Quaternion.identity);
 
         if( viewGO == null )
         {

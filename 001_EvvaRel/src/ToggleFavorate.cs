@@ -30,7 +30,7 @@ public class ToggleFavorate : MonoBehaviour
 			{
 				gameName = GameCard.GetGameName();
 				string str = PlayerPrefs.GetString("FavorateGames");
-				string[] values = str.Split((char)Char.Parse("|"));
+				string[] values = str.Split(Char.Parse("|"));
 				
 				bool haveSeen = false;
 				
@@ -87,7 +87,7 @@ public class ToggleFavorate : MonoBehaviour
 		if (PlayerPrefs.HasKey("FavorateGames") == true)
 		{
 			string str = PlayerPrefs.GetString("FavorateGames");
-			string[] strs = str.Split((char)Char.Parse("|"));
+			string[] strs = str.Split(Char.Parse("|"));
 			bool have = false;
 			
 			foreach (string s in strs)

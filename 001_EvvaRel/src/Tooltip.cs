@@ -27,7 +27,7 @@ public class Tooltip : MonoBehaviour
 			{
 				return;
 			}
-			GameObject go = prefab != null ? (GameObject)Instantiate(prefab) : new GameObject("Tooltip");
+			GameObject go = prefab != null ? Instantiate(prefab) : new GameObject("Tooltip");
 			go.transform.parent = parent.transform;
 			go.transform.localPosition = offset;
 			go.transform.localScale = Vector3.one;

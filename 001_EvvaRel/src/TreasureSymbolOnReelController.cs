@@ -196,7 +196,7 @@ public class TreasureSymbolOnReelController : MonoBehaviour
 
     if (currentSymbolInsertSymbol != null)
     {
-      GameObject flySymbol = (GameObject)Instantiate(currentSymbolInsertSymbol);
+      GameObject flySymbol = Instantiate(currentSymbolInsertSymbol);
       flySymbol.name = "MyFlyingTreasure";
       flySymbol.transform.parent = currentSymbolInsertSymbol.transform.parent;
       // The copy is moved 160 units toward the camera on z so it draws in front of the reel it
@@ -242,7 +242,7 @@ public class TreasureSymbolOnReelController : MonoBehaviour
       rText.transform.position = new Vector3(symbolDestination.x, symbolDestination.y, 0);
       GameObjectUtils.SetLayerRecursively(rText.gameObject, CommonConfig.LAYER_INDEX_TOPUI); //hack for UI rendering on top of titlebar
       
-      rText.SetRollUpTarget((decimal)totalWin, shortVersion);
+      rText.SetRollUpTarget(totalWin, shortVersion);
       rText.SetLerpTargetTime((decimal)TextRollingTime);
 
       rText.gameObject.SetActive(true);

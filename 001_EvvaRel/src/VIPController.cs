@@ -259,14 +259,14 @@ public class VIPController : IDisposable, IVIPController
   {
     this._social.OnLogin -= new EventHandler(this.OnLoginFacebook);
     this._social.OnLogout -= new EventHandler(this.OnLogoutFacebook);
-    this._social = (ISocialManager) null;
+    this._social = null;
     EventManager.TransitionToGame -= new EventManager.TransitionToGameHandler(this.TransitionToGameStart);
     EventManager.GameTransitionComplete -= new EventManager.GameTransitionCompleteHandler(this.GameTransitionComplete);
     EventManager.TransitionToDifferentView -= new EventManager.TransitionToDifferentViewHandler(this.OnViewTransition);
     this._prefabs.Clear();
-    this._prefabs = (List<GameObject>) null;
+    this._prefabs = null;
     this._orderedPrefabs.Clear();
-    this._orderedPrefabs = (Dictionary<int, GameObject>) null;
+    this._orderedPrefabs = null;
     IVIPEventController dailyBonusController = this._main.DailyBonusController;
     IVIPEventController hourlyBonusController = this._main.HourlyBonusController;
     if(dailyBonusController != null)
@@ -274,17 +274,17 @@ public class VIPController : IDisposable, IVIPController
     if(hourlyBonusController != null)
       hourlyBonusController.OnVIPEventOccured -= new EventHandler(this.VIPEventTriggered);
     // The button is unhooked and destroyed only when both the object and the button exist.
-    if((bool)(UnityEngine.Object) this._hudButton && (bool)(UnityEngine.Object) this._hudObject)
+    if((bool)this._hudButton && (bool)this._hudObject)
     {
       this._hudButton.ButtonUpEvent -= new BaseButton.ButtonHandlerDelegate(this.OnButtonPressed);
-      UnityEngine.Object.Destroy((UnityEngine.Object) this._hudObject.gameObject);
-      this._hudObject = (VIPHUDButton) null;
-      this._hudButton = (ScalingButton) null;
+      UnityEngine.Object.Destroy(this._hudObject.gameObject);
+      this._hudObject = null;
+      this._hudButton = null;
     }
     IAPPurchaser.OnVIPEventOccured -= new EventHandler(this.VIPEventTriggered);
     this._dialogs = (IDialogManager) null;
-    this._main = (IMainView) null;
-    this._views = (IViewManager) null;
+    this._main = null;
+    this._views = null;
   }
 
   /// <summary>
@@ -298,10 +298,10 @@ public class VIPController : IDisposable, IVIPController
       this._forceCloseCompleteCallback = onComplete;
     // The callback runs at once only when no dialog or curtains state is open. Otherwise a close
     // press is simulated, and CloseVIP runs the callback later.
-    if(this._forceCloseCompleteCallback != null && !(bool) (UnityEngine.Object) this._activeDialog && this._dialogState.State == (int) VIPDialogTargets.CLOSED)
+    if(this._forceCloseCompleteCallback != null && !(bool) this._activeDialog && this._dialogState.State == (int) VIPDialogTargets.CLOSED)
     {
       this._forceCloseCompleteCallback();
-      this._forceCloseCompleteCallback = (Action) null;
+      this._forceCloseCompleteCallback = null;
     }
     else
       this.HandleDialogButtonPress((int) DialogButtonPresses.CLOSE);
@@ -314,7 +314,7 @@ public class VIPController : IDisposable, IVIPController
       return;
     Trace.TraceInformation("================== REINITIALIZE");
     this._reInitializationCompletion();
-    this._reInitializationCompletion = (Action) null;
+    this._reInitializationCompletion = null;
   }
 
   /// <summary>
@@ -323,13 +323,13 @@ public class VIPController : IDisposable, IVIPController
   /// </summary>
   private void CloseVIP()
   {
-    this._activeDialog = (GameObject) null;
+    this._activeDialog = null;
     this.SetCurtainsDisplay(false);
     this._eventType = new VIPEventType();
     if(this._forceCloseCompleteCallback == null)
       return;
     this._forceCloseCompleteCallback();
-    this._forceCloseCompleteCallback = (Action) null;
+    this._forceCloseCompleteCallback = null;
   }
 
   /// <summary>
@@ -345,7 +345,7 @@ public class VIPController : IDisposable, IVIPController
 
   public void Reinitialize()
   {
-    if((bool) (UnityEngine.Object) this._hudObject)
+    if((bool) this._hudObject)
       this._hudObject.ToggleButton(false);
     this._prefsAdapter.DeleteKey("VIP_EVENT_KEY");
     this.HasCachedEvent = false;
@@ -354,17 +354,17 @@ public class VIPController : IDisposable, IVIPController
     // If Home is not the current view, the status fetch waits for the menu to load. On Home, it is
     // stored as an action for TriggerReinitializationCompletion, and that action skips the
     // connection check.
-    bool isNotHomeView = (UnityEngine.Object) (this._views.GetMainController().GetSubview() as HomeView) == (UnityEngine.Object) null;
+    bool isNotHomeView = (this._views.GetMainController().GetSubview() as HomeView) == null;
     Trace.TraceInformation("IS NOT HOME VIEW ?? {0}", new object[1]
     {
-      (object) isNotHomeView
+      isNotHomeView
     });
     if(isNotHomeView)
       this._views.OnMenuLoaded += new EventHandler(this.MenuLoaded);
     else
     {
       Trace.TraceInformation("Setting RE_INIT Action on Reinitialize at HOME VIEW");
-      this._reInitializationCompletion = (Action) (() => this.GetInitVIPStatus(true));
+      this._reInitializationCompletion = (() => this.GetInitVIPStatus(true));
     }
   }
 
@@ -412,9 +412,9 @@ public class VIPController : IDisposable, IVIPController
   private void OnViewTransition()
   {
     // A view change closes VIP only while curtains exist.
-    if(!(bool) (UnityEngine.Object) this._activeCurtains)
+    if(!(bool) this._activeCurtains)
       return;
-    this.ForceCloseVIP((Action) null);
+    this.ForceCloseVIP(null);
   }
 
   private void OnLoginFacebook(object sender, EventArgs e)
@@ -471,7 +471,7 @@ public class VIPController : IDisposable, IVIPController
       SlotsMetaControllers instance = SlotsMetaControllers.GetInstance();
       // Requests are run on the SlotsMetaControllers coroutine host. If that host is missing, the
       // request is built but never started, and no callback fires.
-      if((bool) (UnityEngine.Object) instance && (bool) (UnityEngine.Object) instance.gameObject)
+      if((bool) instance && (bool) instance.gameObject)
         instance.StartCoroutine(enumerator);
     }
     else
@@ -480,9 +480,9 @@ public class VIPController : IDisposable, IVIPController
 
   private Func<Transaction> CreateTransactionDelegate(VIPController.NETWORK_CALL type)
   {
-    return (Func<Transaction>) (() =>
+    return (() =>
     {
-      Trace.TraceInformation("{0} - Activated -> Triggering appropriate action", (object) type);
+      Trace.TraceInformation("{0} - Activated -> Triggering appropriate action", type);
       switch(type)
       {
         case VIPController.NETWORK_CALL.CHECK_STATUS:
@@ -501,9 +501,9 @@ public class VIPController : IDisposable, IVIPController
 
   private Action<Transaction> CreateTransactionSuccessCallback<T>(Action<T> onComplete) where T : new()
   {
-    return (Action<Transaction>) (transaction =>
+    return (transaction =>
     {
-      Trace.TraceInformation("Transaction Completed Successfully\n{0}", (object) transaction);
+      Trace.TraceInformation("Transaction Completed Successfully\n{0}", transaction);
       if (onComplete == null)
         return;
       // The cast assumes the transaction was created for the same T as onComplete. This holds
@@ -535,9 +535,9 @@ public class VIPController : IDisposable, IVIPController
       this._analyticsTracker.ExecuteAnalyticsCall(VIP_TRACKING_EVENT.COLLECT_PURCHASE, new Decimal?(bonusValue));
     else if(sender != null)
     {
-      if((UnityEngine.Object) (sender as TimedBonusManager) != (UnityEngine.Object) null || (UnityEngine.Object) (sender as HourlyBonusTickerController) != (UnityEngine.Object) null)
+      if((sender as TimedBonusManager) != null || (sender as HourlyBonusTickerController) != null)
       {
-        if((UnityEngine.Object) (sender as TimedBonusManager) != (UnityEngine.Object) null)
+        if((sender as TimedBonusManager) != null)
           this._analyticsTracker.ExecuteAnalyticsCall(VIP_TRACKING_EVENT.COLLECT_DAILY, new Decimal?(bonusValue));
         else
           this._analyticsTracker.ExecuteAnalyticsCall(VIP_TRACKING_EVENT.COLLECT_HOURLY, new Decimal?(bonusValue));
@@ -603,7 +603,7 @@ public class VIPController : IDisposable, IVIPController
         break;
     }
     this._eventType = vipEventType;
-    if(isButtonReady && (bool) (UnityEngine.Object) this._hudObject)
+    if(isButtonReady && (bool) this._hudObject)
       this._hudObject.UpdateButtonState(VIP_BUTTON_STATE.READY);
     // Status is updated after the event whatever kind of event arrived, so the tier stays current
     // even when nothing changed.
@@ -613,7 +613,7 @@ public class VIPController : IDisposable, IVIPController
   private void CompleteReinitialization()
   {
     this._isReinitializing = false;
-    if(!(bool) (UnityEngine.Object) this._hudObject)
+    if(!(bool) this._hudObject)
       return;
     this._hudObject.SetActiveTier(this._currentStatus.Tier, false);
     this._hudObject.ToggleButton(true);
@@ -634,8 +634,8 @@ public class VIPController : IDisposable, IVIPController
     if(this._onStatusInit != null && this._currentStatus != null)
     {
       this._onStatusInit(this._currentStatus, this.HasLevelUpCached);
-      this._onStatusInit = (Action<VIPStatus, bool>) null;
-      if(this.HasCachedEvent && (bool) (UnityEngine.Object) this._hudObject)
+      this._onStatusInit = null;
+      if(this.HasCachedEvent && (bool) this._hudObject)
         this._hudObject.UpdateButtonState(VIP_BUTTON_STATE.READY);
       if(!this.IsInitialized)
         this.IsInitialized = true;
@@ -666,8 +666,8 @@ public class VIPController : IDisposable, IVIPController
   {
     Trace.TraceWarning("Transaction failed to complete\n{0} :: {1}", new object[2]
     {
-      (object) transaction.ErrorCode,
-      (object) transaction.ErrorString
+      transaction.ErrorCode,
+      transaction.ErrorString
     });
     // Any failed VIP request turns the whole feature off until it is reinitialized. The return
     // value is true only for error codes 401 and above; with no error code it is false.
@@ -689,17 +689,17 @@ public class VIPController : IDisposable, IVIPController
     EventManager.AssetBundleError += new EventManager.AssetBundleErrorHandler(this.AssetLoadFail);
     for(int preFabIndex = 0; preFabIndex < VIPController.PREFABS.Count; ++preFabIndex)
     {
-      AssetBundleManager.AssetLoadedCallback<GameObject> assetLoadedCallback = (AssetBundleManager.AssetLoadedCallback<GameObject>) (prefab =>
+      AssetBundleManager.AssetLoadedCallback<GameObject> assetLoadedCallback = (prefab =>
       {
-        if (!((UnityEngine.Object) prefab != (UnityEngine.Object) null))
+        if (!(prefab != null))
           return;
         this.PrefabLoaded(prefab);
       });
       AssetBundleManager.GetAssetFromBundle<GameObject>("_meta/_vip/vipplatform", VIPController.PREFABS[preFabIndex], assetLoadedCallback, true, true, true, true);
     }
-    Action<GameObject> onLoadComplete = (Action<GameObject>) (hudButton =>
+    Action<GameObject> onLoadComplete = (hudButton =>
     {
-      if(!((UnityEngine.Object) hudButton != (UnityEngine.Object) null) || this._main == null)
+      if(!(hudButton != null) || this._main == null)
         return;
       this._main.AddVIPButton(hudButton, new Action<GameObject>(this.HookIntoVIPButton));
     });
@@ -744,17 +744,17 @@ public class VIPController : IDisposable, IVIPController
     if(bundle.ToLowerInvariant() == "_meta/_vip/vipplatform")
       Trace.TraceWarning("[{0}] [{1}] [{2}] ? Should Show Dialog ? {3}", new object[4]
       {
-        (object) bundle,
-        (object) asset,
-        (object) log,
-        (object) shouldShowDialog
+        bundle,
+        asset,
+        log,
+        shouldShowDialog
       });
     else if(bundle.ToLowerInvariant() == "main" && asset.ToLowerInvariant() == "Prefabs/Widgets/VIPButton".ToLowerInvariant())
       Trace.TraceWarning("ERROR LOADING HUD BUTTON [{0}] [{1}] [{2}]", new object[3]
       {
-        (object) bundle,
-        (object) asset,
-        (object) log
+        bundle,
+        asset,
+        log
       });
   }
 
@@ -763,11 +763,11 @@ public class VIPController : IDisposable, IVIPController
   /// </summary>
   private void HookIntoVIPButton(GameObject vipButton)
   {
-    if(!((UnityEngine.Object) vipButton != (UnityEngine.Object) null))
+    if(!(vipButton != null))
       return;
     this._hudObject = vipButton.GetComponent<VIPHUDButton>();
     this._hudButton = vipButton.GetComponentInChildren<ScalingButton>();
-    if(!((UnityEngine.Object) this._hudButton != (UnityEngine.Object) null))
+    if(!(this._hudButton != null))
       return;
     this._hudButton.ButtonUpEvent += new BaseButton.ButtonHandlerDelegate(this.OnButtonPressed);
     this._hudObject.Init(this);
@@ -847,7 +847,7 @@ public class VIPController : IDisposable, IVIPController
     SlotsSubView subview = this._views.GetMainController().GetSubview() as SlotsSubView;
     // On unlock, spinning continues only while both auto and free spin are active; with no spin
     // controller it is cleared.
-    this._isSpinning = !(bool) (UnityEngine.Object) subview || subview.CurrentSpinController == null ? false : subview.CurrentSpinController.IsAutoSpinMode() && subview.CurrentSpinController.IsFreeSpinMode();
+    this._isSpinning = !(bool) subview || subview.CurrentSpinController == null ? false : subview.CurrentSpinController.IsAutoSpinMode() && subview.CurrentSpinController.IsFreeSpinMode();
   }
 
   private void OnGE1LockView(bool shouldLockBackButton)
@@ -859,7 +859,7 @@ public class VIPController : IDisposable, IVIPController
     SlotsSubView subview = this._views.GetMainController().GetSubview() as SlotsSubView;
     // On lock, if there is no spin controller, the game is treated as spinning; otherwise it
     // counts as spinning when auto or free spin is active.
-    this._isSpinning = !(bool) (UnityEngine.Object) subview || subview.CurrentSpinController == null ? true : subview.CurrentSpinController.IsAutoSpinMode() || subview.CurrentSpinController.IsFreeSpinMode();
+    this._isSpinning = !(bool) subview || subview.CurrentSpinController == null ? true : subview.CurrentSpinController.IsAutoSpinMode() || subview.CurrentSpinController.IsFreeSpinMode();
   }
 
   private void OnGE2SpecialSpinEnter(object eventData)
@@ -929,7 +929,7 @@ public class VIPController : IDisposable, IVIPController
     else
     {
       this.RegisterGE2Events(true);
-      this._transitionGameData = (TransitionToGameData) null;
+      this._transitionGameData = null;
     }
   }
 
@@ -945,7 +945,7 @@ public class VIPController : IDisposable, IVIPController
     if(!isTopView || this._transitionGameData == null || this._transitionGameData.FromBonusGame)
       return;
     this.RegisterGE1Events(false);
-    this._transitionGameData = (TransitionToGameData) null;
+    this._transitionGameData = null;
   }
 
   private void TransitionToBonusGame(string bonusGameName, object bonusGameState, ViewTransition.Type transitionType)
@@ -964,11 +964,11 @@ public class VIPController : IDisposable, IVIPController
     if(!this.ArePrefabsLoadedProperlyForType(VIPController.PREFAB_TYPE.Curtains))
       return;
     GameObject dialogAnchor = this._views.GetDialogAnchor();
-    if(!(bool) (UnityEngine.Object) dialogAnchor)
+    if(!(bool) dialogAnchor)
       return;
     if(displayCurtains)
     {
-      if(!(bool) (UnityEngine.Object) this._activeCurtains)
+      if(!(bool) this._activeCurtains)
       {
         // Index 1 is the second PREFABS entry, the curtain transition, which also matches
         // PREFAB_TYPE.Curtains.
@@ -976,45 +976,45 @@ public class VIPController : IDisposable, IVIPController
         this._activeCurtains.transform.SetParent(dialogAnchor.transform);
         this._activeCurtains.transform.localPosition = Vector3.zero;
         Animator animator = this._activeCurtains.GetComponent<Animator>();
-        if((bool) (UnityEngine.Object) animator)
+        if((bool) animator)
           animator.Play("Intro");
         SubViewController subview = this._views.GetMainController().GetSubview();
-        if((bool) (UnityEngine.Object) subview)
+        if((bool) subview)
           subview.StartCoroutine(subview.HideSubViewHUDItems());
         MainView mainView = this._views.GetMainView().GetComponent<MainView>();
-        if((bool) (UnityEngine.Object) mainView)
+        if((bool) mainView)
           mainView.StartCoroutine(mainView.ToggleMainViewHudItemsOfType(MainViewHUDItem.Type.MAINMENU));
         ProgressiveController slotsProgressiveController = SlotsMetaControllers.GetInstance().SlotsProgressiveController;
-        if((bool) (UnityEngine.Object) slotsProgressiveController && slotsProgressiveController.getProgressiveActiveOnGame())
+        if((bool) slotsProgressiveController && slotsProgressiveController.getProgressiveActiveOnGame())
           slotsProgressiveController.hideProgressiveContainer();
       }
     }
     else
     {
-      if(!(bool) (UnityEngine.Object) this._activeCurtains)
+      if(!(bool) this._activeCurtains)
         return;
       // Cleanup runs only from the animation event. Without an AnimatorEventTrigger the curtains
       // are never destroyed, and the HUD items are never shown again.
       AnimatorEventTrigger eventTrigger = this._activeCurtains.GetComponent<AnimatorEventTrigger>();
-      if((bool) (UnityEngine.Object) eventTrigger)
-        eventTrigger.OnAnimationComplete = (Action) (() =>
+      if((bool) eventTrigger)
+        eventTrigger.OnAnimationComplete = (() =>
         {
-          this._activeCurtains.transform.SetParent((Transform) null);
-          UnityEngine.Object.Destroy((UnityEngine.Object) this._activeCurtains);
-          this._activeCurtains = (GameObject) null;
+          this._activeCurtains.transform.SetParent(null);
+          UnityEngine.Object.Destroy(this._activeCurtains);
+          this._activeCurtains = null;
           SubViewController subview = this._views.GetMainController().GetSubview();
-          if ((bool) (UnityEngine.Object) subview)
+          if ((bool) subview)
             subview.StartCoroutine(subview.ShowSubViewHUDItems());
           MainView mainView = this._views.GetMainView().GetComponent<MainView>();
-          if ((bool) (UnityEngine.Object) mainView)
+          if ((bool) mainView)
             mainView.StartCoroutine(mainView.ToggleMainViewHudItemsOfType(MainViewHUDItem.Type.MAINMENU));
           ProgressiveController slotsProgressiveController = SlotsMetaControllers.GetInstance().SlotsProgressiveController;
-          if (!(bool) (UnityEngine.Object) slotsProgressiveController || !slotsProgressiveController.getProgressiveActiveOnGame())
+          if (!(bool) slotsProgressiveController || !slotsProgressiveController.getProgressiveActiveOnGame())
             return;
           slotsProgressiveController.showProgressiveContainer();
         });
       Animator animator = this._activeCurtains.GetComponent<Animator>();
-      if(!(bool) (UnityEngine.Object) animator)
+      if(!(bool) animator)
         return;
       animator.Play("Outro");
     }
@@ -1028,7 +1028,7 @@ public class VIPController : IDisposable, IVIPController
     // Valid only once every prefab has arrived, because the enum value is used directly as an
     // index into _prefabs, which is filled in PREFABS order. The indexes line up only where
     // PREFAB_TYPE and PREFABS share an order, so index 1 is the curtain transition.
-    return this._prefabs != null && this._prefabs.Count == VIPController.PREFABS.Count && (this._prefabs.Count > (int) prefabType && (bool) (UnityEngine.Object) this._prefabs[(int) prefabType]);
+    return this._prefabs != null && this._prefabs.Count == VIPController.PREFABS.Count && (this._prefabs.Count > (int) prefabType && (bool) this._prefabs[(int) prefabType]);
   }
 
   /// <summary>
@@ -1047,11 +1047,11 @@ public class VIPController : IDisposable, IVIPController
   {
     // A tier-0 player may open VIP only when a level-up (state 4) is pending.
     bool canTierOpen = this._currentStatus.Tier > 0 || this._currentStatus.Tier == 0 && this._dialogState.GetNextState() == (int) VIPDialogTargets.LEVEL_UP;
-    bool noCurtainsOpen = !(bool) (UnityEngine.Object) this._activeCurtains;
+    bool noCurtainsOpen = !(bool) this._activeCurtains;
     // Off Home, whitelisted top views ignore the input lock and spin state. Other views, such as
     // game machines, also need input enabled and no spin in progress. On Home, opening waits for
     // Home startup to finish.
-    if(!((UnityEngine.Object) (this._views.GetMainController().GetSubview() as HomeView) != (UnityEngine.Object) null))
+    if(!((this._views.GetMainController().GetSubview() as HomeView) != null))
     {
       string topViewName = this._views.GetTopViewName();
       if(VIPController._topViewWhiteList.Contains(topViewName))
@@ -1073,7 +1073,7 @@ public class VIPController : IDisposable, IVIPController
     GameManager instance = GameManager.GetInstance();
     bool isGE1 = false;
     // A missing game name or no GameManager counts as not GE1.
-    if((bool) (UnityEngine.Object) instance && (bool) (UnityEngine.Object) instance && (!string.IsNullOrEmpty(instance.GetGameName()) && (controller.getVersionByGameName(instance.GetGameName()) == GameEngineCommonConfig.GameEngineVersion.GE1 || controller.getVersionByGameName(instance.GetGameName()) == GameEngineCommonConfig.GameEngineVersion.GE1_5)))
+    if((bool) instance && (bool) instance && (!string.IsNullOrEmpty(instance.GetGameName()) && (controller.getVersionByGameName(instance.GetGameName()) == GameEngineCommonConfig.GameEngineVersion.GE1 || controller.getVersionByGameName(instance.GetGameName()) == GameEngineCommonConfig.GameEngineVersion.GE1_5)))
       isGE1 = true;
     return isGE1;
   }
@@ -1089,7 +1089,7 @@ public class VIPController : IDisposable, IVIPController
     // 2 is passed as a button-press kind, not a dialog state; HandleDialogButtonPress decides the
     // actual target from _dialogState.
     int targetState = (int) DialogButtonPresses.TARGET;
-    Action action = (Action) (() =>
+    Action action = (() =>
     {
       this.HandleDialogButtonPress(targetState);
     });
@@ -1118,10 +1118,10 @@ public class VIPController : IDisposable, IVIPController
   private void LoadDialog(VIPController.PREFAB_TYPE prefabType)
   {
     bool prefabsLoaded = this.ArePrefabsLoadedProperlyForType(prefabType);
-    bool noDialogOpen = !(bool) (UnityEngine.Object) this._activeDialog;
+    bool noDialogOpen = !(bool) this._activeDialog;
     if(prefabsLoaded)
     {
-      Action createPopUp = (Action) (() =>
+      Action createPopUp = (() =>
       {
         GameObject dialogObject = UnityEngine.Object.Instantiate<GameObject>(this._prefabs[(int) prefabType]);
         VIPInfoDialog infoDialog = dialogObject.GetComponent<VIPInfoDialog>();
@@ -1139,7 +1139,7 @@ public class VIPController : IDisposable, IVIPController
       // close are ignored.
       if(noDialogOpen)
       {
-        if((bool) (UnityEngine.Object) this._hudObject)
+        if((bool) this._hudObject)
           this._hudObject.UpdateButtonState(VIP_BUTTON_STATE.NORMAL);
         createPopUp();
         if(!this.HasCachedEvent)
@@ -1313,9 +1313,9 @@ public class VIPController : IDisposable, IVIPController
   private IEnumerator LoadHUDButton(Action<GameObject> onLoadComplete)
   {
     string bundle = "main";
-    AssetBundleManager.AssetLoadedCallback<GameObject> loadingComplete = (AssetBundleManager.AssetLoadedCallback<GameObject>) (prefab =>
+    AssetBundleManager.AssetLoadedCallback<GameObject> loadingComplete = (prefab =>
     {
-      if(onLoadComplete == null || !((UnityEngine.Object) prefab != (UnityEngine.Object) null))
+      if(onLoadComplete == null || !(prefab != null))
         return;
       onLoadComplete(prefab);
     });
@@ -1361,7 +1361,7 @@ public class VIPController : IDisposable, IVIPController
       return false;
     for(int index = 0; index < this._prefabs.Count; ++index)
     {
-      if(!(bool) (UnityEngine.Object) this._prefabs[index])
+      if(!(bool) this._prefabs[index])
         return false;
     }
     // The bundle error handler is removed only when the assets are confirmed ready, so any load

@@ -31,7 +31,7 @@ public class VIPControllerProvider :
         // stays null and is passed on as null.
         if (this._networkManager == null && this._networkController == null) {
           this._networkManager = Singleton<INetworkManager, NetworkManager>.Instance;
-          this._networkController = !(DotNetMobileServer.GetInstance() != (UnityEngine.Object) null) ? (VIPNetworkController) null : DotNetMobileServer.GetInstance().VIPApiController;
+          this._networkController = !(DotNetMobileServer.GetInstance() != null) ? null : DotNetMobileServer.GetInstance().VIPApiController;
         }
         // Built once per provider and then reused, so every VIPController request gets this same
         // instance.

@@ -33,7 +33,7 @@ public class ViewController : MonoBehaviour, IDestroyable
     public NinePointAnchor viewAnchors;
     protected void AnchorView()
     {
-        GameObject viewAnchorPrefab = Instantiate( ( Resources.Load( "Prefabs/Views/NinePointAnchor" ) as GameObject ), Vector3.zero, Quaternion.identity ) as GameObject;
+        GameObject viewAnchorPrefab = Instantiate( ( Resources.Load( "Prefabs/Views/NinePointAnchor" ) as GameObject ), Vector3.zero, Quaternion.identity );
         if( viewAnchorPrefab != null )
         {
             viewAnchorPrefab.name = "ViewAnchors";

@@ -91,7 +91,7 @@ public class ViewLoader : MonoBehaviour
                     {
                         if (prefab != null)
 						{
-							viewTransitionGO = Instantiate(prefab) as GameObject;
+							viewTransitionGO = Instantiate(prefab);
 						}
 			        }, false, false, false, true);
 			}

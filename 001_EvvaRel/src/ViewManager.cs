@@ -127,7 +127,7 @@ public class ViewManager : Manager, IViewManager
     protected override void Initialize()
     {
         GameObject viewsRoot = GameObject.Find("/Viewport/Views");
-        GameObject mainViewObject = Instantiate(Resources.Load("Prefabs/Views/MainView") as GameObject) as GameObject;
+        GameObject mainViewObject = Instantiate(Resources.Load("Prefabs/Views/MainView") as GameObject);
         if(mainViewObject == null)
         {
             PSLog.LogError(this, "Prefab for view[Prefabs/Views/MainView] does not exist", true, false);

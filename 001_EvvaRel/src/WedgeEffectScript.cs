@@ -87,7 +87,7 @@ public class WedgeEffectScript : MonoBehaviour
 			{
 				AssetBundleManager.GetAssetFromBundle<Material>("main", "FontData/System_CoopBlackShaded-Whitematerial", delegate(Material material)
 				{
-					((Component)this.textMesh).GetComponent<Renderer>().material = material;
+					this.textMesh.GetComponent<Renderer>().material = material;
 					this.textMesh.Commit();
 				}, false, false, false, true);
 			}
@@ -114,14 +114,14 @@ public class WedgeEffectScript : MonoBehaviour
 	{
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main", "prefabs/wheelbonus/effects/WedgeEffects/Winning_Wedge_01", delegate(GameObject prefab)
 		{
-			GameObject highlight = (GameObject)UnityEngine.Object.Instantiate(prefab);
+			GameObject highlight = UnityEngine.Object.Instantiate(prefab);
 			highlight.transform.position = base.transform.position;
 			highlight.transform.rotation = base.transform.rotation;
 			EffectsManager.GetInstance().WheelGameEffectsCtrller.AddObjToClearList(highlight);
 		}, false, false, false, true);
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main", "prefabs/wheelbonus/effects/WedgeEffects/WedgeEffect", delegate(GameObject prefab)
 		{
-			GameObject highlight = (GameObject)UnityEngine.Object.Instantiate(prefab);
+			GameObject highlight = UnityEngine.Object.Instantiate(prefab);
 			highlight.transform.position = base.transform.position;
 			highlight.transform.rotation = base.transform.rotation;
 			EffectsManager.GetInstance().WheelGameEffectsCtrller.AddObjToClearList(highlight);
@@ -181,7 +181,7 @@ public class WedgeEffectScript : MonoBehaviour
 	{
 		if (this.textMesh != null)
 		{
-			((Component)this.textMesh).transform.localPosition = new Vector3(((Component)this.textMesh).transform.localPosition.x, ((Component)this.textMesh).transform.localPosition.y, -3);
+			this.textMesh.transform.localPosition = new Vector3(this.textMesh.transform.localPosition.x, this.textMesh.transform.localPosition.y, -3);
 		}
 	}
 
@@ -189,7 +189,7 @@ public class WedgeEffectScript : MonoBehaviour
 	{
 		yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main", "Prefabs/WheelBonus/Effects/WinningTrailEffect", delegate(GameObject prefab)
 		{
-			GameObject trail = (GameObject)UnityEngine.Object.Instantiate(prefab);
+			GameObject trail = UnityEngine.Object.Instantiate(prefab);
 			// The trail is parented to the wedge so it moves with it during the flight.
 			trail.transform.parent = base.transform;
             Vector3 trailPosition = base.transform.position + Vector3.up*50f;
@@ -208,7 +208,7 @@ public class WedgeEffectScript : MonoBehaviour
 		{
 			yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main", "Prefabs/WheelBonus/Effects/WinningBurstEffect", delegate(GameObject prefab)
 			{
-				GameObject burst = (GameObject)UnityEngine.Object.Instantiate(prefab);
+				GameObject burst = UnityEngine.Object.Instantiate(prefab);
 				burst.transform.parent = ScreenUtils.GetSubview();
                 Vector3 burstPosition = base.transform.position + Vector3.up * 50f;
                 burstPosition.z = burstPosition.z - 10;
@@ -286,17 +286,17 @@ public class WedgeEffectScript : MonoBehaviour
 			GoTween textScale;
 			if(this.textMesh.text.Contains("COLLECT"))
 			{
-				textScale = ((Component)this.textMesh).gameObject.transform.scaleTo(textAnimateTime, 3.5f, true);
+				textScale = this.textMesh.gameObject.transform.scaleTo(textAnimateTime, 3.5f, true);
 			}
 			else
 			{
-				textScale = ((Component)this.textMesh).gameObject.transform.scaleTo(textAnimateTime, 4f, true);
+				textScale = this.textMesh.gameObject.transform.scaleTo(textAnimateTime, 4f, true);
 			}
 			textScale.easeType = GoEaseType.Linear;
 			if(!this.textMesh.text.Contains("COLLECT"))
 			{
 				Vector3 offset = Vector3.up * 15.5f;
-				GoTween textMove = ((Component)this.textMesh).gameObject.transform.positionTo(textAnimateTime, offset, true);
+				GoTween textMove = this.textMesh.gameObject.transform.positionTo(textAnimateTime, offset, true);
 				textMove.easeType = GoEaseType.Linear;
 			}
 			// Waits three times the grow time before shrinking the text.
@@ -315,7 +315,7 @@ public class WedgeEffectScript : MonoBehaviour
 					tScale = -3.7f;
 				}
 			}
-			GoTween textShrink = ((Component)this.textMesh).gameObject.transform.scaleTo(textAnimateTime * 0.5f, tScale, true);
+			GoTween textShrink = this.textMesh.gameObject.transform.scaleTo(textAnimateTime * 0.5f, tScale, true);
 			textShrink.easeType = GoEaseType.Linear;
 		}
 		yield break;

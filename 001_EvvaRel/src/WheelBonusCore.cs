@@ -116,19 +116,19 @@ public abstract class WheelBonusCore : MonoBehaviour
     {
         // The idle glint runs for the lifetime of this object.
         this.StartCoroutine(this.IdlePass());
-        this.wheelTexts = new tk2dTextMesh[(int)this.wheelSections];
+        this.wheelTexts = new tk2dTextMesh[this.wheelSections];
         this.setWedgeIndexColors();
-        for (int i = 0; i < (int)this.wheelSections; i++)
+        for (int i = 0; i < this.wheelSections; i++)
         {
             GameObject go = null;
             // If a prefab comes back null, nothing is added, so wedge indices match
             // WheelPiecesReference only when every prefab loads.
             yield return StartCoroutine(GetWedgePrefab(i, delegate(GameObject obj)
             {
-                GameObject wedgePrefab = obj as GameObject;
+                GameObject wedgePrefab = obj;
                 if (wedgePrefab != null)
                 {
-                    go = Instantiate(wedgePrefab, Vector3.zero, Quaternion.identity) as GameObject;
+                    go = Instantiate(wedgePrefab, Vector3.zero, Quaternion.identity);
 
                     go.transform.parent = transform;
                     go.transform.localPosition = new Vector3(0f, 0f, 5f);
@@ -266,9 +266,9 @@ public abstract class WheelBonusCore : MonoBehaviour
         float newAngle = initialAngle;
         // The offset is up to a third of a wedge either way (12 degrees with 10 sections), with
         // either sign equally likely, so stops vary within the wedge.
-        float randPadOnOneSide = UnityEngine.Random.Range(0f, 360f / this.wheelSections / 3.0f) * (float)(UnityEngine.Random.Range(0, 10) % 2 == 0 ? 1 : -1);
+        float randPadOnOneSide = UnityEngine.Random.Range(0f, 360f / this.wheelSections / 3.0f) * (UnityEngine.Random.Range(0, 10) % 2 == 0 ? 1 : -1);
         // For example, index 3, 10 sections, pad 5 and DefaultAngle 0 give 113 degrees.
-        this.targetAngle = (float)index * (360f / this.wheelSections) + randPadOnOneSide + this.DefaultAngle;
+        this.targetAngle = index * (360f / this.wheelSections) + randPadOnOneSide + this.DefaultAngle;
         // Full speed holds until wheelStopAnglePad degrees before the target; the slowdown covers
         // the rest.
         float targetStopAngle = this.targetAngle - this.wheelStopAnglePad * direction;

@@ -42,7 +42,7 @@ public class WheelCalculationWindowScript : MonoBehaviour
 		{
 			// The step is scaled by frame time and clamped to at least 1, so the roll always
 			// finishes even when the gap is smaller than one step.
-			long deltaStep = (long)((float)this.rollUpStep * Time.deltaTime * this.rollUpSpeed);
+			long deltaStep = (long)(this.rollUpStep * Time.deltaTime * this.rollUpSpeed);
 			if (deltaStep < 1L)
 			{
 				deltaStep = 1L;
@@ -155,6 +155,6 @@ public class WheelCalculationWindowScript : MonoBehaviour
 
     public void ReAttachTotalText()
     {
-        ((Component)TotalText).transform.parent = this.MovingRoot.transform;
+        TotalText.transform.parent = this.MovingRoot.transform;
     }
 }

@@ -65,7 +65,7 @@ public class WheelGameEffectsController : EffectsControllerBase
 		{
 			yield return AssetBundleManager.GetAssetFromBundle<GameObject>(bundle, path, delegate(GameObject prefab)
 			{
-				this.windowObj = (GameObject)UnityEngine.Object.Instantiate(prefab);
+				this.windowObj = UnityEngine.Object.Instantiate(prefab);
 				this.window = this.windowObj.GetComponent<WheelCalculationWindowScript>();
 				if (this.window.MovingRoot != null)
 				{
@@ -152,7 +152,7 @@ public class WheelGameEffectsController : EffectsControllerBase
 		SoundManager.GetInstance().PlaySoundEffect("main", SoundList.SFX_melribex_bonuswhee_slice_flyout, 0.5f, 0f, false, true, null, null);
 		if (wedgeObj != null)
 		{
-			this.flyingWedge = (GameObject)UnityEngine.Object.Instantiate(wedgeObj);
+			this.flyingWedge = UnityEngine.Object.Instantiate(wedgeObj);
 			this.flyingWedge.transform.position = wedgeObj.transform.position + Vector3.back * 10f;
 			this.flyingWedge.transform.rotation = wedgeObj.transform.rotation;
 			CameraUtils.SetLayerRecursively(this.flyingWedge, CommonConfig.LAYER_INDEX_TRANSPARENT);
@@ -188,7 +188,7 @@ public class WheelGameEffectsController : EffectsControllerBase
 			base.StartCoroutine(this.window.coTryAddToTotal(text));
 			if (this.window.NumberText != null)
 			{
-				this.textObj = ((Component)this.window.NumberText).gameObject;
+				this.textObj = this.window.NumberText.gameObject;
 			}
 		}
 		yield return null;
@@ -222,7 +222,7 @@ public class WheelGameEffectsController : EffectsControllerBase
 		{
 			yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main", "Prefabs/WheelBonus/HintText", delegate(GameObject prefab)
 			{
-				GameObject hintObject = (GameObject)UnityEngine.Object.Instantiate(prefab);
+				GameObject hintObject = UnityEngine.Object.Instantiate(prefab);
 				this.hintScript = hintObject.GetComponent<tk2dTextMesh>();
 				tk2dTextMeshUtils.SetText(this.hintScript, s);
 				this.hintScript.formatting = true;
@@ -230,7 +230,7 @@ public class WheelGameEffectsController : EffectsControllerBase
 				this.hintScript.Commit();
 				GameObject dialogAnchor = ViewManager.GetInstance().GetDialogAnchor();
 				this.originalHintPosY = hintObject.transform.position.y;
-				hintObject.transform.position = new Vector3(dialogAnchor.transform.position.x, hintObject.transform.position.y + (float)offset, hintObject.transform.position.z);
+				hintObject.transform.position = new Vector3(dialogAnchor.transform.position.x, hintObject.transform.position.y + offset, hintObject.transform.position.z);
 				HintTextScript animationController = hintObject.GetComponent<HintTextScript>();
 				if (animationController != null)
 				{
@@ -241,13 +241,13 @@ public class WheelGameEffectsController : EffectsControllerBase
 		}
 		else
 		{
-			GameObject hintText = ((Component)this.hintScript).gameObject;
+			GameObject hintText = this.hintScript.gameObject;
 			tk2dTextMeshUtils.SetText(this.hintScript, s);
 			this.hintScript.formatting = true;
 			this.hintScript.wordWrapWidth = textSize;
 			this.hintScript.Commit();
 			GameObject dialogAnchor = ViewManager.GetInstance().GetDialogAnchor();
-			hintText.transform.position = new Vector3(dialogAnchor.transform.position.x, this.originalHintPosY + (float)offset, hintText.transform.position.z);
+			hintText.transform.position = new Vector3(dialogAnchor.transform.position.x, this.originalHintPosY + offset, hintText.transform.position.z);
 			HintTextScript animationController = hintText.GetComponent<HintTextScript>();
 			if (animationController != null)
 			{
@@ -262,7 +262,7 @@ public class WheelGameEffectsController : EffectsControllerBase
 	/// </summary>
 	public void SpawnPassedEffectOnPassedWedge(GameObject targetObject, GameObject effectPrefab)
 	{
-		GameObject effect = (GameObject)UnityEngine.Object.Instantiate(effectPrefab);
+		GameObject effect = UnityEngine.Object.Instantiate(effectPrefab);
 		effect.transform.parent = ScreenUtils.GetSubview();
         Vector3 effectPosition = targetObject.transform.position;
         effectPosition.z = effectPosition.z - 10;
@@ -274,7 +274,7 @@ public class WheelGameEffectsController : EffectsControllerBase
 	{
 		if (this.hintScript != null)
 		{
-			UnityEngine.Object.Destroy(((Component)this.hintScript).gameObject);
+			UnityEngine.Object.Destroy(this.hintScript.gameObject);
 			this.hintScript = null;
 		}
 		if (this.flyingWedge != null)

@@ -94,7 +94,7 @@ public class WinCelebrationEffectsController : EffectsControllerBase
 		// Each call instantiates a new collider from the cached prefab. It sits 80 units below the
 		// bottom edge of the screen, at z 75. Transitions skip the clear list, so the caller must
 		// remove that copy.
-		colliderObj = GameObject.Instantiate(colliderPrefab) as GameObject;
+		colliderObj = GameObject.Instantiate(colliderPrefab);
 		colliderObj.transform.position = new Vector3(
 			                                 ScreenUtils.ScreenCenterPosition.x,
 			                                 ScreenUtils.ScreenCenterPosition.y - ScreenUtils.WorldHeight * 0.5f - 80.0f,
@@ -123,7 +123,7 @@ public class WinCelebrationEffectsController : EffectsControllerBase
 			delegate(System.Collections.Generic.List<GameObject> prefabs)
 		{
 			//create sparkles
-			GameObject sparkles = GameObject.Instantiate(prefabs[0]) as GameObject;
+			GameObject sparkles = GameObject.Instantiate(prefabs[0]);
 
 			sparkles.transform.position = worldPos;
 			sparkles.transform.parent = ScreenUtils.GetSubview();
@@ -138,7 +138,7 @@ public class WinCelebrationEffectsController : EffectsControllerBase
 			}
 
 			//create doobers
-			GameObject doobers = GameObject.Instantiate(prefabs[1]) as GameObject;
+			GameObject doobers = GameObject.Instantiate(prefabs[1]);
 			doobers.transform.position = worldPos;
 
 			var dooberController = doobers.GetComponent<DooberFlyAnimationScriptBase>();
@@ -195,7 +195,7 @@ public class WinCelebrationEffectsController : EffectsControllerBase
 			);
 		}
 
-		coins = GameObject.Instantiate(coinsPrefab) as GameObject;
+		coins = GameObject.Instantiate(coinsPrefab);
 		ParticleEmitControllerScript coinsScript = coins.AddComponent<ParticleEmitControllerScript>();
 
 		coins.transform.position = new Vector3(
@@ -260,7 +260,7 @@ public class WinCelebrationEffectsController : EffectsControllerBase
 		AddObjToClearList(coins);
 
 		//window will be shown on top of background
-		window = GameObject.Instantiate(windowPrefab) as GameObject;
+		window = GameObject.Instantiate(windowPrefab);
 		window.name = "WinCelebrationWindow";
 		window.transform.position = new Vector3(
 			ScreenUtils.ScreenCenterPosition.x,
@@ -331,7 +331,7 @@ public class WinCelebrationEffectsController : EffectsControllerBase
 			"prefabs/widgets/FastWinCelebrationWindow",
 			delegate(GameObject prefab)
 			{
-				GameObject window = GameObject.Instantiate(prefab) as GameObject;
+				GameObject window = GameObject.Instantiate(prefab);
 
 				window.name = "WinCelebrationWindow";
 				window.transform.position = new Vector3(
@@ -382,7 +382,7 @@ public class WinCelebrationEffectsController : EffectsControllerBase
 			winAsset,
 			delegate(GameObject prefab)
 			{
-				GameObject coins = GameObject.Instantiate(prefab) as GameObject;
+				GameObject coins = GameObject.Instantiate(prefab);
 
 				// A copy is kept for the subview listener registered further down, which clears it
 				// together with the window.
@@ -420,7 +420,7 @@ public class WinCelebrationEffectsController : EffectsControllerBase
 			String.IsNullOrEmpty(winUnit) ? "prefabs/widgets/WinCelebrationWindow" : "prefabs/widgets/BonusCelebrationWindow",
 			(GameObject prefab) =>
 			{
-				GameObject window = GameObject.Instantiate(prefab) as GameObject;
+				GameObject window = GameObject.Instantiate(prefab);
 				window.name = "WinCelebrationWindow";
 				window.transform.position = new Vector3(
 					ScreenUtils.ScreenCenterPosition.x,
@@ -664,13 +664,13 @@ public class WinCelebrationEffectsController : EffectsControllerBase
 		// here.
 		if (spawnSource == ScreenUtils.GetSubview())
 		{
-			colliderObject = GameObject.Instantiate(colliderObject) as GameObject;
+			colliderObject = GameObject.Instantiate(colliderObject);
 			colliderObject.transform.position = new Vector3(
 				ScreenUtils.ScreenCenterPosition.x,
 				ScreenUtils.ScreenCenterPosition.y - ScreenUtils.WorldHeight * 0.5f - 80f,
 				75f);
 
-			shower = GameObject.Instantiate(shower) as GameObject;
+			shower = GameObject.Instantiate(shower);
 			ParticleEmitControllerScript coinsScript = shower.AddComponent<ParticleEmitControllerScript>();
 
 			shower.transform.position = new Vector3(
@@ -778,13 +778,13 @@ public class WinCelebrationEffectsController : EffectsControllerBase
 
 		if (spawnSource == ScreenUtils.GetSubview())
 		{
-			colliderObject = GameObject.Instantiate(colliderObject) as GameObject;
+			colliderObject = GameObject.Instantiate(colliderObject);
 			colliderObject.transform.position = new Vector3(
 				ScreenUtils.ScreenCenterPosition.x,
 				ScreenUtils.ScreenCenterPosition.y - ScreenUtils.WorldHeight * 0.5f - 80f,
 				75f);
 
-			shower = GameObject.Instantiate(shower) as GameObject;
+			shower = GameObject.Instantiate(shower);
 			ParticleEmitControllerScript coinsScript = shower.AddComponent<ParticleEmitControllerScript>();
 
 			shower.transform.position = new Vector3(

@@ -81,7 +81,7 @@ public class WinCelebrationWindowController : MonoBehaviour
 		{
 			// Linear ramp from startNumberPercentage% to 100% of TotalWin. With 1E9, 20% and 1.5 s
 			// of 3 s elapsed, this gives 200M + 0.5 * 800M = 600M.
-			newNumber = (long)((float)startNumberPercentage * 0.01f * TotalWin + (Time.time - startTime) / totalAddingTime * TotalWin * 0.01f * (100 - startNumberPercentage));
+			newNumber = (long)(startNumberPercentage * 0.01f * TotalWin + (Time.time - startTime) / totalAddingTime * TotalWin * 0.01f * (100 - startNumberPercentage));
 			// No decimals while counting so the short form does not flicker. The final value is
 			// shown with 2 decimals.
 			nrDecimals = 0;

@@ -90,7 +90,7 @@ public class XpIconsFly : MonoBehaviour
         yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main", "prefabs/widgets/Loyalty_Doober_Starting_Burst", (go) =>
         {
             hasStartedEmitting = true;
-            GameObject temp = Instantiate(go) as GameObject;
+            GameObject temp = Instantiate(go);
             temp.transform.position = this.transform.position;
             temp.transform.parent = ScreenUtils.GetSubview();
             Destroy(temp, 5f);
@@ -188,12 +188,12 @@ public class XpIconsFly : MonoBehaviour
                         EventManager.OnClaimXp(claimId);
 
                     meterFade = true;
-                    GameObject temp = Instantiate(loyaltyDooberPrefab) as GameObject;
+                    GameObject temp = Instantiate(loyaltyDooberPrefab);
                     temp.transform.position = ViewManager.GetInstance().GetMainView().GetXpBezierTarget().transform.position;
                     temp.transform.parent = ScreenUtils.GetSubview();
                     Destroy(temp, 5f);
 
-                    GameObject vipMeterEffect = Instantiate(meterEffectPrefab) as GameObject;
+                    GameObject vipMeterEffect = Instantiate(meterEffectPrefab);
                     vipMeterEffect.transform.position = ViewManager.GetInstance().GetMainView().GetXpBezierTarget().transform.position;
                     vipMeterEffect.transform.parent = ScreenUtils.GetSubview();
                     Destroy(vipMeterEffect, 5f);

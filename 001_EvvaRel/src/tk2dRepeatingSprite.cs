@@ -11,7 +11,7 @@ public class tk2dRepeatingSprite : MonoBehaviour {
 	}
 	
 	tk2dBaseSprite CreateSprite() {
-		GameObject go = Object.Instantiate( sprite ) as GameObject;
+		GameObject go = Object.Instantiate( sprite );
 		return go.GetComponent<tk2dBaseSprite>();
 	}
 	
