@@ -192,7 +192,7 @@ namespace DorveRo.Meta.DoubleXP
 			yield return AssetBundleManager.GetAssetFromBundle<GameObject> (GetAssetBundleName(), "Double_XP_Meter", 
 				(prefab) =>								//then we got the prefab, make a copy and move it.
 			{
-				GameObject go = GameObject.Instantiate(prefab) as GameObject;
+				GameObject go = GameObject.Instantiate(prefab);
 
 				Transform placeHolder = levelMeter.transform.FindChild("Double_XP_Meter_PlaceHolder");
 				// Without the placeholder the new instance is left unparented and not stored, and
@@ -318,9 +318,9 @@ namespace DorveRo.Meta.DoubleXP
 				prefab = loadedFile;
 			});
 
-			GameObject instantiatedReward = UnityEngine.Object.Instantiate(prefab) as GameObject;
+			GameObject instantiatedReward = UnityEngine.Object.Instantiate(prefab);
 			instantiatedReward.transform.position = effectPosition;
-			DoubleXPEffectController reward = instantiatedReward.AddComponent<DoubleXPEffectController>() as DoubleXPEffectController;
+			DoubleXPEffectController reward = instantiatedReward.AddComponent<DoubleXPEffectController>();
 
 			// Running is reported only after the reward effect finishes, not when the end time is
 			// set.
