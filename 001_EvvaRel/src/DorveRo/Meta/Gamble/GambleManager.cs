@@ -114,7 +114,7 @@ namespace DorveRo.Meta.Gamble
 				if (prefab == null) {
 					return false;
 				}
-				gambleButton = ((GameObject)Instantiate(prefab)).GetComponent<GambleButton>();
+				gambleButton = Instantiate(prefab).GetComponent<GambleButton>();
 				if (gambleButton == null) {
 					return false;
 				}
