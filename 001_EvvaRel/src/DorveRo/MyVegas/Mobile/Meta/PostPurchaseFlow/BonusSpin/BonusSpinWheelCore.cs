@@ -86,12 +86,12 @@ namespace DorveRo.MyVegas.Mobile.Meta.PostPurchaseFlow.BonusSpin
 					this.wheelTextPrefab = prefab;
 				}, false, false, false, true);
 			}
-			GameObject textGo = UnityEngine.Object.Instantiate(this.wheelTextPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+			GameObject textGo = UnityEngine.Object.Instantiate(this.wheelTextPrefab, Vector3.zero, Quaternion.identity);
 			textGo.transform.parent = wedgeGO.transform;
 			textGo.transform.localPosition = new Vector3(0f, 350f, -10f);
 			// Each wedge's label is turned by its slice angle, e.g. index 3 with ten sections
 			// gives 360 / 10 * 3 = 108 degrees, applied as -108.
-			float rot = 360f / (float)this.wheelSections * (float)index;
+			float rot = 360f / this.wheelSections * index;
 			textGo.transform.eulerAngles = new Vector3(0f, 0f, -rot);
 			tk2dTextMesh mesh = textGo.GetComponent<tk2dTextMesh>();
 			tk2dTextMeshUtils.SetText(mesh, index.ToString());
@@ -103,7 +103,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.PostPurchaseFlow.BonusSpin
 		{
 			yield return AssetBundleManager.GetAssetFromBundle<GameObject>("dailybonus", "Prefabs/Flipper", delegate(GameObject prefab)
 			{
-				GameObject flipper = UnityEngine.Object.Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
+				GameObject flipper = UnityEngine.Object.Instantiate(prefab, Vector3.zero, Quaternion.identity);
 				// The flipper is parented beside the wheel, not under it, so it does not spin with
 				// the wheel.
 				flipper.transform.parent = base.transform.parent;
