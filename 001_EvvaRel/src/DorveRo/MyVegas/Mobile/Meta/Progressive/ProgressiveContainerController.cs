@@ -134,7 +134,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 			}
 			if (ContainerActiveEffect != null)
 			{
-				ContainerActiveEffectInst = UnityEngine.Object.Instantiate(ContainerActiveEffect) as GameObject;
+				ContainerActiveEffectInst = UnityEngine.Object.Instantiate(ContainerActiveEffect);
 
 				if (ContainerActiveEffectPlacement == null)
 				{

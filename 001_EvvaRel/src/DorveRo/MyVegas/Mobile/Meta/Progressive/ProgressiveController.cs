@@ -271,7 +271,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
 				string result = string.Empty;
 				foreach (KeyValuePair<string, ProgressiveDataElement> gameJackpot in parsedProgressiveData.GameJackpots)
 				{
-					if (gameJackpot.Value.GetSingleJackpotDataWrapper().Balance > (long)maxBalance)
+					if (gameJackpot.Value.GetSingleJackpotDataWrapper().Balance > maxBalance)
 					{
 						maxBalance = gameJackpot.Value.GetSingleJackpotDataWrapper().Balance.AsInt();
 						result = gameJackpot.Key;

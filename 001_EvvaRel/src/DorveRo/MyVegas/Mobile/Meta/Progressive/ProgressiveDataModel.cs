@@ -121,7 +121,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
                 // The step is proportional to the remaining gap. With Balance 1,000,
                 // DisplayedBalance 800, updateStep 0.1 and changeRate 1, the step is 20. The
                 // result is then clamped between the two bound percentages of Balance.
-                long amountToIncrease = (long)((decimal)updateStep * (decimal)Math.Abs(Balance - DisplayedBalance) * changeRate);
+                long amountToIncrease = (long)((decimal)updateStep * Math.Abs(Balance - DisplayedBalance) * changeRate);
                 DisplayedBalance = NumberUtil.Clamp(DisplayedBalance + amountToIncrease, (long)(Balance * cachedlowerBoundPercentage),
                     (long) (Balance * cachedupperBoundPercentage));
 
@@ -151,7 +151,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
                 {
                     // For example, Balance 10,000 with startPercentage 0.9 starts the display at
                     // 9,000.
-                    StartDisplayedBalance = (long)((decimal)Balance * startPercentage);
+                    StartDisplayedBalance = (long)(Balance * startPercentage);
                     SetBalanceUpdateBounds();
                 }
                 else

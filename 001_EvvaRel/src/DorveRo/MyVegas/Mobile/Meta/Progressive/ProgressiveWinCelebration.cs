@@ -50,7 +50,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.Progressive
         {
             if(effect != null)
             {
-                effectInst = Instantiate(effect) as GameObject;
+                effectInst = Instantiate(effect);
             
                 effectInst.transform.parent                 = transform;
                 effectInst.transform.localPosition          = new Vector3(0,-850,-600);
