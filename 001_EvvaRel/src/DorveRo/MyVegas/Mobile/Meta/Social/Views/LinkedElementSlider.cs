@@ -44,7 +44,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.Social.Views
 			float width = 0f;
 			foreach (SliderElementModel model in models)
 			{
-				GameObject element = (GameObject)Instantiate(elementPrefab);
+				GameObject element = Instantiate(elementPrefab);
 				element.transform.parent = list.transform;
 				element.transform.localScale = Vector3.one;
 				SliderElementView view = element.GetComponent<SliderElementView>();

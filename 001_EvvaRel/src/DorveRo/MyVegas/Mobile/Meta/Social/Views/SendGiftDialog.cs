@@ -55,7 +55,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.Social.Views
 			GiftData = new GiftingDataInfo()
 			{
 				CreditsValue = PlayerPrefs.HasKey("LastPurchase") ?
-					(decimal)PlayerPrefs.GetInt("LastPurchase") / 2.0m : 0,
+					PlayerPrefs.GetInt("LastPurchase") / 2.0m : 0,
 			};
 
 			// The dialog is shrunk to zero scale with no animation, because Start replaces it with
@@ -163,7 +163,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.Social.Views
 
 			foreach (GiftingFriends.Friend friend in giftingFriends.Friends) {
 				// FacebookId must be numeric, or Convert.ToInt64 throws.
-				friendModels.Add ((SliderElementModel)new FacebookFriendSliderModel (Convert.ToInt64 (friend.FacebookId), friend.Level));
+				friendModels.Add (new FacebookFriendSliderModel (Convert.ToInt64 (friend.FacebookId), friend.Level));
 			}
 			// With fewer than four friends the list is shifted right by one cell width per missing
 			// friend; for example, 2 friends shift it by 2 cells.
