@@ -133,7 +133,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.VIPPlatform
             decimal adjustedRetainAmount = Math.Max(Controller.Status.RetainAmount, 0);
             // Retain is a fraction of the MVPs needed for the next tier. For example, 500 of 1000
             // gives 0.5, which puts the shield at -495 + 495 = 0.
-            float retainAmountPercent = (float)adjustedRetainAmount / (float)numMPVsNextTier;
+            float retainAmountPercent = (float)adjustedRetainAmount / numMPVsNextTier;
             Trace.TraceInformation("--Retain Amount = " + adjustedRetainAmount + ", which is " + retainAmountPercent*100.0f + "%");
 
             Vector3 shieldPos = MaintainMeterIcon.transform.localPosition;
@@ -243,7 +243,7 @@ namespace DorveRo.MyVegas.Mobile.Meta.VIPPlatform
             float maintainIconOffset = (MaintainMeterIcon.transform.localPosition.x - STATUS_BAR_LEFT);
             // Stretches the existing middle fill from the shield span to the full 990-unit bar. A
             // shield at 0 gives a ratio of 990/495 = 2.
-            float shiftStarRatio = (float)totalBarWidth / maintainIconOffset;
+            float shiftStarRatio = totalBarWidth / maintainIconOffset;
             Vector3 fillScale = (FillMeterMaintainMiddle.transform.localScale);
             float fillXScale = fillScale.x * shiftStarRatio;
             Trace.TraceInformation("-- Scale going from " + fillScale.x + " to " + fillXScale);
