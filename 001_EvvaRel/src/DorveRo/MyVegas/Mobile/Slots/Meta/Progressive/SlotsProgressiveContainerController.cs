@@ -60,7 +60,7 @@ public class SlotsProgressiveContainerController : ProgressiveContainerControlle
 					{"st3", GameManager.GetInstance().GameID},
 					{"n", "click"}
 				};
-				DorveRo.Analytics.UniversalAnalyticsManager.Instance.LogEventWithParameters((DorveRo.Analytics.ITrackingEvent)ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.CommonUiEvent), pageViewParams, null);
+				DorveRo.Analytics.UniversalAnalyticsManager.Instance.LogEventWithParameters(ConfigManager.Analytics.GetCommonTrackingEvent(DorveRo.Analytics.TrackingCommon.CommonUiEvent), pageViewParams, null);
 			}
 		}	
 
@@ -93,7 +93,7 @@ public class SlotsProgressiveContainerController : ProgressiveContainerControlle
                 // SpinButtonEffect, and it starts hidden.
                 yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main", prefabPath, prefab =>
                 {
-                    SpinButtonEffectInst = GameObject.Instantiate(SpinButtonEffect) as GameObject;
+                    SpinButtonEffectInst = GameObject.Instantiate(SpinButtonEffect);
                     SpinButtonEffectInst.transform.parent = spinButton.transform;
                     SpinButtonEffectInst.transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
                     SpinButtonEffectInst.SetActive(false);
@@ -107,7 +107,7 @@ public class SlotsProgressiveContainerController : ProgressiveContainerControlle
 				{
 					// Bet effects are left active but with emission off. State changes later turn
 					// emission on or off instead of toggling the objects.
-					betIdleEffectInst = GameObject.Instantiate(betIdleEffect) as GameObject;
+					betIdleEffectInst = GameObject.Instantiate(betIdleEffect);
 					betIdleEffectInst.transform.parent = betIncreaseButton.transform;
 					betIdleEffectInst.transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
 					betIdleEffectInst.SetActive(true);
@@ -116,7 +116,7 @@ public class SlotsProgressiveContainerController : ProgressiveContainerControlle
 
 				if(this.betActiveEffect != null)
 				{
-					betActiveEffectInst = GameObject.Instantiate(betActiveEffect) as GameObject;
+					betActiveEffectInst = GameObject.Instantiate(betActiveEffect);
 					betActiveEffectInst.transform.parent = betIncreaseButton.transform;
 					betActiveEffectInst.transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
 					betActiveEffectInst.SetActive(true);

@@ -176,7 +176,7 @@ namespace DorveRo.MyVegas.Mobile.Slots.Meta.Progressive
 					ProgressiveCardView cardView = temp.GetComponent<ProgressiveCardView>();
 					if (cardView != null)
 					{
-						ProgressiveGameData gameData = gameCor.Value as ProgressiveGameData;
+						ProgressiveGameData gameData = gameCor.Value;
 						Color menucolor = gameData!=null ? gameData.menuCard : gameCard.GetCardData().colorBottom;
 						yield return StartCoroutine(cardView.coInitialize(jackpotLevelData, menucolor));
 						// The counter is bound only after coInitialize finishes, so it starts on a
@@ -401,7 +401,7 @@ namespace DorveRo.MyVegas.Mobile.Slots.Meta.Progressive
 								if(conventional.PossibleWinLevel.Length > 0) {
 									level = conventional.PossibleWinLevel[0];
 								}
-								queueWinEvent((long)conventional.JackpotWinAmount.Value, level);
+								queueWinEvent(conventional.JackpotWinAmount.Value, level);
 							}
 						}
 					}
@@ -457,7 +457,7 @@ namespace DorveRo.MyVegas.Mobile.Slots.Meta.Progressive
 
 				// The server rate is divided by ten before it reaches the counter views. For
 				// example, a ClientChangeRate of 25 becomes 2.5.
-				CounterChangeRate = (decimal)info.ClientChangeRate / 10;
+				CounterChangeRate = info.ClientChangeRate / 10;
 
 				if (isEnabled) {
 					processUnparsedProgressiveData (info.GameJackpots, info.JackpotIDToWinEvents,shouldClearWinEvents);
@@ -590,7 +590,7 @@ namespace DorveRo.MyVegas.Mobile.Slots.Meta.Progressive
 		{
 			UnityEngine.GameObject prefabRef = null;
 			yield return AssetBundleManager.GetAssetFromBundle<GameObject> ("main", currentProgressiveLevelData.ContainerPath, (prefab) => {
-				prefabRef = (GameObject)prefab;
+				prefabRef = prefab;
 			});
 
 			if (prefabRef != null) {
@@ -682,7 +682,7 @@ namespace DorveRo.MyVegas.Mobile.Slots.Meta.Progressive
 				yield break;
 			}
 
-			GameObject SymbolObj = UnityEngine.Object.Instantiate (slotsSymbol) as GameObject;
+			GameObject SymbolObj = UnityEngine.Object.Instantiate (slotsSymbol);
             SymbolObj.transform.parent = BaseSymbol.transform;
             SymbolObj.transform.localPosition = new Vector3(0, 0, -10);
             SlotsProgressiveSubsymbol subSymbol = SymbolObj.GetComponent<SlotsProgressiveSubsymbol>();

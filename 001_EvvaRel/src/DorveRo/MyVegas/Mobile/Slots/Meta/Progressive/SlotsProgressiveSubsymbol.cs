@@ -257,7 +257,7 @@ namespace DorveRo.MyVegas.Mobile.Slots.Meta.Progressive
 					// newEffectTop and newEffectBot are cleared by hideEffect, so these copies are
 					// made only when no previous copy is still referenced.
 					if(newEffectTop == null) {
-						newEffectTop = (GameObject)GameObject.Instantiate(currentEffectTop);
+						newEffectTop = GameObject.Instantiate(currentEffectTop);
 						newEffectTop.transform.parent = transform;
 						newEffectTop.transform.localPosition = new Vector3(0,0,0);
 						// Puts the copies at the symbol's top and bottom edges using half the full
@@ -267,7 +267,7 @@ namespace DorveRo.MyVegas.Mobile.Slots.Meta.Progressive
 					}
 		
 					if(newEffectBot == null) {
-						newEffectBot = (GameObject)GameObject.Instantiate(currentEffectBot);
+						newEffectBot = GameObject.Instantiate(currentEffectBot);
 						newEffectBot.transform.parent = transform;
 						newEffectBot.transform.localPosition = new Vector3(0,0,0);
 						newEffectBot.transform.localPosition = new Vector3(0, newEffectBot.transform.localPosition.y - (spriteSize / 2), 0);
