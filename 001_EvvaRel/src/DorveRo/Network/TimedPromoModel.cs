@@ -26,7 +26,7 @@ namespace DorveRo.Network
 		public void FromDictionary(IDictionary<string, object> dictionary)
 		{
 			// A missing PromoId becomes an empty string.
-			PromoId = (string)TypeUtils.DictionaryValueOrDefault<string>("PromoId", dictionary, string.Empty);
+			PromoId = TypeUtils.DictionaryValueOrDefault<string>("PromoId", dictionary, string.Empty);
 			Groups = JsonParsingExtensions.GetEnumerable(dictionary, "Groups")
 			.Select(x => new TimedPromoGroup(JsonParsingExtensions.AsObjectDictionary(x))).ToArray();
 		}
@@ -62,9 +62,9 @@ namespace DorveRo.Network
 		
 		public TimedPromoGroup(IDictionary<string, object> dictionary)
 		{
-			GroupId = (string)TypeUtils.DictionaryValueOrDefault<string>("GroupId", dictionary, string.Empty);
-			BundleId = (string)TypeUtils.DictionaryValueOrDefault<string>("BundleId", dictionary, string.Empty);
-			SubTitleText = (string)TypeUtils.DictionaryValueOrDefault<string>("SubTitleText", dictionary, string.Empty);
+			GroupId = TypeUtils.DictionaryValueOrDefault<string>("GroupId", dictionary, string.Empty);
+			BundleId = TypeUtils.DictionaryValueOrDefault<string>("BundleId", dictionary, string.Empty);
+			SubTitleText = TypeUtils.DictionaryValueOrDefault<string>("SubTitleText", dictionary, string.Empty);
 			object tempSTDT;
 			// The name must match an enum member exactly; a missing or unknown value falls back to
 			// Classic.
