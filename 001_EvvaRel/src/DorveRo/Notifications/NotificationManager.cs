@@ -146,11 +146,11 @@ namespace DorveRo.Notifications
 				return ;
 			}
 			
-			int length = (int)promoConfig.LocalNotificationsLength;
+			int length = promoConfig.LocalNotificationsLength;
 			for (int n = 0; n<length; ++n) {
 				LocalNotification local_notif = promoConfig.GetLocalNotifications(n);
 				if (local_notif.Type.Equals(NotifMetaKeys.inactivity.ToString(), StringComparison.OrdinalIgnoreCase)) {
-					int daysLength = (int)local_notif.DaysLength;
+					int daysLength = local_notif.DaysLength;
 					for (int i = 0; i<daysLength; ++i) {
 						// Days are parsed as floats and then truncated, so a value of "2.9"
 						// schedules for day 2.
