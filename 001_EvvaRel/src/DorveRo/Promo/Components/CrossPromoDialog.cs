@@ -219,7 +219,7 @@ namespace DorveRo.Promo.Components
 		
 		protected override DorveRo.Promo.Controllers.IPromoController GetController ()
 		{
-			return (IPromoController)_controller;
+			return _controller;
 		}
 
 		protected override void OnDestroy()
