@@ -207,7 +207,7 @@ namespace DorveRo.Promo.Controllers
 			{
 				EventManager.AssetBundleError -= new EventManager.AssetBundleErrorHandler(AssetBundleLoadError);
 
-				GameObject dialog = GameObject.Instantiate(go) as GameObject;
+				GameObject dialog = GameObject.Instantiate(go);
 				_dialogView = dialog.GetComponent<PromoBlockerDialog>();
 
 				if (_imageData != null)
