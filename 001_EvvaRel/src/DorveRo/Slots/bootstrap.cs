@@ -236,7 +236,7 @@ namespace DorveRo.Slots
             if (onComplete == null)
                 onComplete = OnStartupComplete;
             else
-                onComplete = (Action<StartUpInfo>)OnStartupComplete + onComplete;
+                onComplete = OnStartupComplete + onComplete;
 
             onComplete += (si) =>
             {
@@ -697,8 +697,8 @@ namespace DorveRo.Slots
                 int vendorCount = adConfig.VendorsLength;
                 DorveRo.Ads.VideoAdConfig config = new DorveRo.Ads.VideoAdConfig
                 {
-                    TotalDailyCap = (int) adConfig.TotalDailyCap,
-                    GraceWaitSecs = (int) adConfig.GraceWaitSecs,
+                    TotalDailyCap = adConfig.TotalDailyCap,
+                    GraceWaitSecs = adConfig.GraceWaitSecs,
                     Vendors = new DorveRo.Ads.VideoAdVendor[vendorCount]
                 };
                 for (int i = 0 ; i < vendorCount ; i++)
@@ -707,9 +707,9 @@ namespace DorveRo.Slots
                     config.Vendors[i] = new DorveRo.Ads.VideoAdVendor
                     {
                         Name = vendor.Name,
-                        Priority = (int) vendor.Priority,
-                        Weight = (int) vendor.Weight,
-                        Cap = (int) vendor.Cap
+                        Priority = vendor.Priority,
+                        Weight = vendor.Weight,
+                        Cap = vendor.Cap
                     };
                 }
                 UniversalAdManager.Instance.LoadConfigData(config);
