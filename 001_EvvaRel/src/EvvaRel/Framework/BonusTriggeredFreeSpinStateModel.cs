@@ -55,7 +55,7 @@ namespace EvvaRel.Framework
 		public virtual void ApplyState(SpinResult stateModifier, State slotsState)
 		{
 			//This is added to state, in case the player quits mid game (after bonus comes in)
-			BonusFreeSpinsSpinResult comp = (BonusFreeSpinsSpinResult)stateModifier.getComponent<BonusFreeSpinsSpinResult>();
+			BonusFreeSpinsSpinResult comp = stateModifier.getComponent<BonusFreeSpinsSpinResult>();
 			// Only the instant package is applied; a spin without that component or without the
 			// package leaves the state untouched.
 			if (comp != null && comp.FreeSpinsTriggerInstant != null)

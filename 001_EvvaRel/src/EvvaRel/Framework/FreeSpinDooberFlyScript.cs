@@ -159,7 +159,7 @@ namespace EvvaRel.Framework
             // the lifeTime destroy below is reached only if flyTime is at least lifeTime.
             if (Time.time - startTime - startDelay > flyTime && !hasCreatedHitEffect)
             {
-                GameObject hitEffect =  GameObject.Instantiate(meterBurstPrefab) as GameObject;
+                GameObject hitEffect =  GameObject.Instantiate(meterBurstPrefab);
                 hitEffect.transform.position = Destination;
                 
                 hasCreatedHitEffect = true;

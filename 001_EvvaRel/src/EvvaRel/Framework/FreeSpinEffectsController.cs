@@ -77,7 +77,7 @@ namespace EvvaRel.Framework
                 AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame(gameName), "prefabs/Slots/MPF/FreeSpinEffect" + gameName,
                     (GameObject go) =>
                     {
-                        GameObject effect = GameObject.Instantiate(go) as GameObject;
+                        GameObject effect = GameObject.Instantiate(go);
                         // Fixed z of 340 places the effect behind the reels.
                         effect.transform.position = new Vector3(pos.x, pos.y, 340.0f);
                         AddObjToClearList(effect);
@@ -91,7 +91,7 @@ namespace EvvaRel.Framework
             AssetBundleManager.GetAssetFromBundle<GameObject>("main", "prefabs/widgets/FreeSpinButtonEffect",
                 (GameObject go) =>
                 {
-                    GameObject effect = GameObject.Instantiate(go) as GameObject;
+                    GameObject effect = GameObject.Instantiate(go);
 
                     effect.transform.position = pos + new Vector3(-10.0f, 4.0f, -5.0f);
                     AddObjToClearList(effect);

@@ -93,7 +93,7 @@ namespace EvvaRel.Framework
                 {
                     if (particlesPrefab != null)
                     {
-                        particles = (GameObject)Instantiate(particlesPrefab);
+                        particles = Instantiate(particlesPrefab);
                         if (particles != null)
                         {
                             particles.transform.parent = gameObject.transform;

@@ -69,7 +69,7 @@ namespace EvvaRel.Framework
             {
                 yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main", "Prefabs/Effects/Box_Wild_Bonus_Stars", (prefab) => wildPrefab = prefab);
             }
-            wild = GameObject.Instantiate(wildPrefab) as GameObject;
+            wild = GameObject.Instantiate(wildPrefab);
             AddObjToClearList(wild);
             wild.transform.position = new Vector3(pos.x, pos.y, 330);
             if (callback != null)
@@ -119,7 +119,7 @@ namespace EvvaRel.Framework
             {
                 yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main", "Prefabs/Effects/Box_Sparkle_Normal", (prefab) => boxPrefab = prefab);
             }
-            box = GameObject.Instantiate(boxPrefab) as GameObject;
+            box = GameObject.Instantiate(boxPrefab);
             var boxParticles = box.GetComponent<BoxParticles>();
             AddObjToClearList(box);
             if (boxParticles != null)
@@ -221,7 +221,7 @@ namespace EvvaRel.Framework
                 // which Unity's null check catches.
                 if (this != null && objToHighLight != null && paylineBox != null)
                 {
-                    boxObj = (GameObject)GameObject.Instantiate(paylineBox);
+                    boxObj = GameObject.Instantiate(paylineBox);
                     if (boxObj != null)
                     {
                         if (boxObjs == null)
@@ -363,7 +363,7 @@ namespace EvvaRel.Framework
                 yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main", "Prefabs/Effects/PaylineMask",
                                                                (prefab) =>
                                                                {
-                                                                   paylineMask = GameObject.Instantiate(prefab) as GameObject;
+                                                                   paylineMask = GameObject.Instantiate(prefab);
                                                                    paylineMask.transform.parent = ViewManager.GetInstance().GetMainView().viewAnchors.middleCenter.transform;
                                                                });
             }
@@ -393,7 +393,7 @@ namespace EvvaRel.Framework
                 yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main", "Prefabs/Effects/BlockingPanel",
                                                                (prefab) =>
                                                                {
-                                                                   blockingPanel = GameObject.Instantiate(prefab) as GameObject;
+                                                                   blockingPanel = GameObject.Instantiate(prefab);
                                                                });
 
                 Transform subview = ScreenUtils.GetSubview();
@@ -431,7 +431,7 @@ namespace EvvaRel.Framework
                     yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main", "Prefabs/Effects/BlockingPanel",
                                                                (prefab) =>
                                                                {
-                            blockingPanelMain = GameObject.Instantiate(prefab) as GameObject;
+                            blockingPanelMain = GameObject.Instantiate(prefab);
                                 blockingPanelMain.transform.parent = ScreenUtils.GetSubview();
                                 blockingPanelMain.transform.position = ScreenUtils.GetReelsCenter().transform.position + (Vector3.forward * 3);
                                 CameraUtils.SetLayerRecursively(blockingPanelMain, (int)LayerOverride.ObjectLayer.Effects);

@@ -42,7 +42,7 @@ namespace EvvaRel.Framework
                 "prefabs/widgets/SpinButtonBurstEffect",
                 delegate(GameObject prefab)
             {
-                GameObject wheel = GameObject.Instantiate(prefab) as GameObject;
+                GameObject wheel = GameObject.Instantiate(prefab);
                 // 15 units toward the camera, in front of the button.
                 wheel.transform.position = objToAdd.transform.position + Vector3.back * 15f;
                 // Parented after the world position is set; the world position is kept when the

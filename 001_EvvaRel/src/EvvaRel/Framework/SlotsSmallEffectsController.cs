@@ -32,7 +32,7 @@ namespace EvvaRel.Framework
 
 			yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main", "prefabs/reels/Anticipation" + (win ? "Win" : "Lose") + "Effect " + (orange ? "Orange" : "White"), (prefab) =>
             {   
-				anticipation = GameObject.Instantiate(prefab) as GameObject;
+				anticipation = GameObject.Instantiate(prefab);
 				anticipation.transform.parent = ScreenUtils.GetSubview();
 				anticipation.transform.position = new Vector3(pos.x, pos.y, 430f);
 			});

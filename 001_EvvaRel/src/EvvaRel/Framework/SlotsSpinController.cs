@@ -328,7 +328,7 @@ namespace EvvaRel.Framework
 
                 // Read before Spin and Lock, so the wager sent to the server is the one shown when
                 // the spin began.
-                long wagerPerLine = (long)this.SubView.GetPopsicle().GetWagerPerLine();// popsicleLine data is bet amount per line.
+                long wagerPerLine = this.SubView.GetPopsicle().GetWagerPerLine();// popsicleLine data is bet amount per line.
 
                 if (SubView.HasChipsToSpin(false)) {
 
@@ -740,7 +740,7 @@ namespace EvvaRel.Framework
         private void UpdateRemainingAutoSpins(int remaining) {
             spinButton.SetTypeText("AUTO");
             spinButton.SetSpinText("SPIN");
-            spinButton.SetAmount((long)remaining);
+            spinButton.SetAmount(remaining);
         }
 
         /// <summary>

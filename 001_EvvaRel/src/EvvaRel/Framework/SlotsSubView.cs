@@ -552,7 +552,7 @@ namespace EvvaRel.Framework
 				CurrentSpinController = afc;
 			}
 
-			DefaultSpinCompleteHandler sch = (DefaultSpinCompleteHandler) this.gameObject.AddComponent<DefaultSpinCompleteHandler>();
+			DefaultSpinCompleteHandler sch = this.gameObject.AddComponent<DefaultSpinCompleteHandler>();
 			sch.Initialize(this);
 			SpinCompleteHandler = sch;
 		}
@@ -934,7 +934,7 @@ namespace EvvaRel.Framework
 				{
 					for (int i = 0; i < 4; i++)
 					{
-						GameObject clone = UnityEngine.Object.Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
+						GameObject clone = UnityEngine.Object.Instantiate(prefab, Vector3.zero, Quaternion.identity);
 						clone.transform.parent = viewAnchors.middleCenter.transform;
 						// Four dividers are placed between five reels, centred on the middle reel.
 						// For example, with a spacing of 328 they sit at -492, -164, 164 and 492.
@@ -1048,7 +1048,7 @@ namespace EvvaRel.Framework
 			}
 
 			metaSideBarController.AddSideItem(adventureAccumulator, "AdventureAccumulator", null, false);
-            adventureController.NumberOfPayLines = (long)NUMBER_OF_PAYLINES;
+            adventureController.NumberOfPayLines = NUMBER_OF_PAYLINES;
         }
 
 		/// <summary>
@@ -1494,7 +1494,7 @@ namespace EvvaRel.Framework
 			{
 				// The scale is set so the screen height maps to 1280 units. For example, a 1024
 				// high extent gives 1.25.
-				float initialScale = (float)1280 / tk2dMainCamera.ScreenExtents.height;
+				float initialScale = 1280 / tk2dMainCamera.ScreenExtents.height;
 
 				mpfGO.transform.localScale = Vector3.one * initialScale;
 			}

@@ -62,7 +62,7 @@ namespace EvvaRel.Framework
 			}
 
 			//Explosion background effect.
-			explosions = Object.Instantiate(explosionsPrefab) as GameObject;
+			explosions = Object.Instantiate(explosionsPrefab);
 			explosions.AddComponent<ParticleEmitControllerScript>();
 			explosions.transform.position = new Vector3(
 				ScreenUtils.ScreenCenterPosition.x,
@@ -98,7 +98,7 @@ namespace EvvaRel.Framework
 			yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main", 
 				"prefabs/widgets/Fireworks_01", (GameObject prefab) =>
 				{
-					GameObject firework = Object.Instantiate(prefab) as GameObject;
+					GameObject firework = Object.Instantiate(prefab);
 					firework.transform.position = new Vector3(
 						ScreenUtils.ScreenCenterPosition.x,
 						ScreenUtils.ScreenCenterPosition.y - (ScreenUtils.WorldHeight * 0.5f),
@@ -115,7 +115,7 @@ namespace EvvaRel.Framework
 			yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main", 
 				"prefabs/widgets/Fireworks_01", (GameObject prefab) =>
 				{
-					GameObject firework = Object.Instantiate(prefab) as GameObject;
+					GameObject firework = Object.Instantiate(prefab);
 					firework.transform.position = new Vector3(
 						ScreenUtils.ScreenCenterPosition.x,
 						ScreenUtils.ScreenCenterPosition.y - (ScreenUtils.WorldHeight * 0.5f),
@@ -135,7 +135,7 @@ namespace EvvaRel.Framework
 			yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main", 
 				"prefabs/widgets/Fireworks_02", (GameObject prefab) =>
 				{
-					GameObject firework = Object.Instantiate(prefab) as GameObject;
+					GameObject firework = Object.Instantiate(prefab);
 					firework.transform.position = new Vector3(
 						ScreenUtils.ScreenCenterPosition.x + ScreenUtils.WorldWidth * 0.35f,
 						ScreenUtils.ScreenCenterPosition.y - (ScreenUtils.WorldHeight * 0.5f),
@@ -152,7 +152,7 @@ namespace EvvaRel.Framework
 			yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main", 
 				"prefabs/widgets/Fireworks_02", (GameObject prefab) =>
 				{
-					GameObject firework = Object.Instantiate(prefab) as GameObject;
+					GameObject firework = Object.Instantiate(prefab);
 					firework.transform.position = new Vector3(
 						ScreenUtils.ScreenCenterPosition.x - ScreenUtils.WorldWidth * 0.35f,
 						ScreenUtils.ScreenCenterPosition.y - (ScreenUtils.WorldHeight * 0.5f),
@@ -169,7 +169,7 @@ namespace EvvaRel.Framework
 			yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main", 
 				"prefabs/widgets/Fireworks_03", (GameObject prefab) =>
 				{
-					GameObject firework = Object.Instantiate(prefab) as GameObject;
+					GameObject firework = Object.Instantiate(prefab);
 					firework.transform.position = new Vector3(
 						ScreenUtils.ScreenCenterPosition.x + ScreenUtils.WorldWidth * 0.35f,
 						ScreenUtils.ScreenCenterPosition.y - (ScreenUtils.WorldHeight * 0.5f),
@@ -186,7 +186,7 @@ namespace EvvaRel.Framework
 			yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main", 
 				"prefabs/widgets/Fireworks_03", (GameObject prefab) =>
 				{
-					GameObject firework = Object.Instantiate(prefab) as GameObject;
+					GameObject firework = Object.Instantiate(prefab);
 					firework.transform.position = new Vector3(
 						ScreenUtils.ScreenCenterPosition.x - ScreenUtils.WorldWidth * 0.35f,
 						ScreenUtils.ScreenCenterPosition.y - (ScreenUtils.WorldHeight * 0.5f),
@@ -281,7 +281,7 @@ namespace EvvaRel.Framework
 				yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main",
 				"Prefabs/Effects/BlockingPanelTransition", (GameObject prefab) =>
 					{
-						GameObject blockingPanelPrefab = Object.Instantiate(prefab) as GameObject;
+						GameObject blockingPanelPrefab = Object.Instantiate(prefab);
 						blockingPanelPrefab.name = "BlockingPanelTransition";
 						EffectsManager.GetInstance().AttachObjectToDefaultRoot(blockingPanelPrefab);
 						blockingPanelPrefab.transform.position = new Vector3(
@@ -465,7 +465,7 @@ namespace EvvaRel.Framework
 			{
                 // The cached prefab field is overwritten by its instance, so the next huge or epic
                 // win reloads the prefab through the bundle call above.
-                colliderObject = UnityEngine.Object.Instantiate(colliderObject) as GameObject;
+                colliderObject = UnityEngine.Object.Instantiate(colliderObject);
 				AddObjToClearList(colliderObject);
 				// The collider sits 80 units below the bottom edge of the screen, where the
 				// falling coins reach it.
@@ -473,9 +473,9 @@ namespace EvvaRel.Framework
 					ScreenUtils.ScreenCenterPosition.x,
 					ScreenUtils.ScreenCenterPosition.y - (ScreenUtils.WorldHeight * 0.5f) - 80f,
 					75f);
-				shower = Object.Instantiate(shower) as GameObject;
+				shower = Object.Instantiate(shower);
 				AddObjToClearList(shower);
-				ParticleEmitControllerScript coinsScript = (shower.AddComponent<ParticleEmitControllerScript>() as ParticleEmitControllerScript);
+				ParticleEmitControllerScript coinsScript = shower.AddComponent<ParticleEmitControllerScript>();
 				shower.transform.position = new Vector3(
 					ScreenUtils.ScreenCenterPosition.x,
 					ScreenUtils.ScreenCenterPosition.y,
@@ -583,13 +583,13 @@ namespace EvvaRel.Framework
 			// only if the view is unchanged after the wait.
 			if (spawnSource == ScreenUtils.GetSubview())
 			{
-				colliderObject = UnityEngine.Object.Instantiate(colliderObject) as GameObject;
+				colliderObject = UnityEngine.Object.Instantiate(colliderObject);
 				AddObjToClearList(colliderObject);
 				colliderObject.transform.position = new Vector3(
 					ScreenUtils.ScreenCenterPosition.x,
 					ScreenUtils.ScreenCenterPosition.y - (ScreenUtils.WorldHeight * 0.5f) - 80f,
 					75f);
-				shower = Object.Instantiate(shower) as GameObject;
+				shower = Object.Instantiate(shower);
 				AddObjToClearList(shower);
 				ParticleEmitControllerScript coinsScript = (shower.AddComponent<ParticleEmitControllerScript>());
 				shower.transform.position = new Vector3(
@@ -670,13 +670,13 @@ namespace EvvaRel.Framework
 			{
 				// The collider and shower here are not put on the clear list, so they are removed
 				// only by the Destroy calls at the end.
-				colliderObject = UnityEngine.Object.Instantiate(colliderObject) as GameObject;
+				colliderObject = UnityEngine.Object.Instantiate(colliderObject);
 				colliderObject.transform.position = new Vector3(
 					ScreenUtils.ScreenCenterPosition.x,
 					ScreenUtils.ScreenCenterPosition.y - (ScreenUtils.WorldHeight * 0.5f) - 80f,
 					75f);
-				shower = Object.Instantiate(shower) as GameObject;
-				ParticleEmitControllerScript coinsScript = (shower.AddComponent<ParticleEmitControllerScript>() as ParticleEmitControllerScript);
+				shower = Object.Instantiate(shower);
+				ParticleEmitControllerScript coinsScript = shower.AddComponent<ParticleEmitControllerScript>();
 				shower.transform.position = new Vector3(
 					ScreenUtils.ScreenCenterPosition.x,
 					ScreenUtils.ScreenCenterPosition.y,
@@ -733,13 +733,13 @@ namespace EvvaRel.Framework
 			yield return new WaitForSeconds(0.5f);
 			if (spawnSource == ScreenUtils.GetSubview())
 			{
-                colliderObject = UnityEngine.Object.Instantiate(colliderObject) as GameObject;
+                colliderObject = UnityEngine.Object.Instantiate(colliderObject);
 				colliderObject.transform.position = new Vector3(
 					ScreenUtils.ScreenCenterPosition.x,
 					ScreenUtils.ScreenCenterPosition.y - (ScreenUtils.WorldHeight * 0.5f) - 80f,
 					75f);
-				shower = Object.Instantiate(shower) as GameObject;
-				ParticleEmitControllerScript coinsScript = (shower.AddComponent<ParticleEmitControllerScript>() as ParticleEmitControllerScript);
+				shower = Object.Instantiate(shower);
+				ParticleEmitControllerScript coinsScript = shower.AddComponent<ParticleEmitControllerScript>();
 				shower.transform.position = new Vector3(
 					ScreenUtils.ScreenCenterPosition.x,
 					ScreenUtils.ScreenCenterPosition.y,
