@@ -523,7 +523,7 @@ namespace EvvaRel.Games.Atw
 					// prefabs[0] is the doober and prefabs[1] the burst, in the order they were
 					// requested. One doober is made for each bonus symbol and flies to the
 					// accumulator.
-					GameObject doober = UnityEngine.Object.Instantiate(prefabs[0], Vector3.zero, prefabs[0].transform.rotation) as GameObject;
+					GameObject doober = UnityEngine.Object.Instantiate(prefabs[0], Vector3.zero, prefabs[0].transform.rotation);
 					StartCoroutine(((AtwSlotsSubView)SubView).CreateDoober(doober, prefabs[1], symbolObject.gameObject.transform, accumulator.gameObject.transform.position));
 				}
 			});

@@ -800,7 +800,7 @@ namespace EvvaRel.Games.Atw
 
             yield return AssetBundleManager.GetAssetsFromBundle(bundle, prefabsToLoad, (List<GameObject> prefabs) =>
             {
-                GameObject doober = Instantiate(prefabs[0], Vector3.zero, prefabs[0].transform.rotation) as GameObject;
+                GameObject doober = Instantiate(prefabs[0], Vector3.zero, prefabs[0].transform.rotation);
                 StartCoroutine(
                     CreateDoober(
                         doober, prefabs[1], particles.transform,

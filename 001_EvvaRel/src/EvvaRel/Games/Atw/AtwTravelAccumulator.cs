@@ -190,7 +190,7 @@ namespace EvvaRel.Games.Atw
 
         // A game-over list with entries, a non-game-over state or a stored location name starts
         // the bar empty; otherwise it resumes from the saved bonus symbol count.
-        if (((MetaData)TheMetaData).GameOver != null && ((MetaData)TheMetaData).GameOver.Count > 0 ||
+        if (TheMetaData.GameOver != null && TheMetaData.GameOver.Count > 0 ||
           TheMetaData.NonGameOver != null || // added to fix a bug
           TheMetaData.HogBonusState.LocationName != null)
         {
@@ -400,7 +400,7 @@ namespace EvvaRel.Games.Atw
       }
       // CurrentAccumulation is clamped to AccumulationTotal in GetAtwAccumulation, so this stays
       // at or below 1 when set that way.
-      float fill = (float)this.CurrentAccumulation / (float)this.AccumulationTotal;
+      float fill = this.CurrentAccumulation / (float)this.AccumulationTotal;
       yield return this.StartCoroutine (this.meterFillTo (fill));
       // The meter tween finishes before the bar tween starts, so the two fill one after another.
       yield return this.StartCoroutine (this.barFillInTime (fill, 1f));

@@ -238,7 +238,7 @@ namespace EvvaRel.Games.Atw
         meterEffect.transform.Translate(new Vector3(-103, 0, -100));
       }
       yield return new WaitForSeconds(0.4f);
-      yield return this.StartCoroutine(meterFillTo((float)this.CurrentAccumulation / (float)this.AccumulationTotal));
+      yield return this.StartCoroutine(meterFillTo(this.CurrentAccumulation / (float)this.AccumulationTotal));
       
       if (!this.barInTransition)
       {
