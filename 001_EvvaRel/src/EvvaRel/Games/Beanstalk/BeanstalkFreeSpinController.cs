@@ -540,9 +540,9 @@ namespace EvvaRel.Games.Beanstalk
 
         protected void UpdateRemainingFreeSpins(int remaining)
         {
-            ((SpinButton)spinButton).SetTypeText("FREE");
-            ((SpinButton)spinButton).SetSpinText("SPINS");
-            ((SpinButton)spinButton).SetAmount(remaining);
+            spinButton.SetTypeText("FREE");
+            spinButton.SetSpinText("SPINS");
+            spinButton.SetAmount(remaining);
         }
 
 

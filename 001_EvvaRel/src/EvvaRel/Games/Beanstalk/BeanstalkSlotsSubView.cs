@@ -358,7 +358,7 @@ namespace EvvaRel.Games.Beanstalk
             MetaData metaData = (MetaData)GameManager.GetInstance().GetMetaData();
             SetInitialState( metaData.SlotsState );
             yield return StartCoroutine( LoadReelStripJsonConfig() );
-			InitializeSpinControllers( (State)metaData.SlotsState );
+			InitializeSpinControllers( metaData.SlotsState );
 			yield return StartCoroutine( Base_SlotsSubView_PrepareView() );
             yield return StartCoroutine(BuildMPF());
 
