@@ -129,7 +129,7 @@ namespace EvvaRel.Games.CaddyShaq {
 
 			yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("CaddyShaq"), "Courses/" + courseName,
 				(GameObject prefab) => {
-					GameObject courseObject = Instantiate(prefab) as GameObject;
+					GameObject courseObject = Instantiate(prefab);
 					sky = courseObject.transform.Find("Sky").gameObject;
 					courselight = courseObject.transform.Find("Light").gameObject;
 					layerNear = courseObject.transform.Find("LayerNear").gameObject;

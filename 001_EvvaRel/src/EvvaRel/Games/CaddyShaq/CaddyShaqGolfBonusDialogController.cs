@@ -93,7 +93,7 @@ public class CaddyShaqGolfBonusDialogController : MonoBehaviour
 	{
 		// Each award flies from a copy of the hidden template, which is turned on and reparented
 		// beside the meter.
-		GameObject go = Instantiate( creditDoober ) as GameObject;
+		GameObject go = Instantiate( creditDoober );
 		
 		go.SetActive(true);
 		
@@ -141,7 +141,7 @@ public class CaddyShaqGolfBonusDialogController : MonoBehaviour
 					d.shouldPauseGame = false;
 					okButton = d.transform.Find("Body/ScoreCard/okButton").gameObject.GetComponent<ScalingButton>();
 					okButton.SetButtonEnabled(false);
-					((tk2dSprite)okButton.transform.Find("Base/frame").GetComponent<tk2dSprite>()).color = new Color(0.33f, 0.33f, 0.33f);
+					okButton.transform.Find("Base/frame").GetComponent<tk2dSprite>().color = new Color(0.33f, 0.33f, 0.33f);
 					
 					
 					var cb = d.transform.Find("Body/ScoreCard/InstantWinObj/checkBox").GetComponent<GameObjectCheckbox>();
@@ -239,7 +239,7 @@ public class CaddyShaqGolfBonusDialogController : MonoBehaviour
 		// OK stays disabled and greyed until the whole sequence ends, so the dialog can't close
 		// midway.
 		okButton.SetButtonEnabled(true);
-		((tk2dSprite)okButton.transform.Find("Base/frame").GetComponent<tk2dSprite>()).color = new Color(1f, 1f, 1f);
+		okButton.transform.Find("Base/frame").GetComponent<tk2dSprite>().color = new Color(1f, 1f, 1f);
 
 		// The handler is added only here, after the sequence, so a press can't reach it early.
 		okButton.ButtonPressedEvent += OnOutroOK;

@@ -356,7 +356,7 @@ namespace EvvaRel.Games.CaddyShaq
 
             // A non-empty ShaqSpinState marks recovery into free spin mode. Unlike the checks
             // below, it does not require spins to be remaining.
-            if (((State)metaData.SlotsState).ShaqSpinState != null && ((State)metaData.SlotsState).ShaqSpinState.Length > 0)
+            if (metaData.SlotsState.ShaqSpinState != null && metaData.SlotsState.ShaqSpinState.Length > 0)
             {
                 this.recoveringFreeSpinMode = true;
             }
@@ -416,7 +416,7 @@ namespace EvvaRel.Games.CaddyShaq
                 }
             }
 
-            ((SlotsSubView)this).GetType();
+            this.GetType();
             completeHandler.Initialize(this);
             this.SpinCompleteHandler = completeHandler;
         }

@@ -58,7 +58,7 @@ namespace EvvaRel.Games.CaddyShaq
 			case SpinState.SHAQSPIN:
 				if(PreviousSpinState == SpinState.FREESPIN)
 				{
-					CaddyShaqFreeSpinController fsController = SubView.GetSpinController<CaddyShaqFreeSpinController>() as CaddyShaqFreeSpinController;
+					CaddyShaqFreeSpinController fsController = SubView.GetSpinController<CaddyShaqFreeSpinController>();
 					fsController.SetPauseForShaqSpins(false);
 					TransitionToState(SpinState.FREESPIN);
 				}
@@ -103,7 +103,7 @@ namespace EvvaRel.Games.CaddyShaq
 					// the Shaq controller, so the free spin session resumes afterwards.
 					if(PreviousSpinState == SpinState.FREESPIN)
 					{
-						CaddyShaqFreeSpinController fsController = SubView.GetSpinController<CaddyShaqFreeSpinController>() as CaddyShaqFreeSpinController;
+						CaddyShaqFreeSpinController fsController = SubView.GetSpinController<CaddyShaqFreeSpinController>();
 						fsController.SetPauseForShaqSpins(true);
 						(SubView.CurrentSpinController as CaddyShaqShaqSpinController).StillInFreeSpins = true;
 					}
