@@ -212,7 +212,7 @@ namespace EvvaRel.Games.CrystalPlanet
                 meterEffect.transform.Translate(new Vector3(-103f, 0f, -100f));
             }
 
-            var fill = (float) CurrentAccumulation / (float) AccumulationTotal;
+            var fill = CurrentAccumulation / (float) AccumulationTotal;
             if (fill > 1f)
             {
                 fill = 1f;

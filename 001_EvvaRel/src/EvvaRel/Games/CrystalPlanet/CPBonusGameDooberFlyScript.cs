@@ -19,8 +19,8 @@ namespace EvvaRel.Games.CrystalPlanet
         protected tk2dAnimatedSprite animatedSprite;
         public virtual void InitParams(Vector3 dest, GameObject meterBurstPrefab1, GameObject meterBurstPrefab2, Action callBack)
         {
-            animatedSprite = (tk2dAnimatedSprite)gameObject.GetComponentInChildren<tk2dAnimatedSprite>();
-            Sprite = (tk2dSprite)gameObject.GetComponentInChildren<tk2dSprite>();
+            animatedSprite = gameObject.GetComponentInChildren<tk2dAnimatedSprite>();
+            Sprite = gameObject.GetComponentInChildren<tk2dSprite>();
             if (animatedSprite != null)
             {
                 SpriteObj = animatedSprite.gameObject;

@@ -123,7 +123,7 @@ namespace EvvaRel.Games.CrystalPlanet {
 			{
 				if (!hasCreatedHitEffect) 
 				{
-					GameObject fx = (GameObject)Instantiate(MeterBurstPrefab);
+					GameObject fx = Instantiate(MeterBurstPrefab);
 					fx.transform.position = Destination;
 					hasCreatedHitEffect = true;
 					SlotsEffectsManager.GetInstance().WinCelebrationEffectsCtrller.AddObjToClearList(fx);

@@ -579,7 +579,7 @@ namespace EvvaRel.Games.CrystalPlanet
 				foreach(GameObject symbol in bonusSymbols)
 				{
 					symbol.transform.FindChild("DIGBONUS").GetComponent<Animator>().Play("ShipShutOff");
-					GameObject doober = Instantiate(prefabs[0], new Vector3(0,0,0), prefabs[0].transform.rotation) as GameObject;
+					GameObject doober = Instantiate(prefabs[0], new Vector3(0,0,0), prefabs[0].transform.rotation);
 					StartCoroutine((SubView as CrystalPlanetSlotsSubView).CreateDoober(doober, prefabs[1] , symbol.gameObject.transform, accumulator.gameObject.transform.position));
 				}
 			});

@@ -336,7 +336,7 @@ namespace EvvaRel.Games.CrystalPlanet
             }));
         }
 
-        protected override void CreateHighlightEffectForPayline(GameObject symbolObj, bool isWildCard = false, float width = (float)320, float height = (float)340)
+        protected override void CreateHighlightEffectForPayline(GameObject symbolObj, bool isWildCard = false, float width = 320, float height = 340)
         {
             //Do Nothing, no highlight for this game.          
         }

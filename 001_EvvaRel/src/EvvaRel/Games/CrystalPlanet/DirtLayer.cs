@@ -158,26 +158,26 @@ namespace EvvaRel.Games.CrystalPlanet
 			if (CheckerBoard)
 			{
 				//Paint the crystal layer each square a different color
-				((tk2dBaseSprite)Squares[0].transform.Find( "Pickable" ).GetComponent<tk2dSprite>()).color = new Color( PlanetInnerColor.r - 0.27f, PlanetInnerColor.g - 0.27f, PlanetInnerColor.b - 0.27f );
-				((tk2dBaseSprite)Squares[1].transform.Find( "Pickable" ).GetComponent<tk2dSprite>()).color = new Color( PlanetInnerColor.r, PlanetInnerColor.g, PlanetInnerColor.b );
+				Squares[0].transform.Find( "Pickable" ).GetComponent<tk2dSprite>().color = new Color( PlanetInnerColor.r - 0.27f, PlanetInnerColor.g - 0.27f, PlanetInnerColor.b - 0.27f );
+				Squares[1].transform.Find( "Pickable" ).GetComponent<tk2dSprite>().color = new Color( PlanetInnerColor.r, PlanetInnerColor.g, PlanetInnerColor.b );
 
-				((tk2dBaseSprite)Squares[2].transform.Find( "Pickable" ).GetComponent<tk2dSprite>()).color = new Color( PlanetInnerColor.r - 0.27f, PlanetInnerColor.g - 0.27f, PlanetInnerColor.b - 0.27f );
-				((tk2dBaseSprite)Squares[3].transform.Find( "Pickable" ).GetComponent<tk2dSprite>()).color = new Color( PlanetInnerColor.r, PlanetInnerColor.g, PlanetInnerColor.b );
+				Squares[2].transform.Find( "Pickable" ).GetComponent<tk2dSprite>().color = new Color( PlanetInnerColor.r - 0.27f, PlanetInnerColor.g - 0.27f, PlanetInnerColor.b - 0.27f );
+				Squares[3].transform.Find( "Pickable" ).GetComponent<tk2dSprite>().color = new Color( PlanetInnerColor.r, PlanetInnerColor.g, PlanetInnerColor.b );
 
-				((tk2dBaseSprite)Squares[4].transform.Find( "Pickable" ).GetComponent<tk2dSprite>()).color = new Color( PlanetInnerColor.r - 0.27f, PlanetInnerColor.g - 0.27f, PlanetInnerColor.b - 0.27f );
-				((tk2dBaseSprite)Squares[5].transform.Find( "Pickable" ).GetComponent<tk2dSprite>()).color = new Color( PlanetInnerColor.r, PlanetInnerColor.g, PlanetInnerColor.b );
+				Squares[4].transform.Find( "Pickable" ).GetComponent<tk2dSprite>().color = new Color( PlanetInnerColor.r - 0.27f, PlanetInnerColor.g - 0.27f, PlanetInnerColor.b - 0.27f );
+				Squares[5].transform.Find( "Pickable" ).GetComponent<tk2dSprite>().color = new Color( PlanetInnerColor.r, PlanetInnerColor.g, PlanetInnerColor.b );
 			}
 			else
 			{
 				//Paint the crystal layer each square a different color
-				((tk2dBaseSprite)Squares[0].transform.Find( "Pickable" ).GetComponent<tk2dSprite>()).color = new Color( PlanetInnerColor.r, PlanetInnerColor.g, PlanetInnerColor.b );
-				((tk2dBaseSprite)Squares[1].transform.Find( "Pickable" ).GetComponent<tk2dSprite>()).color = new Color( PlanetInnerColor.r - 0.27f, PlanetInnerColor.g - 0.27f, PlanetInnerColor.b - 0.27f );
+				Squares[0].transform.Find( "Pickable" ).GetComponent<tk2dSprite>().color = new Color( PlanetInnerColor.r, PlanetInnerColor.g, PlanetInnerColor.b );
+				Squares[1].transform.Find( "Pickable" ).GetComponent<tk2dSprite>().color = new Color( PlanetInnerColor.r - 0.27f, PlanetInnerColor.g - 0.27f, PlanetInnerColor.b - 0.27f );
 
-				((tk2dBaseSprite)Squares[2].transform.Find( "Pickable" ).GetComponent<tk2dSprite>()).color = new Color( PlanetInnerColor.r, PlanetInnerColor.g, PlanetInnerColor.b );
-				((tk2dBaseSprite)Squares[3].transform.Find( "Pickable" ).GetComponent<tk2dSprite>()).color = new Color( PlanetInnerColor.r - 0.27f, PlanetInnerColor.g - 0.27f, PlanetInnerColor.b - 0.27f );
+				Squares[2].transform.Find( "Pickable" ).GetComponent<tk2dSprite>().color = new Color( PlanetInnerColor.r, PlanetInnerColor.g, PlanetInnerColor.b );
+				Squares[3].transform.Find( "Pickable" ).GetComponent<tk2dSprite>().color = new Color( PlanetInnerColor.r - 0.27f, PlanetInnerColor.g - 0.27f, PlanetInnerColor.b - 0.27f );
 
-				((tk2dBaseSprite)Squares[4].transform.Find( "Pickable" ).GetComponent<tk2dSprite>()).color = new Color( PlanetInnerColor.r, PlanetInnerColor.g, PlanetInnerColor.b );
-				((tk2dBaseSprite)Squares[5].transform.Find( "Pickable" ).GetComponent<tk2dSprite>()).color = new Color( PlanetInnerColor.r - 0.27f, PlanetInnerColor.g - 0.27f, PlanetInnerColor.b - 0.27f );
+				Squares[4].transform.Find( "Pickable" ).GetComponent<tk2dSprite>().color = new Color( PlanetInnerColor.r, PlanetInnerColor.g, PlanetInnerColor.b );
+				Squares[5].transform.Find( "Pickable" ).GetComponent<tk2dSprite>().color = new Color( PlanetInnerColor.r - 0.27f, PlanetInnerColor.g - 0.27f, PlanetInnerColor.b - 0.27f );
 			}
 
 
@@ -227,66 +227,66 @@ namespace EvvaRel.Games.CrystalPlanet
 
 			if (CheckerBoard)
 			{
-				((tk2dBaseSprite)Squares[0].transform.Find( "Pickable" ).GetComponent<tk2dSprite>()).color = new Color( PlanetInnerColor.r - 0.27f, PlanetInnerColor.g - 0.27f, PlanetInnerColor.b - 0.27f );
+				Squares[0].transform.Find( "Pickable" ).GetComponent<tk2dSprite>().color = new Color( PlanetInnerColor.r - 0.27f, PlanetInnerColor.g - 0.27f, PlanetInnerColor.b - 0.27f );
 
-				((tk2dBaseSprite)Squares[1].transform.Find( "Pickable" ).GetComponent<tk2dSprite>()).color = new Color( PlanetInnerColor.r, PlanetInnerColor.g, PlanetInnerColor.b );
+				Squares[1].transform.Find( "Pickable" ).GetComponent<tk2dSprite>().color = new Color( PlanetInnerColor.r, PlanetInnerColor.g, PlanetInnerColor.b );
 				// The blasted and dug-into lights copy the Pickable shade of the same square, so a
 				// dug tile keeps its checker colour.
 				Squares[1].transform.Find( "DirtTileBlasted/Color" ).GetComponent<Light>().color = new Color( PlanetInnerColor.r, PlanetInnerColor.g, PlanetInnerColor.b );
 				Squares[1].transform.Find( "DirtTileDugInto/Color" ).GetComponent<Light>().color = new Color( PlanetInnerColor.r, PlanetInnerColor.g, PlanetInnerColor.b );
 
-				((tk2dBaseSprite)Squares[2].transform.Find( "Pickable" ).GetComponent<tk2dSprite>()).color = new Color( PlanetInnerColor.r - 0.27f, PlanetInnerColor.g - 0.27f, PlanetInnerColor.b - 0.27f );
+				Squares[2].transform.Find( "Pickable" ).GetComponent<tk2dSprite>().color = new Color( PlanetInnerColor.r - 0.27f, PlanetInnerColor.g - 0.27f, PlanetInnerColor.b - 0.27f );
 				Squares[2].transform.Find( "DirtTileBlasted/Color" ).GetComponent<Light>().color = new Color( PlanetInnerColor.r - 0.27f, PlanetInnerColor.g - 0.27f, PlanetInnerColor.b - 0.27f );
 				Squares[2].transform.Find( "DirtTileDugInto/Color" ).GetComponent<Light>().color = new Color( PlanetInnerColor.r - 0.27f, PlanetInnerColor.g - 0.27f, PlanetInnerColor.b - 0.27f );
 
-				((tk2dBaseSprite)Squares[3].transform.Find( "Pickable" ).GetComponent<tk2dSprite>()).color = new Color( PlanetInnerColor.r, PlanetInnerColor.g, PlanetInnerColor.b );
+				Squares[3].transform.Find( "Pickable" ).GetComponent<tk2dSprite>().color = new Color( PlanetInnerColor.r, PlanetInnerColor.g, PlanetInnerColor.b );
 				Squares[3].transform.Find( "DirtTileBlasted/Color" ).GetComponent<Light>().color = new Color( PlanetInnerColor.r, PlanetInnerColor.g, PlanetInnerColor.b );
 				Squares[3].transform.Find( "DirtTileDugInto/Color" ).GetComponent<Light>().color = new Color( PlanetInnerColor.r, PlanetInnerColor.g, PlanetInnerColor.b );
 
-				((tk2dBaseSprite)Squares[4].transform.Find( "Pickable" ).GetComponent<tk2dSprite>()).color = new Color( PlanetInnerColor.r - 0.27f, PlanetInnerColor.g - 0.27f, PlanetInnerColor.b - 0.27f );
+				Squares[4].transform.Find( "Pickable" ).GetComponent<tk2dSprite>().color = new Color( PlanetInnerColor.r - 0.27f, PlanetInnerColor.g - 0.27f, PlanetInnerColor.b - 0.27f );
 				Squares[4].transform.Find( "DirtTileBlasted/Color" ).GetComponent<Light>().color = new Color( PlanetInnerColor.r - 0.27f, PlanetInnerColor.g - 0.27f, PlanetInnerColor.b - 0.27f );
 				Squares[4].transform.Find( "DirtTileDugInto/Color" ).GetComponent<Light>().color = new Color( PlanetInnerColor.r - 0.27f, PlanetInnerColor.g - 0.27f, PlanetInnerColor.b - 0.27f );
 
-				((tk2dBaseSprite)Squares[5].transform.Find( "Pickable" ).GetComponent<tk2dSprite>()).color = new Color( PlanetInnerColor.r, PlanetInnerColor.g, PlanetInnerColor.b );
+				Squares[5].transform.Find( "Pickable" ).GetComponent<tk2dSprite>().color = new Color( PlanetInnerColor.r, PlanetInnerColor.g, PlanetInnerColor.b );
 
-				((tk2dBaseSprite)Squares[0].transform.Find( "Pickable" ).GetComponent<tk2dSprite>()).color = new Color( PlanetInnerColor.r - 0.27f, PlanetInnerColor.g - 0.27f, PlanetInnerColor.b - 0.27f ); ;
+				Squares[0].transform.Find( "Pickable" ).GetComponent<tk2dSprite>().color = new Color( PlanetInnerColor.r - 0.27f, PlanetInnerColor.g - 0.27f, PlanetInnerColor.b - 0.27f ); ;
 
-				((tk2dSprite)Squares[1].transform.Find( "Pickable" ).GetComponent<tk2dSprite>()).ForceBuild();
-				((tk2dSprite)Squares[2].transform.Find( "Pickable" ).GetComponent<tk2dSprite>()).ForceBuild();
-				((tk2dSprite)Squares[3].transform.Find( "Pickable" ).GetComponent<tk2dSprite>()).ForceBuild();
-				((tk2dSprite)Squares[4].transform.Find( "Pickable" ).GetComponent<tk2dSprite>()).ForceBuild();
-				((tk2dSprite)Squares[5].transform.Find( "Pickable" ).GetComponent<tk2dSprite>()).ForceBuild();
+				Squares[1].transform.Find( "Pickable" ).GetComponent<tk2dSprite>().ForceBuild();
+				Squares[2].transform.Find( "Pickable" ).GetComponent<tk2dSprite>().ForceBuild();
+				Squares[3].transform.Find( "Pickable" ).GetComponent<tk2dSprite>().ForceBuild();
+				Squares[4].transform.Find( "Pickable" ).GetComponent<tk2dSprite>().ForceBuild();
+				Squares[5].transform.Find( "Pickable" ).GetComponent<tk2dSprite>().ForceBuild();
 			}
 			else
 			{
 
-				((tk2dBaseSprite)Squares[0].transform.Find( "Pickable" ).GetComponent<tk2dSprite>()).color = new Color( PlanetInnerColor.r, PlanetInnerColor.g, PlanetInnerColor.b );
+				Squares[0].transform.Find( "Pickable" ).GetComponent<tk2dSprite>().color = new Color( PlanetInnerColor.r, PlanetInnerColor.g, PlanetInnerColor.b );
 
-				((tk2dBaseSprite)Squares[1].transform.Find( "Pickable" ).GetComponent<tk2dSprite>()).color = new Color( PlanetInnerColor.r - 0.27f, PlanetInnerColor.g - 0.27f, PlanetInnerColor.b - 0.27f );
+				Squares[1].transform.Find( "Pickable" ).GetComponent<tk2dSprite>().color = new Color( PlanetInnerColor.r - 0.27f, PlanetInnerColor.g - 0.27f, PlanetInnerColor.b - 0.27f );
 				// The lights use the same shading as the Pickable sprite of this square, flipped
 				// from the checkerboard branch.
 				Squares[1].transform.Find( "DirtTileBlasted/Color" ).GetComponent<Light>().color = new Color( PlanetInnerColor.r - 0.27f, PlanetInnerColor.g - 0.27f, PlanetInnerColor.b - 0.27f );
 				Squares[1].transform.Find( "DirtTileDugInto/Color" ).GetComponent<Light>().color = new Color( PlanetInnerColor.r - 0.27f, PlanetInnerColor.g - 0.27f, PlanetInnerColor.b - 0.27f );
 
-				((tk2dBaseSprite)Squares[2].transform.Find( "Pickable" ).GetComponent<tk2dSprite>()).color = new Color( PlanetInnerColor.r, PlanetInnerColor.g, PlanetInnerColor.b );
+				Squares[2].transform.Find( "Pickable" ).GetComponent<tk2dSprite>().color = new Color( PlanetInnerColor.r, PlanetInnerColor.g, PlanetInnerColor.b );
 				Squares[2].transform.Find( "DirtTileBlasted/Color" ).GetComponent<Light>().color = new Color( PlanetInnerColor.r, PlanetInnerColor.g, PlanetInnerColor.b );
 				Squares[2].transform.Find( "DirtTileDugInto/Color" ).GetComponent<Light>().color = new Color( PlanetInnerColor.r, PlanetInnerColor.g, PlanetInnerColor.b );
 
-				((tk2dBaseSprite)Squares[3].transform.Find( "Pickable" ).GetComponent<tk2dSprite>()).color = new Color( PlanetInnerColor.r - 0.27f, PlanetInnerColor.g - 0.27f, PlanetInnerColor.b - 0.27f );
+				Squares[3].transform.Find( "Pickable" ).GetComponent<tk2dSprite>().color = new Color( PlanetInnerColor.r - 0.27f, PlanetInnerColor.g - 0.27f, PlanetInnerColor.b - 0.27f );
 				Squares[3].transform.Find( "DirtTileBlasted/Color" ).GetComponent<Light>().color = new Color( PlanetInnerColor.r - 0.27f, PlanetInnerColor.g - 0.27f, PlanetInnerColor.b - 0.27f );
 				Squares[3].transform.Find( "DirtTileDugInto/Color" ).GetComponent<Light>().color = new Color( PlanetInnerColor.r - 0.27f, PlanetInnerColor.g - 0.27f, PlanetInnerColor.b - 0.27f );
 
-				((tk2dBaseSprite)Squares[4].transform.Find( "Pickable" ).GetComponent<tk2dSprite>()).color = new Color( PlanetInnerColor.r, PlanetInnerColor.g, PlanetInnerColor.b );
+				Squares[4].transform.Find( "Pickable" ).GetComponent<tk2dSprite>().color = new Color( PlanetInnerColor.r, PlanetInnerColor.g, PlanetInnerColor.b );
 				Squares[4].transform.Find( "DirtTileBlasted/Color" ).GetComponent<Light>().color = new Color( PlanetInnerColor.r, PlanetInnerColor.g, PlanetInnerColor.b );
 				Squares[4].transform.Find( "DirtTileDugInto/Color" ).GetComponent<Light>().color = new Color( PlanetInnerColor.r, PlanetInnerColor.g, PlanetInnerColor.b );
 
-				((tk2dBaseSprite)Squares[5].transform.Find( "Pickable" ).GetComponent<tk2dSprite>()).color = new Color( PlanetInnerColor.r - 0.27f, PlanetInnerColor.g - 0.27f, PlanetInnerColor.b - 0.27f );
+				Squares[5].transform.Find( "Pickable" ).GetComponent<tk2dSprite>().color = new Color( PlanetInnerColor.r - 0.27f, PlanetInnerColor.g - 0.27f, PlanetInnerColor.b - 0.27f );
 
-				((tk2dSprite)Squares[1].transform.Find( "Pickable" ).GetComponent<tk2dSprite>()).ForceBuild();
-				((tk2dSprite)Squares[2].transform.Find( "Pickable" ).GetComponent<tk2dSprite>()).ForceBuild();
-				((tk2dSprite)Squares[3].transform.Find( "Pickable" ).GetComponent<tk2dSprite>()).ForceBuild();
-				((tk2dSprite)Squares[4].transform.Find( "Pickable" ).GetComponent<tk2dSprite>()).ForceBuild();
-				((tk2dSprite)Squares[5].transform.Find( "Pickable" ).GetComponent<tk2dSprite>()).ForceBuild();
+				Squares[1].transform.Find( "Pickable" ).GetComponent<tk2dSprite>().ForceBuild();
+				Squares[2].transform.Find( "Pickable" ).GetComponent<tk2dSprite>().ForceBuild();
+				Squares[3].transform.Find( "Pickable" ).GetComponent<tk2dSprite>().ForceBuild();
+				Squares[4].transform.Find( "Pickable" ).GetComponent<tk2dSprite>().ForceBuild();
+				Squares[5].transform.Find( "Pickable" ).GetComponent<tk2dSprite>().ForceBuild();
 			}
 
 
