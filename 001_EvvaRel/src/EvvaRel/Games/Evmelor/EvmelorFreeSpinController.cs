@@ -113,10 +113,10 @@ namespace EvvaRel.Games.Evmelor
                 {
                     remainingFreeSpinCount = slotsState.FreeSpinState[0].NumRemainingFreeSpins;
                     requiredFreeSpinWager = slotsState.FreeSpinState[0].RequiredWager;
-                    freeSpinsGiven.Add((int) slotsState.FreeSpinState[0].OriginalTotalFreeSpins[0]);
+                    freeSpinsGiven.Add(slotsState.FreeSpinState[0].OriginalTotalFreeSpins[0]);
                     // Winnings from spins played before the interruption are carried over, so the
                     // end-of-round total still covers the whole round.
-                    freeSpinWinTotal = (long) slotsState.FreeSpinState[0].AmountWonInBatchSoFar;
+                    freeSpinWinTotal = slotsState.FreeSpinState[0].AmountWonInBatchSoFar;
                     recoveringFreeSpinMode = true;
                 }
             }

@@ -188,7 +188,7 @@ namespace EvvaRel.Games.Evmelor
 				{
 					AssetBundleManager.GetAssetFromBundle(ConfigManager.Config.GetBundleForGame("Evmelor"), "FX/StackedWilds", (GameObject prefab) =>
 					{
-						GameObject stackedEffect	= ((GameObject)UnityEngine.Object.Instantiate(prefab));
+						GameObject stackedEffect	= UnityEngine.Object.Instantiate(prefab);
 						stackedEffect.transform.parent		= slotReels [index].transform;
 						// Placed 2.5 symbol heights up, in the reel's local space, so the effect
 						// sits over the column.
@@ -337,8 +337,8 @@ namespace EvvaRel.Games.Evmelor
 			// Must be set before the base prepare builds the paylines.
 			NUMBER_OF_PAYLINES = 40;
 			MetaData metaData = (MetaData)GameManager.GetInstance().GetMetaData();
-			SetInitialState((State)metaData.SlotsState);
-			InitializeSpinControllers((State)metaData.SlotsState);
+			SetInitialState(metaData.SlotsState);
+			InitializeSpinControllers(metaData.SlotsState);
 
 			yield return StartCoroutine(Base_SlotsSubView_PrepareView());
 			
@@ -517,7 +517,7 @@ namespace EvvaRel.Games.Evmelor
 		{
 			yield return AssetBundleManager.GetAssetFromBundle(ConfigManager.Config.GetBundleForGame("Evmelor"), "FX/EvmeLorNighttimeAmbient", (GameObject prefab) =>
 			   {
-				   prefab = ((GameObject)UnityEngine.Object.Instantiate(prefab));
+				   prefab = UnityEngine.Object.Instantiate(prefab);
 				   prefab.transform.parent = mpf.transform;
 				   prefab.transform.localPosition = new Vector3(0, 0, -1);
 				   prefab.transform.localScale = Vector3.one;
@@ -528,7 +528,7 @@ namespace EvvaRel.Games.Evmelor
 		{
 			yield return AssetBundleManager.GetAssetFromBundle(ConfigManager.Config.GetBundleForGame("Evmelor"), "FX/EvmeLorDaytimeAmbient", (GameObject prefab) =>
 			   {
-				   prefab = ((GameObject)UnityEngine.Object.Instantiate(prefab));
+				   prefab = UnityEngine.Object.Instantiate(prefab);
 				   prefab.transform.parent = mpf.transform;
 				   prefab.transform.localPosition = Vector3.zero;
 				   prefab.transform.localScale = Vector3.one;
