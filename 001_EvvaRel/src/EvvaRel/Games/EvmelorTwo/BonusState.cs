@@ -70,7 +70,7 @@ namespace EvvaRel.Games.EvmelorTwo
       }
       // Only the first value is used, cast to int. None gives 0.
       this.possibleCompletionBonus = diceGameInPlayDto.PossibleCompletionBonus == null || diceGameInPlayDto.PossibleCompletionBonus.Length == 0 ? 0 : (int)diceGameInPlayDto.PossibleCompletionBonus[0];
-      this.moneyLeft = (decimal)diceGameInPlayDto.MoneyLeft;
+      this.moneyLeft = diceGameInPlayDto.MoneyLeft;
     }
   }
 

@@ -49,7 +49,7 @@ public class EvmelorTwoDiceAnimationController : MonoBehaviour
         
         yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("Evmelor2"), "FX/DiceHit" + (animationNum < 10 ? "0" + animationNum : "10"), prefab =>
         {
-            var go = GameObject.Instantiate(prefab) as GameObject;
+            var go = GameObject.Instantiate(prefab);
             go.transform.parent = this.transform;
 
         });

@@ -97,7 +97,7 @@ namespace EvvaRel.Games.EvmelorTwo
 			if (!debugOn) {
 				if (dice == null) {
 					yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("Evmelor2"), "prefabs/DiceBonus/2Dice Wall Anims/Dice", delegate(GameObject prefab) {
-						dice = (GameObject)(GameObject.Instantiate(prefab));
+						dice = (GameObject.Instantiate(prefab));
 						dice.transform.parent = transform;
 						dieOne = dice.transform.Find("Box001").gameObject;
 						shadowOne = dice.transform.Find("shadowOne").gameObject;
@@ -243,7 +243,7 @@ namespace EvvaRel.Games.EvmelorTwo
 			}
 			
 			yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("Evmelor2"), "prefabs/DiceBonus/2Dice Wall Anims/Dice", delegate(GameObject prefab) {
-				dice = (GameObject)(GameObject.Instantiate(prefab));
+				dice = (GameObject.Instantiate(prefab));
 				dice.transform.parent = transform;
 				dice.transform.localPosition = new Vector3(0,-1800,-3300);
 				

@@ -115,7 +115,7 @@ namespace EvvaRel.Games.EvmelorTwo
                 {
                     AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("Evmelor2"), "FX/StackedWilds", (prefab) =>
                     {
-                        GameObject obj = GameObject.Instantiate(prefab) as GameObject;
+                        GameObject obj = GameObject.Instantiate(prefab);
                         obj.transform.parent = this.slotReels[index].transform;
                         // Raising the effect by 2.5 symbol heights centres it on the reel's four
                         // visible rows.
@@ -304,7 +304,7 @@ namespace EvvaRel.Games.EvmelorTwo
 
             // Controllers must exist before the base PrepareView and before
             // ActivateSpinControllers below.
-            InitializeSpinControllers((State)data.SlotsState);
+            InitializeSpinControllers(data.SlotsState);
 
             yield return StartCoroutine(base.Base_SlotsSubView_PrepareView());
 

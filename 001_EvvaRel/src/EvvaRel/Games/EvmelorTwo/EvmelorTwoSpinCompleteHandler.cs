@@ -60,10 +60,10 @@ namespace EvvaRel.Games.EvmelorTwo
         switch (newState)
         {
           case SpinState.SPIN:
-            this.SubView.CurrentSpinController = this.SubView.GetSpinController<SlotsSpinController>() as SlotsSpinController;
+            this.SubView.CurrentSpinController = this.SubView.GetSpinController<SlotsSpinController>();
             break;
           case SpinState.FREESPIN:
-            this.SubView.CurrentSpinController = this.SubView.GetSpinController<EvmelorTwoFreeSpinController>() as EvmelorTwoFreeSpinController;
+            this.SubView.CurrentSpinController = this.SubView.GetSpinController<EvmelorTwoFreeSpinController>();
             break;
         }
         this.SubView.CurrentSpinController.Enter();

@@ -86,7 +86,7 @@ namespace EvvaRel.Games.EvmelorTwo
 					(ConfigManager.Config.GetBundleForGame("Evmelor2"), "FX/DiceHit"+animNumber,
 					(prefab) =>
 					{
-						fx = GameObject.Instantiate(prefab) as GameObject;
+						fx = GameObject.Instantiate(prefab);
 						fx.transform.parent = transform;
 
                         diceAnim.SetBool(diceAnimName, true);
