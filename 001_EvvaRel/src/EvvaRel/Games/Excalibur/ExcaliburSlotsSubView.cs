@@ -119,7 +119,7 @@ namespace EvvaRel.Games.Excalibur
 			for(int i = 0; i < 4; i++)
 			{
 				SoundManager.GetInstance().CacheSoundEffect(ConfigManager.Config.GetBundleForGame("Excalibur"),
-																(SoundList)(SoundList.SFX_xcal_aud_reelstop_1 + i));
+																(SoundList.SFX_xcal_aud_reelstop_1 + i));
 			}
 			
 			// Bonus sequential sounds 01~03
@@ -158,7 +158,7 @@ namespace EvvaRel.Games.Excalibur
 			// always lands inside the set cached in preloadSoundFiles.
 			SoundManager.GetInstance().PlaySoundEffect(
 				ConfigManager.Config.GetBundleForGame("Excalibur"),
-				(SoundList)(SoundList.SFX_xcal_aud_reelstop_1 + randReel),
+				(SoundList.SFX_xcal_aud_reelstop_1 + randReel),
 				0.5f, 0.0f, false,
 				true, null);
 
@@ -275,7 +275,7 @@ namespace EvvaRel.Games.Excalibur
 		{
 			var metaData = (MetaData)GameManager.GetInstance().GetMetaData();
 			SetInitialState(metaData.SlotsState);
-			InitializeSpinControllers((State)metaData.SlotsState);
+			InitializeSpinControllers(metaData.SlotsState);
 			
 			// Order matters: the base view must be prepared before the MPF, and BuildGameView
 			// parents the reels under mpf, so BuildMPF has to finish first.
@@ -371,7 +371,7 @@ namespace EvvaRel.Games.Excalibur
 			// picked at random.
 			var rand = Random.Range (0, 4);
 			SoundManager.GetInstance ().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("Excalibur"),
-			                                            (SoundList)(SoundList.SFX_xcal_Jingle_LEVEL_1 + rand),
+			                                            (SoundList.SFX_xcal_Jingle_LEVEL_1 + rand),
 													    0.5f, 0.0f, false,
 													    true, null);
 

@@ -104,7 +104,7 @@ namespace EvvaRel.Games.Excalibur
 				);
 			}
 
-			GameObject textGo = Instantiate(wheelTextPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+			GameObject textGo = Instantiate(wheelTextPrefab, Vector3.zero, Quaternion.identity);
 			textGo.transform.parent = wedgeGO.transform;
 			// 400 units out from the hub, in front of the wedge face (negative z).
 			textGo.transform.localPosition = new Vector3(0, 400, -2);
@@ -128,7 +128,7 @@ namespace EvvaRel.Games.Excalibur
 
 
 
-			GameObject spokeGO = Instantiate(wheelSpokePrefab, Vector3.zero, Quaternion.identity) as GameObject;
+			GameObject spokeGO = Instantiate(wheelSpokePrefab, Vector3.zero, Quaternion.identity);
 			// Spokes hang off the wheel rather than the wedge, so they turn with the wheel but
 			// keep no wedge rotation.
 			spokeGO.transform.parent = transform;
@@ -153,7 +153,7 @@ namespace EvvaRel.Games.Excalibur
 		public override IEnumerator BuildDecor()
 		{
 			yield return AssetBundleManager.GetAssetFromBundle(ConfigManager.Config.GetBundleForGame("Excalibur"), "prefabs/WheelBonus/Flipper",(GameObject prefab) => {
-				GameObject flipper = Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
+				GameObject flipper = Instantiate(prefab, Vector3.zero, Quaternion.identity);
 				// Flipper and shield hang off the wheel's parent so they stay still while the
 				// wheel turns.
 				flipper.transform.parent = transform.parent;
@@ -164,13 +164,13 @@ namespace EvvaRel.Games.Excalibur
 				});
 			
 			yield return AssetBundleManager.GetAssetFromBundle(ConfigManager.Config.GetBundleForGame("Excalibur"), "prefabs/WheelBonus/CenterShield",(GameObject prefab) => {
-				GameObject centerShield = Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
+				GameObject centerShield = Instantiate(prefab, Vector3.zero, Quaternion.identity);
 				centerShield.transform.parent = transform.parent;
 				centerShield.transform.localPosition = new Vector3(0, -215, -5);
 				});
 			
 			yield return AssetBundleManager.GetAssetFromBundle(ConfigManager.Config.GetBundleForGame("Excalibur"), "prefabs/WheelBonus/Frog",(GameObject prefab) => {
-				GameObject frogPrefab = Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
+				GameObject frogPrefab = Instantiate(prefab, Vector3.zero, Quaternion.identity);
 				// The frog rides on the first wheel piece's sprite and spins with it;
 				// WheelPiecesReference must already be filled when this runs.
 				frogPrefab.transform.parent = WheelPiecesReference[0].transform.GetComponentInChildren<tk2dSprite>().transform;
