@@ -116,7 +116,7 @@ namespace EvvaRel.Games.ForbiddenSeven
             // built from it.
             yield return StartCoroutine(LoadReelStripJsonConfig());
 
-            InitializeSpinControllers((State)metaData.SlotsState);
+            InitializeSpinControllers(metaData.SlotsState);
 
             yield return StartCoroutine(Base_SlotsSubView_PrepareView());
 
@@ -199,8 +199,8 @@ namespace EvvaRel.Games.ForbiddenSeven
         {
             SpinControllers = new List<ISpinController>();
 
-            ForbiddenSevenSlotsSpinController baseController = AddSpinController<ForbiddenSevenSlotsSpinController>(slotsState) as ForbiddenSevenSlotsSpinController;
-            ForbiddenSevenFreeSpinController freeController = AddSpinController<ForbiddenSevenFreeSpinController>(slotsState) as ForbiddenSevenFreeSpinController;
+            ForbiddenSevenSlotsSpinController baseController = AddSpinController<ForbiddenSevenSlotsSpinController>(slotsState);
+            ForbiddenSevenFreeSpinController freeController = AddSpinController<ForbiddenSevenFreeSpinController>(slotsState);
 
             // The base controller is the default. The free-spin controller is used only when the
             // saved state still has free spins left.
@@ -461,7 +461,7 @@ namespace EvvaRel.Games.ForbiddenSeven
                 {
                     AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("ForbiddenSeven"), "FX/StackedWilds", (prefab) =>
                     {
-                        GameObject burst = GameObject.Instantiate(prefab) as GameObject;
+                        GameObject burst = GameObject.Instantiate(prefab);
                         burst.transform.parent = slotReels[index].transform;
                         burst.transform.localPosition = new Vector3(0, SymbolHeight() * 2.5f, 0);
 
@@ -614,7 +614,7 @@ namespace EvvaRel.Games.ForbiddenSeven
         {
             yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("ForbiddenSeven"), "FX/ForbiddenSevenNighttimeAmbient", (prefab) =>
             {
-                prefab = GameObject.Instantiate(prefab) as GameObject;
+                prefab = GameObject.Instantiate(prefab);
                 prefab.transform.parent = mpf.transform;
                 prefab.transform.localPosition = Vector3.zero;
                 prefab.transform.localScale = Vector3.one;
@@ -630,7 +630,7 @@ namespace EvvaRel.Games.ForbiddenSeven
         {
             yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("ForbiddenSeven"), "FX/ForbiddenSevenDaytimeAmbient", (prefab) =>
             {
-                prefab = GameObject.Instantiate(prefab) as GameObject;
+                prefab = GameObject.Instantiate(prefab);
                 prefab.transform.parent = mpf.transform;
                 prefab.transform.localPosition = Vector3.zero;
                 prefab.transform.localScale = Vector3.one;
