@@ -242,7 +242,7 @@ namespace EvvaRel.Games.Frontier
                    ConfigManager.Config.GetBundleForGame("Frontier"), "Prefabs/HiloBonus/CardWinEffectFF",
                    delegate(GameObject prefab) 
                    {
-                       prefab = (GameObject)Instantiate(prefab);
+                       prefab = Instantiate(prefab);
 
                        prefab.transform.parent = this.gameObject.transform;
                        prefab.transform.localPosition = Vector3.zero;

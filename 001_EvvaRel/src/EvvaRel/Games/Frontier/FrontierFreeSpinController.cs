@@ -29,7 +29,7 @@ namespace EvvaRel.Games.Frontier
                 GameObject helixStart; AssetBundleManager.GetAssetFromBundle(ConfigManager.Config.GetBundleForGame("Frontier"), "prefabs/Slots/Accumulators/DooberFsFrontierStart", (GameObject go) => { helixStart = GameObject.Instantiate(go); var dude = SubView.getAccumulatorSymbolObj(spinResult); helixStart.transform.parent = dude[0].gameObject.transform; helixStart.transform.localPosition = SlotsSubView.subviewToMainOffset; helixStart.transform.Translate(new Vector3(40, -50, 0)); }, false, false, false);
                 // gos comes back in the order of dependencies: index 0 is the doober, index 1 the
                 // roundel burst given to InitParams.
-                GameObject s = GameObject.Instantiate(gos[0], Vector3.zero, gos[0].transform.rotation) as GameObject;
+                GameObject s = GameObject.Instantiate(gos[0], Vector3.zero, gos[0].transform.rotation);
                 DooberFlyScript fs;
                 var main = SubView.getAccumulatorSymbolObj(spinResult);
                 s.transform.parent = main[0].gameObject.transform;

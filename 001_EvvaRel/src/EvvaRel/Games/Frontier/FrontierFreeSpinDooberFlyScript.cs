@@ -144,7 +144,7 @@ namespace EvvaRel.Games.Frontier
             //Create meter burst effect
             if (!hasCreatedHitEffect)
             {
-                GameObject newMeterBurst = Instantiate(MeterBurstPrefab) as GameObject;
+                GameObject newMeterBurst = Instantiate(MeterBurstPrefab);
                 newMeterBurst.transform.position = Destination;
                 hasCreatedHitEffect = true;
                 SlotsEffectsManager.GetInstance().WinCelebrationEffectsCtrller.AddObjToClearList(newMeterBurst);

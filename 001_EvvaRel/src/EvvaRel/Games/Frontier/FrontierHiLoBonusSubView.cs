@@ -160,7 +160,7 @@ namespace EvvaRel.Games.Frontier
             for (int i = 0; i < 6; i++)
             {
                 Transform location = BG.transform.FindChild("Middle Things").FindChild("Location" + i);
-                FrontierHiLoTargetController targets = ((GameObject) Instantiate(hiLoTargetPrefab, new Vector3(0f, 0f, 0.1f), Quaternion.identity)).AddComponent<FrontierHiLoTargetController>();
+                FrontierHiLoTargetController targets = Instantiate(hiLoTargetPrefab, new Vector3(0f, 0f, 0.1f), Quaternion.identity).AddComponent<FrontierHiLoTargetController>();
                 targets.init(location, this.gameObject, gunShotFx);
 
                 if (i > 0)
@@ -189,7 +189,7 @@ namespace EvvaRel.Games.Frontier
 
                 // Card i shares the anchor "Location" + i with target i. That lets the same index
                 // address a card and its target.
-                cards.Add(((GameObject)Instantiate(cardPrefab)).AddComponent<CardController>().init(location, i));
+                cards.Add(Instantiate(cardPrefab).AddComponent<CardController>().init(location, i));
             }
 
 
@@ -506,7 +506,7 @@ namespace EvvaRel.Games.Frontier
 
         private IEnumerator BurnCard(GameObject card)
         {
-            GameObject obj = (GameObject) Instantiate(CardBurnPrefab);
+            GameObject obj = Instantiate(CardBurnPrefab);
             obj.transform.parent = card.transform;
             obj.transform.localPosition = Vector3.zero;
             obj.transform.localScale = Vector3.one;

@@ -64,7 +64,7 @@ namespace EvvaRel.Games.Frontier
         {
             if (!pastAction)
             {
-                GameObject spawnFx = (GameObject)Instantiate(gunShotFx);
+                GameObject spawnFx = Instantiate(gunShotFx);
                 spawnFx.transform.parent = highButton.transform;
                 spawnFx.transform.localPosition = Vector3.back * 5.0f;
                 spawnFx.transform.localScale = Vector3.one;
@@ -79,7 +79,7 @@ namespace EvvaRel.Games.Frontier
         {
             if (!pastAction)
             {
-                GameObject spawnFx = (GameObject)Instantiate(gunShotFx);
+                GameObject spawnFx = Instantiate(gunShotFx);
                 spawnFx.transform.parent = lowButton.transform;
                 spawnFx.transform.localPosition = Vector3.back * 5.0f;
                 spawnFx.transform.localScale = Vector3.one;

@@ -92,7 +92,7 @@ namespace EvvaRel.Games.Frontier
             // loaded first.
             yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("Frontier"), "prefabs/Slots/MPF/AmbientFF", (GameObject prefab) =>
             {
-                prefab = MonoBehaviour.Instantiate(prefab) as GameObject;
+                prefab = MonoBehaviour.Instantiate(prefab);
                 prefab.transform.parent = BG.transform;
                 prefab.transform.localPosition = Vector3.down * 100.0f; //move the fire and other stuff down
                 UnityEngine.Object.Destroy(prefab.transform.FindChild("TumbleWeed1").gameObject); //remove the tumbleweeds
@@ -289,7 +289,7 @@ namespace EvvaRel.Games.Frontier
             // half-second wait has ended.
             AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("Frontier"), "Prefabs/PickBonus/DoorFrameWinEffect", (GameObject prefab) =>
             {
-                WinEffect = MonoBehaviour.Instantiate(prefab) as GameObject;
+                WinEffect = MonoBehaviour.Instantiate(prefab);
                 WinEffect.transform.parent = card.transform;
                 WinEffect.transform.localPosition = Vector3.zero;
             }, false, false, false, true);

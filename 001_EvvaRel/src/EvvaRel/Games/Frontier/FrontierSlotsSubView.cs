@@ -280,7 +280,7 @@ namespace EvvaRel.Games.Frontier
 			MetaData metaData = (MetaData)GameManager.GetInstance().GetMetaData();
 			
 			SetInitialState(metaData.SlotsState);
-			InitializeSpinControllers((State)metaData.SlotsState);
+			InitializeSpinControllers(metaData.SlotsState);
 			
 			yield return StartCoroutine(Base_SlotsSubView_PrepareView());
 			
