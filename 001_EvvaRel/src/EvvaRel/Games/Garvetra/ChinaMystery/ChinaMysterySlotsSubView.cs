@@ -138,7 +138,7 @@ namespace EvvaRel.Games.Garvetra.ChinaMystery
 			yield return StartCoroutine(BuildMPF());
 			yield return StartCoroutine(BuildGameView(mpf.transform, reelsXOffset, reelsYOffset, reelSpacing));
 			yield return StartCoroutine(CreateSpinButton("main", "Prefabs/Widgets/SpinButton"));
-			InitializeSpinControllers((State)currentMetaData.SlotsState);	
+			InitializeSpinControllers(currentMetaData.SlotsState);	
 			ActivateSpinControllers();
 			InitializationHasCompleted();
 		}
@@ -757,7 +757,7 @@ namespace EvvaRel.Games.Garvetra.ChinaMystery
 				                                                             delegate (GameObject prefab) {
 					SoundManager.GetInstance ().PlaySoundEffect (ConfigManager.Config.GetBundleForGame ("Chinamystery"), SoundList.chinamystery_Gong, 0.5f);
 					StartCoroutine (GongShakeFX (gong));
-					gongFX = (GameObject)Instantiate (prefab);
+					gongFX = Instantiate (prefab);
 					gongFX.transform.parent = gong.transform;
 					gongFX.transform.localPosition = Vector3.zero;
 				}, recoverable: false, showLoadingScreen: false, showUnloadingScreen: false, cache: true);
