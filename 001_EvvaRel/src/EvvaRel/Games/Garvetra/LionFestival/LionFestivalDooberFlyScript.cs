@@ -106,7 +106,7 @@ namespace EvvaRel.Games.Garvetra.LionFestival
 			int i = 0;
 			while (i < 6)
 			{
-				target.transform.scaleTo(0.05f, (i % 2 == 0) ? (1.06f - 0.01f * (float)i) : (0.94f + 0.01f * (float)i));
+				target.transform.scaleTo(0.05f, (i % 2 == 0) ? (1.06f - 0.01f * i) : (0.94f + 0.01f * i));
 				yield return new WaitForSeconds(0.05f);
 				i++;
 			}

@@ -305,7 +305,7 @@ namespace EvvaRel.Games.Garvetra.LionFestival
 		if(SubView.GoToTheBalance)
 		{
 			SubView.GoToTheBalance = false;
-			SubView.PlayBonusGame((SlotsBonusComponent)null);
+			SubView.PlayBonusGame(null);
 		}
 		else
 		{
@@ -614,7 +614,7 @@ namespace EvvaRel.Games.Garvetra.LionFestival
 				}
 
 				SubView.CalculateOffset();
-				LionFestivalSlotsSubView lionView = (LionFestivalSlotsSubView)SubView;
+				LionFestivalSlotsSubView lionView = SubView;
 				yield return lionView.coroutainer.StartCoroutine(lionView.ShowAllPaylineWin(spinResult));
 			}
 

@@ -36,7 +36,7 @@ namespace EvvaRel.Games.Garvetra.LionFestival
 			lowerWrapTrigger = 0f - symbolHeight * 2f - 53f;
 			// Includes one spare symbol above and one below. For example, 3 visible symbols of
 			// height h give 5h.
-			reelHeight = symbolHeight * (float)(totalVisibleSymbols + 2);
+			reelHeight = symbolHeight * (totalVisibleSymbols + 2);
 			this.AvailableSpinningSymbols = AvailableSpinningSymbols;
 			this.totalVisibleSymbols = totalVisibleSymbols;
 			this.reelIndex = reelIndex;
@@ -75,7 +75,7 @@ namespace EvvaRel.Games.Garvetra.LionFestival
 				if (symbolObject != null)
 				{
 					symbolObject.transform.parent = base.transform;
-					symbolObject.transform.localPosition = new Vector3(0f, (float)k * symbolHeight, 0f);
+					symbolObject.transform.localPosition = new Vector3(0f, k * symbolHeight, 0f);
 					symbolObject.name = "symbol-" + (totalVisibleSymbols + 2 - k);
 					symbolControllers[k] = symbolObject.GetComponent<SlotSymbolController>();
 					if (symbolControllers[k] != null)
@@ -169,17 +169,17 @@ namespace EvvaRel.Games.Garvetra.LionFestival
 					}
 					slotSymbolController.transform.localPosition = new Vector3(slotSymbolController.transform.localPosition.x, newY, slotSymbolController.transform.localPosition.z);
 				}
-				if ((null != markerSymbol) && ((float)markerSymbol.transform.localPosition.y <= symbolHeight))
+				if ((null != markerSymbol) && (markerSymbol.transform.localPosition.y <= symbolHeight))
 				{
 					// The distance still needed for the marker to rest at 0 on the centre reel, or
 					// at symbolHeight on the others.
-					fudgeDelta = symbolHeight * (float)(IsCenterReel ? 0 : 1) - (float)(markerSymbol.transform.localPosition.y);
+					fudgeDelta = symbolHeight * (IsCenterReel ? 0 : 1) - (markerSymbol.transform.localPosition.y);
 					break;
 				}
 				yield return null;
 			}
 			normalSpinning = false;
-			float gotoPos = symbolHeight / (float)(IsCenterReel ? -1 : 2) - (float)(markerSymbol.transform.localPosition.y);
+			float gotoPos = symbolHeight / (IsCenterReel ? -1 : 2) - (markerSymbol.transform.localPosition.y);
 			// ReelSpeed / magicNumber always equals 0.1, so the overshoot takes 0.1 s and the
 			// settle takes 0.2 s, whatever the speed.
 			float magicNumber = ReelSpeed / 0.1f;

@@ -174,7 +174,7 @@ namespace EvvaRel.Games.Garvetra.LionFestival
             yield return StartCoroutine(BuildMPF());
             yield return StartCoroutine(BuildGameView(mpf.transform, reelsXOffset, reelsYOffset, reelSpacing));
             yield return StartCoroutine(CreateSpinButton("main", "Prefabs/Widgets/SpinButton"));
-            InitializeSpinControllers((DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State)metaData.SlotsState);
+            InitializeSpinControllers(metaData.SlotsState);
             ActivateSpinControllers();
             InitializationHasCompleted();
         }
@@ -456,7 +456,7 @@ namespace EvvaRel.Games.Garvetra.LionFestival
                                     symbolPrefab;
 
                 swGo.transform.parent = viewAnchors.middleCenter.transform;
-                swGo.transform.localPosition = new UnityEngine.Vector3(xOffset + ((float)reelIndex * reelSpacing), yOffset, 0f);
+                swGo.transform.localPosition = new UnityEngine.Vector3(xOffset + (reelIndex * reelSpacing), yOffset, 0f);
 
                 SlotReel sr = swGo.AddComponent<LionFestivalSlotReel>();
                 slotReels[reelIndex] = sr;
