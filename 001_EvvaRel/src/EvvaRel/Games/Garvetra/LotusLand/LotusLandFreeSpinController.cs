@@ -589,7 +589,7 @@ namespace EvvaRel.Games.Garvetra.LotusLand
 					freeSpinWinTotal += spinResult.TotalPayout;
 				}
 				SubView.CalculateOffset();
-				var lotusView = (SubView as LotusLandSlotsSubView);
+				var lotusView = SubView;
 				yield return lotusView.Coroutainer.StartCoroutine(lotusView.ShowAllPaylineWin(spinResult));
 			}
 			
