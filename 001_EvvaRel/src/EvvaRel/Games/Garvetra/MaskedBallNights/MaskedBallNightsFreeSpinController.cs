@@ -152,7 +152,7 @@ namespace EvvaRel.Games.Garvetra.MaskedBallNights
 		{
 			SubView.spinButton.SetTypeText(string.Empty);
 			SubView.spinButton.SetSpinText("SPIN");
-			SubView.spinButton.SetAmount ((long)SubView.GetSpinCost());
+			SubView.spinButton.SetAmount (SubView.GetSpinCost());
 		}
 		
 		public void SpinButtonPressed ()
@@ -591,7 +591,7 @@ namespace EvvaRel.Games.Garvetra.MaskedBallNights
 				}
 				
 				SubView.CalculateOffset();
-				MaskedBallNightsSlotsSubView chinaView = (MaskedBallNightsSlotsSubView)SubView;
+				MaskedBallNightsSlotsSubView chinaView = SubView;
 				yield return chinaView.coroutainer.StartCoroutine (chinaView.ShowAllPaylineWin (spinResult));
 			}
 	

@@ -33,7 +33,7 @@ namespace EvvaRel.Games.Garvetra.MaskedBallNights
 				this.popsicle.Unlock();
 				spinButton.SetTypeText(string.Empty);
 				spinButton.SetSpinText("SPIN");
-				spinButton.SetAmount((long)SubView.GetSpinCost());
+				spinButton.SetAmount(SubView.GetSpinCost());
 				spinButton.spinText.transform.localPosition = new Vector3(-8,20,-2);
 			}
 

@@ -210,7 +210,7 @@ namespace EvvaRel.Games.Garvetra.MaskedBallNights
 			yield return StartCoroutine(BuildGameView(this.mpf.transform, reelsXOffset, reelsYOffset, reelSpacing));
 			yield return StartCoroutine(CreateSpinButton("main", "Prefabs/Widgets/SpinButton"));
 
-			InitializeSpinControllers((DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State)(metaData.SlotsState));
+			InitializeSpinControllers((metaData.SlotsState));
 			ActivateSpinControllers();
 			this.metaData.GetState("SlotsState");
 
@@ -413,7 +413,7 @@ namespace EvvaRel.Games.Garvetra.MaskedBallNights
 			// Get the Prefab to use
 			Coroutine<GameObject> fiveOfAkindCoroutine = AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("CommonGarvetra"), "FX/FiveOfAKindEffect");
 			yield return fiveOfAkindCoroutine.coroutine;
-			m_fiveOfAKindFXPrefab = (GameObject)fiveOfAkindCoroutine.Value;
+			m_fiveOfAKindFXPrefab = fiveOfAkindCoroutine.Value;
 
 			// Masked Ball Nights gem
 			Coroutine<GameObject> gem = AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("Maskedballnights"), "Prefabs/FX/gem");
