@@ -147,8 +147,8 @@ namespace EvvaRel.Games.Generic {
 
       // The saved slots state must be applied before the spin controllers are built, since
       // InitializeSpinControllers reads the same state.
-      SetInitialState((State)meta.SlotsState);
-      InitializeSpinControllers((State)meta.SlotsState);
+      SetInitialState(meta.SlotsState);
+      InitializeSpinControllers(meta.SlotsState);
 
       yield return StartCoroutine(Base_SlotsSubView_PrepareView());
       // The backdrop is loaded before the reels so PlayOpeningAnimation can scale it; if loading
@@ -162,7 +162,7 @@ namespace EvvaRel.Games.Generic {
 
       //cache sounds
       for(int i = 0; i < 8; ++i){
-        SoundManager.GetInstance().CacheSoundEffect(ConfigManager.Config.GetBundleForGame(GameID), (SoundList)(SoundList.generic_slots_reel_index_1 + i));
+        SoundManager.GetInstance().CacheSoundEffect(ConfigManager.Config.GetBundleForGame(GameID), (SoundList.generic_slots_reel_index_1 + i));
       }   
 
       // Controllers are activated only after every view piece exists, then initialization is
@@ -229,7 +229,7 @@ namespace EvvaRel.Games.Generic {
             // server with an empty pick list and the amount as a decimal; the failure callback
             // does nothing.
             StartCoroutine(SlotsEffectsManager.GetInstance().coAllPaylineWinMedium(remainingBonus, false, ViewManager.GetInstance().GetMainView().AddChipClaim(remainingBonus), true, default(Vector3)));
-            DotNetMobileServer.GetInstance().Generic_PickBonus_Pick(md.gameID, new int[0], true, (decimal)remainingBonus, delegate(IPickResult pickResult){
+            DotNetMobileServer.GetInstance().Generic_PickBonus_Pick(md.gameID, new int[0], true, remainingBonus, delegate(IPickResult pickResult){
               TriggerCommonDtoEvents.TriggerAllEvents(pickResult.CommonValue);
             }, delegate(){});
           });
@@ -240,7 +240,7 @@ namespace EvvaRel.Games.Generic {
     public override void ShowPaytable(){
       DialogManager.GetInstance().ShowDialogInAssetBundle(ConfigManager.Config.GetBundleForGame(GameID), "prefabs/Paytable/PaytableDialog" + GameID,
           delegate(Dialog dialog) {
-        PaytableDialog paytableDialog = ((Component)dialog).GetComponent<PaytableDialog>();
+        PaytableDialog paytableDialog = dialog.GetComponent<PaytableDialog>();
         paytableDialog.gameName = GameID;
       }, DialogManager.DialogTagEnum.None, null, false);
     }
