@@ -863,17 +863,17 @@ namespace EvvaRel.Games.Glee
 					//Lvl 1
 					if (CurrentAct == 0)
 					{
-						((tk2dBaseSprite)s.transform.Find(SWIPE_BONUS_SYMBOL).GetComponent<tk2dSprite>()).SetSprite( S.Names.Symbols.Bonus1);
+						s.transform.Find(SWIPE_BONUS_SYMBOL).GetComponent<tk2dSprite>().SetSprite( S.Names.Symbols.Bonus1);
 					}
 					//Lvl 2
 					else if (CurrentAct == 1)
 					{
-						((tk2dBaseSprite)s.transform.Find(SWIPE_BONUS_SYMBOL).GetComponent<tk2dSprite>()).SetSprite( S.Names.Symbols.Bonus2);
+						s.transform.Find(SWIPE_BONUS_SYMBOL).GetComponent<tk2dSprite>().SetSprite( S.Names.Symbols.Bonus2);
 					}
 					//Lvl 3
 					else if (CurrentAct == 2)
 					{
-						((tk2dBaseSprite)s.transform.Find(SWIPE_BONUS_SYMBOL).GetComponent<tk2dSprite>()).SetSprite( S.Names.Symbols.Bonus3);
+						s.transform.Find(SWIPE_BONUS_SYMBOL).GetComponent<tk2dSprite>().SetSprite( S.Names.Symbols.Bonus3);
 					}
 				}
 			}

@@ -42,7 +42,7 @@ namespace EvvaRel.Games.Glee
 
 			// The prefab itself is deactivated after cloning so only the instance shows; the clone
 			// is activated explicitly because it inherits the prefab's active state at copy time.
-			totalMeter = Instantiate(go) as GameObject;
+			totalMeter = Instantiate(go);
 			go.SetActive(false);
 			totalMeter.transform.parent = transform;
 
@@ -85,7 +85,7 @@ namespace EvvaRel.Games.Glee
 
 		public void AddToTotal(int val, Vector3 startPos)
 		{
-		GameObject  go = Instantiate(creditDoober) as GameObject;
+		GameObject  go = Instantiate(creditDoober);
 		go.SetActive(true);
 		go.transform.parent = transform;
 

@@ -46,17 +46,17 @@ namespace EvvaRel.Games.Glee {
 			case ProjectileType.TOMATO:
 				// Clone names are matched by name in the raycast selection, so they must stay
 				// "tomato", "watermelon" and "cabbage".
-				projToThrow = (GameObject)Instantiate(tomato.gameObject);
+				projToThrow = Instantiate(tomato.gameObject);
 				projToThrow.name = "tomato";
 				projToThrow.transform.parent = tomato.transform.parent;
 				break;
 			case ProjectileType.WATERMELON:
-				projToThrow = (GameObject)Instantiate(watermelon.gameObject);
+				projToThrow = Instantiate(watermelon.gameObject);
 				projToThrow.name = "watermelon";
 				projToThrow.transform.parent = watermelon.transform.parent;
 				break;
 			case ProjectileType.CABBAGE:
-				projToThrow = (GameObject)Instantiate(cabbage.gameObject);
+				projToThrow = Instantiate(cabbage.gameObject);
 				projToThrow.name = "cabbage";
 				projToThrow.transform.parent = cabbage.transform.parent;
 				break;

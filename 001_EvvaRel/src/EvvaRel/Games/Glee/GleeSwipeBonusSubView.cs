@@ -143,7 +143,7 @@ namespace EvvaRel.Games.Glee
 			yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("Glee"), 
                                                                                           "Prefabs/SwipeBonus/TotalText", (GameObject prefab) => 
 				{
-					prefab = GameObject.Instantiate(prefab) as GameObject;
+					prefab = GameObject.Instantiate(prefab);
 					prefab.transform.parent = transform;
 					prefab.transform.localPosition = new Vector3(0.0f, 1200.0f, -200.0f);
 					totalText = prefab.GetComponent<RollUpDownTextField>();
@@ -360,14 +360,14 @@ namespace EvvaRel.Games.Glee
 		}
 
 		public void AddEffectToPosition(GameObject prefab, Vector3 pos){
-			GameObject newEffect = GameObject.Instantiate(prefab) as GameObject;
+			GameObject newEffect = GameObject.Instantiate(prefab);
 			newEffect.transform.parent = transform;					
 			newEffect.transform.localPosition = pos;
 			currentEffects.Add(newEffect);
 		}
 
 		public void AddEffectToTargetPosition(GameObject prefab, GameObject target, Vector3 pos){
-			GameObject newEffect = GameObject.Instantiate(prefab) as GameObject;
+			GameObject newEffect = GameObject.Instantiate(prefab);
 			newEffect.transform.parent = target.transform;					
 			newEffect.transform.localPosition = pos;
 			currentEffects.Add(newEffect);
@@ -390,7 +390,7 @@ namespace EvvaRel.Games.Glee
 
 			rayCaster.CheckRayCollision(pos);
 
-			swipeTrail = GameObject.Instantiate(swipeTrailPrefab) as GameObject;
+			swipeTrail = GameObject.Instantiate(swipeTrailPrefab);
 			swipeTrail.transform.parent = transform;
 			swipeTrail.transform.position = touchCurrPosition;
 			touchMovePosition = touchCurrPosition;
@@ -402,7 +402,7 @@ namespace EvvaRel.Games.Glee
 			swipeTrail.transform.localPosition = trailPos;
 
 			//Sound
-			int soundIndex = (int)UnityEngine.Random.Range(1, 5);
+			int soundIndex = UnityEngine.Random.Range(1, 5);
 			SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("Glee"), SoundList.SFX_glee_launcherPowerUp_1+(soundIndex-1), 0.5f);
 
 			touchSwipeActive = true;
@@ -432,7 +432,7 @@ namespace EvvaRel.Games.Glee
 
 			//Sound
 			if((touchMovePosition - touchNextPosition).magnitude > moveThresholdLaser){
-				int soundIndex = (int)UnityEngine.Random.Range(1, 5);
+				int soundIndex = UnityEngine.Random.Range(1, 5);
 				SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("Glee"), SoundList.SFX_glee_launcherPowerUp_1+(soundIndex-1), 0.5f);
 			}
 
@@ -516,8 +516,8 @@ namespace EvvaRel.Games.Glee
 
 				//Celebration text
 				tk2dTextMesh displayText = null;
-				if(((Transform)totalText.transform.FindChild("txt"))){
-					displayText = ((Transform)totalText.transform.FindChild("txt")).gameObject.GetComponent<tk2dTextMesh>();
+				if(totalText.transform.FindChild("txt")){
+					displayText = totalText.transform.FindChild("txt").gameObject.GetComponent<tk2dTextMesh>();
 				}
 
 				if(displayText != null){

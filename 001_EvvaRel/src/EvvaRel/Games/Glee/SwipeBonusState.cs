@@ -152,8 +152,8 @@ namespace EvvaRel.Games.Glee
                     int W, D;
                     if (val.Count > 0)
                     {
-                        W = ((List<object>)val)[0].AsInt();
-                        D = ((List<object>)val)[1].AsInt();
+                        W = val[0].AsInt();
+                        D = val[1].AsInt();
                     }
                     else
                     {
