@@ -154,7 +154,7 @@ namespace EvvaRel.Games.LuckyBirds2
 			// The spin button starts disabled. PlayOpeningAnimation enables it only through
 			// unlocking the view, or through the free-spins path.
 			spinButton.SetButtonEnabledWithColor (false, SpinButtonBase.COLOR_INACTIVE);		
-			InitializeSpinControllers((State)metaData.SlotsState);
+			InitializeSpinControllers(metaData.SlotsState);
 			InitializationHasCompleted();
 		}
 
@@ -567,7 +567,7 @@ namespace EvvaRel.Games.LuckyBirds2
 		// animate the bird from our position.
 		private IEnumerator SpawnBird(SlotSymbolController symToTurn, Vector3 start)
 		{
-			GameObject birdExplosion = (GameObject)Instantiate(explodingBirdPrefab);
+			GameObject birdExplosion = Instantiate(explodingBirdPrefab);
 			birdsToCleanUp.Add(birdExplosion);
 			birdExplosion.transform.position = start;
             Vector3 middle = birdExplosion.transform.position + (symToTurn.transform.position - birdExplosion.transform.position) / 2;
