@@ -66,7 +66,7 @@ namespace EvvaRel.Games.Luxor {
 			ConfigManager.Config.GetBundleForGame("Luxor"),
 			"prefabs/SubViews/LuxBonusAmbient",
 			delegate(GameObject prefab) {
-			GameObject ambient = Instantiate(prefab) as GameObject;
+			GameObject ambient = Instantiate(prefab);
 				ambient.transform.parent = Core.transform.parent;
 				ambient.transform.localPosition = new Vector3(0, -250, 0);
 			}
@@ -81,7 +81,7 @@ namespace EvvaRel.Games.Luxor {
 			ConfigManager.Config.GetBundleForGame("Luxor"),
 			"prefabs/SubViews/LuxorUFO",
 			delegate(GameObject prefab) {
-				particleObj = Instantiate(prefab) as GameObject;
+				particleObj = Instantiate(prefab);
 				// The UFO starts on layer 1 and is moved to layer 0 after 1.5 seconds, so it stays
 				// hidden while it starts up; it is destroyed after 12 more seconds.
 				particleObj.transform.parent = viewAnchors.lowerCenter.transform;
@@ -187,13 +187,13 @@ namespace EvvaRel.Games.Luxor {
 		
 		private void disableButton(ScalingButton button) {
 			button.SetButtonEnabled (false);
-			((tk2dBaseSprite)button.transform.FindChild("Fill").GetComponent<tk2dSprite>()).color = new Color(0.78f, 0.78f, 0.78f);
+			button.transform.FindChild("Fill").GetComponent<tk2dSprite>().color = new Color(0.78f, 0.78f, 0.78f);
 			CameraUtils.SetLayerRecursively (button.transform.GetComponentInChildren<ParticleSystem>().gameObject, 1);
 		}
 		
 		private void enableButton(ScalingButton button) {
 			button.SetButtonEnabled (true);
-			((tk2dBaseSprite)button.transform.FindChild("Fill").GetComponent<tk2dSprite>()).color = new Color(0.5f, 1.0f, 0);
+			button.transform.FindChild("Fill").GetComponent<tk2dSprite>().color = new Color(0.5f, 1.0f, 0);
 			CameraUtils.SetLayerRecursively (button.transform.GetComponentInChildren<ParticleSystem>().gameObject, 0);
 		}
 		
@@ -340,7 +340,7 @@ namespace EvvaRel.Games.Luxor {
 				bonusWin = currentSpinResult.PossibleSpunChips[0];
 			} 
 			yield return new WaitForSeconds(1.0f);
-			yield return StartCoroutine(StopWheelAtIndex((int)spinResult.SpunIndex));
+			yield return StartCoroutine(StopWheelAtIndex(spinResult.SpunIndex));
 			// A forced collect ends the bonus with the payout for game over, after the try-again
 			// banner shows for two seconds.
 			if (spinResult.RepresentsForceCollect) {
@@ -370,7 +370,7 @@ namespace EvvaRel.Games.Luxor {
 				"main",
 				"prefabs/wheelbonus/effects/WedgeEffects/Winning_Wedge_01",
 				delegate(GameObject prefab) {
-					GameObject efx = Instantiate(prefab) as GameObject;
+					GameObject efx = Instantiate(prefab);
 					efx.transform.position = wedge.transform.position;
 					efx.transform.rotation = wedge.transform.rotation;
 					efx.transform.parent = this.transform;
@@ -381,7 +381,7 @@ namespace EvvaRel.Games.Luxor {
 				"main",
 				"prefabs/wheelbonus/effects/WedgeEffects/WedgeEffect",
 				delegate(GameObject prefab) {
-					GameObject efx = Instantiate(prefab) as GameObject;
+					GameObject efx = Instantiate(prefab);
 					efx.transform.position = wedge.transform.position;
 					efx.transform.rotation = wedge.transform.rotation;
 					efx.transform.parent = this.transform;
