@@ -83,7 +83,7 @@ namespace EvvaRel.Games.Melribex
         // reported straight away and the end sequence runs.
         if (this.results.Count == 0)
         {
-          DotNetMobileServer.GetInstance().MELRIBEX_PickBonus_Pick(new int[0], true, this.state.MoneyLeft, (Action<BonusGameResultDTO>) (pickResult => TriggerCommonDtoEvents.TriggerAllEvents(pickResult.Common)), (Action) (() => {}));
+          DotNetMobileServer.GetInstance().MELRIBEX_PickBonus_Pick(new int[0], true, this.state.MoneyLeft, (pickResult => TriggerCommonDtoEvents.TriggerAllEvents(pickResult.Common)), (() => {}));
           this.StartCoroutine(this.endGame());
         }
         else
@@ -158,10 +158,10 @@ namespace EvvaRel.Games.Melribex
       foreach (PickResult result in pastResults)
       {
         this.showHint();
-        GameObject card = this.cards.First<GameObject>((Func<GameObject, bool>) (c => c.GetComponent<MelribexFlipBonusCard>().CardIndex == result.pastIndex));
+        GameObject card = this.cards.First<GameObject>((c => c.GetComponent<MelribexFlipBonusCard>().CardIndex == result.pastIndex));
         card.GetComponent<MelribexFlipBonusCard>().SetResult(this.getResultSymbol(result), result.numChips);
         card.GetComponent<MelribexFlipBonusCard>().SetCardRevealed();
-        this.AddToWinningsText((long) result.numChips);
+        this.AddToWinningsText(result.numChips);
         if (result.isBust)
           ++this.numBusts;
       }
@@ -191,7 +191,7 @@ namespace EvvaRel.Games.Melribex
       // 200 halfway through. The final text always shows the exact total.
       while (growingTotal < newTotal && timeElapsed < 1f)
       {
-        growingTotal = (long) Mathf.Lerp((float) this.oldTotal, (float) newTotal, timeElapsed);
+        growingTotal = (long) Mathf.Lerp(this.oldTotal, newTotal, timeElapsed);
         tk2dTextMeshUtils.SetText(totalWinningsText, NumberFormatter.FormatNumber(growingTotal, NumberFormatter.FORMATTING.SHORT_TWO_ZEROS, 0));
         timeElapsed += Time.deltaTime;
         yield return new WaitForEndOfFrame();
@@ -238,7 +238,7 @@ namespace EvvaRel.Games.Melribex
       // Each pick takes the next server result no matter which card was touched; Dequeue throws if
       // picks outnumber results.
       PickResult result = this.results.Dequeue();
-      this.AddToWinningsText((long) result.numChips);
+      this.AddToWinningsText(result.numChips);
       MelribexFlipBonusCard card = cardObject.GetComponent<MelribexFlipBonusCard>();
       int resultSymbol = this.getResultSymbol(result);
       if (resultSymbol == MelribexPickBonusValues.Loss)
@@ -246,16 +246,16 @@ namespace EvvaRel.Games.Melribex
         ++this.numBusts;
         // A third bust plays the super collect sound as the round-ending cue.
         if (this.isGameOver())
-          SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("Melribex"), SoundList.SFX_melribex_supercollect, 0.5f, 0.0f, false, true, (AudioSource) null, (Action) null);
+          SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("Melribex"), SoundList.SFX_melribex_supercollect, 0.5f, 0.0f, false, true, null, null);
         else
-          SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("Melribex"), SoundList.SFX_ny_bonusmatch_cardflip_no, 0.5f, 0.0f, false, true, (AudioSource) null, (Action) null);
+          SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("Melribex"), SoundList.SFX_ny_bonusmatch_cardflip_no, 0.5f, 0.0f, false, true, null, null);
       }
       else if (resultSymbol == MelribexPickBonusValues.BigWin)
-        SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("Melribex"), SoundList.SFX_melribex_supercollect, 0.5f, 0.0f, false, true, (AudioSource) null, (Action) null);
+        SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("Melribex"), SoundList.SFX_melribex_supercollect, 0.5f, 0.0f, false, true, null, null);
       else if (this.isGameOver())
-        SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("Melribex"), SoundList.SFX_melribex_supercollect, 0.5f, 0.0f, false, true, (AudioSource) null, (Action) null);
+        SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("Melribex"), SoundList.SFX_melribex_supercollect, 0.5f, 0.0f, false, true, null, null);
       else
-        SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("Melribex"), SoundList.SFX_ny_bonusmatch_cardflip_yes, 0.5f, 0.0f, false, true, (AudioSource) null, (Action) null);
+        SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("Melribex"), SoundList.SFX_ny_bonusmatch_cardflip_yes, 0.5f, 0.0f, false, true, null, null);
       card.SetResult(resultSymbol, result.numChips);
       // Only the final pick is flagged lastRound and carries MoneyLeft; earlier picks send zero.
       bool lastRound = false;
@@ -265,7 +265,7 @@ namespace EvvaRel.Games.Melribex
         lastRound = true;
         moneyLeft = this.state.MoneyLeft;
       }
-      DotNetMobileServer.GetInstance().MELRIBEX_PickBonus_Pick(new int[1]{ card.CardIndex }, lastRound, moneyLeft, (Action<BonusGameResultDTO>) (pickResult => TriggerCommonDtoEvents.TriggerAllEvents(pickResult.Common)), (Action) (() => {}));
+      DotNetMobileServer.GetInstance().MELRIBEX_PickBonus_Pick(new int[1]{ card.CardIndex }, lastRound, moneyLeft, (pickResult => TriggerCommonDtoEvents.TriggerAllEvents(pickResult.Common)), (() => {}));
       // Checked after the bust count has been updated by this pick.
       if (this.isGameOver() || result.isSuperCollect)
         this.StartCoroutine(this.endGame());
@@ -307,7 +307,7 @@ namespace EvvaRel.Games.Melribex
               cardComponent.SetResult(MelribexPickBonusValues.Win, cardWinnings);
               cardComponent.ForceShowEffects = true;
               cardComponent.Deactivate();
-              this.AddToWinningsText((long) cardWinnings);
+              this.AddToWinningsText(cardWinnings);
               yield return new WaitForSeconds(0.12f);
             }
             else
@@ -359,7 +359,7 @@ namespace EvvaRel.Games.Melribex
       Transform containerTransform = this.winningsTextContainer.transform;
       containerTransform.localPositionTo(0.4f, new Vector3(containerTransform.localPosition.x, containerTransform.localPosition.y - 500f, containerTransform.localPosition.z), false);
       yield return new WaitForSeconds(0.6f);
-      SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("Melribex"), SoundList.SFX_melribex_total_doober, 0.5f, 0.0f, false, true, (AudioSource) null, (Action) null);
+      SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("Melribex"), SoundList.SFX_melribex_total_doober, 0.5f, 0.0f, false, true, null, null);
       yield return this.StartCoroutine(SlotsEffectsManager.GetInstance().coCreateSlotsWinCelebrationTransitionTemp(this.totalWinnings, 0.0f, string.Empty, false, long.MinValue));
       yield return new WaitForSeconds(4f);
       this.StartCoroutine(this.WaitAndLoadNextView());
@@ -380,7 +380,7 @@ namespace EvvaRel.Games.Melribex
         { "st2", this.GameName() },
         { "st3", ConfigManager.Config.GetGameName(this.GameName(), CommonConfig.CommonGameTypes.PickBonus) },
         { "v", this.state.MoneyLeft.ToString() }
-      }, (Dictionary<string, string>) null);
+      }, null);
       DorveRo.Segmentation.Singleton<LeanplumManager>.Instance.Track(LeanplumEventId.BonusGameEnd, new Dictionary<string, object>()
       {
         { "game", this.GameName() },
@@ -420,7 +420,7 @@ namespace EvvaRel.Games.Melribex
     public override List<string> GetBundleDependencies()
     {
       List<string> bundles = base.GetBundleDependencies();
-      bundles.AddRange((IEnumerable<string>) new List<string>()
+      bundles.AddRange(new List<string>()
       {
         "main",
         ConfigManager.Config.GetBundleForGame(this.GameName())

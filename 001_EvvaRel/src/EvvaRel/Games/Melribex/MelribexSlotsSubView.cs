@@ -160,7 +160,7 @@ namespace EvvaRel.Games.Melribex
             // prepare runs, since the view build reads the free-spin controller.
             MetaData myMetaData = (MetaData)(GameManager.GetInstance()).GetMetaData();
             SetInitialState(myMetaData.SlotsState);
-            InitializeSpinControllers((State)myMetaData.SlotsState);
+            InitializeSpinControllers(myMetaData.SlotsState);
 
             // Do base class prepare first
             yield return StartCoroutine(Base_SlotsSubView_PrepareView());
@@ -321,7 +321,7 @@ namespace EvvaRel.Games.Melribex
 
             yield return AssetBundleManager.GetAssetFromBundle<Material>(ConfigManager.Config.GetBundleForGame("Melribex"), "Materials/MELRIBEXPayLineMaterial", delegate (Material plMaterial)
             {
-                ((MelribexSlotsSubView)this).paylineMaterial = plMaterial;
+                this.paylineMaterial = plMaterial;
             }, false, false, false, true);
             // Fetched before the accumulator is built so its starting count reflects symbols
             // already gathered.

@@ -83,7 +83,7 @@ namespace EvvaRel.Games.Melribex
 				});
 			}
 
-			GameObject textGo = (GameObject)Object.Instantiate(wheelTextPrefab, Vector3.zero, Quaternion.identity);
+			GameObject textGo = Object.Instantiate(wheelTextPrefab, Vector3.zero, Quaternion.identity);
 			textGo.transform.parent = wedgeGO.transform;
 			textGo.transform.localPosition = new Vector3(0, 360, -2f);
 
@@ -105,7 +105,7 @@ namespace EvvaRel.Games.Melribex
 				});
 			}
 
-			GameObject spokeGO = (GameObject)Object.Instantiate(wheelSpokePrefab, Vector3.zero, Quaternion.identity);
+			GameObject spokeGO = Object.Instantiate(wheelSpokePrefab, Vector3.zero, Quaternion.identity);
 			// Spokes are parented to the wheel, not to the wedge, so they turn with the wheel as a
 			// whole.
 			spokeGO.transform.parent = transform;
@@ -120,7 +120,7 @@ namespace EvvaRel.Games.Melribex
 		public override IEnumerator BuildDecor()
 		{
 			yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("Melribex"), "Prefabs/WheelBonus/Flipper", delegate(GameObject prefab) {
-				GameObject flipper = (GameObject)Object.Instantiate(prefab, Vector3.zero, Quaternion.identity);
+				GameObject flipper = Object.Instantiate(prefab, Vector3.zero, Quaternion.identity);
 				// Flippers are parented to the wheel's parent, so they stay still while the wheel
 				// spins.
 				flipper.transform.parent = transform.parent;
@@ -129,7 +129,7 @@ namespace EvvaRel.Games.Melribex
 			});
 
 			yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("Melribex"), "Prefabs/WheelBonus/FlipperCenter", delegate(GameObject prefab) {
-				GameObject flipper = (GameObject)Object.Instantiate(prefab, Vector3.zero, Quaternion.identity);
+				GameObject flipper = Object.Instantiate(prefab, Vector3.zero, Quaternion.identity);
 				flipper.transform.parent = transform.parent;
 				// The center piece sits in front of the flipper, at z -8 against -6.
 				flipper.transform.localPosition = new Vector3(0, 550, -8f);

@@ -82,7 +82,7 @@ namespace EvvaRel.Games.Melribex
                 // With a null DTO, MoneyLeft and WheelDisplayFactor stay 0 and SpinEntries stays
                 // null.
                 MoneyLeft = wheelMiniGameEntryDto.MoneyLeft;
-                WheelDisplayFactor = (decimal)wheelMiniGameEntryDto.WheelDisplayFactor;
+                WheelDisplayFactor = wheelMiniGameEntryDto.WheelDisplayFactor;
             }
         }
 
