@@ -337,7 +337,7 @@ namespace EvvaRel.Games.Mirage
         {
             var pos = hook.transform.position;
 
-            var particles = Instantiate(particlePrefab) as GameObject;
+            var particles = Instantiate(particlePrefab);
             pos.z = 340;
             particles.transform.position = pos;
             particles.transform.parent = ScreenUtils.GetSubview();
@@ -504,7 +504,7 @@ namespace EvvaRel.Games.Mirage
         }
         private GameObject createWithTransform(GameObject prefab, Transform transform)
         {
-            var textObj = Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
+            var textObj = Instantiate(prefab, Vector3.zero, Quaternion.identity);
             textObj.transform.parent = transform;
             textObj.transform.position = transform.position;
             return textObj;

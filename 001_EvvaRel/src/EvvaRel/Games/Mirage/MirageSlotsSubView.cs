@@ -242,7 +242,7 @@ namespace EvvaRel.Games.Mirage
             var metaData = (MetaData)GameManager.GetInstance().GetMetaData();
             SetInitialState(metaData.SlotsState);
 
-            InitializeSpinControllers((DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State)metaData.SlotsState);
+            InitializeSpinControllers(metaData.SlotsState);
 
             yield return StartCoroutine(Base_SlotsSubView_PrepareView());
             yield return StartCoroutine(BuildMPF());
