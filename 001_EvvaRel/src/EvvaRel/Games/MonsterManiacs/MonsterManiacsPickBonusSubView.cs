@@ -171,7 +171,7 @@ namespace EvvaRel.Games.MonsterManiacs
 			{
 				Transform box = BoxRoot.transform.FindChild("boxRoot"+i).FindChild("box");
 				yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame(GameName()), "FX/CoffinGlow", delegate(UnityEngine.GameObject intputPrefab) {
-					GameObject instalitedPrefab = (GameObject)Instantiate(intputPrefab);
+					GameObject instalitedPrefab = Instantiate(intputPrefab);
 					instalitedPrefab.transform.parent = box;
 					instalitedPrefab.transform.localPosition = new Vector3(0f, 0f, 5f);
 				});
@@ -231,7 +231,7 @@ namespace EvvaRel.Games.MonsterManiacs
 				Total.SetRollUpTarget(totalVal);
 				Total.gameObject.SetActive(true);
 
-				DotNetMobileServer.GetInstance().Generic_PickBonus_Pick("MonsterManiacs", new int[] {(int)14}, true, state.MoneyLeft,
+				DotNetMobileServer.GetInstance().Generic_PickBonus_Pick("MonsterManiacs", new int[] {14}, true, state.MoneyLeft,
 					pickResult => TriggerCommonDtoEvents.TriggerAllEvents(pickResult.CommonValue),
 					() => { } );
 				StartCoroutine(transitionOut());
@@ -267,7 +267,7 @@ namespace EvvaRel.Games.MonsterManiacs
 				StartCoroutine(OpenTheBox(sourceObj, false));
 				StartCoroutine(ShowVampireAttackEffect(sourceObj));
 
-				DotNetMobileServer.GetInstance().Generic_PickBonus_Pick("MonsterManiacs", new int[] {(int)14}, true, state.MoneyLeft,
+				DotNetMobileServer.GetInstance().Generic_PickBonus_Pick("MonsterManiacs", new int[] {14}, true, state.MoneyLeft,
 					pickResult => TriggerCommonDtoEvents.TriggerAllEvents(pickResult.CommonValue),
 					() => { } );
 				StartCoroutine(transitionOut());
@@ -317,7 +317,7 @@ namespace EvvaRel.Games.MonsterManiacs
 			yield return new WaitForSeconds(0.3f);
 			GameObject particle = null;
 			yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame(GameName()), "FX/ChipsToVampireTransition", delegate(UnityEngine.GameObject intputPrefab) {
-				particle = (GameObject)Instantiate(intputPrefab);
+				particle = Instantiate(intputPrefab);
 				particle.transform.parent = this.transform;
 				particle.transform.position = sourceObj.transform.position + Vector3.back*20f;
 			});
@@ -351,7 +351,7 @@ namespace EvvaRel.Games.MonsterManiacs
 			Result.transform.scaleTo(0.2f, Vector3.one).easeType = GoEaseType.BackOut;
 			GameObject particle1 = null;
 			yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame(GameName()), "FX/MMTotalNumberEffect", delegate(UnityEngine.GameObject intputPrefab) {
-				particle1 = (GameObject)Instantiate(intputPrefab);
+				particle1 = Instantiate(intputPrefab);
 				particle1.transform.parent = this.Result.transform;
 				particle1.transform.localPosition = Vector3.right*260f;
 			});
@@ -404,7 +404,7 @@ namespace EvvaRel.Games.MonsterManiacs
 			vampire.transform.parent = this.transform;
 
 			yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame(GameName()), "FX/VampireAttack", delegate(UnityEngine.GameObject intputPrefab) {
-				GameObject particle = (GameObject)Instantiate(intputPrefab);
+				GameObject particle = Instantiate(intputPrefab);
 				particle.transform.parent = this.transform;
 				particle.transform.position = sourceObj.transform.position + Vector3.back*20f;
 			});
@@ -574,7 +574,7 @@ namespace EvvaRel.Games.MonsterManiacs
 
 			GameObject particle = null;
 			yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame(GameName()), "FX/Shuffle", delegate(UnityEngine.GameObject intputPrefab) {
-				particle = (GameObject)Instantiate(intputPrefab);
+				particle = Instantiate(intputPrefab);
 				particle.transform.parent = this.transform;
 				particle.transform.position = viewAnchors.middleCenter.transform.position + Vector3.left*50f + Vector3.back*20;
 			});
@@ -783,7 +783,7 @@ namespace EvvaRel.Games.MonsterManiacs
 			yield return new WaitForSeconds(3.5f);
 			HintRoot.transform.positionTo(1f, Vector3.down*500f,true);
 			yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame(GameName()), "FX/WinningGhostsMM", delegate(UnityEngine.GameObject intputPrefab) {
-				GameObject instalitedPrefab = (GameObject)Instantiate(intputPrefab);
+				GameObject instalitedPrefab = Instantiate(intputPrefab);
 				instalitedPrefab.transform.parent = viewAnchors.middleCenter.transform;
 				instalitedPrefab.transform.localPosition = Vector3.back*20;
 			});

@@ -251,14 +251,14 @@ namespace EvvaRel.Games.MonsterManiacs
     {
       yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main", "prefabs/wheelbonus/effects/WedgeEffects/Winning_Wedge_01", delegate(GameObject prefab)
         {
-          GameObject go = Instantiate(prefab) as GameObject;
+          GameObject go = Instantiate(prefab);
           go.transform.position = wedge.transform.position;
           go.transform.rotation = wedge.transform.rotation;
           go.transform.parent = this.transform;
         }, false);
       yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main", "prefabs/wheelbonus/effects/WedgeEffects/WedgeEffect", delegate(GameObject prefab)
         {
-          GameObject go = Instantiate(prefab) as GameObject;
+          GameObject go = Instantiate(prefab);
           go.transform.position = wedge.transform.position;
           go.transform.rotation = wedge.transform.rotation;
           go.transform.parent = this.transform;
