@@ -48,12 +48,12 @@ namespace EvvaRel.Games.Panda
 
 		void Start()
 		{
-			pandasController = GetComponent<PandeMissileBonusPandasController>() as PandeMissileBonusPandasController;
-			shipController = GetComponent<PandeMissileBonusShipController>() as PandeMissileBonusShipController;
-			buildingController = GetComponent<PandeMissileBonusBuildingController>() as PandeMissileBonusBuildingController;
-			bombController = GetComponent<PandeMissileBonusBombController>() as PandeMissileBonusBombController;
-			bonusSubview = GetComponent<PandaMissileBonusSubView>() as PandaMissileBonusSubView;
-			dialogController = GetComponent<PandeMissileBonusDialogController>() as PandeMissileBonusDialogController;
+			pandasController = GetComponent<PandeMissileBonusPandasController>();
+			shipController = GetComponent<PandeMissileBonusShipController>();
+			buildingController = GetComponent<PandeMissileBonusBuildingController>();
+			bombController = GetComponent<PandeMissileBonusBombController>();
+			bonusSubview = GetComponent<PandaMissileBonusSubView>();
+			dialogController = GetComponent<PandeMissileBonusDialogController>();
 		}
 
 		public void StartGame()
@@ -217,7 +217,7 @@ namespace EvvaRel.Games.Panda
 			SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("Panda"), SoundList.pandabonus_saucer_explode_win, 0.5f);
 
 			// create a fake trail of fire from each panda ...
-			GameObject swipeTrail = Instantiate(bonusSubview.swipeTrailPrefab) as GameObject;
+			GameObject swipeTrail = Instantiate(bonusSubview.swipeTrailPrefab);
 			Vector3 pos = new Vector3(-300, 0, -1);
 			float totalTime = destroyShipSequenceTime;
 			float explodeTimer = destroyShipSequenceExplosionTime;

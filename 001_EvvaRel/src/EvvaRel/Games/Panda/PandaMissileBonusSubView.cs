@@ -176,7 +176,7 @@ namespace EvvaRel.Games.Panda
 			// slides it into view.
 			yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("Panda"), "Prefabs/Bonus/TotalText", delegate(GameObject prefab) 
 			{				
-				prefab = (GameObject)Object.Instantiate (prefab);
+				prefab = Object.Instantiate (prefab);
 				
 				prefab.transform.parent = this.transform;
 				prefab.transform.localPosition = new Vector3(0f,1200f,-200f);				
@@ -264,7 +264,7 @@ namespace EvvaRel.Games.Panda
 		/// </summary>
 		public void AddEffectToPosition(GameObject prefab, Vector3 pos)
 		{
-			GameObject newEffect = (GameObject)Object.Instantiate (prefab);
+			GameObject newEffect = Object.Instantiate (prefab);
 				
 			newEffect.transform.parent = this.transform;
 			newEffect.transform.localPosition = pos;
@@ -274,7 +274,7 @@ namespace EvvaRel.Games.Panda
 		
 		public void AddEffectToTargetPosition(GameObject prefab, GameObject target, Vector3 pos)
 		{
-			GameObject newEffect = (GameObject)Object.Instantiate (prefab);
+			GameObject newEffect = Object.Instantiate (prefab);
 				
 			newEffect.transform.parent = target.transform;
 			newEffect.transform.localPosition = pos;
@@ -301,7 +301,7 @@ namespace EvvaRel.Games.Panda
 				swipeTrail = null;
 			}
 			
-			swipeTrail = (GameObject)Object.Instantiate (swipeTrailPrefab);
+			swipeTrail = Object.Instantiate (swipeTrailPrefab);
 			              
 			swipeTrail.transform.parent = this.transform;
 			swipeTrail.transform.position = touchCurrPosition;
@@ -430,7 +430,7 @@ namespace EvvaRel.Games.Panda
 			
 			// The winnings are cast to int here, while the tracking calls below send the value as
 			// it is.
-			yield return StartCoroutine (SlotsEffectsManager.GetInstance().coCreateSlotsWinCelebrationTransitionTemp((int)gameController.GetWinnings(),0f));
+			yield return StartCoroutine (SlotsEffectsManager.GetInstance().coCreateSlotsWinCelebrationTransitionTemp(gameController.GetWinnings(),0f));
 			
 			// Set back to true while the celebration waits out, so this flag no longer blocks a
 			// second GameOver call once the celebration has started.

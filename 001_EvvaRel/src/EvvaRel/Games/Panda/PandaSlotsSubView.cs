@@ -226,7 +226,7 @@ namespace EvvaRel.Games.Panda
                                                                          new int[0][],
                                                                          metaData.MissileBonusState.Waves.Length,
                                                                          null,
-                                                                         (decimal)metaData.MissileBonusState.MoneyRemaining,
+                                                                         metaData.MissileBonusState.MoneyRemaining,
                                                                          (BonusGameResultDTO advResult) => {
                                                                            TriggerCommonDtoEvents.TriggerAllEvents( advResult.Common );
                                                                          },
@@ -244,7 +244,7 @@ namespace EvvaRel.Games.Panda
       // them up by type.
       var metaData = (MetaData)GameManager.GetInstance().GetMetaData();
       SetInitialState ( metaData.SlotsState );
-      InitializeSpinControllers ( (State)metaData.SlotsState );
+      InitializeSpinControllers ( metaData.SlotsState );
 
       yield return StartCoroutine(base.PrepareView());
       yield return StartCoroutine(BuildMPF());

@@ -59,20 +59,20 @@ public class PandeMissileBonusBombController : MonoBehaviour {
 			GameObject bombToDrop = null;
 			switch (btype) {
 				case BombType.BOMB1:
-					bombToDrop = (GameObject)GameObject.Instantiate(bomb1Prefab.gameObject);
+					bombToDrop = GameObject.Instantiate(bomb1Prefab.gameObject);
 					break;
 				case BombType.BOMB2:
-					bombToDrop = (GameObject)GameObject.Instantiate(bomb2Prefab.gameObject);
+					bombToDrop = GameObject.Instantiate(bomb2Prefab.gameObject);
 					break;
 				case BombType.BOMB3:
-					bombToDrop = (GameObject)GameObject.Instantiate(bomb3Prefab.gameObject);
+					bombToDrop = GameObject.Instantiate(bomb3Prefab.gameObject);
 					break;
 				default:
-					bombToDrop = (GameObject)GameObject.Instantiate(bombFreezePrefab.gameObject);
+					bombToDrop = GameObject.Instantiate(bombFreezePrefab.gameObject);
 					break;
 			}
 
-			GameObject launchEffect = (GameObject)GameObject.Instantiate(bonusSubview.missileLaunchEffect);
+			GameObject launchEffect = GameObject.Instantiate(bonusSubview.missileLaunchEffect);
 			GameObject dropEffect = dropLoc.transform.Find("LaunchEffect").gameObject;
 
 			bombToDrop.name = "bomb";

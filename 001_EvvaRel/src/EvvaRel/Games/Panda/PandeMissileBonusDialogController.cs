@@ -44,7 +44,7 @@ namespace EvvaRel.Games.Panda
 
             // A copy is shown and the template is hidden, so the caller's object serves only as a
             // prefab.
-            totalMeter = (GameObject)Instantiate(go);
+            totalMeter = Instantiate(go);
             go.SetActive(false);
             totalMeter.transform.parent = this.transform;
 
@@ -63,7 +63,7 @@ namespace EvvaRel.Games.Panda
         public void SetWavesMeter(GameObject go)
         {
             Vector3 position = subView.viewAnchors.upperRight.gameObject.transform.localPosition;
-            wavesMeter = (GameObject)Instantiate(go);
+            wavesMeter = Instantiate(go);
             go.SetActive(false);
             wavesMeter.transform.parent = transform;
             Vector3 newPos = position;
@@ -94,7 +94,7 @@ namespace EvvaRel.Games.Panda
 
         public void SetFreezeText(GameObject go)
         {
-            freezeText = (GameObject)Instantiate(go);
+            freezeText = Instantiate(go);
             go.SetActive(false);
             freezeText.transform.parent = transform;
             // Only z is kept from this transform's position; x and y are overwritten, so the
@@ -132,7 +132,7 @@ namespace EvvaRel.Games.Panda
         /// </summary>
         public void AddToTotal(int val, Vector3 startPos)
         {
-            GameObject dooberObject = (GameObject)Instantiate(creditDoober);
+            GameObject dooberObject = Instantiate(creditDoober);
             dooberObject.SetActive(true);
             dooberObject.transform.parent = transform;
             Vector3 position = totalMeter.transform.localPosition;
