@@ -105,8 +105,8 @@ namespace EvvaRel.Games.PiratesCove
               null,
               true,
               state.MoneyLeft,
-              (Action<IPickResult>)((IPickResult pickResult) => TriggerCommonDtoEvents.TriggerAllEvents(pickResult.CommonValue)),
-              (Action)(() => { }));
+              ((IPickResult pickResult) => TriggerCommonDtoEvents.TriggerAllEvents(pickResult.CommonValue)),
+              (() => { }));
         }
 
         public void LeftSidePicked()
@@ -201,7 +201,7 @@ namespace EvvaRel.Games.PiratesCove
             yield return AssetBundleManager.GetAssetFromBundle<Shader>(
               "main",
               "Shaders/BlackAndWhite",
-              (AssetBundleManager.AssetLoadedCallback<Shader>)((Shader shader) =>
+              ((Shader shader) =>
               {
                   gameObjectToSet.GetComponent<Renderer>().material.shader = shader;
                   for (int i = 0; i < gameObjectToSet.transform.childCount; ++i)
@@ -318,7 +318,7 @@ namespace EvvaRel.Games.PiratesCove
             yield return AssetBundleManager.GetAssetFromBundle<GameObject>(
               ConfigManager.Config.GetBundleForGame("Piratescove"),
               "Prefabs/PickBonus/BoatFire",
-              (AssetBundleManager.AssetLoadedCallback<GameObject>)((GameObject prefab) => fireParticle = prefab),
+              ((GameObject prefab) => fireParticle = prefab),
               false,
               false,
               false,
@@ -329,7 +329,7 @@ namespace EvvaRel.Games.PiratesCove
         {
             // The fire effect starts below the ship, at local y = -500, and rises until it reaches
             // y 600.
-            GameObject particle = Instantiate(fireParticle) as GameObject;
+            GameObject particle = Instantiate(fireParticle);
             particle.transform.parent = LeftShip.transform;
             particle.transform.localPosition = new Vector3(0, -500, -100);
             // The darkening steps run one after another, so the left ship parts darken in
@@ -349,7 +349,7 @@ namespace EvvaRel.Games.PiratesCove
 
         protected IEnumerator coSetRightBlack()
         {
-            GameObject particle = Instantiate(fireParticle) as GameObject;
+            GameObject particle = Instantiate(fireParticle);
             particle.transform.parent = RightShip.transform;
             particle.transform.localPosition = new Vector3(0, -500, -100);
             yield return StartCoroutine(coSetBlack(RightShip, 2.0f));
@@ -371,7 +371,7 @@ namespace EvvaRel.Games.PiratesCove
             yield return AssetBundleManager.GetAssetFromBundle<Shader>(
               "main",
               "Shaders/BlackShip",
-              (AssetBundleManager.AssetLoadedCallback<Shader>)((Shader shader) => gameObjectToSet.GetComponent<Renderer>().material.shader = shader),
+              ((Shader shader) => gameObjectToSet.GetComponent<Renderer>().material.shader = shader),
               false,
               false,
               false,

@@ -332,11 +332,10 @@ namespace EvvaRel.Games.PiratesCove
                 false,
                 true,
                 state.MoneyLeft,
-                (Action<DorveRo.Network.Models.Games.Tiberius.BonusGameResultDTO>)
-                    ((DorveRo.Network.Models.Games.Tiberius.BonusGameResultDTO spinResult) =>
+                ((DorveRo.Network.Models.Games.Tiberius.BonusGameResultDTO spinResult) =>
                         TriggerCommonDtoEvents.TriggerAllEvents(spinResult.Common)
                     ),
-                (Action)(() => { })
+                (() => { })
             );
             yield return new WaitForSeconds(1.2f);
 
