@@ -155,7 +155,7 @@ namespace EvvaRel.Games.ReelAmigos
 	    }
 
 	    private static StateBuilder GetStateBuilder(GameStateDTO gameStateDto) {
-	        var builder = new StateBuilder(gameStateDto.Common, gameStateDto.SymbolsAtIndexPosition, gameStateDto.ValidPaylineWagers, gameStateDto.ReelsBySymbolIndex, gameStateDto.WinCelebrationThresholds, gameStateDto as object);
+	        var builder = new StateBuilder(gameStateDto.Common, gameStateDto.SymbolsAtIndexPosition, gameStateDto.ValidPaylineWagers, gameStateDto.ReelsBySymbolIndex, gameStateDto.WinCelebrationThresholds, gameStateDto);
 	       
 	        // Null entries stay null so indexes match; the last constructor argument is passed as
 	        // null.

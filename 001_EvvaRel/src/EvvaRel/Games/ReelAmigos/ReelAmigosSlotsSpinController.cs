@@ -140,9 +140,9 @@ namespace EvvaRel.Games.ReelAmigos {
 				//Change all sprites
 				foreach(SlotSymbolController symctrl in r.symbolControllers)
 				{
-					(symctrl.transform.Find("CARLOS").GetComponent<tk2dSprite> () as tk2dBaseSprite).SetSprite ("JuanFS");
-					(symctrl.transform.Find("PABLO").GetComponent<tk2dSprite> () as tk2dBaseSprite).SetSprite ("PabloFS");
-					(symctrl.transform.Find("MARIA").GetComponent<tk2dSprite> () as tk2dBaseSprite).SetSprite ("MariaFS");
+					symctrl.transform.Find("CARLOS").GetComponent<tk2dSprite> ().SetSprite ("JuanFS");
+					symctrl.transform.Find("PABLO").GetComponent<tk2dSprite> ().SetSprite ("PabloFS");
+					symctrl.transform.Find("MARIA").GetComponent<tk2dSprite> ().SetSprite ("MariaFS");
 				}
 			}
 		}
@@ -302,9 +302,9 @@ namespace EvvaRel.Games.ReelAmigos {
 				//Change all sprites
 				foreach(SlotSymbolController symctrl in r.symbolControllers)
 				{
-					(symctrl.transform.Find("CARLOS").GetComponent<tk2dSprite> () as tk2dBaseSprite).SetSprite ("Juan");
-					(symctrl.transform.Find("PABLO").GetComponent<tk2dSprite> () as tk2dBaseSprite).SetSprite ("Pablo");
-					(symctrl.transform.Find("MARIA").GetComponent<tk2dSprite> () as tk2dBaseSprite).SetSprite ("Maria");
+					symctrl.transform.Find("CARLOS").GetComponent<tk2dSprite> ().SetSprite ("Juan");
+					symctrl.transform.Find("PABLO").GetComponent<tk2dSprite> ().SetSprite ("Pablo");
+					symctrl.transform.Find("MARIA").GetComponent<tk2dSprite> ().SetSprite ("Maria");
 				}
 			}
 			this.StartCoroutine(ShouldRestartAutoSpinsWithDelay());
@@ -319,7 +319,7 @@ namespace EvvaRel.Games.ReelAmigos {
 		protected override IEnumerator DisplaySpinResults( ISpinResult spinResult ) {
 			if (!freeSpinMode) {
 				if (!IsAutoSpinMode() && SubView.GetHelpButton() != null) {
-					(SubView.GetHelpButton().GetComponent<HUDItem>() as HUDItem).Show(.25f);
+					SubView.GetHelpButton().GetComponent<HUDItem>().Show(.25f);
 				}
 			} else {
 				freeSpinWinTotal += spinResult.TotalPayout;

@@ -107,7 +107,7 @@ namespace EvvaRel.Games.ReelAmigos {
 			// Set the current state of the game from the backend's state.
 			MetaData metaData = (MetaData)GameManager.GetInstance().GetMetaData();
 			metaData.CurrentState = "SlotsState";
-			this.SetInitialState((DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State)metaData.SlotsState);
+			this.SetInitialState(metaData.SlotsState);
 
 			// Load ReelStrip Configs
 			yield return StartCoroutine(LoadReelStripJsonConfig());
@@ -123,7 +123,7 @@ namespace EvvaRel.Games.ReelAmigos {
 
 			// Must run after BuildMPF and CreateSpinButton. Restored pick data starts ShowPicker
 			// at once, which uses pickerPrefab and picksButtons. Locking the view uses spinButton.
-			InitializeSpinControllers((DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State)metaData.SlotsState);
+			InitializeSpinControllers(metaData.SlotsState);
 			InitializationHasCompleted();
 		}
 
@@ -155,7 +155,7 @@ namespace EvvaRel.Games.ReelAmigos {
 				// the anchor. z steps by 0.2375 per reel.
 				swGo.transform.localPosition = new Vector3(xOffset + (reelIndex)*reelSpacing, yOffset, (reelIndex)*0.2375f);
 
-				DepthShiftingReel sr = (DepthShiftingReel)swGo.AddComponent<DepthShiftingReel>();
+				DepthShiftingReel sr = swGo.AddComponent<DepthShiftingReel>();
 				sr.EndingZOffset = 0.95f; //HACK doesn't seem to be a single common variable that makes this work
 				sr.SetReelStripReadIndexStart(Offset_ReelResultIndex);
 
@@ -207,7 +207,7 @@ namespace EvvaRel.Games.ReelAmigos {
 
 			if (hasFS) {// MPF Totem
 				curState = ReelAmigosSTATE.FS;
-				(CurrentSpinController as ReelAmigosSlotsSpinController).UpdateFSInfo((int)slotsState.FreeSpinState[0].NumRemainingFreeSpins,slotsState.FreeSpinState[0].RequiredWager);
+				(CurrentSpinController as ReelAmigosSlotsSpinController).UpdateFSInfo(slotsState.FreeSpinState[0].NumRemainingFreeSpins,slotsState.FreeSpinState[0].RequiredWager);
 				// Progressive display is hidden while free spins are active.
 				if (MetaControllers.GetInstance().ProgressiveController.getGameHasProgressive(null)) {// Progressive
 					MetaControllers.GetInstance().ProgressiveController.hideProgressiveContainer();
