@@ -243,7 +243,7 @@ namespace EvvaRel.Games.ReelChef
             MetaData metaData = (MetaData)GameManager.GetInstance().GetMetaData();
             metaData.CurrentState = "SlotsState";
             SetInitialState(metaData.SlotsState);
-            InitializeSpinControllers((State)metaData.SlotsState);
+            InitializeSpinControllers(metaData.SlotsState);
 
             // call base class function to setup core combo win UI elements
             //If you need to do your own stuff during this function then simply do what you normally would

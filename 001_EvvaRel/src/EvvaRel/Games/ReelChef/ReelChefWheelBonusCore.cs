@@ -105,7 +105,7 @@ namespace EvvaRel.Games.ReelChef
                 );
             }
 
-            GameObject textGo = GameObject.Instantiate(wheelTextPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+            GameObject textGo = GameObject.Instantiate(wheelTextPrefab, Vector3.zero, Quaternion.identity);
             textGo.transform.parent = wedgeGO.transform;
             textGo.transform.localPosition = new Vector3(0, 360, -2);
             // The label turns with its wedge. With 10 sections, index 3 is rotated by -108
@@ -130,7 +130,7 @@ namespace EvvaRel.Games.ReelChef
                     }
                 );
             }
-            GameObject spokeGO = GameObject.Instantiate(wheelSpokePrefab, Vector3.zero, Quaternion.identity) as GameObject;
+            GameObject spokeGO = GameObject.Instantiate(wheelSpokePrefab, Vector3.zero, Quaternion.identity);
             spokeGO.transform.parent = this.transform;
             spokeGO.transform.localPosition = new Vector3(0, 0, -1);
             // Spokes sit half a wedge further on, on the borders between wedges. With 10 sections,
@@ -252,12 +252,12 @@ namespace EvvaRel.Games.ReelChef
                 "Prefabs/WheelBonus/Flipper",
                 (prefab) =>
                 {
-                    GameObject go = GameObject.Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
+                    GameObject go = GameObject.Instantiate(prefab, Vector3.zero, Quaternion.identity);
                     go.transform.parent = this.transform.parent.Find("lFlipper");
                     go.transform.localPosition = new Vector3(0, 0, -1);
                     go.GetComponent<WheelBonusFlipper>().setWheelInfo(this);
 
-                    GameObject go2 = GameObject.Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
+                    GameObject go2 = GameObject.Instantiate(prefab, Vector3.zero, Quaternion.identity);
                     go2.transform.parent = this.transform.parent.Find("rFlipper");
                     go2.transform.localPosition = new Vector3(0, 0, -1);
                     go2.GetComponent<WheelBonusFlipper>().setWheelInfo(this);

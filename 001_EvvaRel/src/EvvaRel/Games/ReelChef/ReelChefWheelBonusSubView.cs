@@ -552,7 +552,7 @@ namespace EvvaRel.Games.ReelChef
                 fx,
                 (GameObject prefab) =>
                 {
-                    GameObject effect = Instantiate(prefab) as GameObject;
+                    GameObject effect = Instantiate(prefab);
 
                     effect.transform.position = closedDoor.transform.position;
                     effect.transform.rotation = closedDoor.transform.rotation;
@@ -588,7 +588,7 @@ namespace EvvaRel.Games.ReelChef
                     // Otherwise they would land on a wedge that has already rotated away.
                     if (!wheelCore.IsSpinning())
                     {
-                        GameObject effect = Instantiate(prefab) as GameObject;
+                        GameObject effect = Instantiate(prefab);
                         effect.transform.position = wedge.transform.position;
                         effect.transform.rotation = wedge.transform.rotation;
                         effect.transform.parent = this.transform;
@@ -616,7 +616,7 @@ namespace EvvaRel.Games.ReelChef
                 {
                     if (!wheelCore.IsSpinning())
                     {
-                        GameObject effect = Instantiate(prefab) as GameObject;
+                        GameObject effect = Instantiate(prefab);
                         effect.transform.position = wedge.transform.position;
                         effect.transform.rotation = wedge.transform.rotation;
                         effect.transform.parent = this.transform;
@@ -641,7 +641,7 @@ namespace EvvaRel.Games.ReelChef
                  {
                      if (!wheelCore.IsSpinning())
                      {
-                         GameObject effect = Instantiate(prefab) as GameObject;
+                         GameObject effect = Instantiate(prefab);
                          effect.transform.position = wedge.transform.position;
                          effect.transform.rotation = wedge.transform.rotation;
                          effect.transform.parent = this.transform;
@@ -808,7 +808,7 @@ namespace EvvaRel.Games.ReelChef
             {
                 if (!wheelCore.IsSpinning())
                 {
-                    GameObject effect = Instantiate(prefab) as GameObject;
+                    GameObject effect = Instantiate(prefab);
                     effect.transform.position = totalText.transform.position;
                     effect.transform.rotation = totalText.transform.rotation;
                     effect.transform.parent = this.transform;
@@ -840,7 +840,7 @@ namespace EvvaRel.Games.ReelChef
                 {
                     if (!wheelCore.IsSpinning())
                     {
-                        GameObject effect = Instantiate(prefab) as GameObject;
+                        GameObject effect = Instantiate(prefab);
                         effect.transform.position = totalText.transform.position;
                         // The quaternion components are raw values, not degrees. (0,180,0,0)
                         // normalises to a half turn about Y, which makes the transfer effect play
