@@ -15,7 +15,7 @@ namespace EvvaRel.Games.SheerluckHound
     {
       // Plays the transition sound before handing over to the base load routine, whose enumerator
       // is returned directly.
-      SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("SheerluckHound"), SoundList.evmelor_mpf_to_freespin_transition, 1f, 0.0f, false, true, (AudioSource) null, (System.Action) null);
+      SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("SheerluckHound"), SoundList.evmelor_mpf_to_freespin_transition, 1f, 0.0f, false, true, null, null);
       return this.Base_BonusGameTransition_PrepareToLoad();
     }
 
@@ -92,7 +92,7 @@ namespace EvvaRel.Games.SheerluckHound
         // Uses TimeManager's delta time, so the two-second wait follows that clock and not real
         // time.
         elapsedTime += TimeManager.GetInstance().DeltaTime;
-        yield return (object) null;
+        yield return null;
       }
       this.CancelShare();
     }

@@ -32,7 +32,7 @@ namespace EvvaRel.Games.SheerluckHound
     public override List<string> GetBundleDependencies()
     {
       List<string> bundles = base.GetBundleDependencies();
-      bundles.AddRange((IEnumerable<string>) new List<string>() { "main", ConfigManager.Config.GetBundleForGame("SheerluckHound") });
+      bundles.AddRange(new List<string>() { "main", ConfigManager.Config.GetBundleForGame("SheerluckHound") });
       return bundles;
     }
 
@@ -145,20 +145,20 @@ namespace EvvaRel.Games.SheerluckHound
       this.SpinControllers = new List<ISpinController>();
       SheerluckHoundSlotsSpinController slotsSpinController = this.AddSpinController<SheerluckHoundSlotsSpinController>(slotsState);
       SheerluckHoundFreeSpinController freeSpinController = this.AddSpinController<SheerluckHoundFreeSpinController>(slotsState);
-      this.CurrentSpinController = (ISpinController) slotsSpinController;
+      this.CurrentSpinController = slotsSpinController;
       // Free-spin mode is picked when the saved state has remaining free spins or the free-spin
       // controller is recovering into the pick game; otherwise the regular controller set on the
       // line above stays current.
       if (slotsState.FreeSpinState != null && slotsState.FreeSpinState.Length > 0 && slotsState.FreeSpinState[0].NumRemainingFreeSpins > 0 || freeSpinController.recoveringIntoPickGame)
-        this.CurrentSpinController = (ISpinController) freeSpinController;
+        this.CurrentSpinController = freeSpinController;
       SheerluckHoundSpinCompleteHandler spinCompleteHandler = this.gameObject.AddComponent<SheerluckHoundSpinCompleteHandler>();
-      spinCompleteHandler.Initialize((SlotsSubView) this);
-      this.SpinCompleteHandler = (SpinCompleteHandler) spinCompleteHandler;
+      spinCompleteHandler.Initialize(this);
+      this.SpinCompleteHandler = spinCompleteHandler;
     }
 
     public override void OnSpinStart()
     {
-      SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("SheerluckHound"), SoundList.sheerluck_Reelspin_sequence, 0.5f, 0.0f, true, true, (AudioSource) null, (System.Action) null);
+      SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("SheerluckHound"), SoundList.sheerluck_Reelspin_sequence, 0.5f, 0.0f, true, true, null, null);
     }
 
     protected override void preloadSoundFiles()
@@ -166,7 +166,7 @@ namespace EvvaRel.Games.SheerluckHound
       // Caches sheerluck_ReelIndex1 through sheerluck_ReelIndex15, which is 15 clips, starting at
       // 1.
       for (int index = 1; index < 16; ++index)
-        SoundManager.GetInstance().CacheSoundEffect(ConfigManager.Config.GetBundleForGame("SheerluckHound"), "Audio/" + "sheerluck_ReelIndex" + index, (System.Action<AudioClip>) null);
+        SoundManager.GetInstance().CacheSoundEffect(ConfigManager.Config.GetBundleForGame("SheerluckHound"), "Audio/" + "sheerluck_ReelIndex" + index, null);
     }
 
     public override void OnIndexedReelStopped(int index, List<string> symbols)
@@ -179,7 +179,7 @@ namespace EvvaRel.Games.SheerluckHound
       {
         // Each reel showing BONUS plays the next clip in a run starting at 971, so the third bonus
         // reel plays 973. The counter goes up once per reel, not once per symbol.
-        SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("SheerluckHound"), (SoundList) (971 + this.freeSpinSymbolsDisplayed), 0.5f, 0.0f, false, true, (AudioSource) null, (System.Action) null);
+        SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("SheerluckHound"), (SoundList) (971 + this.freeSpinSymbolsDisplayed), 0.5f, 0.0f, false, true, null, null);
         ++this.freeSpinSymbolsDisplayed;
       }
       // Reel 4 is the last of the five reels, so the looping spin sound stops once every reel has
@@ -189,7 +189,7 @@ namespace EvvaRel.Games.SheerluckHound
       // Range with int arguments excludes the upper bound, so this picks one of 16 stop clips, 983
       // to 998.
       int soundChoice = UnityEngine.Random.Range(0, 16);
-      SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("SheerluckHound"), (SoundList) (983 + soundChoice), 0.5f, 0.0f, false, true, (AudioSource) null, (System.Action) null);
+      SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("SheerluckHound"), (SoundList) (983 + soundChoice), 0.5f, 0.0f, false, true, null, null);
     }
 
     public override void OnSpinComplete()
@@ -215,7 +215,7 @@ namespace EvvaRel.Games.SheerluckHound
 
     public IEnumerator hideFreeSpinText()
     {
-      yield return (object) new WaitForSeconds(2f);
+      yield return new WaitForSeconds(2f);
     }
 
     public override void generatePayline(IPayLine target, int payline)
@@ -230,19 +230,19 @@ namespace EvvaRel.Games.SheerluckHound
         // The small-win clip index comes from SYMBOLS_PER_REEL (13), so it is one of 959 to 971.
         // Changing that constant also changes this sound range.
         case "SMALL":
-          SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("SheerluckHound"), (SoundList) (959 + UnityEngine.Random.Range(0, SYMBOLS_PER_REEL)), 0.5f, 0.0f, false, true, (AudioSource) null, (System.Action) null);
+          SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("SheerluckHound"), (SoundList) (959 + UnityEngine.Random.Range(0, SYMBOLS_PER_REEL)), 0.5f, 0.0f, false, true, null, null);
           break;
         case "MEDIUM":
           // Medium wins pick one of five clips, 955 to 959.
-          SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("SheerluckHound"), (SoundList) (955 + UnityEngine.Random.Range(0, 5)), 0.5f, 0.0f, false, true, (AudioSource) null, (System.Action) null);
+          SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("SheerluckHound"), (SoundList) (955 + UnityEngine.Random.Range(0, 5)), 0.5f, 0.0f, false, true, null, null);
           break;
         case "HUGE":
         case "EPIC":
-          SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("SheerluckHound"), SoundList.sheerluck_awardLarge, 0.5f, 0.0f, false, true, (AudioSource) null, (System.Action) null);
+          SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("SheerluckHound"), SoundList.sheerluck_awardLarge, 0.5f, 0.0f, false, true, null, null);
           break;
       }
       // The game's sound plays first, then the shared celebration runs and is waited on.
-      yield return (object) this.StartCoroutine(this.Base_SlotsSubView_AllPaylineLevelCelebration(level, totalWinnings));
+      yield return this.StartCoroutine(this.Base_SlotsSubView_AllPaylineLevelCelebration(level, totalWinnings));
     }
 
     public override IEnumerator PrepareView()
@@ -252,16 +252,16 @@ namespace EvvaRel.Games.SheerluckHound
       this.NUMBER_OF_PAYLINES = 40;
       MetaData metaData = (MetaData) GameManager.GetInstance().GetMetaData();
       this.SetInitialState(metaData.SlotsState);
-      yield return (object) this.StartCoroutine(this.Base_SlotsSubView_PrepareView());
+      yield return this.StartCoroutine(this.Base_SlotsSubView_PrepareView());
       // The MPF has to be built before BuildGameView, because its transform is passed in as the
       // render parent and ReminderText is looked up from it.
-      yield return (object) this.StartCoroutine(this.BuildMPF());
-      yield return (object) this.StartCoroutine(this.BuildGameView(this.mpf.transform, this.reelsXOffset, this.reelsYOffset, this.reelSpacing));
-      yield return (object) this.StartCoroutine(this.CreateSpinButton("main", "Prefabs/Widgets/SpinButton"));
+      yield return this.StartCoroutine(this.BuildMPF());
+      yield return this.StartCoroutine(this.BuildGameView(this.mpf.transform, this.reelsXOffset, this.reelsYOffset, this.reelSpacing));
+      yield return this.StartCoroutine(this.CreateSpinButton("main", "Prefabs/Widgets/SpinButton"));
       // BuildingReels is set only at the end of BuildSlotReels, after a one-second wait. Spin
       // controllers are created only once the reels exist, since they use slotReels.
       while (!this.BuildingReels)
-        yield return (object) null;
+        yield return null;
       this.InitializeSpinControllers(metaData.SlotsState);
       this.ActivateSpinControllers();
       this.InitializationHasCompleted();
@@ -273,17 +273,17 @@ namespace EvvaRel.Games.SheerluckHound
       // The intro theme plays only on a fresh session with no previous spin result.
       if (s == null || s.LastSpinResult == null)
         SoundManager.GetInstance().SwitchMusic(ConfigManager.Config.GetBundleForGame("SheerluckHound"), SoundList.sheerluck_introTheme, 0.5f, 0.0f, 0.0f, false);
-      yield return (object) this.StartCoroutine(this.AnimateMPFToProperScale(this.mpf));
-      yield return (object) new WaitForSeconds(OPENING_ANIMATION_DELAY);
-      yield return (object) this.StartCoroutine(this.Base_SlotsSubView_PlayOpeningAnimation());
+      yield return this.StartCoroutine(this.AnimateMPFToProperScale(this.mpf));
+      yield return new WaitForSeconds(OPENING_ANIMATION_DELAY);
+      yield return this.StartCoroutine(this.Base_SlotsSubView_PlayOpeningAnimation());
     }
 
     public override void ShowPaytable()
     {
-      DialogManager.GetInstance().ShowDialogInAssetBundle(ConfigManager.Config.GetBundleForGame("SheerluckHound"), "prefabs/Paytable/PaytableDialogSheerluckHound", (Action<Dialog>) (d =>
+      DialogManager.GetInstance().ShowDialogInAssetBundle(ConfigManager.Config.GetBundleForGame("SheerluckHound"), "prefabs/Paytable/PaytableDialogSheerluckHound", (d =>
       {
         PaytableDialog paytableDialog = d.GetComponent<PaytableDialog>();
-        paytableDialog.SetSpriteCollection("SheerluckHound", (SlotsSubView) this);
+        paytableDialog.SetSpriteCollection("SheerluckHound", this);
         paytableDialog.gameName = "SheerluckHound";
       }), DialogManager.DialogTagEnum.None);
     }
@@ -309,7 +309,7 @@ namespace EvvaRel.Games.SheerluckHound
       // picks go through it.
       this.ReminderText.GetComponent<SheerluckHoundReminderText>().BeginAnimation();
       this.CalculateOffset();
-      this.CurrentSpinController = (ISpinController) this.GetSpinController<SheerluckHoundFreeSpinController>();
+      this.CurrentSpinController = this.GetSpinController<SheerluckHoundFreeSpinController>();
       List<GameObject> bonusObjects = new List<GameObject>();
       for (int reelIndex = 0; reelIndex < this.slotReels.Length; ++reelIndex)
       {
@@ -318,7 +318,7 @@ namespace EvvaRel.Games.SheerluckHound
           if (this.IsCardBonus(spinData[reelIndex][rowIndex]))
           {
             GameObject symbolByLocation = this.slotReels[reelIndex].getSymbolByLocation(rowIndex);
-            if ((UnityEngine.Object) symbolByLocation != (UnityEngine.Object) null)
+            if (symbolByLocation != null)
             {
               // Only visible rows are checked, and bonus symbols whose reel cell returns null are
               // skipped.
@@ -341,8 +341,8 @@ namespace EvvaRel.Games.SheerluckHound
       // bonus fanfare plays.
       if (playSounds)
       {
-        SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("SheerluckHound"), SoundList.sheerluck_allBonusSymbols, 0.5f, 0.0f, false, true, (AudioSource) null, (System.Action) null);
-        SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("SheerluckHound"), SoundList.sheerluck_introTheme_V3, 0.4f, 2.8f, false, true, (AudioSource) null, (System.Action) null);
+        SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("SheerluckHound"), SoundList.sheerluck_allBonusSymbols, 0.5f, 0.0f, false, true, null, null);
+        SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("SheerluckHound"), SoundList.sheerluck_introTheme_V3, 0.4f, 2.8f, false, true, null, null);
       }
       // Buttons are set up only after the loop, so each one gets the complete list of pickable
       // bonus objects.
@@ -353,28 +353,28 @@ namespace EvvaRel.Games.SheerluckHound
     protected override IEnumerator BuildSlotReels(int numberOfReels, float xOffset, float yOffset, DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State slotsState, string slotSymbolPrefab = "prefabs/Slots/Reels/SlotSymbol", int[][] recoveredReelsBySymbolIndex = null)
     {
       string bundleName = ConfigManager.Config.GetBundleForGame("SheerluckHound");
-      GameObject symbolPrefab = (GameObject) null;
-      yield return (object) AssetBundleManager.GetAssetFromBundle<GameObject>(bundleName, slotSymbolPrefab, (AssetBundleManager.AssetLoadedCallback<GameObject>) (go => symbolPrefab = go), false, false, false, true);
+      GameObject symbolPrefab = null;
+      yield return AssetBundleManager.GetAssetFromBundle<GameObject>(bundleName, slotSymbolPrefab, (go => symbolPrefab = go), false, false, false, true);
       int reelIndex = 0;
       while (reelIndex < numberOfReels)
       {
         GameObject reelObject = new GameObject("SlotReel-" + reelIndex);
         reelObject.transform.parent = this.viewAnchors.middleCenter.transform;
-        reelObject.transform.localPosition = new Vector3(xOffset + (float) reelIndex * this.reelSpacing, yOffset, 0.0f);
+        reelObject.transform.localPosition = new Vector3(xOffset + reelIndex * this.reelSpacing, yOffset, 0.0f);
         SheerluckHoundSlotReel sheerluckHoundSlotReel = reelObject.AddComponent<SheerluckHoundSlotReel>();
         // Recovered reel indices take priority over the indices in slotsState, so an interrupted
         // spin is shown as it was left.
         if (recoveredReelsBySymbolIndex != null)
-          sheerluckHoundSlotReel.CreateReel((SlotsSubView) this, symbolPrefab, (List<string>) this.symbolsAtIndexPosition, this.getVisibleSymbolsPerReel(), reelIndex, this.SymbolHeight(), this.AvailableSymbolsPerReel[reelIndex], recoveredReelsBySymbolIndex[reelIndex], (ReelStrip) null);
+          sheerluckHoundSlotReel.CreateReel(this, symbolPrefab, (List<string>) this.symbolsAtIndexPosition, this.getVisibleSymbolsPerReel(), reelIndex, this.SymbolHeight(), this.AvailableSymbolsPerReel[reelIndex], recoveredReelsBySymbolIndex[reelIndex], null);
         else
-          sheerluckHoundSlotReel.CreateReel((SlotsSubView) this, symbolPrefab, (List<string>) this.symbolsAtIndexPosition, this.getVisibleSymbolsPerReel(), reelIndex, this.SymbolHeight(), this.AvailableSymbolsPerReel[reelIndex], slotsState.ReelsBySymbolIndex[reelIndex], (ReelStrip) null);
-        this.slotReels[reelIndex] = (SlotReel) sheerluckHoundSlotReel;
+          sheerluckHoundSlotReel.CreateReel(this, symbolPrefab, (List<string>) this.symbolsAtIndexPosition, this.getVisibleSymbolsPerReel(), reelIndex, this.SymbolHeight(), this.AvailableSymbolsPerReel[reelIndex], slotsState.ReelsBySymbolIndex[reelIndex], null);
+        this.slotReels[reelIndex] = sheerluckHoundSlotReel;
         this.viewObjects.Add(reelObject);
         ++reelIndex;
       }
       // Waits one second before signaling that the reels are built, which keeps PrepareView
       // waiting in its loop.
-      yield return (object) new WaitForSeconds(1f);
+      yield return new WaitForSeconds(1f);
       this.BuildingReels = true;
     }
 
@@ -385,7 +385,7 @@ namespace EvvaRel.Games.SheerluckHound
 
     protected IEnumerator BuildMPF()
     {
-      yield return (object) AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("SheerluckHound"), "prefabs/Slots/MPF/SheerluckMPFBG", (AssetBundleManager.AssetLoadedCallback<GameObject>) (prefab =>
+      yield return AssetBundleManager.GetAssetFromBundle<GameObject>(ConfigManager.Config.GetBundleForGame("SheerluckHound"), "prefabs/Slots/MPF/SheerluckMPFBG", (prefab =>
       {
         this.mpf = this.InstantiateAndAnchorPrefab(prefab, NinePointAnchor.Location.MiddleCenter, Vector3.zero);
         this.standardEffects = this.mpf.transform.Find("SheerluckAmbientMPF").gameObject;
@@ -400,19 +400,19 @@ namespace EvvaRel.Games.SheerluckHound
 
     protected override IEnumerator BuildGameView(Transform subViewRenderPlaneParent, float xOffset, float yOffset, float reelSpacing)
     {
-      yield return (object) this.StartCoroutine(this.Base_SlotsSubView_BuildGameView(subViewRenderPlaneParent, xOffset, yOffset, reelSpacing));
+      yield return this.StartCoroutine(this.Base_SlotsSubView_BuildGameView(subViewRenderPlaneParent, xOffset, yOffset, reelSpacing));
       DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State s = (DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.State) this.metaData.GetState("SlotsState");
       // When free spins remain, the popsicle message bar is hidden.
       if (s.FreeSpinState != null && s.FreeSpinState.Length > 0 && s.FreeSpinState[0].NumRemainingFreeSpins > 0)
         this.popsicle.gameObject.SetActive(false);
-      yield return (object) this.StartCoroutine(AccumulatorFactory.CreateLoyaltyAccumulator(this.sidebarController, (Action<GameObject>)(accumulator =>
+      yield return this.StartCoroutine(AccumulatorFactory.CreateLoyaltyAccumulator(this.sidebarController, (accumulator =>
       {
         this.loyaltyAccumulator = accumulator.GetComponent<LoyaltyBarAccumulator>();
         this.loyaltyAccumulator.Setup(PlayerProgressManager.GetInstance().loyaltyAccumulatorBalance, PlayerProgressManager.GetInstance().loyaltyIsAvailable);
         // The accumulator is moved to layer 16 together with all of its children.
         Util.SetLayerRecursively(accumulator, 16);
       }), true));
-      yield return (object) AssetBundleManager.GetAssetFromBundle<Material>(ConfigManager.Config.GetBundleForGame("SheerluckHound"), "Materials/SheerluckHoundPayLineMaterial", (AssetBundleManager.AssetLoadedCallback<Material>) (plMaterial => this.paylineMaterial = plMaterial), false, false, false, true);
+      yield return AssetBundleManager.GetAssetFromBundle<Material>(ConfigManager.Config.GetBundleForGame("SheerluckHound"), "Materials/SheerluckHoundPayLineMaterial", (plMaterial => this.paylineMaterial = plMaterial), false, false, false, true);
     }
 
     public override void OnViewWillAppear()
@@ -424,10 +424,10 @@ namespace EvvaRel.Games.SheerluckHound
       this.popsicle.RestoreBetline();
       // The spin button stays disabled while free-spin mode is being recovered.
       this.spinButton.SetButtonEnabled(!this.recoveringFreeSpinMode);
-      ViewManager.GetInstance().GetMainView().SetBackButtonOverride((Action<object>) (obj =>
+      ViewManager.GetInstance().GetMainView().SetBackButtonOverride((obj =>
       {
         EventManager.OnTransitionToMenu("Games", true);
-      }), (object) null, Language.Get("MAIN_VIEW_BACK_BUTTON_BACK_LABEL"));
+      }), null, Language.Get("MAIN_VIEW_BACK_BUTTON_BACK_LABEL"));
       this.AddProgressiveContainerToView();
     }
   }
