@@ -92,7 +92,7 @@ namespace EvvaRel.Games.VALRALIN
         /// </summary>
         public IEnumerator NewShootNote(int line, GameObject theNote, int timeSample, Transform parent)
         {
-            GameObject targetNote = (GameObject) Instantiate(theNote);
+            GameObject targetNote = Instantiate(theNote);
             targetNote.transform.parent = parent;
             targetNote.AddComponent<ANote>();
 
@@ -110,22 +110,22 @@ namespace EvvaRel.Games.VALRALIN
             bool awaitingTappable = true;
 
             // get the initial rotation vectors
-            previousVector = new Vector3((float)GoSplines[line].getPointOnPath(aNote.RailValue + 0.005f).x - (float)GoSplines[line].getPointOnPath(aNote.RailValue).x ,
-                (float)GoSplines[line].getPointOnPath(aNote.RailValue + 0.005f).z - (float)GoSplines[line].getPointOnPath(aNote.RailValue).z);
+            previousVector = new Vector3(GoSplines[line].getPointOnPath(aNote.RailValue + 0.005f).x - GoSplines[line].getPointOnPath(aNote.RailValue).x ,
+                GoSplines[line].getPointOnPath(aNote.RailValue + 0.005f).z - GoSplines[line].getPointOnPath(aNote.RailValue).z);
 
             // Only the incremental turn between frames is applied, so the note's heading builds up
             // from its spawn rotation.
             while (aNote != null)
             {
                 // Example: 35000 samples before its point the value is 0.86 - 0.5 = 0.36.
-                aNote.RailValue = ((float)AudioListener.timeSamples - (float)aNote.timeSamplePlace) / RAIL_RANGE + .86f;
+                aNote.RailValue = (AudioListener.timeSamples - (float)aNote.timeSamplePlace) / RAIL_RANGE + .86f;
                 targetNote.transform.position = GoSplines[line].getPointOnPath(aNote.RailValue);
 
                 // rotate per frame
                 if(aNote.RailValue + 0.005f < 1)
                 {
-                    currentVector = new Vector3((float)GoSplines[line].getPointOnPath(aNote.RailValue + 0.005f).x - (float)GoSplines[line].getPointOnPath(aNote.RailValue).x
-                                                ,(float) GoSplines[line].getPointOnPath(aNote.RailValue + 0.005f).z - (float)GoSplines[line].getPointOnPath(aNote.RailValue).z);
+                    currentVector = new Vector3(GoSplines[line].getPointOnPath(aNote.RailValue + 0.005f).x - GoSplines[line].getPointOnPath(aNote.RailValue).x
+                                                ,GoSplines[line].getPointOnPath(aNote.RailValue + 0.005f).z - GoSplines[line].getPointOnPath(aNote.RailValue).z);
 
                     // Cosine of the angle between the previous and current tangent in the XZ
                     // plane; a zero-length tangent gives NaN.

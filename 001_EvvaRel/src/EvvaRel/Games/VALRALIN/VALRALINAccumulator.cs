@@ -221,7 +221,7 @@ namespace EvvaRel.Games.VALRALIN
             int max = 15;
 
             CurrentAccumulation = (accumulation > AccumulationTotal ? AccumulationTotal : accumulation);
-            return (float)CurrentAccumulation / (float)max;
+            return CurrentAccumulation / (float)max;
         }
 
         public void SetAccumulation(float target)
@@ -369,7 +369,7 @@ namespace EvvaRel.Games.VALRALIN
                 meterEffect.transform.Translate(new Vector3(-103,0,-100));
             }
             
-            float fill = (float)CurrentAccumulation / (float)AccumulationTotal;
+            float fill = CurrentAccumulation / (float)AccumulationTotal;
             
             // Meter fills first, then the bar over one second, in sequence.
             yield return StartCoroutine(meterFillTo(fill));

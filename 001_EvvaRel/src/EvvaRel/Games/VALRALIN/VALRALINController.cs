@@ -328,7 +328,7 @@ namespace EvvaRel.Games.VALRALIN
                     entry =>
                         entry == null
                             ? null
-                            : new FreeSpinState((long)entry.AmountWonInBatchSoFar, entry.NumRemainingFreeSpins,
+                            : new FreeSpinState(entry.AmountWonInBatchSoFar, entry.NumRemainingFreeSpins,
                                 entry.OriginalTotalFreeSpins, entry.RequiredWager,
                                 entry.SampleCompliantFreeSpinWagers, null)).ToArray();
             sb.SetFreeSpinState(freeSpinStates);

@@ -163,7 +163,7 @@ namespace EvvaRel.Games.VALRALIN
             {
                 if(hasCreatedHitEffect == false)
                 {
-                    GameObject theBurst = (GameObject)Instantiate(MeterBurstPrefab);
+                    GameObject theBurst = Instantiate(MeterBurstPrefab);
                     theBurst.transform.position = Destination;
                     hasCreatedHitEffect = true;
                     SlotsEffectsManager.GetInstance().WinCelebrationEffectsCtrller.AddObjToClearList(theBurst);                        

@@ -32,7 +32,7 @@ namespace EvvaRel.Games.VALRALIN
 				{
 					// Waits one second per accumulated bonus symbol, so 3 symbols pause for 3
 					// seconds.
-					yield return new WaitForSeconds((float)((spinResult as SpinResult).BonusAccumulatedSymbols));
+					yield return new WaitForSeconds(((spinResult as SpinResult).BonusAccumulatedSymbols));
 				}
 			}
 			

@@ -85,7 +85,7 @@ namespace EvvaRel.Games.VALRALIN
 			// Upper bound of Random.Range(int,int) is exclusive, so rand is 0..6 and picks one of
 			// seven reel-stop sounds laid out consecutively in SoundList from valralin_ReelStop1.
 			int rand=UnityEngine.Random.Range(0,7);
-			SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("Valralin"),(SoundList)((int)SoundList.valralin_ReelStop1 + (int)rand));
+			SoundManager.GetInstance().PlaySoundEffect(ConfigManager.Config.GetBundleForGame("Valralin"),(SoundList)((int)SoundList.valralin_ReelStop1 + rand));
 
 			// The checks are independent, so a reel showing Bonus, SuperBonus and MegaBonus adds 1
 			// + 2 + 3 = 6 to DDBonusSymbols in one stop.
@@ -213,7 +213,7 @@ namespace EvvaRel.Games.VALRALIN
 			SetInitialState(VALRALINMetaData.SlotsState);
 			// State is cast from the SlotsState value; both controllers are always created, and
 			// the free-spin one becomes current only when FreeSpinState holds entries.
-			InitializeSpinControllers((State)VALRALINMetaData.SlotsState);
+			InitializeSpinControllers(VALRALINMetaData.SlotsState);
 
 			yield return StartCoroutine(Base_SlotsSubView_PrepareView());
 			yield return StartCoroutine(BuildMPF());
