@@ -150,7 +150,7 @@ namespace EvvaRel.Games.ValraVex
                 // The flag makes sure the burst is spawned and the objects destroyed once only.
                 if (!hasCreatedHitEffect)
                 {
-                    GameObject meterBurst = Instantiate(MeterBurstPrefab) as GameObject;
+                    GameObject meterBurst = Instantiate(MeterBurstPrefab);
                     meterBurst.transform.position = Destination;
                     hasCreatedHitEffect = true;
                     SlotsEffectsManager.GetInstance().WinCelebrationEffectsCtrller.AddObjToClearList(meterBurst);

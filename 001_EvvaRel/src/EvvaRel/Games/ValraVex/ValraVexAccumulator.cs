@@ -69,7 +69,7 @@ namespace EvvaRel.Games.ValraVex
 				countIcons[i].GetComponent<CountIcon>().SetIcon(true);
 			}
 
-			setMeterFill(((float)accumulation/ (float)AccumulationTotal));
+			setMeterFill((accumulation/ (float)AccumulationTotal));
 		}
 		
 		/// <summary>
@@ -189,7 +189,7 @@ namespace EvvaRel.Games.ValraVex
 			yield return new WaitForSeconds(0.4f);
 
 			// Fill fraction is CurrentAccumulation over five, so 3 gives 0.6.
-			yield return StartCoroutine(meterFillTo(((float)CurrentAccumulation/ (float)AccumulationTotal)));
+			yield return StartCoroutine(meterFillTo((CurrentAccumulation/ (float)AccumulationTotal)));
 			
 			if(!barInTransition)
 				yield return StartCoroutine(waitThenCloseBar(0.2f));

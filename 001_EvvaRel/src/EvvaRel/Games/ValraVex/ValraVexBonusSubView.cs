@@ -514,7 +514,7 @@ namespace EvvaRel.Games.ValraVex
                                 TriggerCommonDtoEvents.TriggerAllEvents(spinResult.Common);
                                 // Wedges is indexed by the wheel stop index, so the wedge list
                                 // order must match WheelPiecesReference order.
-                                DoWheelSpinAnimation(Wedges[(int)GetChipWheelStopIndex()], CurrentSpin, wheelBonusState.SpinData.PastPreEndingSpins.Length);
+                                DoWheelSpinAnimation(Wedges[GetChipWheelStopIndex()], CurrentSpin, wheelBonusState.SpinData.PastPreEndingSpins.Length);
                                 // WheelGameEnding.First() throws if the ending reply carries no
                                 // ending entry.
                                 StartCoroutine(BonusGameFinalize(spinResult.WheelGameEnding.First().StarsGranted, Wedges[GetChipWheelStopIndex()]));
@@ -531,7 +531,7 @@ namespace EvvaRel.Games.ValraVex
                         delegate(WheelGameAdvanceResponseDTO spinResult)
                         {
                             TriggerCommonDtoEvents.TriggerAllEvents(spinResult.Common);
-                            DoWheelSpinAnimation(Wedges[(int)GetChipWheelStopIndex()], CurrentSpin, wheelBonusState.SpinData.PastPreEndingSpins.Length);
+                            DoWheelSpinAnimation(Wedges[GetChipWheelStopIndex()], CurrentSpin, wheelBonusState.SpinData.PastPreEndingSpins.Length);
                             StartCoroutine(BonusGameFinalize(spinResult.WheelGameEnding.First().StarsGranted, Wedges[GetChipWheelStopIndex()]));
                         }, delegate
                         {
@@ -548,7 +548,7 @@ namespace EvvaRel.Games.ValraVex
                         delegate(WheelGameAdvanceResponseDTO spinResult)
                         {
                             TriggerCommonDtoEvents.TriggerAllEvents(spinResult.Common);
-                            DoWheelSpinAnimation(Wedges[(int)GetChipWheelStopIndex()], CurrentSpin, wheelBonusState.SpinData.PastPreEndingSpins.Length);
+                            DoWheelSpinAnimation(Wedges[GetChipWheelStopIndex()], CurrentSpin, wheelBonusState.SpinData.PastPreEndingSpins.Length);
                             StartCoroutine(ChipWheelFinalize(Wedges[GetChipWheelStopIndex()]));
                         }, delegate
                         {

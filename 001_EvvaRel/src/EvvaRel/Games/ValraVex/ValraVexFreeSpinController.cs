@@ -602,8 +602,8 @@ namespace EvvaRel.Games.ValraVex {
 			yield return roundelBurstCor.coroutine;
 
 			foreach (GameObject bSym in bonusSymbols) {
-				GameObject doober = Instantiate(dooberCor.Value, Vector3.zero, dooberCor.Value.transform.rotation) as GameObject;
-				StartCoroutine(((ValraVexSlotsSubView)(SubView as ValraVexSlotsSubView)).CreateDoober(doober, roundelBurstCor.Value, bSym.gameObject.transform, accumulator.gameObject.transform.position));
+				GameObject doober = Instantiate(dooberCor.Value, Vector3.zero, dooberCor.Value.transform.rotation);
+				StartCoroutine((SubView as ValraVexSlotsSubView).CreateDoober(doober, roundelBurstCor.Value, bSym.gameObject.transform, accumulator.gameObject.transform.position));
 			}
 			// A fixed 1.5 s wait lets the doobers travel before the accumulator is updated.
 			yield return new WaitForSeconds(1.5f);

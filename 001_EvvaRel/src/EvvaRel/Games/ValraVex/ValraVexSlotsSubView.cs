@@ -527,7 +527,7 @@ namespace EvvaRel.Games.ValraVex {
         }
         protected override IEnumerator BuildGameView(Transform subViewRenderPlaneParent, float xOffset, float yOffset, float reelSpacing) {
             yield return StartCoroutine(Base_SlotsSubView_BuildGameView(subViewRenderPlaneParent, xOffset, yOffset, reelSpacing));
-            yield return AssetBundleManager.GetAssetFromBundle(ConfigManager.Config.GetBundleForGame("Valravex"), "Materials/ValraVexPayLineMaterial", (AssetBundleManager.AssetLoadedCallback<Material>)delegate (Material plMaterial) {
+            yield return AssetBundleManager.GetAssetFromBundle(ConfigManager.Config.GetBundleForGame("Valravex"), "Materials/ValraVexPayLineMaterial", delegate (Material plMaterial) {
                 paylineMaterial = plMaterial;
             }, false);
             yield return StartCoroutine(CreateValraVexAccumulator(sidebarController, delegate (GameObject accumulator) {
@@ -631,7 +631,7 @@ namespace EvvaRel.Games.ValraVex {
             yield return AssetBundleManager.GetAssetFromBundle(ConfigManager.Config.GetBundleForGame("Valravex"), "Prefabs/Slots/Accumulators/ValraVexAccumulator", delegate (GameObject prefab) {
                 accumulatorPrefab = prefab;
             }, false);
-            yield return AssetBundleManager.GetAssetFromBundle("main", "prefabs/accumulator/IconSparkleBurst", (AssetBundleManager.AssetLoadedCallback<GameObject>)delegate (GameObject prefab) {
+            yield return AssetBundleManager.GetAssetFromBundle("main", "prefabs/accumulator/IconSparkleBurst", delegate (GameObject prefab) {
                 accIconSparkleBurstPrefab = prefab;
             }, false);
             List<string> paths = new List<string> {

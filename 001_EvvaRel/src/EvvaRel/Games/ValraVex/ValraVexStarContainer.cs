@@ -102,7 +102,7 @@ namespace EvvaRel.Games.ValraVex{
 				}
 				yield return null;
 			}
-			GameObject dooberCopy = (GameObject)Instantiate (doober);
+			GameObject dooberCopy = Instantiate (doober);
 			dooberCopy.SetActive (false);
 			dooberCopy.transform.parent = wedgeGO.transform;
 			// This spawn point is in the wedge's local space, so it moves and rotates with the
@@ -136,7 +136,7 @@ namespace EvvaRel.Games.ValraVex{
 			float targetRotY = targetStarRot.y;
 			float targetRotZ = targetStarRot.z;
 
-			GameObject dooberBurstCopy = (GameObject)Instantiate(dooberBurst);
+			GameObject dooberBurstCopy = Instantiate(dooberBurst);
 			dooberBurstCopy.SetActive (false);
 			// The burst is parented to the container but placed in world space at the slot, so the
 			// anchor does not offset it.
@@ -223,7 +223,7 @@ namespace EvvaRel.Games.ValraVex{
 			yield return new WaitForSeconds(0.5f);
 			yield return new WaitForSeconds(delaySpawnTime);
 			GameObject originalStar = fullStars.transform.Find ("Full" + starNumber).gameObject;
-			GameObject dooberCopy = (GameObject)Instantiate (doober);
+			GameObject dooberCopy = Instantiate (doober);
 			dooberCopy.SetActive (false);
 			dooberCopy.transform.parent = transform;
 			dooberCopy.transform.position = originalStar.transform.position;
@@ -251,7 +251,7 @@ namespace EvvaRel.Games.ValraVex{
 			// non-uniform target scale is flattened.
 			float targetScale = targetStar.transform.localScale.x;
 
-			GameObject dooberBurstCopy = (GameObject)Instantiate(dooberBurst);
+			GameObject dooberBurstCopy = Instantiate(dooberBurst);
 			dooberBurstCopy.SetActive (false);
 			dooberBurstCopy.transform.parent = transform;
 			dooberBurstCopy.transform.position = targetStarPos;

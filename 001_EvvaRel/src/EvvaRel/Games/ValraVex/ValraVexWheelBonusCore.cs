@@ -59,7 +59,7 @@ namespace EvvaRel.Games.ValraVex
 			
 			if (wedgePrefab != null)
 			{		
-				callback(wedgePrefab as GameObject);
+				callback(wedgePrefab);
 				yield break;
 			}
 			else
@@ -92,7 +92,7 @@ namespace EvvaRel.Games.ValraVex
 							GameObject prefab = obj;
 							if (prefab != null)
 							{	
-								go = Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
+								go = Instantiate(prefab, Vector3.zero, Quaternion.identity);
 								go.transform.parent = this.transform;
 								go.transform.localPosition = new Vector3(0, 0, 755);
 								// Wedges are laid out clockwise, each one 360 / wheelSections
@@ -148,7 +148,7 @@ namespace EvvaRel.Games.ValraVex
 				{
 					GameObject prefab = obj;
 
-					GameObject go = Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
+					GameObject go = Instantiate(prefab, Vector3.zero, Quaternion.identity);
 
 					go.gameObject.SetActive(false);
 					go.name = "WheelTransitionBurst";
@@ -163,7 +163,7 @@ namespace EvvaRel.Games.ValraVex
 
 
 			// Relies on wheelTextPrefab having loaded above; a failed load leaves it null here.
-			GameObject textGo = Instantiate(wheelTextPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+			GameObject textGo = Instantiate(wheelTextPrefab, Vector3.zero, Quaternion.identity);
 			textGo.transform.parent = wedgeGO.transform;
 			textGo.transform.localPosition = new Vector3(-35f, 400f, -1.5f);
 			float textRot = 360f / wheelSections * index - 5;
@@ -187,7 +187,7 @@ namespace EvvaRel.Games.ValraVex
 					}, false, false, false, true);
 			}
 
-			GameObject spokeGO = Instantiate(wheelSpokePrefab, Vector3.zero, Quaternion.identity) as GameObject;
+			GameObject spokeGO = Instantiate(wheelSpokePrefab, Vector3.zero, Quaternion.identity);
 			spokeGO.transform.parent = this.transform;
 			spokeGO.transform.localPosition = new Vector3(0, 0, 747);
 			// Pegs sit at the wedge borders and are parented to the wheel, not the wedge, so they
@@ -340,7 +340,7 @@ namespace EvvaRel.Games.ValraVex
 				{
 					GameObject prefab = obj;
 
-					GameObject go = Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
+					GameObject go = Instantiate(prefab, Vector3.zero, Quaternion.identity);
 					go.transform.parent = this.transform.parent;
 					go.transform.localPosition = new Vector3(0, 525, 748);
 					go.GetComponent<WheelBonusFlipper>().setTargetWheel(this);
@@ -427,7 +427,7 @@ namespace EvvaRel.Games.ValraVex
 							// The lambda captures the loop counter i; it works only while the
 							// material callback runs before i++ at the end of this pass.
 							wheelTexts[i].GetComponent<Renderer>().material =
-								fontMaterial as Material;
+								fontMaterial;
 						}, false, false,
 						false, true);
 
