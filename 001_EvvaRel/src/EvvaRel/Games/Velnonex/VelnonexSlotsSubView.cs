@@ -198,7 +198,7 @@ namespace EvvaRel.Games.Velnonex
             // Range(0,8) returns 0..7, so this can pick one of eight reel-stop sounds starting at
             // Velnonex_ReelIndex1, while preloadSoundFiles caches only ReelIndex1..7.
             var rand = UnityEngine.Random.Range(0,8);
-            SoundManager.GetInstance().PlaySoundEffect( ConfigManager.Config.GetBundleForGame(GameID) ,(SoundList)(SoundList.Velnonex_ReelIndex1 + rand),0.5f ,0f, false);
+            SoundManager.GetInstance().PlaySoundEffect( ConfigManager.Config.GetBundleForGame(GameID) ,(SoundList.Velnonex_ReelIndex1 + rand),0.5f ,0f, false);
             // Counts reels showing a free-spin symbol, not symbols, so a reel with two of them
             // still adds one.
             if (symbols.Contains(FREEBONUS))
