@@ -201,7 +201,7 @@ namespace GameEngine2
             // If we do have an internal model we are just going to search for this specific model name inside this component model
             else if (nestedComponentModels.ContainsKey(internalModel))
             {
-                model = (T)sanitizeModelByTime(model, (T)nestedComponentModels[internalModel].internalComponentModel.getModel<T>(modelName));
+                model = (T)sanitizeModelByTime(model, nestedComponentModels[internalModel].internalComponentModel.getModel<T>(modelName));
             }
 
             // So we can find this model without the type

@@ -103,7 +103,7 @@ namespace GameEngine2
 
 		protected void AddArtAssets(GameObject assets)
 		{
-			ArtAssets = Instantiate(assets) as GameObject;
+			ArtAssets = Instantiate(assets);
 			ArtAssets.transform.parent = gameObject.transform;
 			// Parked far off screen so it is not visible while the states are still being built.
 			ArtAssets.transform.localPosition = new Vector3(-50000,-50000,0); ;//keep the view assets off the screen until the state/sequences tell it to move

@@ -62,7 +62,7 @@ namespace GameEngine2
             {
                 val = (int)element;
                 val += amount;
-                SetElement(key, (object)val);
+                SetElement(key, val);
             }
         }
         
@@ -74,7 +74,7 @@ namespace GameEngine2
             {
                 val = (long)element;
                 val += amount;
-                SetElement(key, (object)val);
+                SetElement(key, val);
             }
         }
 
@@ -86,7 +86,7 @@ namespace GameEngine2
             {
                 val = (float)element;
                 val += amount;
-                SetElement(key, (object)val);
+                SetElement(key, val);
             }
         }
 
