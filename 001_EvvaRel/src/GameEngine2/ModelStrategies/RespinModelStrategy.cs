@@ -33,7 +33,7 @@ namespace GameEngine2.ModelStrategies
 			if(NumRespins != null)
 			{
 				currentOutcomesPossible += (int)NumRespins;
-				GE2GameManager.GetInstance().GameModel.writableModel.SetTypedElement<int>("RespinsTotal", (int)currentOutcomesPossible);
+				GE2GameManager.GetInstance().GameModel.writableModel.SetTypedElement<int>("RespinsTotal", currentOutcomesPossible);
 			}
 			
 			if(RequiredWager != null)
