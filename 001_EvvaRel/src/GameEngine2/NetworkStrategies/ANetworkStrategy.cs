@@ -16,7 +16,7 @@ namespace GameEngine2.NetworkStrategies {
 
 			// Example: endpoint "api" with components ("spin", 3) gives "api/spin/3". Every
 			// component must be non-null for ToString.
-			string joinedPath = string.Join("/", Enumerable.Repeat<object>((object)endpoint, 1).Concat<object>((IEnumerable<object>)pathComponents).Select<object, string>((Func<object, string>)(obj => obj.ToString())).ToArray<string>());
+			string joinedPath = string.Join("/", Enumerable.Repeat<object>(endpoint, 1).Concat<object>(pathComponents).Select<object, string>((obj => obj.ToString())).ToArray<string>());
 
 			return new System.Uri(joinedPath, UriKind.Relative);
 		}
