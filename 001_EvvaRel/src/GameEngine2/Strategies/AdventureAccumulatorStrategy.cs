@@ -357,7 +357,7 @@ namespace GameEngine2.Strategies {
 			// Transition symbol changing effect
 			GameObject transitionPrefab = this.AdventureAdapter.GetMilestoneTransitionPrefab();
 			if (transitionPrefab != null && showTransition) {
-				GameObject transitionEffect1 = (GameObject) GameObject.Instantiate(transitionPrefab);
+				GameObject transitionEffect1 = GameObject.Instantiate(transitionPrefab);
 				transitionEffect1.transform.position = new Vector3(this.accumulationSymbolController.transform.position.x + 15, 
 				                                                   this.accumulationSymbolController.transform.position.y + 15, 
 				                                                   this.accumulationSymbolController.transform.position.z);
@@ -367,14 +367,14 @@ namespace GameEngine2.Strategies {
 				// appears only after that.
 				yield return new WaitForSeconds(0.05f);
 
-				GameObject transitionEffect2 = (GameObject) GameObject.Instantiate(transitionPrefab);
+				GameObject transitionEffect2 = GameObject.Instantiate(transitionPrefab);
 				transitionEffect2.transform.position = new Vector3(this.accumulationSymbolController.transform.position.x - 15, 
 				                                                   this.accumulationSymbolController.transform.position.y + 15, 
 				                                                   this.accumulationSymbolController.transform.position.z);
 
 				yield return new WaitForSeconds(0.05f);
 
-				GameObject transitionEffect3 = (GameObject) GameObject.Instantiate(transitionPrefab);
+				GameObject transitionEffect3 = GameObject.Instantiate(transitionPrefab);
 				transitionEffect3.transform.position = new Vector3(this.accumulationSymbolController.transform.position.x, 
 				                                                   this.accumulationSymbolController.transform.position.y - 15, 
 				                                                   this.accumulationSymbolController.transform.position.z);
@@ -425,7 +425,7 @@ namespace GameEngine2.Strategies {
 			// A completed adventure is shown as full. Otherwise the fill is accrued / target, so
 			// 30 of 120 gives 0.25. A target of 0 with an incomplete adventure gives NaN or
 			// infinity here.
-			float meterFill = isComplete ? 1.0f : ((float) currentAccumulation / (float)accumulationTotal);
+			float meterFill = isComplete ? 1.0f : (currentAccumulation / (float)accumulationTotal);
 			SetMeterFillAmount(meterFill);
 			progressBarController.SetProgressMeter(meterFill);
 			SetProgressMeterText();
@@ -663,7 +663,7 @@ namespace GameEngine2.Strategies {
 		
 			// The ratio is taken from the already updated count, so the indicator and the meter
 			// tween to the same point. For example, 45 of 60 moves both to 0.75 over 0.35 seconds.
-			float newPercentage = (float) currentAccumulation / (float)AccumulationTotal;
+			float newPercentage = currentAccumulation / (float)AccumulationTotal;
 			StartCoroutine(TweenIndicatorPosition(newPercentage, 0.35f));
 			 yield return StartCoroutine(progressBarController.TweenMeterProgress(newPercentage, 0.35f));
 
@@ -692,7 +692,7 @@ namespace GameEngine2.Strategies {
 				// This means we are collecting our reward and should just fill our meter. 
 				int progress = Convert.ToInt32(currentAdventure.NodeProgress.GoalAccrued);
 				int target = Convert.ToInt32(currentAdventure.NodeProgress.GoalTarget);
-				float percent = (float)progress / (float)target;
+				float percent = progress / (float)target;
 
 				// Only refills when the fill differs and the bet is valid, so a collect with no
 				// change does not run a tween.
@@ -754,7 +754,7 @@ namespace GameEngine2.Strategies {
 			this.currentAccumulation = currentProgress;
 			this.AdventureAdapter.CurrentAdventureAccumulation = this.currentAccumulation;
 			yield return StartCoroutine(AnimateAdventureAccumulator(toCollect));
-			yield return StartCoroutine(SetMeterFillToAmount((float)currentAccumulation / (float)this.AccumulationTotal));
+			yield return StartCoroutine(SetMeterFillToAmount(currentAccumulation / (float)this.AccumulationTotal));
 			yield return null;
 
 			if (shouldHideBar) {
@@ -962,7 +962,7 @@ namespace GameEngine2.Strategies {
 			// DisplayPopupAlert has destroyed the popup.
 			if (!this.isDisplayingPopup) {
 				this.isDisplayingPopup = true;
-				GameObject popup = (GameObject) GameObject.Instantiate(popupPrefab);
+				GameObject popup = GameObject.Instantiate(popupPrefab);
 				popup.transform.SetParent(this.accumulatorObject.transform);
 				popup.transform.localPosition = Vector3.zero;
 				StartCoroutine(DisplayPopupAlert(popup));

@@ -125,7 +125,7 @@ namespace GameEngine2.Strategies
                 // does not consume it a second time.
                 shouldBetMax = false;
                 // When the value provided is 0 then we just use the max value defined in WagerController
-                GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.CHANGE_WAGER, (int)0);
+                GE2GameManager.GetInstance().Events.DispatchEvent(CoreEvents.CHANGE_WAGER, 0);
             }
         }
 

@@ -53,7 +53,7 @@ namespace GameEngine2.Strategies
             yield return AssetBundleManager.GetAssetFromBundle<GameObject>(BundleName, BlockingPanelPath, (prefab) =>
             {
                 // Instantiate the GameObjectPrefab
-                blockingPanelInstance = UnityEngine.Object.Instantiate(prefab) as GameObject;
+                blockingPanelInstance = UnityEngine.Object.Instantiate(prefab);
                 // PaylineObject must be set before Init runs, or this throws when the prefab
                 // loads.
                 blockingPanelInstance.transform.parent = this.PaylineObject.transform;

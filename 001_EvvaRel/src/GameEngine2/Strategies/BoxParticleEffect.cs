@@ -71,7 +71,7 @@ namespace GameEngine2.Strategies
 
                         // The material is always loaded from the "main" bundle, whatever
                         // BundleName is set to.
-                        yield return AssetBundleManager.GetAssetFromBundle<Material>("main", MaterialPathName, (AssetBundleManager.AssetLoadedCallback<Material>)delegate(Material material)
+                        yield return AssetBundleManager.GetAssetFromBundle<Material>("main", MaterialPathName, delegate(Material material)
                         {
                             Renderer renderer = particleSystem.GetComponent<Renderer>();
                             if (renderer != null)

@@ -75,7 +75,7 @@ namespace GameEngine2.Strategies
 				if (dooberFlyAnimationScript != null)
 				{
 					// We don't need a claim id for this doobersReturn effect
-					dooberFlyAnimationScript.setClaimId((long)int.MinValue);
+					dooberFlyAnimationScript.setClaimId(int.MinValue);
 
 					if (dooberFlyAnimationScript != null)
 					{

@@ -62,7 +62,7 @@ namespace GameEngine2.Strategies
 		{
 			foreach (Transform childTransform in gameObject.transform)
 			{
-				var particleSystem = childTransform.GetComponent<ParticleSystem>() as ParticleSystem;
+				var particleSystem = childTransform.GetComponent<ParticleSystem>();
 				if (particleSystem != null)
 				{
 					StartCoroutine(SetParticleSystemAlpha(particleSystem, alpha));
@@ -108,7 +108,7 @@ namespace GameEngine2.Strategies
 		{
 			foreach (Transform childTransform in gameObject.transform)
 			{
-				var particleSystem = childTransform.GetComponent<ParticleSystem>() as ParticleSystem;
+				var particleSystem = childTransform.GetComponent<ParticleSystem>();
 				if (particleSystem != null)
 				{
 					StartCoroutine(FadeParticleSystem(particleSystem, duration, startingAlpha, endingAlpha));
@@ -284,7 +284,7 @@ namespace GameEngine2.Strategies
 			{
 				// Only a ParticleSystem on the root object is changed; child systems keep their
 				// emission.
-				var particleSystem = effectObject.transform.GetComponent<ParticleSystem>() as ParticleSystem;
+				var particleSystem = effectObject.transform.GetComponent<ParticleSystem>();
 				if (particleSystem != null)
 				{
                     var emissionModule = particleSystem.emission;
@@ -309,7 +309,7 @@ namespace GameEngine2.Strategies
 				alpha = (float.Parse(parameters[0], CultureInfo.InvariantCulture));
 			}
 			
-			var particleSystem = effectObject.transform.GetComponent<ParticleSystem>() as ParticleSystem;
+			var particleSystem = effectObject.transform.GetComponent<ParticleSystem>();
 			if (particleSystem != null)
 			{
 				StartCoroutine(SetParticleSystemAlpha(particleSystem, alpha));
@@ -349,7 +349,7 @@ namespace GameEngine2.Strategies
 				endingAlpha = float.Parse(parameters[2], CultureInfo.InvariantCulture);
 			}
 			
-			var particleSystem = effectObject.transform.GetComponent<ParticleSystem>() as ParticleSystem;
+			var particleSystem = effectObject.transform.GetComponent<ParticleSystem>();
 			if (particleSystem != null)
 			{
 				StartCoroutine(FadeParticleSystem(particleSystem, duration, startingAlpha, endingAlpha));

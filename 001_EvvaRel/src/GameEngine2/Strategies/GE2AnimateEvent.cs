@@ -369,8 +369,8 @@ namespace GameEngine2.Strategies
 							ParticleSystem.EmissionModule em = goI.particle.emission;
 							ParticleSystem.MinMaxCurve rate = em.rate;
 							rate.mode = ParticleSystemCurveMode.Constant;
-							rate.constantMax = (float)goI.EmissionRate;
-							rate.constantMax= (float)goI.EmissionRate;
+							rate.constantMax = goI.EmissionRate;
+							rate.constantMax= goI.EmissionRate;
 							em.rate = rate;
 						}
 					}

@@ -614,10 +614,10 @@ namespace GameEngine2.Strategies {
             foreach(GameObject obj in GameObjects) {
                 Animator anim = null;
                 if(animatorPath != string.Empty) {
-                    anim = obj.transform.Find(animatorPath).GetComponent<Animator>() as Animator;
+                    anim = obj.transform.Find(animatorPath).GetComponent<Animator>();
                 }//if(animatorPath != string.Empty) 
                 else {
-                    anim = obj.GetComponent<Animator>() as Animator;
+                    anim = obj.GetComponent<Animator>();
                 }//if(animatorPath != string.Empty)
                 anim.Play(animationName);
             }//foreach (GameObject go in gameObjects)

@@ -301,7 +301,7 @@ namespace GameEngine2.Strategies
 									{
 										if (returnValue != null)
 										{
-											fireworksEffectObject = returnValue as GameObject;
+											fireworksEffectObject = returnValue;
 											AddObjectToEpicWinClearList(fireworksEffectObject);
 										}
 									}, NinePointAnchor.Location.MiddleCenter, Vector3.zero, GameObjectUtilities.LAYER.EFFECTS);
@@ -365,7 +365,7 @@ namespace GameEngine2.Strategies
 			}
 
 			this.WinDialogObject.SetActive(true);
-			GameObject textObject = (WinDialogObject.transform.Find("WinAmount") as Transform).gameObject;
+			GameObject textObject = WinDialogObject.transform.Find("WinAmount").gameObject;
 			textObject.SetActive(true);
 			textObject.GetComponent<tk2dTextMesh>().text = "0";
 			textObject.transform.localScale *= .01f;

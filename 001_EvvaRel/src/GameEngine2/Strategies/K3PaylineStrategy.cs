@@ -219,7 +219,7 @@ namespace GameEngine2.Strategies
 			{
 				if(paylinePattern != null)
 				{
-					GameObject paylineBox = GameObject.Instantiate(paylinePattern) as GameObject;
+					GameObject paylineBox = GameObject.Instantiate(paylinePattern);
 					// Box N is parented to reel N, which assumes the payline has no more points
 					// than there are reels.
 					paylineBox.transform.parent = SlotReelStrategies[existingPaylineSquares].transform;

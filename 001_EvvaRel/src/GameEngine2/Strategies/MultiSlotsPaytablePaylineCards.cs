@@ -50,7 +50,7 @@ namespace GameEngine2.Strategies
 				var rowsNumber = slotReel.ReelBySymbolIndex.Length;
 				for (int rowsIndex = 0; rowsIndex < rowsNumber; rowsIndex++)
 				{
-					var newSquareObject = (GameObject)GameObject.Instantiate(squareObject);
+					var newSquareObject = GameObject.Instantiate(squareObject);
 					// Squares are named C<reel>R<row>, and AddPaylineLayout finds them by that
 					// name.
 					newSquareObject.name = "C" + reelIndex + "R" + rowsIndex;
@@ -75,7 +75,7 @@ namespace GameEngine2.Strategies
 		{
 			if (cachedPaylinesLayout != null)
 			{
-				var paylinesLayoutObject = (GameObject) GameObject.Instantiate(cachedPaylinesLayout);
+				var paylinesLayoutObject = GameObject.Instantiate(cachedPaylinesLayout);
 				paylinesLayoutObject.transform.parent = CardObject.transform;
 				paylinesLayoutObject.transform.localPosition = paylineLayoutPosition;
 				
@@ -114,7 +114,7 @@ namespace GameEngine2.Strategies
 				numberOfPaylines = GE2GameManager.GetInstance().getCurrentStage().MetaData.Paylines.PaylineList.Count;
 				// 31 paylines at 6 x 5 per page gives ceil(31 / 30) = 2 cards.
 				var numberOfCards = Mathf.CeilToInt(
-					(float)numberOfPaylines / (float)(PaylineLayoutRowsPerPage * PaylineLayoutColumnsPerPage));
+					numberOfPaylines / (float)(PaylineLayoutRowsPerPage * PaylineLayoutColumnsPerPage));
 
 				yield return StartCoroutine(CachePaylinePrefab());
 				

@@ -16,9 +16,9 @@ namespace GameEngine2.Strategies
 			if (insertSymbolCustomObject != null)
 			{
 				CustomUIGameObjectController goController = new GameObject("insertSymbol").AddComponent<CustomUIGameObjectController>();
-				((Component)goController).gameObject.transform.parent =  slotSymbol.SlotSymbolObject.transform;
-				((Component)goController).gameObject.transform.localPosition = QuestSymbolOffset;
-				goController.SetupController(insertSymbolCustomObject as CustomUIBase, "main", "insertSymbol/insertSymbol", delegate(GameObject insertSymbol)
+				goController.gameObject.transform.parent =  slotSymbol.SlotSymbolObject.transform;
+				goController.gameObject.transform.localPosition = QuestSymbolOffset;
+				goController.SetupController(insertSymbolCustomObject, "main", "insertSymbol/insertSymbol", delegate(GameObject insertSymbol)
 				{
 					if (insertSymbol != null)
 					{

@@ -280,7 +280,7 @@ namespace GameEngine2.Strategies
             long bet = lastBetMultiplier * baseBet;
             // Example: payout 500, multiplier 10, base bet 10 gives bet 100 and a multiplier of 5,
             // which meets the default threshold of 5. A zero bet makes this infinite or NaN.
-            float winMultiplier = (float)totalPayout / (float)bet;
+            float winMultiplier = totalPayout / (float)bet;
 
             if(winMultiplier < WinMultiplierThreshold)
             {
@@ -356,7 +356,7 @@ namespace GameEngine2.Strategies
                         // symbol effects.
                         if (returnValue != null)
                         {
-                            GameObject fxHolder = returnValue as GameObject;
+                            GameObject fxHolder = returnValue;
                             effectsList.Add(fxHolder);
                         }
                     },

@@ -99,7 +99,7 @@ namespace GameEngine2.Strategies
             payline.containerObject.transform.parent = this.PaylineObject.transform;
 
             Material mat = null;
-            if (matPrefab != null) mat = GameObject.Instantiate(matPrefab) as Material;
+            if (matPrefab != null) mat = GameObject.Instantiate(matPrefab);
 
             payline.renderedLine = payline.containerObject.AddComponent<SlotsMeshLineRenderer>();
             payline.renderedLine.gameObject.layer = (int)GameObjectUtilities.LAYER.GE2_GenericLayer;

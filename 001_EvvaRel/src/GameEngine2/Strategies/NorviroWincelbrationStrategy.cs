@@ -81,7 +81,7 @@ namespace GameEngine2.Strategies
 					RollUpTextField rollupText = textEffectObject.GetComponent<RollUpTextField>();
 					AddObjectToClearList(textEffectObject);
 					
-					rollupText.SetRollUpTarget(( decimal ) totalWin, false);
+					rollupText.SetRollUpTarget(totalWin, false);
 					rollupText.SetLerpTargetTime( ( decimal ) rollupDuration );
 					
 					textEffectObject.transform.localPosition = new Vector3(0.0f,0.0f,TextEffectZOffset);

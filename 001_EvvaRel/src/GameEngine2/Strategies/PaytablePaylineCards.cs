@@ -155,7 +155,7 @@ namespace GameEngine2.Strategies
 
 				for (int rowsIndex = 0; rowsIndex < rowsNumber; rowsIndex++)
 				{
-					var newSquareObject = (GameObject)GameObject.Instantiate(squareObject);
+					var newSquareObject = GameObject.Instantiate(squareObject);
 					// AddPaylineLayout looks each square up by this C<reel>R<row> name.
 					newSquareObject.name = "C" + reelIndex + "R" + rowsIndex;
 					newSquareObject.transform.parent = cachedPaylinesLayout.transform;
@@ -220,7 +220,7 @@ namespace GameEngine2.Strategies
 			// create one instance of a payline layout and parent it to current card
 			if (cachedPaylinesLayout != null)
 			{
-				var paylinesLayoutObject = (GameObject) GameObject.Instantiate(cachedPaylinesLayout);
+				var paylinesLayoutObject = GameObject.Instantiate(cachedPaylinesLayout);
 				paylinesLayoutObject.transform.parent = CardObject.transform;
 				paylinesLayoutObject.transform.localPosition = paylineLayoutPosition;
 
@@ -263,7 +263,7 @@ namespace GameEngine2.Strategies
 				// the stage paylines list.
 				numberOfPaylines = GE2GameManager.GetInstance().GameModel.GameConfiguration.GameData.NumberOfPaylines;
 				var numberOfCards = Mathf.CeilToInt(
-					(float)numberOfPaylines / (float)(PaylineLayoutRowsPerPage * PaylineLayoutColumnsPerPage));
+					numberOfPaylines / (float)(PaylineLayoutRowsPerPage * PaylineLayoutColumnsPerPage));
 
 				yield return StartCoroutine(CachePaylinePrefab());
 				

@@ -68,7 +68,7 @@ namespace GameEngine2.Strategies
 			{
 				yield return AssetBundleManager.GetAssetFromBundle<GameObject>("main", this.ShroudPath, (prefab) =>
 				{
-					this.Shroud = (GameObject)GameObject.Instantiate(prefab);
+					this.Shroud = GameObject.Instantiate(prefab);
 					this.Shroud.transform.parent = this.ShroudParent.transform;
 					this.Shroud.transform.localPosition = new Vector3(0f, 0f, this.ShroudZ);
 					this.Shroud.SetActive(false);

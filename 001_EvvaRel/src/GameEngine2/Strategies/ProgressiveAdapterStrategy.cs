@@ -634,7 +634,7 @@ namespace GameEngine2.Strategies
                     // The controller is flagged to claim its next win before the celebration
                     // shows.
                     progressiveController.claimNextWin = true;
-                    WinCelebrationInst = (Instantiate(prefab) as GameObject).GetComponent<DorveRo.MyVegas.Mobile.Meta.Progressive.ProgressiveWinCelebration>();
+                    WinCelebrationInst = Instantiate(prefab).GetComponent<DorveRo.MyVegas.Mobile.Meta.Progressive.ProgressiveWinCelebration>();
                     // Without a configured root the celebration is placed beside this object,
                     // under its parent.
                     if (this.WinCelebrationRoot != null)

@@ -318,7 +318,7 @@ namespace GameEngine2.Strategies
 
                             if (i == 0)//left side symbols
                             {
-                                GameObject LeftSideInstance = (GameObject)GameObject.Instantiate(cachedEffectGo);
+                                GameObject LeftSideInstance = GameObject.Instantiate(cachedEffectGo);
                                 LeftSideInstance.transform.parent = BaseGo.transform;
                                 LeftSideInstance.transform.position = symbol.SlotSymbolObject.transform.position;
                                 // Moves half a symbol width left of the symbol centre. For
@@ -340,7 +340,7 @@ namespace GameEngine2.Strategies
                             }
                             else if (i == reels - 1)//right side symbols
                             {
-                                GameObject RightSideInstance = (GameObject)GameObject.Instantiate(cachedEffectGo);
+                                GameObject RightSideInstance = GameObject.Instantiate(cachedEffectGo);
                                 RightSideInstance.transform.parent = BaseGo.transform;
                                 RightSideInstance.transform.position = symbol.SlotSymbolObject.transform.position;
                                 RightSideInstance.transform.localPosition = new Vector3(RightSideInstance.transform.localPosition.x + symbolHoriz / 2.0f + rightOffset,
@@ -358,7 +358,7 @@ namespace GameEngine2.Strategies
 
                             if (j == 0)//top side symbols
                             {
-                                GameObject TopSideInstance = (GameObject)GameObject.Instantiate(cachedEffectGo);
+                                GameObject TopSideInstance = GameObject.Instantiate(cachedEffectGo);
                                 TopSideInstance.transform.parent = BaseGo.transform;
                                 TopSideInstance.transform.position = symbol.SlotSymbolObject.transform.position;
                                 // Raises the line half a symbol height above the centre. With
@@ -408,7 +408,7 @@ namespace GameEngine2.Strategies
                             }
                             else if (j == symbolAmount - 1)//bottom side symbols
                             {
-                                GameObject BottomSideInstance = (GameObject)GameObject.Instantiate(cachedEffectGo);
+                                GameObject BottomSideInstance = GameObject.Instantiate(cachedEffectGo);
                                 BottomSideInstance.transform.parent = BaseGo.transform;
                                 BottomSideInstance.transform.position = symbol.SlotSymbolObject.transform.position;
                                 BottomSideInstance.transform.localPosition = new Vector3(BottomSideInstance.transform.localPosition.x,
@@ -465,7 +465,7 @@ namespace GameEngine2.Strategies
                 // flat bridge.
                 if (Math.Abs(topConnectPoints[i].y - topConnectPoints[i + 1].y) > 10.0f)
                 {
-                    GameObject VertfillInstance = (GameObject)GameObject.Instantiate(cachedEffectGo);
+                    GameObject VertfillInstance = GameObject.Instantiate(cachedEffectGo);
                     VertfillInstance.transform.parent = BaseGo.transform;
                     // Sets a world position from local point values. It matches only while the
                     // root adds no offset of its own relative to world space.
@@ -481,7 +481,7 @@ namespace GameEngine2.Strategies
                         colorComp.ColorPicker = color;
                     }
 
-                    GameObject HorizfillInstanceL = (GameObject)GameObject.Instantiate(cachedEffectGo);
+                    GameObject HorizfillInstanceL = GameObject.Instantiate(cachedEffectGo);
                     HorizfillInstanceL.transform.parent = BaseGo.transform;
                     // Each stub spans half the horizontal gap and is centred a quarter of the gap
                     // from its own end point. With a gap of 40, each stub is 20 long and centred
@@ -497,7 +497,7 @@ namespace GameEngine2.Strategies
                         colorCompL.ColorPicker = color;
                     }
 
-                    GameObject HorizfillInstanceR = (GameObject)GameObject.Instantiate(cachedEffectGo);
+                    GameObject HorizfillInstanceR = GameObject.Instantiate(cachedEffectGo);
                     HorizfillInstanceR.transform.parent = BaseGo.transform;
                     HorizfillInstanceR.transform.position = new Vector3(topConnectPoints[i + 1].x + ((topConnectPoints[i].x - topConnectPoints[i + 1].x) * 0.25f),
                                                                             topConnectPoints[i + 1].y,
@@ -512,7 +512,7 @@ namespace GameEngine2.Strategies
                 }
                 else
                 {
-                    GameObject HorizfillInstance = (GameObject)GameObject.Instantiate(cachedEffectGo);
+                    GameObject HorizfillInstance = GameObject.Instantiate(cachedEffectGo);
                     HorizfillInstance.transform.parent = BaseGo.transform;
                     HorizfillInstance.transform.position = new Vector3((topConnectPoints[i].x + topConnectPoints[i + 1].x) * 0.5f,
                                                                         (topConnectPoints[i].y + topConnectPoints[i + 1].y) * 0.5f,
@@ -537,7 +537,7 @@ namespace GameEngine2.Strategies
 
                 if (Math.Abs(bottomConnectPoints[i].y - bottomConnectPoints[i + 1].y) > 10.0f)
                 {
-                    GameObject VertfillInstance = (GameObject)GameObject.Instantiate(cachedEffectGo);
+                    GameObject VertfillInstance = GameObject.Instantiate(cachedEffectGo);
                     VertfillInstance.transform.parent = BaseGo.transform;
                     VertfillInstance.transform.position = new Vector3((bottomConnectPoints[i].x + bottomConnectPoints[i + 1].x) * 0.5f,
                                                                       (bottomConnectPoints[i].y + bottomConnectPoints[i + 1].y) * 0.5f,
@@ -551,7 +551,7 @@ namespace GameEngine2.Strategies
                         colorComp.ColorPicker = color;
                     }
 
-                    GameObject HorizfillInstanceL = (GameObject)GameObject.Instantiate(cachedEffectGo);
+                    GameObject HorizfillInstanceL = GameObject.Instantiate(cachedEffectGo);
                     HorizfillInstanceL.transform.parent = BaseGo.transform;
                     HorizfillInstanceL.transform.position = new Vector3(bottomConnectPoints[i].x - ((bottomConnectPoints[i].x - bottomConnectPoints[i + 1].x) * 0.25f),
                                                                       bottomConnectPoints[i].y,
@@ -564,7 +564,7 @@ namespace GameEngine2.Strategies
                         colorCompL.ColorPicker = color;
                     }
 
-                    GameObject HorizfillInstanceR = (GameObject)GameObject.Instantiate(cachedEffectGo);
+                    GameObject HorizfillInstanceR = GameObject.Instantiate(cachedEffectGo);
                     HorizfillInstanceR.transform.parent = BaseGo.transform;
                     HorizfillInstanceR.transform.position = new Vector3(bottomConnectPoints[i + 1].x + ((bottomConnectPoints[i].x - bottomConnectPoints[i + 1].x) * 0.25f),
                                                                             bottomConnectPoints[i + 1].y,
@@ -579,7 +579,7 @@ namespace GameEngine2.Strategies
                 }
                 else
                 {
-                    GameObject HorizfillInstance = (GameObject)GameObject.Instantiate(cachedEffectGo);
+                    GameObject HorizfillInstance = GameObject.Instantiate(cachedEffectGo);
                     HorizfillInstance.transform.parent = BaseGo.transform;
                     HorizfillInstance.transform.position = new Vector3((bottomConnectPoints[i].x + bottomConnectPoints[i + 1].x) * 0.5f,
                                                                         (bottomConnectPoints[i].y + bottomConnectPoints[i + 1].y) * 0.5f,

@@ -312,17 +312,17 @@ namespace GameEngine2.Strategies
 		protected override void SetAccumulatorObjectReferences()
 		{
 			//progress bar 'meter'
-			progressBarController =  (ProgressBarController) accumulatorObject.transform.FindChild(
+			progressBarController =  accumulatorObject.transform.FindChild(
 				"AccumulatorArm/ProgressBar").GetComponent<ProgressBarController>();
 			progressIndicatorIconObject = accumulatorObject.transform.FindChild(
 				"AccumulatorArm/ProgressBar/ProgressIndicator/Symbol-CustomUISprite/Symbol").gameObject;
 			progressIndicatorObject = accumulatorObject.transform.FindChild(
 				"AccumulatorArm/ProgressBar/ProgressIndicator").gameObject;
 
-			accumulationSymbolController = (CustomUIObjectController)accumulatorObject.transform.FindChild("AccumRoundel/Symbol-CustomUISprite/Symbol").GetComponent<CustomUIObjectController>();
+			accumulationSymbolController = accumulatorObject.transform.FindChild("AccumRoundel/Symbol-CustomUISprite/Symbol").GetComponent<CustomUIObjectController>();
 			
 			timerBannerObject 	= accumulatorObject.transform.FindChild("Timer").gameObject;
-			timerText 			= (tk2dTextMesh) 	accumulatorObject.transform.Find("Timer/Body/Text/TimerText").GetComponent<tk2dTextMesh>();
+			timerText 			= accumulatorObject.transform.Find("Timer/Body/Text/TimerText").GetComponent<tk2dTextMesh>();
 
 			// These particle systems are what ToggleBarEffects switches on and off with the bar.
 			effects.Add(accumulatorObject.transform.Find(
@@ -450,7 +450,7 @@ namespace GameEngine2.Strategies
 
 			// The symbols are swapped only after the transition, so the new milestone's icons
 			// appear as the bursts end.
-			CustomUIObjectController progressCntrl = (CustomUIObjectController) progressIndicatorIconObject.GetComponent<CustomUIObjectController>();
+			CustomUIObjectController progressCntrl = progressIndicatorIconObject.GetComponent<CustomUIObjectController>();
 			progressCntrl.SetupController(currentQuest.UIConfig.MilestoneConfig[milestone].MPFSymbol, "main", string.Empty);
 			accumulationSymbolController.SetupController(currentQuest.UIConfig.MilestoneConfig[milestone].AccumulatorSymbol, "main", string.Empty);
 		}
@@ -585,14 +585,14 @@ namespace GameEngine2.Strategies
 			//roundel
 			cuio = roundelObject.GetComponent<CustomUIObjectController>();
 			cuio.SetupController(config.AccumulatorConfig.AccumulatorFrameColor, "main", string.Empty);
-			cuio = (CustomUIObjectController) accumulatorObject.transform.Find("AccumRoundel/RoundelCrescent").GetComponent<CustomUIObjectController>();
+			cuio = accumulatorObject.transform.Find("AccumRoundel/RoundelCrescent").GetComponent<CustomUIObjectController>();
 			cuio.SetupController(config.AccumulatorConfig.AccumulatorFrameColor, "main", string.Empty);
 
 			//frame fill color
 			cuio = barFillObject.GetComponent<CustomUIObjectController>();
 			cuio.SetupController(config.AccumulatorConfig.AccumulatorArmFillColor, "main", string.Empty);
 
-			cuio = (CustomUIObjectController) accumulatorObject.transform.Find("AccumRoundel/Background").GetComponent<CustomUIObjectController>();
+			cuio = accumulatorObject.transform.Find("AccumRoundel/Background").GetComponent<CustomUIObjectController>();
 			cuio.SetupController(config.AccumulatorConfig.AccumulatorCircleBGColor, "main", string.Empty);
 
 		}
@@ -716,11 +716,11 @@ namespace GameEngine2.Strategies
 		{
 			// With AccumulationTotal 0 this is NaN or infinity and the indicator position follows
 			// it.
-			float newPercentage = ((float)currentAccumulation / (float)AccumulationTotal);
+			float newPercentage = (currentAccumulation / (float)AccumulationTotal);
 			progressBarController.SetProgressMeter(newPercentage);
 			// Indicator x is the fill fraction times the meter width: 3 of 10 on a 300 pixel meter
 			// puts it at 90; z of -1 keeps it in front of the bar.
-			progressIndicatorObject.transform.localPosition = new Vector3(newPercentage * (float)progressBarController.MeterPixelWidth, 0f, -1f);
+			progressIndicatorObject.transform.localPosition = new Vector3(newPercentage * progressBarController.MeterPixelWidth, 0f, -1f);
 
 			SetDescriptionText("Goal "+ (milestoneProgress+1).ToString() + ": " + currentAccumulation + " of " + AccumulationTotal);
 		}
@@ -838,7 +838,7 @@ namespace GameEngine2.Strategies
 			// One frame wait so a tween started in the same frame as a position set does not fight
 			// it.
 			yield return null;
-			var tx = progressIndicatorObject.transform.localPositionTo(duration, new Vector3(percentPos * (float)progressBarController.MeterPixelWidth, 0f, -1f), false);
+			var tx = progressIndicatorObject.transform.localPositionTo(duration, new Vector3(percentPos * progressBarController.MeterPixelWidth, 0f, -1f), false);
 			tx.easeType = GoEaseType.Linear;
 			tx.play();
 			yield return tx.waitForCompletion();
@@ -866,7 +866,7 @@ namespace GameEngine2.Strategies
 			// The meter starts moving 0.2 s into the three flashes.
 			yield return new WaitForSeconds(.2f);
 			// start progress pie meter animation
-			float newPercentage = (float)currentAccumulation / (float)AccumulationTotal;
+			float newPercentage = currentAccumulation / (float)AccumulationTotal;
 			StartCoroutine(TweenIndicatorPosition(newPercentage, 0.35f));
 			yield return StartCoroutine(progressBarController.TweenMeterProgress(newPercentage, 0.35f));
 			

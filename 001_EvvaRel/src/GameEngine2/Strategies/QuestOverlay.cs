@@ -105,9 +105,9 @@ namespace GameEngine2.Strategies
 			{
 				CustomUIGameObjectController goController =  new GameObject( "insertSymbol").AddComponent<CustomUIGameObjectController>();
                 GameObject sourceObject =(slotSymbol.OverlayObject!=null)?slotSymbol.OverlayObject: slotSymbol.SlotSymbolObject;
-                ((Component)goController).gameObject.transform.parent = sourceObject.transform;
-				((Component)goController).gameObject.transform.localPosition = QuestSymbolOffset;
-				goController.SetupController(insertSymbolCustomObject as CustomUIBase, "main", "InsertSymbol/insertSymbol", delegate(GameObject insertSymbol)
+                goController.gameObject.transform.parent = sourceObject.transform;
+				goController.gameObject.transform.localPosition = QuestSymbolOffset;
+				goController.SetupController(insertSymbolCustomObject, "main", "InsertSymbol/insertSymbol", delegate(GameObject insertSymbol)
 				{
 					if (insertSymbol != null)
 					{

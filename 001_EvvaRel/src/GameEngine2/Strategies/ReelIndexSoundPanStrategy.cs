@@ -70,7 +70,7 @@ namespace GameEngine2.Strategies
 				int reelIndex = slotReel.ReelIndex;
 				
 				// Calculate left to right stereo pan based on reel index
-				float panValue = ((-.5f + (float)reelIndex / (float)(ReelSetStrategy.SlotReelStrategies.Count - 1)) * 2);
+				float panValue = ((-.5f + reelIndex / (float)(ReelSetStrategy.SlotReelStrategies.Count - 1)) * 2);
 				
 				// Calculate left to right stereo pan
 				SoundEventData soundEventData = new SoundEventData();

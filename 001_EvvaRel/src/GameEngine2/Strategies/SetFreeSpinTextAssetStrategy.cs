@@ -39,7 +39,7 @@ namespace GameEngine2.Strategies
                 {
                     case eFreeSpinDynamicText.eNumFreeSpins:
                         {
-                            int freeSpinsRemaining = GE2GameManager.GetInstance().GameModel.writableModel.GetTypedElement<int>("FreeSpinsRemaining", (int)0);
+                            int freeSpinsRemaining = GE2GameManager.GetInstance().GameModel.writableModel.GetTypedElement<int>("FreeSpinsRemaining", 0);
                             // When the counter reads 0, the count the free-spin model returned is
                             // shown instead, if it has one.
                             if (freeSpinsRemaining == 0)

@@ -55,7 +55,7 @@ namespace GameEngine2.Strategies
             GameObject symbolTemplateObject = ConfigurationData.SlotSymbolTemplate;
             if (symbolTemplateObject != null)
             {
-                GameObject symbolTemplate = (GameObject)GameObject.Instantiate(symbolTemplateObject);
+                GameObject symbolTemplate = GameObject.Instantiate(symbolTemplateObject);
                 symbolTemplate.transform.parent = SlotSymbolObject.transform;
                 symbolTemplate.transform.localPosition = Vector3.zero;
                 symbolTemplate.transform.localRotation = Quaternion.identity;
@@ -66,11 +66,11 @@ namespace GameEngine2.Strategies
                 foreach (Transform child in symbolTemplate.transform)
                 {
 		            if ( UseSymbolParentLayer )
-			            ((Component)child).gameObject.layer = SlotSymbolObject.layer;
+			            child.gameObject.layer = SlotSymbolObject.layer;
                     childTransforms.Add(child);
                 }
-                childTransforms.ForEach(t => ((Component)t).transform.parent = SlotSymbolObject.transform);
-                childTransforms.ForEach(t => ((Component)t).transform.localRotation = Quaternion.identity);
+                childTransforms.ForEach(t => t.transform.parent = SlotSymbolObject.transform);
+                childTransforms.ForEach(t => t.transform.localRotation = Quaternion.identity);
                 // Only the now-empty template root is destroyed. Its children have already moved
                 // under SlotSymbolObject.
                 GameObject.Destroy(symbolTemplate);

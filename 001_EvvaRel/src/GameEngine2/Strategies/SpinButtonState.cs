@@ -187,7 +187,7 @@ namespace GameEngine2.Strategies
 				                          {
 											if(returnValue != null)
 											{
-												effectObject = returnValue as GameObject;
+												effectObject = returnValue;
 												effectObject.gameObject.name = EffectObjectName;
 												effectObject.SetActive(false);
 											}
@@ -221,7 +221,7 @@ namespace GameEngine2.Strategies
 				effectObject.SetActive(true);
 				// A copy of the template plays on each press and the template itself stays
 				// inactive.
-				GameObject gameObj = GameObject.Instantiate(effectObject) as GameObject;
+				GameObject gameObj = GameObject.Instantiate(effectObject);
 				gameObj.name = "EffectInstance";
 				gameObj.transform.parent = effectObject.transform.parent;
 				gameObj.transform.localPosition = effectObject.transform.localPosition;

@@ -52,7 +52,7 @@ namespace GameEngine2.Strategies
 			// The stored "LastBet" value is an index into lineBets, not a bet amount; an index
 			// past the list's end throws.
 			var lineBetVal = PlayerPrefs.GetInt("LastBet", 0);
-			var currentBetValue = (long)lineBets[lineBetVal].value;
+			var currentBetValue = lineBets[lineBetVal].value;
 		    var baseBet = GE2GameManager.GetInstance().GameModel.GameConfiguration.GameData.BaseBet;
 
 		    // Shown amount is the line bet times the base bet, e.g. 5 * 20 = 100.

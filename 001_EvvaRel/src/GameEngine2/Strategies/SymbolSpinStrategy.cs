@@ -43,7 +43,7 @@ namespace GameEngine2.Strategies
             int symbolIndex = StripSymbolNames.IndexOf(symbolName);
             if (StripSymbolNames != null && (StripSymbolNames.Count > 0) && (symbolIndex >= 0))
             {
-                float yOffset = (float)symbolIndex / (float)StripSymbolNames.Count;
+                float yOffset = symbolIndex / (float)StripSymbolNames.Count;
                 Vector2 initialOffsets = shapeTransform.gameObject.GetComponent<Renderer>().material.GetTextureOffset("_MainTex");
                 Vector2 currentOffsets = initialOffsets;
                 currentOffsets.y = yOffset;
@@ -207,7 +207,7 @@ namespace GameEngine2.Strategies
 
             spinningSymbolCount++;
            
-            float yOffset = (float)symbolIndex / (float)StripSymbolNames.Count;
+            float yOffset = symbolIndex / (float)StripSymbolNames.Count;
             Vector2 initialOffsets = shapeTransform.gameObject.GetComponent<Renderer>().material.GetTextureOffset("_MainTex");
             Vector2 targetOffsets = initialOffsets;
             Vector2 currentOffsets = initialOffsets;

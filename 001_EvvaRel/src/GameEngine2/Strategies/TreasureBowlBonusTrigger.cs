@@ -308,7 +308,7 @@ namespace GameEngine2.Strategies
             // Smaller bursts reuse the first ones.
             for(int i = countInCache; i < pearls; i++)
             {
-                GameObject newPearl = GameObject.Instantiate(PearlObj) as GameObject;
+                GameObject newPearl = GameObject.Instantiate(PearlObj);
                 newPearl.transform.parent = PearlObj.transform.parent;
                 newPearl.transform.localPosition = Vector3.zero;
                 cachedPearls.Add(newPearl);

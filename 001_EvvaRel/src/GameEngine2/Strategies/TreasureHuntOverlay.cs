@@ -83,11 +83,11 @@ namespace GameEngine2.Strategies
 			currentTreasureHunt = TreasureHuntAdapter.CurrentTreasureHunt();
 			CustomUIGameObjectController goController =  new GameObject( "insertTreasure").AddComponent<CustomUIGameObjectController>();
 			GameObject sourceObject =(slotSymbol.OverlayObject!=null)? slotSymbol.OverlayObject: slotSymbol.SlotSymbolObject;
-			((Component)goController).gameObject.transform.parent = sourceObject.transform;
-			((Component)goController).gameObject.transform.localPosition = TreasureHuntSymbolOffset;
+			goController.gameObject.transform.parent = sourceObject.transform;
+			goController.gameObject.transform.localPosition = TreasureHuntSymbolOffset;
 			// insertSymbolCustomObject is never assigned in this class, so whatever value it holds
 			// is passed as is.
-			goController.SetupController(insertSymbolCustomObject as CustomUIBase, currentTreasureHunt.GetAssetBundleName(), "InsertSymbol/treasureSymbol", delegate(GameObject insertSymbol)
+			goController.SetupController(insertSymbolCustomObject, currentTreasureHunt.GetAssetBundleName(), "InsertSymbol/treasureSymbol", delegate(GameObject insertSymbol)
 			{				
 				CustomUIObjectController controller = GameObjectUtils.GetChild(insertSymbol, "prePlacedGameObject/symbol").GetComponent<CustomUIObjectController>();
 				TreasureHuntUIConfig uiConfig = currentTreasureHunt.UIConfig;

@@ -39,7 +39,7 @@ namespace GameEngine2.Strategies
                                 // Shifts by one to skip the buffer row on the reel, e.g. overlay
                                 // row 0 on reel 2 becomes Vector2(2, 1).
                                 int rowIndex = symbolPositionsToTween[i][j] + 1; // Adding one here because this model does not have the bufferring row.
-                                reelAndSymbolIndices.Add(new Vector2((float)i, (float)rowIndex));
+                                reelAndSymbolIndices.Add(new Vector2(i, rowIndex));
                             }
                         }
                     }
@@ -66,7 +66,7 @@ namespace GameEngine2.Strategies
                 // assign the property to replace it.
                 if (reelAndSymbolIndicesGetter == null)
                 {
-                    reelAndSymbolIndicesGetter = this.gameObject.AddComponent<DefaultReelAndSymbolIndicesGetter>() as DefaultReelAndSymbolIndicesGetter;
+                    reelAndSymbolIndicesGetter = this.gameObject.AddComponent<DefaultReelAndSymbolIndicesGetter>();
                 }
                 return reelAndSymbolIndicesGetter;
             }
@@ -203,7 +203,7 @@ namespace GameEngine2.Strategies
                     Vector3 middle = tweenObject.transform.position + (symbol.SlotSymbolObject.transform.position - tweenObject.transform.position) / 2;
                     // The height is random between BezierHeightMin and the target's world y plus
                     // BezierHeightMax, e.g. y 100 gives 35 to 175 units.
-                    middle = middle + (Vector3.up * UnityEngine.Random.Range((float)this.BezierHeightMin, (float)symbol.SlotSymbolObject.transform.position.y + this.BezierHeightMax));
+                    middle = middle + (Vector3.up * UnityEngine.Random.Range(this.BezierHeightMin, symbol.SlotSymbolObject.transform.position.y + this.BezierHeightMax));
                     yield return StartCoroutine(BezierCurve.BezierAnimation(tweenObject, Duration, symbol.SlotSymbolObject.transform.position, middle, middle, GoEaseLinear.EaseNone));
                 }
                 else {

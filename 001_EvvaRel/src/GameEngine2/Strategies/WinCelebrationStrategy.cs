@@ -607,7 +607,7 @@ namespace GameEngine2.Strategies
 				// example, a payout of 5000 on a line wager of 100 gives 50. Because the cast is
 				// to decimal, a zero wager throws DivideByZeroException rather than giving
 				// infinity.
-				decimal winAmount = (decimal)totalPayout / (decimal)lastPaylineWager;
+				decimal winAmount = totalPayout / (decimal)lastPaylineWager;
 				
 				// Use the SpinMetaData model's WinCelebrationThresholds settings to see what kind of win it was
 				// and then trigger the proper Win Celebration
@@ -623,7 +623,7 @@ namespace GameEngine2.Strategies
 						// Each threshold's Max is scaled by the game's BaseBet so it is in the
 						// same units as winAmount. For example, Max 2000 with BaseBet 50 gives 40.
 						// A BaseBet of zero throws.
-						decimal comparisonValue = (decimal)metaDataSpinModel.WinCelebrationThresholds.Entries[i].Max / (decimal)baseBet;
+						decimal comparisonValue = metaDataSpinModel.WinCelebrationThresholds.Entries[i].Max / (decimal)baseBet;
 						
 						// This picks the smallest threshold that is strictly greater than the win.
 						// With scaled thresholds of 10, 40 and 200 and a win of 50, index 2 (200)
