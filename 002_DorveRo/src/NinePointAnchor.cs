@@ -41,7 +41,7 @@ public class NinePointAnchor : MonoBehaviour {
 	
 	public GameObject InstantiateAndAnchorPrefab(GameObject prefab, Location anchorLocation, Vector3 offset)
 	{
-		GameObject go = Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
+		GameObject go = Instantiate(prefab, Vector3.zero, Quaternion.identity);
 		
 		SetParent(go, anchorLocation);
 		Position (go, offset);

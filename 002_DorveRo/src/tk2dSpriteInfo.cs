@@ -16,7 +16,7 @@ public class tk2dSpriteInfo : MonoBehaviour {
 	/// </summary>
 	public Vector3 getBounds(){
 		
-		tk2dBaseSprite sprite = (tk2dBaseSprite)gameObject.GetComponent<tk2dBaseSprite>();
+		tk2dBaseSprite sprite = gameObject.GetComponent<tk2dBaseSprite>();
 
 		if(sprite != null) {
 			Vector3 bounds = sprite.GetBounds().size;

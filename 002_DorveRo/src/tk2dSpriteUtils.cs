@@ -30,7 +30,7 @@ public class tk2dSpriteUtils
 			{
 				while (i <= targetAlpha)
 				{
-					sprite.color = new Color(origColor.r, origColor.g, origColor.b, Mathf.Min((float)i, 255f) / 255f);
+					sprite.color = new Color(origColor.r, origColor.g, origColor.b, Mathf.Min(i, 255f) / 255f);
 					// At a time scale of zero no wait is issued, so the loop runs through in the
 					// same frame.
 					if (Time.timeScale > 0f)
@@ -42,7 +42,7 @@ public class tk2dSpriteUtils
 			{
 				while (i >= targetAlpha)
 				{
-					sprite.color = new Color(origColor.r, origColor.g, origColor.b, Mathf.Max((float)i, targetAlpha) / 255f);
+					sprite.color = new Color(origColor.r, origColor.g, origColor.b, Mathf.Max(i, targetAlpha) / 255f);
 					if (Time.timeScale > 0f)
 						yield return new WaitForSeconds(fadeTime / fadeIntervals * Time.timeScale);
 					i -= (int)(255f / fadeIntervals);
