@@ -121,7 +121,7 @@ namespace DorveRo.NativeBridge
 		/// </summary>
 		public static int AppBuildNumber()
 		{
-			NativeBridgeManager instance = Instance as NativeBridgeManager;
+			NativeBridgeManager instance = Instance;
 			if( instance != null ) {
 				try {
 					return int.Parse(instance._AppBuildNumberString());
@@ -137,7 +137,7 @@ namespace DorveRo.NativeBridge
 		
 		public static string AppVersion()
 		{
-			NativeBridgeManager instance = Instance as NativeBridgeManager;
+			NativeBridgeManager instance = Instance;
 			if( instance != null ) {
 				return instance._AppVersionString();
 			}
@@ -151,7 +151,7 @@ namespace DorveRo.NativeBridge
 		
 		public static string BundleId()
 		{
-			NativeBridgeManager instance = Instance as NativeBridgeManager;
+			NativeBridgeManager instance = Instance;
 			if( instance != null ) {
 				return instance._BundleId();
 			}
@@ -162,7 +162,7 @@ namespace DorveRo.NativeBridge
 		
 		public static void ClearBadgeCount()
 		{
-			NativeBridgeManager instance = Instance as NativeBridgeManager;
+			NativeBridgeManager instance = Instance;
 			if( instance != null ) {
 				instance._ClearBadgeCount();
 				return;
@@ -171,7 +171,7 @@ namespace DorveRo.NativeBridge
 
 		public static string DeeplinkPath()
 		{
-			NativeBridgeManager instance = Instance as NativeBridgeManager;
+			NativeBridgeManager instance = Instance;
 			if( instance != null ) {
 				return instance._DeeplinkPath();
 			}
@@ -181,7 +181,7 @@ namespace DorveRo.NativeBridge
 		
 		public static float DeviceVolume()
 		{
-			NativeBridgeManager instance = Instance as NativeBridgeManager;
+			NativeBridgeManager instance = Instance;
 			if( instance != null ) {
 				return instance._DeviceVolume();
 			}
@@ -190,7 +190,7 @@ namespace DorveRo.NativeBridge
 		
 		public static string OSVersion()
 		{
-			NativeBridgeManager instance = Instance as NativeBridgeManager;
+			NativeBridgeManager instance = Instance;
 			if( instance != null ) {
 				return instance._OSVersionString();
 			}
@@ -234,7 +234,7 @@ namespace DorveRo.NativeBridge
 		
 		public static void RegisterForPushNotifications()
 		{
-			NativeBridgeManager instance = Instance as NativeBridgeManager;
+			NativeBridgeManager instance = Instance;
 			if( instance != null ) {
 				instance._RegisterForPushNotifications();
 				return;
@@ -245,7 +245,7 @@ namespace DorveRo.NativeBridge
 		                                    string okText, string cancelText, 
 		                                    string okAction, string cancelAction)
 		{
-			NativeBridgeManager instance = Instance as NativeBridgeManager;
+			NativeBridgeManager instance = Instance;
 			if( instance != null ) {
 				instance._ShowAlert(title, message, okText, cancelText, okAction, cancelAction);
 				return;
@@ -254,7 +254,7 @@ namespace DorveRo.NativeBridge
 		
 		public static string UniqueId()
 		{
-			NativeBridgeManager instance = Instance as NativeBridgeManager;
+			NativeBridgeManager instance = Instance;
 			if( instance != null ) {
 				return instance._UniqueId();
 			}
