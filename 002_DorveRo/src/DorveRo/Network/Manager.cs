@@ -48,7 +48,7 @@ namespace DorveRo.Network
 				{
 					managerGO = new GameObject(typeName);
 					managerGO.transform.parent = managersContainerGO.transform;
-					instance = managerGO.AddComponent<TOverrideManager>() as TBaseManager;
+					instance = managerGO.AddComponent<TOverrideManager>();
 				}
 				
 				if (instance != null)
