@@ -260,7 +260,7 @@ namespace GameEngine2
 
       // This null check only catches an instantiation failure, because a null prefab has already
       // returned above.
-      gameObject = MonoBehaviour.Instantiate(prefab) as GameObject;
+      gameObject = MonoBehaviour.Instantiate(prefab);
 
       if (gameObject == null)
       {
@@ -299,7 +299,7 @@ namespace GameEngine2
         return null;
       }
 
-      gameObject = MonoBehaviour.Instantiate(prefab) as GameObject;
+      gameObject = MonoBehaviour.Instantiate(prefab);
 
       if (gameObject == null)
       {
