@@ -18,7 +18,7 @@ namespace DorveRo.Network.Models.Games
 			public int NumRemainingFreeSpins { get; set; }
 			public long RequiredWager { get; set; }
 			public long[] SampleCompliantFreeSpinWagers { get; set; }
-			public int AmountWonInBatchSoFar { get; set; }
+			public long AmountWonInBatchSoFar { get; set; }
 			/// <summary>
 			/// Records the choice the player made for this batch. It matches a key of
 			/// KnownSelections or SelectionToPerChoice.

@@ -441,11 +441,7 @@ namespace DorveRo.Network.Models.Games {
             public int NumRemainingFreeSpins { get; set; }
             public long RequiredWager { get; set; }
             public long[] SampleCompliantFreeSpinWagers { get; set; }
-            /// <summary>
-            /// Unlike the other machines' free-spin state this total is an int, so values past
-            /// int.MaxValue cannot be carried here.
-            /// </summary>
-            public int AmountWonInBatchSoFar { get; set; }
+            public long AmountWonInBatchSoFar { get; set; }
         }
 
         public class SpinningToSurfBonusDTO {

@@ -31,11 +31,7 @@ namespace DorveRo.Network.Models.Games
 			/// spins.
 			/// </summary>
 			public long[] SampleCompliantFreeSpinWagers { get; set; }
-			/// <summary>
-			/// This is an int here, while Panda and ReelChef use long. Values past int range fail
-			/// to deserialize.
-			/// </summary>
-			public int AmountWonInBatchSoFar {  get; set; }
+			public long AmountWonInBatchSoFar {  get; set; }
 		}
 
 		[System.Serializable]
@@ -132,7 +128,7 @@ namespace DorveRo.Network.Models.Games
 		public class GameOverDTO
 		{
 			public GameOverDTO() { }
-			public int GameOverMoney { get; set; }
+			public long GameOverMoney { get; set; }
 			public int NewSongID { get; set; }
 			public int[] StarsEarned { get; set; }
 		} //end GameOverDTO
