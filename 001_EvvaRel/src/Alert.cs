@@ -52,7 +52,7 @@ public class Alert : Dialog
 	{
 		if (shouldModifyTime)
 		{
-			TimeManager.GetInstance().PauseGameTime();
+			TimeManager.GetInstance().PauseGameTime(false);
 		}
 		if (shouldHideAlphaMask)
 		{

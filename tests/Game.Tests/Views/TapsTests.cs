@@ -173,6 +173,23 @@ namespace Game.Tests.Views
 		}
 
 		[Fact]
+		public void An_alert_without_a_body_closes_and_game_time_runs_again()
+		{
+			MakeScene();
+			ViewManager.GetInstance().alertAnchor = new GameObject("AlertAnchor");
+			AlertManager alerts = AlertManager.GetInstance();
+			GameObject prefab = new GameObject("Bodiless");
+			prefab.AddComponent<Alert>();
+			Alert alert = alerts.ShowAlert(prefab);
+			Assert.True(EngineLoop.RunUntil(() => !alert.isAnimating, 600), "the alert never finished animating in");
+
+			alerts.DismissAlert();
+
+			Assert.True(EngineLoop.RunUntil(() => alert == null, 600), "the alert never closed: timeScale=" + Time.timeScale);
+			Assert.Equal(1f, Time.timeScale);
+		}
+
+		[Fact]
 		public void The_server_stand_in_starts_while_a_client_keeps_connecting()
 		{
 			for (int start = 0; start < 5; start++)
