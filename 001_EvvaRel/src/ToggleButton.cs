@@ -58,37 +58,37 @@ public class ToggleButton : GameObjectButton
 
     protected override void SetupDerivedButton()
     {
-        // Containers assigned in the inspector skip the lookup, but then their visual state
-        // structs stay empty.
+        // Containers assigned in the inspector skip the lookup; the visual states are read from
+        // the containers either way.
         if (null == m_inactiveContainer)
         {
             m_inactiveContainer = GameObjectUtils.GetChildGameObjectByName(gameObject, "inactive");
-            m_inactiveVisualStates = new GameObjectButtonVisualStatesStruct(
-                GameObjectUtils.GetChildGameObjectByName(m_inactiveContainer, "up"),
-                GameObjectUtils.GetChildGameObjectByName(m_inactiveContainer, "down"),
-                GameObjectUtils.GetChildGameObjectByName(m_inactiveContainer, "disabled")
-                );
-            if (null == m_inactiveVisualStates.UpVisual && null == m_inactiveVisualStates.DownVisual)
-            {
-                PSLog.LogError(this, "Button \"" + name + "\" is lacking both a down and up state for inactive state and isn't going to function correctly!");
-                // Returning here skips ToggleVisual and base setup, leaving the button
-                // unconfigured.
-                return;
-            }
+        }
+        m_inactiveVisualStates = new GameObjectButtonVisualStatesStruct(
+            GameObjectUtils.GetChildGameObjectByName(m_inactiveContainer, "up"),
+            GameObjectUtils.GetChildGameObjectByName(m_inactiveContainer, "down"),
+            GameObjectUtils.GetChildGameObjectByName(m_inactiveContainer, "disabled")
+            );
+        if (null == m_inactiveVisualStates.UpVisual && null == m_inactiveVisualStates.DownVisual)
+        {
+            PSLog.LogError(this, "Button \"" + name + "\" is lacking both a down and up state for inactive state and isn't going to function correctly!");
+            // Returning here skips ToggleVisual and base setup, leaving the button
+            // unconfigured.
+            return;
         }
         if (null == m_activeContainer)
         {
             m_activeContainer = GameObjectUtils.GetChildGameObjectByName(gameObject, "active");
-            m_activeVisualStates = new GameObjectButtonVisualStatesStruct(
-                GameObjectUtils.GetChildGameObjectByName(m_activeContainer, "up"),
-                GameObjectUtils.GetChildGameObjectByName(m_activeContainer, "down"),
-                GameObjectUtils.GetChildGameObjectByName(m_activeContainer, "disabled")
-                );
-            if (null == m_activeVisualStates.UpVisual && null == m_activeVisualStates.DownVisual)
-            {
-                PSLog.LogError(this, "Button named \"" + name + "\" is lacking both a down and up state for active state and isn't going to function correctly!");
-                return;
-            }
+        }
+        m_activeVisualStates = new GameObjectButtonVisualStatesStruct(
+            GameObjectUtils.GetChildGameObjectByName(m_activeContainer, "up"),
+            GameObjectUtils.GetChildGameObjectByName(m_activeContainer, "down"),
+            GameObjectUtils.GetChildGameObjectByName(m_activeContainer, "disabled")
+            );
+        if (null == m_activeVisualStates.UpVisual && null == m_activeVisualStates.DownVisual)
+        {
+            PSLog.LogError(this, "Button named \"" + name + "\" is lacking both a down and up state for active state and isn't going to function correctly!");
+            return;
         }
         if (null == m_inactiveContainer || null == m_activeContainer)
         {

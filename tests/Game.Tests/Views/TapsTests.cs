@@ -85,6 +85,34 @@ namespace Game.Tests.Views
 		}
 
 		[Fact]
+		public void A_toggle_whose_state_containers_are_set_in_the_inspector_shows_its_state()
+		{
+			MakeScene();
+			// Containers set in the inspector need not bear the names the toggle looks up when they are not set.
+			GameObject go = new GameObject("Toggle");
+			go.SetActive(false);
+			ToggleButton toggle = go.AddComponent<ToggleButton>();
+			GameObject offUp = null;
+			foreach (string state in new[] { "inactive", "active" })
+			{
+				GameObject container = new GameObject(state + "Art");
+				container.transform.parent = go.transform;
+				foreach (string visual in new[] { "up", "down" })
+				{
+					GameObject part = new GameObject(visual);
+					part.transform.parent = container.transform;
+					part.SetActive(false);
+					offUp = offUp ?? part;
+				}
+				typeof(ToggleButton).GetField("m_" + state + "Container", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(toggle, container);
+			}
+
+			go.SetActive(true);
+
+			Assert.True(offUp.activeSelf, "the inactive state's up visual is not shown");
+		}
+
+		[Fact]
 		public void The_level_up_dialog_from_the_main_bundle_is_the_slots_one_and_main_stays_loaded()
 		{
 			DialogManagerTests.MakeViewport();
