@@ -251,8 +251,8 @@ public class MainController : TieredController
 
 	private void MenuTransitionHelper(string menuViewBundleName, string menuViewPrefabPath, string viewName, bool clearSubViewStack)
 	{
-		// If the view is already loaded, only the transitioning flag is cleared. Input was not
-		// disabled, so nothing needs to be re-enabled.
+		// If the view is already loaded, the transitioning flag is cleared and input, which a back
+		// press disabled before coming here, is enabled again.
 		if (!SubViewCurrentlyLoaded(menuViewBundleName, menuViewPrefabPath))
 		{
 			GuiWidgetManager.GetInstance().EnableInput(false);
@@ -270,6 +270,7 @@ public class MainController : TieredController
 		}
 		else
 		{
+			GuiWidgetManager.GetInstance().EnableInput(true);
 			SetIsTransitioning(false);
 		}
 	}

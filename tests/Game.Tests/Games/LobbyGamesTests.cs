@@ -119,6 +119,28 @@ namespace Game.Tests.Games
 			});
 		}
 
+		[Fact]
+		public void Back_pressed_at_home_leaves_home_up_and_taking_taps()
+		{
+			TimedBonusJobTests.Program.FromHome(program =>
+			{
+				dynamic main = program.Find("MainController");
+				dynamic dialog = null;
+				while (program.Until(() => (dialog = program.Dialog) != null, 300))
+				{
+					dialog.OnClose(false);
+					Assert.True(program.Until(() => program.Dialog != dialog, Limit), "a pop-up stays up");
+				}
+
+				// What the back button and the device's back key call, with home the only view on the stack.
+				program.Find("MainView").BackButtonTransition();
+
+				Assert.True(program.Until(() => !main.IsTransitioning(), Limit), "still transitioning");
+				Assert.True(program.Until(() => program.Instance("GuiWidgetManager").IsInputEnabled(), 300), "input stays off");
+				Assert.True(program.Is(main.GetSubview(), "HomeView"), "not home: " + main.GetSubview());
+			});
+		}
+
 		/// <summary>
 		/// A manual spin's win brings the gamble offer (Atw hosts it from level 1), whose button ends any autospin; an
 		/// autospin the player then starts from the popsicle is still on as its first spin ends. (A level-up's unlock
