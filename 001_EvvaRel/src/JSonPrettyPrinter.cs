@@ -62,12 +62,23 @@ public class JSonPrettyPrinter
 			}
 			return found;
 		};
-		// Quotes are not tracked, so braces, brackets and commas inside string values are also
-		// broken onto new lines.
+		// Inside a string value every character is copied as it is, so its braces, brackets and
+		// commas stay in place; a quote not escaped by a backslash opens or closes the string.
+		bool inString = false;
+		bool escaped = false;
 		for (int i = 0; i < text.Length; i++)
 		{
 			char c = text[i];
-			if (c.ToString() == "{")
+			if (inString || c.ToString() == "\"")
+			{
+				if (c.ToString() == "\"" && !escaped)
+				{
+					inString = !inString;
+				}
+				escaped = inString && !escaped && c.ToString() == "\\";
+				stringBuilder.Append(c);
+			}
+			else if (c.ToString() == "{")
 			{
 				indentLevel++;
 				stringBuilder.Append(c);
