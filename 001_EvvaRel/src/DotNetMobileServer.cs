@@ -317,6 +317,8 @@ public class DotNetMobileServer : Manager, IAdBonusServer, DorveRo.Rewards.IRewa
 		string gameName = GameManager.GetInstance().GetGameName();
 		// An empty or null name fails at once with no server call. A name without '_' splits to
 		// itself, so splitGameName[0] is always the whole name or the part before the first '_'.
+		// A failed request raises the fatal failure (and so the reconnect) itself; the failures
+		// that come from no request restart the session here before failureCallback.
 		if (gameName != null && gameName != string.Empty)
 		{
 			// the current GameName returns the concatenation of Parent_Child ( e.g. ReelChef_BonusGame1.. strip down the last _BonusGame1) 
@@ -352,6 +354,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer, DorveRo.Rewards.IRewa
 						if(string.Compare(parentGame, refreshedGame, true) != 0)
 						{
 							Trace.TraceError("Error during slot game action recovery: new gameToLaunch[" + refreshedGame + "] does not match currentGame[" + parentGame + "]", true);
+							DorveRo.Network.Singleton<DorveRo.Network.INetworkManager, DorveRo.Network.NetworkManager>.Instance.RestartSession();
 							failureCallback();
 						}					
 						else
@@ -396,6 +399,7 @@ public class DotNetMobileServer : Manager, IAdBonusServer, DorveRo.Rewards.IRewa
 		else
 		{
 			Trace.TraceError("Error during slot game action recovery: GameManager.GetInstance().GetMetaData was NULL", true);
+			DorveRo.Network.Singleton<DorveRo.Network.INetworkManager, DorveRo.Network.NetworkManager>.Instance.RestartSession();
 			failureCallback();
 		}
 	}

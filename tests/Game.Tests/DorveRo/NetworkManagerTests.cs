@@ -116,6 +116,27 @@ namespace Game.Tests.DorveRo
 			}
 		}
 
+		// A slot action's recovery that fails without a request of its own (no game open) restarts the session
+		// through the fatal failure, as a failed request of the recovery does, before it reports the failure.
+		[Fact]
+		public void ASlotActionRecoveryThatFailsWithoutARequestRaisesTheFatalFailure()
+		{
+			var network = (NetworkManager)Singleton<INetworkManager, NetworkManager>.Instance;
+			var outcome = new List<string>();
+			Action fatal = () => outcome.Add("fatal");
+			network.OnFatalFailure += fatal;
+			try
+			{
+				GameManager.GetInstance().GameID = null;
+				DotNetMobileServer.GetInstance().RecoverForSlotGameAction(() => outcome.Add("recovered"), () => outcome.Add("failed"));
+				Assert.Equal(new[] { "fatal", "failed" }, outcome);
+			}
+			finally
+			{
+				network.OnFatalFailure -= fatal;
+			}
+		}
+
 		/// <summary>
 		/// Serves http://127.0.0.1:port{path} on a thread of its own: each request is handed to answer, until the
 		/// listener is closed.
