@@ -120,8 +120,6 @@ public class ChipPileController : MonoBehaviour
                 CameraUtils.SetLayerRecursively(chipStack.gameObject, gameObject.layer);
                 Stacks.Add(chipStack);   
                 startingX += 80;
-                // Restores the row base, so the bonus applies only to this stack.
-                chipPerStack = oldChipCount;
 
                 if (!this.gameObject.activeInHierarchy)
                 {
@@ -129,6 +127,8 @@ public class ChipPileController : MonoBehaviour
                     this.gameObject.SetActive(true);                    
                 }
                 StartCoroutine(chipStack.coCreateChips(chipPerStack));                  
+                // Restores the row base, so the bonus applies only to this stack.
+                chipPerStack = oldChipCount;
             }           
             
             y += rowYOffset;            

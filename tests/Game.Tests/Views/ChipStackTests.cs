@@ -1,0 +1,26 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Views
+{
+	/// <summary>
+	/// Chip piles and stacks build their chips from the "main" bundle's chip prefab: a pile's stacks
+	/// near the middle of a row stand taller than the row's base.
+	/// </summary>
+	[Collection("EngineLoop")]
+	public class ChipStackTests
+	{
+		[Fact]
+		public void Pile_of_two_stacks_gives_each_its_own_bonus_over_the_row_base()
+		{
+			ChipPileController pile = new GameObject("ChipPile").AddComponent<ChipPileController>();
+			pile.SetupStacks(2);
+
+			EngineLoop.RunFrames(10);
+
+			// Base 2, plus 2 for the row: the stack beside the midpoint gets 1 more, the one on it 2 more.
+			Assert.Equal(new[] { 5, 6 }, pile.Stacks.Select(stack => stack.Chips.Count).ToArray());
+		}
+	}
+}
