@@ -44,12 +44,12 @@ public class ChipStack : MonoBehaviour
 			
 			if(timeAccum > chipDelay)
 			{
-				// The count goes up even when the prefab is not loaded yet, so chips due before
-				// loading are skipped.
-				chipsCreated += 1;
-				
+				// The count goes up only once the prefab is loaded, so chips due before loading
+				// wait for it.
 				if(chipPrefab != null)
 				{
+					chipsCreated += 1;
+				
 					GameObject chip = Instantiate(chipPrefab, new Vector3(0f, 0f, 0f), Quaternion.identity);
 
 					Util.SetLayerRecursively(chip, gameObject.layer);
