@@ -357,9 +357,11 @@ public class AdventureQuestAccumulator : BaseAccumulator
             if (timespan.TotalSeconds > (this.currentAdventure.UIConfig.AccumulatorConfig.AccumulatorQuestTimerRemove - 15) && this.IsTimerBannerVisible())
             {
                 this.StartCoroutine(this.tweenTimerBannerAlpha(0f, this.currentAdventure.UIConfig.AccumulatorConfig.AccumulatorQuestTimerFlashLength));
-                if (timespan.TotalSeconds > this.currentAdventure.UIConfig.AccumulatorConfig.AccumulatorQuestTimerRemove)
-                    itemHud.Hide(null, transitionTime);
             }
+            // The HUD item is hidden at the remove time whether or not the banner has already
+            // faded.
+            if (timespan.TotalSeconds > this.currentAdventure.UIConfig.AccumulatorConfig.AccumulatorQuestTimerRemove)
+                itemHud.Hide(null, transitionTime);
         }
     }
 

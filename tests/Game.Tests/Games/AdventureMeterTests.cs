@@ -1,4 +1,6 @@
 using System;
+using System.Reflection;
+using UnityEngine;
 using Xunit;
 using Program = Game.Tests.Views.TimedBonusJobTests.Program;
 
@@ -116,6 +118,45 @@ namespace Game.Tests.Games
 			{
 				foreach (string setting in settings)
 					Environment.SetEnvironmentVariable(setting, null);
+			}
+		}
+
+		/// <summary>
+		/// The adventure ended longer ago than its UI config's remove time (600 s), the meter's timer banner already faded
+		/// (as the fade after the end leaves it): the meter's HUD item is hidden.
+		/// </summary>
+		[Fact]
+		public void Past_the_remove_time_after_the_adventure_ended_the_meter_is_hidden_though_its_banner_has_faded()
+		{
+			const BindingFlags members = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+			// The game's configuration (its animation timings among it), as the scene's SlotsConfigManager gives it.
+			ConfigManager.Get<SlotsConfig>();
+			SlotsMetaControllers metas = SlotsMetaControllers.GetInstance();
+			if (metas.AdventureController == null)
+				metas.AdventureController = new AdventureQuestController(null, null, null, null, null);
+			AdventureQuest running = metas.AdventureController.CurrentAdventure;
+			var ended = new AdventureQuest();
+			var config = ScriptableObject.CreateInstance<AdventureQuestUIConfig>();
+			config.AccumulatorConfig = new QuestAccumulatorConfig();
+			typeof(AdventureQuest).GetProperty("UIConfig").SetValue(ended, config);
+			typeof(AdventureQuest).GetProperty("EndDate").SetValue(ended, DateTime.UtcNow.AddSeconds(-700));
+			var meter = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/UI/AdventureAccumulator")).GetComponent<AdventureQuestAccumulator>();
+			try
+			{
+				metas.AdventureController.CurrentAdventure = null;
+				typeof(AdventureQuestAccumulator).GetField("currentAdventure", members).SetValue(meter, ended);
+				HUDItem item = meter.GetComponent<HUDItem>();
+				typeof(HUDItem).GetField("shown", members).SetValue(item, true);
+				typeof(AdventureQuestAccumulator).GetMethod("setTimerBannerAlpha", members).Invoke(meter, new object[] { 0f });
+
+				typeof(AdventureQuestAccumulator).GetMethod("UpdateTimerBannerVisiblity", members).Invoke(meter, null);
+
+				Assert.False(item.isShown());
+			}
+			finally
+			{
+				metas.AdventureController.CurrentAdventure = running;
+				UnityEngine.Object.DestroyImmediate(meter.gameObject);
 			}
 		}
 
