@@ -7,6 +7,7 @@ using DorveRo.DI.Utils.Modules;
 using DorveRo.LiteConfig;
 using DorveRo.Network;
 using DorveRo.Network.Models;
+using DorveRo.Promo.Controllers;
 using DorveRo.Promo.DI;
 using DorveRo.Promo.Factories;
 using DorveRo.Promo.Utils;
@@ -177,6 +178,45 @@ namespace Game.Tests.DorveRo
 				Assert.True(program.Until(() => Program.Get(banner, "_bannerType").ToString() == "FACEBOOK", 300), "the banner kept the ended starter pack");
 				Assert.Equal(new[] { false, false, false, true }, views.Select(v => (bool)v.gameObject.activeSelf));
 			});
+		}
+
+		/// <summary>
+		/// A Leanplum banner whose bundle fails to download: the banner is released (its screen left), which retries the
+		/// download; the retry's image stays for the banner it adds.
+		/// </summary>
+		[Fact]
+		public void After_a_failed_banner_download_the_retry_as_the_banner_is_released_keeps_its_image()
+		{
+			byte[] png = { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A, 0, 0, 0, 13, 0x49, 0x48, 0x44, 0x52, 0, 0, 0, 4, 0, 0, 0, 2 };
+			var model = new PromoBannerViewModel { PromoID = "SaleBanner", BundleID = "_promos/_banner/sale", IsLeanplum = true, WWWImageLinkOrData = Convert.ToBase64String(png) };
+			var controller = new PromoBannerController(Stand<IPromoModelFactory>(call => model), Stand<IViewUtilityFacade>(call =>
+				call.Name == "get_Main" ? Stand<IMainView>(c => null) : call.Name == "get_Social" ? (object)Stand<ISocialManager>(c => null) : null));
+			controller.InitializeView();
+			// The download's failure, as the asset bundle manager reports it.
+			EventManager.OnAssetBundleError(model.BundleID, "promobanner", "Attempt to load asset prior to bundle being loaded");
+			Assert.True((bool)Program.Get(controller, "_failedToDownload"));
+
+			controller.ReleaseView();
+
+			Assert.NotNull(controller.BannerImage);
+		}
+
+		/// <summary>A stand-in for an interface the test needs: each call answered by answer.</summary>
+		static T Stand<T>(Func<System.Reflection.MethodInfo, object> answer)
+		{
+			T stand = System.Reflection.DispatchProxy.Create<T, Answering>();
+			((Answering)(object)stand).Answer = answer;
+			return stand;
+		}
+
+		public class Answering : System.Reflection.DispatchProxy
+		{
+			public Func<System.Reflection.MethodInfo, object> Answer;
+
+			protected override object Invoke(System.Reflection.MethodInfo method, object[] args)
+			{
+				return Answer(method);
+			}
 		}
 
 		[Fact]

@@ -226,16 +226,17 @@ namespace DorveRo.Promo.Controllers
 		public override void ReleaseView()
 		{
 
-			if (_failedToDownload)
-			{
-				// A failed download is retried when the view is released.
-				InitiatePromoAssetSetup();
-			}
-
 			// The texture was created here, so it is destroyed here to free its memory.
 			UnityEngine.Object.Destroy(BannerImage);
 			BannerImage = null;
 			base.ReleaseView();
+
+			if (_failedToDownload)
+			{
+				// A failed download is retried once the view is released, so the retry's texture
+				// and banner are kept.
+				InitiatePromoAssetSetup();
+			}
 		}
 
 		public void SetUpButtonAnalytics(ScalingButton button)
