@@ -46,16 +46,15 @@ public class TreasureHuntController : MonoBehaviour
 
     public void SetCurrentTrigger(TreasureHuntTrigger trigger, Balances balance)
     {
-        Trigger = trigger;
-        CurrentBalances = balance;
-
-        // Trigger and balances are stored before the guard, so a later effect can still play after
-        // this early return.
+        // Trigger and balances are stored only after the guard, so no effect plays without the
+        // symbol controller that shows it.
         if (SymbolController == null)
         {
             Trace.TraceError("Received SetCurentTrigger without having prepared controller.  Skipping set.");
             return;
         }
+        Trigger = trigger;
+        CurrentBalances = balance;
         SymbolController.PickTreasureSymbolLocation();
 
         Winning_Index = 0;

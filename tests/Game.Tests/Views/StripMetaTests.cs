@@ -272,6 +272,24 @@ namespace Game.Tests.Views
 			});
 		}
 
+		[Fact]
+		public void A_treasure_trigger_that_comes_before_the_view_prepared_the_hunt_is_skipped_and_no_effect_plays()
+		{
+			var hunt = new UnityEngine.GameObject("TreasureHunt").AddComponent<TreasureHuntController>();
+			try
+			{
+				hunt.SetCurrentTrigger(new TreasureHuntTrigger { Wager = 50m, Multiplier = 4 }, new Balances());
+
+				Assert.Null(hunt.Trigger);
+				System.Collections.IEnumerator effect = hunt.PlayTreasureHuntTriggerEffect();
+				Assert.Null(Record.Exception(() => { while (effect.MoveNext()) { } }));
+			}
+			finally
+			{
+				UnityEngine.Object.DestroyImmediate(hunt.gameObject);
+			}
+		}
+
 		static ChallengeProgress Challenge(int id, int zone, int stars, params decimal[] goals)
 		{
 			return new ChallengeProgress
