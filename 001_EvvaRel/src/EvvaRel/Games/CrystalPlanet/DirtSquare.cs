@@ -140,7 +140,8 @@ namespace EvvaRel.Games.CrystalPlanet
         /// Picks the wall sprite from which sides are set. Order matters: the four-, three- and
         /// two-side cases must be tested before the fewer-side ones, or a broader match would be
         /// shadowed. For example, North and East with South and West clear gives BottomLeft. North
-        /// alone, South alone, East alone and no flags all fall through to Left.
+        /// alone, South alone, East alone and no flags all fall through to Left, and North with
+        /// South (TopBottom, which has no sprite of its own) shows Left as well.
         /// </summary>
         public void SetWallSprite()
         {
@@ -181,8 +182,7 @@ namespace EvvaRel.Games.CrystalPlanet
                 if (North 
                 && South)
                 {
-                    // TopBottom has no case in ChangeSquareTo, so this leaves every shape sprite
-                    // hidden.
+                    // TopBottom has no sprite of its own; ChangeSquareTo shows Left for it.
                     ChangeSquareTo(DirtSquareType.TopBottom, PlanetColor);
                 }
                 else
@@ -263,8 +263,8 @@ namespace EvvaRel.Games.CrystalPlanet
         }
 
         /// <summary>
-        /// Shows exactly one shape tinted with color. Any value without a case, such as TopBottom,
-        /// leaves all shapes hidden.
+        /// Shows exactly one shape tinted with color. TopBottom, which has no sprite of its own,
+        /// shows Left.
         /// </summary>
         public void ChangeSquareTo(DirtSquareType target, Color color)
         {
@@ -311,6 +311,7 @@ namespace EvvaRel.Games.CrystalPlanet
                     LeftRight.GetComponent<tk2dSprite>().color = color;
                     LeftRight.SetActive(true);
                     break;
+                case DirtSquareType.TopBottom:
                 case DirtSquareType.Left:
                     Left.GetComponent<tk2dSprite>().color = color;
                     Left.SetActive(true);
