@@ -190,8 +190,8 @@ namespace EvvaRel.Games.MonsterManiacs
 		/// </summary>
 		public IEnumerator CoPicked( object source )
 		{
-			yield return StartCoroutine(SlotsEffectsManager.GetInstance().coClearAllEffects());
 			enableAllButtons(false);
+			yield return StartCoroutine(SlotsEffectsManager.GetInstance().coClearAllEffects());
 			GameObject sourceObj = source as GameObject;
 
 			int historyCount = 0;
