@@ -97,9 +97,9 @@ public class RollUpTextField: MonoBehaviour
 			// show no decimals.
 			int d = Decimals;
 			Decimals = 0;
-			// The linear progress is clamped at the target. For example, going from 100 to 200
-			// with 0.09 s of 0.18 s elapsed shows 150.
-			displayedValue = Math.Min(rollUpTarget, currentValue + (rollUpTarget - currentValue) * (lerpTime / lerpTargetTime));
+			// The linear progress is clamped at the target, up or down. For example, going from 100
+			// to 200 with 0.09 s of 0.18 s elapsed shows 150.
+			displayedValue = currentValue + (rollUpTarget - currentValue) * Math.Min(1m, lerpTime / lerpTargetTime);
 			Decimals = d;
 			
 			if (displayedValue == rollUpTarget)
@@ -111,8 +111,8 @@ public class RollUpTextField: MonoBehaviour
 			{
 				Trace.TraceInformation("DISPLAYED VALUE : {0} ROLLUPTARGET : {1}", displayedValue, rollUpTarget);
 			}
-			// For a downward roll the difference counts as 0, so the roll ends on the next frame.
-			decimal diff = (rollUpTarget >= displayedValue) ? (rollUpTarget - displayedValue) : 0;
+			// The distance left to the target, for a roll up or down.
+			decimal diff = Math.Abs(rollUpTarget - displayedValue);
 			
 			if (_debugRollUp)
 			{
