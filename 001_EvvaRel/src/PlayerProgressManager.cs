@@ -282,12 +282,13 @@ public class PlayerProgressManager : Manager, IPlayerProgressManager
   public virtual void UpdatePlayerLevel(int level)
   {
     SetLevelInfo(levelInfo);
-    currentLevel = levelInfo.Level;
+    currentLevel = level;
     EventManager.OnUpdateVipDisplay();
   }
 
   public virtual void SetLevelInfo(LevelInfo info)
   {
+    levelInfo = info;
   }
 
   /// <summary>

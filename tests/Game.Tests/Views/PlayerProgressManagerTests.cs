@@ -5,7 +5,8 @@ namespace Game.Tests.Views
 {
 	/// <summary>
 	/// PlayerProgressManager keeps the balances the server sends (through EventManager) and the
-	/// deltas the game applies, and tells its listeners each time.
+	/// deltas the game applies, and tells its listeners each time; it keeps the level each level-up
+	/// shows and the server's latest level info.
 	/// </summary>
 	[Collection("EngineLoop")]
 	public class PlayerProgressManagerTests
@@ -39,6 +40,19 @@ namespace Game.Tests.Views
 			Assert.Equal(0m, manager.creditsBalance);
 			Assert.Equal(25m, manager.loyaltyBalance);
 			Assert.Equal(340m, manager.experienceBalance);
+		}
+
+		[Fact]
+		public void A_level_up_shown_after_a_later_one_arrived_takes_its_own_level_and_keeps_the_latest_info()
+		{
+			PlayerProgressManager manager = PlayerProgressManager.GetInstance();
+			LevelInfo level4 = new LevelInfo { Level = 4, CreditsAwardedForCompletion = 2000 };
+			manager.SetLevelInfo(level4);
+
+			manager.UpdatePlayerLevel(3);
+
+			Assert.Equal(3, manager.currentLevel);
+			Assert.Same(level4, manager.levelInfo);
 		}
 	}
 }
