@@ -277,11 +277,16 @@ public abstract  class TieredController : MonoBehaviour
 
     /// <summary>
     /// Stack items are stack data, not controllers, so this cast yields null unless a controller
-    /// was pushed.
+    /// was pushed. An empty stack gives null.
     /// </summary>
     public SubViewController GetParentSubview()
     {
-        return subViewStack.Peek() as SubViewController;
+        if (subViewStack.Count > 0)
+        {
+            return subViewStack.Peek() as SubViewController;
+        }
+
+        return null;
     }
 
     public void ClearSubViewStack()
