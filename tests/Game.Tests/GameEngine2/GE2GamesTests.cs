@@ -178,6 +178,45 @@ namespace Game.Tests.GameEngine2
 			}
 		}
 
+		// A mystery position on the third row of a reel (a reel with one padding symbol above its three rows) is
+		// revealed in that row's slot, and the pick bonus event names that row.
+		[Fact]
+		public void AMysteryOnTheThirdRowIsRevealedThere()
+		{
+			InGame("FeatureVille", serverLog =>
+			{
+				GE2ComponentModel model = GE2GameManager.GetInstance().GameModel.ComponentModel;
+				model.addModel("RevealOutcomesModelStrategy", "Spin");
+				model.BeginDeserialize(Newtonsoft.Json.Linq.JObject.Parse("{\"Spin\":{\"PossibleWildFeature\":[{\"PerReelDisplayRowIndices\":[[0,0,3]],\"Aux\":[\"BONUS\"]}]}}"), new JsonSerializer());
+				var reel = new GameObject("Reel").AddComponent<SlotReelStrategy>();
+				reel.BeforeOutcomeSymbolsCount = 1;
+				reel.SlotSymbolStrategies = new List<ASlotSymbolStrategy>();
+				for (int slot = 0; slot < 4; slot++)
+				{
+					var symbol = reel.gameObject.AddComponent<SlotSymbolStrategy>();
+					symbol.SymbolDictionary = new Dictionary<string, GameObject> { { "BONUS", new GameObject("BONUS") } };
+					symbol.ReelIndex = 0;
+					symbol.RowIndex = slot - 1;
+					reel.SlotSymbolStrategies.Add(symbol);
+				}
+				var reels = reel.gameObject.AddComponent<ReelSetStrategy>();
+				reels.SlotReelStrategies = new List<ASlotReelStrategy> { reel };
+				var animations = reel.gameObject.AddComponent<HippodromeAnimationControllerStrategy>();
+				animations.SwapSymbol = reel.gameObject.AddComponent<SwapSymbolStrategy>();
+				animations.SwapSymbol.ReelSet = reels;
+				var picked = new List<List<int>>();
+				GameEvents.EventDelegate heard = data => picked.Add((List<int>)data);
+				GE2GameManager.GetInstance().Events.RegisterEvent(GameEvents.ArtEvent.PICKBONUS_TRIGGERED, heard);
+
+				animations.StartCoroutine(animations.PlayAnimationAtOutcomePosition(new[] { "", "BONUS" }));
+				EngineLoop.RunFrames(5);
+
+				GE2GameManager.GetInstance().Events.UnRegisterEvent(GameEvents.ArtEvent.PICKBONUS_TRIGGERED, heard);
+				UnityEngine.Object.Destroy(reel.gameObject);
+				Assert.Equal(new[] { new List<int> { 0, 2 } }, picked);
+			});
+		}
+
 		// A game config with no models of its own takes those of the external config it lists, and
 		// its load completes.
 		[Fact]

@@ -316,9 +316,7 @@ namespace GameEngine2.Strategies {
 						continue;
 					}
 
-					// The symbol in slot 1 of the reel is used for every matching row on that
-					// reel.
-					ASlotSymbolStrategy symbolStrategy = swapSymbol.ReelSet.SlotReelStrategies[reelIndex].SlotSymbolStrategies[1];
+					ASlotSymbolStrategy symbolStrategy = swapSymbol.ReelSet.SlotReelStrategies[reelIndex].GetSlotSymbol(rowIndex);
 
 					symbolStrategy.DisplaySymbol(outcomeResult, symbolStrategy.ReelIndex, symbolStrategy.RowIndex, false);
 
