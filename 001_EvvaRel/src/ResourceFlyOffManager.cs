@@ -87,9 +87,7 @@ public class ResourceFlyOffManager : Manager
 
             case ResourceFlyOffType.Loyalty:
 
-                // The loyalty case also aims at the chips target, while the animation pulses the
-                // loyalty target on arrival.
-                chipRectGo = mainView.GetChipsBezierTarget().transform;
+                chipRectGo = mainView.GetLoyaltyBezierTarget().transform;
                     parentTransform = chipRectGo.parent;
                     targetPosition = chipRectGo.localPosition;
 

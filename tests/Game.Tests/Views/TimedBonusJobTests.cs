@@ -354,6 +354,23 @@ namespace Game.Tests.Views
 		}
 
 		[Fact]
+		public void A_loyalty_fly_off_flies_to_the_loyalty_counter()
+		{
+			Program.FromHome(program =>
+			{
+				dynamic mainView = program.Instance("ViewManager").GetMainView();
+				object loyalty = Enum.Parse(program.T("ResourceFlyOffManager+ResourceFlyOffType"), "Loyalty");
+				program.Instance("ResourceFlyOffManager").CreateResourceFlyOff(mainView.transform, (dynamic)loyalty);
+
+				dynamic flyOff = null;
+				Assert.True(program.Until(() => (flyOff = program.Find("ResourceFlyOffAnimation")) != null), "no fly-off");
+				dynamic target = mainView.GetLoyaltyBezierTarget().transform;
+				Assert.Same((object)target.parent, (object)flyOff.transform.parent);
+				Assert.Equal((object)target.localPosition, (object)flyOff.targetPosition);
+			});
+		}
+
+		[Fact]
 		public void A_daily_result_left_unclaimed_is_claimed_at_the_next_start_without_another_spin()
 		{
 			Program.WithServer((url, serverLog) =>
