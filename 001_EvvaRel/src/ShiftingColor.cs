@@ -102,8 +102,8 @@ public class ShiftingColor : MonoBehaviour
 		Material mat = rend.material;
 		Color currentColor = mat.GetColor("_TintColor");
 		
-		// The variation offset is added to the original alpha, so each fade aims at a random alpha
-		// near the original.
+		// The amplitude, with its variation offset, is added to the original alpha, so each fade
+		// aims at an alpha that far from the original.
 		float randomTempAmplitudeA = Random.Range(-amplitudeVariationCache, amplitudeVariationCache);
 		
 		if(frequencyVariation > 0)
@@ -123,8 +123,7 @@ public class ShiftingColor : MonoBehaviour
 			tempAmplitudeA += randomTempAmplitudeA;
 		}
 		
-		// Flips the amplitude sign on every run; with the current code the amplitude never changes
-		// the target alpha.
+		// Flips the amplitude sign on every run, so the fades alternate below and above the original.
 		if(amplitudeSwitch)
 		{
 			tempAmplitudeA = tempAmplitudeA * ampSwitch;
@@ -134,7 +133,7 @@ public class ShiftingColor : MonoBehaviour
 		float fromA = currentColor.a;
 		
 		Color copyColor = originalColor;
-		copyColor.a = copyColor.a + randomTempAmplitudeA;
+		copyColor.a = copyColor.a + tempAmplitudeA;
 		
 		float toA = (copyColor).a;
 		
