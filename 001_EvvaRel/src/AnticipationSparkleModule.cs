@@ -444,9 +444,9 @@ public class AnticipationSparkleModule : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Hides the object, waits 2 s plus delay, then plays twice. Each play snaps back to the cached
-	/// state, then over 0.15 s slides 2 × highlightThickness toward sideNum, shrinks Y scale and
-	/// fades to alpha 0. Sides 1/2 move +y/-y and 3/4 move -x/+x. Any other sideNum only shrinks
+	/// Gives the object the highlight texture, colour and shader, hides it, waits 2 s plus delay,
+	/// then plays twice. Each play snaps back to the cached state, then over 0.15 s slides
+	/// 2 × highlightThickness toward sideNum, shrinks Y scale and fades to alpha 0. Sides 1/2 move +y/-y and 3/4 move -x/+x. Any other sideNum only shrinks
 	/// and fades.
 	/// </summary>
 	public IEnumerator highlightAnim(GameObject obj, float delay, int sideNum){
@@ -461,12 +461,14 @@ public class AnticipationSparkleModule : MonoBehaviour
 		float objCachedScaleY = objCachedScale.y;
 		
 		Material mat = obj.GetComponent<Renderer >().material;
-		// The material must expose _TintColor. Its alpha is the peak alpha of each play.
-		Color cachedColor = mat.GetColor("_TintColor");
+		mat.mainTexture = highlightTexture;
+		// The highlight colour goes to _TintColor. Its alpha is the peak alpha of each play.
+		Color cachedColor = highlightColor;
 		Color startColor = new Color(cachedColor.r, cachedColor.g, cachedColor.b, 0.0f);
 		Color setColor = new Color(cachedColor.r, cachedColor.g, cachedColor.b, 0.0f);
 		mat.SetColor("_TintColor", startColor);
 		mat.SetColor("_BlendColor", startColor);
+		yield return AssetBundleManager.GetAssetFromBundle<Shader>("main", "Shaders/"+highlightShaderString+"TwoColorBlend", shader => { mat.shader = shader; }, false, false, false, true);
 		
 		float alphaValue = cachedColor.a;
 		

@@ -4,7 +4,8 @@ using Xunit;
 namespace Game.Tests.Views
 {
 	/// <summary>
-	/// The effects that colour what they are put on: ShiftingColor fades a renderer's alpha by its amplitude.
+	/// The effects that colour what they are put on: ShiftingColor fades a renderer's alpha by its amplitude, and the
+	/// anticipation frame's highlights take the texture, colour and shader set for highlights.
 	/// </summary>
 	[Collection("EngineLoop")]
 	public class EffectColourTests
@@ -27,5 +28,28 @@ namespace Game.Tests.Views
 			Object.Destroy(go);
 		}
 
+		[Fact]
+		public void An_anticipation_highlight_takes_the_highlight_texture_colour_and_shader()
+		{
+			var go = new GameObject("Sparkles");
+			// Inactive: its frame, the slot library's prefab, is not built here; the highlight is played on its own.
+			go.SetActive(false);
+			var module = go.AddComponent<AnticipationSparkleModule>();
+			module.sparkleTexture = new Texture2D(8, 8);
+			module.highlightTexture = new Texture2D(4, 4);
+			module.highlightColor = new Color(1f, 0.5f, 0f, 0.8f);
+			var highlight = new GameObject("HighlightTop");
+			Material mat = highlight.AddComponent<MeshRenderer>().material;
+			// What init gives every part of the frame before its highlights play.
+			mat.mainTexture = module.sparkleTexture;
+
+			module.highlightAnim(highlight, 0f, 2).MoveNext();
+
+			Assert.Same(module.highlightTexture, mat.mainTexture);
+			Assert.Equal(new Color(1f, 0.5f, 0f, 0f), mat.GetColor("_TintColor"));
+			Assert.True(EngineLoop.RunUntil(() => mat.shader != null, 600), "no highlight shader");
+			Object.Destroy(go);
+			Object.Destroy(highlight);
+		}
 	}
 }
