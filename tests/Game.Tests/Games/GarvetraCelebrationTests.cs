@@ -1,5 +1,9 @@
+using System.Collections.Generic;
+using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
+using DorveRo.Network;
 using DorveRo.Network.Models.Games.Garvetra.MaskedBallNights;
 using EvvaRel.Games.Garvetra.Common;
+using EvvaRel.Games.Garvetra.LionFestival;
 using Xunit;
 
 namespace Game.Tests.Games
@@ -7,7 +11,7 @@ namespace Game.Tests.Games
 	/// <summary>
 	/// The Garvetra games' payline celebrations: each win spawns the five-of-a-kind effect in the reels' FX group
 	/// (MaskedBallNightsSlotsSubView.ShowAllPaylineWin), which the scene-less FxManager must hold, and an effect that found
-	/// no five of a kind is cleaned up with no sound to stop.
+	/// no five of a kind is cleaned up with no sound to stop; LionFestival's free-spin trigger is shown with no payline win.
 	/// </summary>
 	[Collection("EngineLoop")]
 	public class GarvetraCelebrationTests
@@ -28,6 +32,36 @@ namespace Game.Tests.Games
 			// A spin started while an effect is up cleans it up once more (StopFXGroup): it started no sound, so stops none.
 			var cleanUp = fx.CleanUp();
 			while (cleanUp.MoveNext()) { }
+		}
+
+		static EvvaRel.Games.Garvetra.LionFestival.SpinResult Trigger()
+		{
+			var spin = new EvvaRel.Games.Garvetra.LionFestival.SpinResult(new global::DorveRo.Network.Models.Games.Garvetra.LionFestival.ReelSpinDTO { PLW = new long[0], ReelIndex = new int[5], ReelsBySymbolIndex = new int[5][] });
+			((InstantFreeSpinsSpinResult)spin.BonusComponents[0]).FromDictionary(JSONWrapper.Deserialize(
+				"{\"FreeSpinsTriggeredInstant\":[{\"PaylineIndexToNumFreeSpins\":[[0,8]],\"RequiredWager\":3000}]}", JSONWrapper.JSONLibrary.NEWTONSOFT) as IDictionary<string, object>);
+			return spin;
+		}
+
+		[Fact]
+		public void LionFestivals_free_spin_trigger_with_no_payline_win_goes_on_to_its_end()
+		{
+			ConfigManager.Get<SlotsConfig>();
+			var managers = UnityEngine.GameObject.Find("/Managers") ?? new UnityEngine.GameObject("Managers");
+			if (managers.GetComponent<GameManager>() == null)
+				managers.AddComponent<GameManager>();
+			// The game's model, which registers itself (its paylines) with the game manager.
+			new EvvaRel.Games.Garvetra.LionFestival.MetaData(new global::DorveRo.Network.Models.Games.Garvetra.LionFestival.LionFestivalGameStateDTO());
+			var go = new UnityEngine.GameObject("LionFestival");
+			go.SetActive(false);
+			var view = go.AddComponent<LionFestivalSlotsSubView>();
+			// The trigger's spin (its paylines won nothing) is shown after a newer spin's result came in: it draws nothing.
+			var shown = Trigger();
+			view.mostRecentResult = Trigger();
+
+			var cycle = view.CycleBonusSymbols(shown);
+
+			Assert.True(cycle.MoveNext(), "the trigger's lines are passed over and the cycle waits out its end");
+			UnityEngine.Object.Destroy(go);
 		}
 	}
 }

@@ -505,7 +505,6 @@ namespace EvvaRel.Games.Garvetra.LionFestival
         {
             CalculateOffset();
             UnityEngine.GameObject fx = null;
-            int plwIndex = 0;
 
             if (mostRecentResult.BonusComponents.Count == 0)
             {
@@ -525,7 +524,8 @@ namespace EvvaRel.Games.Garvetra.LionFestival
                 }
 
                 int paylineIndex = paylines[0];
-                int mask = (int)spinResult.PLW[plwIndex + 2];
+                // The trigger's mask is built from its own bonus run below: bit i marks reel i.
+                int mask = 0;
                 List<int> payLineYValues = GameManager.GetInstance().GetMetaData().GetSlotPaylines()[paylineIndex];
 
                 // Every step is guarded by mostRecentResult == spinResult, so a result that a
@@ -546,7 +546,7 @@ namespace EvvaRel.Games.Garvetra.LionFestival
                         UnityEngine.GameObject symbolObj = SlotReels[i].getSymbolByLocation(yy).GetComponent<SlotSymbolController>().GetActiveSymbol();
                         symbolsFading.Add(symbolObj);
                         coroutainer.StartCoroutine(FadeSymbol(symbolObj));
-                        mask--;
+                        mask |= 1 << i;
                     }
 
                     yield return coroutainer.StartCoroutine(CreateDoober());
