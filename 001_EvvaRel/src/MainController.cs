@@ -67,6 +67,7 @@ public class MainController : TieredController
 		{
 		case "Home":
 		case "DailyBonus":
+		case "DailyBonusChest":
 		case "Games":
 		case "Rewards":
 		case "RewardsWallet":

@@ -354,6 +354,19 @@ namespace Game.Tests.Views
 		}
 
 		[Fact]
+		public void The_daily_bonus_chest_view_loads_as_the_other_menu_views_do()
+		{
+			Program.FromHome(program =>
+			{
+				dynamic main = program.Find("MainController");
+				((object)main).GetType().GetMethod("TransitionToDailyBonusChest", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(main, null);
+
+				Assert.True(program.Until(() => !main.IsTransitioning(), 2400), "the chest view never loaded");
+				Assert.True(main.IsSubViewCurrentlyLoaded("DailyBonusChest"));
+			});
+		}
+
+		[Fact]
 		public void A_loyalty_fly_off_flies_to_the_loyalty_counter()
 		{
 			Program.FromHome(program =>
