@@ -269,6 +269,8 @@ namespace GameEngine2
 				GE2GameManager.GetInstance().Events.UnRegisterAll(this);
 			}
 
+			EventManager.TransitionToPrevious -= new EventManager.TransitionToPreviousHandler(BackButtonPressed);
+
 			EventManager.OnGameExit(GE2GameManager.GetInstance().GameModel.GameConfiguration.GameData.EndpointKey);
 			
 			GE2GameManager.GetInstance().Events.UnRegisterAll();

@@ -32,6 +32,25 @@ namespace Game.Tests.GameEngine2
 			});
 		}
 
+		// The back button in a game opened for the second time reaches the game's events once: the view left the first
+		// time no longer hears it.
+		[Fact]
+		public void FeatureVille_opened_again_hears_the_back_button_once()
+		{
+			Program.FromHome(program =>
+			{
+				dynamic games = program.Instance("GameEngine2.GE2GameManager");
+				int heard = 0;
+				LobbyGamesTests.ToLobby(program);
+				Open(program, "FeatureVille");
+				LobbyGamesTests.Back(program);
+				Open(program, "FeatureVille");
+				games.Events.RegisterEvent("BACK_BUTTON_PRESSED", (dynamic)Program.Callback(program.T("GameEngine2.GameEvents+EventDelegate"), e => heard++));
+				LobbyGamesTests.Back(program);
+				Assert.Equal(1, heard);
+			});
+		}
+
 		/// <summary>
 		/// Every Goose spin starts the egg hunt (the server stand-in's GAME_SERVER_GE2_BONUS_PERCENT=100): the hunt is
 		/// picked egg by egg through the pick view's handler to its end, and back on the Entry stage one adventure meter
