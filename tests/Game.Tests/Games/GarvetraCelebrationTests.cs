@@ -3,6 +3,7 @@ using DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsComponents;
 using DorveRo.Network;
 using DorveRo.Network.Models.Games.Garvetra.MaskedBallNights;
 using EvvaRel.Games.Garvetra.Common;
+using EvvaRel.Games.Garvetra.ChinaMystery;
 using EvvaRel.Games.Garvetra.LionFestival;
 using Xunit;
 
@@ -11,7 +12,7 @@ namespace Game.Tests.Games
 	/// <summary>
 	/// The Garvetra games' payline celebrations: each win spawns the five-of-a-kind effect in the reels' FX group
 	/// (MaskedBallNightsSlotsSubView.ShowAllPaylineWin), which the scene-less FxManager must hold, and an effect that found
-	/// no five of a kind is cleaned up with no sound to stop; LionFestival's free-spin trigger is shown with no payline win.
+	/// no five of a kind is cleaned up with no sound to stop; LionFestival's and ChinaMystery's free-spin triggers are shown with no payline win.
 	/// </summary>
 	[Collection("EngineLoop")]
 	public class GarvetraCelebrationTests
@@ -57,6 +58,33 @@ namespace Game.Tests.Games
 			// The trigger's spin (its paylines won nothing) is shown after a newer spin's result came in: it draws nothing.
 			var shown = Trigger();
 			view.mostRecentResult = Trigger();
+
+			var cycle = view.CycleBonusSymbols(shown);
+
+			Assert.True(cycle.MoveNext(), "the trigger's lines are passed over and the cycle waits out its end");
+			UnityEngine.Object.Destroy(go);
+		}
+
+		[Fact]
+		public void ChinaMysterys_free_spin_trigger_with_no_payline_win_goes_on_to_its_end()
+		{
+			ConfigManager.Get<SlotsConfig>();
+			var managers = UnityEngine.GameObject.Find("/Managers") ?? new UnityEngine.GameObject("Managers");
+			if (managers.GetComponent<GameManager>() == null)
+				managers.AddComponent<GameManager>();
+			new EvvaRel.Games.Garvetra.ChinaMystery.MetaData(new global::DorveRo.Network.Models.Games.Garvetra.ChinaMystery.ChinaMysteryGameStateDTO());
+			var go = new UnityEngine.GameObject("ChinaMystery");
+			go.SetActive(false);
+			var view = go.AddComponent<ChinaMysterySlotsSubView>();
+			System.Func<EvvaRel.Games.Garvetra.ChinaMystery.SpinResult> trigger = () =>
+			{
+				var spin = new EvvaRel.Games.Garvetra.ChinaMystery.SpinResult(new global::DorveRo.Network.Models.Games.Garvetra.ChinaMystery.ReelSpinDTO { PLW = new long[0], ReelIndex = new int[5], ReelsBySymbolIndex = new int[5][] });
+				((InstantFreeSpinsSpinResult)spin.BonusComponents[0]).FromDictionary(JSONWrapper.Deserialize(
+					"{\"FreeSpinsTriggeredInstant\":[{\"PaylineIndexToNumFreeSpins\":[[0,8]],\"RequiredWager\":3000}]}", JSONWrapper.JSONLibrary.NEWTONSOFT) as IDictionary<string, object>);
+				return spin;
+			};
+			var shown = trigger();
+			view.mostRecentResult = trigger();
 
 			var cycle = view.CycleBonusSymbols(shown);
 

@@ -379,7 +379,6 @@ namespace EvvaRel.Games.Garvetra.ChinaMystery
 		{
 			CalculateOffset();
 			GameObject fx = null;
-			int plwIndex = 0;
 			if (mostRecentResult.BonusComponents.Count == 0)
 			{
 				yield break;
@@ -394,10 +393,8 @@ namespace EvvaRel.Games.Garvetra.ChinaMystery
 					yield break;
 				}
 				int paylineIndex = paylines[0];
-				// plwIndex is never advanced in this loop, so every bonus payline reads the mask
-				// of the first PLW entry. The mask is then only decremented per bonus symbol and
-				// passed to DrawPayline.
-				int mask = (int)spinResult.PLW[plwIndex + 2];
+				// The trigger's mask is built from its own bonus run below: bit i marks reel i.
+				int mask = 0;
 				List<int> payLineYValues = GameManager.GetInstance().GetMetaData().GetSlotPaylines()[paylineIndex];
 				// mostRecentResult is compared on every pass because a newer spin can replace it
 				// while this coroutine waits. An older result then stops drawing and hiding
@@ -413,7 +410,7 @@ namespace EvvaRel.Games.Garvetra.ChinaMystery
 							GameObject symbolObj = SlotReels[i].getSymbolByLocation(payLineYValues[i]).GetComponent<SlotSymbolController>().GetActiveSymbol();
 							symbolsFading.Add(symbolObj);
 							coroutainer.StartCoroutine(FadeSymbol(symbolObj));
-							mask--;
+							mask |= 1 << i;
 						}		
 						else
 						{
