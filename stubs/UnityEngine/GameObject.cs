@@ -85,7 +85,7 @@ namespace UnityEngine
 			m_Components.Add(c);
 			foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
 				foreach (var t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-					if (t != null && !t.IsAbstract && GetComponent(t, false) == null) AddComponent(t);
+					if (t != null && !t.IsAbstract && typeof(Component).IsAssignableFrom(t) && GetComponent(t, false) == null) AddComponent(t);
 			c.m_OnDemand = depth >= 0;
 			if (depth >= 0) PrefabValues(c);
 			if (depth >= 0) FillSerialized(c, this, depth);

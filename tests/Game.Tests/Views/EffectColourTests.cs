@@ -17,9 +17,7 @@ namespace Game.Tests.Views
 			go.SetActive(false);
 			Material mat = go.AddComponent<MeshRenderer>().material;
 			mat.SetColor("_TintColor", new Color(1f, 1f, 1f, 0.25f));
-			// The engine stand-in takes the script's RequireComponent(typeof(Material)) for a component to add, and
-			// throws once the script is on.
-			try { go.AddComponent<ShiftingColor>(); } catch (System.InvalidCastException) { }
+			go.AddComponent<ShiftingColor>();
 			// The default amplitude, 128 of 256, adds half to the alpha; frequency is the fade's length in seconds.
 			go.GetComponent<ShiftingColor>().frequency = 0.1f;
 			go.SetActive(true);
