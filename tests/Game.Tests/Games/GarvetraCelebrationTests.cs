@@ -35,61 +35,54 @@ namespace Game.Tests.Games
 			while (cleanUp.MoveNext()) { }
 		}
 
-		static EvvaRel.Games.Garvetra.LionFestival.SpinResult Trigger()
+		// A free-spin trigger in the game's own spin result, whose paylines won nothing.
+		static T Trigger<T>(T spin) where T : global::DorveRo.MyVegas.Mobile.Network.Models.Games.SlotsModels.SpinResult
 		{
-			var spin = new EvvaRel.Games.Garvetra.LionFestival.SpinResult(new global::DorveRo.Network.Models.Games.Garvetra.LionFestival.ReelSpinDTO { PLW = new long[0], ReelIndex = new int[5], ReelsBySymbolIndex = new int[5][] });
 			((InstantFreeSpinsSpinResult)spin.BonusComponents[0]).FromDictionary(JSONWrapper.Deserialize(
 				"{\"FreeSpinsTriggeredInstant\":[{\"PaylineIndexToNumFreeSpins\":[[0,8]],\"RequiredWager\":3000}]}", JSONWrapper.JSONLibrary.NEWTONSOFT) as IDictionary<string, object>);
 			return spin;
 		}
 
-		[Fact]
-		public void LionFestivals_free_spin_trigger_with_no_payline_win_goes_on_to_its_end()
+		// The game manager, with which the game's model (made next) registers its paylines, and the game's view.
+		static T View<T>(string game) where T : UnityEngine.Component
 		{
 			ConfigManager.Get<SlotsConfig>();
 			var managers = UnityEngine.GameObject.Find("/Managers") ?? new UnityEngine.GameObject("Managers");
 			if (managers.GetComponent<GameManager>() == null)
 				managers.AddComponent<GameManager>();
-			// The game's model, which registers itself (its paylines) with the game manager.
-			new EvvaRel.Games.Garvetra.LionFestival.MetaData(new global::DorveRo.Network.Models.Games.Garvetra.LionFestival.LionFestivalGameStateDTO());
-			var go = new UnityEngine.GameObject("LionFestival");
+			var go = new UnityEngine.GameObject(game);
 			go.SetActive(false);
-			var view = go.AddComponent<LionFestivalSlotsSubView>();
-			// The trigger's spin (its paylines won nothing) is shown after a newer spin's result came in: it draws nothing.
-			var shown = Trigger();
-			view.mostRecentResult = Trigger();
+			return go.AddComponent<T>();
+		}
 
-			var cycle = view.CycleBonusSymbols(shown);
+		// The trigger's spin is shown after a newer spin's result came in: it draws nothing.
+		static void GoesOnToItsEnd(dynamic view, System.Func<object> trigger)
+		{
+			view.mostRecentResult = (dynamic)trigger();
+			System.Collections.IEnumerator cycle = view.CycleBonusSymbols((dynamic)trigger());
 
 			Assert.True(cycle.MoveNext(), "the trigger's lines are passed over and the cycle waits out its end");
-			UnityEngine.Object.Destroy(go);
+			UnityEngine.Object.Destroy(view.gameObject);
+		}
+
+		[Fact]
+		public void LionFestivals_free_spin_trigger_with_no_payline_win_goes_on_to_its_end()
+		{
+			var view = View<LionFestivalSlotsSubView>("LionFestival");
+			new EvvaRel.Games.Garvetra.LionFestival.MetaData(new global::DorveRo.Network.Models.Games.Garvetra.LionFestival.LionFestivalGameStateDTO());
+			System.Func<EvvaRel.Games.Garvetra.LionFestival.SpinResult> trigger = () => Trigger(new EvvaRel.Games.Garvetra.LionFestival.SpinResult(
+				new global::DorveRo.Network.Models.Games.Garvetra.LionFestival.ReelSpinDTO { PLW = new long[0], ReelIndex = new int[5], ReelsBySymbolIndex = new int[5][] }));
+			GoesOnToItsEnd(view, trigger);
 		}
 
 		[Fact]
 		public void ChinaMysterys_free_spin_trigger_with_no_payline_win_goes_on_to_its_end()
 		{
-			ConfigManager.Get<SlotsConfig>();
-			var managers = UnityEngine.GameObject.Find("/Managers") ?? new UnityEngine.GameObject("Managers");
-			if (managers.GetComponent<GameManager>() == null)
-				managers.AddComponent<GameManager>();
+			var view = View<ChinaMysterySlotsSubView>("ChinaMystery");
 			new EvvaRel.Games.Garvetra.ChinaMystery.MetaData(new global::DorveRo.Network.Models.Games.Garvetra.ChinaMystery.ChinaMysteryGameStateDTO());
-			var go = new UnityEngine.GameObject("ChinaMystery");
-			go.SetActive(false);
-			var view = go.AddComponent<ChinaMysterySlotsSubView>();
-			System.Func<EvvaRel.Games.Garvetra.ChinaMystery.SpinResult> trigger = () =>
-			{
-				var spin = new EvvaRel.Games.Garvetra.ChinaMystery.SpinResult(new global::DorveRo.Network.Models.Games.Garvetra.ChinaMystery.ReelSpinDTO { PLW = new long[0], ReelIndex = new int[5], ReelsBySymbolIndex = new int[5][] });
-				((InstantFreeSpinsSpinResult)spin.BonusComponents[0]).FromDictionary(JSONWrapper.Deserialize(
-					"{\"FreeSpinsTriggeredInstant\":[{\"PaylineIndexToNumFreeSpins\":[[0,8]],\"RequiredWager\":3000}]}", JSONWrapper.JSONLibrary.NEWTONSOFT) as IDictionary<string, object>);
-				return spin;
-			};
-			var shown = trigger();
-			view.mostRecentResult = trigger();
-
-			var cycle = view.CycleBonusSymbols(shown);
-
-			Assert.True(cycle.MoveNext(), "the trigger's lines are passed over and the cycle waits out its end");
-			UnityEngine.Object.Destroy(go);
+			System.Func<EvvaRel.Games.Garvetra.ChinaMystery.SpinResult> trigger = () => Trigger(new EvvaRel.Games.Garvetra.ChinaMystery.SpinResult(
+				new global::DorveRo.Network.Models.Games.Garvetra.ChinaMystery.ReelSpinDTO { PLW = new long[0], ReelIndex = new int[5], ReelsBySymbolIndex = new int[5][] }));
+			GoesOnToItsEnd(view, trigger);
 		}
 	}
 }
