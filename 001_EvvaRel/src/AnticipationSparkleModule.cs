@@ -446,8 +446,8 @@ public class AnticipationSparkleModule : MonoBehaviour
 	/// <summary>
 	/// Gives the object the highlight texture, colour and shader, hides it, waits 2 s plus delay,
 	/// then plays twice. Each play snaps back to the cached state, then over 0.15 s slides
-	/// 2 × highlightThickness toward sideNum, shrinks Y scale and fades to alpha 0. Sides 1/2 move +y/-y and 3/4 move -x/+x. Any other sideNum only shrinks
-	/// and fades.
+	/// 2 × highlightThickness toward sideNum, shrinks Y scale and fades to alpha 0. Sides 1/2 move
+	/// +y/-y and 3/4 move -x/+x. Any other sideNum only shrinks and fades.
 	/// </summary>
 	public IEnumerator highlightAnim(GameObject obj, float delay, int sideNum){
 		
