@@ -12,7 +12,8 @@ namespace Game.Tests.Games
 	/// <summary>
 	/// The Garvetra games' payline celebrations: each win spawns the five-of-a-kind effect in the reels' FX group
 	/// (MaskedBallNightsSlotsSubView.ShowAllPaylineWin), which the scene-less FxManager must hold, and an effect that found
-	/// no five of a kind is cleaned up with no sound to stop; LionFestival's and ChinaMystery's free-spin triggers are shown with no payline win.
+	/// no five of a kind is cleaned up with no sound to stop; LionFestival's and ChinaMystery's free-spin triggers are shown
+	/// with no payline win.
 	/// </summary>
 	[Collection("EngineLoop")]
 	public class GarvetraCelebrationTests

@@ -17,9 +17,8 @@ namespace Game.Tests.Views
 			go.SetActive(false);
 			Material mat = go.AddComponent<MeshRenderer>().material;
 			mat.SetColor("_TintColor", new Color(1f, 1f, 1f, 0.25f));
-			go.AddComponent<ShiftingColor>();
 			// The default amplitude, 128 of 256, adds half to the alpha; frequency is the fade's length in seconds.
-			go.GetComponent<ShiftingColor>().frequency = 0.1f;
+			go.AddComponent<ShiftingColor>().frequency = 0.1f;
 			go.SetActive(true);
 
 			Assert.True(EngineLoop.RunUntil(() => Mathf.Abs(mat.GetColor("_TintColor").a - 0.75f) < 0.001f, 120), "alpha " + mat.GetColor("_TintColor").a);
