@@ -349,18 +349,23 @@ namespace Game.Tests.Views
 						levelledUp |= result.Common.LevelUpEvent != null;
 					}
 					while (result.Common.GambleTrigger == null);
-					// A level-up on the way shows its dialog (its award lands with its OK): the player takes it first. It comes up
-					// some frames after the spin, loaded from its bundle (none at level 2), and so may what its OK lets through; a
-					// dialog that came up over the gamble's while it is being dealt would stop the deal. At the strip's level another
-					// dialog may come over it before it has animated in; the player then meets that one first.
-					while (program.Until(() => program.Dialog != null, levelledUp ? 300 : 0) && program.Is(program.Dialog, "LevelUpDialog"))
+					// A level-up on the way shows its dialog (its award lands with its OK), a strip challenge the spins completed
+					// the strip's: the player takes them first. They come up some frames after the spin (within the win's
+					// celebration, which offers the gamble at its end), loaded from their bundles (none at level 2), and so may what
+					// an OK lets through; a dialog that came up over the gamble's while it is being dealt would stop the deal. One
+					// may come over another before it has animated in: the player meets the one on top first, and taps the gamble
+					// only once none is up (a dialog takes the input while it is up).
+					while (program.Until(() => program.Dialog != null, levelledUp ? 300 : 120))
 					{
-						dynamic levelUp = program.Dialog;
-						Assert.True(program.Until(() => !ReferenceEquals(program.Dialog, levelUp) || !levelUp.isAnimating), "dialog still animating in");
-						if (!ReferenceEquals(program.Dialog, levelUp))
-							break;
-						levelUp.OnOk();
-						Assert.True(program.Until(() => !ReferenceEquals(program.Dialog, levelUp)), "the level-up dialog stays");
+						dynamic up = program.Dialog;
+						Assert.True(program.Until(() => !ReferenceEquals(program.Dialog, up) || !up.isAnimating), "dialog still animating in");
+						if (!ReferenceEquals(program.Dialog, up))
+							continue;
+						if (program.Is(up, "LevelUpDialog"))
+							up.OnOk();
+						else
+							up.OnClose();
+						Assert.True(program.Until(() => !ReferenceEquals(program.Dialog, up)), "a dialog stays: " + (object)up);
 					}
 					var setAnchor = program.T("DorveRo.Meta.Gamble.GambleManager").GetMethod("SetGambleButtonAnchor");
 					setAnchor.Invoke(gamble, new object[] { anchor.transform, Activator.CreateInstance(setAnchor.GetParameters()[1].ParameterType, 0f, -50f, 0f), 16 });
