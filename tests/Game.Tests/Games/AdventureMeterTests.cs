@@ -33,8 +33,15 @@ namespace Game.Tests.Games
 					// while a win shows: a skip there stops the free spin before its SpinComplete, which opens the adventure's
 					// dialog. Outside them SKIP stays on a trigger's win (its lines cycle until a tap starts the free spins), and
 					// is tapped there, as a player would. The button spins once it reads SPIN again (SpinButtonPressed).
-					for (int waits = 0; ; waits++)
+					// The waits count from the last spin that ended: free spins (ten a batch, ten more each time one lands the
+					// scatters again, a big win's celebration up to a minute) may play on for longer than the limit.
+					for (int waits = 0, ended = spinsEnded(); ; waits++)
 					{
+						if (spinsEnded() != ended)
+						{
+							ended = spinsEnded();
+							waits = 0;
+						}
 						Assert.True(waits < 2 * Limit / 600, "the spin button takes no tap");
 						bool ready = program.Until(() => program.Dialog != null ? !program.Dialog.isAnimating
 							: button.IsAcceptingInput && (string)button.messageName == "SpinButtonPressed", 600);
