@@ -349,12 +349,12 @@ namespace Game.Tests.Views
 						levelledUp |= result.Common.LevelUpEvent != null;
 					}
 					while (result.Common.GambleTrigger == null);
-					// A level-up on the way shows its dialog (its award lands with its OK), a strip challenge the spins completed
-					// the strip's: the player takes them first. They come up some frames after the spin (within the win's
-					// celebration, which offers the gamble at its end), loaded from their bundles (none at level 2), and so may what
-					// an OK lets through; a dialog that came up over the gamble's while it is being dealt would stop the deal. One
-					// may come over another before it has animated in: the player meets the one on top first, and taps the gamble
-					// only once none is up (a dialog takes the input while it is up).
+					// A level-up on the way shows its dialog (its award lands with its OK), and a strip challenge that the spins
+					// completed shows the strip's: the player takes them first. They come up some frames after the spin (within the
+					// win's celebration, which offers the gamble at its end), loaded from their bundles (none at level 2), and so may
+					// what an OK lets through; a dialog that came up over the gamble's while it is being dealt would stop the deal. One
+					// may come over another before it has animated in: the player meets the one on top first, and taps the gamble only
+					// once none is up (a dialog takes the input while it is up).
 					while (program.Until(() => program.Dialog != null, levelledUp ? 300 : 120))
 					{
 						dynamic up = program.Dialog;
