@@ -100,6 +100,7 @@ namespace DorveRo.Promo.Controllers
 			_prefsAdapter = playerUtil.PlayerPrefs;
 			_progress = playerUtil.PlayerProgress;
 			_modelFactory = modelFactory;
+			_platform = Application.platform == RuntimePlatform.IPhonePlayer ? App_Platform.IOS : App_Platform.ANDROID;
 			// With no model factory the controller starts with a null view model; GetBundleName
 			// then returns an empty string.
 			ViewModel = _modelFactory != null ? _modelFactory.GetActiveModel((int)_blockerType) : null;
@@ -636,7 +637,8 @@ namespace DorveRo.Promo.Controllers
 		{
 			string target = "http://www.dorvero.com";
 			
-			// _platform is never assigned here, so it keeps its default, ANDROID.
+			// _platform is set in the constructor: IOS on an iPhone, else ANDROID (no Amazon device is
+			// told apart from other Android ones).
 			switch (_platform)
 			{
 				case App_Platform.IOS:
