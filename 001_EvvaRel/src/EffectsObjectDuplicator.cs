@@ -8,21 +8,22 @@ using System.Collections.Generic;
 public class EffectsObjectDuplicator : MonoBehaviour {
 
     public GameObject duplicateMe;
-    private List<GameObject> objectList = new List<GameObject>();
+    [SerializeField] private List<GameObject> objectList = new List<GameObject>();
 
     [Range (0, 15)]
     public int howMany;
-    private int countHolder;
+    [SerializeField] private int countHolder;
     private int lastObjNum = -1;
     private GameObject objToBeCleared;
 
     int randPlacementX, randPlacementY;
 
     void OnEnable(){
-        // On enable a fresh copy goes under each placeholder, to replace the child that OnDisable
-        // destroys.
+        // On enable a fresh copy goes under each placeholder that has none, to replace the child that
+        // OnDisable destroys; placeholders loaded with the scene or copied with this object keep theirs.
         if (objectList.Count > 0) {
             foreach (var item in objectList) {
+                if (item.transform.childCount > 0) continue;
                 GameObject dup = Instantiate(duplicateMe);
                 dup.SetActive(false);
                 dup.transform.parent = item.transform;
