@@ -34,7 +34,7 @@ namespace DorveRo.Network
 			headers.Add("Authorization", AuthenticationHeaderValue);
 			AuthenticationUtils.AddDeviceProfileHeaders(DeviceProfile, headers);
 		}
-		public void ClearCredentials()
+		public void ClearSavedCredentials()
 		{
 			ClearCredentialsStatic();
 		}
