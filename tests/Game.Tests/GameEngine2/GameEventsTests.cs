@@ -1,9 +1,12 @@
 using System.Collections.Generic;
 using GameEngine2;
+using GameEngine2.Strategies;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests.GameEngine2
 {
+	[Collection("EngineLoop")]
 	public class GameEventsTests
 	{
 		// The bus joins its two forms: an event sent by enum reaches the delegates registered for
@@ -41,6 +44,28 @@ namespace Game.Tests.GameEngine2
 
 			Assert.Equal(0, first.Count);
 			Assert.Equal(1, second.Count);
+		}
+
+		// An art component whose Init was cleared and that is initialised again hears its event on
+		// the game's bus again: the event switches its object on.
+		[Fact]
+		public void AnAnimateEventInitialisedAgainAfterClearInitHearsItsEvent()
+		{
+			var glow = new GameObject("Glow");
+			glow.SetActive(false);
+			GE2AnimateEvent animate = new GameObject("GlowOnEvent").AddComponent<GE2AnimateEvent>();
+			animate.currentEvent = GameEvents.ArtEvent.GAMECORE_SPECIFIC;
+			animate.customEventName = "GlowOn";
+			animate.GameObjects.Add(new GE2AnimateEvent.GameObjectInstance { go = glow });
+
+			animate.Init();
+			animate.clearInit();
+			animate.Init();
+			GE2GameManager.GetInstance().Events.DispatchEvent("GlowOn");
+
+			Assert.True(glow.activeSelf);
+			Object.Destroy(animate.gameObject);
+			Object.Destroy(glow);
 		}
 
 		private class Listener

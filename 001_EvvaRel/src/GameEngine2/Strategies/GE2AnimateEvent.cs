@@ -40,8 +40,8 @@ namespace GameEngine2.Strategies
 
 		}
 		/// <summary>
-		/// This only drops the registrations. hasInit stays true, so a later Init call registers
-		/// nothing again.
+		/// Drops the registrations and the button subscription, so a later Init call registers
+		/// again.
 		/// </summary>
 		public void clearInit() {
 			GameEngine2.GE2GameManager gm = GameEngine2.GE2GameManager.GetInstance();
@@ -49,12 +49,18 @@ namespace GameEngine2.Strategies
 			{
 				gm.Events.UnRegisterAll(this);
 			}
+			if (buttonEvent != null)
+			{
+				buttonEvent.ButtonPressedEvent -= HandleButtonEvent;
+			}
+			hasInit = false;
 		}
 
         private bool hasInit = false;
 		/// <summary>
-		/// Registers one handler, chosen by currentEvent, and only on the first call. The branches
-		/// use enum ordering, so reordering ArtEvent changes which handler each value gets.
+		/// Registers one handler, chosen by currentEvent, and only on the first call after creation
+		/// or clearInit. The branches use enum ordering, so reordering ArtEvent changes which
+		/// handler each value gets.
 		/// </summary>
 		public void Init(){
 
@@ -101,7 +107,7 @@ namespace GameEngine2.Strategies
                 else if (currentEvent == GameEngine2.GameEvents.ArtEvent.UI_BUTTON_SPECIFIC)
                 {
                     // buttonEvent must be assigned or this throws. This subscription is not
-                    // removed by UnRegisterAll.
+                    // removed by UnRegisterAll, so clearInit removes it itself.
                     buttonEvent.ButtonPressedEvent += HandleButtonEvent;
                 }
                 else

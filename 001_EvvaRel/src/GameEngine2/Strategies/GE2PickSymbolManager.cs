@@ -316,9 +316,7 @@ namespace GameEngine2.Strategies
 			if (pickValues == null || pickValues.Length <= 0)
 			{
 				Trace.TraceError("GE2PickSymbolManager.RevealPickSymbol, Invalid pickValues received.");
-				// This yield does not end the coroutine; execution continues to the lines below
-				// after one frame.
-				yield return null;
+				yield break;
 			}
 
 			if (DebugOutput)
