@@ -178,6 +178,24 @@ namespace Game.Tests.GameEngine2
 			}
 		}
 
+		// A reveal asked with no pick values shows no value on the picked symbol and reveals nothing.
+		[Fact]
+		public void ARevealWithoutPickValuesLeavesTheSymbolUnrevealed()
+		{
+			var manager = new GameObject("PickSymbols").AddComponent<GE2PickSymbolManager>();
+			var symbol = manager.gameObject.AddComponent<GE2PickSymbol>();
+			symbol.WinTextObject = new GameObject("Value");
+			symbol.WinTextObject.SetActive(false);
+			manager.PickSymbols = new List<AGE2PickSymbol> { symbol };
+
+			manager.StartCoroutine(manager.RevealSelected(new PickValue[0], 0, 0, 0f, 0f));
+			EngineLoop.RunFrames(3);
+
+			Assert.False(symbol.WinTextObject.activeSelf);
+			UnityEngine.Object.Destroy(symbol.WinTextObject);
+			UnityEngine.Object.Destroy(manager.gameObject);
+		}
+
 		// A mystery position on the third row of a reel (a reel with one padding symbol above its three rows) is
 		// revealed in that row's slot, and the pick bonus event names that row.
 		[Fact]
